@@ -1,0 +1,8 @@
+public class BlackSkullKnight : HouseKnight {
+    public override string VariantOfSameTypeName => nameof(BlackSkullKnight);
+
+    /// <summary>
+    /// This variant turns off the violent death the base type would otherwise show.
+    /// </summary>
+    protected override bool CanShowViolentDeath => false;
+}

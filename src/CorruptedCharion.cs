@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Variant of CharionBehemoth distinguished only by this name.
+/// </summary>
+public class CorruptedCharion : CharionBehemoth
+{
+	public override string VariantOfSameTypeName { get { return "CorruptedCharion"; } }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Variant of CharionBehemoth distinguished only by this name.
+/// </summary>
+public class DiseasedCharion : CharionBehemoth
+{
+	public override string VariantOfSameTypeName { get { return "DiseasedCharion"; } }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Hate values an enemy holds toward one character.
+/// </summary>
+public class EnemyHateObject
+{
+    public float CurrentHate;
+    public float TempHate;
+    public BaseClass Character;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// RANGED is 0, so an unset field of this type reads as RANGED.
+/// </summary>
+public enum EnemyType
+{
+	RANGED,
+	MELEE,
+	HEALER
+}

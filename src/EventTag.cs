@@ -1,0 +1,18 @@
+/// <summary>
+/// WAR_STARTED is 0 and so is the default; values follow declaration order.
+/// </summary>
+public enum EventTag
+{
+	WAR_STARTED,
+	WAR_ENDED,
+	ALLIANCE_FORMED,
+	ALLIANCE_ENDED,
+	KING_ASSASSINATED,
+	QUEEN_ASSASSINATED,
+	PRINCE_ASSASSINATED,
+	PRINCESS_ASSASSINATED,
+	BANDITS_ATTACK,
+	THRALL_ATTACK,
+	TRADE_ROUTE_OPENS,
+	TRADE_ROUTE_CLOSES
+}

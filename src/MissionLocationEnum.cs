@@ -1,0 +1,12 @@
+/// <summary>
+/// None is zero, so an unset mission location defaults to None.
+/// </summary>
+public enum MissionLocationEnum {
+    None,
+    Cave,
+    Outpost,
+    Crypt,
+    Sewer,
+    Caravan,
+    BasedOnTileset
+}

@@ -1,0 +1,7 @@
+public enum NpcType {
+    Merchant,
+    /// <summary>
+    /// Count is 1 because Merchant is the only member.
+    /// </summary>
+    Count
+}

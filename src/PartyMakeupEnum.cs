@@ -1,0 +1,21 @@
+public enum PartyMakeupEnum {
+    ANY,
+    SAME_PARTY,
+    TARGET,
+    ENTIRE_PARTY,
+    TARGET_AND_RAND_ALLY,
+    TARGET_AND_RAND_GOOD_ALLY,
+    TARGET_AND_RAND_EVIL_ALLY,
+    TARGET_AND_RAND_FRIENDLY_ALLY,
+    TARGET_AND_RAND_HATED_ALLY,
+    TARGET_AND_TWO_RANDOM_ALLY,
+    TARGET_AND_TWO_GOOD_ALLIGNED_ALLY,
+    TWO_NON_TARGET_RAND_FRIENDLY_ALLY,
+    TWO_NON_TARGET_RAND_ALLY,
+    TARGET_AND_RAND_GREAT_FRIENDS_ALLY,
+
+    /// <summary>
+    /// TOTAL equals the number of makeups above it, 14; keep it last.
+    /// </summary>
+    TOTAL
+}

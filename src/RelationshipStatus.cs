@@ -1,0 +1,4 @@
+/// <summary>
+/// ENEMIES is zero, so the default status is ENEMIES, not NEUTRAL.
+/// </summary>
+public enum RelationshipStatus { ENEMIES, NEUTRAL, FRIENDS, GREAT_FRIENDS }

@@ -1,0 +1,7 @@
+using TinyTween;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour.
+/// </summary>
+public class ScoutingUi : MonoBehaviour {  }

@@ -1,0 +1,39 @@
+public enum ScriptedEventTriggers {
+    ENTER_TOWN_HUB,
+    ENTER_INN,
+    TRAVELING_ON_WORLD_MAP,
+    ON_WORLD_MAP_LOAD,
+    ON_DUNGEON_LOAD,
+    /// <summary>
+    /// NONE is 5, not zero, so an unset trigger reads as ENTER_TOWN_HUB.
+    /// </summary>
+    NONE,
+    ON_COMPANY_MOMENT,
+    ON_QUEST_DESTINATION_ARRIVAL,
+    ON_SCOURGE_START,
+    AFTER_DRAGON_ATTACK,
+    ENCOUNTER_ON_WORLD_MAP,
+    ON_RETIREMENT,
+    ON_LEAVE_BAD_TERMS,
+    ON_LEAVE_GOOD_TERMS,
+    ON_ENTER_DRAGATE,
+    ENTER_OLD_BATTLEFIELD,
+    ENTER_VANGUARD,
+    ON_WORLDMAP_LOSE_BATTLE,
+    ON_ALLY_DEATH,
+    GAME_OVER,
+    ON_LEAVE_LOW_REP,
+    VOID_PORTAL,
+    SCOURGE_DEFENSE_SIM_SUCCESS,
+    SCOURGE_DEFENSE_SIM_FAILURE,
+    SCOURGE_TOWN_ARRIVAL,
+    TURN_IN_QUEST,
+    ADD_WORLD_POI,
+    AFTER_DRAGATE_REVEAL,
+    ON_DRAGATERUINS_ARRIVAL,
+    ENTER_DRAGATE_HUB,
+    /// <summary>
+    /// COUNT is 30, the number of triggers above it; keep it last.
+    /// </summary>
+    COUNT
+}

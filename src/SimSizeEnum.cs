@@ -1,0 +1,9 @@
+/// <summary>
+/// The sizes run from Low to High in ascending order.
+/// </summary>
+public enum SimSizeEnum
+{
+	Low,
+	Medium,
+	High
+};

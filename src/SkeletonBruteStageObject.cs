@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Stage object type for the skeleton brute; no behaviour beyond the base.
+/// </summary>
+public class SkeletonBruteStageObject : BaseEnemyStageObject
+{
+	public SkeletonBruteStageObject()
+	{
+	}
+}

@@ -1,0 +1,37 @@
+/// <summary>
+/// Events that can change a character's spirit. Append new members at the end, because the integer
+/// value of each existing member must stay the same.
+/// </summary>
+public enum SpiritChangeAction
+{
+	AMBUSHING_AN_ENEMY,
+	OBJECTIVE_COMPLETE,
+	WINNING_BATTLE,
+	REGAIN_CONSCIOUSNESS,
+	MADE_KILLING_BLOW,
+    GOT_A_CRITICAL_HIT,
+    HEAL_RECEIVED,
+    CONDITION_REMOVED,
+    DODGE_ATTACK,
+    DODGE_NEAR_DEATH_ATTACK,
+    BEEN_AMBUSHED,
+    DEATH,
+    RUNNING_AWAY_FROM_BATTLE,
+    FALLING_UNCONSCIOUS,
+    RECEIVED_CRITICAL_HIT,
+    INJURY_RECEIVED,
+    TEMP_ALLY_DIES,
+    CHANNEL_INTERRUPTED,
+    BEING_FLANKED,
+    MISS_ATTACK,
+    DISARM_TRAP,
+    HIT_BY_TRAP,
+    RESTING,
+    PASS_TURN,
+    NORMAL_ATTACK,
+    EXPLORE_BONUS,
+    POSITIVE_PARTY_INTERACTION,
+    USING_ABILITY,
+    NEGATIVE_PARTY_INTERACTION,
+    COUGHT_DISEASE
+};

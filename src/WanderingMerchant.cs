@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using I2.Loc;
+using UnityEngine;
+using System.Xml.Serialization;
+using TMPro;
+using System.Linq;
+using TIO.Quests;
+
+/// <summary>
+/// Stock for the merchant: the purchasable provisions, with some items that must always be on
+/// offer.
+/// </summary>
+public class WanderingMerchant
+{
+    /// <summary>
+    /// The length argument is not used here. Items is rebuilt on each call, but GuaranteedItems is
+    /// never cleared, so repeated calls keep adding to it.
+    /// </summary>
+    public void InitWanderingMerchant(DungeonLength length)
+    {
+        Items = new List<Item>(DynamicDataManager.Instance.LootManager.GetPurchasableProvisions());
+
+        GuaranteeItemExists("tio_bandage");
+        GuaranteeItemExists("tio_smallHealthPotion");
+        GuaranteeItemExists("tio_tools");
+        GuaranteeItemExists("tio_Idol");
+    }
+
+    /// <summary>
+    /// When an item that must be offered is absent, a random stock entry is dropped to make room,
+    /// so the total count stays the same; this expects Items to be non-empty.
+    /// </summary>
+    private void GuaranteeItemExists(string id) {
+        Item item = Items.Find(d => d.uniqueID == id);
+        if (item == null) {
+            Items.RemoveAt(UnityEngine.Random.Range(0, Items.Count));
+            GuaranteedItems.Add(DynamicDataManager.Instance.LootManager.GetCopyOfItem(id));
+        }
+    }
+
+    public List<Item> GetProvisions() {
+        return Items.Concat(GuaranteedItems).ToList();
+    }
+
+    List<Item> Items = new List<Item>();
+    List<Item> GuaranteedItems = new List<Item>();
+}
