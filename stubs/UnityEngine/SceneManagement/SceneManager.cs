@@ -1,0 +1,36 @@
+// Stand-in for the game engine (UnityEngine.SceneManagement): scene loads. The engine's scene files are not
+// here: loading a scene destroys what DontDestroyOnLoad did not keep and runs the setup that the start
+// registered under that name (EngineHost.RegisterScene). Loads asked for during a frame happen at its end.
+using System;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		internal string sceneName;
+		public string name => sceneName ?? "";
+		public bool isLoaded => sceneName != null;
+		public bool IsValid() => sceneName != null;
+		public int buildIndex => -1;
+		public override string ToString() => name;
+	}
+
+	public static class SceneManager
+	{
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
+		public static Scene GetActiveScene() => new Scene { sceneName = Engine.activeScene };
+		public static int sceneCount => 1;
+		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName, null, false);
+		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName, null, mode == LoadSceneMode.Additive);
+		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			var op = new AsyncOperation();
+			Engine.LoadScene(sceneName, op, mode == LoadSceneMode.Additive);
+			return op;
+		}
+		internal static void RaiseLoaded(string name, bool additive) => sceneLoaded?.Invoke(new Scene { sceneName = name }, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+	}
+}

@@ -1,0 +1,156 @@
+// Stand-in for the game engine (UnityEngine): asset bundles (they always load; a prefab is a blank placeholder
+// object carrying the game's component of the prefab file's name, other assets are blank objects), and the
+// blank asset kinds: Sprite, Texture, Texture2D, RenderTexture, Material, Shader, AudioClip, TextAsset,
+// ScriptableObject.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class AssetBundle : Object
+	{
+		static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+		internal string path;
+
+		public static AssetBundle LoadFromFile(string path)
+		{
+			var b = new AssetBundle { path = path, name = System.IO.Path.GetFileName(path) };
+			loaded.Add(b);
+			return b;
+		}
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+			r.Finish();
+			return r;
+		}
+		public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in loaded.ToArray()) b.Unload(unloadAllObjects); }
+		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loaded.ToArray();
+		public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); }
+
+		public T LoadAsset<T>(string name) where T : Object => (T)Engine.LoadAsset(name, typeof(T));
+		public Object LoadAsset(string name) => Engine.LoadAsset(name, typeof(Object));
+		public Object LoadAsset(string name, Type type) => Engine.LoadAsset(name, type);
+		/// <summary>The bundle's contents are not here: nothing is listed.</summary>
+		public T[] LoadAllAssets<T>() where T : Object => new T[0];
+		public string[] GetAllAssetNames() => new string[0];
+		public bool Contains(string name) => true;
+	}
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+		public static ScriptableObject CreateInstance(Type type) { var s = (ScriptableObject)Activator.CreateInstance(type, true); s.name = type.Name; return s; }
+	}
+
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; }
+		public TextureWrapMode wrapMode { get; set; }
+	}
+
+	/// <summary>A texture that keeps its pixels in memory (nothing is drawn).</summary>
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
+		internal Texture2D() : this(1, 1) { }
+		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+		public Color[] GetPixels() => (Color[])pixels.Clone();
+		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
+		public void Apply() { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+		public byte[] EncodeToPNG() => new byte[0];
+	}
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public static RenderTexture active { get; set; }
+		public void Release() { }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; } = 100f;
+		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+		public Sprite() { texture = new Texture2D(1, 1); rect = new Rect(0, 0, 1, 1); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+		public static int PropertyToID(string name) => name.GetHashCode();
+	}
+
+	/// <summary>A material keeps the values set on it (nothing is drawn).</summary>
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Shader shader { get; set; }
+		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+		public Texture mainTexture { get; set; }
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; foreach (var kv in source.props) props[kv.Key] = kv.Value; name = source.name; }
+		public void SetFloat(string n, float v) => props[n] = v;
+		public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0f;
+		public void SetInt(string n, int v) => props[n] = v;
+		public int GetInt(string n) => props.TryGetValue(n, out var v) && v is int i ? i : 0;
+		public void SetColor(string n, Color v) => props[n] = v;
+		public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
+		public void SetVector(string n, Vector4 v) => props[n] = v;
+		public void SetTexture(string n, Texture v) => props[n] = v;
+		public void SetTextureOffset(string n, Vector2 offset) => props[n + "_ST"] = offset;
+		public bool HasProperty(string n) => props.ContainsKey(n);
+		public void EnableKeyword(string k) => props["kw:" + k] = true;
+		public void DisableKeyword(string k) => props.Remove("kw:" + k);
+	}
+
+	public class AudioClip : Object
+	{
+		public float length { get; internal set; }
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset() { text = ""; }
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; private set; }
+		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+	}
+
+	public class Font : Object { }
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+	}
+}

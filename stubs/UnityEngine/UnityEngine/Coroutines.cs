@@ -1,0 +1,66 @@
+// Stand-in for the game engine (UnityEngine): coroutine handles and the things a coroutine can wait for.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator routine;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal object wait;
+		internal int yieldFrame, endFrame;
+		internal float until;
+		internal bool done;
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal readonly float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		public float waitTime { get; set; }
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
+		public override bool keepWaiting => false;
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+	public abstract class CustomYieldInstruction
+	{
+		public abstract bool keepWaiting { get; }
+	}
+
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting => !predicate();
+	}
+
+	public sealed class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting => predicate();
+	}
+
+	/// <summary>A load that finishes at the end of a frame (scene loads) or at once (bundle loads).</summary>
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; private set; }
+		public float progress { get; internal set; }
+		public bool allowSceneActivation { get; set; } = true;
+		public int priority { get; set; }
+		public event Action<AsyncOperation> completed;
+		internal void Finish() { isDone = true; progress = 1f; completed?.Invoke(this); }
+	}
+}

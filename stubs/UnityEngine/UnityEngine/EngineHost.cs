@@ -1,0 +1,76 @@
+// Stand-in for the game engine (UnityEngine): the hooks through which the start (Program) and the tests drive the
+// engine: scene setups, prefab builders, the frame loop, input and a text dump of what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	/// <summary>Anything that shows text on screen (UI Text, the text mesh components); DumpScreen lists them.</summary>
+	public interface IShownText
+	{
+		string ShownText { get; }
+	}
+
+	public static class EngineHost
+	{
+		/// <summary>Seconds of game time per frame (Time.deltaTime at time scale 1).</summary>
+		public static float FrameStep { get; set; } = 1f / 30f;
+		public static Vector2 MousePosition { get; set; }
+
+		/// <summary>Registers the code that builds a scene's root objects; SceneManager.LoadScene(name) runs it.</summary>
+		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
+		/// <summary>Registers a builder for a prefab path (matched case-blind on the path's end); without one a
+		/// prefab is a blank object carrying the game component of the file's name.</summary>
+		public static void RegisterPrefab(string path, Func<GameObject> build)
+		{
+			string p = Engine.Norm(path).TrimStart('/');
+			Engine.prefabBuilders.RemoveAll(x => x.path == p);
+			Engine.prefabBuilders.Add((p, build));
+		}
+		/// <summary>Runs one frame: Start, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines,
+		/// then due Destroy calls and scene loads.</summary>
+		public static void RunFrame() => Engine.RunFrame();
+		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
+		public static bool QuitRequested => Engine.quit;
+		public static int FrameCount => Engine.frameCount;
+
+		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): pointer down, up and
+		/// click go to the first object from there upwards that handles them. False if nothing took it.</summary>
+		public static bool Click(string path)
+		{
+			var go = Engine.FindByName(path);
+			if (go == null) { Debug.LogWarning("Click: no active object at '" + path + "'"); return false; }
+			return EventSystems.EventSystem.SendClick(go);
+		}
+		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
+		public static void PressKey(string name) => Input.Queue(name);
+
+		/// <summary>The text of every active text component, one line each: "path: text".</summary>
+		public static string DumpScreen()
+		{
+			var sb = new StringBuilder();
+			foreach (var g in Engine.LiveObjects())
+			{
+				if (!g.activeInHierarchy) continue;
+				foreach (var c in g.components)
+					if (c is IShownText t && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+					{
+						string s = t.ShownText;
+						if (!string.IsNullOrEmpty(s)) sb.Append(Engine.PathOf(g.transform)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
+					}
+			}
+			return sb.ToString();
+		}
+		/// <summary>The paths of the active objects that take clicks (buttons, toggles, pointer handlers).</summary>
+		public static List<string> Clickables()
+		{
+			var l = new List<string>();
+			foreach (var g in Engine.LiveObjects())
+				if (g.activeInHierarchy && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.PathOf(g.transform));
+			return l;
+		}
+		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
+		public static void Reset() => Engine.Reset();
+	}
+}
