@@ -58,28 +58,42 @@ namespace UnityEngine
 	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
+	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+	public enum RenderTextureReadWrite { Default, Linear, sRGB }
+
+	/// <summary>A texture keeps its pixels in memory (nothing is drawn).</summary>
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		internal Color[] pixels = new Color[0];
+		int w, h;
+		public virtual int width { get => w; set { w = value; Resize(); } }
+		public virtual int height { get => h; set { h = value; Resize(); } }
 		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
+		void Resize() { if (pixels.Length != w * h) pixels = new Color[Math.Max(0, w * h)]; }
+		internal Color Pixel(int x, int y) => pixels.Length == 0 ? Color.clear : pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
 	}
 
-	/// <summary>A texture that keeps its pixels in memory (nothing is drawn).</summary>
 	public class Texture2D : Texture
 	{
-		Color[] pixels;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
 		internal Texture2D() : this(1, 1) { }
-		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+		public Color GetPixel(int x, int y) => Pixel(x, y);
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public void Apply() { }
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		/// <summary>Copies the rectangle of the active render texture into this texture at (destX, destY).</summary>
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			var src = RenderTexture.active;
+			if (src == null) return;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+					SetPixel(destX + x, destY + y, src.Pixel((int)source.x + x, (int)source.y + y));
+		}
 		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
 		public byte[] EncodeToPNG() => new byte[0];
 	}
@@ -88,6 +102,8 @@ namespace UnityEngine
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 		public static RenderTexture active { get; set; }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer);
+		public static void ReleaseTemporary(RenderTexture temp) { }
 		public void Release() { }
 	}
 
@@ -150,7 +166,13 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+		/// <summary>Copies the source's pixels into the destination, scaled to its size (nearest pixel).</summary>
+		public static void Blit(Texture source, RenderTexture dest)
+		{
+			if (source == null || dest == null || source.width == 0 || source.height == 0) return;
+			for (int y = 0; y < dest.height; y++)
+				for (int x = 0; x < dest.width; x++)
+					dest.pixels[y * dest.width + x] = source.Pixel(x * source.width / dest.width, y * source.height / dest.height);
+		}
 	}
 }

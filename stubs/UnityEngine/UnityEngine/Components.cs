@@ -15,7 +15,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.CompareTag("MainCamera")) return c;
+				foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
 				return null;
 			}
 		}

@@ -34,8 +34,10 @@ namespace UnityEngine
 
 		// ---------- registry ----------
 		internal static void Register(GameObject g) { if (!g.isAsset) objects.Add(g); }
+		static bool compact;
 		internal static IEnumerable<GameObject> LiveObjects()
 		{
+			if (compact) { objects.RemoveAll(x => x.destroyed); behaviours.RemoveAll(x => x.destroyed); compact = false; }
 			foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g;
 		}
 		internal static int RootIndex(Transform t)
@@ -58,7 +60,7 @@ namespace UnityEngine
 				if (!includeInactive && !g.activeInHierarchy) continue;
 				if (type == typeof(GameObject)) { l.Add(g); if (firstOnly) break; continue; }
 				foreach (var c in g.components)
-					if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.isEnabled)) { l.Add(c); if (firstOnly) return l; }
+					if (!c.destroyed && type.IsInstanceOfType(c)) { l.Add(c); if (firstOnly) return l; }
 			}
 			return l;
 		}
@@ -189,8 +191,7 @@ namespace UnityEngine
 				foreach (var x in sub) x.destroyed = true;
 				g.transform.parentT?.children.Remove(g.transform);
 				g.transform.parentT = null;
-				objects.RemoveAll(x => x.destroyed);
-				behaviours.RemoveAll(x => x.destroyed);
+				compact = true;
 			}
 			else if (o is Component c)
 			{
@@ -200,7 +201,7 @@ namespace UnityEngine
 				if (c.awoken) CallByName(c, "OnDestroy");
 				c.destroyed = true;
 				c.go?.components.Remove(c);
-				behaviours.Remove(c);
+				compact = true;
 			}
 			else o.destroyed = true;
 		}
@@ -230,7 +231,7 @@ namespace UnityEngine
 					parent.children.Add(root.transform);
 				}
 				if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
-				else if (worldSpace && (object)parent != null) { root.transform.position = src.transform.position; root.transform.rotation = src.transform.rotation; }
+				else if (worldSpace || (object)parent == null) { root.transform.position = src.transform.position; root.transform.rotation = src.transform.rotation; }
 				foreach (var kv in map.ToArray())
 					if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map, IsStubType(sc.GetType()));
 				if (root.isAsset) foreach (var kv in map) ((Object)kv.Value).isAsset = true;
@@ -353,6 +354,11 @@ namespace UnityEngine
 					if ((object)tr == null || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))) continue;
 					var ct = ConcreteType(t);
 					if (ct == null) continue;
+					if (!IsStubType(ct) && IsSingleton(ct))
+					{
+						var existing = FindObjects(ct, true, true);
+						if (existing.Count > 0) { f.SetValue(c, existing[0]); continue; }
+					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 					if (detached) assetMode++;
 					var g = new GameObject(f.Name.TrimStart('_', 'm').Length > 0 ? f.Name : "Blank");
@@ -373,6 +379,17 @@ namespace UnityEngine
 				}
 				if (v != null) f.SetValue(c, v);
 			}
+		}
+		/// <summary>A class that keeps a static reference to an instance of itself (the game's "Instance"):
+		/// a field of that type is wired to the one in the scene rather than to a second blank one.</summary>
+		static bool IsSingleton(Type t)
+		{
+			for (var b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
+			{
+				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object)) return true;
+				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object)) return true;
+			}
+			return false;
 		}
 		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
 		static Type ConcreteType(Type t)

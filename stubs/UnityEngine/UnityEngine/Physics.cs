@@ -147,7 +147,7 @@ namespace UnityEngine
 			float len = (b - a).magnitude;
 			foreach (var c in Object.FindObjectsOfType<Collider2D>())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
 				if (c.HitSegment(a, b, out float t))
 					hits.Add(new RaycastHit2D { collider = c, fraction = t, distance = t * len, point = a + (b - a) * t });
 			}
@@ -175,7 +175,7 @@ namespace UnityEngine
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => Cast(origin, origin + direction.normalized * 100000f, DefaultRaycastLayers).ToArray();
 		public static Collider2D OverlapPoint(Vector2 point)
 		{
-			foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.Contains(point)) return c;
+			foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled && c.Contains(point)) return c;
 			return null;
 		}
 	}
