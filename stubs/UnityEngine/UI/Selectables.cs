@@ -114,14 +114,12 @@ namespace UnityEngine.UI
 
 	public class ToggleGroup : UIBehaviour
 	{
-		readonly List<Toggle> toggles = new List<Toggle>();
 		public bool allowSwitchOff { get; set; }
-		internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-		internal void Unregister(Toggle t) => toggles.Remove(t);
+		List<Toggle> toggles { get { var l = new List<Toggle>(); foreach (var t in FindObjectsOfType<Toggle>(true)) if (t.group == this) l.Add(t); return l; } }
+		internal void Register(Toggle t) { }
+		internal void Unregister(Toggle t) { }
 		internal void NotifyOn(Toggle t) { foreach (var o in toggles.ToArray()) if (o != t && o.isOn) o.isOn = false; }
 		internal bool OnlyOn(Toggle t) { foreach (var o in toggles) if (o != t && o.isOn) return false; return true; }
-		public void RegisterToggle(Toggle t) => Register(t);
-		public void UnregisterToggle(Toggle t) => Unregister(t);
 		public bool AnyTogglesOn() { foreach (var o in toggles) if (o.isOn) return true; return false; }
 		public IEnumerable<Toggle> ActiveToggles() { foreach (var o in toggles.ToArray()) if (o.isOn) yield return o; }
 		public void SetAllTogglesOff() { foreach (var o in toggles.ToArray()) o.SetIsOnWithoutNotify(false); }

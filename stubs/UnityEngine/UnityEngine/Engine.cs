@@ -213,7 +213,7 @@ namespace UnityEngine
 			GameObject src = original as GameObject ?? (original as Component)?.go;
 			if ((object)src == null)
 			{
-				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				var copy = original is Material mat ? new Material(mat) : (Object)Activator.CreateInstance(original.GetType(), true);
 				CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), true);
 				copy.name = original.name + "(Clone)";
 				return copy;
@@ -262,20 +262,25 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<(Type, bool), FieldInfo[]> fieldCache = new Dictionary<(Type, bool), FieldInfo[]>();
-		/// <summary>The fields the engine serializes (public or [SerializeField], of a serializable type); for the
-		/// stand-in's own components every field.</summary>
-		internal static FieldInfo[] SerializedFields(Type type, bool all)
+		/// <summary>The fields a clone takes over: of the game's classes those the engine serializes (public or
+		/// [SerializeField], of a serializable type); of the stand-in's own classes every field (gameOnly: none).</summary>
+		internal static FieldInfo[] SerializedFields(Type type, bool gameOnly)
 		{
-			if (fieldCache.TryGetValue((type, all), out var fs)) return fs;
+			if (fieldCache.TryGetValue((type, gameOnly), out var fs)) return fs;
 			var l = new List<FieldInfo>();
-			for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				bool stub = IsStubType(t);
+				if (stub && gameOnly) continue;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (all) { if (t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && !f.IsInitOnly) l.Add(f); continue; }
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+					if (f.IsInitOnly) continue;
+					if (stub) { l.Add(f); continue; }
+					if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					if (IsSerializable(f.FieldType)) l.Add(f);
 				}
-			return fieldCache[(type, all)] = l.ToArray();
+			}
+			return fieldCache[(type, gameOnly)] = l.ToArray();
 		}
 		static bool IsSerializable(Type t)
 		{
@@ -286,12 +291,18 @@ namespace UnityEngine
 		}
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
 		{
-			foreach (var f in SerializedFields(src.GetType(), all))
+			foreach (var f in SerializedFields(src.GetType(), false))
 			{
-				if (all && typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
-				f.SetValue(dst, CopyValue(f.GetValue(src), map, all, depth));
+				var v = f.GetValue(src);
+				bool stub = IsStubType(f.DeclaringType);
+				if (stub && v != null && !Copyable(v.GetType())) continue;
+				f.SetValue(dst, CopyValue(v, map, stub, depth));
 			}
 		}
+		/// <summary>For the stand-in's own components: what a clone takes over (values, text, engine objects,
+		/// lists, arrays and serializable records); other objects (run-time listeners, caches) stay the clone's own.</summary>
+		static bool Copyable(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsArray
+			|| (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Events.UnityEventBase).IsAssignableFrom(t));
 		static object CopyValue(object v, Dictionary<object, object> map, bool shallow, int depth)
 		{
 			if (v == null) return null;
@@ -310,10 +321,10 @@ namespace UnityEngine
 				foreach (var x in (IList)v) nl.Add(CopyValue(x, map, shallow, depth + 1));
 				return nl;
 			}
-			if (shallow || depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return shallow ? v : null;
+			if (depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return shallow ? v : null;
 			object n;
 			try { n = Activator.CreateInstance(t, true); } catch (Exception) { n = RuntimeHelpers.GetUninitializedObject(t); }
-			CopyFields(v, n, map, false, depth + 1);
+			CopyFields(v, n, map, shallow, depth + 1);
 			return n;
 		}
 
@@ -341,7 +352,7 @@ namespace UnityEngine
 		internal static void Fill(object c, int depth)
 		{
 			var tr = (c as Component)?.transform;
-			foreach (var f in SerializedFields(c.GetType(), false))
+			foreach (var f in SerializedFields(c.GetType(), true))
 			{
 				if (f.GetValue(c) != null) continue;
 				var t = f.FieldType;
