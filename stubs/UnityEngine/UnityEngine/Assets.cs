@@ -149,9 +149,31 @@ namespace UnityEngine
 		public void DisableKeyword(string k) => props.Remove("kw:" + k);
 	}
 
+	/// <summary>A sound clip that keeps its samples (interleaved channels); nothing is played.</summary>
 	public class AudioClip : Object
 	{
-		public float length { get; internal set; }
+		float[] data = new float[0];
+		public int samples { get; private set; }
+		public int channels { get; private set; } = 1;
+		public int frequency { get; private set; } = 44100;
+		public float length => frequency > 0 ? (float)samples / frequency : 0f;
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[Math.Max(0, lengthSamples * channels)] };
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) => Create(name, lengthSamples, channels, frequency, stream);
+		public bool GetData(float[] buffer, int offsetSamples)
+		{
+			int from = offsetSamples * channels;
+			if (from > data.Length) return false;
+			Array.Copy(data, from, buffer, 0, Math.Min(buffer.Length, data.Length - from));
+			return true;
+		}
+		public bool SetData(float[] buffer, int offsetSamples)
+		{
+			int from = offsetSamples * channels;
+			if (from > data.Length) return false;
+			Array.Copy(buffer, 0, data, from, Math.Min(buffer.Length, data.Length - from));
+			return true;
+		}
 	}
 
 	public class TextAsset : Object

@@ -77,7 +77,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		/// <summary>Ends the frame loop: the start stops when EngineHost.QuitRequested is set.</summary>
-		public static void Quit() { Engine.quit = true; }
+		public static void Quit() => Engine.RequestQuit();
 		public static void Quit(int exitCode) => Quit();
 		/// <summary>No browser here: the address is written to the console.</summary>
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -110,51 +110,6 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		public static int vSyncCount { get; set; }
-	}
-
-	/// <summary>Player preferences kept in memory and written to a file in the persistent data folder on Save.</summary>
-	public static class PlayerPrefs
-	{
-		static Dictionary<string, object> values;
-		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
-		static Dictionary<string, object> Values
-		{
-			get
-			{
-				if (values != null) return values;
-				values = new Dictionary<string, object>();
-				if (File.Exists(FilePath))
-					foreach (var line in File.ReadAllLines(FilePath))
-					{
-						var p = line.Split('\t');
-						if (p.Length < 3) continue;
-						string v = Uri.UnescapeDataString(p[2]);
-						values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
-					}
-				return values;
-			}
-		}
-		internal static void ResetMemory() { values = new Dictionary<string, object>(); }
-		public static void SetInt(string key, int value) => Values[key] = value;
-		public static void SetFloat(string key, float value) => Values[key] = value;
-		public static void SetString(string key, string value) => Values[key] = value;
-		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) => Values.Remove(key);
-		public static void DeleteAll() => Values.Clear();
-		public static void Save()
-		{
-			var lines = new List<string>();
-			foreach (var kv in Values)
-			{
-				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
-				lines.Add(kind + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(v));
-			}
-			File.WriteAllLines(FilePath, lines);
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

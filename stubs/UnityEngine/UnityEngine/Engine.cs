@@ -31,6 +31,12 @@ namespace UnityEngine
 		static readonly List<(string name, AsyncOperation op)> sceneQueue = new List<(string, AsyncOperation)>();
 		internal static string activeScene = "";
 		internal static bool quit;
+		internal static void RequestQuit()
+		{
+			if (quit) return;
+			quit = true;
+			foreach (var c in behaviours.ToArray()) if (!c.destroyed && c is MonoBehaviour) CallByName(c, "OnApplicationQuit");
+		}
 
 		// ---------- registry ----------
 		internal static void Register(GameObject g) { if (!g.isAsset) objects.Add(g); }
@@ -616,6 +622,10 @@ namespace UnityEngine
 			foreach (var c in behaviours.ToArray())
 				if (!c.started && c.awoken && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) { c.started = true; CallByName(c, "Start"); }
 			foreach (var c in behaviours.ToArray())
+				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "FixedUpdate");
+			Contacts.Step();
+			Contacts.Mouse();
+			foreach (var c in behaviours.ToArray())
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "Update");
 			RunCoroutines(false);
 			RunInvokes();
@@ -644,7 +654,7 @@ namespace UnityEngine
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();
 			Input.ResetState();
-			PlayerPrefs.ResetMemory();
+			Contacts.Reset();
 		}
 	}
 }

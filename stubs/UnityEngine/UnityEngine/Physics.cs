@@ -180,3 +180,116 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>The stand-in's per-frame contact work: trigger enter/exit between 2D colliders (one a trigger,
+	/// one with a body, shapes overlapping as circles and boxes) and the mouse messages (OnMouseEnter, Over,
+	/// Exit, Down, Up) for the collider under the pointer as the main camera sees it.</summary>
+	internal static class Contacts
+	{
+		struct Shape { public bool circle; public Vector2 c, min, max; public float r; }
+		static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+		static Collider2D over, pressed;
+
+		static Shape ShapeOf(Collider2D col)
+		{
+			var t = col.transform; var s = t.lossyScale;
+			switch (col)
+			{
+				case CircleCollider2D cc:
+					return new Shape { circle = true, c = t.TransformPoint(cc.offset), r = cc.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)) };
+				case BoxCollider2D bc:
+				{
+					Vector2 c = t.TransformPoint(bc.offset), h = new Vector2(Mathf.Abs(bc.size.x * s.x), Mathf.Abs(bc.size.y * s.y)) / 2f;
+					return new Shape { c = c, min = c - h, max = c + h };
+				}
+				case PolygonCollider2D pc when pc.points.Length > 0:
+				{
+					Vector2 mn = new Vector2(float.MaxValue, float.MaxValue), mx = -mn;
+					foreach (var p in pc.points) { Vector2 w = t.TransformPoint(p + pc.offset); mn = Vector2.Min(mn, w); mx = Vector2.Max(mx, w); }
+					return new Shape { c = (mn + mx) / 2f, min = mn, max = mx };
+				}
+				default:
+				{
+					Vector2 c = t.position;
+					return new Shape { c = c, min = c, max = c };
+				}
+			}
+		}
+		static bool Overlap(Shape a, Shape b)
+		{
+			if (a.circle && b.circle) return (a.c - b.c).sqrMagnitude <= (a.r + b.r) * (a.r + b.r);
+			if (a.circle || b.circle)
+			{
+				var ci = a.circle ? a : b; var bx = a.circle ? b : a;
+				var q = new Vector2(Mathf.Clamp(ci.c.x, bx.min.x, bx.max.x), Mathf.Clamp(ci.c.y, bx.min.y, bx.max.y));
+				return (q - ci.c).sqrMagnitude <= ci.r * ci.r;
+			}
+			return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
+		}
+		static void Send(Component target, string message, object arg)
+		{
+			if (target == null) return;
+			foreach (var c in target.gameObject.components.ToArray())
+				if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Engine.CallByName(mb, message, arg);
+		}
+
+		internal static void Step()
+		{
+			var cols = new List<Collider2D>();
+			foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled) cols.Add(c);
+			if (cols.Count == 0 && touching.Count == 0) return;
+			var shapes = new Dictionary<Collider2D, Shape>();
+			foreach (var c in cols) shapes[c] = ShapeOf(c);
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			foreach (var m in cols)
+			{
+				var body = m.GetComponentInParent<Rigidbody2D>();
+				if (body == null) continue;
+				foreach (var o in cols)
+				{
+					if (o == m || !(m.isTrigger || o.isTrigger) || o.GetComponentInParent<Rigidbody2D>() == body) continue;
+					if (!Overlap(shapes[m], shapes[o])) continue;
+					var key = m.GetInstanceID() < o.GetInstanceID() ? (m, o) : (o, m);
+					now.Add(key);
+				}
+			}
+			foreach (var p in now)
+				if (!touching.Contains(p)) { Send(p.Item1, "OnTriggerEnter2D", p.Item2); Send(p.Item2, "OnTriggerEnter2D", p.Item1); }
+			foreach (var p in touching)
+				if (!now.Contains(p) && p.Item1 && p.Item2) { Send(p.Item1, "OnTriggerExit2D", p.Item2); Send(p.Item2, "OnTriggerExit2D", p.Item1); }
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+
+		internal static void Mouse()
+		{
+			var cam = Camera.main;
+			Vector2 world = cam != null ? (Vector2)cam.ScreenToWorldPoint(EngineHost.MousePosition) : EngineHost.MousePosition;
+			Collider2D hit = null; float bestZ = float.MaxValue;
+			foreach (var c in Object.FindObjectsOfType<Collider2D>())
+			{
+				if (!c.enabled || !c.Contains(world)) continue;
+				float z = c.transform.position.z;
+				if (z < bestZ) { bestZ = z; hit = c; }
+			}
+			if (over != hit)
+			{
+				if (over) Send(over, "OnMouseExit", null);
+				over = hit;
+				if (hit != null) Send(hit, "OnMouseEnter", null);
+			}
+			if (hit != null) Send(hit, "OnMouseOver", null);
+			if (Input.IsDown("leftbutton") && hit != null) { pressed = hit; Send(hit, "OnMouseDown", null); }
+			if (Input.IsUp("leftbutton") && pressed)
+			{
+				Send(pressed, "OnMouseUp", null);
+				if (pressed == hit) Send(pressed, "OnMouseUpAsButton", null);
+				pressed = null;
+			}
+		}
+
+		internal static void Reset() { touching.Clear(); over = pressed = null; }
+	}
+}
