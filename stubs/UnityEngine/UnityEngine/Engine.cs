@@ -403,8 +403,8 @@ namespace UnityEngine
 		{
 			for (var b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 			{
-				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object)) return true;
-				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object)) return true;
+				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object) && !IsStubType(f.FieldType)) return true;
+				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object) && !IsStubType(p.PropertyType)) return true;
 			}
 			return false;
 		}
