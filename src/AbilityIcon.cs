@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using TioAnimations;
 using TMPro;
 using UnityEngine.Video;
-using FMODUnity;
 
 /// <summary>
 /// Grid list entry for one player skill: shows its art, lock state, charge pips, offensive/support

@@ -103,7 +103,7 @@ public class AbilityRestrainingOrder : PlayerSkill
 		TinyTween.Vector3Tween v = new TinyTween.Vector3Tween();
 		// The end point is the midpoint between the user and the cell behind.
 		v.Start(mLastUser.StageObject.transform.position, cellBehind.transform.position - (cellBehind.transform.position - mLastUser.StageObject.transform.position) * 0.5f, 0.5f, TinyTween.ScaleFuncs.SineEaseIn);
-		while (v.State == TinyTween.TweenState.INP)
+		while (v.State == TinyTween.TweenState.Running)
 		{
 			v.Update(Time.deltaTime);
 			mLastUser.StageObject.transform.position = new Vector3(v.CurrentValue.x, v.CurrentValue.y, mLastUser.StageObject.transform.position.z);
@@ -111,7 +111,7 @@ public class AbilityRestrainingOrder : PlayerSkill
 		}
 		v = new TinyTween.Vector3Tween();
 		v.Start(mLastUser.StageObject.transform.position, cellBehind.transform.position, 0.8f, TinyTween.ScaleFuncs.SineEaseIn);
-		while (v.State == TinyTween.TweenState.INP)
+		while (v.State == TinyTween.TweenState.Running)
 		{
 			v.Update(Time.deltaTime);
 			mLastUser.StageObject.transform.position = new Vector3(v.CurrentValue.x, v.CurrentValue.y, mLastUser.StageObject.transform.position.z);

@@ -132,7 +132,7 @@ public class AbilityTakeFlight : PlayerSkill
 
         TinyTween.Vector2Tween vTween = new TinyTween.Vector2Tween();
         vTween.Start(mLastUser.StageObject.transform.position, destination, 1f, TinyTween.ScaleFuncs.SineEaseOut);
-        while (vTween.State == TinyTween.TinyTweenState.Playing)
+        while (vTween.State == TinyTween.TweenState.Running)
         {
             vTween.Update(Time.deltaTime);
             mLastUser.StageObject.transform.position = new Vector3(vTween.CurrentValue.x, vTween.CurrentValue.y, mLastUser.StageObject.transform.position.z);

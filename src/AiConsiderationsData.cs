@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
+using static Utility;
 
 /// <summary>
 /// One map cell weighed for an ability, linked back to that ability through AbilityToConsider.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.spacepuppy;
 using Newtonsoft.Json;
 using I2.Loc;
 

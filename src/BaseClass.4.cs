@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.LuisPedroFonseca.ProCamera2D;
 using Newtonsoft.Json;
 using UnityEngine;
 public partial class BaseClass {

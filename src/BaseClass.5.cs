@@ -8,7 +8,7 @@ using Pathfinding;
 using UnityEngine.InputSystem;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
-using static CharacterEnums;
+using CharacterEnums;
 using Random = System.Random;
 
 public partial class BaseClass

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ES2Types;
 using System.Linq;
 using UnityEngine.InputSystem;
-using DarkTonic.MasterAudio;
 
 public partial class BaseClass
 {

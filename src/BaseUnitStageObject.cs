@@ -1,4 +1,3 @@
-using ES2;
 using Pathfinding.Util;
 using System.Collections;
 using System.Collections.Generic;
@@ -524,7 +523,7 @@ public class BaseUnitStageObject : BaseUnit
         TinyTween.Vector2Tween tween = new TinyTween.Vector2Tween();
         tween.Start(transform.position, bouncedPosition, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             var val = tween.CurrentValue;
@@ -601,7 +600,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, transform.position + new Vector3(0.0f, -10.0f, 0.0f), 0.05f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -632,7 +631,7 @@ public class BaseUnitStageObject : BaseUnit
             tween = new TinyTween.Vector2Tween();
             tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 var val = tween.CurrentValue;
@@ -666,7 +665,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -710,7 +709,7 @@ public class BaseUnitStageObject : BaseUnit
         // RemoveEndOfRoundBlock, or the round never ends.
         ShortGuid blockResumeTurnGuid = CombatEngineTIO.Instance.AddEndOfRoundBlock("hole anim");
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             Vector2 val = tween.CurrentValue;
@@ -804,7 +803,7 @@ public class BaseUnitStageObject : BaseUnit
             float rTime = 0;
             // AbortMovement stops the walk, for example when a fall starts. The cell bookkeeping
             // below still runs, but the snap to the cell and the enter event are skipped.
-            while (tween.State == TinyTween.State.Running && !AbortMovement)
+            while (tween.State == TinyTween.TweenState.Running && !AbortMovement)
             {
                 rTime += Time.deltaTime;
                 tween.Update(Time.deltaTime);
@@ -1089,7 +1088,7 @@ public class BaseUnitStageObject : BaseUnit
             SpriteRenderer[] children = BloodSplatterEffect.gameObject.GetComponentsInChildren<SpriteRenderer>();
 
             BloodSplatterEffect.gameObject.SetActive(true);
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 Color c;

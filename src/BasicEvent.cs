@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TIO.Quests;
 using UnityEngine;
-using FMOD.Studio;
 
 using Random = UnityEngine.Random;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FMODUnity;
 
 /// <summary>
 /// One active injury at one tier, with its healing countdown, days injured and worsening state.

@@ -1,4 +1,3 @@
-using ArtStylePixelPerfect;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using static CharacterEnums;
+using CharacterEnums;
 using System;
-using ES2Types;
 
 /// <summary>
 /// Derived combat stat. The value combines class stats, traits, gear and injuries, then is clamped.

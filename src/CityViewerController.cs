@@ -1,9 +1,7 @@
-using Doozy.Runtime.Signals;
 using System.Collections;
 using System.Collections.Generic;
 using TIO;
 using TIO.Quests;
-using TwoDimensionalGame.Code.Unity.Scripts.Dialogues;
 using UnityEngine;
 using UnityEngine.UI;
 using static EventManager;

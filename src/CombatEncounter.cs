@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FMOD.Studio;
 using Newtonsoft.Json;
 using TIO;
 using TIO.Dungeon;

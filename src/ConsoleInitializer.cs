@@ -4,11 +4,9 @@ using UnityEngine;
 using System.Linq;
 using TIO.Quests;
 using TIO;
-using GameFramework.Combat.Pathfinding;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;
-using Unity.Collections;
 using UnityEngine.InputSystem.LowLevel;
 
 /// <summary>

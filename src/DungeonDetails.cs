@@ -1,4 +1,3 @@
-using ES2;
 using System.Collections.Generic;
 using UnityEngine;
 using static EventManager;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 /// <summary>

@@ -244,7 +244,7 @@ public class DungeonTime : MonoBehaviour
         var animation = new TinyTween.FloatTween();
         // The fade always lasts one second, starting from the current alpha.
         animation.Start(CanvasGroup.alpha, vis ? 1 : 0, 1.0f, TinyTween.ScaleFuncs.Linear);
-        while (animation.State == TinyTween.AnimationState.Running)
+        while (animation.State == TinyTween.TweenState.Running)
         {
             animation.Update(Time.deltaTime);
             CanvasGroup.alpha = animation.CurrentValue;
@@ -604,7 +604,7 @@ public class DungeonTime : MonoBehaviour
 
             TinyTween.Vector3Tween modPos = new TinyTween.Vector3Tween();
             modPos.Start(newMod.transform.localPosition, Vector3.zero + new Vector3(a - 144 - 34, 40), 0.8f, TinyTween.ScaleFuncs.CubicEaseInOut);
-            while (modPos.State == TinyTween.AnimationState.Running)
+            while (modPos.State == TinyTween.TweenState.Running)
             {
                 modPos.Update(Time.deltaTime);
                 newMod.transform.localPosition = modPos.CurrentValue;

@@ -1,5 +1,3 @@
-using ES2;
-using Fungus;
 using I2.Loc;
 using System.Collections;
 using TMPro;

@@ -3,8 +3,6 @@ using TinyTween;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ES2;
-using Fungus;
 using I2.Loc;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;

@@ -1,5 +1,3 @@
-using ES2;
-using Fungus;
 using I2.Loc;
 using System;
 using System.Collections;
@@ -8,7 +6,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MoonSharp.Interpreter;
 using TMPro;
 using UnityEngine.TextCore;
 

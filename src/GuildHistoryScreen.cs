@@ -4,7 +4,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using FMODUnity;
 
 /// <summary>
 /// Guild history overview: lifetime totals, a newest-first event timeline and a list of every past

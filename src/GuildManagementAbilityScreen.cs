@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using TotalJson;
 using UnityEngine;
 using TMPro;
 using UnityEngine.EventSystems;
-using FMODUnity;
 
 /// <summary>
 /// Lets the player unlock, inspect and equip one character's abilities and page through the roster.

@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngineInternal;
 
 /// <summary>
 /// Storage tab of the guild menu: lists unequipped guild items through the active filter and sort,

@@ -5,7 +5,7 @@ using System.Linq;
 using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
-using static CharacterEnums;
+using CharacterEnums;
 using static GameEnums;
 using static ScriptedEventsData;
 using static TIO.Quests.QuestAndDialogueLoader;

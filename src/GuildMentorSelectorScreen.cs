@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using I2.Loc;
-using FMODUnity;
 using TMPro;
 using UnityEngine.Events;
 using UnityEngine;

@@ -3,7 +3,6 @@ using UnityEngine;
 using TMPro;
 using System.Collections.Generic;
 using I2.Loc;
-using FMODUnity;
 
 /// <summary>
 /// Perk purchase screen. Purchases go into JustUpgraded until applied; undo refunds them by

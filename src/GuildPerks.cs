@@ -6,7 +6,6 @@ using System.Collections;
 using TIO.People;
 using TIO.Quests;
 using I2.Loc;
-using Pathfinding.Serialization.JsonFx;
 using Newtonsoft.Json;
 
 /// <summary>

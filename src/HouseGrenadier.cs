@@ -133,7 +133,7 @@ public class HouseGrenadier : ShieldWallSoldier {
 
         // The tween runs from 0 to 1 over 0.65s. Lerping between two lerps gives a quadratic
         // Bezier curve from the throw point, bent by the arc point, to the cell.
-        while (timeTween.State == global::TinyTween.FloatTween.StateEnum.Playing) {
+        while (timeTween.State == global::TinyTween.TweenState.Running) {
             timeTween.Update(Time.deltaTime);
 
             var posA = Vector3.Lerp(throwPosition, heightOfArc, timeTween.CurrentValue);

@@ -1,4 +1,3 @@
-using MonsterLove.StateMachine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

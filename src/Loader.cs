@@ -68,7 +68,7 @@ public class Loader : MonoBehaviour {
 	IEnumerator _setCameraZoom(float f) {
 		TinyTween.FloatTween t = new TinyTween.FloatTween();
 		t.Start(CameraZoomLevelGlobal, f, 0.5f, TinyTween.ScaleFuncs.Linear);
-		while (t.State == TinyTween.State.Running) {
+		while (t.State == TinyTween.TweenState.Running) {
 			CameraZoomLevelGlobal = t.CurrentValue;
             t.Update(Time.deltaTime);
 			yield return null;
@@ -616,7 +616,7 @@ public class Loader : MonoBehaviour {
 		if (!DoingIntroLoadingFlow) {
 			yield return null;
 			FaderTransitionTween.Start(Fader.alpha, 1, time, TinyTween.ScaleFuncs.Linear);
-			while (FaderTransitionTween.State == TinyTween.State.Running) {
+			while (FaderTransitionTween.State == TinyTween.TweenState.Running) {
 				FaderTransitionTween.Update(Time.deltaTime);
 				Fader.alpha = FaderTransitionTween.CurrentValue;
 				yield return null;
@@ -640,7 +640,7 @@ public class Loader : MonoBehaviour {
 		Fader.blocksRaycasts = false;
 		if (!DoingIntroLoadingFlow) {
 			FaderTransitionTween.Start(Fader.alpha, 0, time, TinyTween.ScaleFuncs.Linear);
-			while (FaderTransitionTween.State == TinyTween.State.Running) {
+			while (FaderTransitionTween.State == TinyTween.TweenState.Running) {
 				FaderTransitionTween.Update(Time.deltaTime);
 				Fader.alpha = FaderTransitionTween.CurrentValue;
 				yield return null;

@@ -131,7 +131,7 @@ public class MainMenu : InputHandlerBase
 	{
 		TinyTween.FloatTween tween = new TinyTween.FloatTween();
 		tween.Start(DisclaimerBackground.alpha, 0f, 1f, TinyTween.ScaleFuncs.Linear);
-		while (tween.State == TinyTween.TweenState.ACTIVE)
+		while (tween.State == TinyTween.TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
 			DisclaimerBackground.alpha = tween.CurrentValue;

@@ -136,7 +136,7 @@ public class MerchantScreen : InputHandlerBase {
     {
         TinyTween.FloatTween t = new TinyTween.FloatTween();
         t.Start(0, 1, 0.65f, TinyTween.ScaleFuncs.Linear);
-        while (t.State == TinyTween.TweenState.RUNNING)
+        while (t.State == TinyTween.TweenState.Running)
         {
             t.Update(Time.deltaTime);
             CanvasGroup.alpha = t.CurrentValue;

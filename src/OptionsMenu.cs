@@ -6,7 +6,6 @@ using UnityEngine.Playables;
 using TIO.Quests;
 using UnityEngine.UI;
 using I2.Loc;
-using SimpleJSON;
 using TMPro;
 
 /// <summary>

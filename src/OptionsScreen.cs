@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine.UI;
 using TIO.Quests;
 using I2.Loc;
-using SimpleJSON;
 
 /// <summary>
 /// Settings screen. Selectors are filled from the current options when it is enabled, and only

@@ -119,7 +119,7 @@ public class OutlawScout : ShieldWallSoldier
         TinyTween.Vector3Tween posTween = new TinyTween.Vector3Tween();
         // Flight out takes 0.2 s; damage is applied only after it arrives.
         posTween.Start(bullet.transform.position, target.StageObject.GetHeadOfCharacter().position, 0.2f);
-        while (posTween.State == TinyTween.State.NEW)
+        while (posTween.State == TinyTween.TweenState.Running)
         {
             posTween.Update(Time.deltaTime);
             bullet.transform.position = posTween.CurrentValue;
@@ -133,7 +133,7 @@ public class OutlawScout : ShieldWallSoldier
         }
         yield return new WaitForSeconds(0.4f);
         posTween.Start(bullet.transform.position, caster.StageObject.CharacterObject.transform.Find("hand").position, 0.7f, TinyTween.ScaleFuncs.SineEaseIn);
-        while (posTween.State == TinyTween.State.NEW)
+        while (posTween.State == TinyTween.TweenState.Running)
         {
             posTween.Update(Time.deltaTime);
             // The bullet may be destroyed while returning, so position is updated only while it

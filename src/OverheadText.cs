@@ -233,7 +233,7 @@ public class OverheadText : MonoBehaviour
         // Goes from the current alpha, so a fade started mid-fade carries on from where it is,
         // over 0.35 seconds.
         tween.Start(Group.alpha, end , 0.35f, TinyTween.ScaleFuncs.Linear);
-        while (tween.State == TinyTween.TweenState.PLAYING)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             Group.alpha = tween.CurrentValue;

@@ -1,4 +1,3 @@
-using FMODUnity;
 using I2.Loc;
 using System.Collections.Generic;
 using UnityEngine;

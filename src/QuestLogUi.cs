@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using TMPro;
-using ES3Types;
 
 /// <summary>
 /// Journal panel. It is hidden by zeroing its CanvasGroup rather than deactivating the object, so

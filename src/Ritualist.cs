@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ES2;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

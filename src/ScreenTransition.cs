@@ -27,7 +27,7 @@ public class ScreenTransition : MonoBehaviour
         
         // Alpha goes from 1 to 0 over two seconds, and the object destroys itself afterwards.
         alphaTween.Start(1, 0, 2f, TinyTween.ScaleFuncs.SineEaseIn);
-        while (alphaTween.State == TinyTween.ETweenState.Running)
+        while (alphaTween.State == TinyTween.TweenState.Running)
         {
             alphaTween.Update(Time.deltaTime);
             img.color = new Color(0, 0, 0, alphaTween.CurrentValue);

@@ -1039,7 +1039,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // With FORCE_SKIP_DIALOGUE set the size jumps straight to its final value.
         if (!MainMenu.FORCE_SKIP_DIALOGUE)
         {
-            while (WindowSizeTween.State == TinyTween.RunningState.Running)
+            while (WindowSizeTween.State == TinyTween.TweenState.Running)
             {
                 float speed = 5;
 
@@ -1087,7 +1087,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // Starts from the current alpha, so a panel that is partly faded takes less than 0.5 s.
         tween.Start(canvasGroup.alpha, 1, 0.5f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.RunningState.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             canvasGroup.alpha = tween.CurrentValue;
@@ -1111,7 +1111,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         TinyTween.FloatTween tween = new TinyTween.FloatTween();
         tween.Start(canvasGroup.alpha, 0, 0.5f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.RunningState.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             canvasGroup.alpha = tween.CurrentValue;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ES2;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

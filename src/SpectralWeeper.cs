@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WEBUIScroll;
 
 /// <summary>
 /// Wraith enemy with three skills: Wail hits adjacent opponents, Terrorize fears up to two heroes

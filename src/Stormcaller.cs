@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.spacepuppy;
 
 /// <summary>
 /// Hero class whose basic attack is the only source of the Static Charge debuff; skills, positions

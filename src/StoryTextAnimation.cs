@@ -48,7 +48,7 @@ public class StoryTextAnimation : MonoBehaviour
 		// The background fades to only 0.2 alpha over 6 seconds, at the same time as the first
 		// page animation.
 		colorT.Start(new Color(0.2f, 0.2f, 0.2f, 0f),new Color(0.2f, 0.2f, 0.2f, 0.2f),6f,ScaleFuncs.Linear);
-		while(colorT.State == ValueState.Running)
+		while(colorT.State == TweenState.Running)
 		{
 			colorT.Update(Time.deltaTime);
 			BG.color = colorT.CurrentValue;
@@ -68,7 +68,7 @@ public class StoryTextAnimation : MonoBehaviour
 		// Fades from whatever alpha the background has reached, so exiting partway through the
 		// intro fade does not jump.
 		colorT.Start(new Color(0.2f, 0.2f, 0.2f,BG.color.a),new Color(0.2f, 0.2f, 0.2f, 0f),3f,ScaleFuncs.Linear);
-		while(colorT.State == ValueState.Running)
+		while(colorT.State == TweenState.Running)
 		{
 			colorT.Update(Time.deltaTime);
 			BG.color = colorT.CurrentValue;
@@ -117,7 +117,7 @@ public class StoryTextAnimation : MonoBehaviour
 		this.doingAnim = true;
 		FloatTween tween = new FloatTween();
 		tween.Start(this.ContinueTextGroup.alpha, 0f, 0.3f, ScaleFuncs.Linear);
-		while (tween.State == ValueState.Running)
+		while (tween.State == TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
 			this.ContinueTextGroup.alpha = tween.CurrentValue;
@@ -125,7 +125,7 @@ public class StoryTextAnimation : MonoBehaviour
 		}
 		tween = new FloatTween();
 		tween.Start(1f, 0f, 2f, ScaleFuncs.Linear);
-		while (tween.State == ValueState.Running)
+		while (tween.State == TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
 			this.ContainerAlpha.alpha = tween.CurrentValue;
@@ -136,7 +136,7 @@ public class StoryTextAnimation : MonoBehaviour
 		this.ScrollingText.SetText(this.Text[this.CurTextIndex++]);
 		tween = new FloatTween();
 		tween.Start(0f, 1f, 2f, ScaleFuncs.Linear);
-		while (tween.State == ValueState.Running)
+		while (tween.State == TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
 			this.ContainerAlpha.alpha = tween.CurrentValue;
@@ -145,7 +145,7 @@ public class StoryTextAnimation : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 		tween = new FloatTween();
 		tween.Start(0f, 1f, 0.5f, ScaleFuncs.Linear);
-		while (tween.State == ValueState.Running)
+		while (tween.State == TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
 			this.ContinueTextGroup.alpha = tween.CurrentValue;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DORLALOR.NumberGoUp;
-using DORLALOR.ObjectPooling;
 using Newtonsoft.Json;
 using TinyTween;
 using TIO;

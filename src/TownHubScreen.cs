@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using ES3Types;
 using I2.Loc;
 using Realm;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine.InputSystem;
 
 /// <summary>

@@ -9,7 +9,6 @@ using I2.Loc;
 using TIO.Quests;
 using TMPro;
 using TinyTween;
-using TinyTween.ScriptedEvent;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics.CodeAnalysis;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Soldier that throws javelins at range and thrusts up close, choosing by the nearest party

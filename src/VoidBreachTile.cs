@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Apex.Serialization;
 using MapEditor;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using CodeControl;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ES2;
-using GalaxyCSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Pathfinding;

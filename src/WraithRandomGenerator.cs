@@ -1,4 +1,3 @@
-using Laboratory.Chat;
 using System;
 using System.Collections;
 using System.Collections.Generic;

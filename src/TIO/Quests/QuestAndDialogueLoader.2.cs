@@ -3,7 +3,6 @@ using System.Collections;
 using Yarn.Unity;
 using System.Collections.Generic;
 using I2.Loc;
-using FMODUnity;
 using System;
 using UnityEngine.SceneManagement;
 

@@ -4,9 +4,6 @@ namespace TIO.Quests
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using FMODUnity;
-    using Pathfinding.RVO.Sampled;
-    using PathologicalGames;
     using Steamworks;
     using UnityEngine;
     using UnityEngine.SceneManagement;

@@ -1,5 +1,3 @@
-using ES2;
-using FMODUnity;
 using Pathfinding;
 using System;
 using System.Collections;
@@ -168,7 +166,7 @@ namespace TIO.Quests
             WorldInfo.Instance.WorldMap.SetCityLights(newVal < 1);
             var tween = new FloatTween();
             tween.Start(val, newVal, 2, ScaleFuncs.Linear);
-            while (tween.State == TinyTween.TinyTween.TweenState.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 WorldInfo.Instance.WorldMap.GlobalLight.intensity = tween.CurrentValue;
@@ -186,7 +184,7 @@ namespace TIO.Quests
 
                 tween = new FloatTween();
                 tween.Start(WorldInfo.Instance.WorldMap.GlobalLight.intensity, val, 2, ScaleFuncs.Linear);
-                while (tween.State == TinyTween.TinyTween.TweenState.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     WorldInfo.Instance.WorldMap.GlobalLight.intensity = tween.CurrentValue;

@@ -1,5 +1,4 @@
 using I2.Loc;
-using RogoDigital.Lipsync;
 using System;
 using System.Collections;
 using System.Collections.Generic;
