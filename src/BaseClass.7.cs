@@ -1,4 +1,3 @@
-using Pathfinding.Util;
 using Steamworks;
 using System.Collections.Generic;
 using System.Linq;

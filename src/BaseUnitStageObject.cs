@@ -1,4 +1,3 @@
-using Pathfinding.Util;
 using System.Collections;
 using System.Collections.Generic;
 using TIO;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Pathfinding.Util;
 using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
