@@ -6,7 +6,6 @@ using System.Linq;
 using TMPro;
 using Pathfinding;
 using UnityEngine.InputSystem;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using CharacterEnums;
 using Random = System.Random;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Playables;
 using TIO.Quests;
 using UnityEngine.UI;
 using I2.Loc;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TIO.Quests;
 using UnityEngine;
-using UnityEngine.Internal;
-using UnityEngine.Serialization;
 
 public class PartyManager : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TinyTween;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using UnityEngine.Experimental.Rendering.Universal;
 

@@ -11,7 +11,6 @@ using TIO.Realm;
 using TinyTween;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
