@@ -140,7 +140,7 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen
 		// one is open.
 		HasSoloFocus = true;
 		UpdateHints();
-		TioInputManager.Instance.SetReticleVisible(visible: true);
+		TioInputManager.Instance.SetReticleVisible(isVisible: true);
 	}
 
 	private void DestroyLists()

@@ -74,7 +74,7 @@ public class RepairItemScreen : InputHandlerBase
 	{
 		base.OnEnable();
 		base.HasSoloFocus = true;
-		TioInputManager.Instance.SetReticleVisible(visible: true);
+		TioInputManager.Instance.SetReticleVisible(isVisible: true);
 	}
 
 	/// <summary>
