@@ -1,0 +1,215 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Front of the game's sound: music, ambience, one-shot effects and voice packs. This build has no
+/// sound device, so nothing is heard, but every call keeps its state: what music and ambience are
+/// playing, the previous music, volumes, pitch and the last one-shot played.
+/// </summary>
+public class FModSounds
+{
+	private static FModSounds _instance;
+
+	public static FModSounds Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new FModSounds();
+			}
+			return _instance;
+		}
+	}
+
+	/// <summary>
+	/// The music playing now; FModEvents.Count when none is.
+	/// </summary>
+	public FModEvents CurrentMusic { get; private set; } = FModEvents.Count;
+
+	/// <summary>
+	/// The music that played before the current one, so a fight's music can hand back to it.
+	/// </summary>
+	public FModEvents PrevMusicEvent = FModEvents.Count;
+
+	public FModEvents CurrentAmbience { get; private set; } = FModEvents.Count;
+
+	public FModEvents LastOneShot { get; private set; } = FModEvents.Count;
+	public Vector3? LastOneShotPosition { get; private set; }
+	public int OneShotsPlayed { get; private set; }
+
+	public float MusicVolume { get; private set; } = 1f;
+	public float SoundEffectVolume { get; private set; } = 1f;
+	public float Pitch { get; private set; } = 1f;
+
+	public bool IsMusicPlaying
+	{
+		get { return CurrentMusic != FModEvents.Count; }
+	}
+
+	/// <summary>
+	/// Plays a sound effect once, at a world position when one is given. FModEvents.Count stands for
+	/// "no sound" and plays nothing.
+	/// </summary>
+	public void PlayOneShot(FModEvents sound, Vector3? position = null, GameObject attachTo = null)
+	{
+		if (sound == FModEvents.Count)
+		{
+			return;
+		}
+		LastOneShot = sound;
+		LastOneShotPosition = attachTo != null ? attachTo.transform.position : position;
+		OneShotsPlayed++;
+	}
+
+	/// <summary>
+	/// Starts a piece of music. Asking for the one already playing leaves it running.
+	/// </summary>
+	public void PlayMusic(FModEvents music)
+	{
+		if (music == CurrentMusic || music == FModEvents.Count)
+		{
+			return;
+		}
+		if (CurrentMusic != FModEvents.Count)
+		{
+			PrevMusicEvent = CurrentMusic;
+		}
+		CurrentMusic = music;
+	}
+
+	public void StopMusic()
+	{
+		if (CurrentMusic != FModEvents.Count)
+		{
+			PrevMusicEvent = CurrentMusic;
+		}
+		CurrentMusic = FModEvents.Count;
+	}
+
+	public void PlayAmbience(FModEvents ambience)
+	{
+		CurrentAmbience = ambience;
+	}
+
+	public void StopAmbience()
+	{
+		CurrentAmbience = FModEvents.Count;
+	}
+
+	public void SetMusicVolume(float volume)
+	{
+		MusicVolume = volume;
+	}
+
+	public void SetSoundEffectVolume(float volume)
+	{
+		SoundEffectVolume = volume;
+	}
+
+	/// <summary>
+	/// Follows the game speed, so sound slows down and speeds up with it.
+	/// </summary>
+	public void SetPitch(float pitch)
+	{
+		Pitch = pitch;
+	}
+
+	/// <summary>
+	/// The region the company is in (the kingdom of its current city), or "" when it is unknown.
+	/// </summary>
+	private string GetCurrentRegion(out string cityId)
+	{
+		cityId = "";
+		if (GuildManager.Instance == null)
+		{
+			return "";
+		}
+		CityDetails city = GuildManager.Instance.GetCurrentCity();
+		if (city == null)
+		{
+			return "";
+		}
+		cityId = city.UniqueId ?? "";
+		return city.kingdom != null ? city.kingdom.IdName : "";
+	}
+
+	private static bool TryGetEvent(string name, out FModEvents e)
+	{
+		return Enum.TryParse(name, out e) && e != FModEvents.Count;
+	}
+
+	/// <summary>
+	/// Town music is the theme of the current city ("Midland" + "Andilon"), when it has one; the
+	/// region music is one of the region's tracks, picked at random. With no known region the
+	/// campaign music plays.
+	/// </summary>
+	public void PlayRegionalSpecificMusic(bool town = false)
+	{
+		string cityId;
+		string region = GetCurrentRegion(out cityId);
+		FModEvents music;
+		if (town && cityId.Length > 0 && TryGetEvent(region + char.ToUpperInvariant(cityId[0]) + cityId.Substring(1), out music))
+		{
+			PlayMusic(music);
+			return;
+		}
+		if (TryGetEvent(region + "Region" + UnityEngine.Random.Range(1, 3), out music) || TryGetEvent(region + "Region1", out music))
+		{
+			PlayMusic(music);
+			return;
+		}
+		PlayMusic(FModEvents.CampaignMusic);
+	}
+
+	/// <summary>
+	/// One of the region's two battle tracks, picked at random; a dungeon battle track when the
+	/// region has none.
+	/// </summary>
+	public FModEvents GetRegionalSpecificBattleMusic()
+	{
+		string cityId;
+		string region = GetCurrentRegion(out cityId);
+		FModEvents music;
+		if (TryGetEvent(region + "Battle" + UnityEngine.Random.Range(1, 3), out music) || TryGetEvent(region + "Battle1", out music))
+		{
+			return music;
+		}
+		return FModEvents.DungeonBattle;
+	}
+
+	public void PlayRegionalSpecificBattleMusic()
+	{
+		PlayMusic(GetRegionalSpecificBattleMusic());
+	}
+
+	/// <summary>
+	/// The voice lines of a voice pack. A pack without a line of its own keeps FModEvents.Count
+	/// there and stays silent.
+	/// </summary>
+	public CharacterVoicePack GetVoicePack(VoicePackName name)
+	{
+		CharacterVoicePack pack = new CharacterVoicePack();
+		switch (name)
+		{
+			case VoicePackName.FEMALE0:
+				pack.OnTakeDamage = FModEvents.FemaleTakeDamage0;
+				pack.OnDealDamage0 = FModEvents.FemaleAttack0;
+				pack.OnDealDamage1 = FModEvents.FemaleAttack1;
+				break;
+			case VoicePackName.MALE0:
+				pack.OnTakeDamage = FModEvents.MaleVoice0TakeDamage;
+				pack.OnDealDamage0 = FModEvents.Male0DealDamage0;
+				pack.OnDealDamage1 = FModEvents.Male0DealDamage1;
+				break;
+			case VoicePackName.MALE1:
+				pack.OnTakeDamage = FModEvents.MaleVoice1TakeDamage;
+				pack.OnDealDamage0 = FModEvents.Male0DealDamage0;
+				pack.OnDealDamage1 = FModEvents.Male0DealDamage1;
+				break;
+			case VoicePackName.DEMON0:
+				break;
+		}
+		return pack;
+	}
+}
