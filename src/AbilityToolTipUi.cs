@@ -102,7 +102,7 @@ public class AbilityToolTipUi : ShowHideOnMouseOverObjBase
         
         // The shortcut key is shown only while combat is active. It assumes the hover object has a
         // SkillUI.
-        if (MouseOverObject != null && GameSceneManager.Instance.CurrentWorldState == CharacterInfo.WorldState.COMBAT && CombatEngineTIO.Instance.IsCombatActive)
+        if (MouseOverObject != null && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive)
         {
             NameText.SetText(mSkill.Name + " <color=#A0A0A0>[" + TioInputManager.Instance.GetShortCutKey(MouseOverObject.GetComponent<SkillUI>()).ToUpperInvariant()
                 + "]</color>");
@@ -123,13 +123,13 @@ public class AbilityToolTipUi : ShowHideOnMouseOverObjBase
             DamageType.color = Resist.GetResistColor(mSkill.DamageType);
         }
         //Should only add this extra if this is used in combat ui
-        if (GameSceneManager.Instance.CurrentWorldState == CharacterInfo.WorldState.COMBAT && CombatEngineTIO.Instance.IsCombatActive && mSkill.ExtraToolTipInfo != "")
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive && mSkill.ExtraToolTipInfo != "")
             desc = desc + "\n\n<color=#B32422>" +  mSkill.ExtraToolTipInfo+ "</color>";
 
 
         // In combat with no active fight and the use-item screen open, the out-of-combat
         // description replaces everything built above.
-        if (GameSceneManager.Instance.CurrentWorldState == CharacterInfo.WorldState.COMBAT && !CombatEngineTIO.Instance.IsCombatActive 
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CombatEngineTIO.Instance.IsCombatActive 
             && PlayerInventory.Instance.useItemUi.activeInHierarchy)
         {
             DescriptionText.SetText(Skill.OutOfCombatDescription);
@@ -279,7 +279,7 @@ public class AbilityToolTipUi : ShowHideOnMouseOverObjBase
         if (mSkill != null)
         {
             string desc = mSkill.Description;
-            if (GameSceneManager.Instance.CurrentWorldState == CharacterInfo.WorldState.COMBAT && CombatEngineTIO.Instance.IsCombatActive && mSkill.ExtraToolTipInfo != "")
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive && mSkill.ExtraToolTipInfo != "")
                 desc = desc + "\n\n<color=#B32422>" + mSkill.ExtraToolTipInfo + "</color>";
 
             DescriptionText.SetText(desc);

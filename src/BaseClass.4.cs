@@ -11,13 +11,13 @@ public partial class BaseClass {
 		if (stat == CharacterEnums.CharacterSubStats.HP)
 		{
 			RecalculateMaxHP();
-			if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Combat)
+			if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 			{
 				return string.Concat(mTioStatObjects[(int)stat].CalculatedValue, "/", mTioStatObjects[(int)stat].GetMaxHP());
 			}
 			return mTioStatObjects[(int)stat].GetMaxHP().ToString();
 		}
-		if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Combat)
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 		{
 			return string.Concat(mTioStatObjects[(int)stat].CalculatedValue, "/", mTioStatObjects[(int)stat].MaxStat);
 		}

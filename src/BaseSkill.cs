@@ -1321,7 +1321,7 @@ public class BaseSkill
 
 	public static float GetVulnerableDamageIncrease()
 	{
-		if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon && PartyManager.Instance.HasDungeonMod(DungeonModsEnum.VulnerableFoes))
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && PartyManager.Instance.HasDungeonMod(DungeonModsEnum.VulnerableFoes))
 		{
 			return PartyManager.Instance.GetDungeonMod(DungeonModsEnum.VulnerableFoes).Value;
 		}

@@ -1132,7 +1132,7 @@ public class BaseUnitStageObject : BaseUnit
     }
     private void Update()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == GameWorldState.COMBAT)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // Depth sorting for the combat grid: z follows local y, so a character lower on screen
             // gets a smaller z and draws in front of one higher up. AdditionalZ adds half its

@@ -258,7 +258,7 @@ public class CombatEncounter : MonoBehaviour
                 }
                 else
                 {
-                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY ? 2 : 4);
+                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer ? 2 : 4);
                     ai.GiveImmunityTrait(1);
                 }
 
@@ -275,7 +275,7 @@ public class CombatEncounter : MonoBehaviour
             }
             else
             {
-                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY)
+                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer)
                 {
                     ai.GiveRandomTraits(1);
                 }

@@ -609,7 +609,7 @@ public class DifficultyOptionsScreen : InputHandlerBase
 
             // In the world scene a note is added, because the change takes effect from the next
             // dungeon.
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneEnum.World)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 desc += "<color=#A49684> (updates in the next Dungeon)</color>";
 
             DifficultyDescription.SetText(desc);
@@ -640,7 +640,7 @@ public class DifficultyOptionsScreen : InputHandlerBase
                 "\n\n- Increased player Accuracy and Ability Charges" +
                 "\n\n- New Dungeon Modifiers every 60" + Utility.TimeCostIcon +
                 "</color>";
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneEnum.World)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 desc += "<color=#A49684> (updates in the next Dungeon)</color>";
 
             DifficultyDescription.SetText(desc);
@@ -670,7 +670,7 @@ public class DifficultyOptionsScreen : InputHandlerBase
                 "\n\n- Enemies have a moderate amount of Health and Power" +
                 "\n\n- New Dungeon Modifiers every 50" + Utility.TimeCostIcon +
                 "</color>";
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneEnum.World)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 desc += "<color=#A49684> (updates in the next Dungeon)</color>";
 
             DifficultyDescription.SetText(desc);
@@ -700,7 +700,7 @@ public class DifficultyOptionsScreen : InputHandlerBase
                 "\n\n- New Dungeon Modifiers every 50" + Utility.TimeCostIcon +
                 "</color>";
 
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneEnum.World)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 desc += "<color=#A49684> (updates in the next Dungeon)</color>";
 
             DifficultyDescription.SetText(desc);
@@ -727,7 +727,7 @@ public class DifficultyOptionsScreen : InputHandlerBase
                "\n\n- Enemies have greater Health and Power" + 
                "\n\n- New Dungeon Modifiers every 50" + Utility.TimeCostIcon + "</color>";
 
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneEnum.World)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 desc += "<color=#A49684> (updates in the next Dungeon)</color>";
 
             DifficultyDescription.SetText(desc);

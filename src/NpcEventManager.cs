@@ -331,7 +331,7 @@ public class NpcEventManager : MonoBehaviour
 		Debug.Log("NpcEventManager SetupEvent "+eventName);
 		// This wait applies only while in a dungeon. In any other world state it passes straight
 		// through.
-		while (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon && TioDungeons.Instance.MapManager.DungeonTime.IsAnimating)
+		while (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && TioDungeons.Instance.MapManager.DungeonTime.IsAnimating)
 		{
 			yield return null;
 		}

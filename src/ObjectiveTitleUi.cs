@@ -59,7 +59,7 @@ public class ObjectiveTitleUI : MonoBehaviour, IPointerClickHandler
         s = Utility.ReplaceTagsInStringForDialogue(s);
         // The difficulty skulls are set only in dungeons; elsewhere they keep whatever they last
         // showed.
-        if (GameSceneManager.Instance.CurrentWorldState == CurrentWorldState.DUNGEON)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             Difficulty.SetText(Utility.GetDifficultySkulls(quest.Difficulty, false), Utility.GetDifficultySkullTooltip(quest.Difficulty));
         }

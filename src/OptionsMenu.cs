@@ -124,7 +124,7 @@ public class OptionsMenu : InputHandlerBase {
     /// </summary>
     public void OnCustomize() {
 
-        if (SystemsManager.Instance.DifficultyOptions.IronManMode != SettingsIronManMode.Off)
+        if (SystemsManager.Instance.DifficultyOptions.IronManMode != IronManMode.OFF)
         {
             GenPop pop = PopupManager.Instance.SpawnGenPop("Iron Man", "Cannot change difficulty in Iron Man mode.");
             pop.AddOkButton();

@@ -56,12 +56,12 @@ public class ReinforcementTileHazard : HazardTileBase
                     if (SpawnDetails.VariantType == EnemyVariantType.Elite)
                     {
                         baseEnemy.Variant = EnemyVariantType.Elite;
-                        baseEnemy.GiveRandomTraits((SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPreset.EASY) ? 2 : 4);
+                        baseEnemy.GiveRandomTraits((SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer) ? 2 : 4);
                         baseEnemy.GiveImmunityTrait(1);
                     }
                     else
                     {
-                        if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPreset.EASY)
+                        if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer)
                         {
                             baseEnemy.GiveRandomTraits(1);
                         }

@@ -362,7 +362,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
     {
         // In dungeon combat, the camera returns to whoever's turn it is once the event panel
         // closes.
-        if (GameSceneManager.Instance != null && GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
+        if (GameSceneManager.Instance != null && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
         {
             BaseClass curPlayerChar = CombatEngineTIO.Instance.GetCurrentCharactersTurn();
             if (curPlayerChar != null && curPlayerChar.StageObject != null && curPlayerChar.StageObject.gameObject != null)
@@ -1162,7 +1162,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         if (eventName == "")
         {
             Debug.LogError("Tried to show an event but it doesnt exist " + eventName);
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon) SystemsManager.Instance.StateManager.ChangeGameState(GameState.DungeonTileView);
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON) SystemsManager.Instance.StateManager.ChangeGameState(GameState.DungeonTileView);
             else SystemsManager.Instance.StateManager.ChangeGameState(GameState.PlayerControl);
             return;
         }
@@ -1174,7 +1174,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         if (obj == null)
         {
             Debug.LogError("Tried to show an event but it doesnt exist " + eventName);
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon) SystemsManager.Instance.StateManager.ChangeGameState(GameState.DungeonTileView);
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON) SystemsManager.Instance.StateManager.ChangeGameState(GameState.DungeonTileView);
             else SystemsManager.Instance.StateManager.ChangeGameState(GameState.PlayerControl);
             return;
         }
@@ -1186,7 +1186,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         // roster elsewhere.
         if (obj.CharactersInvolved.Count == 0)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 obj.CharactersInvolved.AddRange(new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false,false)));
             }
@@ -1447,7 +1447,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             return false;
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // Inside a dungeon, the dungeon's difficulty is compared. Elsewhere, the highest
             // difficulty the guild can do is used. -1 means no minimum.
@@ -1484,7 +1484,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             // Without none in the list, the event only plays in a dungeon whose tileset is listed.
             if (!seo.RequiredTileset.Contains(TileSetType.none))
             {
-                if (GameSceneManager.Instance.CurrentWorldState != GameSceneManager.WorldState.Dungeon)
+                if (GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON)
                 {
                     return false;
                 }
@@ -1501,7 +1501,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             }
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             for (int i = 0; i < TioDungeons.Instance.OccupiedTiles.Count; i++)
             {
@@ -1689,7 +1689,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                         }
                     }
 
-                    if( GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon )
+                    if( GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON )
                     {
                         // Inside a dungeon, the running quest's node name is compared with the raw
                         // QuestToCheckFor, including any marker text.
@@ -1869,7 +1869,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                         {
                             break;
                         }
-                        IList<BaseClass> rosterAvailable = GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon ? new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false,true)) as IList<BaseClass> : GuildManager.Instance.GetRoster();
+                        IList<BaseClass> rosterAvailable = GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON ? new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false,true)) as IList<BaseClass> : GuildManager.Instance.GetRoster();
 
                         // Each requirement starts as failed and must set check back to true
                         // itself. The next iteration stops at the first requirement that leaves it
@@ -2028,7 +2028,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                     // the whole roster elsewhere, is used in random order.
                     if (obs[j].CharactersInvolved.Count == 0)
                     {
-                        if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.Dungeon)
+                        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                         {
                             obs[j].CharactersInvolved.AddRange(new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false, false)));
                         }

@@ -295,7 +295,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         DoZoomOut();
 
         //update the dungeon ui incase they got some gold
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL 
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON 
             && TioDungeons.Instance != null 
             && TioDungeons.Instance.DungeonUi != null
             )
@@ -329,7 +329,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
             CameraAnimManager.Instance.Effects.UnDoBlur();
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL && !DontZoomOutHack)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !DontZoomOutHack)
         {
             CameraAnimManager.Instance.Effects.TiltShiftOff();
             CameraAnimManager.Instance.Effects.ZoomOut(0.4f);
@@ -1069,7 +1069,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         yield return null;
 
         // Wait for the dungeon to be ready and its time animation to finish
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             while (TioDungeons.Instance == null || TioDungeons.Instance.MapManager.DungeonTime.IsAnimating)
             {

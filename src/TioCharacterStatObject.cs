@@ -461,7 +461,7 @@ public class TioCharacterStatObject : CharacterStatObject
                     // Inside the dungeon, the time mod, a sprint block for this turn or the
                     // Exhausting dungeon mod sets SPRINT to 0 before upgrades and traits are
                     // applied.
-                    if (GameSceneManager.Instance.CurrentWorldState == GameWorldState.TIO
+                    if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON
                         && TioDungeons.Instance != null
                         && (TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.WALK_DONT_RUN)
                         || this.mCharacter.PreventSprintThisTurn
@@ -677,7 +677,7 @@ public class TioCharacterStatObject : CharacterStatObject
                         }
                         if (!this.mCharacter.IsGoodGuy)
                         {
-                            if (this.mCharacter.HasTrait(CharacterTrait.DrasticMeasures) && GameSceneManager.Instance.CurrentWorldState == GameWorldState.TIO && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
+                            if (this.mCharacter.HasTrait(CharacterTrait.DrasticMeasures) && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
                             {
                                 // Up to 4 defeated enemies count, for at most +100%.
                                 float percAmount = 0.25f * Mathf.Min(4, CombatEngineTIO.Instance.mDefeatedEnemiesInCurrentEncounter.Count);
@@ -741,7 +741,7 @@ public class TioCharacterStatObject : CharacterStatObject
                         {
                             val -= 10;
                         }
-                        if (this.mCharacter.HasTrait(CharacterTrait.KeenEye) && GameSceneManager.Instance.CurrentWorldState == GameWorldState.TIO && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
+                        if (this.mCharacter.HasTrait(CharacterTrait.KeenEye) && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
                         {
                             val += Mathf.Min(15, CombatEngineTIO.Instance.NumRounds);
                         }
@@ -828,7 +828,7 @@ public class TioCharacterStatObject : CharacterStatObject
 
                     if (useTraits)
                     {
-                        if (GameSceneManager.Instance.CurrentWorldState == GameWorldState.TIO && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.AttackOfOpportunityInProgress)
+                        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.AttackOfOpportunityInProgress)
                         {
                             if(this.mCharacter.CheckForAmuletOfStillness())
                             {
@@ -938,7 +938,7 @@ public class TioCharacterStatObject : CharacterStatObject
                             }
                         }
                         // Tired Eyes overrides all of the above and sets good guys' EVA to 0.
-                        if (this.mCharacter.IsGoodGuy && GameSceneManager.Instance.CurrentWorldState == GameWorldState.TIO && TioDungeons.Instance != null && TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.TIRED_EYES))
+                        if (this.mCharacter.IsGoodGuy && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && TioDungeons.Instance != null && TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.TIRED_EYES))
                         {
                             return 0;
                         }

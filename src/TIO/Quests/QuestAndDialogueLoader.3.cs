@@ -766,7 +766,7 @@ namespace TIO.Quests
 
             // The member is always recorded with the guild. It is added to the active party only
             // when outside the world map.
-            if (GameSceneManager.Instance.CurrentWorldState == CurrentWorldState.NotInWorldMap)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.WORLD_MAP)
             {
                 PartyManager.Instance.AddTempCharacter(characterClassObj);
             }

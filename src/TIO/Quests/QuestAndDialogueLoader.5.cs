@@ -310,7 +310,7 @@ namespace TIO.Quests
             if(questName == "")
             {
                 Debug.Log("Updating a quest status but couldnt find a quest so looking elsewhere for it");
-                if(GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.DUNGEON)
+                if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     questName = PartyManager.Instance.CurrentlActiveQuestBeingRun;
                 }
@@ -889,7 +889,7 @@ namespace TIO.Quests
 
             // In a dungeon the world map is hidden, so it is shown and reset to the origin, with
             // its global light off, before pathfinding uses it.
-            if(GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldState.DUNGEON)
+            if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 WorldInfo.Instance.WorldMap.GlobalLight.gameObject.SetActive(false);
                 WorldInfo.Instance.WorldMap.transform.parent.gameObject.SetActive(true);

@@ -596,13 +596,13 @@ namespace TIO.Quests
         }
 
         /// <summary>
-        /// Combat rewards are only queued while the world state is Normal. In any other state the
+        /// Combat rewards are only queued during play (not in the boot flow). In the boot flow the
         /// call does nothing.
         /// </summary>
         [YarnCommand("AddCombatRewardEnchantment")]
         public void AddCombatRewardEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(false);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -612,7 +612,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatRewardRareEnchantment")]
         public void AddCombatRewardRareEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(true);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -628,7 +628,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatReward")]
         public void AddCombatReward(string item, string amount)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 int amountInt = 1;
                 if (int.TryParse(amount, out amountInt))

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The feed of world and company notifications, oldest first.
+/// </summary>
+public class NotificationManager
+{
+	private static NotificationManager _instance;
+
+	public static NotificationManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new NotificationManager();
+			}
+			return _instance;
+		}
+	}
+
+	/// <summary>
+	/// Older notifications drop off the feed past this many.
+	/// </summary>
+	public const int MAX_NOTIFICATIONS = 100;
+
+	public readonly List<NotificationEvent> Notifications = new List<NotificationEvent>();
+
+	public void AddNotification(NotificationEvent notification)
+	{
+		Notifications.Add(notification);
+		if (Notifications.Count > MAX_NOTIFICATIONS)
+		{
+			Notifications.RemoveAt(0);
+		}
+		Debug.Log("Notification (" + notification.Type + ", day " + notification.Day + "): " + notification.Text);
+	}
+}
