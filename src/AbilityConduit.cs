@@ -163,7 +163,7 @@ public class AbilityConduit : PlayerSkill
         {
             // A cannot-miss override inside an Insite always gives the short channel. Otherwise
             // upgrade (0,1) cuts it from 5 turns to 4.
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.InInsite
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON
                 && CombatEngineTIO.Instance.OverrideCannotMiss)
             {
                 return 4;

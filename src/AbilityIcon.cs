@@ -190,7 +190,7 @@ public class AbilityIcon : GridListItem,IPointerEnterHandler, IPointerExitHandle
         // Right clicks are swallowed on the overworld outside a city, so no toggle happens there.
         WasRightClick = eventData.button == PointerEventData.InputButton.Right;
 
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.Overworld && WasRightClick && !CityViewerController.Instance.IsInCity)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP && WasRightClick && !CityViewerController.Instance.IsInCity)
         {
             WasRightClick = false;
             return;

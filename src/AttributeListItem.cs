@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using TMPro;
 using TIO;
-using static DataEnums;
 
 /// <summary>
 /// List item script for attribute view which includes both description text and a bonus amount

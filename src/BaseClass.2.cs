@@ -433,7 +433,7 @@ public partial class BaseClass
 					_OnDeath();
 					// Outside active combat resolution the combat engine is never told about the
 					// death, so it is notified here and the stage object is removed by hand.
-					if (GameSceneManager.Instance.CurrentWorldState == WorldState.Combat && !CombatEngineTIO.Instance.IsCombatActive)
+					if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CombatEngineTIO.Instance.IsCombatActive)
 					{
 						CombatEngineTIO.Instance.OnCharacterDeath(this, null);
 						DestroyStageObject();

@@ -319,7 +319,7 @@ public class EquippedGear
   public bool EquipItem(Equipment item)
   {
     bool flag = false;
-    if(item != null && ((double) item.Durability.CurrentDurability > 0.0 || GameSceneManager.Instance.CurrentWorldState == WorldState.GameScene))
+    if(item != null && ((double) item.Durability.CurrentDurability > 0.0 || GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON))
     {
       switch (item.itemType)
       {
@@ -570,7 +570,7 @@ public class EquippedGear
     else
       mOffhandItem = (Equipment) null;
     // The post-load check runs only for members of the current party while in the game scene.
-    if(GameSceneManager.Instance.CurrentWorldState == WorldState.GameScene && PartyManager.Instance.GetCurrentParty().Contains(Character))
+    if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && PartyManager.Instance.GetCurrentParty().Contains(Character))
       PartyManager.Instance.PostCharacterLoadCheck(Character);
   }
 }

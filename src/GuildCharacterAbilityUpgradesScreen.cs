@@ -125,7 +125,7 @@ public class GuildCharacterAbilityUpgradesScreen : InputHandlerBase, AbilityIcon
                     }
                 }
             }
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.REALM || hasUpgradesCount == 0)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP || hasUpgradesCount == 0)
             {
                 RevertAllButton.SetActive(false);
             }

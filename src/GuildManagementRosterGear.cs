@@ -437,7 +437,7 @@ public class GuildManagementRosterGear : BaseGuildManagementScreen, IEquipmentIt
                             Equipment eq = item as Equipment;
                             // Durability is only enforced outside battle. In battle, a broken item
                             // can still be equipped.
-                            if (eq.Durability.CurrentDurability > 0 || GameSceneManager.Instance.CurrentWorldState == WorldState.BATTLE)
+                            if (eq.Durability.CurrentDurability > 0 || GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                             {
                                 FModSounds.Instance.PlayOneShot(FModEvents.Equip);
                                 RosterCard.Character.EquipItem(eq);
@@ -564,7 +564,7 @@ public class GuildManagementRosterGear : BaseGuildManagementScreen, IEquipmentIt
             }
         }
         int numItems = 0;
-        if ((GameSceneManager.Instance.CurrentWorldState != WorldState.BATTLE || CityViewerController.Instance.IsInCity))
+        if ((GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON || CityViewerController.Instance.IsInCity))
         {
             foreach (Item item in GuildManager.Instance.GuildInventoryItemsNotEquipped)
             {
@@ -696,7 +696,7 @@ public class GuildManagementRosterGear : BaseGuildManagementScreen, IEquipmentIt
                 switch (action)
                 {
                     case "Repair Item":
-                        if (inputValue.AsBool && GameSceneManager.Instance.CurrentWorldState != WorldState.BATTLE)
+                        if (inputValue.AsBool && GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON)
                         {
                             ItemDescriptionCondensedHover hover = FindObjectOfType<ItemDescriptionCondensedHover>();
                             // Only one repair screen is opened at a time. The item comes from

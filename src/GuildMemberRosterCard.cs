@@ -168,7 +168,7 @@ public class GuildMemberRosterCard : GridListItem
 			EditButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(Name.GetComponent<RectTransform>().anchoredPosition.x + Name.preferredWidth + 10f, -5f);
 			// Editing and job changes are hidden during combat regardless of the later visibility
 			// calls.
-			if (GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT)
+			if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 			{
 				EditButton.gameObject.SetActive(value: false);
 				if (JobButton != null)

@@ -182,7 +182,7 @@ public class InvItemGraphic : GridListItem, IPointerEnterHandler, IPointerExitHa
             {
                 BrokenIcon.SetActive (true);
 
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.OVERWORLD)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                 {
                     BrokenIcon.GetComponent<Image>().color = new Color(0.83f, 0.83f, 0.83f);
                     BrokenIcon.GetComponent<Image>().raycastTarget = true;

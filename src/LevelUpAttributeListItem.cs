@@ -23,7 +23,7 @@ public class LevelUpAttributeListItem : SimpleListItem
 
     // For the pick attributes view
     private LevelUpScreen Screen;
-    private DataEnums.CharacterEnums.CharacterStats Stat;
+    private CharacterEnums.CharacterStats Stat;
 
     /// <summary>
     /// Each time the item is enabled it starts with no undo available.
@@ -37,7 +37,7 @@ public class LevelUpAttributeListItem : SimpleListItem
     /// Sets the name of the attribute
     /// </summary>
     /// <param name="text"></param>
-    public void SetText(string text, string value, DataEnums.CharacterEnums.CharacterStats stat, LevelUpScreen screen)
+    public void SetText(string text, string value, CharacterEnums.CharacterStats stat, LevelUpScreen screen)
     {
         BaseClass character = screen.GetCurrentCharacter();
 

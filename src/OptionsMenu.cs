@@ -52,7 +52,7 @@ public class OptionsMenu : InputHandlerBase {
         bool disableSave=false;
         // Saving is blocked inside a city or during combat on the world map, during a scripted
         // scene panel, or while any object tagged UiBlocker exists.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLDMAP)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
         {
             if ((CityViewerController.Instance.IsInCity) || CombatEngineTIO.Instance.IsCombatActive)
                 disableSave = true;
@@ -132,7 +132,7 @@ public class OptionsMenu : InputHandlerBase {
             return;
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState== WorldState.WORLDMAP && CombatEngineTIO.Instance.IsCombatActive)
+        if (GameSceneManager.Instance.CurrentWorldState== WorldState.WORLD_MAP && CombatEngineTIO.Instance.IsCombatActive)
         {
             GenPop pop = PopupManager.Instance.SpawnGenPop("Action Unavailable", "Cannot change difficulty during combat.");
             pop.AddOkButton();

@@ -268,7 +268,7 @@ public class PartyManager : MonoBehaviour
 	{
 		if (Instance.CurrentCachedQuest != null)
 		{
-			if (GameSceneManager.Instance.CurrentWorldState == WorldState.TIO)
+			if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 			{
 				if (Instance.CurrentCachedQuest?.Quest.NodeName.ToLowerInvariant().Contains("prologue") == false)
 					return Instance.CurrentCachedQuest?.Quest.NodeName.ToLowerInvariant().Contains("campaign") == false;
@@ -1768,7 +1768,7 @@ public class PartyManager : MonoBehaviour
 
 		CurrentTeamInUse = team;
 
-		if (GameSceneManager.Instance.CurrentWorldState == WorldState.TIO)
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 		{
 			CombatEngineTIO.Instance.HidePlayerEnemyTeamStats();
             CombatEngineTIO.Instance.ShowCurrentPartyUi();
@@ -1826,7 +1826,7 @@ public class PartyManager : MonoBehaviour
 	{
 		List<BaseClass> PartyMembers = new List<BaseClass>();
 
-		if ((GameSceneManager.Instance.CurrentWorldState == WorldState.TIO) && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive && !getAll)
+		if ((GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON) && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive && !getAll)
 		{
 			if(alsoGetTempMembers)
 				PartyMembers.AddRange(CombatEngineTIO.Instance.ActiveCharactersInCombat.Concat(mTempPartyMembers.FindAll(d => d.IsAlive)).ToList());

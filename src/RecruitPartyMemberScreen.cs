@@ -121,7 +121,7 @@ public class RecruitPartyMemberScreen : MonoBehaviour
         // On the world map only the single recruitable NPC is listed. Elsewhere the destination
         // must be a CityStageObject, or the cast gives null and the Data read throws.
         var content = transform.Find("PlayerList/Viewport/Content").GetComponent<RectTransform>();
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WorldMap)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
         {
             BaseClass characterCls = GuildManager.Instance.RecruitableNpc;
 
@@ -324,7 +324,7 @@ public class RecruitPartyMemberScreen : MonoBehaviour
         // Starting loyalty is the clamped offer value multiplied by 50.
         CurrentCharacter.SetLoyalty(LoyaltyEvents.Recruited, LoyaltySlider.value * 50.0f);
 
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WorldMap)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
         {
             // The character joins the active party only while fewer than 4 members are alive.
             // Otherwise they are added to the guild alone.

@@ -112,7 +112,7 @@ public class SaveLoadManager
                     {
                         // We check for GameState being Outpost and if we are even in an active party... why, because sometimes, sometimes the game would allow someone to start a new game, but the game would crash due to the autosave happening before the party manager is done resetting...
                         // We could also just fix the reset, but fixing this will allow us to not have to worry about the state question in the future vs. stopping the save.
-                        if (GameSceneManager.Instance.CurrentWorldState != WorldState.Outpost || PartyManager.Instance.GetCurrentAliveParty(false, false).Count > 0)
+                        if (GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON || PartyManager.Instance.GetCurrentAliveParty(false, false).Count > 0)
                         {
                             mLastAutoSaveTime = Time.time;
                             Debug.Log("AUTO SAVING...");
@@ -305,7 +305,7 @@ public class SaveLoadManager
                 QuestEngine.Instance.SaveData(writer);
                 RealmSimManager.Instance.BountiesManager.SaveData(writer);
 
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.Outpost)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     PartyManager.Instance.SaveData(writer);
                     TioDungeons.Instance.SaveData(writer);
@@ -429,7 +429,7 @@ public class SaveLoadManager
                 QuestEngine.Instance.LoadData(reader);
                 RealmSimManager.Instance.BountiesManager.LoadData(reader);
 
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.Outpost)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     PartyManager.Instance.LoadData(reader);
                     GameSceneManager.Instance.LoadDungeon(PartyManager.Instance.CurrentlActiveQuestBeingRun);

@@ -173,7 +173,7 @@ public class TutorialTooltip : InputHandlerBase
 		PrevGameState = SystemsManager.Instance.StateManager.CurrentGameState;
 		SystemsManager.Instance.StateManager.ChangeGameState(GameState.ScriptedEvent);
 		Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
-		if (GameSceneManager.Instance.CurrentWorldState == WorldState.Combat)
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 		{
 			CombatBlocker = CombatEngineTIO.Instance.AddEndOfRoundBlock("tutorial pop");
 		}
@@ -201,7 +201,7 @@ public class TutorialTooltip : InputHandlerBase
 		{
 			SystemsManager.Instance.StateManager.ChangeGameState(PrevGameState);
 		}
-		if (GameSceneManager.Instance.CurrentWorldState == WorldState.Combat)
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 		{
 			CombatEngineTIO.Instance.RemoveEndOfRoundBlock(CombatBlocker);
 		}
@@ -528,7 +528,7 @@ public class TutorialTooltip : InputHandlerBase
 			yield return null;
 		}
 		Debug.Log("Waiting to show a tutorial while its the enemies turn with text = " + txt);
-		while (GameSceneManager.Instance.CurrentWorldState == WorldState.Combat && CombatEngineTIO.Instance.IsCombatActive && !CombatEngineTIO.Instance.IsCurrentTurnAlly && !(CombatEngineTIO.Instance.CellGrid.CellGridState is CellGridStateDeploymentPhase))
+		while (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive && !CombatEngineTIO.Instance.IsCurrentTurnAlly && !(CombatEngineTIO.Instance.CellGrid.CellGridState is CellGridStateDeploymentPhase))
 		{
 			yield return null;
 		}

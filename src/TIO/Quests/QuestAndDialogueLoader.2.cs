@@ -20,7 +20,7 @@ namespace TIO.Quests
         [YarnCommand("GiveProvision")]
         public void GiveProvision()
         {
-            if(GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 // The result is copied into a new list, so the random pick below reads a local
                 // snapshot.
@@ -50,7 +50,7 @@ namespace TIO.Quests
         [YarnCommand("LootLockedChest")]
         public void LootLockedChest()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 DynamicDataManager.Instance.LootManager.GiveRandomDungeonLoot();
                 bool hasScavenger = PartyManager.Instance.HasJob(CharacterJobEnum.Scavenger);
@@ -72,7 +72,7 @@ namespace TIO.Quests
         [YarnCommand("GiveItem")]
         public void GiveItem()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 DynamicDataManager.Instance.LootManager.GiveRandomDungeonLoot();
             }
@@ -518,7 +518,7 @@ namespace TIO.Quests
         [YarnCommand("SetTheme")]
         public void SetTheme(string theme)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 TioDungeons.Instance.SetTheme(theme);
             }
@@ -823,7 +823,7 @@ namespace TIO.Quests
             int result = 0;
             if (int.TryParse(value, out result))
             {
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     foreach (BaseClass character in PartyManager.Instance.GetCurrentAliveParty(false, true))
                     {

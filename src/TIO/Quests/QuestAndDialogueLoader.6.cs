@@ -147,7 +147,7 @@ namespace TIO.Quests
 
             // Restores the world map's state once placement is done, but only when the game is
             // still on the world map.
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WorldMap)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
             {
                 WorldInfo.Instance.WorldMap.transform.parent.gameObject.SetActive(false);
                 WorldInfo.Instance.WorldMap.transform.position = new Vector3(0, 0, 0);

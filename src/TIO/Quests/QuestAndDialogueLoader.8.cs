@@ -449,7 +449,7 @@ namespace TIO.Quests
                         var endIndex = line.text.IndexOf("]");
                         var startString = line.text.Substring(1, endIndex);
                         line.text = line.text.Remove(0, endIndex);
-                        if (GameSceneManager.Instance.CurrentWorldState == WorldState.CONTINENT)
+                        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                         {
                             if (!PartyManager.Instance.ParseTraitsAndFindCharacter(startString, -1))
                             {
@@ -472,7 +472,7 @@ namespace TIO.Quests
                     // On the continent the panel is kept transparent until it has focus. It then
                     // fades to full opacity over 0.5 s, but only if a wait actually happened.
                     var doWeNeedToMakeSureWereVisible = false;
-                    if (GameSceneManager.Instance.CurrentWorldState == WorldState.CONTINENT)
+                    if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                     { 
                         while (!panel.HasFullFocusAndShown)
                         {
@@ -672,7 +672,7 @@ namespace TIO.Quests
             // continent, the party's running quest is used when neither is given. A
             // questAssociated passed in overrides all of these.
             var questName = obj.QuestToCheckFor != "" ? obj.QuestToCheckFor : obj.CompletedQuestToCheckFor;
-            if (questName == "" && GameSceneManager.Instance.CurrentWorldState == WorldState.CONTINENT)
+            if (questName == "" && GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
             {
                 //if we've not been given a quest to check for then use whatever the global contains
                 questName = PartyManager.Instance.CurrentlActiveQuestBeingRun;

@@ -1,0 +1,40 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A row of an info panel: a label, its value and an optional tooltip on hover.
+/// </summary>
+public class LabelAndValueButton : MonoBehaviour
+{
+	[SerializeField]
+	public TextMeshProUGUI Label;
+	[SerializeField]
+	public TextMeshProUGUI Value;
+
+	public void SetLabel(string label)
+	{
+		Label.SetText(label);
+	}
+
+	public void SetValue(string value)
+	{
+		Value.SetText(value);
+	}
+
+	public void SetLabelAndValue(string label, string value)
+	{
+		SetLabel(label);
+		SetValue(value);
+	}
+
+	public void SetLabelAndValueAndTooltip(string label, string value, string tooltip)
+	{
+		SetLabelAndValue(label, value);
+		UiElementWithTooltip tt = GetComponent<UiElementWithTooltip>();
+		if (tt == null)
+		{
+			tt = gameObject.AddComponent<UiElementWithTooltip>();
+		}
+		tt.SetTooltip(tooltip);
+	}
+}

@@ -1,0 +1,248 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A scroll list of GridListItem rows (or a grid of them, GridColumns wide) that can be driven by
+/// keys and controller as well as by the mouse: it keeps a highlighted item (the focus) and a
+/// selected one, moves the focus on move inputs, selects on Confirm and scrolls so the focus stays
+/// in view.
+/// </summary>
+public class TioScrollRect : ScrollRect
+{
+	/// <summary>
+	/// Items per row; 1 for a plain list.
+	/// </summary>
+	public int GridColumns = 1;
+
+	/// <summary>
+	/// Called whenever the focus moves to another item (or to none).
+	/// </summary>
+	public GridListItem.OnItemHighlighted FocusChangeCallback;
+
+	public GridListItem CurrentHighlight { get; private set; }
+	public GridListItem CurrentSelection { get; private set; }
+
+	/// <summary>
+	/// The active items of the list, in their order.
+	/// </summary>
+	public List<GridListItem> GetItems()
+	{
+		List<GridListItem> items = new List<GridListItem>();
+		if (content == null)
+		{
+			return items;
+		}
+		foreach (Transform child in content)
+		{
+			if (!child.gameObject.activeSelf)
+			{
+				continue;
+			}
+			GridListItem item = child.GetComponent<GridListItem>();
+			if (item != null)
+			{
+				items.Add(item);
+			}
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Moves and confirms the focus. Returns whether the list used the input.
+	/// </summary>
+	public bool HandleInput(string action, HandledInputObject inputValue)
+	{
+		switch (action)
+		{
+			case "Move":
+			case "MoveAlt":
+			case "MoveVert":
+			case "MoveHoriz":
+				{
+					Vector2 dir = inputValue.AsVector2;
+					if (dir == Vector2.zero || GetItems().Count == 0)
+					{
+						return false;
+					}
+					// Up on the input is one row back in the list.
+					ChangeGridFocus(new Vector2(Mathf.Sign(dir.x) * (dir.x != 0 ? 1 : 0), -Mathf.Sign(dir.y) * (dir.y != 0 ? 1 : 0)));
+					return true;
+				}
+			case "Confirm":
+				if (inputValue.AsBool && CurrentHighlight != null)
+				{
+					SelectItem();
+					return true;
+				}
+				return false;
+			case "ScrollListVert":
+			case "ScrollWheel":
+				{
+					float y = inputValue.AsVector2.y;
+					if (y == 0f)
+					{
+						return false;
+					}
+					verticalNormalizedPosition = Mathf.Clamp01(verticalNormalizedPosition + Mathf.Sign(y) * 0.1f);
+					return true;
+				}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Moves the focus by whole columns (x) and rows (y, positive going down the list), staying
+	/// inside the list. With no focus yet, the first item takes it.
+	/// </summary>
+	public void ChangeGridFocus(Vector2 direction)
+	{
+		List<GridListItem> items = GetItems();
+		if (items.Count == 0)
+		{
+			return;
+		}
+		int index = CurrentHighlight != null ? items.IndexOf(CurrentHighlight) : -1;
+		if (index < 0)
+		{
+			SetCurHighlight(items[0]);
+			return;
+		}
+		int columns = Mathf.Max(1, GridColumns);
+		int col = index % columns + (int)direction.x;
+		int row = index / columns + (int)direction.y;
+		if (col < 0 || col >= columns)
+		{
+			col = index % columns;
+		}
+		int next = Mathf.Clamp(row, 0, (items.Count - 1) / columns) * columns + col;
+		next = Mathf.Clamp(next, 0, items.Count - 1);
+		SetCurHighlight(items[next]);
+	}
+
+	/// <summary>
+	/// Moves the focus to the item (none for null), scrolling it into view.
+	/// </summary>
+	public void SetCurHighlight(GridListItem item)
+	{
+		if (CurrentHighlight == item)
+		{
+			return;
+		}
+		if (CurrentHighlight != null)
+		{
+			CurrentHighlight.SetHighlight(false);
+		}
+		CurrentHighlight = item;
+		if (item != null)
+		{
+			item.SetHighlight(true);
+			if (item.RT != null)
+			{
+				FocusOnPosition(item.RT.localPosition);
+			}
+		}
+		if (FocusChangeCallback != null)
+		{
+			FocusChangeCallback(item);
+		}
+	}
+
+	/// <summary>
+	/// Starts keyboard or controller use of the list: the focus goes to the selected item, or to
+	/// the first one.
+	/// </summary>
+	public void SetCurSelection()
+	{
+		List<GridListItem> items = GetItems();
+		if (items.Count == 0)
+		{
+			SetCurHighlight(null);
+			return;
+		}
+		SetCurHighlight(CurrentSelection != null && items.Contains(CurrentSelection) ? CurrentSelection : items[0]);
+	}
+
+	/// <summary>
+	/// Marks the item as the selected one of the list.
+	/// </summary>
+	public void SetCurSelection(GridListItem item)
+	{
+		if (CurrentSelection != null && CurrentSelection != item)
+		{
+			CurrentSelection.SetCurSelection(false);
+		}
+		CurrentSelection = item;
+		if (item != null)
+		{
+			item.SetCurSelection(true);
+		}
+	}
+
+	/// <summary>
+	/// Selects the focused item, as a click on it would.
+	/// </summary>
+	public void SelectItem()
+	{
+		if (CurrentHighlight != null)
+		{
+			CurrentHighlight.OnSelect(null);
+		}
+	}
+
+	/// <summary>
+	/// Where the focused item sits in the list (zero with no focus).
+	/// </summary>
+	public Vector2 GetFocusPosition()
+	{
+		if (CurrentHighlight == null || CurrentHighlight.RT == null)
+		{
+			return Vector2.zero;
+		}
+		return CurrentHighlight.RT.localPosition;
+	}
+
+	/// <summary>
+	/// Puts the focus on the item nearest the position in the list.
+	/// </summary>
+	public void FocusBasedOnPosition(Vector2 position)
+	{
+		List<GridListItem> items = GetItems();
+		GridListItem best = null;
+		float bestDist = float.MaxValue;
+		foreach (GridListItem item in items)
+		{
+			Vector2 p = item.RT != null ? (Vector2)item.RT.localPosition : Vector2.zero;
+			float d = (p - position).sqrMagnitude;
+			if (d < bestDist)
+			{
+				bestDist = d;
+				best = item;
+			}
+		}
+		SetCurHighlight(best);
+	}
+
+	/// <summary>
+	/// Scrolls vertically so that the position (in the content's space, growing downwards as
+	/// negative y) is in view.
+	/// </summary>
+	public void FocusOnPosition(Vector2 position)
+	{
+		if (content == null || viewport == null)
+		{
+			return;
+		}
+		float contentHeight = content.rect.height;
+		float viewHeight = viewport.rect.height;
+		float scrollable = contentHeight - viewHeight;
+		if (scrollable <= 0f)
+		{
+			return;
+		}
+		// The item is brought to the middle of the view where the content allows.
+		float fromTop = Mathf.Clamp(-position.y, 0f, contentHeight);
+		float offset = Mathf.Clamp(fromTop - viewHeight * 0.5f, 0f, scrollable);
+		verticalNormalizedPosition = 1f - offset / scrollable;
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// A row of tabs of which one is selected; each tab has a graphic shown only while it is the
+/// selected one.
+/// </summary>
+public class TioTabs : MonoBehaviour
+{
+	[SerializeField]
+	public GameObject[] SelectedGraphics = new GameObject[0];
+
+	public int SelectedTab { get; private set; } = -1;
+
+	public void SetTabSelected(int index)
+	{
+		SelectedTab = index;
+		for (int i = 0; i < SelectedGraphics.Length; i++)
+		{
+			if (SelectedGraphics[i] != null)
+			{
+				SelectedGraphics[i].SetActive(i == index);
+			}
+		}
+	}
+}
