@@ -590,6 +590,9 @@ public class Loader : MonoBehaviour {
 	public void FadeIn(OnFadeComplete callback) {
 		FadeIn(callback, 0.75f, 0, Color.black);
 	}
+	public void FadeIn(OnFadeComplete callback, float time) {
+		FadeIn(callback, time, 0, Color.black);
+	}
 	public void FadeIn(OnFadeComplete callback, float time, float delay) {
 		FadeIn(callback, time, delay, Color.black);
 	}

@@ -1,29 +1,45 @@
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.InputSystem;
 
 namespace Game.Input
 {
 	/// <summary>
-	/// The game's input actions as an action set: one action per name, carrying the control paths
-	/// bound to it. Hints look their action up here to show its key or button.
+	/// The game's input actions: one action per name, carrying the control paths bound to it. Hints
+	/// look their action up here (through asset, as in a generated action wrapper) to show its key or
+	/// button.
 	/// </summary>
 	public class TioInputActions
 	{
-		public readonly InputActionAsset asset;
+		private readonly Dictionary<string, InputAction> mActions = new Dictionary<string, InputAction>();
 
 		public TioInputActions(Dictionary<string, string[]> bindings)
 		{
-			asset = ScriptableObject.CreateInstance<InputActionAsset>();
-			InputActionMap map = asset.AddActionMap("Tio");
 			foreach (KeyValuePair<string, string[]> kv in bindings)
 			{
-				InputAction action = map.AddAction(kv.Key);
+				InputAction action = new InputAction(kv.Key);
 				foreach (string path in kv.Value)
 				{
 					action.AddBinding(path);
 				}
+				mActions[kv.Key] = action;
 			}
+		}
+
+		/// <summary>
+		/// The action set itself; the wrapper and its asset are one object here.
+		/// </summary>
+		public TioInputActions asset
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// The action of that name, or null.
+		/// </summary>
+		public InputAction FindAction(string actionName)
+		{
+			InputAction action;
+			return mActions.TryGetValue(actionName, out action) ? action : null;
 		}
 	}
 }
