@@ -550,7 +550,7 @@ public class BaseUnitStageObject : BaseUnit
 
         if (destinationCell.Unit != null)
         {
-            destinationCell.Unit.CharacterClass.TakeDamage(null, null, Runics.ResistType.CRUSHING, 50f, null, false, false, true);
+            destinationCell.Unit.CharacterClass.TakeDamage(null, null, ResistType.CRUSHING, 50f, null, false, false, true);
 
             // TakeDamage can kill and remove the unit from the cell, so the unit is checked again
             // before the stagger is added.
@@ -567,7 +567,7 @@ public class BaseUnitStageObject : BaseUnit
         }
         else
         {
-            Runics.ResistType dmgType = Runics.ResistType.CRUSHING;
+            ResistType dmgType = ResistType.CRUSHING;
             float dmgAmount = 100;
             // Punishing Terrain scales the base 100. For example, a mod value of 1.5 gives 150.
             // The obstacle switch below replaces the amount outright, so the multiplier does not
@@ -590,7 +590,7 @@ public class BaseUnitStageObject : BaseUnit
                 }
                 // Freeze is added only when the obstacle asks for rounds and the character is not
                 // immune to freeze.
-                if (altOBs.BounceOfHexFreezeForXRounds > 0 && !CharacterClass.AreWeImmune(Runics.ResistType.FREEZE))
+                if (altOBs.BounceOfHexFreezeForXRounds > 0 && !CharacterClass.AreWeImmune(ResistType.FREEZE))
                 {
                     CharacterClass.AddDebuff(new DebuffFrozen(CharacterClass, null, altOBs.BounceOfHexFreezeForXRounds));
                 }
@@ -740,7 +740,7 @@ public class BaseUnitStageObject : BaseUnit
         {
             damageAmount *= PartyManager.Instance.GetDungeonMod(DungeonModsEnum.PunishingTerrain).Value;
         }
-        CharacterClass.TakeDamage(null, null, Runics.ResistType.CRUSHING, damageAmount, null, false, false, true);
+        CharacterClass.TakeDamage(null, null, ResistType.CRUSHING, damageAmount, null, false, false, true);
         CharacterClass.AddDebuff(new DebuffDisabled(CharacterClass, null, 1));
 
         // Restores normal masking. Without this, the character would stay clipped by later masks.
@@ -770,8 +770,8 @@ public class BaseUnitStageObject : BaseUnit
     {
         // Moving breaks casts that were started under these control effects. InterruptCasting is
         // given only this list.
-        List<Runics.ResistType> cancelList =
-            new List<Runics.ResistType>() { Runics.ResistType.TAUNT, Runics.ResistType.CHARM, Runics.ResistType.SLEEP, Runics.ResistType.FREEZE };
+        List<ResistType> cancelList =
+            new List<ResistType>() { ResistType.TAUNT, ResistType.CHARM, ResistType.SLEEP, ResistType.FREEZE };
         CharacterClass.InterruptCasting(cancelList);
         if (delay > 0.0f)
         {

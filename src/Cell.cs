@@ -45,7 +45,7 @@ public abstract class Cell : MonoBehaviour, IGraphNode, IPointerEnterHandler, IP
 
     public abstract List<Cell> GetValidCellNeighboursInArc(HexDirection dir);
 
-    public abstract List<Unit> GetNeighbourOpponents(bool lookForGoodGuys, Cell ignoreCell);
+    public abstract List<Unit> GetNeighbourOpponents(bool onlyIncludePlayers = false, Cell ignoreCell = null, bool includeFriendlies = false);
 
     public abstract UnityEngine.Vector3 GetCellDimensions();
 
@@ -66,7 +66,7 @@ public abstract class Cell : MonoBehaviour, IGraphNode, IPointerEnterHandler, IP
     public abstract void MarkAsAttackableTarget();
     public abstract void MarkAsAttackableTargetExtra(bool showFullCellLit);
     public abstract void MarkAsCurrentTurn();
-    public abstract void MarkAsCurrentTurn(bool isGoodGuy, bool hideAll);
+    public abstract void MarkAsCurrentTurn(bool isGoodGuy, bool hideAll = false);
     public abstract void MarkAsTurnover();
     public abstract void MarkAsHighlighted();
     public abstract void UnMark();

@@ -114,7 +114,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		HighlightPathRight.SetActive(false);
 		HighlightPathDown.SetActive(false);
 		HighlightPathLeft.SetActive(false);
-		TioTileSettingsDetails currentTileSettingsDetails = TioDungeons.Instance.GetCurrentTileSettingsDetails();
+		TilesetDetails currentTileSettingsDetails = TioDungeons.Instance.GetCurrentTileSettingsDetails();
 		// Always uses the first tile prefab of the current tileset; the image is parented without
 		// keeping world position.
 		Image = Object.Instantiate(currentTileSettingsDetails.TilePrefabs[0]).GetComponent<TioTileImage>();

@@ -30,7 +30,7 @@ public class UseLegendaryItemSkill : BaseSkill
         Description = "Choose unique abilities tied to Legendary gear";
         CanBeDisabled = false;
 
-        mDamageType = Enums.ResistType.NONE;
+        mDamageType = ResistType.NONE;
         mDamageStrength = 0;
         mResourceSkillAnimation = "Attack1";
         CanTargetEmptyCell = false;
@@ -44,7 +44,7 @@ public class UseLegendaryItemSkill : BaseSkill
         CanBeRedirected = false;
 
         CurrentSkillTypeClassification = SkillTypeClassification.NONE;
-        SkillBarInfoType = GameEnums.InfoBarDetailEnum.None;
+        SkillBarInfoType = InfoBarDetailEnum.None;
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ public class UseLegendaryItemSkill : BaseSkill
 
         switch (((listItem as InvItemGraphic).item as Equipment).LegendaryEffect)
         {
-            case Enums.LegendaryEffect.Lumella:
+            case LegendaryEffect.Lumella:
                 //Abilities can only be used once per combat
                 if (LegendaryItemsUsedThisEncounter.Contains("AbilityLumellasWings"))
                 {
@@ -150,7 +150,7 @@ public class UseLegendaryItemSkill : BaseSkill
                     child.gameObject.SetActive(false);
                 break;
             // Same flow as Lumella, keyed on the DarkFragment ability name.
-            case Enums.LegendaryEffect.DarkFragment:
+            case LegendaryEffect.DarkFragment:
                 //Abilities can only be used once per combat
                 if (LegendaryItemsUsedThisEncounter.Contains("AbilityDarkFragment"))
                 {

@@ -32,7 +32,7 @@ public class WeaponAttack : BaseSkill
     public WeaponAttack(string idName, BaseClass character) : base(character) { IdName = idName; }
 
     public void InitWeaponAttack(
-        Enums.ResistType dmgType,
+        ResistType dmgType,
         string name,
         string description,
         float dmgStrength)
@@ -43,7 +43,7 @@ public class WeaponAttack : BaseSkill
     }
 
     public void InitWeaponAttack(
-        Enums.ResistType dmgType,
+        ResistType dmgType,
         string name,
         string description,
         float dmgStrength, 
@@ -53,7 +53,7 @@ public class WeaponAttack : BaseSkill
     }
 
     public void InitWeaponAttack(
-        Enums.ResistType dmgType,
+        ResistType dmgType,
         string name,
         string description,
         float dmgStrength,
@@ -65,7 +65,7 @@ public class WeaponAttack : BaseSkill
     }
 
     public void InitWeaponAttack(
-        Enums.ResistType dmgType,
+        ResistType dmgType,
         string name, 
         string description,
         float dmgStrength,
@@ -82,7 +82,7 @@ public class WeaponAttack : BaseSkill
         Description = description;
         mDelayBeforeAnimating = delayBeforeAnimating;
         mSoundEvent = soundEvent;
-        RequiresLineOfSight = Enums.LineOfSightType.LOS_REQUIRED;
+        RequiresLineOfSight = LineOfSightType.LOS_REQUIRED;
 
         mCastingEffectPrefab = effectPrefab;
 
@@ -200,6 +200,6 @@ public class WeaponAttack : BaseSkill
         // Animation is deferred by mDelayBeforeAnimating, while spirit is granted immediately.
         SystemsManager.Instance.DelaySkillCall(this, nameof(DoAnimation), mDelayBeforeAnimating);
 
-        CombatEngineTIO.Instance.GenerateSpirit(user, Enums.SpiritChangeAction.NORMAL_ATTACK);
+        CombatEngineTIO.Instance.GenerateSpirit(user, SpiritChangeAction.NORMAL_ATTACK);
     }
 }

@@ -1,0 +1,14 @@
+/// <summary>
+/// Line-of-sight names used when judging attacks.
+/// </summary>
+public static class AIMaster
+{
+	public static class AILineOfSight
+	{
+		/// <summary>
+		/// An attack that may be made with either a clear or a partly blocked line of sight, so
+		/// partial cover at the target counts against it.
+		/// </summary>
+		public const LineOfSightType EITHER = LineOfSightType.LOS_REQUIRED;
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the cell it sits on (its nearest parent cell) as one to keep out of: while it is active
+/// the combat grid lists that cell among the cells to avoid, so paths and the AI steer around it.
+/// </summary>
+public class AvoidCell : MonoBehaviour
+{
+	private Cell mRegisteredCell;
+
+	public Cell OurCell
+	{
+		get { return GetComponentInParent<Cell>(); }
+	}
+
+	private void OnEnable()
+	{
+		mRegisteredCell = OurCell;
+		CellGrid grid = GetGrid();
+		if (grid != null && mRegisteredCell != null)
+		{
+			grid.AddCellToAvoid(mRegisteredCell);
+		}
+	}
+
+	private void OnDisable()
+	{
+		CellGrid grid = GetGrid();
+		if (grid != null && mRegisteredCell != null)
+		{
+			grid.RemoveCellToAvoid(mRegisteredCell);
+		}
+		mRegisteredCell = null;
+	}
+
+	private static CellGrid GetGrid()
+	{
+		return CombatEngineTIO.Instance != null ? CombatEngineTIO.Instance.CellGrid : null;
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// The running account of a fight (hits, mitigation ...), written to the console.
+/// </summary>
+public class CombatLog
+{
+	private static CombatLog mInstance;
+
+	public static CombatLog Instance
+	{
+		get
+		{
+			if (mInstance == null)
+			{
+				mInstance = new CombatLog();
+			}
+			return mInstance;
+		}
+	}
+
+	public void Log(string line)
+	{
+		Debug.Log("[Combat] " + line);
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The combat tutorial a dungeon tile's fight runs, if any.
+/// </summary>
+public enum CombatTutorial
+{
+	None
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Base of the path finders: searches a weighted adjacency map (node -> neighbour -> step cost).
+/// </summary>
+public abstract class IPathfinding
+{
+	/// <summary>
+	/// Returns the path from the destination back towards the origin, the origin left out; empty
+	/// when the destination cannot be reached.
+	/// </summary>
+	public abstract List<T> FindPath<T>(Dictionary<T, Dictionary<T, int>> edges, T originNode, T destinationNode) where T : IGraphNode;
+
+	/// <summary>
+	/// The neighbours of a node in the map; a node missing from the map has none.
+	/// </summary>
+	protected List<T> GetNeigbours<T>(Dictionary<T, Dictionary<T, int>> edges, T node) where T : IGraphNode
+	{
+		Dictionary<T, int> neighbours;
+		if (!edges.TryGetValue(node, out neighbours))
+		{
+			return new List<T>();
+		}
+		return new List<T>(neighbours.Keys);
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sent when a unit starts a move: where it came from, where it goes and the path between.
+/// </summary>
+public class MovementEventArgs : EventArgs
+{
+	public Cell OriginCell;
+	public Cell DestinationCell;
+	public List<Cell> Path;
+
+	public MovementEventArgs(Cell sourceCell, Cell destinationCell, List<Cell> path)
+	{
+		OriginCell = sourceCell;
+		DestinationCell = destinationCell;
+		Path = path;
+	}
+}

@@ -1,0 +1,199 @@
+using UnityEngine;
+
+/// <summary>
+/// The combat grid's hex. Besides the grid logic of Hexagon it holds the obstacle on it and shows
+/// its markings by tinting its sprite. The markings come in layers: the current-turn marker
+/// (cleared by MarkAsTurnover), the range and deployment overlays (set on and off), and one
+/// highlight mark (cleared by UnMark); HideAll clears every layer.
+/// </summary>
+public class MyHexagon : Hexagon
+{
+	public CombatGridObstacle Obstacle;
+
+	public bool ObstructedByGround;
+
+	private enum HighlightMark
+	{
+		None,
+		Reachable,
+		ReachableWithSprint,
+		SprintPath,
+		SprintTarget,
+		Obstructed,
+		Path,
+		Attackable,
+		AttackableTarget,
+		AttackableTargetExtra,
+		Highlighted,
+		MoveTarget,
+		OutOfRange,
+		AllyTargettable,
+		AllyTargetAffected,
+		AllyTarget
+	}
+
+	private enum TurnMark
+	{
+		None,
+		Current,
+		CurrentGoodGuy,
+		CurrentEnemy
+	}
+
+	private HighlightMark mMark = HighlightMark.None;
+	private TurnMark mTurn = TurnMark.None;
+	private bool mInMovementRange;
+	private bool mInAttackRange;
+	private bool mDeployment;
+	private bool mDeploymentHighlight;
+	private bool mFullCellLit;
+
+	public override void MarkAsWithinMovementRange(bool visible) { mInMovementRange = visible; Refresh(); }
+	public override void MarkAsWithinAttackRange(bool visible) { mInAttackRange = visible; Refresh(); }
+	public override void MarkAsDeployment(bool visible) { mDeployment = visible; Refresh(); }
+	public override void MarkAsDeploymentHighlight(bool visible) { mDeploymentHighlight = visible; Refresh(); }
+
+	public override void MarkAsReachable(bool fadeIn) { SetMark(HighlightMark.Reachable); }
+	public override void MarkAsReachableWithSprint(bool fadeIn) { SetMark(HighlightMark.ReachableWithSprint); }
+	public override void MarkAsSprintPath() { SetMark(HighlightMark.SprintPath); }
+	public override void MarkAsSprintTarget() { SetMark(HighlightMark.SprintTarget); }
+	public override void MarkAsObstructed() { SetMark(HighlightMark.Obstructed); }
+	public override void MarkAsPath() { SetMark(HighlightMark.Path); }
+	public override void MarkAsAttackable() { SetMark(HighlightMark.Attackable); }
+	public override void MarkAsAttackableTarget() { SetMark(HighlightMark.AttackableTarget); }
+	public override void MarkAsAttackableTargetExtra(bool showFullCellLit) { mFullCellLit = showFullCellLit; SetMark(HighlightMark.AttackableTargetExtra); }
+	public override void MarkAsHighlighted() { SetMark(HighlightMark.Highlighted); }
+	public override void MarkMoveTarget() { SetMark(HighlightMark.MoveTarget); }
+	public override void MarkAsOutOfRange() { SetMark(HighlightMark.OutOfRange); }
+	public override void MarkAsAllyTargettable() { SetMark(HighlightMark.AllyTargettable); }
+	public override void MarkAsAllyTargetAffected(bool showFullCellLit) { mFullCellLit = showFullCellLit; SetMark(HighlightMark.AllyTargetAffected); }
+	public override void MarkAsAllyTarget() { SetMark(HighlightMark.AllyTarget); }
+
+	public override void MarkAsCurrentTurn() { mTurn = TurnMark.Current; Refresh(); }
+
+	/// <summary>
+	/// Marks the cell of the character whose turn it is in its side's colour; with hideAll the
+	/// other markings of the cell are cleared first.
+	/// </summary>
+	public override void MarkAsCurrentTurn(bool isGoodGuy, bool hideAll = false)
+	{
+		if (hideAll)
+		{
+			ClearAll();
+		}
+		mTurn = isGoodGuy ? TurnMark.CurrentGoodGuy : TurnMark.CurrentEnemy;
+		Refresh();
+	}
+
+	public override void MarkAsTurnover() { mTurn = TurnMark.None; Refresh(); }
+
+	public override void UnMark()
+	{
+		mFullCellLit = false;
+		SetMark(HighlightMark.None);
+	}
+
+	public override void HideAll()
+	{
+		ClearAll();
+		Refresh();
+	}
+
+	/// <summary>
+	/// A click on the cell goes to the state of the grid that holds it, as a press and a release.
+	/// </summary>
+	public override void OnClick()
+	{
+		CellGrid grid = GetComponentInParent<CellGrid>();
+		if (grid == null || grid.CellGridState == null)
+		{
+			return;
+		}
+		grid.CellGridState.OnCellClicked(this);
+		grid.CellGridState.OnCellClickedReleased(this);
+	}
+
+	private void ClearAll()
+	{
+		mMark = HighlightMark.None;
+		mTurn = TurnMark.None;
+		mInMovementRange = false;
+		mInAttackRange = false;
+		mDeployment = false;
+		mDeploymentHighlight = false;
+		mFullCellLit = false;
+	}
+
+	private void SetMark(HighlightMark mark)
+	{
+		mMark = mark;
+		Refresh();
+	}
+
+	/// <summary>
+	/// Tints the cell's sprite for the strongest marking: highlight, then turn marker, then
+	/// deployment, then range overlays; no marking leaves it clear.
+	/// </summary>
+	private void Refresh()
+	{
+		SpriteRenderer sprite = GetComponent<SpriteRenderer>();
+		if (sprite == null)
+		{
+			return;
+		}
+		sprite.color = CurrentColor();
+	}
+
+	private Color CurrentColor()
+	{
+		switch (mMark)
+		{
+			case HighlightMark.Reachable:
+			case HighlightMark.Path:
+			case HighlightMark.MoveTarget:
+				return new Color(0.4f, 0.8f, 1f, 0.6f);
+			case HighlightMark.ReachableWithSprint:
+			case HighlightMark.SprintPath:
+			case HighlightMark.SprintTarget:
+				return new Color(1f, 0.8f, 0.3f, 0.6f);
+			case HighlightMark.Obstructed:
+			case HighlightMark.OutOfRange:
+				return new Color(0.3f, 0.3f, 0.3f, 0.5f);
+			case HighlightMark.Attackable:
+			case HighlightMark.AttackableTarget:
+			case HighlightMark.AttackableTargetExtra:
+				return new Color(1f, 0.25f, 0.25f, mFullCellLit ? 0.9f : 0.6f);
+			case HighlightMark.AllyTargettable:
+			case HighlightMark.AllyTargetAffected:
+			case HighlightMark.AllyTarget:
+				return new Color(0.3f, 1f, 0.4f, mFullCellLit ? 0.9f : 0.6f);
+			case HighlightMark.Highlighted:
+				return new Color(1f, 1f, 1f, 0.8f);
+		}
+		switch (mTurn)
+		{
+			case TurnMark.Current:
+			case TurnMark.CurrentGoodGuy:
+				return new Color(0.3f, 0.6f, 1f, 0.8f);
+			case TurnMark.CurrentEnemy:
+				return new Color(1f, 0.3f, 0.3f, 0.8f);
+		}
+		if (mDeploymentHighlight)
+		{
+			return new Color(0.5f, 1f, 0.5f, 0.8f);
+		}
+		if (mDeployment)
+		{
+			return new Color(0.5f, 1f, 0.5f, 0.4f);
+		}
+		if (mInAttackRange)
+		{
+			return new Color(1f, 0.4f, 0.4f, 0.3f);
+		}
+		if (mInMovementRange)
+		{
+			return new Color(0.4f, 0.8f, 1f, 0.3f);
+		}
+		return new Color(1f, 1f, 1f, 0f);
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// The unit is no marking.
+/// </summary>
+public class UnitStateNormal : UnitState
+{
+	public UnitStateNormal(Unit unit) : base(unit)
+	{
+	}
+
+	public override void Apply()
+	{
+		_unit.UnMark();
+	}
+}
