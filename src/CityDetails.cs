@@ -311,11 +311,11 @@ public class CityDetails
     public float GetReputationDiscount()
     {
         var discount = 0f;
-        if (CitizenReputationOfGuild.Status == RelationshipStatus.FRIENDS)
+        if (CitizenReputationOfGuild.Status == ReputationStatus.FRIENDS)
             discount = .15f;
-        else if (CitizenReputationOfGuild.Status == RelationshipStatus.GREAT_FRIENDS)
+        else if (CitizenReputationOfGuild.Status == ReputationStatus.GREAT_FRIENDS)
             discount = .30f;
-        else if (CitizenReputationOfGuild.Status == RelationshipStatus.HOSTILE) //discount is negative
+        else if (CitizenReputationOfGuild.Status == ReputationStatus.HOSTILE) //discount is negative
             discount = -.25f;
         return discount;
     }

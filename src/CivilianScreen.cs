@@ -14,7 +14,7 @@ public class CivilianScreen : BaseGuildHallUiScreen
     {
         get { return mCurrentJob; }
     }
-    private GuildBuildingsEnum mCurrentBuilding;
+    private GuildBuildingsType mCurrentBuilding;
 
     //Index of the employee to hire
     public int HiringEmployeeIndex { get; set; }
@@ -25,7 +25,7 @@ public class CivilianScreen : BaseGuildHallUiScreen
         mNameText.text = "Civilians";
     }
 
-    public void UpdateCivilianList(JobEnum job, GuildBuildingsEnum building)
+    public void UpdateCivilianList(JobEnum job, GuildBuildingsType building)
     {
         // The list is created empty here, so the loop below never adds a row.
         List<Worker> employees = new List<Worker>();

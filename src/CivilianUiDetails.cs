@@ -24,7 +24,7 @@ public class CivilianUiDetails : MonoBehaviour {
     private void UpdateStatus()
     {
         // The hire button is offered only to workers who are still civilians.
-        if (mWorker.CurrentJob == JobEnum.Civilian)
+        if (mWorker.CurrentJob == JobEnum.NONE)
         { 
             mLabel.text = mWorker.FirstLastName + "   |   Age: " + mWorker.CurrentAge + " years old";
             mHireButton.gameObject.SetActive(true);

@@ -661,7 +661,7 @@ public class GuildManager : MonoBehaviour
         {
             if(quest.CurrentQuestState == QuestState.ACTIVE && quest.Quest.QuestGoal == QuestGoal.CITY_HIGH_REP)
             {
-                if (quest.CityAssociatedWithQuest != null && quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Status >= SettlementRelationshipTiers.RELATIONS_GOOD)
+                if (quest.CityAssociatedWithQuest != null && quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Status >= ReputationStatus.GOOD)
                 {
                     QuestEngine.Instance.UpdateQuestState(quest, QuestState.COMPLETE_BUT_STILL_ACTIVE);
                     QuestAndDialogueLoader.Instance.UpdateQuestObjective(quest.Quest.NodeName, "primary", "success", "Go to " + RealmSimManager.Instance.GetCityDetails(quest.TurnInLocation).CityNameDisplay);

@@ -36,7 +36,7 @@ public class GuildUiManager : MonoBehaviour
     /// <summary>
     /// Index -1 means no particular hiring slot.
     /// </summary>
-    public void ShowCivilianList(bool visible, JobEnum job, GuildBuildingsEnum building)
+    public void ShowCivilianList(bool visible, JobEnum job, GuildBuildingsType building)
     {
         ShowCivilianList(visible, job, building, -1);
     }
@@ -44,7 +44,7 @@ public class GuildUiManager : MonoBehaviour
     /// The civilian list replaces the current screen while visible, and the current screen comes
     /// back when the list is hidden.
     /// </summary>
-    public void ShowCivilianList(bool visible, JobEnum job, GuildBuildingsEnum building, int index)
+    public void ShowCivilianList(bool visible, JobEnum job, GuildBuildingsType building, int index)
     {
         if (mCurrentScreen != null)
         {

@@ -1977,7 +1977,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
 
                             case ScriptedEventRequirementType.EnemyOfLocalCivilians:
                                 {
-                                    if (GuildManager.Instance.GetCurrentCity().CitizenReputationOfGuild.Status > ReputationStatus.ENEMY)
+                                    if (GuildManager.Instance.GetCurrentCity().CitizenReputationOfGuild.Status > ReputationStatus.ENEMIES)
                                     {
                                         check = false;
                                     }
@@ -1985,7 +1985,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                                 break;
                             case ScriptedEventRequirementType.EnemyOfLocalHouse:
                                 {
-                                    if (GuildManager.Instance.GetCurrentCity().Ruler.GuildReputation.Status > ReputationStatus.ENEMY)
+                                    if (GuildManager.Instance.GetCurrentCity().Ruler.GuildReputation.Status > ReputationStatus.ENEMIES)
                                     {
                                         check = false;
                                     }

@@ -1,0 +1,1 @@
+public enum ConsumableTypeEnum { potion, supplies, elixir }

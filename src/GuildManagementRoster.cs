@@ -1,0 +1,6 @@
+/// <summary>
+/// The roster tab of the company menu.
+/// </summary>
+public class GuildManagementRoster : BaseGuildManagementScreen
+{
+}
