@@ -611,7 +611,7 @@ namespace TIO
                         if (optionsList[j].StartsWith("CheckGoldItem"))
                         {
                             string itemName = optionsList[j].Split(':')[1].Trim();
-                            ItemBase item = DynamicDataManager.Instance.LootManager.GetCopyOfItem(itemName);
+                            Item item = DynamicDataManager.Instance.LootManager.GetCopyOfItem(itemName);
                             gold = item.GetCost(false, false);
                         }
                         else
@@ -653,7 +653,7 @@ namespace TIO
                     else if (optionsList[j].StartsWith("RemoveRequiredItem"))
                     {
                         string itemToCheck = optionsList[j].Split(':')[1].Trim();
-                        ItemBase b = GuildManager.Instance.GetItemFromGuildInventory(itemToCheck);
+                        Item b = GuildManager.Instance.GetItemFromGuildInventory(itemToCheck);
                         if (b == null)
                         {
                             this.SetAsDisabled();
@@ -668,7 +668,7 @@ namespace TIO
                     else if (optionsList[j].StartsWith("RequireItem"))
                     {
                         string itemToCheck = optionsList[j].Split(':')[1].Trim();
-                        ItemBase b = GuildManager.Instance.GetItemFromGuildInventory(itemToCheck);
+                        Item b = GuildManager.Instance.GetItemFromGuildInventory(itemToCheck);
 
                         if (b == null)
                         {

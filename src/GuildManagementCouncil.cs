@@ -1,0 +1,114 @@
+using UnityEngine;
+
+/// <summary>
+/// The council tab of the company menu: a panel per council seat, and the faction and bounty
+/// pickers that the emissary's and spymaster's tasks open.
+/// </summary>
+public class GuildManagementCouncil : BaseGuildManagementScreen
+{
+    [SerializeField] private GuildCouncilUiComponent BattlemasterUi;
+    [SerializeField] private GuildCouncilUiComponent EmissaryUi;
+    [SerializeField] private GuildCouncilUiComponent SpymasterUi;
+    [SerializeField] private GameObject FactionSelectorPrefab;
+    [SerializeField] private GameObject BountyScreenPrefab;
+
+    private FactionSelectorScreen FactionScreen;
+    private GuildCouncilBountyScreen BountyScreen;
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        RefreshPage();
+    }
+
+    public override void RefreshPage()
+    {
+        GuildCouncil council = GuildManager.Instance.GuildCouncil;
+        BattlemasterUi.UpdateInfo(council.Battlemaster);
+        EmissaryUi.UpdateInfo(council.Emissary);
+        SpymasterUi.UpdateInfo(council.Spymaster);
+        base.RefreshPage();
+    }
+
+    /// <summary>
+    /// Opens the picker of cities and houses for the emissary's relations task.
+    /// </summary>
+    public void OnEmissaryRelationsTask()
+    {
+        OpenFactionScreen(false);
+    }
+
+    /// <summary>
+    /// Opens the picker of two houses for the spymaster's disruption task.
+    /// </summary>
+    public void OnSpymasterDisruptTask()
+    {
+        OpenFactionScreen(true);
+    }
+
+    public void OnSpymasterBountyTask()
+    {
+        ForceCloseBountyScreen();
+        BountyScreen = Instantiate(BountyScreenPrefab, transform).GetComponent<GuildCouncilBountyScreen>();
+        BountyScreen.Screen = this;
+    }
+
+    private void OpenFactionScreen(bool pick2)
+    {
+        ForceCloseFactionScreen();
+        GameObject go = Instantiate(FactionSelectorPrefab, transform);
+        go.SetActive(false);
+        FactionScreen = go.GetComponent<FactionSelectorScreen>();
+        FactionScreen.Screen = this;
+        FactionScreen.Pick2 = pick2;
+        FactionScreen.CurFilter = RepFilter.Houses;
+        go.SetActive(true);
+        if (pick2)
+        {
+            FactionScreen.HideTabs();
+        }
+    }
+
+    /// <summary>
+    /// With one pick the emissary goes to that city or house; with two the spymaster sets the
+    /// earlier house against the later one.
+    /// </summary>
+    public void FactionSelectedForTask(FactionRowItem current, FactionRowItem previous)
+    {
+        GuildCouncil council = GuildManager.Instance.GuildCouncil;
+        if (FactionScreen != null && FactionScreen.Pick2)
+        {
+            if (council.Spymaster != null && previous != null && previous.House != null && current.House != null)
+            {
+                council.Spymaster.SetHousesToDisrupt(previous.House, current.House);
+            }
+        }
+        else if (council.Emissary != null)
+        {
+            if (current.House != null)
+                council.Emissary.AddHouseWorkWith(current.House);
+            else if (current.City != null)
+                council.Emissary.AddCityWorkWith(current.City);
+        }
+        ForceCloseFactionScreen();
+        RefreshPage();
+    }
+
+    public void ForceCloseFactionScreen()
+    {
+        if (FactionScreen != null)
+        {
+            Destroy(FactionScreen.gameObject);
+            FactionScreen = null;
+        }
+    }
+
+    public void ForceCloseBountyScreen()
+    {
+        if (BountyScreen != null)
+        {
+            Destroy(BountyScreen.gameObject);
+            BountyScreen = null;
+        }
+    }
+}
