@@ -5,9 +5,7 @@ using TIO;
 using UnityEngine;
 using UnityEngine.UI;
 using static EventManager;
-using static EventManager.ZonePlayerEvent;
 using static TIO.Quests.QuestAndDialogueLoader;
-using static QuestAndDialogueSaveClass;
 using static Team;
 using static UnitClass;
 

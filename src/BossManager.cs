@@ -1,10 +1,7 @@
 using UnityEngine;
 using TIO;
-using static QuestAndDialogueSaveClass;
 using static EventManager;
 using UnityEngine.UI;
-using static EventManager.ZonePlayerEvent;
-using static QuestAndDialogueSaveClass.DialogueEventData;
 using TIO.Quests;
 
 public class BossManager : MonoBehaviour

@@ -2261,7 +2261,7 @@ public class ConsoleInitializer : MonoBehaviour  {
     
     public string ApplyInjury(params string[] args)
     {
-        TIO.BaseClass character;
+        BaseClass character;
         if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // In a dungeon the injury goes to the first entry of the alive party list. Elsewhere

@@ -2,7 +2,6 @@ using ES2;
 using System.Collections.Generic;
 using UnityEngine;
 using static EventManager;
-using static DialogueEventData;
 using System;
 using TIO;
 

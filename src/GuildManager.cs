@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static CharacterEnums;
 using static GameEnums;
-using static ScriptedEventsData;
 using static TIO.Quests.QuestAndDialogueLoader;
 
 public class GuildManager : MonoBehaviour

@@ -179,7 +179,7 @@ public class LastDungeonStats
             // FindCharacter can return no match for an id, so the list may hold entries that fail
             // to resolve.
             if (s == "") CharactersKilled.Add(null);
-            else CharactersKilled.Add(RealmSimManager.Instance.FindCharacter(new TIO.ShortGuid(s)));
+            else CharactersKilled.Add(RealmSimManager.Instance.FindCharacter(new ShortGuid(s)));
 		}
 
 		LastCombatDamageDealt = reader.Read<float>();
@@ -193,7 +193,7 @@ public class LastDungeonStats
 		{
 			string s = reader.Read<string>();
 			if(s == "") LastCombatCharactersKilled.Add(null);
-			else LastCombatCharactersKilled.Add(RealmSimManager.Instance.FindCharacter(new TIO.ShortGuid(s)));
+			else LastCombatCharactersKilled.Add(RealmSimManager.Instance.FindCharacter(new ShortGuid(s)));
 		}
 
 		StartingGuildLoyalty = reader.Read<float>();
@@ -203,7 +203,7 @@ public class LastDungeonStats
         // With an empty id, Character keeps its current value rather than being cleared.
         if(c != "")
         {
-            Character = RealmSimManager.Instance.FindCharacter(new TIO.ShortGuid(c));
+            Character = RealmSimManager.Instance.FindCharacter(new ShortGuid(c));
         }
 
 	}

@@ -2576,7 +2576,7 @@ public class LootManager
             {
                 // On the world map, the difficulty of the scripted scene's quest is used when
                 // there is one. The panel itself must not be null.
-                TIO.Quests.ScriptedSceneUiPanel qq = TIO.Quests.QuestAndDialogueLoader.Instance.GetCurrentScriptedSceneUiPanel();
+                ScriptedSceneUiPanel qq = TIO.Quests.QuestAndDialogueLoader.Instance.GetCurrentScriptedSceneUiPanel();
                 if(qq.AssociatedQuest != null)
                 {
                     // Quest difficulty 1-5 becomes rarity 0-4.

@@ -1,17 +1,9 @@
 using ES2;
 using System.Collections.Generic;
 using TIO;
-using TIO.Enums;
 using TIO.Quests;
-using TIOCustomAttributes;
 using UnityEngine;
 using static EventManager;
-using static EventManager.AddRunToList;
-using static EventManager.EnterCombat;
-using static EventManager.EnterDungeonCell;
-using static EventManager.EnterTile;
-using static EventManager.MovedStepCancels;
-using static EventManager.ZonePlayerEvent;
 
 /// <summary>
 /// A scripted story event built from one row of delimited text, plus the per-save usage state that

@@ -1187,7 +1187,7 @@ public static class Utility
                             // With AllLivePartyMembers, an index past the alive party falls back
                             // to member 0. Otherwise the index selects from the dialogue's
                             // RequiredPartyMembers by player id.
-                            if (ConversationManager.Instance.CurrentDialogueObject.PartyMakeupReq == PartyReqEnum.AllLivePartyMembers)
+                            if (ConversationManager.Instance.CurrentDialogueObject.PartyMakeupReq == PartyMakeupEnum.ENTIRE_PARTY)
                             {
                                 IList<BaseClass> FNamePCL = PartyManager.Instance.GetCurrentAliveParty(true);
                                 if (indexNumber >= FNamePCL.Count)

@@ -1,0 +1,8 @@
+/// <summary>
+/// Events a scripted scene command can ask for (see DialogueEventMessages.EventNames).
+/// </summary>
+public enum DialogueEventEnum
+{
+    CHANGE_LOCATION,
+    OPEN_INSIDECITY
+}
