@@ -12,7 +12,8 @@ public class TIOQuestAndDialogueVariableStorage : VariableStorageBehaviour
 {
     /// <summary>
     /// Defaults that differ from empty: they match the defaults of the Quest and
-    /// ScriptedEventObject fields they fill, so a node that leaves them out changes nothing.
+    /// ScriptedEventObject fields they fill, so a node that leaves them out changes nothing. The
+    /// names below are parsed as enums when a node is read, so they need a valid name.
     /// </summary>
     private static readonly Dictionary<string, Value> Defaults = new Dictionary<string, Value>()
     {
@@ -25,6 +26,11 @@ public class TIOQuestAndDialogueVariableStorage : VariableStorageBehaviour
         { "$IsEnabled", new Value(true) },
         { "$ReactionsEnabled", new Value(true) },
         { "$DialogueAutoAdvance", new Value(4) },
+        { "$EventTrigger", new Value("NONE") },
+        { "$RequiredTerrain", new Value("Total") },
+        { "$Tileset", new Value("none") },
+        { "$Icon", new Value("None") },
+        { "$OnPartyWipe", new Value("Repeatable") },
     };
 
     private readonly Dictionary<string, Value> mVariables = new Dictionary<string, Value>();

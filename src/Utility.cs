@@ -536,7 +536,7 @@ public static class Utility
     /// <typeparam name="T"></typeparam>
     /// <param name="text"></param>
     /// <returns></returns>
-    public static T GetEnumFromString<T>(string text)
+    public static T GetEnumFromString<T>(this string text)
     {
         // Matching ignores case. An unknown name throws.
         return (T)Enum.Parse(typeof(T), text, true);
