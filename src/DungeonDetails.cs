@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using static EventManager;
-using static DialogueEventData;
 using System;
 using TIO;
 
