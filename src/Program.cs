@@ -1,8 +1,200 @@
-// The start: the engine has no Main; this plays the engine's part of starting the first scene.
+// The start. The engine has no Main: this plays the engine's part. It registers, in code, the root
+// objects of each scene the game loads and the prefabs the game builds its managers from (the engine's
+// scene and prefab files are not written), starts the boot scene, runs the frame loop, and reads typed
+// lines that drive the game as a player would:
+//   click PATH   clicks the object at that path      key NAME   presses a key for a frame
+//   screen       prints the text the screen shows    wait [N]   runs N more frames
+//   quit         ends the game                       any other line goes to the in-game console
+// Components are named by class, as the engine's scene files name their scripts.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static class Program
 {
+	/// <summary>Frames run after each typed line: ten seconds of game time at the engine's fixed step.</summary>
+	public const int FramesPerLine = 300;
+
 	public static int Main(string[] args)
 	{
+		Start(Array.IndexOf(args, "--debug") >= 0);
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (!Do(line, Console.Out))
+			{
+				break;
+			}
+		}
 		return 0;
+	}
+
+	/// <summary>Registers the scenes and prefabs, loads the boot scene, loads the assets and runs frames until the
+	/// main menu stands (or the frame budget runs out).</summary>
+	public static void Start(bool debug)
+	{
+		Boot.ALLOW_DEBUG = debug;
+		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
+		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
+		EngineHost.RegisterScene("Boot", BootScene);
+		EngineHost.RegisterScene("MainMenu", MainMenuScene);
+		EngineHost.RegisterScene("WorldMap", WorldMapScene);
+		EngineHost.RegisterScene("Dungeon", DungeonScene);
+		EngineHost.RegisterScene("SaveLoad", SaveLoadScene);
+		EngineHost.RegisterScene("GameOver", GameOverScene);
+		EngineHost.RegisterScene("Empty", () => { });
+		SceneManager.LoadScene("Boot");
+		Call(GameObject.Find("Loader").GetComponent(GameType("Loader")), "LoadAllAssets");
+		for (int i = 0; i < 20000 && !EngineHost.QuitRequested && SceneManager.GetActiveScene().name != "MainMenu"; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		EngineHost.RunFrames(FramesPerLine);
+	}
+
+	/// <summary>Runs one typed line; false when the game is to end.</summary>
+	public static bool Do(string line, TextWriter output)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return true;
+		}
+		string rest = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+			case "quit":
+				return false;
+			case "screen":
+				output.Write(EngineHost.DumpScreen());
+				return true;
+			case "click":
+				EngineHost.Click(rest);
+				break;
+			case "key":
+				EngineHost.PressKey(rest);
+				break;
+			case "wait":
+				EngineHost.RunFrames(rest == "" ? FramesPerLine : int.Parse(rest));
+				return true;
+			default:
+				output.WriteLine(ConsoleCommandsRepository.Instance.RunLine(line));
+				break;
+		}
+		EngineHost.RunFrames(FramesPerLine);
+		return !EngineHost.QuitRequested;
+	}
+
+	// ---------- the prefabs ----------
+	/// <summary>The systems that stay for the whole run: sound, input, pop-ups, fonts, the console.</summary>
+	static GameObject MainSystems()
+	{
+		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "FontContainer", "ResolutionManager", "NotificationManager");
+		GameObject console = Make(root.transform, "Console", null, "ConsoleInitializer");
+		Make(console.transform, "Input", null);
+		Make(Make(console.transform, "GUI", null).transform, "ConsoleGUI", null);
+		return root;
+	}
+
+	/// <summary>The game's managers, tagged Global; SystemsManager.Instance makes it when none stands.</summary>
+	static GameObject Global()
+	{
+		GameObject root = Make(null, "Global", "Global", "SystemsManager", "GuildManager", "WorldInfo", "DynamicDataManager", "QuestEngine",
+			"TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
+			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
+			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
+		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		return root;
+	}
+
+	// ---------- the scenes ----------
+	static void BootScene()
+	{
+		GameObject loader = Make(null, "Loader", null, "Loader");
+		Make(loader.transform, "Steam", null).SetActive(false);
+		Make(loader.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
+	}
+
+	static void MainMenuScene()
+	{
+		Make(null, "Canvas", "Canvas");
+		Make(null, "Mainmenu", null, "MainMenu");
+	}
+
+	static void WorldMapScene()
+	{
+		GameObject canvas = Make(null, "Canvas", "Canvas");
+		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
+		Make(canvas.transform, "BlockInput", null);
+		Make(canvas.transform, "UiBottom", "UiBottom");
+		Make(canvas.transform, "UiTop", "UiTop");
+		Make(null, "WorldMap", null, "WorldMap");
+		Make(null, "MapGrid", null);
+		Make(null, "AStar", null);
+		Make(null, "_SEA", null);
+	}
+
+	static void DungeonScene()
+	{
+		Make(null, "Systems", "Systems", "CombatEngineTIO", "PlayerControl", "CombatEngine", "TioDungeons");
+		Make(null, "CellGrid", null, "CellGrid");
+		Make(null, "MapGrid", null);
+		Make(null, "Units", "Units");
+		GameObject canvas = Make(null, "Canvas", "Canvas");
+		Make(Make(canvas.transform, "CombatUI", "CombatUI").transform, "Skillbar", null);
+		GameObject other = Make(canvas.transform, "CombatUIOther", null);
+		Make(other.transform, "PlayerTeamStats", null);
+		Make(other.transform, "EnemyTeamStats", null);
+	}
+
+	static void SaveLoadScene()
+	{
+		Make(null, "SaveLoad", null, "SaveLoadScene");
+	}
+
+	static void GameOverScene()
+	{
+		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
+		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
+		Make(null, "GameOver", null, "GameOver");
+	}
+
+	// ---------- helpers ----------
+	/// <summary>An object under a parent, tagged, carrying the named components; a class that is not in the
+	/// build is told on the console and left out.</summary>
+	static GameObject Make(Transform parent, string name, string tag, params string[] components)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		if (tag != null)
+		{
+			go.tag = tag;
+		}
+		foreach (string component in components)
+		{
+			Type type = GameType(component);
+			if (type == null)
+			{
+				Debug.LogWarning("Start: class " + component + " is not in the build");
+				continue;
+			}
+			go.AddComponent(type);
+		}
+		return go;
+	}
+
+	static Type GameType(string name)
+	{
+		return typeof(Program).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+	}
+
+	static void Call(object target, string method)
+	{
+		target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, null);
 	}
 }
