@@ -1,0 +1,57 @@
+// Stand-in for DigitalRuby's AnimatedLineRenderer: a line whose points are queued and drawn one after
+// another, each taking SecondsPerLine to reach. Nothing is drawn here; Points holds the line as drawn
+// so far. Written from the game's callers.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DigitalRuby.AnimatedLineRenderer
+{
+    public class AnimatedLineRenderer : MonoBehaviour
+    {
+        public float SecondsPerLine = 0.1f;
+
+        private readonly Queue<Vector3> queue = new Queue<Vector3>();
+        private readonly List<Vector3> points = new List<Vector3>();
+        private float elapsed;
+
+        /// <summary>The drawn line: every reached point, then the moving end when a segment is under way.</summary>
+        public IList<Vector3> Points { get { return points.AsReadOnly(); } }
+
+        /// <summary>Adds a point to draw to after the ones already queued.</summary>
+        public void Enqueue(Vector3 pos)
+        {
+            if (points.Count == 0) points.Add(pos);
+            else queue.Enqueue(pos);
+        }
+
+        /// <summary>Clears the line and the queue.</summary>
+        public void Reset()
+        {
+            queue.Clear();
+            points.Clear();
+            elapsed = 0;
+            moving = false;
+        }
+
+        private void Update()
+        {
+            if (queue.Count == 0) return;
+            if (moving) points.RemoveAt(points.Count - 1);
+            Vector3 start = points[points.Count - 1];
+            elapsed += Time.deltaTime;
+            if (SecondsPerLine <= 0 || elapsed >= SecondsPerLine)
+            {
+                points.Add(queue.Dequeue());
+                elapsed = 0;
+                moving = false;
+            }
+            else
+            {
+                points.Add(Vector3.Lerp(start, queue.Peek(), elapsed / SecondsPerLine));
+                moving = true;
+            }
+        }
+
+        private bool moving;
+    }
+}

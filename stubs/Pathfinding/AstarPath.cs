@@ -1,0 +1,71 @@
+// Stand-in for the A* path-finding component (AstarPath): holds the graphs of the scene, scans them
+// and answers path requests at once. Written from the game's callers.
+using System;
+using System.Collections.Generic;
+using Pathfinding;
+using UnityEngine;
+
+public class AstarPath : MonoBehaviour
+{
+    /// <summary>The last AstarPath that woke up.</summary>
+    public static AstarPath active;
+
+    public List<NavGraph> graphs = new List<NavGraph>();
+
+    /// <summary>Told after every scan.</summary>
+    public static event Action<AstarPath> OnGraphsUpdated;
+
+    private void Awake()
+    {
+        active = this;
+    }
+
+    /// <summary>Rebuilds every graph; progress goes to the optional listener.</summary>
+    public void Scan(Action<Progress> onProgress = null)
+    {
+        for (int i = 0; i < graphs.Count; i++)
+        {
+            if (onProgress != null) onProgress(new Progress((float)i / graphs.Count, "Scanning graph " + (i + 1) + " of " + graphs.Count));
+            graphs[i].Scan();
+        }
+        if (onProgress != null) onProgress(new Progress(1f, "Done"));
+        if (OnGraphsUpdated != null) OnGraphsUpdated(this);
+    }
+
+    /// <summary>The walkable node nearest the position over all graphs, or null.</summary>
+    public GraphNode GetNearest(Vector3 position)
+    {
+        GraphNode best = null;
+        float bestDist = float.MaxValue;
+        foreach (NavGraph g in graphs)
+        {
+            GraphNode n = g.GetNearest(position);
+            if (n == null) continue;
+            float d = (n.position - position).sqrMagnitude;
+            if (d < bestDist) { bestDist = d; best = n; }
+        }
+        return best;
+    }
+
+    /// <summary>Searches at once: from the node nearest the start to the node nearest the end, then calls the path's callback.</summary>
+    public void StartPath(ABPath p)
+    {
+        p.startNode = GetNearest(p.startPoint);
+        p.endNode = GetNearest(p.endPoint);
+        p.path.Clear();
+        p.vectorPath.Clear();
+        List<GraphNode> chain = p.startNode == null || p.endNode == null ? null : AStarSearch.Find(p.startNode, p.endNode);
+        if (chain == null)
+        {
+            p.CompleteState = PathCompleteState.Error;
+            p.errorLog = p.startNode == null || p.endNode == null ? "No node near the start or end" : "No path between the nodes";
+        }
+        else
+        {
+            p.path.AddRange(chain);
+            foreach (GraphNode n in chain) p.vectorPath.Add(n.position);
+            p.CompleteState = PathCompleteState.Complete;
+        }
+        if (p.callback != null) p.callback(p);
+    }
+}
