@@ -257,7 +257,7 @@ public class BaseEnemy : BaseClass
         // Crit is forced to 100 only before the first round of combat while the ENRAGED_FOES time
         // mod is active. Otherwise, with easing enabled, crit drops to 20% of config: 25 becomes
         // 5.
-        return GameSceneManager.Instance.CurrentWorldState != WorldScene.Combat || CombatEngineTIO.Instance.NumRounds != 0 || !TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.ENRAGED_FOES) ? (!SystemsManager.Instance.DifficultyOptions.IsEasingEnabled ? characterConfigJson.CriticalChance[0] : characterConfigJson.CriticalChance[0] * 0.2f) : 100f;
+        return GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON || CombatEngineTIO.Instance.NumRounds != 0 || !TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.ENRAGED_FOES) ? (!SystemsManager.Instance.DifficultyOptions.IsEasingEnabled ? characterConfigJson.CriticalChance[0] : characterConfigJson.CriticalChance[0] * 0.2f) : 100f;
       case CharacterEnums.CharacterSubStats.CRIT_DAMAGE:
         // Both branches give 1, so crit damage is always 1.5x.
         float num3 = this.Variant == EnemyVariantType.Elite ? 1f : 1f;

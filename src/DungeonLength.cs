@@ -1,10 +1,11 @@
 /// <summary>
-/// Any is last with value 3, after the three concrete lengths 0 to 2.
+/// Any has value 3, after the three concrete lengths 0 to 2; VeryShort follows it.
 /// </summary>
 public enum DungeonLength
 {
 	Short,
 	Medium,
 	Long,
-	Any
+	Any,
+	VeryShort
 }

@@ -3,5 +3,9 @@ public enum OnPartyWipeType {
     /// Repeatable is zero, so the default wipe outcome is Repeatable, not Fail.
     /// </summary>
     Repeatable,
-    Fail
+    Fail,
+    /// <summary>
+    /// The quest's destination is kept even after a party wipe.
+    /// </summary>
+    NEVER_DESTROY_NO_MATTER_WHAT
 }

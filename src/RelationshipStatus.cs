@@ -1,4 +1,4 @@
 /// <summary>
 /// ENEMIES is zero, so the default status is ENEMIES, not NEUTRAL.
 /// </summary>
-public enum RelationshipStatus { ENEMIES, NEUTRAL, FRIENDS, GREAT_FRIENDS }
+public enum RelationshipStatus { ENEMIES, HOSTILE, NEUTRAL, FRIENDS, GREAT_FRIENDS }

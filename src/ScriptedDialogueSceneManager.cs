@@ -986,7 +986,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
     {
         // VeryShort dungeons never get fortified tiles. This adds to the caller's ignore list, so
         // the caller's list is changed too.
-        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLengthType.VeryShort)
+        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.VeryShort)
         {
             ignore.Add(TileEventIcon.Fortified);
         }

@@ -189,7 +189,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // An empty string is sent when the dragon is defeated or the strength is not a whole
         // number from 1 to 5, so the Yarn script must handle "" as well as the five named levels.
         var str = "";
-        if (RealmSimManager.Instance.ScourgeDragonManager.WorldState != ScourgeDragonWorldState.DEFEATED)
+        if (RealmSimManager.Instance.ScourgeDragonManager.WorldState != ScourgeWorldState.PostScourge)
         {
             float power = RealmSimManager.Instance.ScourgeDragonManager.GetScourgeStrengthForYarn();
             // Exact float equality: a strength of 2.5 matches none of the branches and leaves str

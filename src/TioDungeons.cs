@@ -3318,7 +3318,7 @@ public class TioDungeons : InputHandlerBase
             if (PartyManager.Instance.CurrentCachedQuest != null)
             {
                 // A quest marked NEVER_DESTROY keeps its destination node even after a wipe.
-                shouldDestroyDestinationIfHasNegativeResult = !(PartyManager.Instance.CurrentCachedQuest.Quest.OnPartyWipe == DestinationNegativeResultType.NEVER_DESTROY_NO_MATTER_WHAT);
+                shouldDestroyDestinationIfHasNegativeResult = !(PartyManager.Instance.CurrentCachedQuest.Quest.OnPartyWipe == OnPartyWipeType.NEVER_DESTROY_NO_MATTER_WHAT);
             }
 
             if (PartyManager.Instance.DynamicTravelDestNodeId != "" && shouldDestroyDestinationIfHasNegativeResult)

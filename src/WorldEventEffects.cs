@@ -105,3 +105,13 @@ public enum WorldEventEffectsOnEncountersGeneratedEnum
     WildlifeEncounters
 
 }
+
+/// <summary>
+/// One effect of a world event on its region, with its amount (a multiplier or an addition,
+/// depending on the effect).
+/// </summary>
+public class WorldEventEffects
+{
+	public WorldEventEffectsEnum EffectId;
+	public float Value;
+}

@@ -406,7 +406,7 @@ public class WorldInfoUi : MonoBehaviour
 		// that have an icon name.
 		if (currentCity != null && !CityViewerController.Instance.IsInCity)
 		{
-			Dictionary<int, List<RegionalWorldEvent>> activeRegionalWorldEvents = WorldInfo.Instance.ActiveRegionalWorldEvents;
+			Dictionary<string, List<RegionalWorldEvent>> activeRegionalWorldEvents = WorldInfo.Instance.ActiveRegionalWorldEvents;
 			List<RegionalWorldEvent> regionalEvents;
 			if (activeRegionalWorldEvents.TryGetValue(currentCity.UniqueId, out regionalEvents))
 			{

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TIO;
-using TIO.Dungeons;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Yarn.Unity;
@@ -56,7 +55,7 @@ namespace TIO.Quests
             // conditions.
             var strings = weather.Split(',');
 
-            var weathers = new List<Dungeons.WeatherConditions>();
+            var weathers = new List<WeatherConditions>();
 
             // If any entry fails to parse, the loop stops there. The entries before it are still
             // applied, and an all-bad string applies an empty list.

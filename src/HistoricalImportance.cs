@@ -1,0 +1,9 @@
+/// <summary>
+/// How widely a historical event is remembered.
+/// </summary>
+public enum HistoricalImportance
+{
+	LOCAL,
+	REGIONAL,
+	WORLD
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a ruling house picks its next ruler.
+/// </summary>
+public enum HouseSuccessionRules
+{
+	Dynastic,
+	Elective,
+	Appointed
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A contested source of a resource near a city.
+/// </summary>
+public class ResourceNodeBase
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A person's claim to a city (by city id), passed from parents to children.
+/// </summary>
+public class SimClaimToLand
+{
+	public string ClaimedArea = "";
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// One kind of plot a house can hatch against another: how long it takes and how likely it is to
+/// succeed (percent).
+/// </summary>
+public class SimPlotData
+{
+	public SimPlotCategory Category;
+	public string Name;
+	public int DaysToComplete;
+	public int SuccessChance;
+
+	public SimPlotData(SimPlotDataJsonObject json)
+	{
+		Category = json.Category.GetEnumFromString<SimPlotCategory>();
+		Name = json.Name;
+		DaysToComplete = json.DaysToComplete;
+		SuccessChance = json.SuccessChance;
+	}
+}

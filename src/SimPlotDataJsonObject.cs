@@ -1,0 +1,10 @@
+/// <summary>
+/// One kind of plot as read from WorldSim/simPlotData.json.
+/// </summary>
+public class SimPlotDataJsonObject
+{
+	public string Category = "";
+	public string Name = "";
+	public int DaysToComplete = 30;
+	public int SuccessChance = 50;
+}
