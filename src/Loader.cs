@@ -68,7 +68,7 @@ public class Loader : MonoBehaviour {
 	IEnumerator _setCameraZoom(float f) {
 		TinyTween.FloatTween t = new TinyTween.FloatTween();
 		t.Start(CameraZoomLevelGlobal, f, 0.5f, TinyTween.ScaleFuncs.Linear);
-		while (t.State == TinyTween.State.Running) {
+		while (t.State == TinyTween.TweenState.Running) {
 			CameraZoomLevelGlobal = t.CurrentValue;
             t.Update(Time.deltaTime);
 			yield return null;
@@ -590,6 +590,9 @@ public class Loader : MonoBehaviour {
 	public void FadeIn(OnFadeComplete callback) {
 		FadeIn(callback, 0.75f, 0, Color.black);
 	}
+	public void FadeIn(OnFadeComplete callback, float time) {
+		FadeIn(callback, time, 0, Color.black);
+	}
 	public void FadeIn(OnFadeComplete callback, float time, float delay) {
 		FadeIn(callback, time, delay, Color.black);
 	}
@@ -616,7 +619,7 @@ public class Loader : MonoBehaviour {
 		if (!DoingIntroLoadingFlow) {
 			yield return null;
 			FaderTransitionTween.Start(Fader.alpha, 1, time, TinyTween.ScaleFuncs.Linear);
-			while (FaderTransitionTween.State == TinyTween.State.Running) {
+			while (FaderTransitionTween.State == TinyTween.TweenState.Running) {
 				FaderTransitionTween.Update(Time.deltaTime);
 				Fader.alpha = FaderTransitionTween.CurrentValue;
 				yield return null;
@@ -640,7 +643,7 @@ public class Loader : MonoBehaviour {
 		Fader.blocksRaycasts = false;
 		if (!DoingIntroLoadingFlow) {
 			FaderTransitionTween.Start(Fader.alpha, 0, time, TinyTween.ScaleFuncs.Linear);
-			while (FaderTransitionTween.State == TinyTween.State.Running) {
+			while (FaderTransitionTween.State == TinyTween.TweenState.Running) {
 				FaderTransitionTween.Update(Time.deltaTime);
 				Fader.alpha = FaderTransitionTween.CurrentValue;
 				yield return null;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TIO.Quests;
 using UnityEngine;
-using UnityEngine.Internal;
-using UnityEngine.Serialization;
 
 public class PartyManager : MonoBehaviour
 {
@@ -268,7 +266,7 @@ public class PartyManager : MonoBehaviour
 	{
 		if (Instance.CurrentCachedQuest != null)
 		{
-			if (GameSceneManager.Instance.CurrentWorldState == WorldState.TIO)
+			if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 			{
 				if (Instance.CurrentCachedQuest?.Quest.NodeName.ToLowerInvariant().Contains("prologue") == false)
 					return Instance.CurrentCachedQuest?.Quest.NodeName.ToLowerInvariant().Contains("campaign") == false;
@@ -1768,7 +1766,7 @@ public class PartyManager : MonoBehaviour
 
 		CurrentTeamInUse = team;
 
-		if (GameSceneManager.Instance.CurrentWorldState == WorldState.TIO)
+		if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
 		{
 			CombatEngineTIO.Instance.HidePlayerEnemyTeamStats();
             CombatEngineTIO.Instance.ShowCurrentPartyUi();
@@ -1826,7 +1824,7 @@ public class PartyManager : MonoBehaviour
 	{
 		List<BaseClass> PartyMembers = new List<BaseClass>();
 
-		if ((GameSceneManager.Instance.CurrentWorldState == WorldState.TIO) && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive && !getAll)
+		if ((GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON) && CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive && !getAll)
 		{
 			if(alsoGetTempMembers)
 				PartyMembers.AddRange(CombatEngineTIO.Instance.ActiveCharactersInCombat.Concat(mTempPartyMembers.FindAll(d => d.IsAlive)).ToList());
