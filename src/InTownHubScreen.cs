@@ -1,0 +1,141 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The hub shown inside a town: the tavern (recruits), the contracts on offer, the bounty board and
+/// the merchant. Entering turns in the active quests that end in this town.
+/// </summary>
+public class InTownHubScreen : InputHandlerBase
+{
+    public Animator CityAnimator;
+
+    [SerializeField] private TextMeshProUGUI CityNameText;
+    [SerializeField] private TextMeshProUGUI ContractsNotification;
+    [SerializeField] private TextMeshProUGUI BountyNotification;
+    [SerializeField] private GameObject TavernScreenPrefab;
+    [SerializeField] private GameObject MerchantScreenPrefab;
+
+    public CityDetails City { get; private set; }
+
+    private GameObject mOpenScreen;
+
+    public void EnterCity(string cityId)
+    {
+        City = RealmSimManager.Instance.GetCityDetails(cityId);
+        GuildManager.Instance.ForceUpdateCurrentCity(City);
+        CityNameText.SetText(City.CityNameDisplay);
+        CityAnimator.SetTrigger("Enter");
+        UpdateNotifications();
+        StartCoroutine(_turnInQuests());
+    }
+
+    private IEnumerator _turnInQuests()
+    {
+        List<CachedQuest> quests = GuildManager.Instance.GetAllActiveQuests().Where(d => d.TurnInLocation == City.UniqueId).ToList();
+        while (quests.Count > 0)
+        {
+            bool continueOn = false;
+            GuildManager.Instance.TurnInQuest(quests[0], delegate () { continueOn = true; });
+            while (!continueOn)
+            {
+                yield return null;
+            }
+            quests.RemoveAt(0);
+        }
+        UpdateNotifications();
+    }
+
+    /// <summary>
+    /// Refreshes the counts of contracts and bounties on offer.
+    /// </summary>
+    public void UpdateNotifications()
+    {
+        if (City == null)
+            return;
+        ContractsNotification.SetText(City.NumQuestsAvailable.ToString());
+        BountyNotification.SetText(City.BountyBoardNotices.Count.ToString());
+    }
+
+    /// <summary>
+    /// A contract was taken: it leaves this town's boards.
+    /// </summary>
+    public void RemoveQuest(Quest quest)
+    {
+        foreach (List<Quest> quests in City.QuestByLoc.Values)
+        {
+            quests.Remove(quest);
+        }
+        UpdateNotifications();
+    }
+
+    /// <summary>
+    /// Back from a fight in town: the hub shows again.
+    /// </summary>
+    public void CombatFinished()
+    {
+        gameObject.SetActive(true);
+        CityAnimator.SetTrigger("Enter");
+        UpdateNotifications();
+    }
+
+    public void OnTavernButtonClicked()
+    {
+        OpenScreen(TavernScreenPrefab);
+    }
+
+    public void OnMerchantButtonClicked()
+    {
+        OpenScreen(MerchantScreenPrefab);
+        mOpenScreen.GetComponent<MerchantScreen>().SetCity(City);
+    }
+
+    /// <summary>
+    /// Lists the contracts on offer; taking one removes it from this town.
+    /// </summary>
+    public void OnContractsButtonClicked()
+    {
+        List<Quest> quests = City.GetAllQuests();
+        if (quests.Count == 0)
+        {
+            GenPop none = PopupManager.Instance.SpawnSimpleGenPop(City.CityNameDisplay, "There is no work on offer here right now.");
+            none.AddCloseButton();
+            none.Show();
+            return;
+        }
+        GenPop pop = PopupManager.Instance.SpawnGenPop(City.CityNameDisplay + " Contracts", "", 808);
+        foreach (Quest quest in quests)
+        {
+            GameObject questButton = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/City/QuestContractButton.prefab"));
+            QuestContractButton button = questButton.GetComponent<QuestContractButton>();
+            button.SetQuest(quest.CreateCachedQuest(), quest.QuestGiverLocation);
+            button.Screen = this;
+            button.Popup = pop;
+            pop.AddCustomButton(questButton);
+        }
+        pop.Show();
+    }
+
+    /// <summary>
+    /// Shows the notices on the town's bounty board.
+    /// </summary>
+    public void OnBountyButtonClicked()
+    {
+        string text = City.BountyBoardNotices.Count == 0 ? "The bounty board is empty."
+            : string.Join("\n", City.BountyBoardNotices.Select(b => b.Name));
+        GenPop pop = PopupManager.Instance.SpawnSimpleGenPop(City.CityNameDisplay + " Bounty Board", text);
+        pop.AddCloseButton();
+        pop.Show();
+    }
+
+    private void OpenScreen(GameObject prefab)
+    {
+        if (mOpenScreen != null)
+        {
+            Destroy(mOpenScreen);
+        }
+        mOpenScreen = Instantiate(prefab, transform.parent);
+    }
+}

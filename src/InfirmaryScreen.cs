@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A city's infirmary: injured company members on one list, those resting in this city's beds on
+/// the other. Picking a patient admits them; picking a bed discharges its patient.
+/// </summary>
+public class InfirmaryScreen : InputHandlerBase
+{
+    [SerializeField] private TioScrollRect PatientList;
+    [SerializeField] private TioScrollRect BedList;
+    [SerializeField] private GameObject PatientListItemPrefab;
+    [SerializeField] private GameObject BedListItemPrefab;
+    [SerializeField] private TextMeshProUGUI PatientDetails;
+
+    private CityDetails City;
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        City = GuildManager.Instance.GetCurrentCity();
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
+        HasSoloFocus = true;
+        BuildLists();
+        Hints = new List<HintObject>();
+        Hints.Add(new HintObject("Confirm", "Select"));
+        Hints.Add(new HintObject("Cancel", "Close"));
+        UpdateHints();
+    }
+
+    private void BuildLists()
+    {
+        foreach (Transform item in PatientList.content.transform)
+            Destroy(item.gameObject);
+        foreach (Transform item in BedList.content.transform)
+            Destroy(item.gameObject);
+
+        foreach (BaseClass character in GuildManager.Instance.GetRoster())
+        {
+            if (character.RestingAtInfirmary == City.UniqueId)
+            {
+                Instantiate(BedListItemPrefab, BedList.content.transform).GetComponent<InfirmaryBedListitem>().SetCharacter(character, this);
+            }
+            else if (character.RestingAtInfirmary == "" && character.GetInjuries().Count > 0)
+            {
+                Instantiate(PatientListItemPrefab, PatientList.content.transform).GetComponent<InfirmaryPatientListItem>().SetCharacter(character, this);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Shows the hovered patient's injuries and the days they need.
+    /// </summary>
+    public void HighlightPatient(BaseClass character)
+    {
+        PatientDetails.SetText(character.CharacterInfo.FirstLastName + "\n" + Utility.AilmentIcon + character.GetInjuryIconString(null, false)
+            + "\n" + Utility.CalendarIcon + character.GetTotalInjuryRecoveryTime(InjuryStatus.ACTIVE));
+    }
+
+    public override void SelectItem(GridListItem item)
+    {
+        if (item is InfirmaryPatientListItem)
+        {
+            (item as InfirmaryPatientListItem).Character.RestingAtInfirmary = City.UniqueId;
+        }
+        else if (item is InfirmaryBedListitem && (item as InfirmaryBedListitem).Character != null)
+        {
+            City.Infirmary.RemovePatient((item as InfirmaryBedListitem).Character);
+        }
+        BuildLists();
+    }
+
+    private bool HandleInput(string action, HandledInputObject inputValue)
+    {
+        if (action == "Cancel" && inputValue.AsBool)
+        {
+            OnCloseButton();
+            return true;
+        }
+        return false;
+    }
+
+    protected override void OnCloseButton()
+    {
+        base.OnCloseButton();
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A shop with a cart: clicking stock puts one unit in the cart, clicking a cart entry takes it out,
+/// and Buy pays for everything in the cart. Without a cart view, a click buys at once.
+/// </summary>
+public class MerchantView : MonoBehaviour
+{
+    [SerializeField] private Transform CartList;
+    [SerializeField] private GameObject CartItemPrefab;
+    [SerializeField] private TextMeshProUGUI TotalText;
+    [SerializeField] private GameObject HoverPanel;
+    [SerializeField] private TextMeshProUGUI HoverText;
+
+    public List<Item> Cart = new List<Item>();
+
+    /// <summary>
+    /// Buys one unit of the stock item for the company, if the company can pay for it.
+    /// </summary>
+    public static bool StaticPurchaseItem(Item item)
+    {
+        int cost = item.GetCost(false, true);
+        if (item.itenCount <= 0 || GuildManager.Instance.Gold < cost)
+            return false;
+
+        Item copy = item.getCopy();
+        copy.itenCount = 1;
+        item.itenCount--;
+        GuildManager.Instance.AddItemToGuildInventory(copy);
+        GuildManager.Instance.ModifyGold(-cost, GuildManager.GoldOriginType.ItemsPurchased);
+        return true;
+    }
+
+    public int CartTotal
+    {
+        get { return Cart.Sum(i => i.GetCost(false, true)); }
+    }
+
+    /// <summary>
+    /// Adds one unit while the stock has units not yet in the cart.
+    /// </summary>
+    public void AddToCart(Item item)
+    {
+        if (Cart.Count(i => i == item) >= item.itenCount)
+            return;
+        Cart.Add(item);
+        BuildCart();
+    }
+
+    public void SelectItemInCart(PurchaseItem cartEntry)
+    {
+        Cart.Remove(cartEntry.item);
+        BuildCart();
+    }
+
+    public void OnBuy()
+    {
+        if (GuildManager.Instance.Gold < CartTotal)
+            return;
+        foreach (Item item in Cart)
+        {
+            StaticPurchaseItem(item);
+        }
+        Cart.Clear();
+        BuildCart();
+    }
+
+    private void BuildCart()
+    {
+        foreach (Transform child in CartList)
+        {
+            Destroy(child.gameObject);
+        }
+        foreach (Item item in Cart.Distinct())
+        {
+            GameObject entry = Instantiate(CartItemPrefab, CartList);
+            entry.GetComponent<ItemOnObject>().item = item;
+            PurchaseItem purchase = entry.GetComponent<PurchaseItem>();
+            purchase.MerchantScreen = this;
+            purchase.IsInCart = true;
+        }
+        TotalText.SetText(CartTotal + " " + Utility.CoinSmallAbbrev);
+    }
+
+    public void ShowHoverInfo(Item item)
+    {
+        HoverPanel.SetActive(true);
+        HoverText.SetText(item.DisplayName + "\n" + item.itemDesc + "\n" + item.GetCostDisplay(false, true));
+    }
+
+    public void HideHoverInfo()
+    {
+        HoverPanel.SetActive(false);
+    }
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The town inn: lists the city's potential recruits; picking one opens contract negotiations.
+/// </summary>
+public class TownInnScreen : InputHandlerBase
+{
+    [SerializeField] private TioScrollRect RecruitList;
+    [SerializeField] private GameObject RecruitListItemPrefab;
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
+        HasSoloFocus = true;
+        BuildLists();
+        Hints = new List<HintObject>();
+        Hints.Add(new HintObject("MoveAlt", "Navigate"));
+        Hints.Add(new HintObject("Confirm", "Select"));
+        Hints.Add(new HintObject("Cancel", "Close"));
+        UpdateHints();
+    }
+
+    /// <summary>
+    /// Rebuilds the recruit list from the current city's potential recruits.
+    /// </summary>
+    public void BuildLists()
+    {
+        foreach (Transform item in RecruitList.content.transform)
+        {
+            Destroy(item.gameObject);
+        }
+        CityDetails city = GuildManager.Instance.GetCurrentCity();
+        if (city == null)
+            return;
+        foreach (PlayerBaseClass recruit in city.PotentialRecruits)
+        {
+            GameObject row = Instantiate(RecruitListItemPrefab, RecruitList.content.transform);
+            row.GetComponent<RecruitCompactListItem>().SetCharacter(recruit, this);
+        }
+    }
+
+    public override void SelectItem(GridListItem item)
+    {
+        GuildManager.Instance.ShowNewRecruitNegotiationsScreen((item as RecruitCompactListItem).Character);
+    }
+
+    private bool HandleInput(string action, HandledInputObject inputValue)
+    {
+        if (action == "Cancel" && inputValue.AsBool)
+        {
+            OnCloseButton();
+            return true;
+        }
+        return false;
+    }
+
+    protected override void OnCloseButton()
+    {
+        base.OnCloseButton();
+        Destroy(gameObject);
+    }
+}
