@@ -6,9 +6,8 @@ using System.Linq;
 using TMPro;
 using Pathfinding;
 using UnityEngine.InputSystem;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
-using static CharacterEnums;
+using CharacterEnums;
 using Random = System.Random;
 
 public partial class BaseClass

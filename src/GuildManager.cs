@@ -5,9 +5,8 @@ using System.Linq;
 using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
-using static CharacterEnums;
+using CharacterEnums;
 using static GameEnums;
-using static ScriptedEventsData;
 using static TIO.Quests.QuestAndDialogueLoader;
 
 public class GuildManager : MonoBehaviour

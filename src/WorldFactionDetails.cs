@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ES2;
-using GalaxyCSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Pathfinding;
@@ -13,7 +11,6 @@ using TIO.Realm;
 using TinyTween;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

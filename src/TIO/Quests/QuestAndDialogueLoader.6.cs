@@ -1,5 +1,3 @@
-using ES2;
-using FMODUnity;
 using Pathfinding;
 using System;
 using System.Collections;
@@ -147,7 +145,7 @@ namespace TIO.Quests
 
             // Restores the world map's state once placement is done, but only when the game is
             // still on the world map.
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WorldMap)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
             {
                 WorldInfo.Instance.WorldMap.transform.parent.gameObject.SetActive(false);
                 WorldInfo.Instance.WorldMap.transform.position = new Vector3(0, 0, 0);
@@ -168,7 +166,7 @@ namespace TIO.Quests
             WorldInfo.Instance.WorldMap.SetCityLights(newVal < 1);
             var tween = new FloatTween();
             tween.Start(val, newVal, 2, ScaleFuncs.Linear);
-            while (tween.State == TinyTween.TinyTween.TweenState.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 WorldInfo.Instance.WorldMap.GlobalLight.intensity = tween.CurrentValue;
@@ -186,7 +184,7 @@ namespace TIO.Quests
 
                 tween = new FloatTween();
                 tween.Start(WorldInfo.Instance.WorldMap.GlobalLight.intensity, val, 2, ScaleFuncs.Linear);
-                while (tween.State == TinyTween.TinyTween.TweenState.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     WorldInfo.Instance.WorldMap.GlobalLight.intensity = tween.CurrentValue;
