@@ -9,7 +9,6 @@ using I2.Loc;
 using TIO.Quests;
 using TMPro;
 using TinyTween;
-using TinyTween.ScriptedEvent;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -536,7 +535,7 @@ public static class Utility
     /// <typeparam name="T"></typeparam>
     /// <param name="text"></param>
     /// <returns></returns>
-    public static T GetEnumFromString<T>(string text)
+    public static T GetEnumFromString<T>(this string text)
     {
         // Matching ignores case. An unknown name throws.
         return (T)Enum.Parse(typeof(T), text, true);
@@ -1187,7 +1186,7 @@ public static class Utility
                             // With AllLivePartyMembers, an index past the alive party falls back
                             // to member 0. Otherwise the index selects from the dialogue's
                             // RequiredPartyMembers by player id.
-                            if (ConversationManager.Instance.CurrentDialogueObject.PartyMakeupReq == PartyReqEnum.AllLivePartyMembers)
+                            if (ConversationManager.Instance.CurrentDialogueObject.PartyMakeupReq == PartyMakeupEnum.ENTIRE_PARTY)
                             {
                                 IList<BaseClass> FNamePCL = PartyManager.Instance.GetCurrentAliveParty(true);
                                 if (indexNumber >= FNamePCL.Count)
