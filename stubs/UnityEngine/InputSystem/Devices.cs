@@ -1,6 +1,6 @@
 // Stand-in for the game engine's input package (UnityEngine.InputSystem): keyboard, mouse and gamepad with key
-// and button controls, fed by EngineHost.PressKey / MousePosition and by queued state events. No gamepad is
-// connected (Gamepad.current is null).
+// and button controls, fed by EngineHost.PressKey / MousePosition and by queued state events; one gamepad
+// stands, its buttons fed the same way.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;
@@ -96,9 +96,9 @@ namespace UnityEngine.InputSystem
 
 	public class Gamepad : InputDevice
 	{
-		/// <summary>No gamepad is connected here.</summary>
-		public static Gamepad current => null;
-		public static Gamepad[] all => new Gamepad[0];
+		static readonly Gamepad pad = new Gamepad { name = "Gamepad" };
+		/// <summary>One pad, its buttons fed by EngineHost.PressKey ("buttonSouth", "rightTrigger"...).</summary>
+		public static Gamepad current => pad;
 		public ButtonControl aButton => Control<ButtonControl>("buttonSouth");
 		public ButtonControl buttonSouth => Control<ButtonControl>("buttonSouth");
 		public ButtonControl buttonEast => Control<ButtonControl>("buttonEast");
@@ -141,8 +141,8 @@ namespace UnityEngine.InputSystem.Controls
 
 	public class AnyKeyControl : ButtonControl
 	{
-		public override bool isPressed => Input.AnyKeyHeld(k => !Input.IsMouse(k));
-		public override bool wasPressedThisFrame => Input.AnyKeyDown(k => !Input.IsMouse(k));
+		public override bool isPressed => Input.AnyKeyHeld(k => !Input.IsMouse(k) && !Input.IsPad(k));
+		public override bool wasPressedThisFrame => Input.AnyKeyDown(k => !Input.IsMouse(k) && !Input.IsPad(k));
 		public override bool wasReleasedThisFrame => false;
 	}
 

@@ -75,6 +75,7 @@ namespace UnityEngine
 		internal static bool AnyKeyDown(Func<string, bool> filter) { foreach (var k in down) if (filter(k)) return true; return false; }
 		internal static bool AnyKeyHeld(Func<string, bool> filter) { foreach (var k in held) if (filter(k)) return true; return false; }
 		internal static bool IsMouse(string k) => k == "leftbutton" || k == "rightbutton" || k == "middlebutton";
+		internal static bool IsPad(string k) => k.StartsWith("button") || k.EndsWith("trigger") || k.EndsWith("shoulder") || k.StartsWith("dpad");
 
 		static string Key(KeyCode k) => Canon(k.ToString());
 		public static bool GetKeyDown(KeyCode key) => IsDown(Key(key));
