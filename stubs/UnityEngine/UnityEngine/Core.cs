@@ -1,5 +1,6 @@
-// Stand-in for the game engine (UnityEngine): time (a fixed step a frame, no sleeping), the log, application
-// paths and quit, screen, player preferences and the inspector attributes the game's scripts carry.
+// Stand-in for the game engine (UnityEngine): time (a fixed step a frame, no sleeping), the log (Log to the
+// standard output, warnings, errors and exceptions to the error output), application
+// paths and quit, the screen size and the inspector attributes the game's scripts carry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,7 +31,7 @@ namespace UnityEngine
 		public static void Log(object message) => Console.WriteLine(message);
 		public static void Log(object message, Object context) => Console.WriteLine(message);
 		public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
