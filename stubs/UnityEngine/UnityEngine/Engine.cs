@@ -92,20 +92,22 @@ namespace UnityEngine
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
 
 		// ---------- reflection helpers ----------
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		internal static MethodInfo FindMethod(Type type, string name)
+		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+		/// <summary>The most derived instance method of that name taking no argument, or (withArg) one argument
+		/// when there is no such method without.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg = false)
 		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
+			if (methods.TryGetValue((type, name, withArg), out var m)) return m;
 			for (var t = type; t != null && t != typeof(object) && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
+					.Where(x => x.Name == name && !x.IsGenericMethodDefinition && (x.GetParameters().Length == 0 || (withArg && x.GetParameters().Length == 1)))
 					.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-			methods[(type, name)] = m;
+			methods[(type, name, withArg)] = m;
 			return m;
 		}
 		internal static void CallByName(Component c, string name, object arg = null)
 		{
-			var m = FindMethod(c.GetType(), name);
+			var m = FindMethod(c.GetType(), name, arg != null);
 			if (m == null) return;
 			try
 			{
@@ -113,6 +115,7 @@ namespace UnityEngine
 				if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (ArgumentException e) { Debug.LogException(e); }
 		}
 
 		// ---------- components and life cycle ----------

@@ -117,7 +117,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			var m = Engine.FindMethod(GetType(), methodName);
+			var m = Engine.FindMethod(GetType(), methodName, value != null);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name); return null; }
 			var args = m.GetParameters().Length == 1 ? new[] { value } : null;
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
