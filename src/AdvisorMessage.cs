@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using TIO.Quests;
-using TIO.Localization;
 
 public class AdvisorMessage : InputHandlerBase
 {

@@ -11,7 +11,6 @@ using System;
 using System.Xml.Schema;
 using TIO.Quests;
 using I2.Loc;
-using TIO.Localization;
 
 using System.Linq;
 

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using FMOD.Studio;
 using Newtonsoft.Json;
 using TIO;
-using TIO.Dungeon;
 using TIO.Quests;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TIO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
-using TIO.Simulation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

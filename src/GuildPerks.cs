@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Collections;
-using TIO.People;
 using TIO.Quests;
 using I2.Loc;
 using Pathfinding.Serialization.JsonFx;

@@ -1,4 +1,5 @@
 using I2.Loc;
+using TIO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

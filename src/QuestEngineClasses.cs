@@ -5,9 +5,7 @@ using System.Linq;
 using System.Xml;
 using TIO.Quests;
 using I2.Loc;
-using UnityEngine.Assertions;
 using Pathfinding;
-using TIO.ModdingTools;
 using Random = UnityEngine.Random;
 
 

@@ -4,6 +4,7 @@ using System;
 using UnityEngine.InputSystem;
 using UnityEngine;
 using UnityEngine.UI;
+using TIO;
 using TIO.Quests;
 
 //this script generates out a dialogue panel that is used to present data to the user

@@ -1,3 +1,4 @@
+using TIO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

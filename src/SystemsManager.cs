@@ -7,7 +7,6 @@ using System.Threading;
 using Newtonsoft.Json;
 using TIO;
 using TIO.Quests;
-using TIO.Sampled;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using SaveLoad = SaveLoadManager;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TIO;
-using TIO.Dungeons;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Yarn.Unity;

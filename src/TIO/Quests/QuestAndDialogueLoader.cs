@@ -1,19 +1,15 @@
 using I2.Loc;
-using RogoDigital.Lipsync;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TIO.Quests;
-using TIOTownAndMenuControl;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Yarn.Unity;
-using static CustomPortraitAsset;
-using static TownAndCityProperties;
 
 namespace TIO.Quests
 {
@@ -540,7 +536,7 @@ namespace TIO.Quests
             {
                 // The filter works on a copy so the kingdom's own county list is never changed.
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("NorthernHold").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if(availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("NorthernHold").counties);
@@ -551,7 +547,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomRedlandsCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Redlands").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Redlands").counties);
@@ -561,7 +557,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomWestmireCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Westmire").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Westmire").counties);
@@ -571,7 +567,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomMidlandCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Midland").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Midland").counties);
@@ -581,7 +577,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomDragateCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Dragate").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Dragate").counties);
