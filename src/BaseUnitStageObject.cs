@@ -1,5 +1,3 @@
-using ES2;
-using Pathfinding.Util;
 using System.Collections;
 using System.Collections.Generic;
 using TIO;
@@ -524,7 +522,7 @@ public class BaseUnitStageObject : BaseUnit
         TinyTween.Vector2Tween tween = new TinyTween.Vector2Tween();
         tween.Start(transform.position, bouncedPosition, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             var val = tween.CurrentValue;
@@ -550,7 +548,7 @@ public class BaseUnitStageObject : BaseUnit
 
         if (destinationCell.Unit != null)
         {
-            destinationCell.Unit.CharacterClass.TakeDamage(null, null, Runics.ResistType.CRUSHING, 50f, null, false, false, true);
+            destinationCell.Unit.CharacterClass.TakeDamage(null, null, ResistType.CRUSHING, 50f, null, false, false, true);
 
             // TakeDamage can kill and remove the unit from the cell, so the unit is checked again
             // before the stagger is added.
@@ -567,7 +565,7 @@ public class BaseUnitStageObject : BaseUnit
         }
         else
         {
-            Runics.ResistType dmgType = Runics.ResistType.CRUSHING;
+            ResistType dmgType = ResistType.CRUSHING;
             float dmgAmount = 100;
             // Punishing Terrain scales the base 100. For example, a mod value of 1.5 gives 150.
             // The obstacle switch below replaces the amount outright, so the multiplier does not
@@ -590,7 +588,7 @@ public class BaseUnitStageObject : BaseUnit
                 }
                 // Freeze is added only when the obstacle asks for rounds and the character is not
                 // immune to freeze.
-                if (altOBs.BounceOfHexFreezeForXRounds > 0 && !CharacterClass.AreWeImmune(Runics.ResistType.FREEZE))
+                if (altOBs.BounceOfHexFreezeForXRounds > 0 && !CharacterClass.AreWeImmune(ResistType.FREEZE))
                 {
                     CharacterClass.AddDebuff(new DebuffFrozen(CharacterClass, null, altOBs.BounceOfHexFreezeForXRounds));
                 }
@@ -601,7 +599,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, transform.position + new Vector3(0.0f, -10.0f, 0.0f), 0.05f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -632,7 +630,7 @@ public class BaseUnitStageObject : BaseUnit
             tween = new TinyTween.Vector2Tween();
             tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 var val = tween.CurrentValue;
@@ -666,7 +664,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -710,7 +708,7 @@ public class BaseUnitStageObject : BaseUnit
         // RemoveEndOfRoundBlock, or the round never ends.
         ShortGuid blockResumeTurnGuid = CombatEngineTIO.Instance.AddEndOfRoundBlock("hole anim");
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             Vector2 val = tween.CurrentValue;
@@ -740,7 +738,7 @@ public class BaseUnitStageObject : BaseUnit
         {
             damageAmount *= PartyManager.Instance.GetDungeonMod(DungeonModsEnum.PunishingTerrain).Value;
         }
-        CharacterClass.TakeDamage(null, null, Runics.ResistType.CRUSHING, damageAmount, null, false, false, true);
+        CharacterClass.TakeDamage(null, null, ResistType.CRUSHING, damageAmount, null, false, false, true);
         CharacterClass.AddDebuff(new DebuffDisabled(CharacterClass, null, 1));
 
         // Restores normal masking. Without this, the character would stay clipped by later masks.
@@ -770,8 +768,8 @@ public class BaseUnitStageObject : BaseUnit
     {
         // Moving breaks casts that were started under these control effects. InterruptCasting is
         // given only this list.
-        List<Runics.ResistType> cancelList =
-            new List<Runics.ResistType>() { Runics.ResistType.TAUNT, Runics.ResistType.CHARM, Runics.ResistType.SLEEP, Runics.ResistType.FREEZE };
+        List<ResistType> cancelList =
+            new List<ResistType>() { ResistType.TAUNT, ResistType.CHARM, ResistType.SLEEP, ResistType.FREEZE };
         CharacterClass.InterruptCasting(cancelList);
         if (delay > 0.0f)
         {
@@ -804,7 +802,7 @@ public class BaseUnitStageObject : BaseUnit
             float rTime = 0;
             // AbortMovement stops the walk, for example when a fall starts. The cell bookkeeping
             // below still runs, but the snap to the cell and the enter event are skipped.
-            while (tween.State == TinyTween.State.Running && !AbortMovement)
+            while (tween.State == TinyTween.TweenState.Running && !AbortMovement)
             {
                 rTime += Time.deltaTime;
                 tween.Update(Time.deltaTime);
@@ -1089,7 +1087,7 @@ public class BaseUnitStageObject : BaseUnit
             SpriteRenderer[] children = BloodSplatterEffect.gameObject.GetComponentsInChildren<SpriteRenderer>();
 
             BloodSplatterEffect.gameObject.SetActive(true);
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 Color c;
@@ -1132,7 +1130,7 @@ public class BaseUnitStageObject : BaseUnit
     }
     private void Update()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == GameWorldState.COMBAT)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // Depth sorting for the combat grid: z follows local y, so a character lower on screen
             // gets a smaller z and draws in front of one higher up. AdditionalZ adds half its

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections;
 using TIO.Quests;
 using I2.Loc;
-using Pathfinding.Serialization.JsonFx;
 using Newtonsoft.Json;
 
 /// <summary>

@@ -296,7 +296,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         DoZoomOut();
 
         //update the dungeon ui incase they got some gold
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL 
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON 
             && TioDungeons.Instance != null 
             && TioDungeons.Instance.DungeonUi != null
             )
@@ -330,7 +330,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
             CameraAnimManager.Instance.Effects.UnDoBlur();
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL && !DontZoomOutHack)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !DontZoomOutHack)
         {
             CameraAnimManager.Instance.Effects.TiltShiftOff();
             CameraAnimManager.Instance.Effects.ZoomOut(0.4f);
@@ -1040,7 +1040,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // With FORCE_SKIP_DIALOGUE set the size jumps straight to its final value.
         if (!MainMenu.FORCE_SKIP_DIALOGUE)
         {
-            while (WindowSizeTween.State == TinyTween.RunningState.Running)
+            while (WindowSizeTween.State == TinyTween.TweenState.Running)
             {
                 float speed = 5;
 
@@ -1070,7 +1070,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         yield return null;
 
         // Wait for the dungeon to be ready and its time animation to finish
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             while (TioDungeons.Instance == null || TioDungeons.Instance.MapManager.DungeonTime.IsAnimating)
             {
@@ -1088,7 +1088,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // Starts from the current alpha, so a panel that is partly faded takes less than 0.5 s.
         tween.Start(canvasGroup.alpha, 1, 0.5f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.RunningState.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             canvasGroup.alpha = tween.CurrentValue;
@@ -1112,7 +1112,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         TinyTween.FloatTween tween = new TinyTween.FloatTween();
         tween.Start(canvasGroup.alpha, 0, 0.5f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.RunningState.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             canvasGroup.alpha = tween.CurrentValue;

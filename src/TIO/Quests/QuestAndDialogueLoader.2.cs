@@ -3,7 +3,6 @@ using System.Collections;
 using Yarn.Unity;
 using System.Collections.Generic;
 using I2.Loc;
-using FMODUnity;
 using System;
 using UnityEngine.SceneManagement;
 
@@ -20,7 +19,7 @@ namespace TIO.Quests
         [YarnCommand("GiveProvision")]
         public void GiveProvision()
         {
-            if(GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 // The result is copied into a new list, so the random pick below reads a local
                 // snapshot.
@@ -50,7 +49,7 @@ namespace TIO.Quests
         [YarnCommand("LootLockedChest")]
         public void LootLockedChest()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 DynamicDataManager.Instance.LootManager.GiveRandomDungeonLoot();
                 bool hasScavenger = PartyManager.Instance.HasJob(CharacterJobEnum.Scavenger);
@@ -72,7 +71,7 @@ namespace TIO.Quests
         [YarnCommand("GiveItem")]
         public void GiveItem()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 DynamicDataManager.Instance.LootManager.GiveRandomDungeonLoot();
             }
@@ -518,7 +517,7 @@ namespace TIO.Quests
         [YarnCommand("SetTheme")]
         public void SetTheme(string theme)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 TioDungeons.Instance.SetTheme(theme);
             }
@@ -823,7 +822,7 @@ namespace TIO.Quests
             int result = 0;
             if (int.TryParse(value, out result))
             {
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     foreach (BaseClass character in PartyManager.Instance.GetCurrentAliveParty(false, true))
                     {
