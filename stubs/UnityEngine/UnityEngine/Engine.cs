@@ -370,6 +370,13 @@ namespace UnityEngine
 						var existing = FindObjects(ct, true, true);
 						if (existing.Count > 0) { f.SetValue(c, existing[0]); continue; }
 					}
+					var named = (object)tr == null ? null : tr.children.Find(x => x.go.name == f.Name && !x.go.destroyed);
+					if ((object)named != null)
+					{
+						// A child that the scene's setup made under the field's name is what the editor wired.
+						f.SetValue(c, ct == typeof(GameObject) ? named.go : (object)(named.go.GetComponent(ct) ?? AddComponent(named.go, ct)));
+						continue;
+					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 					if (detached) assetMode++;
 					var g = new GameObject(f.Name.TrimStart('_', 'm').Length > 0 ? f.Name : "Blank");
