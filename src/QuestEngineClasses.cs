@@ -6,7 +6,6 @@ using System.Xml;
 using TIO.Quests;
 using I2.Loc;
 using Pathfinding;
-using TIO.ModdingTools;
 using Random = UnityEngine.Random;
 
 
