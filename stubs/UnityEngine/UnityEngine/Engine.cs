@@ -383,7 +383,14 @@ namespace UnityEngine
 					if ((object)named != null)
 					{
 						// A child that the scene's setup made under the field's name is what the editor wired.
-						f.SetValue(c, ct == typeof(GameObject) ? named.go : (object)(named.go.GetComponent(ct) ?? AddComponent(named.go, ct)));
+						object wired = ct == typeof(GameObject) ? named.go : (object)named.go.GetComponent(ct);
+						if (wired == null)
+						{
+							var made = AddComponent(named.go, ct);
+							if (made != null && !IsStubType(ct) && depth < 2) Fill(made, depth + 1);
+							wired = made;
+						}
+						f.SetValue(c, wired);
 						continue;
 					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
