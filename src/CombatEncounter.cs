@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using TIO;
-using TIO.Dungeon;
 using TIO.Quests;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -257,7 +256,7 @@ public class CombatEncounter : MonoBehaviour
                 }
                 else
                 {
-                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY ? 2 : 4);
+                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer ? 2 : 4);
                     ai.GiveImmunityTrait(1);
                 }
 
@@ -274,7 +273,7 @@ public class CombatEncounter : MonoBehaviour
             }
             else
             {
-                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY)
+                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer)
                 {
                     ai.GiveRandomTraits(1);
                 }

@@ -718,7 +718,7 @@ public class ConsoleInitializer : MonoBehaviour  {
                 // screen is up outside the guild.
                 while ((GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP &&
                         TIO.Quests.QuestAndDialogueLoader.Instance.GetCurrentScriptedSceneUiPanel() != null) // HACK - Scripted scene manager doesn't know when it is closed when doing traveling events bc no quest is active to it doesn't send a callback close so this is hacky
-                    || (GameSceneManager.Instance.CurrentWorldState != WorldState.GUILD && FindObjectOfType<PrepareForDungeonScreen>() != null))
+                    || (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW && FindObjectOfType<PrepareForDungeonScreen>() != null))
                 {
                     yield return new WaitForSeconds(0.1f);
                 }
@@ -2259,7 +2259,7 @@ public class ConsoleInitializer : MonoBehaviour  {
     
     public string ApplyInjury(params string[] args)
     {
-        TIO.BaseClass character;
+        BaseClass character;
         if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // In a dungeon the injury goes to the first entry of the alive party list. Elsewhere

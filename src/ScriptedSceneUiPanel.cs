@@ -4,6 +4,7 @@ using System;
 using UnityEngine.InputSystem;
 using UnityEngine;
 using UnityEngine.UI;
+using TIO;
 using TIO.Quests;
 
 //this script generates out a dialogue panel that is used to present data to the user
@@ -189,7 +190,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // An empty string is sent when the dragon is defeated or the strength is not a whole
         // number from 1 to 5, so the Yarn script must handle "" as well as the five named levels.
         var str = "";
-        if (RealmSimManager.Instance.ScourgeDragonManager.WorldState != ScourgeDragonWorldState.DEFEATED)
+        if (RealmSimManager.Instance.ScourgeDragonManager.WorldState != ScourgeWorldState.PostScourge)
         {
             float power = RealmSimManager.Instance.ScourgeDragonManager.GetScourgeStrengthForYarn();
             // Exact float equality: a strength of 2.5 matches none of the branches and leaves str
@@ -295,7 +296,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         DoZoomOut();
 
         //update the dungeon ui incase they got some gold
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL 
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON 
             && TioDungeons.Instance != null 
             && TioDungeons.Instance.DungeonUi != null
             )
@@ -329,7 +330,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
             CameraAnimManager.Instance.Effects.UnDoBlur();
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL && !DontZoomOutHack)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !DontZoomOutHack)
         {
             CameraAnimManager.Instance.Effects.TiltShiftOff();
             CameraAnimManager.Instance.Effects.ZoomOut(0.4f);
@@ -1069,7 +1070,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         yield return null;
 
         // Wait for the dungeon to be ready and its time animation to finish
-        if (GameSceneManager.Instance.CurrentWorldState == TioWorldState.DUNGEON_CRAWL)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             while (TioDungeons.Instance == null || TioDungeons.Instance.MapManager.DungeonTime.IsAnimating)
             {

@@ -4,15 +4,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TIO.Quests;
-using TIOTownAndMenuControl;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Yarn.Unity;
-using static CustomPortraitAsset;
-using static TownAndCityProperties;
 
 namespace TIO.Quests
 {
@@ -539,7 +536,7 @@ namespace TIO.Quests
             {
                 // The filter works on a copy so the kingdom's own county list is never changed.
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("NorthernHold").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if(availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("NorthernHold").counties);
@@ -550,7 +547,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomRedlandsCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Redlands").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Redlands").counties);
@@ -560,7 +557,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomWestmireCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Westmire").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Westmire").counties);
@@ -570,7 +567,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomMidlandCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Midland").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Midland").counties);
@@ -580,7 +577,7 @@ namespace TIO.Quests
             else if (val.Contains("RandomDragateCity"))
             {
                 List<CityDetails> availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Dragate").counties);
-                availableCities.RemoveAll(c => c.Status != TownAndCityProperties.KingdomInvasionStatus.secure || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
+                availableCities.RemoveAll(c => c.Status != CityStatus.NORMAL || (c == RealmSimManager.Instance.ScourgeDragonManager.CityUnderSiege));
                 if (availableCities.Count == 0)
                 {
                     availableCities = new List<CityDetails>(RealmSimManager.Instance.GetKingdom("Dragate").counties);
@@ -595,13 +592,13 @@ namespace TIO.Quests
         }
 
         /// <summary>
-        /// Combat rewards are only queued while the world state is Normal. In any other state the
+        /// Combat rewards are only queued during play (not in the boot flow). In the boot flow the
         /// call does nothing.
         /// </summary>
         [YarnCommand("AddCombatRewardEnchantment")]
         public void AddCombatRewardEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(false);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -611,7 +608,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatRewardRareEnchantment")]
         public void AddCombatRewardRareEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(true);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -627,7 +624,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatReward")]
         public void AddCombatReward(string item, string amount)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldStateEnum.Normal)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
             {
                 int amountInt = 1;
                 if (int.TryParse(amount, out amountInt))
