@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using DungeonParts;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json;
 using UnityEngine.UI;

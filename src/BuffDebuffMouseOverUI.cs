@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using TioAnimations;
 using TMPro;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using Globals;
 using I2.Loc;
 using TMPro;
 using UnityEngine;

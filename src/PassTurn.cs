@@ -1,5 +1,4 @@
 using System.Collections;
-using Controls;
 using UnityEngine;
 
 public class PassTurn : BaseSkill

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using I2.Loc;
-using Realm;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
