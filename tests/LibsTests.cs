@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using I2.Loc;
@@ -6,6 +7,7 @@ using PathCreation;
 using PathCreation.Examples;
 using UnityEngine;
 using Xunit;
+using Yarn.Unity;
 
 /// <summary>The game's jobs that rest on the outside libraries: saving and loading, localisation, tweens, paths.</summary>
 [Collection("Engine")]
@@ -75,6 +77,29 @@ public class LibsTests
 			LocalizationManager.CurrentLanguage = before;
 			File.Delete(file);
 		}
+	}
+
+	[Fact]
+	public void QuestNodesOfTheShippedDialogueFillTheGamesVariableStorage()
+	{
+		// As the quest loader does at start: each quest node runs from the defaults and leaves its
+		// quest's values in the variable storage.
+		EngineHost.Reset();
+		var go = new GameObject("QuestAndDialogue");
+		var storage = go.AddComponent<TIOQuestAndDialogueVariableStorage>();
+		var runner = go.AddComponent<DialogueRunner>();
+		var questNodes = runner.dialogue.program.nodes.Values.Where(n => n.isEnabled && n.tags.Contains("Quest")).ToList();
+		Assert.NotEmpty(questNodes);
+		var names = new System.Collections.Generic.HashSet<string>();
+		foreach (var node in questNodes)
+		{
+			storage.ResetToDefaults();
+			foreach (var step in runner.dialogue.Run(node.name)) { }
+			Assert.NotEqual("", storage.GetValue("$QuestName").AsString);
+			Assert.True(storage.GetValue("$XpReward").AsNumber > 0, node.name + " gives no xp");
+			names.Add(storage.GetValue("$QuestName").AsString);
+		}
+		Assert.Equal(questNodes.Count, names.Count);
 	}
 
 	static FadeOutSpriteOverTime MakeFadingSprite(float fadeSeconds)
