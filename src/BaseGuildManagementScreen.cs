@@ -9,6 +9,12 @@ public class BaseGuildManagementScreen : InputHandlerBase
 
     public bool MinimalMode { get; protected set; }
 
+    /// <summary>
+    /// The screen's tab row (roster, gear, abilities ...), with the screen's own tab selected.
+    /// </summary>
+    [UnityEngine.SerializeField]
+    protected TioTabs Tabs;
+
     public virtual void SetRestrictiveMode(bool minimalMode)
     {
         IsRestrictiveMode = true;
