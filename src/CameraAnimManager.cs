@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Moves the game camera: queued focus moves (pan to a point, hold there, then the next one),
-/// following a character, shakes and the zoom of CameraEffects. Sits on the main camera.
+/// following a character, shakes and the zoom of CameraEffects. It moves the camera it sits on, else
+/// the main camera.
 /// </summary>
 public class CameraAnimManager : MonoBehaviour
 {
@@ -100,6 +101,18 @@ public class CameraAnimManager : MonoBehaviour
 		get { return Effects.IsZoomedIn || (Effects.IsZooming && Effects.CurrentZoom < 1f); }
 	}
 
+	/// <summary>
+	/// The transform that moves: the game camera's, or this object's while there is no camera.
+	/// </summary>
+	private Transform CameraTransform
+	{
+		get
+		{
+			Camera cam = GetCamera();
+			return cam != null ? cam.transform : transform;
+		}
+	}
+
 	public void Awake()
 	{
 		if (_instance == null)
@@ -121,8 +134,12 @@ public class CameraAnimManager : MonoBehaviour
 	/// </summary>
 	public Vector3 CameraPosition
 	{
-		get { return transform.position - mShakeOffset; }
-		set { transform.position = new Vector3(value.x, value.y, transform.position.z) + mShakeOffset; }
+		get { return CameraTransform.position - mShakeOffset; }
+		set
+		{
+			Transform t = CameraTransform;
+			t.position = new Vector3(value.x, value.y, t.position.z) + mShakeOffset;
+		}
 	}
 
 	/// <summary>
@@ -242,7 +259,7 @@ public class CameraAnimManager : MonoBehaviour
 				return;
 			}
 			mFocusTween = new TinyTween.Vector3Tween();
-			mFocusTween.Start(CameraPosition, new Vector3(mCurrentFocus.Position.x, mCurrentFocus.Position.y, transform.position.z), Mathf.Max(mCurrentFocus.MoveTime, 0.0001f), TinyTween.ScaleFuncs.SineEaseInOut);
+			mFocusTween.Start(CameraPosition, new Vector3(mCurrentFocus.Position.x, mCurrentFocus.Position.y, CameraTransform.position.z), Mathf.Max(mCurrentFocus.MoveTime, 0.0001f), TinyTween.ScaleFuncs.SineEaseInOut);
 			mHoldLeft = mCurrentFocus.HoldTime;
 		}
 
@@ -267,7 +284,8 @@ public class CameraAnimManager : MonoBehaviour
 
 	private void UpdateShake()
 	{
-		Vector3 rest = transform.position - mShakeOffset;
+		Transform t = CameraTransform;
+		Vector3 rest = t.position - mShakeOffset;
 		mShakeOffset = Vector3.zero;
 		if (mShakeTime < mShakeDuration)
 		{
@@ -276,6 +294,6 @@ public class CameraAnimManager : MonoBehaviour
 			Vector2 r = Random.insideUnitCircle * mShakeStrength * left;
 			mShakeOffset = new Vector3(r.x, r.y, 0f);
 		}
-		transform.position = rest + mShakeOffset;
+		t.position = rest + mShakeOffset;
 	}
 }

@@ -6,17 +6,26 @@ using UnityEngine;
 /// sound device, so nothing is heard, but every call keeps its state: what music and ambience are
 /// playing, the previous music, volumes, pitch and the last one-shot played.
 /// </summary>
-public class FModSounds
+public class FModSounds : MonoBehaviour
 {
 	private static FModSounds _instance;
 
+	/// <summary>
+	/// The one on the main systems object; made on first use when there is none.
+	/// </summary>
 	public static FModSounds Instance
 	{
 		get
 		{
 			if (_instance == null)
 			{
-				_instance = new FModSounds();
+				_instance = FindObjectOfType<FModSounds>();
+				if (_instance == null)
+				{
+					GameObject go = new GameObject("FModSounds");
+					DontDestroyOnLoad(go);
+					_instance = go.AddComponent<FModSounds>();
+				}
 			}
 			return _instance;
 		}

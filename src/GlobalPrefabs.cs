@@ -72,7 +72,24 @@ public class GlobalPrefabs : MonoBehaviour
 	public List<DynamicArt> CompanyFlagBGList = new List<DynamicArt>();
 	public Dictionary<string, List<DynamicArt>> CompanyFlagBGByFolder = new Dictionary<string, List<DynamicArt>>();
 
-	public GameObject Global;
+	[SerializeField]
+	private GameObject mGlobal;
+
+	/// <summary>
+	/// The prefab of the game's managers (tagged "Global", carrying SystemsManager): the one wired
+	/// here, else the one in the Global bundle.
+	/// </summary>
+	public GameObject Global
+	{
+		get
+		{
+			if (mGlobal == null)
+			{
+				mGlobal = Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global);
+			}
+			return mGlobal;
+		}
+	}
 	public GameObject HexWarningGraphic;
 	public GameObject ObjectOutline;
 	public GameObject ObstacleHealthbar;
@@ -89,7 +106,8 @@ public class GlobalPrefabs : MonoBehaviour
 	{
 		if (_instance != null && _instance != this)
 		{
-			Destroy(gameObject);
+			// Only the component goes: the object may carry other systems.
+			Destroy(this);
 			return;
 		}
 		_instance = this;

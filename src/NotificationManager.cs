@@ -4,17 +4,26 @@ using UnityEngine;
 /// <summary>
 /// The feed of world and company notifications, oldest first.
 /// </summary>
-public class NotificationManager
+public class NotificationManager : MonoBehaviour
 {
 	private static NotificationManager _instance;
 
+	/// <summary>
+	/// The one on the main systems object; made on first use when there is none.
+	/// </summary>
 	public static NotificationManager Instance
 	{
 		get
 		{
 			if (_instance == null)
 			{
-				_instance = new NotificationManager();
+				_instance = FindObjectOfType<NotificationManager>();
+				if (_instance == null)
+				{
+					GameObject go = new GameObject("NotificationManager");
+					DontDestroyOnLoad(go);
+					_instance = go.AddComponent<NotificationManager>();
+				}
 			}
 			return _instance;
 		}

@@ -4,17 +4,26 @@ using UnityEngine;
 /// <summary>
 /// The screen resolutions and frame caps the options screen offers, and switching between them.
 /// </summary>
-public class ResolutionManager
+public class ResolutionManager : MonoBehaviour
 {
 	private static ResolutionManager _instance;
 
+	/// <summary>
+	/// The one on the main systems object; made on first use when there is none.
+	/// </summary>
 	public static ResolutionManager Instance
 	{
 		get
 		{
 			if (_instance == null)
 			{
-				_instance = new ResolutionManager();
+				_instance = FindObjectOfType<ResolutionManager>();
+				if (_instance == null)
+				{
+					GameObject go = new GameObject("ResolutionManager");
+					DontDestroyOnLoad(go);
+					_instance = go.AddComponent<ResolutionManager>();
+				}
 			}
 			return _instance;
 		}
@@ -38,7 +47,7 @@ public class ResolutionManager
 	/// </summary>
 	public Vector2 CurrentRes;
 
-	private ResolutionManager()
+	public void Awake()
 	{
 		CurrentRes = new Vector2(Screen.width, Screen.height);
 	}
