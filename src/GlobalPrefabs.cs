@@ -207,18 +207,18 @@ public class GlobalPrefabs : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Covers the screen with the loading screen, then calls back once it is up. When it is up
-	/// already, the call back comes on the next frame.
+	/// Covers the screen with the loading screen, then calls back once it is up. When the screen is
+	/// covered already, the call back comes on the next frame.
 	/// </summary>
 	public void ShowLoadingScreen(LoadingScreenVisibleCB onVisible)
 	{
 		PlayLoadingAnim = true;
-		if (IsLoadingScreenVisible)
+		IsLoadingScreenVisible = true;
+		if (Loader.Instance.IsScreenFadedOut)
 		{
 			StartCoroutine(_callNextFrame(onVisible));
 			return;
 		}
-		IsLoadingScreenVisible = true;
 		Loader.Instance.FadeOut(() =>
 		{
 			if (onVisible != null)
