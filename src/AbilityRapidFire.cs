@@ -112,7 +112,7 @@ public class AbilityRapidFire : PlayerSkill
 			{
 				bowKnockbackActive = true;
 			}
-			unit.CharacterClass.TakeDamage(this, null, mDamageType, damageAmount, mLastUser, isCrit, false, applyOnDebuffs: true, bowKnockbackActive);
+			unit.CharacterClass.TakeDamage(this, null, mDamageType, damageAmount, mLastUser, isCrit, false, true, bowKnockbackActive);
 			if (!unit.CharacterClass.IsAlive)
 			{
 				// The bonus use is granted once per combat, however many kills follow.

@@ -117,7 +117,7 @@ public class AbilityRestrainingOrder : PlayerSkill
 			mLastUser.StageObject.transform.position = new Vector3(v.CurrentValue.x, v.CurrentValue.y, mLastUser.StageObject.transform.position.z);
 			yield return null;
 		}
-		mLastUser.StageObject.AttemptMoveToNewCell(cellBehind, leapMovement: false, 0f);
+		mLastUser.StageObject.AttemptMoveToNewCell(cellBehind, false, 0f);
 	}
 
 	protected override List<Cell> GetTargettedCells(Cell targetCell, Cell castingCell, bool showDamagePreview = false)

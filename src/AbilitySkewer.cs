@@ -108,8 +108,8 @@ public class AbilitySkewer : PlayerSkill
                         }
 
                         maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, targetDmgAmount, mLastUser,
-                            isCrit: isCrit,
-                            percentDamage: CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            isCrit,
+                            CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
 
                         if (CheckForUpgrade(1, 3))
                         {
@@ -174,7 +174,7 @@ public class AbilitySkewer : PlayerSkill
                             else
                             {
                                 if (targetsHit == 1)
-                                    maybeTargetUnit.PullCharacter(mLastUser.StageObject.Cell, 1, jumpTime: 0.5f, extraPull: (CheckForUpgrade(2, 0) ? 1 : 0));
+                                    maybeTargetUnit.PullCharacter(mLastUser.StageObject.Cell, 1, 0.5f, (CheckForUpgrade(2, 0) ? 1 : 0));
                             }
                         }
                     }

@@ -50,7 +50,7 @@ public class AbilitySummonSkeleton : BaseSkill
             // Picks uniformly from the list and may repeat a pick. An empty list throws here.
             EnemyIds ChosenSummon = PotentialSummons[Random.Range(0, PotentialSummons.Count)];
             // Summons spawn relative to the caster's cell, not the targeted empty cell.
-            var newSummon = CombatEngineTIO.Instance.AddEnemyToCurrentEncounter(ChosenSummon, mLastUser.StageObject.Cell);
+            var newSummon = CombatEngineTIO.Instance.AddEnemyToCurrentEncounter(ChosenSummon, mLastUser.StageObject.Cell, true, new List<CharacterTrait>());
 
             // Placement can fail and return null, for example with no room. That summon is skipped
             // without a retry.

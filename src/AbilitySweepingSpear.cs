@@ -79,8 +79,8 @@ public class AbilitySweepingSpear : PlayerSkill
                             dmgAmount = GetCritDamageAmount(dmgAmount);
                         }
                         maybeTargetClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser,
-                            isCrit: isCrit,
-                            percentDamage: CheckForUpgrade(0, 1) && maybeTargetClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            isCrit,
+                            CheckForUpgrade(0, 1) && maybeTargetClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
                         if (CheckForUpgrade(1, 1))
                         {
                             // Slow lasts 2 turns, or 3 with upgrade (2,1). Marked and Weaken below

@@ -25,7 +25,7 @@ public class AiCombatDesire
 
   public float PreferenceScore = 1f;
 
-  public AiCombatDesire(AiCombatDesireType t, BaseSkill skill, float score)
+  public AiCombatDesire(AiCombatDesireType t, BaseSkill skill, float score = 1f)
   {
     this.Type = t;
     this.Skill = skill;

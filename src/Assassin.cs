@@ -72,7 +72,7 @@ public class Assassin : BaseEnemy
     {
         // Debuffs are cleared both before and after the move, so blinds or effects picked up in
         // between are also removed.
-        caster.ClearConditions(false, commonDebuffsOnly: true);
+        caster.ClearConditions(false, true);
 
         var emptyCells = new List<Cell>();
         foreach (var c in CombatEngineTIO.Instance.CellGrid.GetCellsInRange(StageObject.Cell, 4))
@@ -98,7 +98,7 @@ public class Assassin : BaseEnemy
             StageObject.Cell.SetOccupiedObject(StageObject);
         }
 
-        caster.ClearConditions(false, commonDebuffsOnly: true);
+        caster.ClearConditions(false, true);
     }
     
     public void MarkCallback(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)

@@ -142,7 +142,7 @@ public partial class BaseClass
         return "";
     }
 
-    public virtual float GetSubStatValBasedOn(CharacterEnums.CharacterSubStats subStat, float value) {
+    public virtual float GetSubStatValBasedOn(CharacterEnums.CharacterSubStats subStat, float value = 0f) {
         return value;
     }
 
@@ -167,7 +167,7 @@ public partial class BaseClass
         }
     }
 
-    public int ClearConditions(bool buffs, bool debuffs, bool showCleanseEffect, int tempImmunity = 0) {
+    public int ClearConditions(bool buffs = true, bool debuffs = true, bool showCleanseEffect = false, int tempImmunity = 0) {
         // Temporary immunity is granted before anything is removed, because the loop needs the
         // current debuff list. Positional, downed, sundered armor, untyped, staggered and wet
         // debuffs never grant immunity.
@@ -783,7 +783,7 @@ public partial class BaseClass
         AddStatusText(text, StatusEffectType.NORMAL, ResistType.NONE);
     }
 
-    public void AddStatusText(string text, StatusEffectType type, ResistType resistType, string data = "") {
+    public void AddStatusText(string text, StatusEffectType type, ResistType resistType = ResistType.NONE, string data = "") {
         SystemsManager.Instance.StartChildCoroutine(this._addStatusText(text, type, resistType, data));
     }
 
@@ -812,7 +812,7 @@ public partial class BaseClass
         return dmg;
     }
 
-    public void UpdateDamagePreview(float dmgAmount) {
+    public void UpdateDamagePreview(float dmgAmount = 0f) {
         GameObject[] go = GameObject.FindGameObjectsWithTag("HPOverlay");
         for (int i = 0; i < go.Length; i++) {
             if (go[i].GetComponent<PlayerHealthbarOverlay>().GetCharacter().UNIQUE_ID.Value == this.UNIQUE_ID.Value) {

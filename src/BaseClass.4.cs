@@ -56,7 +56,7 @@ public partial class BaseClass {
 		NextAbilityCostsCharge = false;
 	}
 	
-	public void ModifySpirit(int spiritChange, bool showChangeIcon, bool forceSpecificValue = false) {
+	public void ModifySpirit(int spiritChange, bool showChangeIcon = true, bool forceSpecificValue = false) {
 		// Zero changes return before the UI refresh. Only gains are scaled by the guild modifier;
 		// losses are applied unscaled.
 		if (spiritChange == 0) return;
@@ -84,7 +84,7 @@ public partial class BaseClass {
 		return (GetSpirit() + (mTioStatObjects[(int)CharacterEnums.CharacterSubStats.SPIRIT].MaxStat * 0.5f)) * 0.01f;
 	}
 	
-	public float ModifyHP(int hpChange, bool canDie) {
+	public float ModifyHP(int hpChange, bool canDie = true) {
 		float old = mTioStatObjects[(int)CharacterEnums.CharacterSubStats.HP].BaseValue;
 		mTioStatObjects[(int)CharacterEnums.CharacterSubStats.HP].BaseValue += hpChange;
 		// HP is floored at 0, then at 1 when the caller forbids death, so a non-lethal hit always
@@ -628,7 +628,7 @@ public partial class BaseClass {
 	    return mDamageFocuses;
 	}
 	
-	public virtual void DoAbility(string idName, Cell cell, bool costsSpirit) {
+	public virtual void DoAbility(string idName, Cell cell, bool costsSpirit = false) {
 		DoAbility(idName, cell, costsSpirit, 1f);
 	}
 	
@@ -672,7 +672,7 @@ public partial class BaseClass {
 		}
 	}
 	
-	public virtual void AbilityFinished(BaseSkill skill) {
+	public virtual void AbilityFinished(BaseSkill skill = null) {
 		Debug.Log(CharacterInfo.FirstLastName + " - AbilityFinished " + (skill == null? "" : skill.IdName));
 		if (CombatEngineTIO.Instance.IsCombatActive) {
 			CombatEngineTIO.Instance.GoToNextTurn(this, 0);

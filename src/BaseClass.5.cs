@@ -85,7 +85,7 @@ public partial class BaseClass
         return GetCurrentSubStat(CharacterSubStats.CRIT_DAMAGE);
     }
 
-    public virtual float DamageReductionCalculation(float dmg, bool currentlyAttacking)
+    public virtual float DamageReductionCalculation(float dmg, bool currentlyAttacking = false)
     {
         return dmg;
     }
@@ -289,7 +289,7 @@ public partial class BaseClass
         return dmgAmount;
     }
     
-    public BuffOvershield ApplyOvershield(int rounds, float baseAmount, BaseClass caster, bool stackShields = false)
+    public BuffOvershield ApplyOvershield(int rounds, float baseAmount, BaseClass caster = null, bool stackShields = false)
     {
         if (caster != null)
         {

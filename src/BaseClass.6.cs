@@ -124,7 +124,7 @@ public partial class BaseClass
         return null;
     }
 
-    public void SetAnimBool(string anim, bool val, bool ignoreCurCharacterCheck)
+    public void SetAnimBool(string anim, bool val, bool ignoreCurCharacterCheck = false)
     {
         SetAnimBool(anim, val, false, ignoreCurCharacterCheck);
     }
@@ -372,7 +372,7 @@ public partial class BaseClass
         ApplyBurnToTarget(99, stacksToAdd, null);
     }
 
-    public void ApplyBurnToTarget(int rounds, int stacksToAdd, BaseClass bc)
+    public void ApplyBurnToTarget(int rounds, int stacksToAdd, BaseClass bc = null)
     {
         // Being wet blocks burning entirely and is checked before immunity, so the wet message
         // wins when both apply.
@@ -722,7 +722,7 @@ public partial class BaseClass
         }
     }
 
-    public virtual void InterruptCasting(List<ResistType> conditionsToRemove)
+    public virtual void InterruptCasting(List<ResistType> conditionsToRemove = null)
     {
         // If any single buff or debuff cannot be interrupted, the whole interrupt is cancelled and
         // nothing is removed.

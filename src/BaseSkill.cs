@@ -613,7 +613,7 @@ public class BaseSkill
 		return 0f;
 	}
 
-	public virtual float GetDamageAmount(BaseClass user, float dmg)
+	public virtual float GetDamageAmount(BaseClass user, float dmg = 1f)
 	{
 		float bonusDamageFromDebuffs = GetBonusDamageFromDebuffs();
 		// ATK scales the skill's strength, and debuff bonuses are added flat before wind surge and
@@ -744,7 +744,7 @@ public class BaseSkill
 		unit.CharacterClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser, crit);
 	}
 
-	public List<BaseClass> DoAttackAdjacentCells(float attackStrength, float delay)
+	public List<BaseClass> DoAttackAdjacentCells(float attackStrength, float delay = 0f)
 	{
 		List<Cell> targettedCells = GetTargettedCells(mLastCellTargetted, mLastUser.StageObject.CharacterUnit.Cell);
 		float num = GetDamageAmount(mLastUser, mDamageStrength * attackStrength);
@@ -1084,7 +1084,7 @@ public class BaseSkill
 		}
 		else
 		{
-			mLastUser.SetTriggerAnim(animationName, log: true);
+			mLastUser.SetTriggerAnim(animationName, true);
 		}
 	}
 
@@ -1458,12 +1458,12 @@ public class BaseSkill
 		foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty())
 		{
 			item.StageObject.ShowingFriendlyFireWarning = false;
-			item.StageObject.ShowOutline(active: false);
-			CombatEngineTIO.Instance.GetPlayerStatsUI(item)?.SetDamagePreview(active: false);
+			item.StageObject.ShowOutline(false);
+			CombatEngineTIO.Instance.GetPlayerStatsUI(item)?.SetDamagePreview(true, false);
 		}
 		foreach (BaseEnemy enemy in CombatEngineTIO.Instance.GetEnemies())
 		{
-			enemy.StageObject.ShowOutline(active: false);
+			enemy.StageObject.ShowOutline(false);
 		}
 	}
 
@@ -1566,7 +1566,7 @@ public class BaseSkill
 				cell = cell.GetCelInDirection(i);
 				// The walk in each direction continues past invalid cells and stops only when it
 				// runs off the grid.
-				if ((anyValid && CellGrid.IsAttackableCell(cell, isEmpty: true, isNotEmpty: true)) || (((onlyTargetEmptyCells && CellGrid.IsValidEmptyCell(cell)) || CellGrid.IsAttackableCell(cell)) && (!requireLoS || !cell.CheckIfBlocksLineOfSight())))
+				if ((anyValid && CellGrid.IsAttackableCell(cell, true, true)) || (((onlyTargetEmptyCells && CellGrid.IsValidEmptyCell(cell)) || CellGrid.IsAttackableCell(cell)) && (!requireLoS || !cell.CheckIfBlocksLineOfSight())))
 				{
 					list.Add(cell);
 				}

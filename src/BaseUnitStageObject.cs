@@ -356,10 +356,10 @@ public class BaseUnitStageObject : BaseUnit
     }
 
     public void MoveToNewLocationGradually(Cell newCell,
-                                           float time,
-                                           bool showWalkingAnimation,
-                                           bool turnToFaceDirection,
-                                           float delay,
+                                           float time = 0.25f,
+                                           bool showWalkingAnimation = true,
+                                           bool turnToFaceDirection = true,
+                                           float delay = 0f,
                                            int bonusStagger = 0)
     {
         MoveToNewLocationGradually(newCell, time, showWalkingAnimation, turnToFaceDirection, delay, 0, true, false, true, bonusStagger);
@@ -409,14 +409,14 @@ public class BaseUnitStageObject : BaseUnit
     /// living character.
     /// </summary>
     public void ForceMoveToNewLocationGradually(Cell newCell,
-                                           float time,
-                                           bool showWalkingAnimation,
-                                           bool turnToFaceDirection,
-                                           float delay,
-                                           int endingDirectionFacing,
-                                           bool isAKnockback,
-                                           bool endTurn,
-                                           bool triggerOnEnterCellCalls)
+                                           float time = 0.25f,
+                                           bool showWalkingAnimation = true,
+                                           bool turnToFaceDirection = true,
+                                           float delay = 0f,
+                                           int endingDirectionFacing = 0,
+                                           bool isAKnockback = false,
+                                           bool endTurn = false,
+                                           bool triggerOnEnterCellCalls = true)
     {
         if (newCell.ValidHexInCombat && CharacterClass != null && CharacterClass.IsAlive)
         {
@@ -969,7 +969,7 @@ public class BaseUnitStageObject : BaseUnit
         ShowOutline(visible, Color.cyan, true);
     }
 
-    public void ShowOutline(bool visible, Color color, bool flash)
+    public void ShowOutline(bool visible, Color color, bool flash = true)
     {
         // The old outline is always destroyed. Turn order highlight counts as "current" only for
         // cyan.

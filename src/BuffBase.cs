@@ -21,7 +21,7 @@ public class BuffBase : TempAttributeModBase {
     public BuffBase() {
         Debug.LogWarning("We made a buff but didn't assign a character in the constructor");
     }
-    public BuffBase(BaseClass character, BaseClass secondaryCharacter, int roundsTolast, ResistType type)
+    public BuffBase(BaseClass character, BaseClass secondaryCharacter, int roundsTolast, ResistType type = ResistType.NONE)
         : base(character, secondaryCharacter, roundsTolast) {
         AttackDisabled = false;
         Type = type;

@@ -14,7 +14,7 @@ public class BuffConditionalImmunity : BuffBase
     /// The handles returned by the character are kept so that exactly these immunities can be
     /// removed later.
     /// </summary>
-    public BuffConditionalImmunity(BaseClass character, int roundsToLast) : base(character, null, roundsToLast, ResistType.NONE)
+    public BuffConditionalImmunity(BaseClass character, int roundsToLast = 3) : base(character, null, roundsToLast, ResistType.NONE)
 	{
 		UniqueNameId = "conditionImmunity";
         mResourceIcon = "conditionImmunity";

@@ -56,8 +56,8 @@ public abstract class Cell : MonoBehaviour, IGraphNode, IPointerEnterHandler, IP
 
 
     // Some marker functions
-    public abstract void MarkAsReachable(bool fadeIn);
-    public abstract void MarkAsReachableWithSprint(bool fadeIn);
+    public abstract void MarkAsReachable(bool fadeIn = false);
+    public abstract void MarkAsReachableWithSprint(bool fadeIn = false);
     public abstract void MarkAsSprintPath();
     public abstract void MarkAsSprintTarget();
     public abstract void MarkAsObstructed();

@@ -392,7 +392,7 @@ public class CellGrid : MonoBehaviour
 		yield return null;
 	}
 
-	public void PostInit(bool spawnUnits)
+	public void PostInit(bool spawnUnits = true)
 	{
 		// These start values act as open bounds. If no cell is valid and targettable, they are
 		// stored as they are.

@@ -59,7 +59,7 @@ public class CoffinTrap : CombatGridObstacle
                 var spot = Hex;
                 SetHex(null);
                 // Random.Range(0,100) gives 0-99, so each id has a 50% chance.
-                CombatEngineTIO.Instance.AddEnemyToCurrentEncounter((EnemyIds)(Random.Range(0,100) >= 50 ? 1 : 2), spot);
+                CombatEngineTIO.Instance.AddEnemyToCurrentEncounter((EnemyIds)(Random.Range(0,100) >= 50 ? 1 : 2), spot, true, new System.Collections.Generic.List<CharacterTrait>());
             }
             HpOverlay.UpdateHealth();
         }

@@ -2694,7 +2694,7 @@ public class CombatEngineTIO : InputHandlerBase
 		mCombatState = state;
 	}
 
-	public void ForceAbilityUseOnTarget(BaseSkill skill, BaseClass target, float delay)
+	public void ForceAbilityUseOnTarget(BaseSkill skill, BaseClass target, float delay = 0f)
 	{
 		mCombatState = CombatState.WAITING;
 		StartCoroutine(DelayedForcedAbilityUsage(target.StageObject.Cell, skill, delay));

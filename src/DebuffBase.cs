@@ -26,7 +26,7 @@ public class DebuffBase : BuffBase
 		Debug.LogWarning("We made a debuff but didn't assign a character in the constructor");
 	}
 
-	public DebuffBase(BaseClass character, BaseClass secondaryCharacter, int roundsTolast, ResistType type)
+	public DebuffBase(BaseClass character, BaseClass secondaryCharacter, int roundsTolast, ResistType type = ResistType.NONE)
 		: base(character, secondaryCharacter, roundsTolast, type)
 	{
 		// Allies say a dialogue line on receiving a debuff, except for Downed, Flanked and

@@ -8,7 +8,7 @@ public class DebuffDecay : DebuffBase
 {
 	public List<StatMod> Mods = new List<StatMod>();
 
-	public DebuffDecay(BaseClass character, BaseClass secondaryCharacter, int roundsToLast)
+	public DebuffDecay(BaseClass character, BaseClass secondaryCharacter = null, int roundsToLast = 99)
 		: base(character, secondaryCharacter, roundsToLast, ResistType.DECAY)
 	{
 		mResourceIcon = "decayStack";

@@ -19,7 +19,7 @@ public class DebuffDisabled : DebuffBase
 		}
 	}
 
-	public DebuffDisabled(BaseClass character, BaseClass secondaryCharacter, int roundsTolast)
+	public DebuffDisabled(BaseClass character, BaseClass secondaryCharacter = null, int roundsTolast = 1)
 		: base(character, secondaryCharacter, roundsTolast, ResistType.STUN)
 	{
 		mResourceIcon = "stunned";

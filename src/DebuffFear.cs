@@ -80,7 +80,7 @@ public class DebuffFear : DebuffBase
 				// in the finish handler.
 				block = CombatEngineTIO.Instance.AddEndOfRoundBlock("FearBlock", -1f);
 				Character.StageObject.UnitFinishedMoving += StageObject_UnitFinishedMoving;
-				Character.StageObject.Move(cellsInRange[num], list2, isAttacking: false, movingByForce: true);
+				Character.StageObject.Move(cellsInRange[num], list2, false, true);
 			}
 		}
 	}

@@ -22,7 +22,7 @@ public class DebuffFlanked : DebuffBase
 		}
 	}
 
-	public DebuffFlanked(BaseClass character, BaseClass secondaryCharacter, int roundsToLast)
+	public DebuffFlanked(BaseClass character, BaseClass secondaryCharacter, int roundsToLast = 9999)
 		: base(character, secondaryCharacter, roundsToLast, ResistType.FLANKED)
 	{
 		mResourceIcon = "flanked";

@@ -1,6 +1,6 @@
 public class DebuffGreviousWounds : DebuffBase
 {
-	public DebuffGreviousWounds(BaseClass character, int roundsTolast)
+	public DebuffGreviousWounds(BaseClass character, int roundsTolast = 3)
 		: base(character, null, roundsTolast, ResistType.GRIEVOUSWOUNDS)
 	{
 		mResourceIcon = "grievousWounds";

@@ -1,6 +1,6 @@
 public class DebuffMarked : DebuffBase
 {
-	public DebuffMarked(BaseClass character, BaseClass secondaryCharacter, int roundsToLast)
+	public DebuffMarked(BaseClass character, BaseClass secondaryCharacter, int roundsToLast = 3)
 		: base(character, secondaryCharacter, roundsToLast, ResistType.MARKED)
 	{
 		mResourceIcon = "marked";

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class DebuffRestrain : DebuffBase
 {
-	public DebuffRestrain(BaseClass character, BaseClass secondaryCharacter, int roundsTolast)
+	public DebuffRestrain(BaseClass character, BaseClass secondaryCharacter = null, int roundsTolast = 2)
 		: base(character, secondaryCharacter, roundsTolast, ResistType.RESTRAIN)
 	{
 		mResourceIcon = "rooted";

@@ -53,7 +53,7 @@ public class DebuffSleep : DebuffBase
 		AddStatusText();
 		int healAmount = GetHealAmount();
 		character.AddStatusText(Utility.HealIcon + healAmount + " hp");
-		character.HealSelf(healAmount, fromSkill: true, showNumber: true);
+		character.HealSelf(healAmount, true, true);
 		return result;
 	}
 

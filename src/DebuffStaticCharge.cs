@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class DebuffStaticCharge : DebuffBase
 {
-	public DebuffStaticCharge(BaseClass character, BaseClass secondaryCharacter, int roundsToLast, int value)
+	public DebuffStaticCharge(BaseClass character, BaseClass secondaryCharacter = null, int roundsToLast = 999, int value = 1)
 		: base(character, secondaryCharacter, roundsToLast, ResistType.LIGHTNING)
 	{
 		mResourceIcon = "staticCharge";

@@ -105,7 +105,7 @@ public class Huntress : PlayerBaseClass {
         TriggerShootArrowAtTargetAnim(StageObject.GetCenterOfCharacter().position, position, skill, 1);
     }
 
-    public void TriggerShootArrowAtTargetAnim(Vector3 startPosition, Vector3 position, BaseSkill skill, float speed) {
+    public void TriggerShootArrowAtTargetAnim(Vector3 startPosition, Vector3 position, BaseSkill skill, float speed = 1f) {
         if (CombatEngineTIO.Instance.IsCombatActive) {
             // The arrow is flipped on X and turned by angle+180 so that the prefab's art points at
             // the target.

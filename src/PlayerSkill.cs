@@ -176,7 +176,7 @@ public class PlayerSkill : BaseSkill
         }
     }
 
-    public bool CheckForUpgrade(int tier, int index)
+    public bool CheckForUpgrade(int tier = 0, int index = 0)
     {
         return UpgradeData.GetUpgrade(tier, index).IsUnlocked;
     }
@@ -206,7 +206,7 @@ public class PlayerSkill : BaseSkill
         }
     }
 
-    public override float GetDamageAmount(BaseClass user, float dmg)
+    public override float GetDamageAmount(BaseClass user, float dmg = 1f)
     {
         // The bonus is a fraction added to 1; a bonus of 0.25 turns 100 damage into 125 before the
         // base class applies its own changes.

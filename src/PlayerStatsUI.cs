@@ -508,7 +508,7 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
         }
     }
 
-    public void SetDamagePreview(bool isDamage, bool visible)
+    public void SetDamagePreview(bool isDamage, bool visible = true)
     {
         if (isDamage)
         {

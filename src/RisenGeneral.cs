@@ -113,7 +113,7 @@ public class RisenGeneral : BaseEnemy
             {
                 AddStatusText("Reanimate");
                 mIsBonePile = false;
-                SetAnimBool("IsKnockedDown", value: false);
+                SetAnimBool("IsKnockedDown", false);
                 GetAnimator().Play("Awakening");
                 // Revives at half of max HP, rounded down; for 15 max HP that gives 7.
                 GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = Mathf.FloorToInt((float)GetSubStat(CharacterEnums.CharacterSubStats.HP).MaxStat * 0.5f);
@@ -142,7 +142,7 @@ public class RisenGeneral : BaseEnemy
             // HP is set to 1 so the unit survives; only the first zero-HP event is saved, a pile
             // dying again returns false.
             GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = 1f;
-            _HpHitZero(applyImpactImmediately: true);
+            _HpHitZero(true);
             mIsBonePile = true;
             return true;
         }

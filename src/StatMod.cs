@@ -9,7 +9,7 @@ public class StatMod {
 	public bool HasBeenHereSinceStartOfTurn;
 	public BaseClass Character;
 	
-	public StatMod(int totalRounds, int amount,float percent,BaseClass bc=null) {
+	public StatMod(int totalRounds, int amount,float percent = 1.0f,BaseClass bc=null) {
 		id = ShortGuid.NewGuid();
 		RoundsToLast = totalRounds;
 		ModNumAmount = amount;

@@ -519,7 +519,7 @@ public class SystemsManager : MonoBehaviour
 	private bool        timeSlowedDown;
 
 
-	public void DelaySkillCall(BaseSkill skill, string func, float delay)
+	public void DelaySkillCall(BaseSkill skill, string func, float delay = 0.1f)
 	{
 		// A second skill arriving while one is pending is logged but still replaces the cached
 		// skill, so earlier pending calls will run on the new skill.

@@ -1166,7 +1166,7 @@ public class TioAiFlow : Player
     /// Scores knockback as 0 with no cell behind the target, and 10 for a hole, a prime obstacle or
     /// a knockback trap there. Any other case gets the fallback value.
     /// </summary>
-    public static float CellValueForKnockback(BaseSkill skill, Cell cell, BaseClass target, float fallbackValue)
+    public static float CellValueForKnockback(BaseSkill skill, Cell cell, BaseClass target, float fallbackValue = 1f)
     {
         var behindCell = target.StageObject.Cell.GetCellBehind(cell);
 
@@ -1223,7 +1223,7 @@ public class TioAiFlow : Player
     /// immune to knockback and the cell after them is free. Every other case returns 0.
     /// </summary>
     public static float CellValueForChargeAndReplaceCellWithSelf(BaseSkill skill, Cell cell, BaseClass target,
-        int distance)
+        int distance = 1)
     {
         var dir = Hexagon.GetHexDirection(cell, target.StageObject.Cell);
 

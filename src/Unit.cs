@@ -1074,7 +1074,7 @@ public abstract class Unit : TioStageObject {
 		}
 	}
 
-	public bool KnockbackCharacter(Cell attackerCell, int numCellsToKnockback, int additionalStagger = 0, bool overrideKnockbackResist = false)
+	public bool KnockbackCharacter(Cell attackerCell, int numCellsToKnockback = 1, int additionalStagger = 0, bool overrideKnockbackResist = false)
 	{
 		// Immunity returns true, the same result as hitting an obstacle. An attack of opportunity
 		// in progress returns false and applies nothing, not even the stagger.

@@ -2412,7 +2412,7 @@ public static class Utility
     /// <param name="CanvasRT"></param>
     /// <param name="adjustForScreenOffset"></param>
     /// <returns></returns>
-    public static Vector3 GetScreenPosFromWorldPosWithCanvas(Vector3 worldPos, RectTransform CanvasRT, bool adjustForScreenOffset)
+    public static Vector3 GetScreenPosFromWorldPosWithCanvas(Vector3 worldPos, RectTransform CanvasRT, bool adjustForScreenOffset = false)
     {
         var screenPos = Camera.main.WorldToViewportPoint(worldPos);
 

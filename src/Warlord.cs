@@ -320,7 +320,7 @@ public class Warlord : BaseEnemy
 		foreach (Cell item in validCellNeighbours)
 		{
 			// Only the first occupied neighbour is checked for the kill heal.
-			s.ApplyDmgToTarget(1f, item, noDmgText: false);
+			s.ApplyDmgToTarget(1f, item, false);
 			if (item.Unit != null)
 			{
 				item.Unit.CharacterClass.AddDebuff(new DebuffRestrain(item.Unit.CharacterClass));
@@ -347,7 +347,7 @@ public class Warlord : BaseEnemy
 	{
 		List<Cell> cellsInRange = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(caster.StageObject.Cell, 5);
 		Utility.Shuffle(cellsInRange);
-		foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty(openLocked: false, superStats: true))
+		foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty(false, true))
 		{
 			// Each living party member has a 50% chance of moving their cell to the front of the
 			// shuffled list, so they are likely to be targeted.
@@ -367,7 +367,7 @@ public class Warlord : BaseEnemy
 				continue;
 			}
 			bool flag = false;
-			foreach (BaseClass currentAliveParty2 in PartyManager.Instance.GetCurrentAliveParty(openLocked: false, superStats: true))
+			foreach (BaseClass currentAliveParty2 in PartyManager.Instance.GetCurrentAliveParty(false, true))
 			{
 				if (currentAliveParty2.StageObject.Cell.GetDistance(cellsInRange[i]) <= 3)
 				{

@@ -74,8 +74,8 @@ public class WeaponAttack : BaseSkill
         string effectPrefab, 
         int range, 
         string anim, 
-        OnHitCallback sendDamageTotalCb, 
-        OnHitCallback augmentDamageCallback)
+        OnHitCallback sendDamageTotalCb = null, 
+        OnHitCallback augmentDamageCallback = null)
     {
         Name = name;
         mResourceSkillIcon = "basicAttack";

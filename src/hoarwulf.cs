@@ -166,7 +166,7 @@ public class DireHoarwulf : BaseEnemy
     /// holds a "ReturnToCinder" avoid marker. By default only empty cells or cells with player
     /// units qualify.
     /// </summary>
-    public static void AddSlowEffectToCell(Cell cell, BaseClass obj, bool requireGoodGuy = true)
+    public static void AddSlowEffectToCell(Cell cell, BaseClass obj = null, bool requireGoodGuy = true)
     {
         if (!BasicEvent.IsEventSettingUpCombat && cell != null && !IceTerrainCellEffect.IceCells.Find(c => c.OurCell == cell))
         {
