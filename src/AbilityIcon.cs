@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using TioAnimations;
 using TMPro;
 using UnityEngine.Video;
-using FMODUnity;
 
 /// <summary>
 /// Grid list entry for one player skill: shows its art, lock state, charge pips, offensive/support
@@ -190,7 +189,7 @@ public class AbilityIcon : GridListItem,IPointerEnterHandler, IPointerExitHandle
         // Right clicks are swallowed on the overworld outside a city, so no toggle happens there.
         WasRightClick = eventData.button == PointerEventData.InputButton.Right;
 
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.Overworld && WasRightClick && !CityViewerController.Instance.IsInCity)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP && WasRightClick && !CityViewerController.Instance.IsInCity)
         {
             WasRightClick = false;
             return;

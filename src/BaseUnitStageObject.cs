@@ -1,5 +1,3 @@
-using ES2;
-using Pathfinding.Util;
 using System.Collections;
 using System.Collections.Generic;
 using TIO;
@@ -524,7 +522,7 @@ public class BaseUnitStageObject : BaseUnit
         TinyTween.Vector2Tween tween = new TinyTween.Vector2Tween();
         tween.Start(transform.position, bouncedPosition, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             var val = tween.CurrentValue;
@@ -601,7 +599,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, transform.position + new Vector3(0.0f, -10.0f, 0.0f), 0.05f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -632,7 +630,7 @@ public class BaseUnitStageObject : BaseUnit
             tween = new TinyTween.Vector2Tween();
             tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 var val = tween.CurrentValue;
@@ -666,7 +664,7 @@ public class BaseUnitStageObject : BaseUnit
                 tween = new TinyTween.Vector2Tween();
                 tween.Start(transform.position, person1Pos, 0.12f, TinyTween.ScaleFuncs.Linear);
 
-                while (tween.State == TinyTween.State.Running)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     var val = tween.CurrentValue;
@@ -710,7 +708,7 @@ public class BaseUnitStageObject : BaseUnit
         // RemoveEndOfRoundBlock, or the round never ends.
         ShortGuid blockResumeTurnGuid = CombatEngineTIO.Instance.AddEndOfRoundBlock("hole anim");
 
-        while (tween.State == TinyTween.State.Running)
+        while (tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             Vector2 val = tween.CurrentValue;
@@ -804,7 +802,7 @@ public class BaseUnitStageObject : BaseUnit
             float rTime = 0;
             // AbortMovement stops the walk, for example when a fall starts. The cell bookkeeping
             // below still runs, but the snap to the cell and the enter event are skipped.
-            while (tween.State == TinyTween.State.Running && !AbortMovement)
+            while (tween.State == TinyTween.TweenState.Running && !AbortMovement)
             {
                 rTime += Time.deltaTime;
                 tween.Update(Time.deltaTime);
@@ -1089,7 +1087,7 @@ public class BaseUnitStageObject : BaseUnit
             SpriteRenderer[] children = BloodSplatterEffect.gameObject.GetComponentsInChildren<SpriteRenderer>();
 
             BloodSplatterEffect.gameObject.SetActive(true);
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
                 Color c;
@@ -1132,7 +1130,7 @@ public class BaseUnitStageObject : BaseUnit
     }
     private void Update()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == GameWorldState.COMBAT)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             // Depth sorting for the combat grid: z follows local y, so a character lower on screen
             // gets a smaller z and draws in front of one higher up. AdditionalZ adds half its

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FMOD.Studio;
 using Newtonsoft.Json;
 using TIO;
 using TIO.Dungeon;
@@ -258,7 +257,7 @@ public class CombatEncounter : MonoBehaviour
                 }
                 else
                 {
-                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY ? 2 : 4);
+                    ai.GiveRandomTraits(SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer ? 2 : 4);
                     ai.GiveImmunityTrait(1);
                 }
 
@@ -275,7 +274,7 @@ public class CombatEncounter : MonoBehaviour
             }
             else
             {
-                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyMode.EASY)
+                if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer)
                 {
                     ai.GiveRandomTraits(1);
                 }

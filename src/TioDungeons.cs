@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DORLALOR.NumberGoUp;
-using DORLALOR.ObjectPooling;
 using Newtonsoft.Json;
 using TinyTween;
 using TIO;
@@ -3318,7 +3316,7 @@ public class TioDungeons : InputHandlerBase
             if (PartyManager.Instance.CurrentCachedQuest != null)
             {
                 // A quest marked NEVER_DESTROY keeps its destination node even after a wipe.
-                shouldDestroyDestinationIfHasNegativeResult = !(PartyManager.Instance.CurrentCachedQuest.Quest.OnPartyWipe == DestinationNegativeResultType.NEVER_DESTROY_NO_MATTER_WHAT);
+                shouldDestroyDestinationIfHasNegativeResult = !(PartyManager.Instance.CurrentCachedQuest.Quest.OnPartyWipe == OnPartyWipeType.NEVER_DESTROY_NO_MATTER_WHAT);
             }
 
             if (PartyManager.Instance.DynamicTravelDestNodeId != "" && shouldDestroyDestinationIfHasNegativeResult)
