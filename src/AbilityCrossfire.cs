@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameEnums;
 
 /// <summary>
 /// Fire sweep around the user hitting the three cells nearest the target, or all neighbours with

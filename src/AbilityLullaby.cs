@@ -180,7 +180,7 @@ public class AbilityLullaby : PlayerSkill
         }
     }
 
-    void EndOfCombat(CharacterEnums.EndOfCombatReason reason)
+    void EndOfCombat(EndOfCombatReason reason)
     {
         Reset();
 

@@ -1,4 +1,3 @@
-using GameEnums;
 using UnityEngine;
 
 /// <summary>

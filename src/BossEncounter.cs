@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static EventManager;
 using static TIO.Quests.QuestAndDialogueLoader;
-using static Team;
-using static UnitClass;
 
 /// <summary>
 /// Spawns a boss fight's NPCs on the dungeon tile, runs an opening scripted event, then turns the

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using System;
-using NewCombatEngineMechanic;
 using Random = System.Random;
 using UnityEngine.InputSystem;
 

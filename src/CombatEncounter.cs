@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using TIO;
-using TIO.Dungeon;
 using TIO.Quests;
 using UnityEngine;
 using Random = UnityEngine.Random;

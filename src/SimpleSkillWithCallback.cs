@@ -1,4 +1,3 @@
-using CombatData;
 using CharacterEnums;
 using UnityEngine;
 

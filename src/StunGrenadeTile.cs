@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Levels;
 using UnityEngine;
 
 internal class StunGrenadeTile : EffectedTile

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CombatData;
 using UnityEngine;
 using CharacterEnums;
 using System.Collections;

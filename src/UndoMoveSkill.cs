@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CombatData;
 using UnityEngine;
 using CharacterEnums;
 using System.Collections;

@@ -1,5 +1,4 @@
 using System.Linq;
-using CombatData;
 using UnityEngine;
 using CharacterEnums;
 
