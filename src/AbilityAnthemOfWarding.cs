@@ -148,7 +148,7 @@ public class AbilityAnthemOfWarding : PlayerSkill
                 {
                     // Adjacent foes take crushing damage equal to the shield's full value, with no
                     // source skill or attacker.
-                    u.CharacterClass.TakeDamage(null, null, CharacterEnums.ResistType.CRUSHING, b2.FullShieldValue);
+                    u.CharacterClass.TakeDamage(null, null, ResistType.CRUSHING, b2.FullShieldValue);
                 }
             }
         }

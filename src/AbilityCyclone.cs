@@ -18,7 +18,7 @@ public class AbilityCyclone : PlayerSkill
         // reset the flag from upgrade (3,1).
         this.mCanOnlyTargetEmptyCell = true;
         this.CanWeCrit = false;
-        this.RequiresLineOfSight = BaseSkill.LineOfSightType.LOS_PARTIAL_TREATED_AS_NOTHING;
+        this.RequiresLineOfSight = LineOfSightType.LOS_PARTIAL_TREATED_AS_NOTHING;
         this.mResourceSkillAnimation = "Attack1";
         base.IsMovementTypeAbility = true;
         this.mToolTipInfo.aoeDetails = "4";

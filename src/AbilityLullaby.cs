@@ -45,7 +45,7 @@ public class AbilityLullaby : PlayerSkill
     {
         FModSounds.Instance.PlayOneShot(FModEvents.BalladeerLullaby);
 
-        CombatEngineRef.SetCombatState(CharacterEnums.CombatState.WAITING);
+        CombatEngineRef.SetCombatState(CombatState.WAITING);
         // The animation switches from the channel loop to the release; InterruptCasting and the
         // channel branch of DoSkill set it back to the loop.
         mResourceSkillAnimation = "Attack3";

@@ -18,7 +18,7 @@ public class AbilityRainfall : PlayerSkill
         this.CanTargetAlly = true;
         this.ForUseOnAlly = true;
         this.CanWeCrit = false;
-        this.RequiresLineOfSight = BaseSkill.LineOfSightType.LOS_REQUIRED;
+        this.RequiresLineOfSight = LineOfSightType.LOS_REQUIRED;
         this.mResourceSkillAnimation = "Attack6";
         this.mToolTipInfo.aoeDetails = "1";
         this.mToolTipInfo.castTimeInfo = "Instant";

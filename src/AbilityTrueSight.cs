@@ -67,7 +67,7 @@ public class AbilityTrueSight : PlayerSkill
 				Unit unit = enemy.StageObject;
 				// Only enemies with a bleed debuff are marked. The main target is excluded because
 				// it already received its mark above.
-				if (unit != unitOfCell && unit.CharacterClass.HasDebuff(BaseSkill.ResistType.BLEED))
+				if (unit != unitOfCell && unit.CharacterClass.HasDebuff(ResistType.BLEED))
 				{
 					int value2 = (CheckForUpgrade(1, 0) ? 4 : 3);
 					unit.CharacterClass.AddDebuff(new DebuffMarked(unit.CharacterClass, null, value2));

@@ -12,7 +12,7 @@ using Random = System.Random;
 
 public partial class BaseClass
 {
-    public virtual float TakeDamage(BaseSkill attack, DebuffBase debuff, ResistType damageType, float number, BaseClass attacker, bool didWeCrit = false,
+    public virtual float TakeDamage(BaseSkill attack, DebuffBase debuff, ResistType damageType, float number, BaseClass attacker = null, bool didWeCrit = false,
         bool damageFromStartOfTurn = false, bool showTakeDamageAnim = true, bool ignoresDefense = false,
         bool ignoreCurCharacterCheck = false, bool canWeBeImmune = true, bool bypassShields = false)
     {

@@ -122,7 +122,7 @@ public partial class BaseClass
         return null;
     }
 
-    public void SetAnimBool(string anim, bool val, bool ignoreCurCharacterCheck = false)
+    public void SetAnimBool(string anim, bool val = true, bool ignoreCurCharacterCheck = false)
     {
         SetAnimBool(anim, val, false, ignoreCurCharacterCheck);
     }

@@ -1330,7 +1330,7 @@ public class BaseSkill
 		return 1.25f;
 	}
 
-	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int num, bool removeInvalidCellsBaseOnSkill)
+	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int num, bool removeInvalidCellsBaseOnSkill = false)
 	{
 		return GetCellsInDirectionFromStart(origin, direction, num, removeInvalidCellsBaseOnSkill, needsLineOfSight: false);
 	}
@@ -1555,7 +1555,7 @@ public class BaseSkill
 		return GetAdjacentlyTargettableCells(unit, rangeFromStart, requireLoS: false, onlyTargetEmptyCells: false);
 	}
 
-	protected List<Cell> GetAdjacentlyTargettableCells(Unit unit, int rangeFromStart, bool requireLoS, bool onlyTargetEmptyCells, bool anyValid = false)
+	protected List<Cell> GetAdjacentlyTargettableCells(Unit unit, int rangeFromStart, bool requireLoS, bool onlyTargetEmptyCells = false, bool anyValid = false)
 	{
 		List<Cell> list = new List<Cell>();
 		for (int i = 0; i < 6; i++)

@@ -529,7 +529,7 @@ public class CellGrid : MonoBehaviour
 		return GetRandomAdjacentCell(cell, false, false, new List<Cell>());
 	}
 
-	public Cell GetRandomAdjacentCell(Cell cell, bool includeStartingCell, bool ensureItsNotTaken)
+	public Cell GetRandomAdjacentCell(Cell cell, bool includeStartingCell, bool ensureItsNotTaken = false)
 	{
 		return GetRandomAdjacentCell(cell, includeStartingCell, ensureItsNotTaken, new List<Cell>());
 	}
@@ -652,7 +652,7 @@ public class CellGrid : MonoBehaviour
 			DynamicDialogueManager.Instance.PlayDialogue();
 			try
 			{
-				BaseClass[] currentAliveParty = PartyManager.Instance.GetCurrentAliveParty();
+				BaseClass[] currentAliveParty = PartyManager.Instance.GetCurrentAliveParty().ToArray();
 				for (int i = 0; i < currentAliveParty.Length; i++)
 				{
 					if (currentAliveParty[i].IsGoodGuy)
@@ -731,7 +731,7 @@ public class CellGrid : MonoBehaviour
 			item.StageObject.StartCombat();
 		}
 		HasFinishedDeployment = true;
-		BaseClass[] currentAliveParty = PartyManager.Instance.GetCurrentAliveParty();
+		BaseClass[] currentAliveParty = PartyManager.Instance.GetCurrentAliveParty().ToArray();
 		for (int i = 0; i < currentAliveParty.Length; i++)
 		{
 			currentAliveParty[i].LastThingBeforeStartOfCombat();

@@ -601,7 +601,7 @@ class CellGridStateAbilitySelected : CellGridState
         CombatEngineTIO.Instance.SkillBarUiObject.HideSelection();
         CombatEngineTIO.Instance.UpdateTargetUI(null);
 
-        List<BaseClass> playerParty = PartyManager.Instance.GetCurrentAliveParty(false, true);
+        List<BaseClass> playerParty = PartyManager.Instance.GetCurrentAliveParty(false, true).ToList();
         foreach (BaseClass c in playerParty)
         {
             c.StageObject.ShowingFriendlyFireWarning = false;

@@ -31,7 +31,7 @@ public class DebuffColdFeet : DebuffBase
 			if (DeepFreeze)
 			{
 				// Deep Freeze also freezes adjacent opponents that are Slowed for one round.
-				Unit[] neighbourOpponents = character.StageObject.Cell.GetNeighbourOpponents();
+				System.Collections.Generic.List<Unit> neighbourOpponents = character.StageObject.Cell.GetNeighbourOpponents();
 				foreach (Unit unit in neighbourOpponents)
 				{
 					if (unit.CharacterClass.HasDebuff(ResistType.SLOW) && !unit.CharacterClass.AreWeImmune(ResistType.FREEZE))

@@ -58,8 +58,8 @@ public class DebuffFear : DebuffBase
 			{
 				continue;
 			}
-			Cell[,] cells = CombatEngineTIO.Instance.CellGrid.Cells;
-			Cell[,] array = cells;
+			List<Cell> cells = CombatEngineTIO.Instance.CellGrid.Cells;
+			List<Cell> array = cells;
 			List<Cell> list = Character.StageObject.FindPath(array, cellsInRange[i]);
 			// Only cells whose path is at most 3 steps long count, so a wall detour cannot make
 			// the unit walk further.

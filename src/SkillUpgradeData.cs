@@ -120,7 +120,7 @@ public class AbilityUpgradeTierObject
         Effect.CustomEffectData = customEventData;
     }
 
-    public void SetEffect(AbilityUpgradeEffectEnum effect, float num)
+    public void SetEffect(AbilityUpgradeEffectEnum effect, float num = 1f)
     {
         SetEffect(effect, num, -1);
     }

@@ -60,7 +60,7 @@ public class Temptress : EmpowerDemonEnemy
       SimpleSkillWithCallback simpleSkillWithCallback1 = new SimpleSkillWithCallback("AllureChannel", this);
       // Channel skills use a bool animation flag that stays on until the matching release skill
       // clears "Channel0".
-      simpleSkillWithCallback1.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.AllureChannel), SkillTypeClassification.SPELL_DEBUFF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback1.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.AllureChannel), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback1.AnimationIsBool = true;
       simpleSkillWithCallback1.CooldownRounds = 3;
       simpleSkillWithCallback1.ChannelTurnLength = 5;
@@ -69,13 +69,13 @@ public class Temptress : EmpowerDemonEnemy
       simpleSkillWithCallback1.PreventMovement = true;
       this.mSkills.Add((BaseSkill) simpleSkillWithCallback1);
       SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("AlluringDarkness", this);
-      simpleSkillWithCallback2.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressAlluringDarkness, "", 3, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnAlluringDarkness), SkillTypeClassification.SPELL_DEBUFF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback2.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressAlluringDarkness, "", 3, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnAlluringDarkness), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback2.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
       simpleSkillWithCallback2.ShowTargettingOnCell = simpleSkillWithCallback2.PanToTargetOnUse = false;
       simpleSkillWithCallback2.CanWeCrit = false;
       this.mSkills.Add((BaseSkill) simpleSkillWithCallback2);
       SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("channelling", this);
-      simpleSkillWithCallback3.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateChannel), SkillTypeClassification.SPELL_DEBUFF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback3.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateChannel), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback3.AnimationIsBool = true;
       simpleSkillWithCallback3.CooldownRounds = 3;
       simpleSkillWithCallback3.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
@@ -87,7 +87,7 @@ public class Temptress : EmpowerDemonEnemy
       SimpleSkillWithCallback simpleSkillWithCallback4 = new SimpleSkillWithCallback("charm", this);
       // Range 99 lets the release reach whichever unit was picked, wherever it stands once the
       // channel ends.
-      simpleSkillWithCallback4.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugate, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateActivate), SkillTypeClassification.SPELL_DEBUFF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback4.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugate, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateActivate), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback4.CanWeCrit = false;
       simpleSkillWithCallback4.PreventMovement = true;
       simpleSkillWithCallback4.VoiceTrack = this.VoicePack.OnDealDamage1;

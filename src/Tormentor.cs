@@ -35,18 +35,18 @@ public class Tormentor : BaseEnemy
       // Spilling Blood is also the attack of opportunity, so its callback runs on those hits too.
       this.AttackOfOpportunitySkill = target;
       SimpleSkillWithCallback simpleSkillWithCallback1 = new SimpleSkillWithCallback("terribleSickness", this);
-      simpleSkillWithCallback1.InitWeaponAttack(ResistType.DARK, "Terrible Sickness", "", 0.0f, FModEvents.TormentorTerribleSickness, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnTerribleSickness), SkillTypeClassification.MELEE_DMG, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback1.InitWeaponAttack(ResistType.DARK, "Terrible Sickness", "", 0.0f, FModEvents.TormentorTerribleSickness, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnTerribleSickness), SkillTypeClassification.MELEE_DMG, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback1.CooldownRounds = 2;
       simpleSkillWithCallback1.ShowTargettingOnCell = false;
       this.mSkills.Add((BaseSkill) simpleSkillWithCallback1);
       SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("bloodMagic", this);
-      simpleSkillWithCallback2.InitWeaponAttack(ResistType.DARK, "Blood Magic", "", 0.0f, FModEvents.TormentorBloodMagic, "", 3, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnBloodMagic), SkillTypeClassification.MELEE_DMG, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback2.InitWeaponAttack(ResistType.DARK, "Blood Magic", "", 0.0f, FModEvents.TormentorBloodMagic, "", 3, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnBloodMagic), SkillTypeClassification.MELEE_DMG, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback2.CooldownRounds = 2;
       simpleSkillWithCallback2.ShowTargettingOnCell = false;
       simpleSkillWithCallback2.OnHitLandedSound = FModEvents.SwordImpale;
       this.mSkills.Add((BaseSkill) simpleSkillWithCallback2);
       this.chargeSkill = new SimpleSkillWithCallback("channelling", this);
-      this.chargeSkill.InitWeaponAttack(ResistType.DARK, "Respite", "", 0.0f, FModEvents.TormentorRespiteIntro, "", 4, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.StartChannel), SkillTypeClassification.BUFF_SELF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      this.chargeSkill.InitWeaponAttack(ResistType.DARK, "Respite", "", 0.0f, FModEvents.TormentorRespiteIntro, "", 4, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.StartChannel), SkillTypeClassification.BUFF_SELF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       this.chargeSkill.AnimationIsBool = true;
       this.chargeSkill.CooldownRounds = 3;
       // The channel runs for 4 turns before Respite From Pain heals and ends it.
@@ -57,7 +57,7 @@ public class Tormentor : BaseEnemy
       this.mSkills.Add((BaseSkill) this.chargeSkill);
       SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("respite", this);
       // Range 10 so the self-targeted end of the channel can always be reached.
-      simpleSkillWithCallback3.InitWeaponAttack(ResistType.DARK, "Respite From Pain", "", 0.0f, FModEvents.TormentorRespiteEnd, "", 10, "Attack3", new SimpleSkillWithCallback.OnHitCallback(this.EndChannel), SkillTypeClassification.BUFF_SELF, (BaseSkill.AiTargetTestCallbackDelegate) null, 0.0f);
+      simpleSkillWithCallback3.InitWeaponAttack(ResistType.DARK, "Respite From Pain", "", 0.0f, FModEvents.TormentorRespiteEnd, "", 10, "Attack3", new SimpleSkillWithCallback.OnHitCallback(this.EndChannel), SkillTypeClassification.BUFF_SELF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
       simpleSkillWithCallback3.CanWeCrit = false;
       simpleSkillWithCallback3.ShowTargettingOnCell = false;
       simpleSkillWithCallback3.PreventMovement = true;

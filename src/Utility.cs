@@ -235,6 +235,14 @@ public static class Utility
     }
 
     /// <summary>
+    /// The same rounding for a float, written as value.RoundToInt()
+    /// </summary>
+    public static int RoundToInt(this float value)
+    {
+        return RoundToInt((double)value);
+    }
+
+    /// <summary>
     /// Subtracts 2 vector2's
     /// </summary>
     /// <param name="v0"></param>

@@ -257,7 +257,7 @@ public class Warlord : BaseEnemy
 					BaseSkill skillById = GetSkillById("ViperAttack");
 					// Units in the way are knocked aside before taking crushing damage, so each
 					// cell is cleared before the unit moves in.
-					characterClass.TakeDamage(skillById, null, ResistType.CRUSHING, skillById.GetDamageAmount(characterClass), this, trueDmg: false, noDmgText: false, ignoreEvent: true, noBasicAttackOfOpporatunity: false, ignoreVoidShroud: false, ignoreMind: true, forceHit: false);
+					characterClass.TakeDamage(skillById, null, ResistType.CRUSHING, skillById.GetDamageAmount(characterClass), this, false, false, true, false, false, true, false);
 					FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 				}
 				StageObject.ForceMoveToNewLocationGradually(cell);
@@ -286,7 +286,7 @@ public class Warlord : BaseEnemy
 				BaseClass characterClass2 = chargeToCell.Unit.CharacterClass;
 				chargeToCell.Unit.KnockbackCharacterToTheSide(StageObject.Cell, false, true, false);
 				BaseSkill skillById2 = GetSkillById("ViperAttack");
-				characterClass2.TakeDamage(skillById2, null, ResistType.CRUSHING, skillById2.GetDamageAmount(characterClass2), this, trueDmg: false, noDmgText: false, ignoreEvent: true, noBasicAttackOfOpporatunity: false, ignoreVoidShroud: false, ignoreMind: true, forceHit: false);
+				characterClass2.TakeDamage(skillById2, null, ResistType.CRUSHING, skillById2.GetDamageAmount(characterClass2), this, false, false, true, false, false, true, false);
 				FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 			}
 			if (!EndCurrentTurnAsap)
