@@ -59,7 +59,7 @@ public class Anguished : EmpowerDemonEnemy
         // assumed live.
         for (int i = 0; i < TileEffects.Count; i++) {
             if (TileEffects[i] != null) {
-                Destroy(TileEffects[i]);
+                UnityEngine.Object.Destroy(TileEffects[i]);
             }
         }
         // Reset so a later death call does not try to destroy the same objects twice.
@@ -73,7 +73,7 @@ public class Anguished : EmpowerDemonEnemy
     /// </summary>
     public float OnSwipe(BaseClass target, bool didWeCrit, float damageDealt) {
 
-        GameObject go = Instantiate(StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
+        GameObject go = UnityEngine.Object.Instantiate(StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
         go.GetComponent<CorruptedTile>().OurCell = target.StageObject.Cell;
         TileEffects.Add(go);
 

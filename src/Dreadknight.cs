@@ -59,7 +59,7 @@ public class Dreadknight : EmpowerDemonEnemy
         base._OnDeath();
         for (int i = 0; i < TileEffects.Count; i++) {
             if (TileEffects[i] != null) {
-                Destroy(TileEffects[i]);
+                UnityEngine.Object.Destroy(TileEffects[i]);
             }
         }
         TileEffects = new List<GameObject>();
@@ -110,7 +110,7 @@ public class Dreadknight : EmpowerDemonEnemy
         // Only one pull tile exists at a time; the previous one is removed before placing the
         // next.
         if (PullOfTheVoidTile != null) {
-            Destroy(PullOfTheVoidTile.gameObject);
+            UnityEngine.Object.Destroy(PullOfTheVoidTile.gameObject);
         }
 
 
@@ -135,7 +135,7 @@ public class Dreadknight : EmpowerDemonEnemy
         }
 
         if (bestTargetCell != null) {
-            GameObject go = Instantiate (StageObject.EffectPrefabs[1], bestTargetCell.transform.position, Quaternion.identity, bestTargetCell.transform);
+            GameObject go = UnityEngine.Object.Instantiate (StageObject.EffectPrefabs[1], bestTargetCell.transform.position, Quaternion.identity, bestTargetCell.transform);
             PullOfTheVoidTile = go.GetComponent<PullOfTheVoidTile>();
             PullOfTheVoidTile.OurCell = bestTargetCell;
             PullOfTheVoidTile.ActivateDebuff();
@@ -152,7 +152,7 @@ public class Dreadknight : EmpowerDemonEnemy
         for (int i = 0; i < TileEffects.Count; i++) {
             if (TileEffects[i] != null ) {
                 if (TileEffects[i].GetComponent<CorruptedTile>() != null && TileEffects[i].GetComponent<CorruptedTile>().OurCell == target.StageObject.Cell) {
-                    Destroy (TileEffects[i]);
+                    UnityEngine.Object.Destroy (TileEffects[i]);
                     // Breaking right after RemoveAt avoids skipping an element because of the
                     // shifted indices.
                     TileEffects.RemoveAt (i);
@@ -162,9 +162,9 @@ public class Dreadknight : EmpowerDemonEnemy
         }
 
         // A one-shot visual that is not tracked in TileEffects.
-        Instantiate (StageObject.EffectPrefabs[2], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
+        UnityEngine.Object.Instantiate (StageObject.EffectPrefabs[2], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
 
-        GameObject go = Instantiate(StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
+        GameObject go = UnityEngine.Object.Instantiate(StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform);
         go.GetComponent<CorruptedTile>().OurCell = target.StageObject.Cell;
         TileEffects.Add(go);
 

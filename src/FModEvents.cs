@@ -422,6 +422,7 @@ public enum FModEvents
 	CloseChest,
 	HoverOverTile,
 	ConcreteFootsteps,
+	OutlawBow,
 	/// <summary>
 	/// Count is last and equals the number of sound events before it, so it can size an array
 	/// indexed by this type.

@@ -12,6 +12,28 @@ public class MyHexagon : Hexagon
 
 	public bool ObstructedByGround;
 
+	/// <summary>
+	/// The hex's top, left, right and bottom points, the ends of the lines that line of sight is
+	/// traced along. Each is a child named after the point, made where the hex outline has it if
+	/// the cell has none.
+	/// </summary>
+	public Transform Top { get { return EdgePoint("Top", 0f, CellGrid.HEIGHT_OF_CELL * 0.5f); } }
+	public Transform Left { get { return EdgePoint("Left", -CellGrid.WIDTH_OF_CELL * 0.5f, 0f); } }
+	public Transform Right { get { return EdgePoint("Right", CellGrid.WIDTH_OF_CELL * 0.5f, 0f); } }
+	public Transform Bottom { get { return EdgePoint("Bottom", 0f, -CellGrid.HEIGHT_OF_CELL * 0.5f); } }
+
+	private Transform EdgePoint(string name, float x, float y)
+	{
+		Transform point = transform.Find(name);
+		if (point == null)
+		{
+			point = new GameObject(name).transform;
+			point.SetParent(transform, false);
+			point.localPosition = new Vector3(x, y, 0f);
+		}
+		return point;
+	}
+
 	private enum HighlightMark
 	{
 		None,

@@ -94,7 +94,7 @@ public class NecromancerBoss : SoulFragmentUser
         // Shows a warning on every neighbouring cell because the siphon hits every adjacent unit
         // when it fires.
         foreach (var cell in StageObject.Cell.GetValidCellNeighbours())
-            AddHexAttackWarning(cell);
+            AddHexAttackWarning(cell as MyHexagon);
     }
 
     public void WitherCallback(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)

@@ -34,6 +34,7 @@ public enum ResistType {
     WET,
     KNOCKBACK,
     GRIEVOUSWOUNDS,
+    VIRUS,
     /// <summary>
     /// NONE and TOTAL come after every real resistance; add new types above NONE.
     /// </summary>

@@ -288,7 +288,7 @@ public class SkillUpgradeData
         }
 
         // The Energized mod adds charges only inside a dungeon.
-        if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldStates.DUNGEON && PartyManager.Instance.HasDungeonMod(DungeonModsEnum.Energized))
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && PartyManager.Instance.HasDungeonMod(DungeonModsEnum.Energized))
         {
             amt += (int)PartyManager.Instance.GetDungeonMod(DungeonModsEnum.Energized).Value;
         }
@@ -296,8 +296,8 @@ public class SkillUpgradeData
         // Easy and Normal each grant one extra charge.
         switch (SystemsManager.Instance.DifficultyOptions.DifficultyPreset)
         {
-            case DifficultyPresetEnum.NORMAL:
-            case DifficultyPresetEnum.EASY:
+            case DifficultyPresetEnum.Mercenary:
+            case DifficultyPresetEnum.Adventurer:
                 {
                     ++amt;
                     break;
@@ -305,7 +305,7 @@ public class SkillUpgradeData
         }
 
         // Exhaustion removes one charge, so the total can fall below the base value.
-        if (GameSceneManager.Instance.CurrentWorldState == GameSceneManager.WorldStates.DUNGEON
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON
            && TioDungeons.Instance != null && TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.EXHAUSTION))
         {
             --amt;

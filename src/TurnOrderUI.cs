@@ -299,7 +299,7 @@ public class TurnOrderUI : MonoBehaviour
                     
                     slot.Data = turnOrder[i];
                     slot.GetComponent<RectTransform>().anchoredPosition = new Vector2(position - GetTurnOrderWidth() * 0.5f, 0);
-                    slot.SetCharacter(null, (turnOrder[i] as TurnOrderHazard).HazardType == HazardsType.Reinforcements ? TurnOrderIconEnum.Reinforcement : TurnOrderIconEnum.Healing, playIntro || (i == turnOrder.Count - 1), "");
+                    slot.SetCharacter(null, (turnOrder[i] as TurnOrderHazard).HazardType == HazardsType.Reinforcements ? TurnOrderIconEnum.Reinforcements : TurnOrderIconEnum.Hazards, playIntro || (i == turnOrder.Count - 1), "");
                     // A hazard slot shows the number of tiles it covers.
                     slot.SetText((turnOrder[i] as TurnOrderHazard).Tiles.Count.ToString());
                     TurnOrderObjectList.Insert(i, slot);

@@ -1238,5 +1238,29 @@ namespace I2.Loc
 				return LocalizationManager.GetTranslation("tio_ClassNameDiseasedHoarwulf", true, 0, true, false, null, null);
 			}
 		}
+
+		public static string tio_upgrade_chargePlus1Name
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Name", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_upgrade_chargePlus1Description
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Description", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_upgrade_chargePlus1Tooltip
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Tooltip", true, 0, true, false, null, null);
+			}
+		}
 	}
 }

@@ -1,0 +1,10 @@
+/// <summary>
+/// Names of the animator states and triggers the enemies' skills play.
+/// </summary>
+public static class Constants
+{
+	public const string AnimAttack0 = "Attack0";
+	public const string AnimAttack1 = "Attack1";
+	public const string AnimAttack2 = "Attack2";
+	public const string AnimChannel0 = "Channel0";
+}
