@@ -63,7 +63,7 @@ public class StoryBuilderEngine
             
             // Determine if the new person is male or female
             person.Sex = character.PreferredSex;
-            if (person.Sex == BiologicalSex.Male)
+            if (person.Sex == SexEnum.MALE)
             {
                 person.FirstName = firstName != "" ? firstName : IronOathNameGenerator.Instance.GetHumanMaleFirstName();
                 person.LastName = lastName != "" ? lastName : IronOathNameGenerator.Instance.GetHumanLastName();

@@ -195,7 +195,7 @@ public class WorldInfoUi : MonoBehaviour
 		}
 		foreach (BaseClass member in GuildManager.Instance.GetRoster(true))
 		{
-			if (member.CurrentLocation == CharacterDetailsMetadata.CharacterLocation.Guild && member.HasInjuryThatRequiresTreatment())
+			if (member.CurrentLocation == PlayerLocation.PARTY && member.HasInjuryThatRequiresTreatment())
 			{
 				injuredMembers.Add(member);
 			}

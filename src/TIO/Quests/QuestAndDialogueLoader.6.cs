@@ -442,7 +442,7 @@ namespace TIO.Quests
                                 continue;
 
                             var fondness = character.GetRelationShip(baddie.UNIQUE_ID);
-                            if (fondness.Status >= RelationshipType.Friend)
+                            if (fondness.Status >= RelationshipStatus.FRIENDS)
                             {
                                 character.AdjustLoyalty(LoyaltyEvents.UniqueScriptedEvent, valueInt);
                             }

@@ -1,0 +1,10 @@
+/// <summary>
+/// The jobs a company member can train in. PlayerJobs.json names each by these member names.
+/// MAX counts the jobs.
+/// </summary>
+public enum CharacterJobEnum
+{
+    None,
+    FieldMedic, Theologian, Pathfinder, Survivalist, Tracker, Scavenger, Picklock, Scholar, Herbalist, Miner,
+    MAX
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Passive abilities some enemies carry.
+/// </summary>
+public enum CharacterPassiveEnum { Volatile, HealingSpores }

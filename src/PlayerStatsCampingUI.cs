@@ -1,0 +1,23 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A party member's portrait on the camping screen: name, portrait and health.
+/// </summary>
+public class PlayerStatsCampingUI : MonoBehaviour
+{
+    public BaseClass mCharacter;
+
+    [SerializeField] private TextMeshProUGUI CharacterName;
+    [SerializeField] private TioPortraits Portrait;
+    [SerializeField] private TextMeshProUGUI Health;
+
+    public void SetCharacter(BaseClass character)
+    {
+        mCharacter = character;
+        gameObject.SetActive(true);
+        CharacterName.SetText(character.CharacterInfo.FirstLastName);
+        Portrait.SetCharacter(character);
+        Health.SetText(character.GetSubStatDisplayValueOverMax(CharacterEnums.CharacterSubStats.HP));
+    }
+}
