@@ -5,9 +5,8 @@ using System.Linq;
 using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
-using static CharacterEnums;
+using CharacterEnums;
 using static GameEnums;
-using static ScriptedEventsData;
 using static TIO.Quests.QuestAndDialogueLoader;
 
 public class GuildManager : MonoBehaviour
@@ -661,7 +660,7 @@ public class GuildManager : MonoBehaviour
         {
             if(quest.CurrentQuestState == QuestState.ACTIVE && quest.Quest.QuestGoal == QuestGoal.CITY_HIGH_REP)
             {
-                if (quest.CityAssociatedWithQuest != null && quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Status >= SettlementRelationshipTiers.RELATIONS_GOOD)
+                if (quest.CityAssociatedWithQuest != null && quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Status >= ReputationStatus.GOOD)
                 {
                     QuestEngine.Instance.UpdateQuestState(quest, QuestState.COMPLETE_BUT_STILL_ACTIVE);
                     QuestAndDialogueLoader.Instance.UpdateQuestObjective(quest.Quest.NodeName, "primary", "success", "Go to " + RealmSimManager.Instance.GetCityDetails(quest.TurnInLocation).CityNameDisplay);

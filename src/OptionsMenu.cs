@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Playables;
 using TIO.Quests;
 using UnityEngine.UI;
 using I2.Loc;
-using SimpleJSON;
 using TMPro;
 
 /// <summary>
@@ -52,7 +50,7 @@ public class OptionsMenu : InputHandlerBase {
         bool disableSave=false;
         // Saving is blocked inside a city or during combat on the world map, during a scripted
         // scene panel, or while any object tagged UiBlocker exists.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLDMAP)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
         {
             if ((CityViewerController.Instance.IsInCity) || CombatEngineTIO.Instance.IsCombatActive)
                 disableSave = true;
@@ -124,7 +122,7 @@ public class OptionsMenu : InputHandlerBase {
     /// </summary>
     public void OnCustomize() {
 
-        if (SystemsManager.Instance.DifficultyOptions.IronManMode != SettingsIronManMode.Off)
+        if (SystemsManager.Instance.DifficultyOptions.IronManMode != IronManMode.OFF)
         {
             GenPop pop = PopupManager.Instance.SpawnGenPop("Iron Man", "Cannot change difficulty in Iron Man mode.");
             pop.AddOkButton();
@@ -132,7 +130,7 @@ public class OptionsMenu : InputHandlerBase {
             return;
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState== WorldState.WORLDMAP && CombatEngineTIO.Instance.IsCombatActive)
+        if (GameSceneManager.Instance.CurrentWorldState== WorldState.WORLD_MAP && CombatEngineTIO.Instance.IsCombatActive)
         {
             GenPop pop = PopupManager.Instance.SpawnGenPop("Action Unavailable", "Cannot change difficulty during combat.");
             pop.AddOkButton();
