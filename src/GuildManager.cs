@@ -977,9 +977,9 @@ public class GuildManager : MonoBehaviour
     /// report sees it. Costs come in as negative numGold and are stored as positive expense
     /// figures, hence the "+= -numGold" pattern.
     /// </summary>
-    public void ModifyGold(int numGold, GoldOriginType origin, bool forceToCompany = false)
+    public void ModifyGold(int numGold, GoldOriginType origin, bool forceToCompany = false, bool sendNotification = true)
     {
-        bool shouldShowPlusorMinusNotification = true;
+        bool shouldShowPlusorMinusNotification = sendNotification;
 
         switch (origin)
         {

@@ -181,9 +181,9 @@ public class Item {
 	/// Mathf.RoundToInt rounds halves to even, so a cost of 5 with a sell multiplier of 0.5 gives
 	/// 2.
 	/// </summary>
-	public int GetBaseCost(bool showSellPrice){
+	public int GetBaseCost(bool useSellRate = false){
 		float currentPriceModifier = 1.0f;
-		if (!onlySellsAtCost & showSellPrice) {
+		if (!onlySellsAtCost & useSellRate) {
 			if (this.itemType == ItemType.Resource)
             {
 				// This writes the field, so the 1.0 stays on the item for later price calls.
@@ -224,7 +224,7 @@ public class Item {
 	/// Example: with mCost 40, a trade good in a low-demand city sells for 20. A sell-event
 	/// modifier of 0.8 lowers that to 16. The buy price stays at 40, apart from buy events.
 	/// </summary>
-	public virtual int GetCost(bool showSellPrice, bool checkWorldEvents)
+	public virtual int GetCost(bool showSellPrice = false, bool checkWorldEvents = true)
     {
 		float currentPriceModifier = 1.0f;
 		if (!onlySellsAtCost) {

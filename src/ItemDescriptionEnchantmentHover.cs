@@ -99,7 +99,7 @@ public class ItemDescriptionEnchantmentHover : MonoBehaviour
 			{
 				translatedText = "Average Price: " + item.GetBaseCost(useSellRate: false) + " " + Utility.CoinAbbrev + "\n";
 			}
-			translatedText += LocalizationManager.GetTranslation("tio_ItemCost", item.GetCost(isSelling: false, allowOverflow: true) + " " + Utility.CoinAbbrev, true, 0, true, false, null, null);
+			translatedText += LocalizationManager.GetTranslation("tio_ItemCost", item.GetCost(false, true) + " " + Utility.CoinAbbrev, true, 0, true, false, null, null);
 		}
 		PriceText.SetText(translatedText);
 		DescriptionText.SetText(item.itemDesc);

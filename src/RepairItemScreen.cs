@@ -355,7 +355,7 @@ public class RepairItemScreen : InputHandlerBase
 		FModSounds.Instance.PlayOneShot(FModEvents.RepairItem);
 		if (IsFromMerchant)
 		{
-			GuildManager.Instance.ModifyGold(-EquipmentItem.GetCostOfRepair(), GuildManager.GoldOriginType.Repair, isIncome: false);
+			GuildManager.Instance.ModifyGold(-EquipmentItem.GetCostOfRepair(), GuildManager.GoldOriginType.Repair);
 			EquipmentItem.Durability.DurabilityDmgTracker = 0f;
 		}
 		else
