@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Complete;
 using TIO;
 using TIO.Quests;
 using UnityEngine;
