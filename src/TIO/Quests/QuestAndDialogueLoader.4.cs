@@ -55,7 +55,7 @@ namespace TIO.Quests
             // conditions.
             var strings = weather.Split(',');
 
-            var weathers = new List<Dungeons.WeatherConditions>();
+            var weathers = new List<WeatherConditions>();
 
             // If any entry fails to parse, the loop stops there. The entries before it are still
             // applied, and an all-bad string applies an empty list.
