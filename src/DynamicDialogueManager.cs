@@ -9,7 +9,7 @@ using UnityEngine;
 /// prepared and no later than its expiry. PlayDialogue plays the ready dialogue of highest
 /// priority through the ConversationManager.
 /// </summary>
-public class DynamicDialogueManager
+public class DynamicDialogueManager : MonoBehaviour
 {
     private static DynamicDialogueManager _instance;
     public static DynamicDialogueManager Instance
@@ -18,7 +18,14 @@ public class DynamicDialogueManager
         {
             if (_instance == null)
             {
-                _instance = new DynamicDialogueManager();
+                _instance = FindObjectOfType(typeof(DynamicDialogueManager)) as DynamicDialogueManager;
+                if (_instance == null)
+                {
+                    // Made on first use when no scene carries one, and kept across scene loads.
+                    GameObject go = new GameObject("DynamicDialogueManager");
+                    _instance = go.AddComponent<DynamicDialogueManager>();
+                    DontDestroyOnLoad(go);
+                }
             }
             return _instance;
         }
@@ -29,6 +36,15 @@ public class DynamicDialogueManager
     private readonly List<DynamicDialogueObjectPrepared> mReadyToPlay = new List<DynamicDialogueObjectPrepared>();
 
     private bool mSubscribed;
+
+    private void OnDestroy()
+    {
+        if (mSubscribed)
+        {
+            mSubscribed = false;
+            EventManager.Instance.OnDynamicDialogueEvent -= OnDynamicDialogueEvent;
+        }
+    }
 
     public bool DialogueIsActive
     {

@@ -38,6 +38,8 @@ public static class Program
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", () => Make(null, "ScriptedEventUi", null, "ScriptedSceneUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -102,7 +104,7 @@ public static class Program
 	static GameObject Global()
 	{
 		GameObject root = Make(null, "Global", "Global", "SystemsManager", "GuildManager", "WorldInfo", "DynamicDataManager", "QuestEngine",
-			"TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
+			"Yarn.Unity.DialogueRunner", "TIOQuestAndDialogueVariableStorage", "TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
 		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
@@ -147,6 +149,7 @@ public static class Program
 		GameObject other = Make(canvas.transform, "CombatUIOther", null);
 		Make(other.transform, "PlayerTeamStats", null);
 		Make(other.transform, "EnemyTeamStats", null);
+		Make(canvas.transform, "ObjectiveTracker", "ObjectiveTracker", "ObjectiveTrackerUi");
 	}
 
 	static void SaveLoadScene()
