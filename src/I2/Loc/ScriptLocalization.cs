@@ -1262,5 +1262,76 @@ namespace I2.Loc
 				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Tooltip", true, 0, true, false, null, null);
 			}
 		}
+			public static string tio_weaponType2hSword
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponType2hSword", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeBow
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeBow", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeFist
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeFist", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeLute
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeLute", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypePolearm
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypePolearm", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeStaff
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeStaff", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeSword
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeSword", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_weaponTypeWand
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_weaponTypeWand", true, 0, true, false, null, null);
+			}
+		}
+
+		public static string tio_yes
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_yes", true, 0, true, false, null, null);
+			}
+		}
 	}
 }
