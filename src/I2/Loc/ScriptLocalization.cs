@@ -1262,7 +1262,8 @@ namespace I2.Loc
 				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Tooltip", true, 0, true, false, null, null);
 			}
 		}
-			public static string tio_weaponType2hSword
+
+		public static string tio_weaponType2hSword
 		{
 			get
 			{
