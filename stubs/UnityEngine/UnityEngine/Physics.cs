@@ -19,7 +19,16 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public static int NameToLayer(string layerName) => names.IndexOf(layerName);
+		/// <summary>The project's layer settings are not here: a name not met before takes the next free layer.</summary>
+		public static int NameToLayer(string layerName)
+		{
+			int i = names.IndexOf(layerName);
+			if (i >= 0 || string.IsNullOrEmpty(layerName)) return i;
+			i = names.IndexOf("", 6);
+			if (i < 0) { if (names.Count >= 32) return -1; names.Add(layerName); return names.Count - 1; }
+			names[i] = layerName;
+			return i;
+		}
 		public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
 		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int i = NameToLayer(n); if (i >= 0) m |= 1 << i; } return m; }
 	}
