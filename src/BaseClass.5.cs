@@ -12,7 +12,7 @@ using Random = System.Random;
 
 public partial class BaseClass
 {
-    public virtual float TakeDamage(BaseSkill attack, DebuffBase debuff, ResistType damageType, float number, BaseClass attacker, bool didWeCrit = false,
+    public virtual float TakeDamage(BaseSkill attack, DebuffBase debuff, ResistType damageType, float number, BaseClass attacker = null, bool didWeCrit = false,
         bool damageFromStartOfTurn = false, bool showTakeDamageAnim = true, bool ignoresDefense = false,
         bool ignoreCurCharacterCheck = false, bool canWeBeImmune = true, bool bypassShields = false)
     {
@@ -84,7 +84,7 @@ public partial class BaseClass
         return GetCurrentSubStat(CharacterSubStats.CRIT_DAMAGE);
     }
 
-    public virtual float DamageReductionCalculation(float dmg, bool currentlyAttacking)
+    public virtual float DamageReductionCalculation(float dmg, bool currentlyAttacking = false)
     {
         return dmg;
     }
@@ -288,7 +288,7 @@ public partial class BaseClass
         return dmgAmount;
     }
     
-    public BuffOvershield ApplyOvershield(int rounds, float baseAmount, BaseClass caster, bool stackShields = false)
+    public BuffOvershield ApplyOvershield(int rounds, float baseAmount, BaseClass caster = null, bool stackShields = false)
     {
         if (caster != null)
         {
