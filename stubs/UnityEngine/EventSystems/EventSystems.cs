@@ -133,17 +133,19 @@ namespace UnityEngine.EventSystems
 			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerEnter = target };
 			bool handled = false;
 			var downGo = Handler<IPointerDownHandler>(target);
-			if (downGo != null) { data.pointerPress = downGo; foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { h.OnPointerDown(data); handled = true; } }
+			if (downGo != null) { data.pointerPress = downGo; foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { Run(() => h.OnPointerDown(data)); handled = true; } }
 			var upGo = Handler<IPointerUpHandler>(target);
-			if (upGo != null) foreach (var h in upGo.GetComponents<IPointerUpHandler>()) if (Live(h)) { h.OnPointerUp(data); handled = true; }
+			if (upGo != null) foreach (var h in upGo.GetComponents<IPointerUpHandler>()) if (Live(h)) { Run(() => h.OnPointerUp(data)); handled = true; }
 			var clickGo = Handler<IPointerClickHandler>(target);
 			if (clickGo != null)
 			{
 				data.pointerPress = data.pointerClick = clickGo;
-				foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { h.OnPointerClick(data); handled = true; }
+				foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { Run(() => h.OnPointerClick(data)); handled = true; }
 			}
 			return handled;
 		}
+		/// <summary>A handler's exception is logged, as the engine's event system does, and the click goes on.</summary>
+		static void Run(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
 		static bool Live(object h) => !(h is Behaviour b) || b.isActiveAndEnabled;
 		static GameObject Handler<T>(GameObject go)
 		{
