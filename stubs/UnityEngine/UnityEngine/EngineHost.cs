@@ -46,13 +46,14 @@ namespace UnityEngine
 		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
 		public static void PressKey(string name) => Input.Queue(name);
 
-		/// <summary>The text of every active text component, one line each: "path: text".</summary>
+		/// <summary>The text of every active text component that is not hidden (by a disabled canvas or a canvas
+		/// group at alpha 0), one line each: "path: text".</summary>
 		public static string DumpScreen()
 		{
 			var sb = new StringBuilder();
 			foreach (var g in Engine.LiveObjects())
 			{
-				if (!g.activeInHierarchy) continue;
+				if (!g.activeInHierarchy || Hidden(g)) continue;
 				foreach (var c in g.components)
 					if (c is IShownText t && !c.destroyed && (!(c is Behaviour b) || b.enabled))
 					{
@@ -61,6 +62,18 @@ namespace UnityEngine
 					}
 			}
 			return sb.ToString();
+		}
+		static bool Hidden(GameObject g)
+		{
+			for (var t = g.transform; t != null; t = t.parent)
+			{
+				var c = t.GetComponent<Canvas>();
+				if (c != null && !c.enabled) return true;
+				var cg = t.GetComponent<CanvasGroup>();
+				if (cg != null && cg.enabled && cg.alpha <= 0.001f) return true;
+				if (cg != null && cg.enabled && cg.ignoreParentGroups) break;
+			}
+			return false;
 		}
 		/// <summary>The paths of the active objects that take clicks (buttons, toggles, pointer handlers).</summary>
 		public static List<string> Clickables()
