@@ -460,15 +460,17 @@ namespace UnityEngine
 		/// other assets are blank objects of the asked type, named after the file.</summary>
 		internal static Object LoadAsset(string path, Type type)
 		{
-			string key = Norm(path) + "|" + type.FullName;
-			if (assetCache.TryGetValue(key, out var cached) && !cached.destroyed) return cached;
 			string file = System.IO.Path.GetFileNameWithoutExtension(path.Replace('\\', '/'));
-			bool prefab = type == typeof(GameObject) || (type == typeof(Object) && (path.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) || System.IO.Path.GetExtension(path) == ""));
+			bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || (type == typeof(Object) && (path.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) || System.IO.Path.GetExtension(path) == ""));
+			string key = Norm(path) + "|" + (prefab ? "prefab" : type.FullName);
+			if (assetCache.TryGetValue(key, out var cached) && !cached.destroyed)
+				return !prefab || type == typeof(GameObject) || type == typeof(Object) ? cached : ((GameObject)cached).GetComponent(type);
 			Object result;
-			if (prefab || typeof(Component).IsAssignableFrom(type))
+			if (prefab)
 			{
 				var g = LoadPrefab(path, file);
-				result = type == typeof(GameObject) || type == typeof(Object) ? g : (Object)g.GetComponent(type);
+				assetCache[key] = g;
+				return type == typeof(GameObject) || type == typeof(Object) ? g : (Object)g.GetComponent(type);
 			}
 			else
 			{
