@@ -31,6 +31,14 @@ namespace UnityEngine.SceneManagement
 			Engine.LoadScene(sceneName, op, mode == LoadSceneMode.Additive);
 			return op;
 		}
-		internal static void RaiseLoaded(string name, bool additive) => sceneLoaded?.Invoke(new Scene { sceneName = name }, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+		internal static void RaiseLoaded(string name, bool additive)
+		{
+			if (sceneLoaded == null) return;
+			foreach (Action<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
+			{
+				try { h(new Scene { sceneName = name }, additive ? LoadSceneMode.Additive : LoadSceneMode.Single); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
 	}
 }

@@ -61,6 +61,10 @@ namespace UnityEngine
 		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
-		internal void Finish() { isDone = true; progress = 1f; completed?.Invoke(this); }
+		internal void Finish()
+		{
+			isDone = true; progress = 1f;
+			try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
+		}
 	}
 }

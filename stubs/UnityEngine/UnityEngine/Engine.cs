@@ -635,6 +635,11 @@ namespace UnityEngine
 		internal static void RunFrame()
 		{
 			inFrame = true; endPhase = false;
+			try { Frame(); }
+			finally { inFrame = false; endPhase = false; }
+		}
+		static void Frame()
+		{
 			frameCount++;
 			Time.Advance();
 			Input.BeginFrame();
@@ -662,7 +667,6 @@ namespace UnityEngine
 				DoLoadScene(add ? s.name.Substring(1) : s.name, add);
 				if (s.op != null) s.op.Finish();
 			}
-			inFrame = false; endPhase = false;
 		}
 
 		internal static void Reset()
