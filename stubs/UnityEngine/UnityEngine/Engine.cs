@@ -446,7 +446,7 @@ namespace UnityEngine
 				gameTypes = new Dictionary<string, Type>();
 				foreach (var a in asms)
 				{
-					if (a.IsDynamic || a.FullName.StartsWith("System") || a.FullName.StartsWith("Microsoft")) continue;
+					if (a.IsDynamic || a == typeof(Engine).Assembly || a.FullName.StartsWith("System") || a.FullName.StartsWith("Microsoft")) continue;
 					Type[] ts;
 					try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); }
 					foreach (var t in ts)
