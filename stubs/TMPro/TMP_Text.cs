@@ -119,7 +119,8 @@ namespace TMPro
             text = sb.ToString();
         }
 
-        public string ShownText { get { return mText; } }
+        /// <summary>The text as shown: rich-text tags left out.</summary>
+        public string ShownText { get { return richText ? StripTags(mText) : mText; } }
 
         public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
@@ -271,7 +272,6 @@ namespace TMPro
             return sb.ToString();
         }
 
-        public override string ToString() { return base.ToString(); }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

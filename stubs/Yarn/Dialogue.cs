@@ -63,7 +63,7 @@ namespace Yarn
         public VariableStorage variableStorage;
         public Action<string> LogErrorMessage = s => Console.Error.WriteLine(s);
         private readonly HashSet<string> visited = new HashSet<string>();
-        private int runId;
+        private int stopCount;
 
         public Dialogue(VariableStorage storage) { variableStorage = storage; }
 
@@ -81,7 +81,7 @@ namespace Yarn
         public bool HasVisited(string nodeName) { return visited.Contains(nodeName); }
 
         /// <summary>Ends every running Run at its next step.</summary>
-        public void Stop() { runId++; }
+        public void Stop() { stopCount++; }
 
         /// <summary>
         /// Runs from the start node. Enumerating runs it: &lt;&lt;set&gt;&gt; and &lt;&lt;if&gt;&gt; are
@@ -90,7 +90,7 @@ namespace Yarn
         /// </summary>
         public IEnumerable<RunnerResult> Run(string startNode)
         {
-            int myRun = ++runId;
+            int myRun = stopCount;
             if (program == null || !program.nodes.ContainsKey(startNode))
             {
                 LogErrorMessage("Yarn: no node named " + startNode);
@@ -108,7 +108,7 @@ namespace Yarn
                 bool stopped = false;
                 while (frames.Count > 0 && !stopped)
                 {
-                    if (myRun != runId) yield break;
+                    if (myRun != stopCount) yield break;
                     Frame f = frames.Peek();
                     if (f.index >= f.block.Count) { frames.Pop(); continue; }
                     Statement s = f.block[f.index++];
@@ -152,7 +152,7 @@ namespace Yarn
                             var texts = new List<string>();
                             foreach (var o in shown) texts.Add(Interpolate(o.text));
                             yield return new OptionSetResult(texts, i => chosen = i);
-                            if (myRun != runId) yield break;
+                            if (myRun != stopCount) yield break;
                             if (chosen < 0 || chosen >= shown.Count) yield break;
                             frames.Push(new Frame(shown[chosen].body));
                             break;
@@ -164,7 +164,7 @@ namespace Yarn
                     var texts = new List<string>();
                     foreach (var l in links) texts.Add(Interpolate(l.text));
                     yield return new OptionSetResult(texts, i => chosen = i);
-                    if (myRun != runId) yield break;
+                    if (myRun != stopCount) yield break;
                     if (chosen < 0 || chosen >= links.Count) yield break;
                     current = links[chosen].target;
                 }
