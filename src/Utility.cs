@@ -235,6 +235,14 @@ public static class Utility
     }
 
     /// <summary>
+    /// The same rounding for a float, written as value.RoundToInt()
+    /// </summary>
+    public static int RoundToInt(this float value)
+    {
+        return RoundToInt((double)value);
+    }
+
+    /// <summary>
     /// Subtracts 2 vector2's
     /// </summary>
     /// <param name="v0"></param>
@@ -2411,7 +2419,7 @@ public static class Utility
     /// <param name="CanvasRT"></param>
     /// <param name="adjustForScreenOffset"></param>
     /// <returns></returns>
-    public static Vector3 GetScreenPosFromWorldPosWithCanvas(Vector3 worldPos, RectTransform CanvasRT, bool adjustForScreenOffset)
+    public static Vector3 GetScreenPosFromWorldPosWithCanvas(Vector3 worldPos, RectTransform CanvasRT, bool adjustForScreenOffset = false)
     {
         var screenPos = Camera.main.WorldToViewportPoint(worldPos);
 
