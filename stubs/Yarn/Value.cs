@@ -78,6 +78,9 @@ namespace Yarn
             }
         }
 
+        /// <summary>The text held when the value is a string, else null.</summary>
+        public string stringValue { get { return type == Type.String ? text : null; } }
+
         /// <summary>Yarn's loose equality: bools compare as bools, numbers as numbers, the rest as text.</summary>
         public bool LooseEquals(Value other)
         {
