@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
+using TIO.Quests;
 
 /// <summary>
 /// Lazily created plain singleton. Because it is not a MonoBehaviour, it runs its coroutines on
@@ -48,7 +49,7 @@ public class GameSceneManager
     }
 
     //-------------------------------------------------------------------
-    public void LoadDungeon(string questNodeName, string scriptToPlayOnLoad)
+    public void LoadDungeon(string questNodeName, string scriptToPlayOnLoad = "")
     {
         IsChangingScenes = true;
         PartyManager.Instance.SetCurretlyActiveQuestWeOnPlaying(questNodeName, scriptToPlayOnLoad);

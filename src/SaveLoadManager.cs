@@ -734,7 +734,7 @@ public class SaveLoadManager
 
         public string flagSigil = "";
         public string flagBG = "";
-        public IronManMode ironManMode = IronManMode.Off;
+        public IronManMode ironManMode = IronManMode.OFF;
         public string dataFolder = "Data";
         public DifficultyPresetEnum difficulty = DifficultyPresetEnum.Custom;
         public string customDisplayName = "";

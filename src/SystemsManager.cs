@@ -262,7 +262,7 @@ public class SystemsManager : MonoBehaviour
 		GuildManager.Instance.GoToGearScreen(
 			transform: GameObject.FindGameObjectWithTag("Canvas").transform,
 			character: PartyManager.Instance.GetCurrentAliveParty()[0],
-			characterList: PartyManager.Instance.GetCurrentAliveParty(forceShowAll: true),
+			characterList: PartyManager.Instance.GetCurrentAliveParty(getAll: true),
 			managementOnly: GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON,
 			hideMyCharactersTab: false
 		);

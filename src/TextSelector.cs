@@ -74,6 +74,11 @@ public class TextSelector : MonoBehaviour
 
   public void SetRightArrowEnabled(bool enabled) => this.Right.interactable = enabled;
 
+  /// <summary>
+  /// A list whose arrows call back nothing.
+  /// </summary>
+  public void SetTextList(List<string> list) => this.SetTextList(list, (TextSelector.OnPressCallback) null, (TextSelector.OnPressCallback) null);
+
   public void SetTextList(
     List<string> list,
     TextSelector.OnPressCallback leftCb,

@@ -679,6 +679,14 @@ public static class Utility
     }
 
     /// <summary>
+    /// The same for a colour written as an unsigned literal (0xRRGGBB).
+    /// </summary>
+    public static Color HexToColor(uint hex)
+    {
+        return HexToColor((Int32)hex);
+    }
+
+    /// <summary>
     /// Hex to color conversion
     /// </summary>
     /// <param name="hex"></param>
