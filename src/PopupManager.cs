@@ -82,9 +82,38 @@ public class PopupManager : MonoBehaviour
         return SpawnGenPop(header, body, width, "Prefabs/UI/Popup/PopupSaveLoad.prefab");
     }
 
-    public GenPop SpawnSimpleGenPop(string header, string body, bool isSolo = true)
+    public GenPop SpawnSimpleGenPop(string header, string body, bool isSolo = true, bool clickOffToClose = false)
     {
-        return SpawnGenPop(header, body, DEFAULT_POP_SIZE, "Prefabs/UI/Popup/SimplePopup.prefab", isSolo);
+        GenPop gen = SpawnGenPop(header, body, DEFAULT_POP_SIZE, "Prefabs/UI/Popup/SimplePopup.prefab", isSolo);
+        if (clickOffToClose)
+        {
+            AddClickOffToClose(gen);
+        }
+        return gen;
+    }
+
+    /// <summary>
+    /// Puts a clear layer behind the popup, reaching past the screen's edges, that closes the
+    /// popup when clicked. It is a child of the popup, so it goes with it.
+    /// </summary>
+    private void AddClickOffToClose(GenPop gen)
+    {
+        GameObject catcher = new GameObject("ClickOffToClose");
+        RectTransform rt = catcher.AddComponent<RectTransform>();
+        rt.SetParent(gen.transform, false);
+        rt.SetAsFirstSibling();
+        rt.anchorMin = new Vector2(0.5f, 0.5f);
+        rt.anchorMax = new Vector2(0.5f, 0.5f);
+        rt.sizeDelta = new Vector2(10000f, 10000f);
+        Image image = catcher.AddComponent<Image>();
+        image.color = new Color(0f, 0f, 0f, 0f);
+        image.raycastTarget = true;
+        Button button = catcher.AddComponent<Button>();
+        button.onClick.AddListener(() =>
+        {
+            mCurrentPop.Remove(gen);
+            gen.Shutdown();
+        });
     }
     
 
