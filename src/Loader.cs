@@ -507,7 +507,7 @@ public class Loader : MonoBehaviour {
 				PartyManager.Instance.AddItemToInventory(DynamicDataManager.Instance.LootManager.GetCopyOfItem("tio_smallHealthPotion"), true);
 				foreach(BaseClass uc in PartyManager.Instance.GetCurrentParty()) {
 					foreach(Item i in uc.GetEquippedItems()) {
-						PartyManager.Instance.AddItemToInventory(i);
+						PartyManager.Instance.AddItemToInventory(i, false);
 					}
 				}
 				PartyManager.Instance.DungeonMods = new List<DungeonModsEnum>(PartyManager.Instance.CurrentCachedQuest.DungeonMods);

@@ -260,11 +260,11 @@ public class SystemsManager : MonoBehaviour
 	public void ShowHideCharacterSystem()
 	{
 		GuildManager.Instance.GoToGearScreen(
-			transform: GameObject.FindGameObjectWithTag("Canvas").transform,
+			canvas: GameObject.FindGameObjectWithTag("Canvas").transform,
 			character: PartyManager.Instance.GetCurrentAliveParty()[0],
-			characterList: PartyManager.Instance.GetCurrentAliveParty(getAll: true),
-			managementOnly: GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON,
-			hideMyCharactersTab: false
+			allCharacters: PartyManager.Instance.GetCurrentAliveParty(getAll: true),
+			isRestrictiveMode: GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON,
+			minMode: false
 		);
 	}
 
