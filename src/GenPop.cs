@@ -48,6 +48,11 @@ public class GenPop : InputHandlerBase
 
     protected bool AllowEscapeToCancel = false;
 
+    /// <summary>
+    /// A popup shown with suppressAudio closes without its sound.
+    /// </summary>
+    protected bool SuppressAudio = false;
+
     [SerializeField]
     protected GameObject CloseXButton;
 
@@ -191,7 +196,10 @@ public class GenPop : InputHandlerBase
                 CameraAnimManager.Instance.Effects.UnDoBlur();
             }
 
-            FModSounds.Instance.PlayOneShot(FModEvents.ClosePopup);
+            if (!SuppressAudio)
+            {
+                FModSounds.Instance.PlayOneShot(FModEvents.ClosePopup);
+            }
 
             EventManager.Instance.TriggerPopupClose();
 
@@ -343,6 +351,12 @@ public class GenPop : InputHandlerBase
     /// Call this after all buttons are added. Sizing and the X button's visibility depend on the
     /// list and on CancelButton.
     /// </summary>
+    public void Show(bool allowEscapeToExit = false, bool suppressAudio = false)
+    {
+        SuppressAudio = suppressAudio;
+        Show(allowEscapeToExit);
+    }
+
     public virtual void Show(bool allowEscapeToExit)
     {
         AllowEscapeToCancel = allowEscapeToExit;

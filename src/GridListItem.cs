@@ -56,6 +56,14 @@ public class GridListItem : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
         SetCurSelection(false);
     }
 
+    /// <summary>
+    /// Highlights the item.
+    /// </summary>
+    public void SetHighlight()
+    {
+        SetHighlight(true);
+    }
+
     public virtual void SetHighlight(bool visible)
     {
         SetHighlight(visible, false);
