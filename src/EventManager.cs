@@ -280,7 +280,7 @@ public class EventManager
     /// with =. Assigning replaces every handler already added.
     /// </summary>
     public AdviserPopClose OnAdviserPopClose;
-    public void TriggerAdviserPopClose(DynamicDialogueObjectPrepared obj)
+    public void TriggerAdviserPopClose(DynamicDialogueObjectPrepared obj = null)
     {
         if (OnAdviserPopClose != null)
             OnAdviserPopClose(obj);

@@ -587,6 +587,9 @@ public class Loader : MonoBehaviour {
 		StartCoroutine(_fadeOut(callback, time, delay));
 	}
 
+	public void FadeIn() {
+		FadeIn(null);
+	}
 	public void FadeIn(OnFadeComplete callback) {
 		FadeIn(callback, 0.75f, 0, Color.black);
 	}
