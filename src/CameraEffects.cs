@@ -160,6 +160,29 @@ public class CameraEffects : MonoBehaviour
 		BlurCount = Mathf.Max(0, BlurCount - 1);
 	}
 
+	/// <summary>
+	/// Blurs the scene for the given seconds, then calls back; with undoAfter the blur is taken
+	/// away again before the call.
+	/// </summary>
+	public void DoBlur(System.Action onDone, float duration, bool undoAfter)
+	{
+		DoBlur();
+		StartCoroutine(_blurFor(onDone, duration, undoAfter));
+	}
+
+	private System.Collections.IEnumerator _blurFor(System.Action onDone, float duration, bool undoAfter)
+	{
+		yield return new WaitForSeconds(duration);
+		if (undoAfter)
+		{
+			UnDoBlur();
+		}
+		if (onDone != null)
+		{
+			onDone();
+		}
+	}
+
 	public void UpdateBloom()
 	{
 		BloomEnabled = GlobalPrefabs.Instance.SystemOptions.Bloom != 0;

@@ -106,6 +106,14 @@ public class FModSounds : MonoBehaviour
 		CurrentAmbience = FModEvents.Count;
 	}
 
+	/// <summary>
+	/// Stops the looping sound a scene left playing (weather and the like play as ambience).
+	/// </summary>
+	public void StopSound()
+	{
+		StopAmbience();
+	}
+
 	public void SetMusicVolume(float volume)
 	{
 		MusicVolume = volume;
