@@ -155,10 +155,10 @@ public partial class BaseClass
         var cur = CombatEngineTIO.Instance.GetCurrentCharactersTurnIfInCombat();
         // While this character's own ability is still animating, the change is held back so it
         // does not cut that animation short. The wait ends early on death, during an attack of
-        // opportunity, or when the world state leaves NONE.
+        // opportunity, or when the world state leaves the dungeon.
         while (cur == this && CombatEngineTIO.Instance.AbilityIsAnimating && !ignoreCurCharacterCheck && cur.IsAlive && !CombatEngineTIO.Instance.AttackOfOpportunityInProgress)
         {
-            if (GameSceneManager.Instance.CurrentWorldState != GameState.NONE)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON)
             {
                 break;
             }
@@ -201,7 +201,7 @@ public partial class BaseClass
         // the loop is entered it stops only through the other conditions.
         while (cur == this && CombatEngineTIO.Instance.AbilityIsAnimating && cur.IsAlive && !CombatEngineTIO.Instance.AttackOfOpportunityInProgress)
         {
-            if (GameSceneManager.Instance.CurrentWorldState != GameState.NONE)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON)
             {
                 break;
             }
@@ -269,7 +269,7 @@ public partial class BaseClass
         var cur = CombatEngineTIO.Instance.GetCurrentCharactersTurnIfInCombat();
         while (cur == this && CombatEngineTIO.Instance.AbilityIsAnimating && !ignoreCurCharacterCheck && cur.IsAlive && !CombatEngineTIO.Instance.AttackOfOpportunityInProgress)
         {
-            if (GameSceneManager.Instance.CurrentWorldState != GameState.NONE)
+            if (GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON)
             {
                 break;
             }
@@ -624,7 +624,7 @@ public partial class BaseClass
                 Debug.LogError(e.Message);
             }
 
-            if (GameSceneManager.Instance.CurrentWorldState == GameState.NONE && this.mStageObject != null)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && this.mStageObject != null)
             {
                 CombatEngineTIO.WaitingOnDeathAnim = true;
                 deathCell = this.StageObject.Cell;

@@ -96,7 +96,7 @@ public class CombatEncounterManager
 
         return new List<GroupingScoutingReport>();
     }
-    public CombatGroupEnemyData GetEncounter(string groupName, bool isBossEncounter)
+    public CombatGroupEnemyData GetEncounter(string groupName, bool isBossEncounter = false)
     {
         // Quotes are removed, and "local" maps to the current kingdom's mob group.
         groupName = groupName.Replace("\"", "");

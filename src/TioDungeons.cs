@@ -2485,7 +2485,7 @@ public class TioDungeons : InputHandlerBase
         }
     }
 
-    public void SpawnPlayers(bool enteringDungeon)
+    public void SpawnPlayers(bool enteringDungeon = false)
     {
         var rings = GameObject.FindGameObjectWithTag("Systems").GetComponent<PlayerControl>().SpawnParty(enteringDungeon, Vector2.zero);
     }
