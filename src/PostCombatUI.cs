@@ -400,7 +400,7 @@ public class PostCombatUI : InputHandlerBase
 					{
 						List<string> list3 = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
 						string lootID = "";
-						int randomElement = Utility.GetRandomElement<string>(list3);
+						int randomElement = Utility.GetRandomElement(list3);
 						if (randomElement < list3.Count)
 						{
 							// Each config drop entry is comma-separated, and only the first field
@@ -420,7 +420,7 @@ public class PostCombatUI : InputHandlerBase
 					{
 						List<string> list4 = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
 						string lootID2 = "";
-						int randomElement2 = Utility.GetRandomElement<string>(list4);
+						int randomElement2 = Utility.GetRandomElement(list4);
 						if (randomElement2 < list4.Count)
 						{
 							lootID2 = list4[randomElement2].Split(new char[]

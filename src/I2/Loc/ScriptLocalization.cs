@@ -1262,5 +1262,13 @@ namespace I2.Loc
 				return LocalizationManager.GetTranslation("tio_upgrade_chargePlus1Tooltip", true, 0, true, false, null, null);
 			}
 		}
+
+		public static string tio_yes
+		{
+			get
+			{
+				return LocalizationManager.GetTranslation("tio_yes", true, 0, true, false, null, null);
+			}
+		}
 	}
 }
