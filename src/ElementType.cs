@@ -4,5 +4,7 @@
 public enum ElementType
 {
 	FIRE,
-	WATER
+	WATER,
+	Air,
+	Blast
 }

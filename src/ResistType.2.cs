@@ -35,6 +35,7 @@ public enum ResistType {
     KNOCKBACK,
     GRIEVOUSWOUNDS,
     VIRUS,
+    HEAL,
     /// <summary>
     /// NONE and TOTAL come after every real resistance; add new types above NONE.
     /// </summary>

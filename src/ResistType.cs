@@ -53,13 +53,14 @@ public class Resist
         "Knockback",
         "Grievous Wounds",
         "Virus",
+        "Heal",
 };
 
     /// <summary>
     /// Parallel to Name by ResistType index; an empty entry means that type has no large icon.
     /// </summary>
     public static string[] LargeIconPrefab = { "holyDamage", "darkDamage", "lightningDamage", "fireDamage", "frostDamage", "earthDamage", "forceDamage", "slashingDamage", "piercingDamage", "crushingDamage", "bleeding", "poisoned", "stunned",
-            "charmed", "sleeping", "frozen", "burning", "silenced", "blinded", "feared", "rooted", "taunted", string.Empty, string.Empty, "flanked", "slowed", "genericDebuff", "damageShield", "staggered", "marked", "downed", "wet", "pushPull",  "grievousWounds", "genericDebuff" };
+            "charmed", "sleeping", "frozen", "burning", "silenced", "blinded", "feared", "rooted", "taunted", string.Empty, string.Empty, "flanked", "slowed", "genericDebuff", "damageShield", "staggered", "marked", "downed", "wet", "pushPull",  "grievousWounds", "genericDebuff", string.Empty };
 
     /// <summary>
     /// Also indexed by ResistType value and must stay the same length and order as Name.
@@ -102,6 +103,7 @@ public class Resist
         "Attacks that can Push or Pull a character",
         "Cannot be Healed, Shielded, or receive any buffs",
         "Virus based attack",
+        "Healing magic",
     };
 
     /// <summary>
