@@ -135,6 +135,27 @@ public class MyHexagon : Hexagon
 		grid.CellGridState.OnCellClickedReleased(this);
 	}
 
+	/// <summary>
+	/// A cell inside a tile's combat area (the trigger marked with CombatAreaCollider) is part of
+	/// the fight; CellGrid.Initialize clears the flag and re-activates the cells so that the area of
+	/// the next fight marks them again.
+	/// </summary>
+	private void OnTriggerEnter2D(Collider2D other)
+	{
+		if (other != null && other.GetComponent<CombatAreaCollider>() != null)
+		{
+			ValidHexInCombat = true;
+		}
+	}
+
+	private void OnTriggerExit2D(Collider2D other)
+	{
+		if (other != null && other.GetComponent<CombatAreaCollider>() != null)
+		{
+			ValidHexInCombat = false;
+		}
+	}
+
 	private void ClearAll()
 	{
 		mMark = HighlightMark.None;
