@@ -58,8 +58,8 @@ public class DebuffFear : DebuffBase
 			{
 				continue;
 			}
-			Cell[,] cells = CombatEngineTIO.Instance.CellGrid.Cells;
-			Cell[,] array = cells;
+			List<Cell> cells = CombatEngineTIO.Instance.CellGrid.Cells;
+			List<Cell> array = cells;
 			List<Cell> list = Character.StageObject.FindPath(array, cellsInRange[i]);
 			// Only cells whose path is at most 3 steps long count, so a wall detour cannot make
 			// the unit walk further.
@@ -80,7 +80,7 @@ public class DebuffFear : DebuffBase
 				// in the finish handler.
 				block = CombatEngineTIO.Instance.AddEndOfRoundBlock("FearBlock", -1f);
 				Character.StageObject.UnitFinishedMoving += StageObject_UnitFinishedMoving;
-				Character.StageObject.Move(cellsInRange[num], list2, isAttacking: false, movingByForce: true);
+				Character.StageObject.Move(cellsInRange[num], list2, false, true);
 			}
 		}
 	}

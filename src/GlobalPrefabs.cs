@@ -72,7 +72,24 @@ public class GlobalPrefabs : MonoBehaviour
 	public List<DynamicArt> CompanyFlagBGList = new List<DynamicArt>();
 	public Dictionary<string, List<DynamicArt>> CompanyFlagBGByFolder = new Dictionary<string, List<DynamicArt>>();
 
-	public GameObject Global;
+	[SerializeField]
+	private GameObject mGlobal;
+
+	/// <summary>
+	/// The prefab of the game's managers (tagged "Global", carrying SystemsManager): the one wired
+	/// here, else the one in the Global bundle.
+	/// </summary>
+	public GameObject Global
+	{
+		get
+		{
+			if (mGlobal == null)
+			{
+				mGlobal = Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global);
+			}
+			return mGlobal;
+		}
+	}
 	public GameObject HexWarningGraphic;
 	public GameObject ObjectOutline;
 	public GameObject ObstacleHealthbar;
@@ -89,7 +106,8 @@ public class GlobalPrefabs : MonoBehaviour
 	{
 		if (_instance != null && _instance != this)
 		{
-			Destroy(gameObject);
+			// Only the component goes: the object may carry other systems.
+			Destroy(this);
 			return;
 		}
 		_instance = this;
@@ -189,18 +207,18 @@ public class GlobalPrefabs : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Covers the screen with the loading screen, then calls back once it is up. When it is up
-	/// already, the call back comes on the next frame.
+	/// Covers the screen with the loading screen, then calls back once it is up. When the screen is
+	/// covered already, the call back comes on the next frame.
 	/// </summary>
 	public void ShowLoadingScreen(LoadingScreenVisibleCB onVisible)
 	{
 		PlayLoadingAnim = true;
-		if (IsLoadingScreenVisible)
+		IsLoadingScreenVisible = true;
+		if (Loader.Instance.IsScreenFadedOut)
 		{
 			StartCoroutine(_callNextFrame(onVisible));
 			return;
 		}
-		IsLoadingScreenVisible = true;
 		Loader.Instance.FadeOut(() =>
 		{
 			if (onVisible != null)

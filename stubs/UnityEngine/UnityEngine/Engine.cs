@@ -31,6 +31,12 @@ namespace UnityEngine
 		static readonly List<(string name, AsyncOperation op)> sceneQueue = new List<(string, AsyncOperation)>();
 		internal static string activeScene = "";
 		internal static bool quit;
+		internal static void RequestQuit()
+		{
+			if (quit) return;
+			quit = true;
+			foreach (var c in behaviours.ToArray()) if (!c.destroyed && c is MonoBehaviour) CallByName(c, "OnApplicationQuit");
+		}
 
 		// ---------- registry ----------
 		internal static void Register(GameObject g) { if (!g.isAsset) objects.Add(g); }
@@ -86,20 +92,22 @@ namespace UnityEngine
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
 
 		// ---------- reflection helpers ----------
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		internal static MethodInfo FindMethod(Type type, string name)
+		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+		/// <summary>The most derived instance method of that name taking no argument, or (withArg) one argument
+		/// when there is no such method without.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg = false)
 		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
+			if (methods.TryGetValue((type, name, withArg), out var m)) return m;
 			for (var t = type; t != null && t != typeof(object) && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
+					.Where(x => x.Name == name && !x.IsGenericMethodDefinition && (x.GetParameters().Length == 0 || (withArg && x.GetParameters().Length == 1)))
 					.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-			methods[(type, name)] = m;
+			methods[(type, name, withArg)] = m;
 			return m;
 		}
 		internal static void CallByName(Component c, string name, object arg = null)
 		{
-			var m = FindMethod(c.GetType(), name);
+			var m = FindMethod(c.GetType(), name, arg != null);
 			if (m == null) return;
 			try
 			{
@@ -107,6 +115,7 @@ namespace UnityEngine
 				if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (ArgumentException e) { Debug.LogException(e); }
 		}
 
 		// ---------- components and life cycle ----------
@@ -370,6 +379,20 @@ namespace UnityEngine
 						var existing = FindObjects(ct, true, true);
 						if (existing.Count > 0) { f.SetValue(c, existing[0]); continue; }
 					}
+					var named = (object)tr == null ? null : tr.children.Find(x => x.go.name == f.Name && !x.go.destroyed);
+					if ((object)named != null)
+					{
+						// A child that the scene's setup made under the field's name is what the editor wired.
+						object wired = ct == typeof(GameObject) ? named.go : (object)named.go.GetComponent(ct);
+						if (wired == null)
+						{
+							var made = AddComponent(named.go, ct);
+							if (made != null && !IsStubType(ct) && depth < 2) Fill(made, depth + 1);
+							wired = made;
+						}
+						f.SetValue(c, wired);
+						continue;
+					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 					if (detached) assetMode++;
 					var g = new GameObject(f.Name.TrimStart('_', 'm').Length > 0 ? f.Name : "Blank");
@@ -397,8 +420,8 @@ namespace UnityEngine
 		{
 			for (var b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 			{
-				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object)) return true;
-				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object)) return true;
+				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object) && !IsStubType(f.FieldType)) return true;
+				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object) && !IsStubType(p.PropertyType)) return true;
 			}
 			return false;
 		}
@@ -616,6 +639,10 @@ namespace UnityEngine
 			foreach (var c in behaviours.ToArray())
 				if (!c.started && c.awoken && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) { c.started = true; CallByName(c, "Start"); }
 			foreach (var c in behaviours.ToArray())
+				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "FixedUpdate");
+			Contacts.Step();
+			Contacts.Mouse();
+			foreach (var c in behaviours.ToArray())
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "Update");
 			RunCoroutines(false);
 			RunInvokes();
@@ -644,7 +671,7 @@ namespace UnityEngine
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();
 			Input.ResetState();
-			PlayerPrefs.ResetMemory();
+			Contacts.Reset();
 		}
 	}
 }
