@@ -7,7 +7,7 @@ using UnityEngine.InputSystem;
 
 public partial class BaseClass
 {
-    public RecentInjuryStatus ApplyRandomInjuryToBodyPart(bool force1TierIncrement)
+    public RecentInjuryStatus ApplyRandomInjuryToBodyPart(bool force1TierIncrement = false)
     {
         // Works on a copy so that dropping max-tier entries never alters the list GetInjuries
         // returns.

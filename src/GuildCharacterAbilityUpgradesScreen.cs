@@ -67,7 +67,7 @@ public class GuildCharacterAbilityUpgradesScreen : InputHandlerBase, AbilityIcon
         Character = character;
         Ability = skill;
         AbilityIcon.Screen = this;
-        AbilityIcon.SetSkill(skill);
+        AbilityIcon.SetSkill(skill, false);
         Tier0_0.Screen = this;
         Tier0_1.Screen = this;
         Tier1_0.Screen = this;

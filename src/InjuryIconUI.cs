@@ -12,8 +12,8 @@ public class InjuryIconUI : MonoBehaviour
 
     public void UpdateInjuries(BaseClass character, InjuryLocationCategory category)
     {
-        string title;
-        string description;
+        string title = "";
+        string description = "";
         bool injured = character != null && Utility.GetInjuryTooltipText(character, category, true, out title, out description);
         gameObject.SetActive(injured);
         if (!injured)
