@@ -755,12 +755,12 @@ public class DungeonMapManager
 
         // Waits until the player is free to explore. It stops early if the game leaves the
         // dungeon, and in that case no audio plays.
-        while (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !IsIdle)
+        while (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !IsIdle)
         {
             yield return new WaitForSeconds(0.1f); //this waits until we are free to explore, so we don't play music over entry DDs or scripted events
         }
 
-        if (GameSceneManager.Instance.CurrentWorldState is WorldState.DUNGEONS)
+        if (GameSceneManager.Instance.CurrentWorldState is WorldState.DUNGEON)
         {
             FModSounds.Instance.PlayOneShot(FModEvents.EnterNewFloorTextUi);
             FModSounds.Instance.PlayRegionalSpecificMusic();

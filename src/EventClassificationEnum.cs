@@ -1,10 +1,12 @@
 /// <summary>
-/// Unknown is last with value 3, so a default zero value means Positive.
+/// Unknown has value 3, so a default zero value means Positive; Hazard and OptionalEvent follow it.
 /// </summary>
 public enum EventClassificationEnum
 {
 	Positive,
 	Neutral,
 	Negative,
-	Unknown
+	Unknown,
+	Hazard,
+	OptionalEvent
 }

@@ -13,4 +13,9 @@ public class Kingdom
 	public bool BordersOpen = true;
 	public List<Kingdom> Neighbors = new List<Kingdom>();
 	public List<CityDetails> counties = new List<CityDetails>();
+
+	/// <summary>
+	/// The liege of the faction that holds the kingdom's capital.
+	/// </summary>
+	public SimRulingHouse Liege => Capital != null && Capital.Ruler != null && Capital.Ruler.Faction != null ? Capital.Ruler.Faction.Liege : null;
 }

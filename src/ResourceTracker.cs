@@ -23,6 +23,8 @@ public class ResourceTracker
 		ResourceCur = Mathf.Min(start, max);
 	}
 
+	public string ResourceName => ResourceId.ToString();
+
 	public void AddResource(float amount)
 	{
 		SetResource(ResourceCur + amount);

@@ -97,7 +97,8 @@ public enum TileTypeClassification
 	SMALL_ROOM,
 	LARGE_ROOM,
 	STAIRS_UP,
-	STAIRS_DOWN
+	STAIRS_DOWN,
+	VOID
 
 };
 
