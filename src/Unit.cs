@@ -749,7 +749,7 @@ public abstract class Unit : TioStageObject {
 			FModSounds.Instance.PlayOneShot( FModEvents.UseHealingPotion);
 			// The revive heal is the mover's MENDING rounded up, with a minimum of 1. For example,
 			// MENDING 2.3 heals 3 and MENDING 0 heals 1.
-			characterToRes.HealSelf(Mathf.Max(1, Mathf.CeilToInt(CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING))), stopCharacter: false);
+			characterToRes.HealSelf(Mathf.Max(1, Mathf.CeilToInt(CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING))), false);
 			yield return new WaitForSeconds(1.0f);
 		}
 
@@ -1073,7 +1073,7 @@ public abstract class Unit : TioStageObject {
 		}
 	}
 
-	public bool KnockbackCharacter(Cell attackerCell, int numCellsToKnockback, int additionalStagger = 0, bool overrideKnockbackResist = false)
+	public bool KnockbackCharacter(Cell attackerCell, int numCellsToKnockback = 1, int additionalStagger = 0, bool overrideKnockbackResist = false)
 	{
 		// Immunity returns true, the same result as hitting an obstacle. An attack of opportunity
 		// in progress returns false and applies nothing, not even the stagger.

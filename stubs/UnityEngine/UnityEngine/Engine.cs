@@ -31,6 +31,12 @@ namespace UnityEngine
 		static readonly List<(string name, AsyncOperation op)> sceneQueue = new List<(string, AsyncOperation)>();
 		internal static string activeScene = "";
 		internal static bool quit;
+		internal static void RequestQuit()
+		{
+			if (quit) return;
+			quit = true;
+			foreach (var c in behaviours.ToArray()) if (!c.destroyed && c is MonoBehaviour) CallByName(c, "OnApplicationQuit");
+		}
 
 		// ---------- registry ----------
 		internal static void Register(GameObject g) { if (!g.isAsset) objects.Add(g); }
@@ -86,20 +92,22 @@ namespace UnityEngine
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
 
 		// ---------- reflection helpers ----------
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		internal static MethodInfo FindMethod(Type type, string name)
+		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+		/// <summary>The most derived instance method of that name taking no argument, or (withArg) one argument
+		/// when there is no such method without.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg = false)
 		{
-			if (methods.TryGetValue((type, name), out var m)) return m;
+			if (methods.TryGetValue((type, name, withArg), out var m)) return m;
 			for (var t = type; t != null && t != typeof(object) && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
+					.Where(x => x.Name == name && !x.IsGenericMethodDefinition && (x.GetParameters().Length == 0 || (withArg && x.GetParameters().Length == 1)))
 					.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-			methods[(type, name)] = m;
+			methods[(type, name, withArg)] = m;
 			return m;
 		}
 		internal static void CallByName(Component c, string name, object arg = null)
 		{
-			var m = FindMethod(c.GetType(), name);
+			var m = FindMethod(c.GetType(), name, arg != null);
 			if (m == null) return;
 			try
 			{
@@ -107,6 +115,7 @@ namespace UnityEngine
 				if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (ArgumentException e) { Debug.LogException(e); }
 		}
 
 		// ---------- components and life cycle ----------
@@ -213,7 +222,7 @@ namespace UnityEngine
 			GameObject src = original as GameObject ?? (original as Component)?.go;
 			if ((object)src == null)
 			{
-				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				var copy = original is Material mat ? new Material(mat) : (Object)Activator.CreateInstance(original.GetType(), true);
 				CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), true);
 				copy.name = original.name + "(Clone)";
 				return copy;
@@ -262,20 +271,25 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<(Type, bool), FieldInfo[]> fieldCache = new Dictionary<(Type, bool), FieldInfo[]>();
-		/// <summary>The fields the engine serializes (public or [SerializeField], of a serializable type); for the
-		/// stand-in's own components every field.</summary>
-		internal static FieldInfo[] SerializedFields(Type type, bool all)
+		/// <summary>The fields a clone takes over: of the game's classes those the engine serializes (public or
+		/// [SerializeField], of a serializable type); of the stand-in's own classes every field (gameOnly: none).</summary>
+		internal static FieldInfo[] SerializedFields(Type type, bool gameOnly)
 		{
-			if (fieldCache.TryGetValue((type, all), out var fs)) return fs;
+			if (fieldCache.TryGetValue((type, gameOnly), out var fs)) return fs;
 			var l = new List<FieldInfo>();
-			for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				bool stub = IsStubType(t);
+				if (stub && gameOnly) continue;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (all) { if (t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && !f.IsInitOnly) l.Add(f); continue; }
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+					if (f.IsInitOnly) continue;
+					if (stub) { l.Add(f); continue; }
+					if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					if (IsSerializable(f.FieldType)) l.Add(f);
 				}
-			return fieldCache[(type, all)] = l.ToArray();
+			}
+			return fieldCache[(type, gameOnly)] = l.ToArray();
 		}
 		static bool IsSerializable(Type t)
 		{
@@ -286,12 +300,18 @@ namespace UnityEngine
 		}
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
 		{
-			foreach (var f in SerializedFields(src.GetType(), all))
+			foreach (var f in SerializedFields(src.GetType(), false))
 			{
-				if (all && typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
-				f.SetValue(dst, CopyValue(f.GetValue(src), map, all, depth));
+				var v = f.GetValue(src);
+				bool stub = IsStubType(f.DeclaringType);
+				if (stub && v != null && !Copyable(v.GetType())) continue;
+				f.SetValue(dst, CopyValue(v, map, stub, depth));
 			}
 		}
+		/// <summary>For the stand-in's own components: what a clone takes over (values, text, engine objects,
+		/// lists, arrays and serializable records); other objects (run-time listeners, caches) stay the clone's own.</summary>
+		static bool Copyable(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsArray
+			|| (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Events.UnityEventBase).IsAssignableFrom(t));
 		static object CopyValue(object v, Dictionary<object, object> map, bool shallow, int depth)
 		{
 			if (v == null) return null;
@@ -310,10 +330,10 @@ namespace UnityEngine
 				foreach (var x in (IList)v) nl.Add(CopyValue(x, map, shallow, depth + 1));
 				return nl;
 			}
-			if (shallow || depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return shallow ? v : null;
+			if (depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return shallow ? v : null;
 			object n;
 			try { n = Activator.CreateInstance(t, true); } catch (Exception) { n = RuntimeHelpers.GetUninitializedObject(t); }
-			CopyFields(v, n, map, false, depth + 1);
+			CopyFields(v, n, map, shallow, depth + 1);
 			return n;
 		}
 
@@ -341,7 +361,7 @@ namespace UnityEngine
 		internal static void Fill(object c, int depth)
 		{
 			var tr = (c as Component)?.transform;
-			foreach (var f in SerializedFields(c.GetType(), false))
+			foreach (var f in SerializedFields(c.GetType(), true))
 			{
 				if (f.GetValue(c) != null) continue;
 				var t = f.FieldType;
@@ -358,6 +378,20 @@ namespace UnityEngine
 					{
 						var existing = FindObjects(ct, true, true);
 						if (existing.Count > 0) { f.SetValue(c, existing[0]); continue; }
+					}
+					var named = (object)tr == null ? null : tr.children.Find(x => x.go.name == f.Name && !x.go.destroyed);
+					if ((object)named != null)
+					{
+						// A child that the scene's setup made under the field's name is what the editor wired.
+						object wired = ct == typeof(GameObject) ? named.go : (object)named.go.GetComponent(ct);
+						if (wired == null)
+						{
+							var made = AddComponent(named.go, ct);
+							if (made != null && !IsStubType(ct) && depth < 2) Fill(made, depth + 1);
+							wired = made;
+						}
+						f.SetValue(c, wired);
+						continue;
 					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 					if (detached) assetMode++;
@@ -386,8 +420,8 @@ namespace UnityEngine
 		{
 			for (var b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 			{
-				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object)) return true;
-				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object)) return true;
+				foreach (var f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (f.FieldType.IsAssignableFrom(t) && f.FieldType != typeof(object) && !IsStubType(f.FieldType)) return true;
+				foreach (var p in b.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (p.PropertyType.IsAssignableFrom(t) && p.PropertyType != typeof(object) && !IsStubType(p.PropertyType)) return true;
 			}
 			return false;
 		}
@@ -605,6 +639,10 @@ namespace UnityEngine
 			foreach (var c in behaviours.ToArray())
 				if (!c.started && c.awoken && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) { c.started = true; CallByName(c, "Start"); }
 			foreach (var c in behaviours.ToArray())
+				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "FixedUpdate");
+			Contacts.Step();
+			Contacts.Mouse();
+			foreach (var c in behaviours.ToArray())
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "Update");
 			RunCoroutines(false);
 			RunInvokes();
@@ -633,7 +671,7 @@ namespace UnityEngine
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();
 			Input.ResetState();
-			PlayerPrefs.ResetMemory();
+			Contacts.Reset();
 		}
 	}
 }
