@@ -4,29 +4,22 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// Holds the ships ports can offer, read from WorldSim/seaTravel.json on first use.
+/// Holds the ships ports can offer, read from WorldSim/seaTravel.json when it wakes.
 /// </summary>
-public class SeaTravelDataManager
+public class SeaTravelDataManager : MonoBehaviour
 {
 	private static SeaTravelDataManager _instance;
 
 	public static SeaTravelDataManager Instance
 	{
-		get
-		{
-			if (_instance == null)
-			{
-				_instance = new SeaTravelDataManager();
-				_instance.Load();
-			}
-			return _instance;
-		}
+		get => _instance == null ? _instance = FindObjectOfType(typeof(SeaTravelDataManager)) as SeaTravelDataManager : _instance;
 	}
 
 	private List<ShipsToHire> Ships = new List<ShipsToHire>();
 
-	private void Load()
+	public void Awake()
 	{
+		Ships = new List<ShipsToHire>();
 		foreach (var chunk in DynamicDataManager.GetDataFromFiles(GlobalPrefabs.Instance.DATA_FOLDER + "WorldSim/seaTravel.json"))
 		{
 			try
