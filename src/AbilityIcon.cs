@@ -88,7 +88,7 @@ public class AbilityIcon : GridListItem,IPointerEnterHandler, IPointerExitHandle
     /// Any preview from the previous skill is destroyed first so a stale clip is never shown for
     /// the new one.
     /// </summary>
-    public void SetSkill(PlayerSkill skill,bool toggleAbilityAllowed,bool showAsUnlockable=false)
+    public void SetSkill(PlayerSkill skill,bool isSkillTreeOpen=false,bool showAsUnlockable=false)
     {
         if (Preview != null)
         {
@@ -170,7 +170,7 @@ public class AbilityIcon : GridListItem,IPointerEnterHandler, IPointerExitHandle
 
 
         // Set after the refresh, so right clicks made before this call use the old value.
-        ToggleAbilityAllowed = toggleAbilityAllowed;
+        ToggleAbilityAllowed = isSkillTreeOpen;
     }
 
     void UpdateActiveIcons()

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Base of the company management screens (roster, gear, abilities, storage, history, upgrades).
 /// Restrictive mode is set when a screen is opened from outside the company menu; minimal mode
@@ -5,6 +7,12 @@
 /// </summary>
 public class BaseGuildManagementScreen : InputHandlerBase
 {
+    /// <summary>
+    /// The tabs of the character pages (details, gear, abilities, history); each page selects its own.
+    /// </summary>
+    [SerializeField]
+    protected TioTabs Tabs;
+
     public bool IsRestrictiveMode { get; protected set; }
 
     public bool MinimalMode { get; protected set; }

@@ -30,9 +30,9 @@ public class EquipScreenItemGraphic : InvItemGraphic, IPointerEnterHandler, IPoi
         this.Screen.RepairItem (this.item); 
     }
 
-    public void SetRayTargetOnOrOff(bool turnOn)
+    public void SetRayTargetOnOrOff(bool isOn)
     {
-        this.GetComponent<CanvasGroup>().blocksRaycasts = turnOn;
+        this.GetComponent<CanvasGroup>().blocksRaycasts = isOn;
     }
 
     public override void SetItem (Item it)
@@ -40,10 +40,10 @@ public class EquipScreenItemGraphic : InvItemGraphic, IPointerEnterHandler, IPoi
         base.SetItem (it);
     }
 
-    public void SetFocusFrameHighlight (bool v)
+    public void SetFocusFrameHighlight (bool on)
     {
         if (FocusFrameHighlight != null)
-            FocusFrameHighlight.SetActive (v);
+            FocusFrameHighlight.SetActive (on);
     }
 
     public override void OnSelect (PointerEventData eventData)

@@ -340,7 +340,7 @@ public class Equipment : Item
         }
     }
 
-    public override int GetCost(bool showSellPrice, bool checkWorldEvents)
+    public override int GetCost(bool showSellPrice = false, bool checkWorldEvents = true)
     {
         float baseCost = base.GetCost(showSellPrice, checkWorldEvents);
 
@@ -369,17 +369,12 @@ public class Equipment : Item
         }
         else
         {
-            // Uncommon through Legendary all get 2 slots; None and Common get 1.
+            // Rare through Legendary all get 2 slots; Common gets 1.
             switch (rare)
             {
-                case RarityTier.None:
                 case RarityTier.Common:
                     AllowedEnchantmentSlots=1;
                     StartingEnchantmentSlots = 1;
-                    break;
-                case RarityTier.Uncommon:
-                    AllowedEnchantmentSlots = 2;
-                    StartingEnchantmentSlots = 2;
                     break;
                 case RarityTier.Rare:
                     AllowedEnchantmentSlots = 2;
@@ -721,12 +716,10 @@ public class Equipment : Item
         {
             switch (rarity)
             {
-                case RarityTier.None:
                 case RarityTier.Common:
                     AllowedEnchantmentSlots = 1;
                     StartingEnchantmentSlots = 1;
                     break;
-                case RarityTier.Uncommon:
                 case RarityTier.Rare:
                 case RarityTier.Epic:
                     AllowedEnchantmentSlots = 2;

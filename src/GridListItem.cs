@@ -56,7 +56,7 @@ public class GridListItem : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
         SetCurSelection(false);
     }
 
-    public virtual void SetHighlight(bool visible)
+    public virtual void SetHighlight(bool visible = true)
     {
         SetHighlight(visible, false);
     }

@@ -1882,13 +1882,13 @@ public class GuildManager : MonoBehaviour
     }
 
     // repair equipment and remove scrap from stash
-    public void OnRepairGearWithScrap(bool onlyEquipped)
+    public void OnRepairGearWithScrap(bool equippedOnly = true)
     {
         int scrapTotalToUse = 0;
         int scrap = GetTotalScrap();
         List<Item> gearToSearch = new List<Item>();
 
-        if (onlyEquipped)
+        if (equippedOnly)
         {
             foreach (BaseClass everyBodyCanFixIt in Instance.GetRoster())
             {
@@ -1944,7 +1944,7 @@ public class GuildManager : MonoBehaviour
 
         string msg = "";
 
-        if (onlyEquipped)
+        if (equippedOnly)
         {
             if (hasEnough)
             {
@@ -3251,6 +3251,14 @@ public class GuildManager : MonoBehaviour
                 , GameObject.FindGameObjectWithTag("UiBottom").transform).GetComponent<ContractNegotiationsScreen>().SetCharacter(RecruitableNpc);
         }
     }
+    /// <summary>
+    /// Hires on the standard terms: a four-year contract at the base salary, starting today.
+    /// </summary>
+    public void AddNewRecruit(BaseClass classObj)
+    {
+        AddNewRecruit(classObj, new CharacterContract(4, CharacterContract.CalculateBaseSalary(classObj), WorldInfo.Instance.CurrentDaySinceStartOfTime));
+    }
+
     public void AddNewRecruit(BaseClass classObj, CharacterContract contract)
     {
         classObj.RetiredState = RetiredState.NONE;

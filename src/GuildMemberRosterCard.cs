@@ -124,12 +124,12 @@ public class GuildMemberRosterCard : GridListItem
 		EventManager.Instance.OnCharacterFinishedLevelingUp -= Instance_OnCharacterFinishedLevelingUp;
 	}
 
-	public void SetEditButtonVisibility(bool vis)
+	public void SetEditButtonVisibility(bool editButtonVisibility)
 	{
-		EditButton.gameObject.SetActive(vis);
+		EditButton.gameObject.SetActive(editButtonVisibility);
 		if (JobButton != null)
 		{
-			JobButton.gameObject.SetActive(vis);
+			JobButton.gameObject.SetActive(editButtonVisibility);
 		}
 	}
 

@@ -189,9 +189,8 @@ public class GuildUpgrades
 
     public void LoadUpgradeData()
     {
-        // Stops before BattleMaster, so that category and any after it get no list; loading a perk
-        // in one of them throws and is logged as a parse error.
-        for (PerkCategory i = PerkCategory.General; i < PerkCategory.BattleMaster; i++) // Set up the dictionary of perks for our categories
+        // Every category up to COUNT gets a list.
+        for (PerkCategory i = PerkCategory.General; i < PerkCategory.COUNT; i++) // Set up the dictionary of perks for our categories
         {
             PerksByCategory[i] = new List<GuildPerkData>(); // Create list for each category
         }

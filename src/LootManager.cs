@@ -534,9 +534,9 @@ public class LootManager
         // Get events
         List<RegionalWorldEvent> events = WorldInfo.Instance.GetActiveRegionalEvents(city.UniqueId);
         Dictionary<ResourceId, float> priceMultiplierByResource = new Dictionary<ResourceId, float>();
-        // Assumes Grain is the first trade-good value and TOTAL is past the last one. Every id in
+        // Assumes Grain is the first trade-good value and Count is past the last one. Every id in
         // that range starts at a multiplier of 1.
-        for(ResourceId uu=ResourceId.Grain;uu<ResourceId.TOTAL;uu++)
+        for(ResourceId uu=ResourceId.Grain;uu<ResourceId.Count;uu++)
         {
             // Default price multiplier for all items to 1
             priceMultiplierByResource[uu] = 1.0f;
@@ -564,7 +564,7 @@ public class LootManager
                         break;
                     case WorldEventEffectOnTradeGoodsEnum.AllTradeGoodsSellForMore:
                         {
-                            for (ResourceId ru = ResourceId.Grain; ru < ResourceId.TOTAL; ru++)
+                            for (ResourceId ru = ResourceId.Grain; ru < ResourceId.Count; ru++)
                             {
                                 priceMultiplierByResource[ru] = exportPriceMultiplier;
                             }
@@ -2133,7 +2133,7 @@ public class LootManager
 
         // Creates a list for every resource id before parsing, so items can be appended and
         // lookups never miss. Other gets its own list as well.
-        for(int i = 0; i < ((int)ResourceId.TOTAL); i++)
+        for(int i = 0; i < ((int)ResourceId.Count); i++)
         {
             ResourcesByEnumId[(ResourceId)i] = new List<string>();
         }

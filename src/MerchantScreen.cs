@@ -449,7 +449,7 @@ public class MerchantScreen : InputHandlerBase {
         }
 
         #region PARTY STORAGE
-        List<BaseClass> roster = GuildManager.Instance.GetRoster(false);
+        IList<BaseClass> roster = GuildManager.Instance.GetRoster(false);
         foreach (BaseClass b in roster)
         {
             RosterMarketCompareListItem RosterMarketCompareListItem = Instantiate(MerchantCompareListItemPrefab, CompareScrollList.content).GetComponent<RosterMarketCompareListItem>();

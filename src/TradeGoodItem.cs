@@ -26,7 +26,7 @@ public class TradeGoodItem : Item
     /// <summary>
     /// The buy price carries the export multiplier; the sell price does not.
     /// </summary>
-    public override int GetCost(bool showSellPrice, bool checkWorldEvents)
+    public override int GetCost(bool showSellPrice = false, bool checkWorldEvents = true)
     {
         int cost = base.GetCost(showSellPrice, checkWorldEvents);
         if (showSellPrice)

@@ -253,7 +253,7 @@ public class UseItemUi : InputHandlerBase, IEquipmentItemSelectable
         return result;
     }
 
-    public void closeUi(bool endTurn)
+    public void closeUi(bool endTurn = false)
     {
         CombatEngineTIO.Instance.SetCharacterPortraitParent(true);
         for (int i = 0; i < Skills.Length; i++)
