@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Base of the company management screens (roster, gear, abilities, storage, history, upgrades).
 /// Restrictive mode is set when a screen is opened from outside the company menu; minimal mode
@@ -7,12 +5,6 @@ using UnityEngine;
 /// </summary>
 public class BaseGuildManagementScreen : InputHandlerBase
 {
-    /// <summary>
-    /// The tabs of the character pages (details, gear, abilities, history); each page selects its own.
-    /// </summary>
-    [SerializeField]
-    protected TioTabs Tabs;
-
     public bool IsRestrictiveMode { get; protected set; }
 
     public bool MinimalMode { get; protected set; }
