@@ -58,7 +58,7 @@ public class EquipScreenItemGraphic : InvItemGraphic, IPointerEnterHandler, IPoi
         base.OnSelect (eventData);
     }
 
-    public override void SetHighlight (bool visible)
+    public override void SetHighlight (bool visible = true)
     {
         base.SetHighlight (visible);
 

@@ -56,7 +56,7 @@ public class GridListItem : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
         SetCurSelection(false);
     }
 
-    public virtual void SetHighlight(bool visible = true)
+    public virtual void SetHighlight(bool visible)
     {
         SetHighlight(visible, false);
     }

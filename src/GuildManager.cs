@@ -553,7 +553,7 @@ public class GuildManager : MonoBehaviour
         Item item = mGuildInventoryItems.Find(d => d.generatedUniqueId == generatedUniqueId);
         if (item == null)
         {
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !CityViewerController.Instance.IsInCity)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CityViewerController.Instance.IsInCity)
             {
                 foreach (var inventoryItem in PartyManager.Instance.InventoryItems)
                 {
@@ -799,7 +799,7 @@ public class GuildManager : MonoBehaviour
     /// </summary>
     public Item LoseRandomItem()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !CityViewerController.Instance.IsInCity)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CityViewerController.Instance.IsInCity)
         {
             List<Item> stealable = new List<Item>();
             foreach (var item in PartyManager.Instance.InventoryItems)
@@ -830,7 +830,7 @@ public class GuildManager : MonoBehaviour
         int mGuildInventoryItemsCount = Instance.mGuildInventoryItems.Count;
 
         bool isFromParty = false;
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !CityViewerController.Instance.IsInCity)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CityViewerController.Instance.IsInCity)
         {
             mGuildInventoryItemsCount = PartyManager.Instance.InventoryItems.Count;
             isFromParty = true;
@@ -903,7 +903,7 @@ public class GuildManager : MonoBehaviour
                     c.UnequpItem(item);
             }
 
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && forceFromGuildInventory == false && !CityViewerController.Instance.IsInCity)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && forceFromGuildInventory == false && !CityViewerController.Instance.IsInCity)
             {
                 PartyManager.Instance.RemoveItemFromInventory(item, false);
             }
@@ -957,7 +957,7 @@ public class GuildManager : MonoBehaviour
 
     public Item GetItemFromGuildInventory(string itemId)
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             Item item = PartyManager.Instance.GetItemFromInventory(itemId);
             if (item != null)
@@ -997,7 +997,7 @@ public class GuildManager : MonoBehaviour
                     QuestEngine.Instance.CurrentlyActiveQuest.mGoldReceivedOnQuest += numGold;
                 }
 
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
                 {
                     // Midas Touch is applied once per living party member who has the trait, each
                     // time on the running total, so it compounds. With two such members, 10 looted
@@ -1090,7 +1090,7 @@ public class GuildManager : MonoBehaviour
                 // In a dungeon the party purse is debited, and it cannot go below zero. The
                 // message therefore reports only what was actually on hand. Example: 30 on hand
                 // and a cost of 50 shows "Lost 30".
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !forceToCompany)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !forceToCompany)
                 {
                     if (PartyManager.Instance.CoinOnHand + numGold < 0)
                     {
@@ -1111,7 +1111,7 @@ public class GuildManager : MonoBehaviour
 
         // Inside a dungeon all gold, gain or loss, goes to the party's coin on hand unless
         // forceToCompany is set. Company gold is touched only outside dungeons or when forced.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !forceToCompany)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !forceToCompany)
         {
             PartyManager.Instance.CoinOnHand += numGold;
             PartyManager.Instance.CoinOnHand = Mathf.Max(0, PartyManager.Instance.CoinOnHand);
@@ -1459,7 +1459,7 @@ public class GuildManager : MonoBehaviour
             // Items go to the party inventory whenever the party is in a dungeon or the mission
             // gear screen is open, unless the caller forces the guild inventory. Loading forces
             // it.
-            if ((GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS || MissionGearSelectScreen.IsUp) && forceToGuildInv == false)
+            if ((GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || MissionGearSelectScreen.IsUp) && forceToGuildInv == false)
             {
                 Debug.Log("+Adding " + item.DisplayName + " to PARTY inventory");
                 // were in a dungeon add to inventory of party
@@ -3283,7 +3283,7 @@ public class GuildManager : MonoBehaviour
         classObj.SetLoyalty(LoyaltyEvents.Recruited, bonus + 40f);
         // A recruit joins the live party only inside a dungeon (not in a city view) and only while
         // fewer than four living members are in it; otherwise they wait on the roster.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && !CityViewerController.Instance.IsInCity && PartyManager.Instance.GetCurrentAliveParty(true, true).Count < 4)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && !CityViewerController.Instance.IsInCity && PartyManager.Instance.GetCurrentAliveParty(true, true).Count < 4)
         {
             PartyManager.Instance.AddPartyMember(classObj);
             CombatEngineTIO.Instance.AddCharacterToTeamStats(classObj);
@@ -3564,7 +3564,7 @@ public class GuildManager : MonoBehaviour
             {
                 // The closeby variants need active dungeon combat and a member on an adjacent
                 // cell.
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && CombatEngineTIO.Instance.IsCombatActive)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive)
                 {
                     foreach (BaseClass x in roster)
                     {
@@ -3590,7 +3590,7 @@ public class GuildManager : MonoBehaviour
 
             if (req.Contains("LowRepThemIsCloseby"))
             {
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEONS && CombatEngineTIO.Instance.IsCombatActive)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive)
                 {
                     foreach (BaseClass x in roster)
                     {
