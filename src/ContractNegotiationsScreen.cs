@@ -450,7 +450,7 @@ public class ContractNegotiationsScreen : InputHandlerBase
         {
             // A retired recruit who accepts is not added, but the dialog still closes with the
             // acceptance message.
-            if (IsNewRecruit == true && Character.RetiredState == RetiredState.NOT_RETIRED)
+            if (IsNewRecruit == true && Character.RetiredState == RetiredState.NONE)
             {
                 // Add
                 GuildManager.Instance.AddNewRecruit(Character, option.Contract);

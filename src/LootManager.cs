@@ -2284,7 +2284,7 @@ public class LootManager
     /// </summary>
     /// <param name="maxTierToUse"></param>
     /// <returns></returns>
-    public List<string> GetEnchantments(int maxTierToUse, bool isMerchant)
+    public List<string> GetEnchantments(int maxTierToUse, bool isMerchant = false)
     {
         // Returns the ids of every enchantment, lootable or not.
         List<Item> allEnch = new List<Item>(Enchantments.Values.ToList());
