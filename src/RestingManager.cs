@@ -7,7 +7,7 @@ using UnityEngine;
 /// a campsite comes from the tiles around it: 20 for each neighbour neither visited nor scouted,
 /// 10 for each other neighbour; each lookout on watch cuts it by a quarter.
 /// </summary>
-public class RestingManager
+public class RestingManager : MonoBehaviour
 {
     public const string CAMPSITE_ITEM_ID = "tio_campsite";
     public const string PRE_CAMPING_PREFAB = "Prefabs/UI/Camping/PreCampingScreen.prefab";
@@ -20,7 +20,7 @@ public class RestingManager
         {
             if (_instance == null)
             {
-                _instance = new RestingManager();
+                _instance = FindObjectOfType(typeof(RestingManager)) as RestingManager;
             }
             return _instance;
         }
@@ -80,7 +80,7 @@ public class RestingManager
 
     public void ShowPreCampingPopup()
     {
-        GameObject go = Object.Instantiate(Loader.Instance.LoadAsset(PRE_CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
+        GameObject go = Instantiate(Loader.Instance.LoadAsset(PRE_CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
         go.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
     }
 
@@ -124,7 +124,7 @@ public class RestingManager
             return;
         }
         PartyManager.Instance.RemoveItemFromInventory(campsite);
-        GameObject go = Object.Instantiate(Loader.Instance.LoadAsset(CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
+        GameObject go = Instantiate(Loader.Instance.LoadAsset(CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
         mCampingScreen = go.GetComponent<CampingScreen>();
     }
 
@@ -143,7 +143,7 @@ public class RestingManager
         {
             return false;
         }
-        Object.Destroy(mCampingScreen.gameObject);
+        Destroy(mCampingScreen.gameObject);
         mCampingScreen = null;
         return true;
     }
