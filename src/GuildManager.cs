@@ -3557,7 +3557,7 @@ public class GuildManager : MonoBehaviour
 
             if (them != null)
             {
-                roster = roster.Where(d => d.GetRelationShip(them.UNIQUE_ID).Status >= RelationshipStatus.GOOD).ToList();
+                roster = roster.Where(d => d.GetRelationShip(them.UNIQUE_ID).Status >= RelationshipStatus.FRIENDS).ToList();
             }
 
             if (req.Contains("HighRepThemIsCloseby"))

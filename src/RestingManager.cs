@@ -80,8 +80,7 @@ public class RestingManager : MonoBehaviour
 
     public void ShowPreCampingPopup()
     {
-        GameObject go = Instantiate(Loader.Instance.LoadAsset(PRE_CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
-        go.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+        Instantiate(Loader.Instance.LoadAsset(PRE_CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
     }
 
     /// <summary>

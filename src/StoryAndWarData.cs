@@ -105,5 +105,6 @@ public enum WorldEventsMissionsGeneratedEnum
 	Any,
 	EarthquakeRelated,
 	NobleBanquet,
+	PatrolCity,
 	Count
 }
