@@ -6,7 +6,6 @@ using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
 using CharacterEnums;
-using static GameEnums;
 using static TIO.Quests.QuestAndDialogueLoader;
 
 public class GuildManager : MonoBehaviour
@@ -1882,13 +1881,13 @@ public class GuildManager : MonoBehaviour
     }
 
     // repair equipment and remove scrap from stash
-    public void OnRepairGearWithScrap(bool onlyEquipped)
+    public void OnRepairGearWithScrap(bool equippedOnly = true)
     {
         int scrapTotalToUse = 0;
         int scrap = GetTotalScrap();
         List<Item> gearToSearch = new List<Item>();
 
-        if (onlyEquipped)
+        if (equippedOnly)
         {
             foreach (BaseClass everyBodyCanFixIt in Instance.GetRoster())
             {
@@ -1944,7 +1943,7 @@ public class GuildManager : MonoBehaviour
 
         string msg = "";
 
-        if (onlyEquipped)
+        if (equippedOnly)
         {
             if (hasEnough)
             {
@@ -3251,6 +3250,14 @@ public class GuildManager : MonoBehaviour
                 , GameObject.FindGameObjectWithTag("UiBottom").transform).GetComponent<ContractNegotiationsScreen>().SetCharacter(RecruitableNpc);
         }
     }
+    /// <summary>
+    /// Hires on the standard terms: a four-year contract at the base salary, starting today.
+    /// </summary>
+    public void AddNewRecruit(BaseClass classObj)
+    {
+        AddNewRecruit(classObj, new CharacterContract(4, CharacterContract.CalculateBaseSalary(classObj), WorldInfo.Instance.CurrentDaySinceStartOfTime));
+    }
+
     public void AddNewRecruit(BaseClass classObj, CharacterContract contract)
     {
         classObj.RetiredState = RetiredState.NONE;
