@@ -537,7 +537,7 @@ public class CodexDatabase
 #if !UNITY_EDITOR
             if (SaveLoadManager.Instance.CurSaveFileHeader.VersionNum < Boot.Update8001BuildNumber)
             {
-            for (EnemyIds i = EnemyIds.NONE; i < EnemyIds.Count; i++)
+            for (EnemyIds i = EnemyIds.NONE; i < EnemyIds.TOTAL; i++)
             {
                 Instance.SetEntryVisible(i.ToString(), false, true);
             }

@@ -253,7 +253,7 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 		BaseEnemy baseEnemy = Utility.AddEnemyToObject(null, Utility.GetEnumFromString<EnemyIds>(iD), true, EnemyVariantType.Normal, true);
 		// The prefab is instantiated far off screen at -9999, -9999 so its sprite can be read
 		// without showing up in the scene.
-		Sprite sprite = ((Component)((Component)UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset(baseEnemy.ResourceObject, BundleEnum.Enemies), new Vector3(-9999f, -9999f, 0f), Quaternion.identity).GetComponent<BaseUnitStageObject>()).GetComponentInChildren<SpriteRenderer>()).sprite;
+		Sprite sprite = (((Component)UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset(baseEnemy.ResourceObject, BundleEnum.Enemies), new Vector3(-9999f, -9999f, 0f), Quaternion.identity).GetComponent<BaseUnitStageObject>()).GetComponentInChildren<SpriteRenderer>()).sprite;
 		EnemyImage.overrideSprite = sprite;
 		((Graphic)EnemyImage).rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
 		// Icons from the previously shown enemy are cleared before this enemy's icons are added.

@@ -680,7 +680,7 @@ public class QuestEngine : MonoBehaviour
 
                 switch (quest.Quest.TurnInType)
                 {
-                    case QuestTurnInType.IMMEDIATE_COMPLETE:
+                    case QuestTurnInType.FINISHED_AUTOMATICALLY:
                     case QuestTurnInType.REQUIRES_MANUAL_TURN_IN:
                         // Other turn-in types leave the state as it is.
                         UpdateQuestState(quest, QuestState.COMPLETE_BUT_STILL_ACTIVE);

@@ -145,7 +145,7 @@ public class ScriptedEventObject
                     break;
 
                 // Secrets data is space-separated: an optional pipe-joined tileset list, then the
-                // secret type. For example "stone|sandstone Chest" limits the secret to two
+                // secret type. For example "stone|sand Chest" limits the secret to two
                 // tilesets, while "Chest" alone takes the default range.
                 case ScriptedEventRequirementType.Secrets:
 
@@ -168,10 +168,10 @@ public class ScriptedEventObject
                     else
                     {
                         //Success with no args
-                        for (TileSetType ttt = TileSetType.stone; ttt < TileSetType.sandstone; ttt++)
+                        for (TileSetType ttt = TileSetType.stone; ttt < TileSetType.sand; ttt++)
                         {
                             // Default range covers every tileset from stone up to but not
-                            // including sandstone, so its contents depend on the enum's declared
+                            // including sand, so its contents depend on the enum's declared
                             // order.
                             secretTileSets.Add(ttt);
                         }

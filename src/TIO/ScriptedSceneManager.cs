@@ -775,7 +775,7 @@ namespace TIO
                         else
                         {
                             // Show the time cost
-                            text += " " + Utility.TimeCostIcon + Globals.GlobalStyles.ColoredTextWithTags(DungeonTime.GetTimeByAmount(mTimeCost).ToString(), TIO.Globals.GlobalStyles.LightBlueColor);
+                            text += " " + Utility.TimeCostIcon + Globals.GlobalStyles.ColoredTextWithTags(DungeonTime.GetTimeByAmount(mTimeCost).ToString(), Globals.GlobalStyles.LightBlueColor);
                         }
                     }
                     else
