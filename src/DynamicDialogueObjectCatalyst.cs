@@ -16,6 +16,17 @@ public class DynamicDialogueObjectCatalyst : DynamicDialogueObject
     {
     }
 
+    /// <summary>
+    /// A one-off line said on request (the Talk command): no triggers or requirements, played
+    /// once, shown for four seconds.
+    /// </summary>
+    public DynamicDialogueObjectCatalyst(string[] text)
+        : this(text, -1, -1, DialogueTriggerEnum.NONE, DialogueTriggerEnum.NONE, 1, false, "", true, -1,
+            new List<string>(), false, "", new List<RandomDialogueRequirementTags>(), new List<RandomDialogueRequirementTags>(),
+            PartyMakeupEnum.ANY, 1, 4, new string[0], false, "")
+    {
+    }
+
     public DynamicDialogueObjectCatalyst(string[] text, int expireDay, int dontTriggeBeforeDay, DialogueTriggerEnum firingTrigger, DialogueTriggerEnum catalystTrigger, int priority, bool clearQueueOnFinish, string questName, bool fireInstantly, int delayBeforeRepeating, List<string> classReq, bool currentGuildMembersOnly, string additionalData, List<RandomDialogueRequirementTags> catalystTags, List<RandomDialogueRequirementTags> triggerTags, PartyMakeupEnum partyMakeup, int numPartyMembersRequired, int advanceTimer, string[] tooltip, bool requireNewRelationship, string uniqueName)
         : base(text, expireDay, dontTriggeBeforeDay, firingTrigger, catalystTrigger, priority, clearQueueOnFinish, questName, fireInstantly, delayBeforeRepeating, classReq, currentGuildMembersOnly, additionalData, catalystTags, triggerTags, partyMakeup, numPartyMembersRequired, advanceTimer, tooltip, requireNewRelationship, uniqueName)
     {

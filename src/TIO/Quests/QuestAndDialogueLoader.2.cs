@@ -229,7 +229,7 @@ namespace TIO.Quests
            CachedQuest quest = GuildManager.Instance.GetActiveQuestByNodeName(questName);
             UpdateQuestObjective(quest.Quest.NodeName, "primary", QuestObjectiveStatus.FAILED.ToString(), "");
             
-            GuildManager.Instance.TurnInQuest(quest);
+            GuildManager.Instance.TurnInQuest(quest, null);
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace TIO.Quests
         public void CompleteQuest(string questNodeName)
         {
             CachedQuest quest = GuildManager.Instance.GetActiveQuestByNodeName(questNodeName);
-            GuildManager.Instance.TurnInQuest(quest);
+            GuildManager.Instance.TurnInQuest(quest, null);
         }
 
 
@@ -567,7 +567,7 @@ namespace TIO.Quests
                     if (uiPanel.AssociatedQuest != null)
                     {
                         PrepareForDungeonScreen.QuestNodeName = uiPanel.AssociatedQuest.Quest.NodeName;
-                        PartyManager.Instance.SetCurretlyActiveQuestWeOnPlaying(uiPanel.AssociatedQuest.Quest.NodeName);
+                        PartyManager.Instance.SetCurretlyActiveQuestWeOnPlaying(uiPanel.AssociatedQuest.Quest.NodeName, "");
                     }
                 }
 
@@ -616,7 +616,7 @@ namespace TIO.Quests
                 if (uiPanel.AssociatedQuest != null)
                 {
                     questNodeName = uiPanel.AssociatedQuest.Quest.NodeName;
-                    PartyManager.Instance.SetCurretlyActiveQuestWeOnPlaying(uiPanel.AssociatedQuest.Quest.NodeName);
+                    PartyManager.Instance.SetCurretlyActiveQuestWeOnPlaying(uiPanel.AssociatedQuest.Quest.NodeName, "");
                 }
             }
 

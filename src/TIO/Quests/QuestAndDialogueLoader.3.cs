@@ -502,7 +502,7 @@ namespace TIO.Quests
             // Enemies must be gone before the turn advances, so the turn change ends the fight
             // rather than handing the turn to a living enemy.
             RemoveEnemiesFromCombat();
-            CombatEngineTIO.Instance.GoToNextTurn();
+            CombatEngineTIO.Instance.GoToNextTurn(0f);
         }
 
         /// <summary>
@@ -739,7 +739,7 @@ namespace TIO.Quests
             // characterClass must be a type name that Type.GetType can resolve from this assembly,
             // with a parameterless constructor. Init runs before the id and name are set.
             BaseClass characterClassObj = (BaseClass)System.Activator.CreateInstance(Type.GetType(characterClass));
-            characterClassObj.Init();
+            characterClassObj.Init(false);
             characterClassObj.SpecialId.Add(uniqueId);
 
             tempPartyMember.CharacterClass = characterClassObj;

@@ -116,7 +116,7 @@ namespace TIO.Quests
             if(arrowTarget0 != null && arrowTarget1 != null)
             {
                 Instance.WaitOnCharacterAttackAnimToFinish = true;
-                Utility.ShootArrowAtTargetAnimForCutscenes(arrowTarget0.GetCenterOfCharacterWorldPos(), arrowTarget1.GetCenterOfCharacterWorldPos());
+                Utility.ShootArrowAtTargetAnimForCutscenes(arrowTarget0.GetCenterOfCharacterWorldPos(), arrowTarget1.GetCenterOfCharacterWorldPos(), 1f);
             }
         }
 

@@ -547,7 +547,7 @@ namespace TIO.Quests
         public void CreateBattleEncounter(string combatGrouping)
         {
             CombatEncounter.AllowDifficultyAdjusting = true;
-            var encounter = CombatEncounterManager.Instance.GetEncounter(combatGrouping);
+            var encounter = CombatEncounterManager.Instance.GetEncounter(combatGrouping, false);
             var enemies = CombatEncounterManager.Instance.GetEnemyIdsFromDataForBattle(encounter);
             for(int i = 0; i < enemies.Count; i++)
             {

@@ -43,7 +43,7 @@ namespace TIO.Quests
         {
             // "$RuneToucher" must already hold the index set by SelectRuneToucher.
             var rt = (int)VariableStorage.GetValue("$RuneToucher").AsNumber;
-            var runeTou = PartyManager.Instance.GetCurrentAliveParty(includeTemporary:true)[rt] as PlayerBaseClass;
+            var runeTou = PartyManager.Instance.GetCurrentAliveParty(alsoGetTempMembers: true)[rt] as PlayerBaseClass;
             foreach (var skill in runeTou.GetPlayerSkills())
             {
                 //Remove the ability
@@ -61,12 +61,12 @@ namespace TIO.Quests
                 skill.UpgradeData.StatusChanged();
                 var ptotal = 0;
                 //Reset all attributes
-                for (var at = CharacterEnums.CharacterSubStats.HP; at < CharacterEnums.CharacterSubStats.HITDICE; at++)
+                for (var at = CharacterEnums.CharacterSubStats.HP; at < CharacterEnums.CharacterSubStats.NUM_STATS; at++)
                 {
                     var stats = runeTou.GetSubStat(at);
                     // ResetPoints returns the points taken from that sub-stat, and they are summed
                     // so they can be handed back in one step. The loop covers sub-stats from HP up
-                    // to, but not including, HITDICE.
+                    // to, but not including, NUM_STATS.
                     ptotal += stats.ResetPoints();
                 }//Return the point
                 runeTou.AttributePointsAvailable += ptotal;
@@ -219,9 +219,9 @@ namespace TIO.Quests
 
                 case ShrineReward.gainXp:
                     var xp = (int)PartyManager.Instance.ShrineRewardValue(ShrineReward.gainXp);
-                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(includeTemporary: true))
+                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(alsoGetTempMembers: true))
                     {
-                        member.AddXp(xp);
+                        member.AddXp(xp, true);
                     }
 
                     // Besides the xp, this blessing uncovers reading tiles on the dungeon map.
@@ -256,7 +256,7 @@ namespace TIO.Quests
                     break;
 
                 case ShrineReward.restoreCharge:
-                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(includeTemporary: true))
+                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(alsoGetTempMembers: true))
                     {
                         // Only skills currently activated get one extra use each.
                         foreach (var ps in (member as PlayerBaseClass).GetPlayerSkillsCurrentlyActivated())
@@ -268,7 +268,7 @@ namespace TIO.Quests
                     break;
 
                 case ShrineReward.restoreHp:
-                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(includeTemporary: true))
+                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(alsoGetTempMembers: true))
                     {
                         member.HealSelf((int)PartyManager.Instance.ShrineRewardValue(ShrineReward.restoreHp));
                     }
@@ -276,7 +276,7 @@ namespace TIO.Quests
                     break;
 
                 case ShrineReward.restoreMorale:
-                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(includeTemporary: true))
+                    foreach (var member in PartyManager.Instance.GetCurrentAliveParty(alsoGetTempMembers: true))
                     {
                         member.ModifySpirit((int)PartyManager.Instance.ShrineRewardValue(ShrineReward.restoreMorale));
                     }

@@ -729,7 +729,7 @@ namespace TIO.Quests
             }
             // Tags are split on commas. An empty tags string gives one empty tag, not an empty
             // array.
-            Item item = new Item(displayName, description, image, 1, ItemType.Resource, new List<ItemAttribute>(), uniqueId, RarityTier.Common, tags.Split(','));
+            Item item = new Item(displayName, description, image, 1, ItemType.Resource, new List<ItemAttribute>(), uniqueId, RarityTier.Common, tags.Split(','), 0f, false);
             if (sellsAtCost == "true")
             {
                 item.onlySellsAtCost = true;
@@ -951,7 +951,7 @@ namespace TIO.Quests
         public void GiveResourceMaterials()
         {
             // Nothing is given when the current city's region has no resources.
-            List<Item> resources = new List<Item>(DynamicDataManager.Instance.LootManager.GetRegionalResources(GuildManager.Instance.GetCurrentCity()));
+            List<Item> resources = new List<Item>(DynamicDataManager.Instance.LootManager.GetRegionalResources(GuildManager.Instance.GetCurrentCity(), true));
             
             if(resources.Count > 0)
             {
