@@ -286,6 +286,14 @@ public class EventManager
             OnAdviserPopClose(obj);
     }
 
+    /// <summary>
+    /// An advisor message that no dynamic dialogue opened was closed.
+    /// </summary>
+    public void TriggerAdviserPopClose()
+    {
+        TriggerAdviserPopClose(null);
+    }
+
     public event BaseClassIsReadyToAttackTarget OnBaseClassIsReadyToAttackTargetEvent;
     public void TriggerOnBaseClassIsReadyToAttackTargetEvent(BaseClass user, BaseClass target)
     {

@@ -122,7 +122,7 @@ public class TilePathObject : TileObject
             if (Blocked)
             {
                 // A blocked tile discovered with no other event now aquires a Blocked path event
-                TrapObject trap = TIO.Quests.QuestAndDialogueLoader.Instance.TrapManager.GetTrap(TIO.Quests.TrapType.BlockedPath);
+                TrapObject trap = TIO.Quests.QuestAndDialogueLoader.Instance.TrapManager.GetTrap(TrapType.BlockedPath);
                 // With no BlockedPath trap defined, the event name stays empty.
                 if (trap != null)
                 {

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Yarn;
+using Yarn.Unity;
+
+/// <summary>The quests, dialogue and scripted events part: dialogue variables, the shipped dialogue data.</summary>
+[Collection("Engine")]
+public class QuestsTests
+{
+	static DialogueRunner MakeDialogue(out TIOQuestAndDialogueVariableStorage storage)
+	{
+		EngineHost.Reset();
+		var go = new GameObject("QuestAndDialogue");
+		storage = go.AddComponent<TIOQuestAndDialogueVariableStorage>();
+		return go.AddComponent<DialogueRunner>();
+	}
+
+	static void RunNode(DialogueRunner runner, string yarn, string node)
+	{
+		runner.dialogue.LoadString(yarn, "test.yarn");
+		foreach (var step in runner.dialogue.Run(node)) { }
+	}
+
+	[Fact]
+	public void DialogueVariablesAreSavedAndLoadedBackWithTheirKinds()
+	{
+		var runner = MakeDialogue(out var storage);
+		RunNode(runner, "title: T.Set\n---\n<<set $Gold to 12.5>>\n<<set $Met to true>>\n<<set $City to \"andilon\">>\n===\n", "T.Set");
+		string path = "saves/quests-test-" + Guid.NewGuid().ToString("N") + ".sav";
+		try
+		{
+			using (ES2Writer writer = ES2Writer.Create(path))
+			{
+				storage.SaveData(writer);
+				writer.Save(false);
+			}
+			var loadedRunner = MakeDialogue(out var loaded);
+			using (ES2Reader reader = ES2Reader.Create(path))
+			{
+				loaded.LoadData(reader);
+			}
+			Assert.Equal(Value.Type.Number, loaded.GetValue("$Gold").type);
+			Assert.Equal(12.5f, loaded.GetValue("$Gold").AsNumber);
+			Assert.Equal(Value.Type.Bool, loaded.GetValue("$Met").type);
+			Assert.Equal("andilon", loaded.GetValue("$City").AsString);
+			// The loaded values drive the dialogue's conditions as before the save.
+			loadedRunner.dialogue.LoadString("title: T.Check\n---\n<<if $Met and $Gold > 12 and $City == \"andilon\">>\nWelcome back.\n<<endif>>\n===\n", "check.yarn");
+			var lines = loadedRunner.dialogue.Run("T.Check").OfType<Dialogue.LineResult>().Select(l => l.line.text).ToList();
+			Assert.Equal(new[] { "Welcome back." }, lines);
+		}
+		finally { ES2.Delete(path); }
+	}
+
+	[Fact]
+	public void ResetToDefaultsForgetsTheLastNodeAndGivesParseableDefaults()
+	{
+		// The start runs every quest and event node from the defaults and parses some values as
+		// enums without a check, so a node that leaves them out must still parse.
+		var runner = MakeDialogue(out var storage);
+		RunNode(runner, "title: T.Event\n---\n<<set $QuestName to \"Old\">>\n<<set $IsEnabled to false>>\n<<set $EventTrigger to \"ON_WORLD_MAP_LOAD\">>\n===\n", "T.Event");
+		storage.ResetToDefaults();
+		Assert.Equal("", storage.GetValue("$QuestName").AsString);
+		Assert.True(storage.GetValue("$IsEnabled").AsBool);
+		Assert.Equal(-1, (int)storage.GetValue("$RequiredMinDifficulty").AsNumber);
+		Assert.Equal(ScriptedEventTriggers.NONE, storage.GetValue("$EventTrigger").AsString.GetEnumFromString<ScriptedEventTriggers>());
+		Assert.Equal(WorldMapTerrainType.Total, storage.GetValue("$RequiredTerrain").AsString.GetEnumFromString<WorldMapTerrainType>());
+		Assert.Equal(TileSetType.none, storage.GetValue("$Tileset").AsString.GetEnumFromString<TileSetType>());
+		Assert.Equal(TileEventIcon.None, storage.GetValue("$Icon").AsString.GetEnumFromString<TileEventIcon>());
+		Assert.Equal(OnPartyWipeType.Repeatable, storage.GetValue("$OnPartyWipe").AsString.GetEnumFromString<OnPartyWipeType>());
+	}
+
+	[Fact]
+	public void EveryEventAShippedQuestNamesIsAScriptedEventNode()
+	{
+		// QuestEngine.FinishedLoading reports each quest event that no scripted event carries; the
+		// shipped quests must name only events that exist.
+		var runner = MakeDialogue(out var storage);
+		var nodes = runner.dialogue.program.nodes;
+		var events = nodes.Values.Where(n => n.tags.Contains("ScriptedEvent") || n.tags.Contains("Cutscene")).Select(n => n.name).ToList();
+		Assert.Contains("SE.PathOfVengenceSetup", events);
+		Assert.True(nodes.ContainsKey("Quest.CampaignPrologue"));
+		foreach (var quest in nodes.Values.Where(n => n.tags.Contains("Quest")))
+		{
+			storage.ResetToDefaults();
+			foreach (var step in runner.dialogue.Run(quest.name)) { }
+			var named = storage.GetValue("$DungeonEvents").AsString.Split('|', ',')
+				.Concat(new[] { storage.GetValue("$IntroEvent").AsString, storage.GetValue("$QuestTurnInEventNode").AsString })
+				.Where(e => e != "");
+			foreach (string e in named)
+			{
+				Assert.True(events.Contains(e), quest.name + " names a missing event " + e);
+			}
+		}
+	}
+}
