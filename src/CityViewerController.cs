@@ -5,7 +5,6 @@ using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
 using static EventManager;
-using static Team;
 
 public class CityViewerController : MonoBehaviour
 {

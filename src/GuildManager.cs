@@ -6,7 +6,6 @@ using TIO.Quests;
 using UnityEngine;
 using UnityEngine.UI;
 using CharacterEnums;
-using static GameEnums;
 using static TIO.Quests.QuestAndDialogueLoader;
 
 public class GuildManager : MonoBehaviour
