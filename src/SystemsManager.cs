@@ -329,7 +329,7 @@ public class SystemsManager : MonoBehaviour
 	/// <summary>
 	/// Go to the enter dungeon screen flow
 	/// </summary>
-	public void StartEnterDungeonScreenFlow(string questNodeName, bool allowExit)
+	public void StartEnterDungeonScreenFlow(string questNodeName, bool allowExit = true)
 	{
 		StartEnterDungeonScreenFlow(questNodeName, "", allowExit, false);
 	}
