@@ -829,7 +829,7 @@ public partial class BaseClass
 	}
 
 
-	public virtual void Init(bool isLoadedFromFile, string firstName = "", string lastName = "", int age = -1, bool isCodex = false)
+	public virtual void Init(bool isLoadedFromFile = false, string firstName = "", string lastName = "", int age = -1, bool isCodex = false)
 	{
 		// Init runs only once per character. If CharacterInfo is already set, the whole setup is
 		// skipped.

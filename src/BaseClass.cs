@@ -914,7 +914,7 @@ public partial class BaseClass
     /// levels up as many times as the new total allows. The return value is the scaled amount
     /// truncated, so it can differ by one from the rounded amount actually added.
     /// </summary>
-    public int AddXp(int xp, bool triggerLevelUp)
+    public int AddXp(int xp, bool triggerLevelUp = true)
     {
         float num = (float)xp * GuildManager.Instance.GetXpRate();
         num *= 1f + this.Gear.AddEnchantmentBonusOfType(EnchantmentEffect.XpBonus);

@@ -225,12 +225,12 @@ public class SubStatObject : CharacterStatObject
             case CharacterSubStats.SPRINT:
 
                 //if we're in dungeon, check the time mod and block if >= sprint
-                if (GameSceneManager.Instance.CurrentWorldState == GameEnums.WorldState.DUNGEON && 
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && 
                     TioDungeons.Instance != null)
                 {
                     // Dungeon time mods and per-turn blocks zero sprint even when useTraits is
                     // false.
-                    if (TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(GameEnums.TimePartyModEnum.WALK_DONT_RUN) || mCharacter.PreventSprintThisTurn)
+                    if (TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.WALK_DONT_RUN) || mCharacter.PreventSprintThisTurn)
                     {
                         return 0;
                     }
@@ -406,7 +406,7 @@ public class SubStatObject : CharacterStatObject
                     }
 
                     if (mCharacter.HasTrait(CharacterTrait.KeenEye) &&
-                        GameSceneManager.Instance.CurrentWorldState == GameEnums.WorldState.DUNGEON &&
+                        GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON &&
                         CombatEngineTIO.Instance != null && CombatEngineTIO.Instance.IsCombatActive)
                     {
                         // KeenEye adds +1 crit chance per combat round, capped at +15.

@@ -318,7 +318,7 @@ public class PlayerBaseClass : BaseClass {
     this.RequiredSkillsAtCreation = s;
   }
 
-  public override void Init(bool isLoadedFromFile,
+  public override void Init(bool isLoadedFromFile = false,
                             string firstName = "",
                             string lastName = "",
                             int age = -1,
