@@ -512,7 +512,7 @@ public partial class BaseClass
 			// The 2x2 size is only a placeholder, because LoadImage resizes the texture to the
 			// PNG's real dimensions. Point filtering keeps the pixel art crisp.
 			Texture2D texture2D = new Texture2D(2, 2);
-			ImageConversion.LoadImage(texture2D, array);
+			texture2D.LoadImage(array);
 
 			if (texture2D != null)
 			{
@@ -524,7 +524,7 @@ public partial class BaseClass
 		{
 			byte[] array = File.ReadAllBytes(this.TurnOrderPotrait + ".png");
 			Texture2D texture2D2 = new Texture2D(2, 2);
-			ImageConversion.LoadImage(texture2D2, array);
+			texture2D2.LoadImage(array);
 			if (texture2D2 != null)
 			{
 				texture2D2.filterMode = FilterMode.Point;
