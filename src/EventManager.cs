@@ -280,10 +280,18 @@ public class EventManager
     /// with =. Assigning replaces every handler already added.
     /// </summary>
     public AdviserPopClose OnAdviserPopClose;
-    public void TriggerAdviserPopClose(DynamicDialogueObjectPrepared obj)
+    public void TriggerAdviserPopClose(DynamicDialogueObjectPrepared obj = null)
     {
         if (OnAdviserPopClose != null)
             OnAdviserPopClose(obj);
+    }
+
+    /// <summary>
+    /// An advisor message that no dynamic dialogue opened was closed.
+    /// </summary>
+    public void TriggerAdviserPopClose()
+    {
+        TriggerAdviserPopClose(null);
     }
 
     public event BaseClassIsReadyToAttackTarget OnBaseClassIsReadyToAttackTargetEvent;

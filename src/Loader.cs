@@ -507,7 +507,7 @@ public class Loader : MonoBehaviour {
 				PartyManager.Instance.AddItemToInventory(DynamicDataManager.Instance.LootManager.GetCopyOfItem("tio_smallHealthPotion"), true);
 				foreach(BaseClass uc in PartyManager.Instance.GetCurrentParty()) {
 					foreach(Item i in uc.GetEquippedItems()) {
-						PartyManager.Instance.AddItemToInventory(i);
+						PartyManager.Instance.AddItemToInventory(i, false);
 					}
 				}
 				PartyManager.Instance.DungeonMods = new List<DungeonModsEnum>(PartyManager.Instance.CurrentCachedQuest.DungeonMods);
@@ -587,6 +587,9 @@ public class Loader : MonoBehaviour {
 		StartCoroutine(_fadeOut(callback, time, delay));
 	}
 
+	public void FadeIn() {
+		FadeIn(null);
+	}
 	public void FadeIn(OnFadeComplete callback) {
 		FadeIn(callback, 0.75f, 0, Color.black);
 	}
