@@ -91,7 +91,7 @@ public class GuildUpgrades
         if (RenownLevel > level)
         {
             EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.ON_RENOWN_GAINED,
-                                                              GuildManager.Instance.GetRandomPerson(doNotAddToHistory: true));
+                                                              GuildManager.Instance.GetRandomPerson());
 
             DynamicDialogueManager.Instance.PlayDialogue();
 
@@ -543,7 +543,7 @@ public class GuildUpgrades
     {
         // Short dungeons use value A, other lengths and no cached quest use value B; both truncate
         // toward zero.
-        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.SHORT)
+        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.Short)
         {
             return (int)GetModifierValue_A_ForPerk(PerkUpgradeType.ExtendedCamp);
         }

@@ -142,7 +142,7 @@ public class WanderingMerchantScreen : InputHandlerBase, IEquipmentItemSelectabl
             ProvisionsForMission.Add(DynamicDataManager.Instance.LootManager.GetCopyOfItem("tio_campsite"));
             TotalItemsAllowed += 1;
             // Dungeons of 2x2 or longer get a second campsite.
-            if (DungeonLength >= DungeonLength.TwoByTwo)
+            if (DungeonLength == DungeonLength.Medium || DungeonLength == DungeonLength.Long)
             {
                 ProvisionsForMission.Add(DynamicDataManager.Instance.LootManager.GetCopyOfItem("tio_campsite"));
                 TotalItemsAllowed += 1;
