@@ -204,10 +204,10 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	public void OnRefundAttributes()
 	{
-		// Only stats from HP up to, but not including, BEGIN_DEPRECATED are counted, both here and
+		// Only stats from HP up to, but not including, NUM_STATS are counted, both here and
 		// in the confirm handler below.
 		int num = 0;
-		for (CharacterEnums.CharacterSubStats characterSubStats = CharacterEnums.CharacterSubStats.HP; characterSubStats < CharacterEnums.CharacterSubStats.BEGIN_DEPRECATED; characterSubStats++)
+		for (CharacterEnums.CharacterSubStats characterSubStats = CharacterEnums.CharacterSubStats.HP; characterSubStats < CharacterEnums.CharacterSubStats.NUM_STATS; characterSubStats++)
 		{
 			CharacterStatObject subStat = CurrentCharacter.GetSubStat(characterSubStats);
 			num += subStat.UpgradeTotalPointsSpent;
@@ -232,7 +232,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				// points returned are what each stat actually released, not the earlier preview
 				// total.
 				num = 0;
-				for (CharacterEnums.CharacterSubStats characterSubStats2 = CharacterEnums.CharacterSubStats.HP; characterSubStats2 < CharacterEnums.CharacterSubStats.BEGIN_DEPRECATED; characterSubStats2++)
+				for (CharacterEnums.CharacterSubStats characterSubStats2 = CharacterEnums.CharacterSubStats.HP; characterSubStats2 < CharacterEnums.CharacterSubStats.NUM_STATS; characterSubStats2++)
 				{
 					CharacterStatObject subStat2 = CurrentCharacter.GetSubStat(characterSubStats2);
 					num += subStat2.ResetPoints();
@@ -802,7 +802,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			if (GuildManager.Instance.Gold >= buyoutHigh)
 			{
 				CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_GOOD_TERMS);
-				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, destroyOthers: false);
+				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS);
 				GuildManager.Instance.ModifyGold(-buyoutHigh, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
 			}
 			else
@@ -822,7 +822,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				// by 15 and counts as leaving on bad terms.
 				QuestAndDialogueLoader.Instance.AdjustGuildLoyalty("99", "-5");
 				CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_GOOD_TERMS);
-				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, destroyOthers: false);
+				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS);
 				GuildManager.Instance.ModifyGold(-buyoutSmall, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
 			}
 			else
@@ -838,7 +838,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		{
 			QuestAndDialogueLoader.Instance.AdjustGuildLoyalty("99", "-15");
 			CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_BAD_TERMS);
-			ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_BAD_TERMS, destroyOthers: false);
+			ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_BAD_TERMS);
 			pop.Shutdown();
 			OnCloseButton();
 		});

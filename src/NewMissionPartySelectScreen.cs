@@ -792,7 +792,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
             PartyManager.Instance.AddPartyMember(character);
         }
 
-        List<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+        IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 
         int index = 0;
         for (int j = 0; j < mRosterCards.Count; j++)
