@@ -802,7 +802,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			if (GuildManager.Instance.Gold >= buyoutHigh)
 			{
 				CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_GOOD_TERMS);
-				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, destroyOthers: false);
+				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, false);
 				GuildManager.Instance.ModifyGold(-buyoutHigh, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
 			}
 			else
@@ -822,7 +822,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				// by 15 and counts as leaving on bad terms.
 				QuestAndDialogueLoader.Instance.AdjustGuildLoyalty("99", "-5");
 				CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_GOOD_TERMS);
-				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, destroyOthers: false);
+				ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_GOOD_TERMS, false);
 				GuildManager.Instance.ModifyGold(-buyoutSmall, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
 			}
 			else
@@ -838,7 +838,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		{
 			QuestAndDialogueLoader.Instance.AdjustGuildLoyalty("99", "-15");
 			CurrentCharacter.LeaveGuild(RetiredState.LEFT_GUILD_BAD_TERMS);
-			ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_BAD_TERMS, destroyOthers: false);
+			ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.ON_LEAVE_BAD_TERMS, false);
 			pop.Shutdown();
 			OnCloseButton();
 		});
