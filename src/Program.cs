@@ -7,6 +7,7 @@
 //   quit         ends the game                       any other line goes to the in-game console
 // Components are named by class, as the engine's scene files name their scripts.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -108,6 +109,8 @@ public static class Program
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
 		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
+		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
 		return root;
 	}
 
@@ -194,6 +197,17 @@ public static class Program
 	static Type GameType(string name)
 	{
 		return typeof(Program).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+	}
+
+	/// <summary>Sets a field that the editor would have wired on the named component of the object.</summary>
+	static void SetField(GameObject go, string component, string field, object value)
+	{
+		Type type = GameType(component);
+		Component target = type == null ? null : go.GetComponent(type);
+		if (target != null)
+		{
+			type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
 	}
 
 	static void Call(object target, string method)
