@@ -1,4 +1,4 @@
 /// <summary>
-/// Sort modes of the gear lists; the screens cycle Rarity, CostHigh, CostLow.
+/// Sort modes of the gear lists. 0 names no mode: a list left at the default is not sorted.
 /// </summary>
-public enum GearSort { Rarity, CostHigh, CostLow }
+public enum GearSort { CostHigh = 1, CostLow, Rarity }
