@@ -41,6 +41,7 @@ public static class Program
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", () => Make(null, "ScriptedEventUi", null, "ScriptedSceneUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -125,7 +126,23 @@ public static class Program
 	static void MainMenuScene()
 	{
 		Make(null, "Canvas", "Canvas");
-		Make(null, "Mainmenu", null, "MainMenu");
+		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
+		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
+		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
+		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
+		Wire(menu, "SettingsBtn", "MainMenu", "OnSettings");
+		Wire(menu, "CreditsBtn", "MainMenu", "OnCredits");
+		Wire(menu, "QuitBtn", "MainMenu", "OnQuit");
+		Wire(menu, "RoadmapBtn", "MainMenu", "OnRoadmap");
+		Wire(menu, "SkipPrologueBtn", "MainMenu", "SkipPrologueButton");
+	}
+
+	static GameObject DifficultyOptionsScreen()
+	{
+		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
+		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
+		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
+		return screen;
 	}
 
 	static void WorldMapScene()
@@ -192,6 +209,36 @@ public static class Program
 			go.AddComponent(type);
 		}
 		return go;
+	}
+
+	/// <summary>A button child that, like the editor's click listener, calls a method of a component above it.</summary>
+	static GameObject Wire(GameObject owner, string name, string target, string method)
+	{
+		GameObject button = Make(owner.transform, name, null, "UnityEngine.UI.Button");
+		WiredClick wired = button.AddComponent<WiredClick>();
+		wired.Target = target;
+		wired.Method = method;
+		return button;
+	}
+
+	/// <summary>What the editor's persistent click listener did: a click on this object's button calls a method of
+	/// the nearest component of the target class above it, found when the object wakes, so that a clone of a
+	/// prefab calls its own copy.</summary>
+	public class WiredClick : MonoBehaviour
+	{
+		public string Target;
+		public string Method;
+
+		void Awake()
+		{
+			Type type = GameType(Target);
+			Component target = null;
+			for (Transform t = transform; t != null && target == null; t = t.parent)
+			{
+				target = t.GetComponent(type);
+			}
+			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Call(target, Method));
+		}
 	}
 
 	static Type GameType(string name)
