@@ -110,8 +110,12 @@ public enum EnemyIds
 	/// </summary>
 	RebelSkirmisher,
 	/// <summary>
-	/// TOTAL is last and equals the number of members before it, 103 including NONE, so it can size
-	/// per-enemy arrays.
+	/// Marks the end of the enemies in use: lists of every enemy run up to it.
+	/// </summary>
+	Unused1,
+	/// <summary>
+	/// TOTAL is last and equals the number of members before it, 104 including NONE and Unused1,
+	/// so it can size per-enemy arrays.
 	/// </summary>
 	TOTAL
 }

@@ -29,7 +29,8 @@ public enum TimePartyModEnum
     EXHAUSTION,
     TIRED_EYES,
     MORALE_LOSS,
-    SPREADING_FIRE
+    SPREADING_FIRE,
+    Unknown
 };
 
 /// <summary>

@@ -240,6 +240,7 @@ namespace UnityEngine
 		public void Stop() => playing = false;
 		public void Stop(bool withChildren) => playing = false;
 		public void Clear() { }
+		public void Clear(bool withChildren) { }
 		public void Pause() => playing = false;
 	}
 
