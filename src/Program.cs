@@ -39,7 +39,7 @@ public static class Program
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
-		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", () => Make(null, "ScriptedEventUi", null, "ScriptedSceneUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
@@ -111,6 +111,23 @@ public static class Program
 		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
 		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
 		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
+		return root;
+	}
+
+	/// <summary>The scripted event window: its text panel ("Content"), the scrolling list, the hint bar and the
+	/// line template it fills.</summary>
+	static GameObject ScriptedEventUi()
+	{
+		GameObject root = Make(null, "ScriptedEventUi", null, "UnityEngine.CanvasGroup", "ScriptedSceneUiPanel");
+		Make(root.transform, "Content", null);
+		GameObject list = Make(root.transform, "List", null, "TioScrollRect");
+		UnityEngine.UI.ScrollRect scroll = list.GetComponent<UnityEngine.UI.ScrollRect>();
+		if (scroll != null)
+		{
+			scroll.verticalScrollbar = Make(list.transform, "Scrollbar", null, "UnityEngine.UI.Scrollbar").GetComponent<UnityEngine.UI.Scrollbar>();
+		}
+		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", Make(null, "EventTextListItem", null, "EventTextListItem"));
+		SetField(Make(root.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject"));
 		return root;
 	}
 

@@ -95,4 +95,41 @@ public class QuestsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			// As SystemsManager.Instance does when the game's managers are first needed.
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		for (int i = 0; i < 3000 && !TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.True(TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED);
+		Quest prologue = QuestEngine.Instance.GetQuestByNodeName("Quest.CampaignPrologue");
+		Assert.Equal("Path of Vengeance: The Ambush", prologue.Name);
+		Assert.Equal(3, prologue.DungeonEvents[0].Count);
+		Assert.Equal("SE.PrologueAmbush", prologue.DungeonEvents[0][0]);
+		Assert.NotNull(ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo("SE.PathOfVengenceSetup"));
+
+		GameSceneManager.Instance.CurrentWorldState = WorldState.WORLD_MAP;
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("SE.PathOfVengenceSetup");
+		for (int i = 0; i < 600 && !EngineHost.DumpScreen().Contains("Let's get to work."); i++)
+		{
+			EngineHost.RunFrame();
+		}
+		string screen = EngineHost.DumpScreen();
+		Assert.Contains("A Company of Our Own", screen);
+		Assert.Contains("Contracts will come to us if we earn them.", screen);
+		Assert.DoesNotContain("{npc:", screen);
+		TIO.Quests.QuestAndDialogueLoader.Instance.SetOption(0);
+		EngineHost.RunFrames(100);
+		Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$CompanyFounded"));
+		Assert.DoesNotContain("A Company of Our Own", EngineHost.DumpScreen());
+	}
 }
