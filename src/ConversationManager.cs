@@ -118,14 +118,14 @@ public class ConversationManager : MonoBehaviour
                 line = line.Substring(colon + 1).Trim();
             }
 
+            // Without a speaker on the stage (as on the world map) the line is shown where the
+            // bubble stands.
             BaseUnitStageObject talker = GetSpeaker(dialogue, speakerIndex, speaker);
-            if (talker == null)
-            {
-                continue;
-            }
-
             mBubble = CreateBubble();
-            mBubble.ForceCharacterTalking(talker.transform);
+            if (talker != null)
+            {
+                mBubble.ForceCharacterTalking(talker.transform);
+            }
             mBubble.SetText(Utility.ReplaceTagsInStringForDialogue(line), dialogue.AutoAdvanceTimer);
             while (mBubble != null && !mBubble.CanProceed)
             {

@@ -132,4 +132,46 @@ public class QuestsTests
 		Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$CompanyFounded"));
 		Assert.DoesNotContain("A Company of Our Own", EngineHost.DumpScreen());
 	}
+
+	[Fact]
+	public void ACatalystPreparesADialogueThatItsTriggerPlaysOverThePartyMember()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		// The data folder loads over the first frames.
+		EngineHost.RunFrames(300);
+		Assert.NotNull(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
+		// As a new game starts: difficulty first, then the company.
+		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
+		PlayerBaseClass member = new Guardian();
+		member.Init(false, "Ada", "Stone");
+		PartyManager.Instance.AddPartyMember(member);
+		int finished = 0;
+		EventManager.Instance.OnDialogueFinished += d => finished++;
+
+		// The injury only prepares the camping line; nothing plays until the party camps.
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.MAJOR_INJURY, member);
+		DynamicDialogueManager.Instance.PlayDialogue();
+		EngineHost.RunFrames(5);
+		Assert.False(ConversationManager.Instance.DialogueActive);
+		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.START_CAMPING, member);
+		DynamicDialogueManager.Instance.PlayDialogue();
+		EngineHost.RunFrames(5);
+		Assert.True(ConversationManager.Instance.DialogueActive);
+		Assert.Contains("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+		Assert.Equal(member.UNIQUE_ID, ConversationManager.Instance.CurrentDialogueObject.RequiredPartyMembers[0].playerId);
+
+		// Shown for its four seconds, then gone; it does not come back before its repeat delay.
+		EngineHost.RunFrames((int)(4.5f / EngineHost.FrameStep));
+		Assert.False(ConversationManager.Instance.DialogueActive);
+		Assert.Equal(1, finished);
+		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+		Assert.Null(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
+	}
 }
