@@ -95,4 +95,83 @@ public class QuestsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			// As SystemsManager.Instance does when the game's managers are first needed.
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		for (int i = 0; i < 3000 && !TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.True(TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED);
+		Quest prologue = QuestEngine.Instance.GetQuestByNodeName("Quest.CampaignPrologue");
+		Assert.Equal("Path of Vengeance: The Ambush", prologue.Name);
+		Assert.Equal(3, prologue.DungeonEvents[0].Count);
+		Assert.Equal("SE.PrologueAmbush", prologue.DungeonEvents[0][0]);
+		Assert.NotNull(ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo("SE.PathOfVengenceSetup"));
+
+		GameSceneManager.Instance.CurrentWorldState = WorldState.WORLD_MAP;
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("SE.PathOfVengenceSetup");
+		for (int i = 0; i < 600 && !EngineHost.DumpScreen().Contains("Let's get to work."); i++)
+		{
+			EngineHost.RunFrame();
+		}
+		string screen = EngineHost.DumpScreen();
+		Assert.Contains("A Company of Our Own", screen);
+		Assert.Contains("Contracts will come to us if we earn them.", screen);
+		Assert.DoesNotContain("{npc:", screen);
+		TIO.Quests.QuestAndDialogueLoader.Instance.SetOption(0);
+		EngineHost.RunFrames(100);
+		Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$CompanyFounded"));
+		Assert.DoesNotContain("A Company of Our Own", EngineHost.DumpScreen());
+	}
+
+	[Fact]
+	public void ACatalystPreparesADialogueThatItsTriggerPlaysOverThePartyMember()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		// The data folder loads over the first frames.
+		EngineHost.RunFrames(300);
+		Assert.NotNull(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
+		// As a new game starts: difficulty first, then the company.
+		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
+		PlayerBaseClass member = new Guardian();
+		member.Init(false, "Ada", "Stone");
+		PartyManager.Instance.AddPartyMember(member);
+		int finished = 0;
+		EventManager.Instance.OnDialogueFinished += d => finished++;
+
+		// The injury only prepares the camping line; nothing plays until the party camps.
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.MAJOR_INJURY, member);
+		DynamicDialogueManager.Instance.PlayDialogue();
+		EngineHost.RunFrames(5);
+		Assert.False(ConversationManager.Instance.DialogueActive);
+		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.START_CAMPING, member);
+		DynamicDialogueManager.Instance.PlayDialogue();
+		EngineHost.RunFrames(5);
+		Assert.True(ConversationManager.Instance.DialogueActive);
+		Assert.Contains("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+		Assert.Equal(member.UNIQUE_ID, ConversationManager.Instance.CurrentDialogueObject.RequiredPartyMembers[0].playerId);
+
+		// Shown for its four seconds, then gone; it does not come back before its repeat delay.
+		EngineHost.RunFrames((int)(4.5f / EngineHost.FrameStep));
+		Assert.False(ConversationManager.Instance.DialogueActive);
+		Assert.Equal(1, finished);
+		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+		Assert.Null(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
+	}
 }
