@@ -11,11 +11,11 @@ namespace CharacterEnums
 {
 	/// <summary>
 	/// NUM_STATS ends each enum as the count: 6 main stats and 14 sub-stats. Arrays sized by it
-	/// break if a stat is added after it. DMG and COUNT are second names for ATK and NUM_STATS, not
+	/// break if a stat is added after it. DMG, COUNT and BEGIN_DEPRECATED are second names for ATK and NUM_STATS, not
 	/// stats of their own.
 	/// </summary>
 	public enum CharacterStats { STR, DEX, INT, CHA, CON, WIS, NUM_STATS }
-	public enum CharacterSubStats { HP, DEF, ATK, SPD, PER, SPIRIT, ACCURACY, CRIT_CHANCE, CRIT_DAMAGE, MOV, SPRINT, EVA, FOCUS, MENDING, NUM_STATS, DMG = ATK, COUNT = NUM_STATS }
+	public enum CharacterSubStats { HP, DEF, ATK, SPD, PER, SPIRIT, ACCURACY, CRIT_CHANCE, CRIT_DAMAGE, MOV, SPRINT, EVA, FOCUS, MENDING, NUM_STATS, DMG = ATK, COUNT = NUM_STATS, BEGIN_DEPRECATED = NUM_STATS }
 }
 
 /// <summary>

@@ -31,6 +31,8 @@ namespace Yarn
         public List<string> tags = new List<string>();
         /// <summary>False when the node's header says "enabled: false".</summary>
         public bool isEnabled = true;
+        /// <summary>The node's "group:" header; empty when it has none.</summary>
+        public string GroupName = "";
         public string source;
         internal List<Statement> body = new List<Statement>();
     }
