@@ -73,6 +73,7 @@ public static class Program
 				return false;
 			case "screen":
 				output.Write(EngineHost.DumpScreen());
+				output.WriteLine("clickable: " + string.Join(", ", EngineHost.Clickables()));
 				return true;
 			case "click":
 				EngineHost.Click(rest);
@@ -95,7 +96,7 @@ public static class Program
 	/// <summary>The systems that stay for the whole run: sound, input, pop-ups, fonts, the console.</summary>
 	static GameObject MainSystems()
 	{
-		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "FontContainer", "ResolutionManager", "NotificationManager");
+		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "TMPro.FontContainer", "ResolutionManager", "NotificationManager");
 		GameObject console = Make(root.transform, "Console", null, "ConsoleInitializer");
 		Make(console.transform, "Input", null);
 		Make(Make(console.transform, "GUI", null).transform, "ConsoleGUI", null);
@@ -142,6 +143,7 @@ public static class Program
 
 	static void MainMenuScene()
 	{
+		Camera();
 		Make(null, "Canvas", "Canvas");
 		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
 		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
@@ -159,11 +161,16 @@ public static class Program
 		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
 		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
 		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
+		Make(screen.transform, "RandomizeParty", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
+		Make(screen.transform, "CampaignTimer", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
+		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
+		Set(screen, "DifficultyOptionsScreen", "Menu", UnityEngine.Object.FindObjectOfType(GameType("MainMenu")));
 		return screen;
 	}
 
 	static void WorldMapScene()
 	{
+		Camera();
 		GameObject canvas = Make(null, "Canvas", "Canvas");
 		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
 		Make(canvas.transform, "BlockInput", null);
@@ -177,6 +184,7 @@ public static class Program
 
 	static void DungeonScene()
 	{
+		Camera();
 		Make(null, "Systems", "Systems", "CombatEngineTIO", "PlayerControl", "CombatEngine", "TioDungeons");
 		Make(null, "CellGrid", null, "CellGrid");
 		Make(null, "MapGrid", null);
@@ -196,12 +204,19 @@ public static class Program
 
 	static void GameOverScene()
 	{
+		Camera();
 		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "GameOver", null, "GameOver");
 	}
 
 	// ---------- helpers ----------
+	/// <summary>The scene's main camera.</summary>
+	static void Camera()
+	{
+		Make(null, "Main Camera", "MainCamera", "UnityEngine.Camera");
+	}
+
 	/// <summary>An object under a parent, tagged, carrying the named components; a class that is not in the
 	/// build is told on the console and left out.</summary>
 	static GameObject Make(Transform parent, string name, string tag, params string[] components)
@@ -272,6 +287,12 @@ public static class Program
 		{
 			type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 		}
+	}
+
+	static void Set(GameObject go, string component, string field, object value)
+	{
+		Component c = go.GetComponent(GameType(component));
+		c.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
 	}
 
 	static void Call(object target, string method)

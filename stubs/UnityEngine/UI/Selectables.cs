@@ -200,7 +200,13 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-		public Text textComponent { get; set; }
+		Text textComp;
+		/// <summary>The text child that shows the input; the editor wires one, so one is made when none is set.</summary>
+		public Text textComponent
+		{
+			get { if (textComp == null) { var g = new GameObject("Text"); g.transform.SetParent(transform, false); textComp = g.AddComponent<Text>(); textComp.text = txt; } return textComp; }
+			set => textComp = value;
+		}
 		public Graphic placeholder { get; set; }
 		public int characterLimit { get; set; }
 		public ContentType contentType { get; set; }
@@ -208,9 +214,9 @@ namespace UnityEngine.UI
 		public string text
 		{
 			get => txt;
-			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == txt) return; txt = v; if (textComponent != null) textComponent.text = v; onValueChanged.Invoke(v); }
+			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == txt) return; txt = v; textComponent.text = v; onValueChanged.Invoke(v); }
 		}
-		public void SetTextWithoutNotify(string input) { txt = input ?? ""; if (textComponent != null) textComponent.text = txt; }
+		public void SetTextWithoutNotify(string input) { txt = input ?? ""; textComponent.text = txt; }
 		public void ActivateInputField() => isFocused = true;
 		public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(txt); } }
 		public virtual void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(txt); DeactivateInputField(); }
