@@ -17,6 +17,7 @@ public static class Program
 {
 	/// <summary>Frames run after each typed line: ten seconds of game time at the engine's fixed step.</summary>
 	public const int FramesPerLine = 300;
+	const string GlobalPrefab = "Prefabs/CodeObjects/Global.prefab";
 
 	public static int Main(string[] args)
 	{
@@ -38,7 +39,7 @@ public static class Program
 	{
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
-		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
+		EngineHost.RegisterPrefab(GlobalPrefab, Global);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
@@ -100,6 +101,7 @@ public static class Program
 		GameObject console = Make(root.transform, "Console", null, "ConsoleInitializer");
 		Make(console.transform, "Input", null);
 		Make(Make(console.transform, "GUI", null).transform, "ConsoleGUI", null);
+		Set(root, "GlobalPrefabs", "mGlobal", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(GlobalPrefab));
 		return root;
 	}
 
