@@ -1,8 +1,6 @@
 // Stand-in for the game engine (UnityEngine.EventSystems): the event system, pointer event data and the pointer
 // handler interfaces. Pointer events come from EngineHost.Click; there is no ray casting against the screen.
 using System;
-using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -16,70 +14,38 @@ namespace UnityEngine.EventSystems
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
 	public class UIBehaviour : MonoBehaviour
 	{
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
-		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { currentInputModule = null; }
-		public BaseInputModule currentInputModule { get; }
-		public GameObject selectedObject { get => EventSystem.current.currentSelectedGameObject; set => EventSystem.current.SetSelectedGameObject(value); }
-		public bool used { get; private set; }
-		public void Use() => used = true;
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject { get; set; }
-		public float distance;
-		public int index;
-		public Vector3 worldPosition;
-		public Vector2 screenPosition;
-		public bool isValid => gameObject != null;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left, Right }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 		public Vector2 scrollDelta { get; set; }
-		public int clickCount { get; set; } = 1;
-		public float clickTime { get; set; }
-		public int pointerId { get; set; }
-		public bool dragging { get; set; }
-		public bool eligibleForClick { get; set; } = true;
 		public GameObject pointerEnter { get; set; }
 		public Camera pressEventCamera { get; set; }
-		public Camera enterEventCamera { get; set; }
 		public GameObject pointerPress { get; set; }
-		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
 		public GameObject pointerClick { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public List<GameObject> hovered { get; } = new List<GameObject>();
 	}
 
-	public abstract class BaseInputModule : UIBehaviour { }
-	public class StandaloneInputModule : BaseInputModule { }
-	public abstract class BaseRaycaster : UIBehaviour { }
 
 	public class EventSystem : UIBehaviour
 	{
@@ -101,35 +67,11 @@ namespace UnityEngine.EventSystems
 			}
 			set => cur = value;
 		}
-		GameObject selected;
-		public GameObject currentSelectedGameObject => selected != null ? selected : null;
-		public GameObject firstSelectedGameObject { get; set; }
-		public bool sendNavigationEvents { get; set; } = true;
-		public bool alreadySelecting => false;
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			var old = this.selected;
-			if (old == selected) return;
-			this.selected = selected;
-			if (old != null) foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(new BaseEventData(this));
-			if (selected != null) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(new BaseEventData(this));
-		}
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => SetSelectedGameObject(selected);
-		/// <summary>The pointer is over a UI object when the last EngineHost.Click hit one in this frame.</summary>
-		public bool IsPointerOverGameObject() => lastClickFrame == Time.frameCount;
-		public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-		{
-			raycastResults.Clear();
-			if (eventData.pointerCurrentRaycast.gameObject != null) raycastResults.Add(eventData.pointerCurrentRaycast);
-		}
 		protected override void OnEnable() { if (cur == null || !cur.isActiveAndEnabled) cur = this; }
 
-		static int lastClickFrame = -1;
 		internal static bool SendClick(GameObject target)
 		{
 			var es = current;
-			lastClickFrame = Time.frameCount;
 			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerEnter = target };
 			bool handled = false;
 			var downGo = Handler<IPointerDownHandler>(target);
@@ -155,23 +97,6 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
-
-	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
-	{
-		[Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-		[Serializable]
-		public class Entry
-		{
-			public EventTriggerType eventID = EventTriggerType.PointerClick;
-			public TriggerEvent callback = new TriggerEvent();
-		}
-		public List<Entry> triggers { get; set; } = new List<Entry>();
-		void Execute(EventTriggerType id, BaseEventData data) { foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback?.Invoke(data); }
-		public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
-		public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
-		public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-		public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-		public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-	}
+	/// <summary>Named by the game's using directives only; no trigger entries are set up here.</summary>
+	public class EventTrigger : MonoBehaviour { }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		public int GetPersistentEventCount() => 0;
 	}
 
 	[Serializable]
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void RemoveAllListeners() => listeners.Clear();
 		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
 	}
@@ -29,7 +27,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 		public void RemoveAllListeners() => listeners.Clear();
 		public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
 	}
@@ -38,9 +35,5 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
-		public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
-		public void RemoveAllListeners() => listeners.Clear();
-		public void Invoke(T0 arg0, T1 arg1) { foreach (var l in listeners.ToArray()) l(arg0, arg1); }
 	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine.InputSystem
 		public string name { get; internal set; }
 		public InputDevice device { get; internal set; }
 		public string path => "/" + (device?.name ?? "") + "/" + name;
-		public string displayName => name;
 		public override string ToString() => path;
 	}
 
@@ -38,8 +37,6 @@ namespace UnityEngine.InputSystem
 	{
 		internal readonly Dictionary<string, InputControl> controls = new Dictionary<string, InputControl>();
 		public InputDevice() { device = this; }
-		public int deviceId => GetHashCode();
-		public bool added => true;
 		internal T Control<T>(string n) where T : InputControl, new()
 		{
 			string c = Input.Canon(n);
@@ -59,16 +56,11 @@ namespace UnityEngine.InputSystem
 		public AnyKeyControl anyKey => Control<AnyKeyControl>("anyKey");
 		public ButtonControl shiftKey => Control<EitherKeyControl>("shift");
 		public ButtonControl ctrlKey => Control<EitherKeyControl>("ctrl");
-		public ButtonControl altKey => Control<EitherKeyControl>("alt");
 		public KeyControl spaceKey => this[Key.Space];
 		public KeyControl enterKey => this[Key.Enter];
-		public KeyControl escapeKey => this[Key.Escape];
-		public KeyControl tabKey => this[Key.Tab];
 		public KeyControl endKey => this[Key.End];
 		public KeyControl leftShiftKey => this[Key.LeftShift];
-		public KeyControl rightShiftKey => this[Key.RightShift];
 		public KeyControl leftCtrlKey => this[Key.LeftCtrl];
-		public KeyControl rightCtrlKey => this[Key.RightCtrl];
 		public KeyControl f5Key => this[Key.F5];
 		public KeyControl f6Key => this[Key.F6];
 		public KeyControl f10Key => this[Key.F10];
@@ -80,7 +72,6 @@ namespace UnityEngine.InputSystem
 	public class Pointer : InputDevice
 	{
 		public Vector2Control position => Control<PointerPositionControl>("position");
-		public Vector2Control delta => Control<ZeroVector2Control>("delta");
 	}
 
 	public class Mouse : Pointer
@@ -89,9 +80,7 @@ namespace UnityEngine.InputSystem
 		public static Mouse current => mouse;
 		public ButtonControl leftButton => Control<ButtonControl>("leftButton");
 		public ButtonControl rightButton => Control<ButtonControl>("rightButton");
-		public ButtonControl middleButton => Control<ButtonControl>("middleButton");
 		public Vector2Control scroll => Control<ZeroVector2Control>("scroll");
-		public void WarpCursorPosition(Vector2 position) => EngineHost.MousePosition = position;
 	}
 
 	public class Gamepad : InputDevice
@@ -100,10 +89,7 @@ namespace UnityEngine.InputSystem
 		/// <summary>One pad, its buttons fed by EngineHost.PressKey ("buttonSouth", "rightTrigger"...).</summary>
 		public static Gamepad current => pad;
 		public ButtonControl aButton => Control<ButtonControl>("buttonSouth");
-		public ButtonControl buttonSouth => Control<ButtonControl>("buttonSouth");
-		public ButtonControl buttonEast => Control<ButtonControl>("buttonEast");
 		public ButtonControl rightTrigger => Control<ButtonControl>("rightTrigger");
-		public ButtonControl leftTrigger => Control<ButtonControl>("leftTrigger");
 	}
 
 	public static class InputSystem
@@ -114,8 +100,6 @@ namespace UnityEngine.InputSystem
 		{
 			foreach (var kv in eventPtr.values) Input.SetSticky(kv.Key.name, kv.Value >= 0.5f);
 		}
-		internal static readonly List<InputAction> enabledActions = new List<InputAction>();
-		internal static void FrameUpdate() { foreach (var a in enabledActions.ToArray()) a.FrameUpdate(); }
 	}
 }
 
@@ -136,7 +120,6 @@ namespace UnityEngine.InputSystem.Controls
 
 	public class KeyControl : ButtonControl
 	{
-		public Key keyCode => Enum.TryParse<Key>(name, true, out var k) ? k : Key.None;
 	}
 
 	public class AnyKeyControl : ButtonControl
@@ -192,6 +175,7 @@ namespace UnityEngine.InputSystem.LowLevel
 			eventPtr = new InputEventPtr();
 			return new Nothing();
 		}
+
 		sealed class Nothing : IDisposable { public void Dispose() { } }
 	}
 }
@@ -203,6 +187,4 @@ namespace UnityEngine.InputSystem.UI
 	{
 		public void ForceMouseToPosition(Vector2 position) => EngineHost.MousePosition = position;
 	}
-
-	public class InputSystemUIInputModule : EventSystems.BaseInputModule { }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine.Experimental.Rendering.Universal
 	public sealed class Light2D : Behaviour
 	{
 		public float intensity { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
 	}
 }

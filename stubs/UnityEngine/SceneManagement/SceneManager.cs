@@ -11,9 +11,6 @@ namespace UnityEngine.SceneManagement
 	{
 		internal string sceneName;
 		public string name => sceneName ?? "";
-		public bool isLoaded => sceneName != null;
-		public bool IsValid() => sceneName != null;
-		public int buildIndex => -1;
 		public override string ToString() => name;
 	}
 
@@ -21,9 +18,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static Scene GetActiveScene() => new Scene { sceneName = Engine.activeScene };
-		public static int sceneCount => 1;
 		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName, null, false);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName, null, mode == LoadSceneMode.Additive);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -31,6 +26,7 @@ namespace UnityEngine.SceneManagement
 			Engine.LoadScene(sceneName, op, mode == LoadSceneMode.Additive);
 			return op;
 		}
+
 		internal static void RaiseLoaded(string name, bool additive)
 		{
 			if (sceneLoaded == null) return;

@@ -4,7 +4,6 @@
 // ScriptableObject.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -19,23 +18,21 @@ namespace UnityEngine
 			loaded.Add(b);
 			return b;
 		}
+
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
 			var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
 			r.Finish();
 			return r;
 		}
+
 		public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in loaded.ToArray()) b.Unload(unloadAllObjects); }
-		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loaded.ToArray();
 		public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); }
 
 		public T LoadAsset<T>(string name) where T : Object => (T)Engine.LoadAsset(name, typeof(T));
 		public Object LoadAsset(string name) => Engine.LoadAsset(name, typeof(Object));
-		public Object LoadAsset(string name, Type type) => Engine.LoadAsset(name, type);
 		/// <summary>The bundle's contents are not here: nothing is listed.</summary>
 		public T[] LoadAllAssets<T>() where T : Object => new T[0];
-		public string[] GetAllAssetNames() => new string[0];
-		public bool Contains(string name) => true;
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation
@@ -43,23 +40,13 @@ namespace UnityEngine
 		public AssetBundle assetBundle { get; internal set; }
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
-	}
+	public class ScriptableObject : Object { }
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type type) { var s = (ScriptableObject)Activator.CreateInstance(type, true); s.name = type.Name; return s; }
-	}
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point }
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-
-	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
-	public enum RenderTextureReadWrite { Default, Linear, sRGB }
+	public enum RenderTextureFormat { Default = 7 }
+	public enum RenderTextureReadWrite { Linear }
 
 	/// <summary>A texture keeps its pixels in memory (nothing is drawn).</summary>
 	public class Texture : Object
@@ -69,7 +56,6 @@ namespace UnityEngine
 		public virtual int width { get => w; set { w = value; Resize(); } }
 		public virtual int height { get => h; set { h = value; Resize(); } }
 		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 		void Resize() { if (pixels.Length != w * h) pixels = new Color[Math.Max(0, w * h)]; }
 		internal Color Pixel(int x, int y) => pixels.Length == 0 ? Color.clear : pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
 	}
@@ -80,7 +66,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
 		internal Texture2D() : this(1, 1) { }
-		public Color GetPixel(int x, int y) => Pixel(x, y);
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
@@ -94,8 +79,8 @@ namespace UnityEngine
 				for (int x = 0; x < (int)source.width; x++)
 					SetPixel(destX + x, destY + y, src.Pixel((int)source.x + x, (int)source.y + y));
 		}
+
 		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-		public byte[] EncodeToPNG() => new byte[0];
 	}
 
 	public class RenderTexture : Texture
@@ -104,7 +89,6 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer);
 		public static void ReleaseTemporary(RenderTexture temp) { }
-		public void Release() { }
 	}
 
 	public class Sprite : Object
@@ -122,7 +106,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
 	}
 
 	/// <summary>A material keeps the values set on it (nothing is drawn).</summary>
@@ -131,22 +114,13 @@ namespace UnityEngine
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public Shader shader { get; set; }
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get; set; }
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; foreach (var kv in source.props) props[kv.Key] = kv.Value; name = source.name; }
 		public void SetFloat(string n, float v) => props[n] = v;
-		public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0f;
-		public void SetInt(string n, int v) => props[n] = v;
-		public int GetInt(string n) => props.TryGetValue(n, out var v) && v is int i ? i : 0;
 		public void SetColor(string n, Color v) => props[n] = v;
 		public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-		public void SetVector(string n, Vector4 v) => props[n] = v;
 		public void SetTexture(string n, Texture v) => props[n] = v;
 		public void SetTextureOffset(string n, Vector2 offset) => props[n + "_ST"] = offset;
-		public bool HasProperty(string n) => props.ContainsKey(n);
-		public void EnableKeyword(string k) => props["kw:" + k] = true;
-		public void DisableKeyword(string k) => props.Remove("kw:" + k);
 	}
 
 	/// <summary>A sound clip that keeps its samples (interleaved channels); nothing is played.</summary>
@@ -156,7 +130,6 @@ namespace UnityEngine
 		public int samples { get; private set; }
 		public int channels { get; private set; } = 1;
 		public int frequency { get; private set; } = 44100;
-		public float length => frequency > 0 ? (float)samples / frequency : 0f;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
 			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[Math.Max(0, lengthSamples * channels)] };
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) => Create(name, lengthSamples, channels, frequency, stream);
@@ -167,6 +140,7 @@ namespace UnityEngine
 			Array.Copy(data, from, buffer, 0, Math.Min(buffer.Length, data.Length - from));
 			return true;
 		}
+
 		public bool SetData(float[] buffer, int offsetSamples)
 		{
 			int from = offsetSamples * channels;
@@ -179,12 +153,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public TextAsset() { text = ""; }
-		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; }
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 	}
-
-	public class Font : Object { }
 
 	public static class Graphics
 	{

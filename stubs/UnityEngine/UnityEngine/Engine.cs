@@ -23,7 +23,7 @@ namespace UnityEngine
 		static readonly HashSet<Component> pendingSet = new HashSet<Component>();
 		static readonly List<Component> fillList = new List<Component>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<(MonoBehaviour owner, string method, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+		static readonly List<(MonoBehaviour owner, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<(Object obj, float time)> toDestroy = new List<(Object, float)>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		internal static readonly List<(string path, Func<GameObject> build)> prefabBuilders = new List<(string, Func<GameObject>)>();
@@ -46,18 +46,21 @@ namespace UnityEngine
 			if (compact) { objects.RemoveAll(x => x.destroyed); behaviours.RemoveAll(x => x.destroyed); compact = false; }
 			foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g;
 		}
+
 		internal static int RootIndex(Transform t)
 		{
 			int i = 0;
 			foreach (var g in objects) { if ((object)g.transform.parentT != null || g.destroyed) continue; if (ReferenceEquals(g.transform, t)) return i; i++; }
 			return 0;
 		}
+
 		internal static List<GameObject> Subtree(GameObject g)
 		{
 			var l = new List<GameObject> { g };
 			for (int i = 0; i < l.Count; i++) foreach (var c in l[i].transform.children) l.Add(c.go);
 			return l;
 		}
+
 		internal static List<Object> FindObjects(Type type, bool includeInactive, bool firstOnly)
 		{
 			var l = new List<Object>();
@@ -70,6 +73,7 @@ namespace UnityEngine
 			}
 			return l;
 		}
+
 		internal static GameObject FindByName(string name)
 		{
 			if (name.Contains("/"))
@@ -89,6 +93,7 @@ namespace UnityEngine
 			foreach (var g in LiveObjects()) if (g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
+
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
 
 		// ---------- reflection helpers ----------
@@ -105,6 +110,7 @@ namespace UnityEngine
 			methods[(type, name, withArg)] = m;
 			return m;
 		}
+
 		internal static void CallByName(Component c, string name, object arg = null)
 		{
 			var m = FindMethod(c.GetType(), name, arg != null);
@@ -131,6 +137,7 @@ namespace UnityEngine
 			Activate(c);
 			return c;
 		}
+
 		internal static Component CreateComponent(GameObject g, Type type)
 		{
 			Component c;
@@ -142,6 +149,7 @@ namespace UnityEngine
 			if (!g.isAsset && c is Behaviour) behaviours.Add(c);
 			return c;
 		}
+
 		internal static bool IsStubType(Type t) => t.Assembly == typeof(Engine).Assembly;
 
 		internal static void Activate(Component c)
@@ -152,10 +160,12 @@ namespace UnityEngine
 			if (!c.awoken) { c.awoken = true; CallByName(c, "Awake"); }
 			if (c is Behaviour b && b.isEnabled && !c.enableCalled && !c.destroyed && c.go.activeInHierarchy) { c.enableCalled = true; CallByName(c, "OnEnable"); }
 		}
+
 		static void Deactivate(Component c)
 		{
 			if (c.enableCalled) { c.enableCalled = false; CallByName(c, "OnDisable"); }
 		}
+
 		internal static void FlushPending()
 		{
 			while (suspend == 0 && pending.Count > 0)
@@ -164,6 +174,7 @@ namespace UnityEngine
 				foreach (var c in l) Activate(c);
 			}
 		}
+
 		internal static void ChangeActivation(GameObject g, Action change)
 		{
 			if (g.isAsset) { change(); return; }
@@ -181,6 +192,7 @@ namespace UnityEngine
 				}
 			}
 		}
+
 		internal static void EnabledChanged(Behaviour b)
 		{
 			if ((object)b.go == null || b.isAsset || b.destroyed) return;
@@ -195,7 +207,7 @@ namespace UnityEngine
 			if (o is GameObject g)
 			{
 				var sub = Subtree(g);
-				foreach (var x in sub) foreach (var c in x.components.ToArray()) { if (!x.isAsset) Deactivate(c); if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvoke(mb, null); } }
+				foreach (var x in sub) foreach (var c in x.components.ToArray()) { if (!x.isAsset) Deactivate(c); if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb); } }
 				foreach (var x in sub) foreach (var c in x.components.ToArray()) { if (c.awoken && !x.isAsset) CallByName(c, "OnDestroy"); c.destroyed = true; }
 				foreach (var x in sub) x.destroyed = true;
 				g.transform.parentT?.children.Remove(g.transform);
@@ -206,7 +218,7 @@ namespace UnityEngine
 			{
 				if (c is Transform) { DestroyNow(c.go); return; }
 				Deactivate(c);
-				if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvoke(mb, null); }
+				if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb); }
 				if (c.awoken) CallByName(c, "OnDestroy");
 				c.destroyed = true;
 				c.go?.components.Remove(c);
@@ -249,6 +261,7 @@ namespace UnityEngine
 			FlushPending();
 			return original is GameObject ? root : (Object)map[original];
 		}
+
 		static GameObject CloneGo(GameObject src, GameObject parentClone, Dictionary<object, object> map)
 		{
 			var g = new GameObject(src.name) { tag = src.tag, layer = src.layer };
@@ -291,6 +304,7 @@ namespace UnityEngine
 			}
 			return fieldCache[(type, gameOnly)] = l.ToArray();
 		}
+
 		static bool IsSerializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return !t.IsPointer;
@@ -298,6 +312,7 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
 			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
 		}
+
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, bool all, int depth = 0)
 		{
 			foreach (var f in SerializedFields(src.GetType(), false))
@@ -358,6 +373,7 @@ namespace UnityEngine
 			FlushPending();
 			return result;
 		}
+
 		internal static void Fill(object c, int depth)
 		{
 			var tr = (c as Component)?.transform;
@@ -425,6 +441,7 @@ namespace UnityEngine
 			}
 			return false;
 		}
+
 		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
 		static Type ConcreteType(Type t)
 		{
@@ -455,6 +472,7 @@ namespace UnityEngine
 			}
 			return gameTypes.TryGetValue(name.ToLowerInvariant(), out var r) ? r : null;
 		}
+
 		internal static string Norm(string p) => p.Replace('\\', '/').ToLowerInvariant();
 		/// <summary>Loads an asset by path: prefabs are placeholder objects (or what a registered builder makes),
 		/// other assets are blank objects of the asked type, named after the file.</summary>
@@ -483,6 +501,7 @@ namespace UnityEngine
 			if ((object)result != null) assetCache[key] = result;
 			return result;
 		}
+
 		static Type GuessAssetType(string path)
 		{
 			switch (System.IO.Path.GetExtension(path).ToLowerInvariant())
@@ -495,6 +514,7 @@ namespace UnityEngine
 				default: return typeof(Object);
 			}
 		}
+
 		static GameObject LoadPrefab(string path, string file)
 		{
 			string n = Norm(path);
@@ -525,15 +545,16 @@ namespace UnityEngine
 			if (routine == null) { Debug.LogError("StartCoroutine: the routine is null"); return null; }
 			if (owner.destroyed || !owner.go.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, routine = routine };
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);
 			return co;
 		}
+
 		static void Step(Coroutine co)
 		{
 			while (!co.done)
@@ -556,6 +577,7 @@ namespace UnityEngine
 			}
 			coroutines.Remove(co);
 		}
+
 		static bool Ready(Coroutine co, bool end)
 		{
 			var w = co.wait;
@@ -572,6 +594,7 @@ namespace UnityEngine
 				default: return true;
 			}
 		}
+
 		static void RunCoroutines(bool end)
 		{
 			foreach (var co in coroutines.ToArray())
@@ -582,30 +605,29 @@ namespace UnityEngine
 			}
 			coroutines.RemoveAll(c => c.done);
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, Coroutine c, IEnumerator e, string name)
+
+		internal static void StopCoroutine(MonoBehaviour owner, Coroutine c)
 		{
 			foreach (var co in coroutines)
-				if (ReferenceEquals(co.owner, owner) && (ReferenceEquals(co, c) || (e != null && ReferenceEquals(co.routine, e)) || (name != null && co.routine.GetType().Name.StartsWith("<" + name + ">"))))
-					co.done = true;
+				if (ReferenceEquals(co.owner, owner) && ReferenceEquals(co, c)) co.done = true;
 			coroutines.RemoveAll(x => x.done);
 		}
+
 		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (var co in coroutines) if (ReferenceEquals(co.owner, owner)) co.done = true;
 			coroutines.RemoveAll(x => x.done);
 		}
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) => invokes.Add((owner, method, Time.time + time, repeat));
-		internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time) => invokes.Add((owner, method, Time.time + time));
+		internal static void CancelInvokes(MonoBehaviour owner) => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 		static void RunInvokes()
 		{
 			foreach (var inv in invokes.ToArray())
 			{
 				if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
 				if (Time.time < inv.time - 1e-5f || !inv.owner.go.activeInHierarchy) continue;
-				int i = invokes.IndexOf(inv);
-				if (i < 0) continue;
-				if (inv.repeat > 0f) invokes[i] = (inv.owner, inv.method, inv.time + inv.repeat, inv.repeat); else invokes.RemoveAt(i);
+				if (!invokes.Remove(inv)) continue;
 				CallByName(inv.owner, inv.method);
 			}
 		}
@@ -616,6 +638,7 @@ namespace UnityEngine
 			if (inFrame || op != null) { sceneQueue.Add((additive ? "+" + name : name, op)); return; }
 			DoLoadScene(name, additive);
 		}
+
 		static void DoLoadScene(string name, bool additive)
 		{
 			if (!additive)
@@ -638,6 +661,7 @@ namespace UnityEngine
 			try { Frame(); }
 			finally { inFrame = false; endPhase = false; }
 		}
+
 		static void Frame()
 		{
 			frameCount++;

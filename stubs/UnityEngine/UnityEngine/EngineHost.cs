@@ -33,7 +33,6 @@ namespace UnityEngine
 		public static void RunFrame() => Engine.RunFrame();
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
-		public static int FrameCount => Engine.frameCount;
 
 		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): pointer down, up and
 		/// click go to the first object from there upwards that handles them. False if nothing took it.</summary>
@@ -63,6 +62,7 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
+
 		static bool Hidden(GameObject g)
 		{
 			for (var t = g.transform; t != null; t = t.parent)
@@ -74,14 +74,6 @@ namespace UnityEngine
 				if (cg != null && cg.enabled && cg.ignoreParentGroups) break;
 			}
 			return false;
-		}
-		/// <summary>The paths of the active objects that take clicks (buttons, toggles, pointer handlers).</summary>
-		public static List<string> Clickables()
-		{
-			var l = new List<string>();
-			foreach (var g in Engine.LiveObjects())
-				if (g.activeInHierarchy && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.PathOf(g.transform));
-			return l;
 		}
 		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
 		public static void Reset() => Engine.Reset();

@@ -42,7 +42,6 @@ namespace UnityEngine
 				return !destroyed;
 			}
 		}
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -60,16 +59,13 @@ namespace UnityEngine
 			foreach (var c in components) if (!c.destroyed && c is T t) return t;
 			return default;
 		}
+
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
+
 		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
 		public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
 		public void GetComponents<T>(List<T> results)
@@ -77,12 +73,14 @@ namespace UnityEngine
 			results.Clear();
 			foreach (var c in components) if (!c.destroyed && c is T t) results.Add(t);
 		}
+
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			var l = new List<T>(); GetComponentsInChildren(includeInactive, l, true);
 			return l.Count > 0 ? l[0] : default;
 		}
+
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); GetComponentsInChildren(includeInactive, results, false); }
@@ -95,13 +93,14 @@ namespace UnityEngine
 				if (child.go.GetComponentsInChildren(includeInactive, results, firstOnly) && firstOnly) return true;
 			return false;
 		}
+
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = tr; (object)t != null; t = t.parentT)
 				if (t.go.activeInHierarchy || ReferenceEquals(t, tr)) { var c = t.go.GetComponent<T>(); if (c != null && !(c is Object o && !o)) return c; }
 			return default;
 		}
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+
 		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			var l = new List<T>();
@@ -116,11 +115,6 @@ namespace UnityEngine
 			foreach (var c in components.ToArray())
 				if (c is MonoBehaviour mb && !c.destroyed) Engine.CallByName(mb, methodName, value);
 		}
-		public void BroadcastMessage(string methodName)
-		{
-			SendMessage(methodName);
-			foreach (var child in tr.children.ToArray()) child.go.BroadcastMessage(methodName);
-		}
 
 		public static GameObject Find(string name) => Engine.FindByName(name);
 		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
@@ -129,6 +123,7 @@ namespace UnityEngine
 			foreach (var g in Engine.LiveObjects()) if (g.tag == tag && g.activeInHierarchy) return g;
 			return null;
 		}
+
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var l = new List<GameObject>();

@@ -5,25 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl,
-		Mouse0 = 323, Mouse1, Mouse2
-	}
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
-	}
+	public enum KeyCode { E = 101 }
 
 	public static class Input
 	{
@@ -54,6 +36,7 @@ namespace UnityEngine
 			if (n.EndsWith("key") && n.Length > 3) n = n.Substring(0, n.Length - 3);
 			return n;
 		}
+
 		internal static void Queue(string name) => queued.Add(Canon(name));
 		/// <summary>Keys held by input events (InputSystem.QueueEvent) until an event releases them.</summary>
 		static readonly HashSet<string> sticky = new HashSet<string>();
@@ -66,8 +49,8 @@ namespace UnityEngine
 			foreach (var k in sticky) if (!prev.Contains(k)) down.Add(k);
 			up = prev; up.ExceptWith(held);
 			queued.Clear();
-			InputSystem.InputSystem.FrameUpdate();
 		}
+
 		internal static void ResetState() { sticky.Clear(); queued.Clear(); held.Clear(); down.Clear(); up.Clear(); }
 		internal static bool IsHeld(string canon) => held.Contains(canon);
 		internal static bool IsDown(string canon) => down.Contains(canon);
@@ -79,20 +62,6 @@ namespace UnityEngine
 
 		static string Key(KeyCode k) => Canon(k.ToString());
 		public static bool GetKeyDown(KeyCode key) => IsDown(Key(key));
-		public static bool GetKey(KeyCode key) => IsHeld(Key(key));
-		public static bool GetKeyUp(KeyCode key) => IsUp(Key(key));
-		public static bool GetKeyDown(string name) => IsDown(Canon(name));
-		public static bool GetKey(string name) => IsHeld(Canon(name));
-		public static bool GetMouseButtonDown(int button) => IsDown(Canon("mouse" + button));
-		public static bool GetMouseButton(int button) => IsHeld(Canon("mouse" + button));
-		public static bool GetMouseButtonUp(int button) => IsUp(Canon("mouse" + button));
-		public static bool anyKeyDown => down.Count > 0;
-		public static bool anyKey => held.Count > 0;
 		public static Vector3 mousePosition => EngineHost.MousePosition;
-		public static Vector2 mouseScrollDelta => Vector2.zero;
-		public static float GetAxis(string axisName) => 0f;
-		public static float GetAxisRaw(string axisName) => 0f;
-		public static int touchCount => 0;
-		public static Touch GetTouch(int index) => new Touch();
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		readonly int id = ++nextId;
 
 		public virtual string name { get => objName ?? ""; set => objName = value; }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object other) => other is Object o ? this == o : (other == null && destroyed);
@@ -28,6 +27,7 @@ namespace UnityEngine
 				return IsNull(a) && IsNull(b);
 			return ReferenceEquals(a, b);
 		}
+
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !IsNull(o);
 
@@ -37,6 +37,7 @@ namespace UnityEngine
 			if ((object)obj == null) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
+
 		public static void DestroyImmediate(Object obj) { if ((object)obj != null) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -55,18 +56,16 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, true, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)Engine.FindObjects(typeof(T), includeInactive, true).Find(_ => true);
 		public static Object FindObjectOfType(Type type)
 		{
 			var l = Engine.FindObjects(type, false, true);
 			return l.Count > 0 ? l[0] : null;
 		}
+
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindObjects(typeof(T), includeInactive, false).ConvertAll(o => (T)o).ToArray();
 		public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false, false).ToArray();
 	}
-
-	[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Component : Object
 	{
@@ -86,16 +85,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => go.GetComponents(results);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(List<T> results) => go.GetComponentsInChildren(false, results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
-		public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive) => go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
 	}
 
 	public class Behaviour : Component
@@ -106,13 +96,12 @@ namespace UnityEngine
 			get => isEnabled;
 			set { if (isEnabled == value) return; isEnabled = value; Engine.EnabledChanged(this); }
 		}
+
 		public bool isActiveAndEnabled => isEnabled && go != null && !destroyed && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -122,18 +111,10 @@ namespace UnityEngine
 			var args = m.GetParameters().Length == 1 ? new[] { value } : null;
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
 		}
-		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null, null);
-		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine, null);
-		public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, null, null, methodName);
+
+		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
 		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
-		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Engine.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
-
-		public static void print(object message) => Debug.Log(message);
+		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get; set; }
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct LayerMask
@@ -29,29 +28,20 @@ namespace UnityEngine
 			names[i] = layerName;
 			return i;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int i = NameToLayer(n); if (i >= 0) m |= 1 << i; } return m; }
 	}
 
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+	public enum RigidbodyType2D { Dynamic, Kinematic }
 
 	public class Rigidbody2D : Component
 	{
 		public RigidbodyType2D bodyType { get; set; }
 		public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		public Vector2 velocity { get; set; }
-		public float gravityScale { get; set; } = 1f;
 		public bool freezeRotation { get; set; }
-		public bool simulated { get; set; } = true;
-		public Vector2 position { get => transform.position; set => transform.position = value; }
-		public void MovePosition(Vector2 p) => position = p;
 	}
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
 		public void AddForce(Vector3 force) { }
 	}
 
@@ -61,7 +51,6 @@ namespace UnityEngine
 		public Vector2 offset { get; set; }
 		internal virtual bool HitSegment(Vector2 a, Vector2 b, out float t) { t = 0; return false; }
 		internal virtual bool Contains(Vector2 p) => false;
-		public bool OverlapPoint(Vector2 point) => Contains(point);
 		public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
 		protected Vector2 ToLocal(Vector2 p)
 		{
@@ -112,9 +101,6 @@ namespace UnityEngine
 	public class PolygonCollider2D : Collider2D
 	{
 		public Vector2[] points { get; set; } = new Vector2[0];
-		public int pathCount => 1;
-		public Vector2[] GetPath(int index) => points;
-		public void SetPath(int index, Vector2[] pts) => points = pts;
 		internal override bool Contains(Vector2 p)
 		{
 			var l = ToLocal(p); bool inside = false;
@@ -122,6 +108,7 @@ namespace UnityEngine
 				if ((points[i].y > l.y) != (points[j].y > l.y) && l.x < (points[j].x - points[i].x) * (l.y - points[i].y) / (points[j].y - points[i].y) + points[i].x) inside = !inside;
 			return inside;
 		}
+
 		internal override bool HitSegment(Vector2 a, Vector2 b, out float t)
 		{
 			t = 0;
@@ -140,8 +127,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public float distance { get; set; }
 		public float fraction { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody2D rigidbody => collider != null ? collider.GetComponent<Rigidbody2D>() : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
@@ -163,6 +148,7 @@ namespace UnityEngine
 			hits.Sort((x, y) => x.fraction.CompareTo(y.fraction));
 			return hits;
 		}
+
 		internal static bool SegSeg(Vector2 p, Vector2 p2, Vector2 q, Vector2 q2, out float t)
 		{
 			Vector2 r = p2 - p, s = q2 - q; float den = r.x * s.y - r.y * s.x; t = 0;
@@ -171,21 +157,13 @@ namespace UnityEngine
 			t = (qp.x * s.y - qp.y * s.x) / den; float u = (qp.x * r.y - qp.y * r.x) / den;
 			return t >= 0 && t <= 1 && u >= 0 && u <= 1;
 		}
+
 		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) => Cast(start, end, DefaultRaycastLayers).ToArray();
-		public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask) => Cast(start, end, layerMask).ToArray();
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) { var h = Cast(start, end, DefaultRaycastLayers); return h.Count > 0 ? h[0] : default; }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, 100000f, DefaultRaycastLayers);
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			var h = Cast(origin, origin + direction.normalized * distance, layerMask);
 			return h.Count > 0 ? h[0] : default;
-		}
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => Cast(origin, origin + direction.normalized * 100000f, DefaultRaycastLayers).ToArray();
-		public static Collider2D OverlapPoint(Vector2 point)
-		{
-			foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled && c.Contains(point)) return c;
-			return null;
 		}
 	}
 }
@@ -226,6 +204,7 @@ namespace UnityEngine
 				}
 			}
 		}
+
 		static bool Overlap(Shape a, Shape b)
 		{
 			if (a.circle && b.circle) return (a.c - b.c).sqrMagnitude <= (a.r + b.r) * (a.r + b.r);
@@ -237,6 +216,7 @@ namespace UnityEngine
 			}
 			return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
 		}
+
 		static void Send(Component target, string message, object arg)
 		{
 			if (target == null) return;

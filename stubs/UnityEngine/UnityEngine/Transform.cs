@@ -21,7 +21,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public bool hasChanged { get; set; }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -42,18 +41,17 @@ namespace UnityEngine
 				localScl = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
 			}
 		}
-		static float Div(float a, float b) => b == 0f ? a : a / b;
 
-		public int GetSiblingIndex() => (object)parentT == null ? Engine.RootIndex(this) : parentT.children.IndexOf(this);
+		static float Div(float a, float b) => b == 0f ? a : a / b;
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)parentT == null) return;
 			parentT.children.Remove(this);
 			parentT.children.Insert(Math.Max(0, Math.Min(index, parentT.children.Count)), this);
 		}
+
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.parentT) if (ReferenceEquals(t, p)) return true; return false; }
 
 		/// <summary>Finds a descendant by a name or a "a/b/c" path below this transform.</summary>
@@ -74,31 +72,32 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value; }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 		public Vector3 position
 		{
 			get => (object)parentT == null ? localPos : parentT.TransformPoint(localPos);
 			set => localPos = (object)parentT == null ? value : parentT.InverseTransformPoint(value);
 		}
+
 		public Quaternion rotation
 		{
 			get => (object)parentT == null ? localRot : parentT.rotation * localRot;
 			set => localRot = (object)parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
+
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale
 		{
 			get { var s = localScl; for (var t = parentT; (object)t != null; t = t.parentT) s = Vector3.Scale(s, t.localScl); return s; }
 		}
+
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			for (var t = this; (object)t != null; t = t.parentT) p = t.localRot * Vector3.Scale(p, t.localScl) + t.localPos;
 			return p;
 		}
+
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var chain = new List<Transform>();
@@ -111,39 +110,33 @@ namespace UnityEngine
 			}
 			return p;
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			var q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void LookAt(Transform target) => LookAt(target.position);
+
 		public void LookAt(Vector3 worldPosition) { var d = worldPosition - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
 	}
 
 	public class RectTransform : Transform
 	{
-		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
+		public enum Axis { Horizontal}
 
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Vector2 offsetMin
 		{
 			get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
 			set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
 		}
+
 		public Vector2 offsetMax
 		{
 			get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
@@ -151,19 +144,6 @@ namespace UnityEngine
 		}
 		/// <summary>The rectangle in local space; its size is the size delta (anchors are not stretched here).</summary>
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			var s = sizeDelta;
-			if (axis == Axis.Horizontal) s.x = size; else s.y = size;
-			sizeDelta = s;
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-		}
-		public void GetWorldCorners(Vector3[] corners) => GetLocalCorners(corners, true);
-		public void GetLocalCorners(Vector3[] corners) => GetLocalCorners(corners, false);
 		void GetLocalCorners(Vector3[] corners, bool world)
 		{
 			var r = rect;
@@ -171,6 +151,5 @@ namespace UnityEngine
 			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 			if (world) for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
 		}
-		public void ForceUpdateRectTransforms() { }
 	}
 }
