@@ -19,8 +19,6 @@ public class ConsoleCommandsRepository
         commands[command] = callback;
     }
 
-    public bool HasCommand(string command) { return commands.ContainsKey(command); }
-
     /// <summary>Runs a command and answers its output; an unknown command or a failing one answers why.</summary>
     public string ExecuteCommand(string command, string[] args)
     {
@@ -58,12 +56,9 @@ public class ConsoleLog
     /// <summary>Every logged message, one a line.</summary>
     public string log = "";
 
-    public event Action<string> Logged;
-
     public void Log(string message)
     {
         log += message + "\n";
         Debug.Log("[Console] " + message);
-        if (Logged != null) Logged(message);
     }
 }

@@ -59,7 +59,7 @@ public class ES2
 
 public class ES2Settings
 {
-    public enum SaveLocation { File, Memory, PlayerPrefs, Resources }
+    public enum SaveLocation { File }
 
     public SaveLocation saveLocation;
 

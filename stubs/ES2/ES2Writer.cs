@@ -52,7 +52,6 @@ public class ES2Reader : IDisposable
 
     public T Read<T>() { return (T)ES2Codec.Read(this, typeof(T)); }
     public List<T> ReadList<T>() { return (List<T>)ES2Codec.Read(this, typeof(List<T>)); }
-    public T[] ReadArray<T>() { return (T[])ES2Codec.Read(this, typeof(T[])); }
 
     public T[] ReadArray<T>(ES2Type type)
     {

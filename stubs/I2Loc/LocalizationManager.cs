@@ -39,7 +39,7 @@ namespace I2.Loc
 
         private static readonly Dictionary<string, LanguageSourceData> Sources = new Dictionary<string, LanguageSourceData>();
 
-        public static LanguageSourceData GetSource(string language)
+        private static LanguageSourceData GetSource(string language)
         {
             LanguageSourceData src;
             if (!Sources.TryGetValue(language, out src))

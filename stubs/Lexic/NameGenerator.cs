@@ -11,18 +11,15 @@ namespace Lexic
         public List<string> beginnings = new List<string> { "Al", "Bran", "Cor", "Dra", "El", "Fen", "Gar", "Hal", "Is", "Jor", "Kael", "Lor", "Mor", "Nor", "Or", "Ren", "Sar", "Thal", "Ul", "Vor" };
         public List<string> middles = new List<string> { "a", "e", "i", "o", "an", "en", "ar", "or", "il", "us" };
         public List<string> endings = new List<string> { "d", "n", "th", "ric", "win", "mar", "dor", "las", "ra", "wen" };
-        /// <summary>Greatest number of middle syllables in a name.</summary>
-        public int maxMiddles = 1;
 
         private System.Random rng;
 
-        /// <summary>A beginning, up to maxMiddles middles and an ending, joined.</summary>
+        /// <summary>A beginning, none or one middle and an ending, joined.</summary>
         public string GetNextRandomName()
         {
             if (rng == null) rng = new System.Random(Random.Range(0, int.MaxValue));
             var sb = new StringBuilder(beginnings[rng.Next(beginnings.Count)]);
-            int middleCount = rng.Next(maxMiddles + 1);
-            for (int i = 0; i < middleCount; i++) sb.Append(middles[rng.Next(middles.Count)]);
+            if (rng.Next(2) == 1) sb.Append(middles[rng.Next(middles.Count)]);
             sb.Append(endings[rng.Next(endings.Count)]);
             return sb.ToString();
         }

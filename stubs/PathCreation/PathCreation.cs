@@ -14,22 +14,13 @@ namespace PathCreation
     /// <summary>The anchor points of a path.</summary>
     public class BezierPath
     {
-        public readonly List<Vector3> anchors = new List<Vector3>();
-        public bool IsClosed;
-        public PathSpace Space;
+        internal readonly List<Vector3> anchors = new List<Vector3>();
+        internal readonly bool IsClosed;
 
         public BezierPath(IEnumerable<Transform> transforms, bool isClosed = false, PathSpace space = PathSpace.xy)
         {
             foreach (Transform t in transforms) anchors.Add(Flatten(t.position, space));
             IsClosed = isClosed;
-            Space = space;
-        }
-
-        public BezierPath(IEnumerable<Vector3> points, bool isClosed = false, PathSpace space = PathSpace.xy)
-        {
-            foreach (Vector3 p in points) anchors.Add(Flatten(p, space));
-            IsClosed = isClosed;
-            Space = space;
         }
 
         private static Vector3 Flatten(Vector3 p, PathSpace space)
@@ -43,9 +34,8 @@ namespace PathCreation
     /// <summary>The path as points with the distance along it to each.</summary>
     public class VertexPath
     {
-        public readonly Vector3[] localPoints;
-        public readonly float[] cumulativeLengthAtEachVertex;
-        public readonly bool isClosedLoop;
+        private readonly Vector3[] localPoints;
+        private readonly float[] cumulativeLengthAtEachVertex;
         public float length { get { return cumulativeLengthAtEachVertex.Length == 0 ? 0 : cumulativeLengthAtEachVertex[cumulativeLengthAtEachVertex.Length - 1]; } }
 
         public VertexPath(BezierPath bezierPath)
@@ -56,7 +46,6 @@ namespace PathCreation
             cumulativeLengthAtEachVertex = new float[localPoints.Length];
             for (int i = 1; i < localPoints.Length; i++)
                 cumulativeLengthAtEachVertex[i] = cumulativeLengthAtEachVertex[i - 1] + Vector3.Distance(localPoints[i - 1], localPoints[i]);
-            isClosedLoop = bezierPath.IsClosed;
         }
 
         private float Wrap(float dst, EndOfPathInstruction end)
@@ -94,7 +83,7 @@ namespace PathCreation
             return Vector3.LerpUnclamped(localPoints[i - 1], localPoints[i], along);
         }
 
-        public Vector3 GetDirectionAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
+        private Vector3 GetDirectionAtDistance(float dst, EndOfPathInstruction endOfPathInstruction)
         {
             if (localPoints.Length < 2) return Vector3.forward;
             float along;
@@ -141,7 +130,7 @@ namespace PathCreation
         {
             get
             {
-                if (mBezierPath == null) mBezierPath = new BezierPath(new[] { transform.position, transform.position + Vector3.right }, false, PathSpace.xy);
+                if (mBezierPath == null) mBezierPath = new BezierPath(new[] { transform }, false, PathSpace.xy);
                 return mBezierPath;
             }
             set

@@ -12,9 +12,6 @@ public class AstarPath : MonoBehaviour
 
     public List<NavGraph> graphs = new List<NavGraph>();
 
-    /// <summary>Told after every scan.</summary>
-    public static event Action<AstarPath> OnGraphsUpdated;
-
     private void Awake()
     {
         active = this;
@@ -29,7 +26,6 @@ public class AstarPath : MonoBehaviour
             graphs[i].Scan();
         }
         if (onProgress != null) onProgress(new Progress(1f, "Done"));
-        if (OnGraphsUpdated != null) OnGraphsUpdated(this);
     }
 
     /// <summary>The walkable node nearest the position over all graphs, or null.</summary>
@@ -55,16 +51,10 @@ public class AstarPath : MonoBehaviour
         p.path.Clear();
         p.vectorPath.Clear();
         List<GraphNode> chain = p.startNode == null || p.endNode == null ? null : AStarSearch.Find(p.startNode, p.endNode);
-        if (chain == null)
-        {
-            p.CompleteState = PathCompleteState.Error;
-            p.errorLog = p.startNode == null || p.endNode == null ? "No node near the start or end" : "No path between the nodes";
-        }
-        else
+        if (chain != null)
         {
             p.path.AddRange(chain);
             foreach (GraphNode n in chain) p.vectorPath.Add(n.position);
-            p.CompleteState = PathCompleteState.Complete;
         }
         if (p.callback != null) p.callback(p);
     }

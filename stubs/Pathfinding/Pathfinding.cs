@@ -7,27 +7,22 @@ using UnityEngine;
 
 namespace Pathfinding
 {
+    /// <summary>How far a scan is.</summary>
     public struct Progress
     {
         public readonly float progress;
         public readonly string description;
         public Progress(float progress, string description) { this.progress = progress; this.description = description; }
-        public override string ToString() { return progress.ToString("0.0") + " " + description; }
     }
 
     public abstract class GraphNode
     {
         public Vector3 position;
         public bool Walkable = true;
-        public uint Tag;
-        public NavGraph Graph;
         /// <summary>Neighbours with the cost of the step to each.</summary>
         public readonly Dictionary<GraphNode, float> connections = new Dictionary<GraphNode, float>();
 
         public void AddConnection(GraphNode node, float cost) { connections[node] = cost; }
-        public void RemoveConnection(GraphNode node) { connections.Remove(node); }
-        public void ClearConnections() { connections.Clear(); }
-        public void GetConnections(Action<GraphNode> action) { foreach (GraphNode n in connections.Keys) action(n); }
     }
 
     /// <summary>A node standing for a scene object.</summary>
@@ -38,7 +33,6 @@ namespace Pathfinding
 
     public abstract class NavGraph
     {
-        public string name;
         public abstract void GetNodes(Action<GraphNode> action);
         public abstract void Scan();
 
@@ -68,7 +62,6 @@ namespace Pathfinding
         public string searchTag;
         public float maxDistance;
         public PointNode[] nodes = new PointNode[0];
-        public int nodeCount { get { return nodes.Length; } }
 
         public override void GetNodes(Action<GraphNode> action) { foreach (PointNode n in nodes) action(n); }
 
@@ -79,7 +72,7 @@ namespace Pathfinding
             else if (!string.IsNullOrEmpty(searchTag)) objects.AddRange(GameObject.FindGameObjectsWithTag(searchTag));
             nodes = new PointNode[objects.Count];
             for (int i = 0; i < objects.Count; i++)
-                nodes[i] = new PointNode { gameObject = objects[i], position = objects[i].transform.position, Graph = this };
+                nodes[i] = new PointNode { gameObject = objects[i], position = objects[i].transform.position };
             for (int i = 0; i < nodes.Length; i++)
                 for (int j = i + 1; j < nodes.Length; j++)
                 {
@@ -101,19 +94,14 @@ namespace Pathfinding
         }
     }
 
-    public enum PathCompleteState { NotCalculated, Error, Complete, Partial }
-
     public class Path
     {
         /// <summary>The nodes walked, start first.</summary>
         public List<GraphNode> path = new List<GraphNode>();
         /// <summary>The points walked, start first.</summary>
         public List<Vector3> vectorPath = new List<Vector3>();
-        public PathCompleteState CompleteState = PathCompleteState.NotCalculated;
-        public bool error { get { return CompleteState == PathCompleteState.Error; } }
-        public string errorLog = "";
+        /// <summary>Told when the search is done; both lists are empty when no path was found.</summary>
         public Action<Path> callback;
-        public bool IsDone() { return CompleteState != PathCompleteState.NotCalculated; }
     }
 
     /// <summary>A path from one point to another.</summary>

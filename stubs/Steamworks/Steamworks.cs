@@ -21,8 +21,8 @@ namespace Steamworks
         public static bool ResetAllStats(bool bAchievementsToo) { throw SteamNotRunning.Error(); }
     }
 
-    public enum EGamepadTextInputMode { k_EGamepadTextInputModeNormal = 0, k_EGamepadTextInputModePassword = 1 }
-    public enum EGamepadTextInputLineMode { k_EGamepadTextInputLineModeSingleLine = 0, k_EGamepadTextInputLineModeMultipleLines = 1 }
+    public enum EGamepadTextInputMode { k_EGamepadTextInputModeNormal = 0 }
+    public enum EGamepadTextInputLineMode { k_EGamepadTextInputLineModeSingleLine = 0 }
 
     public static class SteamUtils
     {

@@ -9,7 +9,7 @@ namespace TinyTween
     /// <summary>Maps progress 0..1 to eased progress.</summary>
     public delegate float ScaleFunc(float progress);
 
-    public enum TweenState { Running, Paused, Stopped }
+    public enum TweenState { Running, Stopped }
 
     public enum StopBehavior { AsIs, ForceComplete }
 
@@ -31,7 +31,7 @@ namespace TinyTween
 
     public abstract class Tween<T>
     {
-        public T StartValue { get; private set; }
+        private T StartValue;
         public T EndValue { get; private set; }
         public T CurrentValue { get; private set; }
         public float Duration { get; private set; }
@@ -55,10 +55,6 @@ namespace TinyTween
             CurrentValue = start;
             State = TweenState.Running;
         }
-
-        public void Pause() { if (State == TweenState.Running) State = TweenState.Paused; }
-
-        public void Resume() { if (State == TweenState.Paused) State = TweenState.Running; }
 
         public void Stop(StopBehavior stopBehavior = StopBehavior.AsIs)
         {

@@ -29,9 +29,10 @@ namespace Yarn
     {
         public string name;
         public List<string> tags = new List<string>();
+        /// <summary>The node's "group:" header, empty when it has none.</summary>
+        public string GroupName = "";
         /// <summary>False when the node's header says "enabled: false".</summary>
         public bool isEnabled = true;
-        public string source;
         internal List<Statement> body = new List<Statement>();
     }
 
@@ -74,8 +75,6 @@ namespace Yarn
             if (program == null) program = new Program();
             foreach (Node n in parsed) program.nodes[n.name] = n;
         }
-
-        public bool NodeExists(string nodeName) { return program != null && program.nodes.ContainsKey(nodeName); }
 
         /// <summary>True once the named node has been entered.</summary>
         public bool HasVisited(string nodeName) { return visited.Contains(nodeName); }

@@ -9,7 +9,7 @@ namespace Yarn
     {
         public enum Type { Number, String, Bool, Null }
 
-        public static readonly Value NULL = new Value(null);
+        internal static readonly Value NULL = new Value(null);
 
         public Type type { get; private set; }
         private readonly float number;
@@ -82,7 +82,7 @@ namespace Yarn
         public string stringValue { get { return type == Type.String ? text : null; } }
 
         /// <summary>Yarn's loose equality: bools compare as bools, numbers as numbers, the rest as text.</summary>
-        public bool LooseEquals(Value other)
+        internal bool LooseEquals(Value other)
         {
             if (type == Type.Null || other.type == Type.Null)
                 return AsString == other.AsString;

@@ -1,7 +1,8 @@
 // Stand-in for Yarn Spinner 1's compiler: reads the plain Yarn 1 text format into nodes.
 // Accepted format (one or more nodes a file):
 //   title: NodeName            header lines "key: value" (title, tags: space/comma separated,
-//   tags: Quest Bounty          enabled: false to disable a node; other keys are kept out)
+//   tags: Quest Bounty          group: the node's group name, enabled: false to disable a
+//                               node; other keys are left out)
 //   ---
 //   A line of text, {$var} is replaced by the variable's text
 //   <<set $var to 3>>          also "=", "+=", "-=", "*=", "/="
@@ -62,7 +63,7 @@ namespace Yarn
             int i = 0;
             while (i < raw.Length)
             {
-                var node = new Node { source = fileName };
+                var node = new Node();
                 bool any = false;
                 // Header
                 for (; i < raw.Length; i++)
@@ -80,6 +81,7 @@ namespace Yarn
                     {
                         foreach (string t in val.Split(new[] { ' ', ',', '\t' }, StringSplitOptions.RemoveEmptyEntries)) node.tags.Add(t);
                     }
+                    else if (key == "group") node.GroupName = val;
                     else if (key == "enabled") node.isEnabled = !val.Equals("false", StringComparison.OrdinalIgnoreCase);
                 }
                 if (!any) break;

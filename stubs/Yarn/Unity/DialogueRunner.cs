@@ -53,10 +53,6 @@ namespace Yarn.Unity
             if (d.program == null) d.program = new Program();
         }
 
-        public bool isDialogueRunning { get; private set; }
-
-        public bool NodeExists(string nodeName) { return dialogue.NodeExists(nodeName); }
-
         public void StartDialogue(string startNode)
         {
             StartCoroutine(RunDialogue(startNode));
@@ -72,7 +68,6 @@ namespace Yarn.Unity
 
         private IEnumerator RunDialogue(string startNode)
         {
-            isDialogueRunning = true;
             DialogueUIBehaviour ui = UI;
             yield return ui.DialogueStarted();
             foreach (Dialogue.RunnerResult step in dialogue.Run(startNode))
@@ -99,7 +94,6 @@ namespace Yarn.Unity
                 }
             }
             yield return ui.DialogueComplete();
-            isDialogueRunning = false;
         }
 
         /// <summary>Splits a command at spaces; a "quoted part" stays one word, quotes kept.</summary>

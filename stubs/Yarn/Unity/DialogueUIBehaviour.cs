@@ -24,9 +24,6 @@ namespace Yarn.Unity
     {
         public abstract Value GetValue(string variableName);
         public abstract void SetValue(string variableName, Value value);
-        public virtual void SetValue(string variableName, string stringValue) { SetValue(variableName, new Value(stringValue)); }
-        public virtual void SetValue(string variableName, float floatValue) { SetValue(variableName, new Value(floatValue)); }
-        public virtual void SetValue(string variableName, bool boolValue) { SetValue(variableName, new Value(boolValue)); }
         /// <summary>Puts every variable back to its starting value.</summary>
         public abstract void ResetToDefaults();
     }
