@@ -91,7 +91,7 @@ public class GuildUpgrades
         if (RenownLevel > level)
         {
             EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.ON_RENOWN_GAINED,
-                                                              GuildManager.Instance.GetRandomPerson(doNotAddToHistory: true));
+                                                              GuildManager.Instance.GetRandomPerson());
 
             DynamicDialogueManager.Instance.PlayDialogue();
 
@@ -188,9 +188,8 @@ public class GuildUpgrades
 
     public void LoadUpgradeData()
     {
-        // Stops before BattleMaster, so that category and any after it get no list; loading a perk
-        // in one of them throws and is logged as a parse error.
-        for (PerkCategory i = PerkCategory.General; i < PerkCategory.BattleMaster; i++) // Set up the dictionary of perks for our categories
+        // Every category up to COUNT gets a list.
+        for (PerkCategory i = PerkCategory.General; i < PerkCategory.COUNT; i++) // Set up the dictionary of perks for our categories
         {
             PerksByCategory[i] = new List<GuildPerkData>(); // Create list for each category
         }
@@ -544,7 +543,7 @@ public class GuildUpgrades
     {
         // Short dungeons use value A, other lengths and no cached quest use value B; both truncate
         // toward zero.
-        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.SHORT)
+        if(PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.Short)
         {
             return (int)GetModifierValue_A_ForPerk(PerkUpgradeType.ExtendedCamp);
         }

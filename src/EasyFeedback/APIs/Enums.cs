@@ -29,7 +29,8 @@ public enum TimePartyModEnum
     EXHAUSTION,
     TIRED_EYES,
     MORALE_LOSS,
-    SPREADING_FIRE
+    SPREADING_FIRE,
+    Unknown
 };
 
 /// <summary>
@@ -97,7 +98,8 @@ public enum TileTypeClassification
 	SMALL_ROOM,
 	LARGE_ROOM,
 	STAIRS_UP,
-	STAIRS_DOWN
+	STAIRS_DOWN,
+	VOID
 
 };
 

@@ -446,7 +446,7 @@ namespace UnityEngine
 				gameTypes = new Dictionary<string, Type>();
 				foreach (var a in asms)
 				{
-					if (a.IsDynamic || a.FullName.StartsWith("System") || a.FullName.StartsWith("Microsoft")) continue;
+					if (a.IsDynamic || a == typeof(Engine).Assembly || a.FullName.StartsWith("System") || a.FullName.StartsWith("Microsoft")) continue;
 					Type[] ts;
 					try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); }
 					foreach (var t in ts)
@@ -460,15 +460,17 @@ namespace UnityEngine
 		/// other assets are blank objects of the asked type, named after the file.</summary>
 		internal static Object LoadAsset(string path, Type type)
 		{
-			string key = Norm(path) + "|" + type.FullName;
-			if (assetCache.TryGetValue(key, out var cached) && !cached.destroyed) return cached;
 			string file = System.IO.Path.GetFileNameWithoutExtension(path.Replace('\\', '/'));
-			bool prefab = type == typeof(GameObject) || (type == typeof(Object) && (path.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) || System.IO.Path.GetExtension(path) == ""));
+			bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || (type == typeof(Object) && (path.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) || System.IO.Path.GetExtension(path) == ""));
+			string key = Norm(path) + "|" + (prefab ? "prefab" : type.FullName);
+			if (assetCache.TryGetValue(key, out var cached) && !cached.destroyed)
+				return !prefab || type == typeof(GameObject) || type == typeof(Object) ? cached : ((GameObject)cached).GetComponent(type);
 			Object result;
-			if (prefab || typeof(Component).IsAssignableFrom(type))
+			if (prefab)
 			{
 				var g = LoadPrefab(path, file);
-				result = type == typeof(GameObject) || type == typeof(Object) ? g : (Object)g.GetComponent(type);
+				assetCache[key] = g;
+				return type == typeof(GameObject) || type == typeof(Object) ? g : (Object)g.GetComponent(type);
 			}
 			else
 			{
@@ -633,6 +635,11 @@ namespace UnityEngine
 		internal static void RunFrame()
 		{
 			inFrame = true; endPhase = false;
+			try { Frame(); }
+			finally { inFrame = false; endPhase = false; }
+		}
+		static void Frame()
+		{
 			frameCount++;
 			Time.Advance();
 			Input.BeginFrame();
@@ -660,7 +667,6 @@ namespace UnityEngine
 				DoLoadScene(add ? s.name.Substring(1) : s.name, add);
 				if (s.op != null) s.op.Finish();
 			}
-			inFrame = false; endPhase = false;
 		}
 
 		internal static void Reset()
