@@ -65,6 +65,11 @@ namespace I2.Loc
             return Translate(Term, overrideLanguage, new object[] { param0, param1 });
         }
 
+        public static string GetTranslation(string Term, string param0, string param1, string param2, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
+        {
+            return Translate(Term, overrideLanguage, new object[] { param0, param1, param2 });
+        }
+
         private static string Translate(string term, string overrideLanguage, object[] args)
         {
             if (string.IsNullOrEmpty(term)) return term;
