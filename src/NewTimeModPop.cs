@@ -149,7 +149,7 @@ public class NewTimeModPop : InputHandlerBase
                 else
                 {
                     Item item = items[UnityEngine.Random.Range(0, items.Count)];
-                    PartyManager.Instance.RemoveItemFromInventory(item, AddMosaicFromItem: false);
+                    PartyManager.Instance.RemoveItemFromInventory(item, false);
                     mod.PlainText = mod.PlainText.Replace("{[PARAM1]}", item.DisplayName);
                 }
                 break;

@@ -11,11 +11,11 @@ namespace CharacterEnums
 {
 	/// <summary>
 	/// NUM_STATS ends each enum as the count: 6 main stats and 14 sub-stats. Arrays sized by it
-	/// break if a stat is added after it. DMG and COUNT are second names for ATK and NUM_STATS, not
-	/// stats of their own.
+	/// break if a stat is added after it. DMG is a second name for ATK, and COUNT and BEGIN_DEPRECATED
+	/// for NUM_STATS (the end of the stats in use); none is a stat of its own.
 	/// </summary>
 	public enum CharacterStats { STR, DEX, INT, CHA, CON, WIS, NUM_STATS }
-	public enum CharacterSubStats { HP, DEF, ATK, SPD, PER, SPIRIT, ACCURACY, CRIT_CHANCE, CRIT_DAMAGE, MOV, SPRINT, EVA, FOCUS, MENDING, NUM_STATS, DMG = ATK, COUNT = NUM_STATS }
+	public enum CharacterSubStats { HP, DEF, ATK, SPD, PER, SPIRIT, ACCURACY, CRIT_CHANCE, CRIT_DAMAGE, MOV, SPRINT, EVA, FOCUS, MENDING, NUM_STATS, DMG = ATK, COUNT = NUM_STATS, BEGIN_DEPRECATED = NUM_STATS }
 }
 
 /// <summary>
