@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -164,6 +166,65 @@ public class CombatTests
 		Assert.Equal(new List<Cell> { grid[3, 2], grid[2, 3], grid[2, 1] }, three);
 		// At the grid's edge the missing neighbour is left out.
 		Assert.Equal(2, CellGrid.Get3CellsAroundUserNearTarget(grid[0, 0], grid[1, 0]).Count);
+	}
+
+	/// <summary>
+	/// The fight data as the game's loaders read it: every grouping (and the Bandits fallback that
+	/// unknown groups turn into) names enemies that have a config, every ability's damage type is a
+	/// resist type, and every time mod the dungeon clock can hand out has its entry.
+	/// </summary>
+	[Fact]
+	public void FightDataParsesAndEveryReferenceResolves()
+	{
+		string data = Path.Combine(Application.streamingAssetsPath, "Data");
+		var groups = new List<string>();
+		foreach (string file in Directory.GetFiles(Path.Combine(data, "Dungeons/CombatGroupings"), "*.json", SearchOption.AllDirectories))
+		{
+			foreach (string chunk in DynamicDataManager.GetDataFromFiles(file))
+			{
+				var grouping = JsonConvert.DeserializeObject<CombatGroupingJson>(chunk);
+				if (grouping == null)
+				{
+					continue;
+				}
+				groups.Add(grouping.Name);
+				foreach (string enemy in grouping.Group)
+				{
+					Utility.GetEnumFromString<EnemyIds>(enemy);
+					Assert.NotEmpty(Directory.GetFiles(Path.Combine(data, "Actors/Enemies", enemy), "*TIOcharacterConfig.json"));
+				}
+			}
+		}
+		Assert.Contains("Bandits", groups);
+
+		int abilities = 0;
+		foreach (string file in Directory.GetFiles(data, "*Abilities.json", SearchOption.AllDirectories))
+		{
+			foreach (string chunk in DynamicDataManager.GetDataFromFiles(file))
+			{
+				var json = JsonConvert.DeserializeObject<CharacterAbilityConfigJson>(chunk);
+				if (json != null)
+				{
+					Assert.NotEqual(ResistType.TOTAL, new CharacterAbilityConfig(json).DmgType);
+					abilities++;
+				}
+			}
+		}
+		Assert.True(abilities >= 48, "abilities " + abilities);
+
+		var mods = new HashSet<TimePartyModEnum>();
+		foreach (string chunk in DynamicDataManager.GetDataFromFiles(Path.Combine(data, "Dungeons/TileConfigs/TimeMods.json")))
+		{
+			var mod = JsonConvert.DeserializeObject<TimePartyModifier>(chunk);
+			if (mod != null && mod.Enabled)
+			{
+				mods.Add(Utility.GetEnumFromString<TimePartyModEnum>(mod.Mod));
+			}
+		}
+		foreach (TimePartyModEnum mod in System.Enum.GetValues(typeof(TimePartyModEnum)))
+		{
+			Assert.Contains(mod, mods);
+		}
 	}
 
 	[Fact]
