@@ -227,6 +227,51 @@ public class CombatTests
 		}
 	}
 
+	class RecordingState : CellGridState
+	{
+		public readonly List<string> Calls = new List<string>();
+		public RecordingState(CellGrid grid) : base(grid) { }
+		public override void OnStateEnter() { Calls.Add("enter"); }
+		public override void OnStateExit() { Calls.Add("exit"); }
+		public override void OnCellClicked(Cell cell) { Calls.Add("clicked " + cell.name); }
+		public override void OnCellClickedReleased(Cell cell) { Calls.Add("released " + cell.name); }
+	}
+
+	[Fact]
+	public void CellGridCollectsItsCellsAndSidesAndHandsClicksToItsState()
+	{
+		EngineHost.Reset();
+		var gridObject = new GameObject("CellGrid");
+		gridObject.SetActive(false);
+		var grid = gridObject.AddComponent<CellGrid>();
+		var sides = new GameObject("Players");
+		foreach (int number in new[] { 1, 0 })
+		{
+			var side = new GameObject("Player" + number);
+			side.transform.SetParent(sides.transform, false);
+			side.AddComponent<Player>().PlayerNumber = number;
+		}
+		grid.PlayersParent = sides.transform;
+		var cells = MakeGrid(gridObject.transform);
+		gridObject.SetActive(true);
+
+		Assert.Equal(Cols * Rows, grid.Cells.Count);
+		Assert.Equal(2, grid.NumberOfPlayers);
+		Assert.Equal(0, grid.CurrentPlayerNumber);
+		Assert.IsType<CellGridStateGameOver>(grid.CellGridState);
+
+		var first = new RecordingState(grid);
+		grid.CellGridState = first;
+		var second = new RecordingState(grid);
+		grid.CellGridState = second;
+		Assert.Equal(new List<string> { "enter", "exit" }, first.Calls);
+
+		cells[2, 3].OnClick();
+		Assert.Equal(new List<string> { "enter", "clicked Hex2_3", "released Hex2_3" }, second.Calls);
+		// A corner cell and its two neighbours.
+		Assert.Equal(3, grid.GetCellsInRange(cells[0, 0], 1).Count);
+	}
+
 	[Fact]
 	public void HeapQueueHandsOutLowestPriorityFirstAndTiesInOrder()
 	{
