@@ -494,11 +494,16 @@ public static class Utility
     /// <param name="number"></param>
     /// <param name="withParenthesis"></param>
     /// <returns></returns>
-    public static string PositiveOrNegativeArrowsWithText(float number, bool withParenthesis = true)
+    public static string PositiveOrNegativeArrowsWithText(float number, bool withParenthesis = true, bool showZero = true)
     {
-        // Zero counts as an increase. A negative value is shown as its rounded magnitude in red
-        // with the decrease icon.
+        // Zero counts as an increase, unless showZero is false: then a change that rounds to zero
+        // shows nothing. A negative value is shown as its rounded magnitude in red with the
+        // decrease icon.
         string s = "";
+        if (!showZero && Mathf.Round(number) == 0)
+        {
+            return s;
+        }
         if (withParenthesis)
         {
             if (number >= 0)
