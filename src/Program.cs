@@ -7,6 +7,7 @@
 //   quit         ends the game                       any other line goes to the in-game console
 // Components are named by class, as the engine's scene files name their scripts.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -38,8 +39,9 @@ public static class Program
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
-		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", () => Make(null, "ScriptedEventUi", null, "ScriptedSceneUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -108,6 +110,25 @@ public static class Program
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
 		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
+		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
+		return root;
+	}
+
+	/// <summary>The scripted event window: its text panel ("Content"), the scrolling list, the hint bar and the
+	/// line template it fills.</summary>
+	static GameObject ScriptedEventUi()
+	{
+		GameObject root = Make(null, "ScriptedEventUi", null, "UnityEngine.CanvasGroup", "ScriptedSceneUiPanel");
+		Make(root.transform, "Content", null);
+		GameObject list = Make(root.transform, "List", null, "TioScrollRect");
+		UnityEngine.UI.ScrollRect scroll = list.GetComponent<UnityEngine.UI.ScrollRect>();
+		if (scroll != null)
+		{
+			scroll.verticalScrollbar = Make(list.transform, "Scrollbar", null, "UnityEngine.UI.Scrollbar").GetComponent<UnityEngine.UI.Scrollbar>();
+		}
+		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", Make(null, "EventTextListItem", null, "EventTextListItem"));
+		SetField(Make(root.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject"));
 		return root;
 	}
 
@@ -122,7 +143,23 @@ public static class Program
 	static void MainMenuScene()
 	{
 		Make(null, "Canvas", "Canvas");
-		Make(null, "Mainmenu", null, "MainMenu");
+		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
+		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
+		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
+		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
+		Wire(menu, "SettingsBtn", "MainMenu", "OnSettings");
+		Wire(menu, "CreditsBtn", "MainMenu", "OnCredits");
+		Wire(menu, "QuitBtn", "MainMenu", "OnQuit");
+		Wire(menu, "RoadmapBtn", "MainMenu", "OnRoadmap");
+		Wire(menu, "SkipPrologueBtn", "MainMenu", "SkipPrologueButton");
+	}
+
+	static GameObject DifficultyOptionsScreen()
+	{
+		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
+		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
+		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
+		return screen;
 	}
 
 	static void WorldMapScene()
@@ -191,9 +228,50 @@ public static class Program
 		return go;
 	}
 
+	/// <summary>A button child that, like the editor's click listener, calls a method of a component above it.</summary>
+	static GameObject Wire(GameObject owner, string name, string target, string method)
+	{
+		GameObject button = Make(owner.transform, name, null, "UnityEngine.UI.Button");
+		WiredClick wired = button.AddComponent<WiredClick>();
+		wired.Target = target;
+		wired.Method = method;
+		return button;
+	}
+
+	/// <summary>What the editor's persistent click listener did: a click on this object's button calls a method of
+	/// the nearest component of the target class above it, found when the object wakes, so that a clone of a
+	/// prefab calls its own copy.</summary>
+	public class WiredClick : MonoBehaviour
+	{
+		public string Target;
+		public string Method;
+
+		void Awake()
+		{
+			Type type = GameType(Target);
+			Component target = null;
+			for (Transform t = transform; t != null && target == null; t = t.parent)
+			{
+				target = t.GetComponent(type);
+			}
+			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Call(target, Method));
+		}
+	}
+
 	static Type GameType(string name)
 	{
 		return typeof(Program).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+	}
+
+	/// <summary>Sets a field that the editor would have wired on the named component of the object.</summary>
+	static void SetField(GameObject go, string component, string field, object value)
+	{
+		Type type = GameType(component);
+		Component target = type == null ? null : go.GetComponent(type);
+		if (target != null)
+		{
+			type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
 	}
 
 	static void Call(object target, string method)

@@ -496,9 +496,8 @@ public static class Utility
     /// <returns></returns>
     public static string PositiveOrNegativeArrowsWithText(float number, bool withParenthesis = true, bool showZero = true)
     {
-        // Zero counts as an increase, unless showZero is false: then a change that rounds to zero
-        // shows nothing. A negative value is shown as its rounded magnitude in red with the
-        // decrease icon.
+        // Zero counts as an increase, or shows nothing when showZero is false. A negative value is
+        // shown as its rounded magnitude in red with the decrease icon.
         string s = "";
         if (!showZero && Mathf.Round(number) == 0)
         {
