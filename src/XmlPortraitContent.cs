@@ -26,5 +26,9 @@ public class XmlPortraitContent
     [XmlAttribute(AttributeName = "oldAge")]
     public bool OldAge { get; set; }
     
+    /// <summary>
+    /// Set by the loader from the image file; not part of the XML.
+    /// </summary>
+    [XmlIgnore]
     public Sprite SpriteImage;
 }
