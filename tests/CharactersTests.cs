@@ -7,8 +7,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The characters part: traits, backstories, jobs and portraits, through the game's own
-/// classes and the shipped data folder.</summary>
+/// <summary>The characters part: injuries and their data, traits, relationships, names, backstories,
+/// jobs and portraits, through the game's own classes and the shipped data folder.</summary>
 [Collection("Engine")]
 public class CharactersTests
 {
@@ -17,6 +17,120 @@ public class CharactersTests
 	// The data files hold one object a line, as the game's loaders split them.
 	static IEnumerable<T> Lines<T>(string file) =>
 		File.ReadAllLines(Data(file)).Where(l => l.Trim().Length > 0).Select(JsonConvert.DeserializeObject<T>);
+
+	[Fact]
+	public void InjuryChainsWorsenTierByTierAndHitsLandOnlyWhereThereIsData()
+	{
+		InjuriesManager injuries = InjuriesManager.Instance;
+		BodyPartInjuryTierJsonObject next = injuries.GetInjuryByTierOffset(BodyPartLocationEnum.LeftLegKnee, 1, 1);
+		Assert.Equal("Shattered Knee", next.InjuryLabel);
+		Assert.Equal(InjuryLocationCategory.leg, next.CategoryEnum);
+		Assert.Null(injuries.GetInjuryByTierOffset(BodyPartLocationEnum.LeftLegKnee, 2, 1));
+		Assert.Equal(InjuryEffectEnum.Dead, injuries.InjuryEffectsDictionary["HeartDeath"].TypeEnum);
+		Assert.Equal(0.4f, injuries.LacerationChance);
+
+		var drawn = new HashSet<BodyPartLocationEnum>();
+		for (int i = 0; i < 400; i++)
+		{
+			BodyPartLocationEnum part = injuries.GetRandomLocation(null);
+			Assert.NotNull(injuries.GetInjuryByTierOffset(part, 1, 0));
+			drawn.Add(part);
+		}
+		// Every region with data gets hit sometime; parts without data never do.
+		Assert.Contains(BodyPartLocationEnum.Skull, drawn);
+		Assert.Contains(BodyPartLocationEnum.MidSectionRibCage, drawn);
+		Assert.DoesNotContain(BodyPartLocationEnum.Nose, drawn);
+	}
+
+	[Fact]
+	public void InjuryDataWithAnUnknownTypeIsLeftOutAndTheRestLoads()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "injuries-" + Guid.NewGuid().ToString("N")) + "/";
+		Directory.CreateDirectory(folder);
+		try
+		{
+			File.WriteAllText(folder + "InjuryEffects.json", "[{\"ID\":\"Good\",\"Type\":\"Dead\"},{\"ID\":\"Bad\",\"Type\":\"NoSuchEffect\"}]");
+			File.WriteAllText(folder + "BodyPartInjuries.json", "[{\"Name\":\"Skull\",\"Category\":\"head\",\"InjuryTier\":2,\"Debuffs\":[\"Good\"]},{\"Name\":\"Skull\",\"Category\":\"head\",\"InjuryTier\":1},{\"Name\":\"Tail\",\"Category\":\"head\",\"InjuryTier\":1}]");
+			File.WriteAllText(folder + "InjuryHitPerc.json", "{\"Head\":1,\"Skull\":1,\"LacerationChance\":0.5}");
+			var injuries = new InjuriesManager();
+			injuries.LoadData(folder);
+			Assert.True(injuries.InjuryEffectsDictionary.ContainsKey("Good"));
+			Assert.False(injuries.InjuryEffectsDictionary.ContainsKey("Bad"));
+			// Tiers given out of order are sorted, and a missing trait list is read as empty.
+			Assert.Empty(injuries.GetInjuryByTierOffset(BodyPartLocationEnum.Skull, 0, 1).TraitsAppliedIfUntreated);
+			Assert.Equal(new[] { "Good" }, injuries.GetInjuryByTierOffset(BodyPartLocationEnum.Skull, 1, 1).Debuffs);
+			Assert.Equal(BodyPartLocationEnum.Skull, injuries.GetRandomLocation(null));
+		}
+		finally { Directory.Delete(folder, true); }
+	}
+
+	[Fact]
+	public void RelationshipStatusFollowsSharedEventsAndSurvivesASave()
+	{
+		var relationship = new PlayerRelationship(null, null, 20);
+		Assert.Equal(RelationshipStatus.NEUTRAL, relationship.Status);
+		relationship.ChangeRelationship(RelationshipAlteringEvent.MISSION_SUCCESS);
+		Assert.Equal(RelationshipStatus.FRIENDS, relationship.Status);
+		for (int i = 0; i < 10; i++) relationship.ChangeRelationship(RelationshipAlteringEvent.WITNESSED_CANNIBAL);
+		Assert.Equal(PlayerRelationship.MIN_AFFECTION, relationship.Affection);
+		Assert.Equal("Enemies", relationship.StatusText);
+		relationship.NumMissionsTogether = 3;
+
+		string path = "saves/characters-test-" + Guid.NewGuid().ToString("N") + ".sav";
+		try
+		{
+			using (ES2Writer writer = ES2Writer.Create(path))
+			{
+				relationship.SaveData(writer);
+				writer.Save(false);
+			}
+			var loaded = new PlayerRelationship(null, null);
+			using (ES2Reader reader = ES2Reader.Create(path))
+				Assert.Null(loaded.LoadData(reader).Value);
+			Assert.Equal(PlayerRelationship.MIN_AFFECTION, loaded.Affection);
+			Assert.Equal(3, loaded.NumMissionsTogether);
+		}
+		finally { ES2.Delete(path); }
+	}
+
+	[Fact]
+	public void AStoryPersonKeepsNameBirthAndBackstoryThroughASave()
+	{
+		var person = new StoryPerson { FirstName = "Freya", LastName = "Marsh", Sex = SexEnum.FEMALE, DayBorn = 2500, PlaceOfBirth = "fenwick" };
+		person.BackstoryElements.Add(new BackstoryForPerson("[PronounSingular] lost [pronounPossessive] boat."));
+		Assert.Equal("She lost her boat.", person.PlainTextOriginDescription);
+		Assert.Equal(20, person.YearBorn);
+
+		string path = "saves/characters-test-" + Guid.NewGuid().ToString("N") + ".sav";
+		try
+		{
+			using (ES2Writer writer = ES2Writer.Create(path))
+			{
+				person.SaveData(writer);
+				writer.Save(false);
+			}
+			var loaded = new StoryPerson();
+			using (ES2Reader reader = ES2Reader.Create(path))
+				loaded.LoadData(reader);
+			Assert.Equal("Freya Marsh", loaded.FirstLastName);
+			Assert.Equal(SexEnum.FEMALE, loaded.Sex);
+			Assert.Equal(2500, loaded.DayBorn);
+			Assert.Equal("fenwick", loaded.PlaceOfBirth);
+			Assert.Equal("She lost her boat.", loaded.PlainTextOriginDescription);
+		}
+		finally { ES2.Delete(path); }
+	}
+
+	[Fact]
+	public void NamesComeFromTheShippedLists()
+	{
+		var lists = JsonConvert.DeserializeObject<IronOathNameGenerator.NameLists>(File.ReadAllText(Data("Names/names.json")));
+		IronOathNameGenerator.Instance.LoadNames();
+		Assert.Contains(IronOathNameGenerator.Instance.GetHumanFemaleFirstName(), lists.HumanFemaleFirstNames);
+		Assert.Contains(IronOathNameGenerator.Instance.GetHumanLastName(), lists.HumanLastNames);
+		string place = IronOathNameGenerator.Instance.GetLocationName();
+		Assert.Contains(lists.LocationPrefixes, p => place.StartsWith(p) && lists.LocationSuffixes.Contains(place.Substring(p.Length)));
+	}
 
 	[Fact]
 	public void ConflictingTraitsWorkBothWaysAndNamesReadAsWords()
