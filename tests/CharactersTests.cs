@@ -14,6 +14,10 @@ public class CharactersTests
 {
 	static string Data(string file) => Path.Combine(Application.streamingAssetsPath, "Data", file);
 
+	// The data files hold one object a line, as the game's loaders split them.
+	static IEnumerable<T> Lines<T>(string file) =>
+		File.ReadAllLines(Data(file)).Where(l => l.Trim().Length > 0).Select(JsonConvert.DeserializeObject<T>);
+
 	[Fact]
 	public void InjuryChainsWorsenTierByTierAndHitsLandOnlyWhereThereIsData()
 	{
@@ -58,17 +62,6 @@ public class CharactersTests
 			Assert.Equal(BodyPartLocationEnum.Skull, injuries.GetRandomLocation(null));
 		}
 		finally { Directory.Delete(folder, true); }
-	}
-
-	[Fact]
-	public void ConflictingTraitsWorkBothWaysAndNamesReadAsWords()
-	{
-		Assert.Contains(CharacterTrait.Cowardly, CharacterTraitObject.GetConflictingTraits(CharacterTrait.Brave));
-		Assert.Contains(CharacterTrait.Brave, CharacterTraitObject.GetConflictingTraits(CharacterTrait.Cowardly));
-		Assert.Empty(CharacterTraitObject.GetConflictingTraits(CharacterTrait.NONE));
-		Assert.Equal("Keen Eye", CharacterTraitObject.GetTraitDisplayName(CharacterTrait.KeenEye));
-		Assert.Equal("Eye for an Eye", CharacterTraitObject.GetTraitDisplayName(CharacterTrait.EyeForAnEye));
-		Assert.Equal(12, CharacterTraitObject.PersonalityTraits.Distinct().Count());
 	}
 
 	[Fact]
@@ -140,10 +133,20 @@ public class CharactersTests
 	}
 
 	[Fact]
+	public void ConflictingTraitsWorkBothWaysAndNamesReadAsWords()
+	{
+		Assert.Contains(CharacterTrait.Cowardly, CharacterTraitObject.GetConflictingTraits(CharacterTrait.Brave));
+		Assert.Contains(CharacterTrait.Brave, CharacterTraitObject.GetConflictingTraits(CharacterTrait.Cowardly));
+		Assert.Empty(CharacterTraitObject.GetConflictingTraits(CharacterTrait.NONE));
+		Assert.Equal("Keen Eye", CharacterTraitObject.GetTraitDisplayName(CharacterTrait.KeenEye));
+		Assert.Equal("Eye for an Eye", CharacterTraitObject.GetTraitDisplayName(CharacterTrait.EyeForAnEye));
+		Assert.Equal(12, CharacterTraitObject.PersonalityTraits.Distinct().Count());
+	}
+
+	[Fact]
 	public void EveryBackstoryCategoryHasAnElementAndBadCategoriesAreRefused()
 	{
-		var elements = DynamicDataManager.GetDataFromFiles(Data("WorldSim/Characters/backstories.json"))
-			.Select(JsonConvert.DeserializeObject<BackstoryJsonObject>).Where(o => o != null)
+		var elements = Lines<BackstoryJsonObject>("WorldSim/Characters/backstories.json")
 			.Select(o => new BackstoryObject(o)).ToList();
 		foreach (BackstoryCategoryEnum category in Enum.GetValues(typeof(BackstoryCategoryEnum)))
 			Assert.Contains(elements, e => e.Category == category && e.IsUsable && e.StoryPrereq.Count == 0 && e.OtherPreReq.Count == 0);
@@ -154,8 +157,7 @@ public class CharactersTests
 	[Fact]
 	public void EveryJobHasItsDataAndEveryPortraitPartItsImage()
 	{
-		var jobs = DynamicDataManager.GetDataFromFiles(Data("Systems/PlayerJobs.json"))
-			.Select(JsonConvert.DeserializeObject<CharacterJobs>).Where(o => o != null).ToList();
+		var jobs = Lines<CharacterJobs>("Systems/PlayerJobs.json").ToList();
 		var named = jobs.Select(j => (CharacterJobEnum)Enum.Parse(typeof(CharacterJobEnum), j.Job)).ToList();
 		for (CharacterJobEnum job = CharacterJobEnum.None + 1; job < CharacterJobEnum.MAX; job++)
 			Assert.Contains(job, named);
