@@ -28,7 +28,9 @@ public class AIPath2DWorldMapPlayer : MonoBehaviour
 	public void TrySearchPath()
 	{
 		var astarObject = GameObject.Find("AStar");
-		var astar = astarObject != null ? astarObject.GetComponent<AstarPath>() : AstarPath.active;
+		var astar = astarObject != null ? astarObject.GetComponent<AstarPath>() : null;
+		if (astar == null)
+			astar = AstarPath.active;
 		var target = GameObject.Find("TargetPos").transform.position;
 		astar.StartPath(ABPath.Construct(transform.position, target, OnPathComplete));
 	}

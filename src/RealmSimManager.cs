@@ -170,6 +170,8 @@ public class RealmSimManager : MonoBehaviour
 				city.OnRulerChanged();
 
 		ScourgeDragonManager.Init();
+		// A new realm starts its recruit shuffles and regional events.
+		WorldInfo.Instance.Initialize();
 	}
 
 	/// <summary>

@@ -99,10 +99,12 @@ public class SimplifiedResourceManager : ICityResourceManager
 	}
 
 	/// <summary>
-	/// Listed resources grow by 4 per size step, and taxes bring 10 wealth per size step.
+	/// Farms grow 3 food per size step, as much as the citizens eat; listed resources grow by 4
+	/// more per size step, and taxes bring 10 wealth per size step.
 	/// </summary>
 	public void AdvanceDay()
 	{
+		mResources[ResourceId.Grain].AddResource(3 * SizeMult);
 		foreach (var id in GetPreferredResources())
 			if (id < ResourceId.Count)
 				mResources[id].AddResource(4 * SizeMult);

@@ -15,7 +15,7 @@ public class VoidBreachOverheadText : OverheadText
         VoidPortalDestinationObj VoidBreach = td as VoidPortalDestinationObj;
         // The label floats 60 units above the breach.
         WorldPos = worldPos + new Vector3(0, 60);
-        Text.SetText("Void Breach " + Utility.GetDifficultySkulls(VoidBreach.Difficulty));
+        Text.SetText("Void Breach " + Utility.GetDifficultySkulls(VoidBreach.Difficulty, false));
         Recommended.SetText(Utility.GetDifficultySkullTooltip(VoidBreach.Difficulty));
     }
 
