@@ -28,6 +28,8 @@ namespace Yarn
     public class Node
     {
         public string name;
+        /// <summary>The group the node's header names ("group: Name"); "" when none.</summary>
+        public string GroupName = "";
         public List<string> tags = new List<string>();
         /// <summary>False when the node's header says "enabled: false".</summary>
         public bool isEnabled = true;

@@ -1,7 +1,7 @@
 // Stand-in for Yarn Spinner 1's compiler: reads the plain Yarn 1 text format into nodes.
 // Accepted format (one or more nodes a file):
 //   title: NodeName            header lines "key: value" (title, tags: space/comma separated,
-//   tags: Quest Bounty          enabled: false to disable a node; other keys are kept out)
+//   tags: Quest Bounty          enabled: false to disable a node, group: the node's group; other keys are kept out)
 //   ---
 //   A line of text, {$var} is replaced by the variable's text
 //   <<set $var to 3>>          also "=", "+=", "-=", "*=", "/="
@@ -81,6 +81,7 @@ namespace Yarn
                         foreach (string t in val.Split(new[] { ' ', ',', '\t' }, StringSplitOptions.RemoveEmptyEntries)) node.tags.Add(t);
                     }
                     else if (key == "enabled") node.isEnabled = !val.Equals("false", StringComparison.OrdinalIgnoreCase);
+                    else if (key == "group") node.GroupName = val;
                 }
                 if (!any) break;
                 if (string.IsNullOrEmpty(node.name)) throw Error(fileName, i, "node without title");
