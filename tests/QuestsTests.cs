@@ -174,4 +174,24 @@ public class QuestsTests
 		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
 		Assert.Null(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
 	}
+
+	[Fact]
+	public void TheCodexReadsItsEntriesAndLinkPhrasesAndFindsARegionsHiddenJournal()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		EngineHost.RunFrames(300);
+		CodexDatabase codex = CodexDatabase.Instance;
+		Assert.Equal("Skeleton", codex.GetEntryFromId("Skeleton").Name);
+		Assert.False(codex.GetEntryFromId("Skeleton").Visible);
+		Assert.NotNull(codex.GetLinkInfo("Andilon"));
+		Assert.True(codex.HasJournalAvailableInRegion("andilon"));
+		Assert.Equal("A Torn Letter", codex.GetNewJournalEntry("andilon").Name);
+		codex.SetEntryVisible("Collection_1", true, false);
+		Assert.False(codex.HasJournalAvailableInRegion("andilon"));
+	}
 }
