@@ -28,11 +28,11 @@ namespace Yarn
     public class Node
     {
         public string name;
-        /// <summary>The group the node's header names ("group: Name"); "" when none.</summary>
-        public string GroupName = "";
         public List<string> tags = new List<string>();
         /// <summary>False when the node's header says "enabled: false".</summary>
         public bool isEnabled = true;
+        /// <summary>The node's "group:" header; empty when it has none.</summary>
+        public string GroupName = "";
         public string source;
         internal List<Statement> body = new List<Statement>();
     }
