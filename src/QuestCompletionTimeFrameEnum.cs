@@ -1,7 +1,0 @@
-/// <summary>
-/// When a quest counts as done; ImmediatelyAfterCombat ends it right after its fight.
-/// </summary>
-public enum QuestCompletionTimeFrameEnum
-{
-    ImmediatelyAfterCombat
-}
