@@ -194,4 +194,32 @@ public class QuestsTests
 		codex.SetEntryVisible("Collection_1", true, false);
 		Assert.False(codex.HasJournalAvailableInRegion("andilon"));
 	}
+
+	[Fact]
+	public void APreparedDialogueThatOutlivesItsExpiryIsNotPlayedByItsTrigger()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		EngineHost.RunFrames(300);
+		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
+		PlayerBaseClass member = new Guardian();
+		member.Init(false, "Ada", "Stone");
+		PartyManager.Instance.AddPartyMember(member);
+
+		// The camping line keeps for five days after the injury that prepared it.
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.MAJOR_INJURY, member);
+		for (int day = 0; day < 6; day++)
+		{
+			WorldInfo.Instance.AdvanceDay();
+		}
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.START_CAMPING, member);
+		DynamicDialogueManager.Instance.PlayDialogue();
+		EngineHost.RunFrames(5);
+		Assert.False(ConversationManager.Instance.DialogueActive);
+		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
+	}
 }
