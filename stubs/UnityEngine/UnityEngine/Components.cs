@@ -142,6 +142,7 @@ namespace UnityEngine
 		public void Play() => playing = true;
 		public void Stop() => playing = false;
 		public void Clear() { }
+		public void Clear(bool withChildren) { }
 	}
 
 	public sealed class AudioSource : Behaviour { }
