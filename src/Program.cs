@@ -110,9 +110,11 @@ public static class Program
 	{
 		GameObject root = Make(null, "Global", "Global", "SystemsManager", "GuildManager", "WorldInfo", "DynamicDataManager", "QuestEngine",
 			"Yarn.Unity.DialogueRunner", "TIOQuestAndDialogueVariableStorage", "TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
-			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
+			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
-		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		GameObject party = Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		Make(party.transform, "inventory", "MainInventory", "Inventory");
+		Make(party.transform, "postCombatRewardsGameObject", null, "Inventory");
 		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
 		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
 		return root;
@@ -146,7 +148,7 @@ public static class Program
 	static void MainMenuScene()
 	{
 		Camera();
-		Make(null, "Canvas", "Canvas");
+		Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
 		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
 		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
@@ -173,11 +175,12 @@ public static class Program
 	static void WorldMapScene()
 	{
 		Camera();
-		GameObject canvas = Make(null, "Canvas", "Canvas");
+		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
 		Make(canvas.transform, "BlockInput", null);
 		Make(canvas.transform, "UiBottom", "UiBottom");
 		Make(canvas.transform, "UiTop", "UiTop");
+		Make(canvas.transform, "ResourcesTxt", null, "TMPro.TextMeshProUGUI");
 		Make(null, "WorldMap", null, "WorldMap");
 		Make(null, "MapGrid", null);
 		Make(null, "AStar", null);
@@ -191,7 +194,7 @@ public static class Program
 		Make(null, "CellGrid", null, "CellGrid");
 		Make(null, "MapGrid", null);
 		Make(null, "Units", "Units");
-		GameObject canvas = Make(null, "Canvas", "Canvas");
+		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(Make(canvas.transform, "CombatUI", "CombatUI").transform, "Skillbar", null);
 		GameObject other = Make(canvas.transform, "CombatUIOther", null);
 		Make(other.transform, "PlayerTeamStats", null);

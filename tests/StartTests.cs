@@ -1,0 +1,36 @@
+using System.IO;
+using TIO.Quests;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine stand-in is one set of statics, as the engine is one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class StartTests
+{
+	[Fact]
+	public void BootsToTheMenuAndANewGameReachesTheWorldMapWhereTheConsoleGivesCoin()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Mainmenu/NewBtn", screen.ToString());
+
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		{
+			Assert.True(Program.Do(line, TextWriter.Null));
+		}
+		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
+		Assert.True(DynamicDataManager.Instance.FinishedLoading);
+		Assert.True(QuestAndDialogueLoader.IS_FULLY_LOADED);
+		Assert.True(RealmSimManager.Instance.WorldFinishedLoading);
+		Assert.NotEmpty(PartyManager.Instance.GetCurrentAliveParty());
+
+		int gold = GuildManager.Instance.Gold;
+		Program.Do("giveCoin 100", TextWriter.Null);
+		Assert.Equal(gold + 100, GuildManager.Instance.Gold);
+	}
+}
