@@ -141,6 +141,8 @@ public static class Program
 	static void BootScene()
 	{
 		GameObject loader = Make(null, "Loader", null, "Loader");
+		// The build's version, as the boot scene held it; saves are stamped with it and read back by it.
+		Set(loader, "Loader", "Version", "1.10.0.12");
 		Make(loader.transform, "Steam", null).SetActive(false);
 		Make(loader.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
 	}
