@@ -75,6 +75,14 @@ namespace UnityEngine
 			}
 			return false;
 		}
+		/// <summary>The paths of the active, shown objects that take clicks (buttons, toggles, pointer handlers).</summary>
+		public static List<string> Clickables()
+		{
+			var l = new List<string>();
+			foreach (var g in Engine.LiveObjects())
+				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.PathOf(g.transform));
+			return l;
+		}
 		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
 		public static void Reset() => Engine.Reset();
 	}
