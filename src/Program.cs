@@ -7,6 +7,7 @@
 //   quit         ends the game                       any other line goes to the in-game console
 // Components are named by class, as the engine's scene files name their scripts.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -16,6 +17,7 @@ public static class Program
 {
 	/// <summary>Frames run after each typed line: ten seconds of game time at the engine's fixed step.</summary>
 	public const int FramesPerLine = 300;
+	const string GlobalPrefab = "Prefabs/CodeObjects/Global.prefab";
 
 	public static int Main(string[] args)
 	{
@@ -37,9 +39,10 @@ public static class Program
 	{
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
-		EngineHost.RegisterPrefab("Prefabs/CodeObjects/Global.prefab", Global);
-		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", () => Make(null, "ScriptedEventUi", null, "ScriptedSceneUiPanel"));
+		EngineHost.RegisterPrefab(GlobalPrefab, Global);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -71,6 +74,7 @@ public static class Program
 				return false;
 			case "screen":
 				output.Write(EngineHost.DumpScreen());
+				output.WriteLine("clickable: " + string.Join(", ", EngineHost.Clickables()));
 				return true;
 			case "click":
 				EngineHost.Click(rest);
@@ -93,10 +97,11 @@ public static class Program
 	/// <summary>The systems that stay for the whole run: sound, input, pop-ups, fonts, the console.</summary>
 	static GameObject MainSystems()
 	{
-		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "FontContainer", "ResolutionManager", "NotificationManager");
+		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "TMPro.FontContainer", "ResolutionManager", "NotificationManager");
 		GameObject console = Make(root.transform, "Console", null, "ConsoleInitializer");
 		Make(console.transform, "Input", null);
 		Make(Make(console.transform, "GUI", null).transform, "ConsoleGUI", null);
+		Set(root, "GlobalPrefabs", "mGlobal", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(GlobalPrefab));
 		return root;
 	}
 
@@ -108,6 +113,25 @@ public static class Program
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "InjuriesManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
 		Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
+		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
+		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
+		return root;
+	}
+
+	/// <summary>The scripted event window: its text panel ("Content"), the scrolling list, the hint bar and the
+	/// line template it fills.</summary>
+	static GameObject ScriptedEventUi()
+	{
+		GameObject root = Make(null, "ScriptedEventUi", null, "UnityEngine.CanvasGroup", "ScriptedSceneUiPanel");
+		Make(root.transform, "Content", null);
+		GameObject list = Make(root.transform, "List", null, "TioScrollRect");
+		UnityEngine.UI.ScrollRect scroll = list.GetComponent<UnityEngine.UI.ScrollRect>();
+		if (scroll != null)
+		{
+			scroll.verticalScrollbar = Make(list.transform, "Scrollbar", null, "UnityEngine.UI.Scrollbar").GetComponent<UnityEngine.UI.Scrollbar>();
+		}
+		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", Make(null, "EventTextListItem", null, "EventTextListItem"));
+		SetField(Make(root.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject"));
 		return root;
 	}
 
@@ -121,12 +145,34 @@ public static class Program
 
 	static void MainMenuScene()
 	{
+		Camera();
 		Make(null, "Canvas", "Canvas");
-		Make(null, "Mainmenu", null, "MainMenu");
+		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
+		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
+		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
+		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
+		Wire(menu, "SettingsBtn", "MainMenu", "OnSettings");
+		Wire(menu, "CreditsBtn", "MainMenu", "OnCredits");
+		Wire(menu, "QuitBtn", "MainMenu", "OnQuit");
+		Wire(menu, "RoadmapBtn", "MainMenu", "OnRoadmap");
+		Wire(menu, "SkipPrologueBtn", "MainMenu", "SkipPrologueButton");
+	}
+
+	static GameObject DifficultyOptionsScreen()
+	{
+		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
+		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
+		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
+		Make(screen.transform, "RandomizeParty", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
+		Make(screen.transform, "CampaignTimer", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
+		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
+		Set(screen, "DifficultyOptionsScreen", "Menu", UnityEngine.Object.FindObjectOfType(GameType("MainMenu")));
+		return screen;
 	}
 
 	static void WorldMapScene()
 	{
+		Camera();
 		GameObject canvas = Make(null, "Canvas", "Canvas");
 		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
 		Make(canvas.transform, "BlockInput", null);
@@ -140,6 +186,7 @@ public static class Program
 
 	static void DungeonScene()
 	{
+		Camera();
 		Make(null, "Systems", "Systems", "CombatEngineTIO", "PlayerControl", "CombatEngine", "TioDungeons");
 		Make(null, "CellGrid", null, "CellGrid");
 		Make(null, "MapGrid", null);
@@ -159,12 +206,19 @@ public static class Program
 
 	static void GameOverScene()
 	{
+		Camera();
 		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "GameOver", null, "GameOver");
 	}
 
 	// ---------- helpers ----------
+	/// <summary>The scene's main camera.</summary>
+	static void Camera()
+	{
+		Make(null, "Main Camera", "MainCamera", "UnityEngine.Camera");
+	}
+
 	/// <summary>An object under a parent, tagged, carrying the named components; a class that is not in the
 	/// build is told on the console and left out.</summary>
 	static GameObject Make(Transform parent, string name, string tag, params string[] components)
@@ -191,9 +245,56 @@ public static class Program
 		return go;
 	}
 
+	/// <summary>A button child that, like the editor's click listener, calls a method of a component above it.</summary>
+	static GameObject Wire(GameObject owner, string name, string target, string method)
+	{
+		GameObject button = Make(owner.transform, name, null, "UnityEngine.UI.Button");
+		WiredClick wired = button.AddComponent<WiredClick>();
+		wired.Target = target;
+		wired.Method = method;
+		return button;
+	}
+
+	/// <summary>What the editor's persistent click listener did: a click on this object's button calls a method of
+	/// the nearest component of the target class above it, found when the object wakes, so that a clone of a
+	/// prefab calls its own copy.</summary>
+	public class WiredClick : MonoBehaviour
+	{
+		public string Target;
+		public string Method;
+
+		void Awake()
+		{
+			Type type = GameType(Target);
+			Component target = null;
+			for (Transform t = transform; t != null && target == null; t = t.parent)
+			{
+				target = t.GetComponent(type);
+			}
+			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Call(target, Method));
+		}
+	}
+
 	static Type GameType(string name)
 	{
 		return typeof(Program).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+	}
+
+	/// <summary>Sets a field that the editor would have wired on the named component of the object.</summary>
+	static void SetField(GameObject go, string component, string field, object value)
+	{
+		Type type = GameType(component);
+		Component target = type == null ? null : go.GetComponent(type);
+		if (target != null)
+		{
+			type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
+	}
+
+	static void Set(GameObject go, string component, string field, object value)
+	{
+		Component c = go.GetComponent(GameType(component));
+		c.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
 	}
 
 	static void Call(object target, string method)

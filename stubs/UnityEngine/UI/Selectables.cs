@@ -102,14 +102,20 @@ namespace UnityEngine.UI
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		string txt = "";
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public Text textComponent { get; set; }
+		Text textComp;
+		/// <summary>The text child that shows the input; the editor wires one, so one is made when none is set.</summary>
+		public Text textComponent
+		{
+			get { if (textComp == null) { var g = new GameObject("Text"); g.transform.SetParent(transform, false); textComp = g.AddComponent<Text>(); textComp.text = txt; } return textComp; }
+			set => textComp = value;
+		}
 		public int characterLimit { get; set; }
 		public bool isFocused { get; private set; }
 		/// <summary>The text, cut to the character limit; the text component shows it.</summary>
 		public string text
 		{
 			get => txt;
-			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == txt) return; txt = v; if (textComponent != null) textComponent.text = v; onValueChanged.Invoke(v); }
+			set { string v = value ?? ""; if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit); if (v == txt) return; txt = v; textComponent.text = v; onValueChanged.Invoke(v); }
 		}
 
 		public void ActivateInputField() => isFocused = true;
