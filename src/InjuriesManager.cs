@@ -10,21 +10,35 @@ using UnityEngine;
 /// character's injuries apply. The data is read from the Injuries folder of the data folder when
 /// the manager is first used.
 /// </summary>
-public class InjuriesManager
+public class InjuriesManager : MonoBehaviour
 {
     private static InjuriesManager _instance;
+
+    /// <summary>
+    /// The manager of the scene (made on its own object if the scene has none), with the injury
+    /// data read.
+    /// </summary>
     public static InjuriesManager Instance
     {
         get
         {
             if (_instance == null)
             {
-                _instance = new InjuriesManager();
+                _instance = FindObjectOfType<InjuriesManager>();
+                if (_instance == null)
+                {
+                    _instance = new GameObject("InjuriesManager").AddComponent<InjuriesManager>();
+                }
+            }
+            if (!_instance.mLoaded)
+            {
                 _instance.LoadData(GlobalPrefabs.Instance.DATA_FOLDER + "Injuries/");
             }
             return _instance;
         }
     }
+
+    private bool mLoaded;
 
     /// <summary>
     /// False stops new injuries from hits.
@@ -97,6 +111,7 @@ public class InjuriesManager
         }
 
         mHitPerc = JsonConvert.DeserializeObject<InjuryHitPercJson>(File.ReadAllText(folder + "InjuryHitPerc.json"));
+        mLoaded = true;
     }
 
     /// <summary>

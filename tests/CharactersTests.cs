@@ -52,7 +52,7 @@ public class CharactersTests
 			File.WriteAllText(folder + "InjuryEffects.json", "[{\"ID\":\"Good\",\"Type\":\"Dead\"},{\"ID\":\"Bad\",\"Type\":\"NoSuchEffect\"}]");
 			File.WriteAllText(folder + "BodyPartInjuries.json", "[{\"Name\":\"Skull\",\"Category\":\"head\",\"InjuryTier\":2,\"Debuffs\":[\"Good\"]},{\"Name\":\"Skull\",\"Category\":\"head\",\"InjuryTier\":1},{\"Name\":\"Tail\",\"Category\":\"head\",\"InjuryTier\":1}]");
 			File.WriteAllText(folder + "InjuryHitPerc.json", "{\"Head\":1,\"Skull\":1,\"LacerationChance\":0.5}");
-			var injuries = new InjuriesManager();
+			var injuries = new GameObject("Injuries").AddComponent<InjuriesManager>();
 			injuries.LoadData(folder);
 			Assert.True(injuries.InjuryEffectsDictionary.ContainsKey("Good"));
 			Assert.False(injuries.InjuryEffectsDictionary.ContainsKey("Bad"));
