@@ -33,7 +33,6 @@ namespace UnityEngine
 		public static void RunFrame() => Engine.RunFrame();
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
-		public static int FrameCount => Engine.frameCount;
 
 		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): pointer down, up and
 		/// click go to the first object from there upwards that handles them. False if nothing took it.</summary>
@@ -63,6 +62,7 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
+
 		static bool Hidden(GameObject g)
 		{
 			for (var t = g.transform; t != null; t = t.parent)
