@@ -7,9 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class WorldTests : System.IDisposable
 {
+	/// <summary>The game's static flags go back to how a fresh start finds them.</summary>
 	public void Dispose()
 	{
 		WorldInfo.IS_DEBUG_SIMMING = false;
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 	}
 
 	static readonly string[] Cities = { "andilon", "graveswood", "veldmar", "brookhaven", "sarhold", "fenwick", "dragmoor" };
