@@ -65,6 +65,45 @@ public class CompanyTests
 		finally { ES2.Delete(path); }
 	}
 
+	/// <summary>The managers the coin path reaches, on one object, as the start's Global prefab holds them, and the
+	/// console with its debug commands.</summary>
+	static void MakeCompany()
+	{
+		EngineHost.Reset();
+		var global = new GameObject("Global");
+		global.tag = "Global";
+		foreach (var type in new[] { typeof(GameSceneManager), typeof(WorldInfo), typeof(AchievementManager), typeof(TIO.Quests.QuestAndDialogueLoader), typeof(GuildManager) })
+			global.AddComponent(type);
+		var console = new GameObject("Console");
+		new GameObject("Input").transform.SetParent(console.transform, false);
+		var gui = new GameObject("GUI");
+		gui.transform.SetParent(console.transform, false);
+		new GameObject("ConsoleGUI").transform.SetParent(gui.transform, false);
+		console.AddComponent<ConsoleInitializer>().OnEnableDebug(true);
+	}
+
+	[Fact]
+	public void GiveCoinCommandAddsToTheCompanysCoinAndTheMonthsIncome()
+	{
+		MakeCompany();
+		int before = GuildManager.Instance.Gold;
+		ConsoleCommandsRepository.Instance.RunLine("giveCoin 100");
+		Assert.Equal(before + 100, GuildManager.Instance.Gold);
+		Assert.Equal(100, GuildManager.Instance.CurrentMonthlyData.MiscIncome);
+		Assert.Equal(100, GuildManager.Instance.GoldReceivedThisMonth);
+	}
+
+	[Fact]
+	public void ACostLargerThanThePurseEmptiesItAndIsBookedInFull()
+	{
+		MakeCompany();
+		GuildManager.Instance.ModifyGold(100, GuildManager.GoldOriginType.MiscIncome);
+		GuildManager.Instance.ModifyGold(-250, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
+		Assert.Equal(0, GuildManager.Instance.Gold);
+		Assert.Equal(250, GuildManager.Instance.CurrentMonthlyData.SalaryCosts);
+		Assert.Equal(-150, GuildManager.Instance.CurrentMonthlyData.Profit);
+	}
+
 	class TestInventory : Inventory
 	{
 		public void UsePrefabs(GameObject slot, GameObject item) { prefabSlot = slot; prefabItem = item; }
