@@ -74,6 +74,8 @@ public class CompanyTests
 		global.tag = "Global";
 		foreach (var type in new[] { typeof(GameSceneManager), typeof(WorldInfo), typeof(AchievementManager), typeof(TIO.Quests.QuestAndDialogueLoader), typeof(GuildManager) })
 			global.AddComponent(type);
+		// The data manager is internal to the game; the month's report asks it for council suggestions.
+		global.AddComponent(typeof(GuildManager).Assembly.GetType("DynamicDataManager"));
 		var console = new GameObject("Console");
 		new GameObject("Input").transform.SetParent(console.transform, false);
 		var gui = new GameObject("GUI");
@@ -102,6 +104,21 @@ public class CompanyTests
 		Assert.Equal(0, GuildManager.Instance.Gold);
 		Assert.Equal(250, GuildManager.Instance.CurrentMonthlyData.SalaryCosts);
 		Assert.Equal(-150, GuildManager.Instance.CurrentMonthlyData.Profit);
+	}
+
+	[Fact]
+	public void ClosingTheMonthFilesItsBooksAndStartsAnEmptyMonth()
+	{
+		MakeCompany();
+		GuildManager.Instance.ModifyGold(30, GuildManager.GoldOriginType.MissionReward);
+		GuildManager.Instance.ModifyGold(-50, GuildManager.GoldOriginType.DailyUpkeep);
+		GuildManager.Instance.AdvanceMonth();
+		GuildMonthlyReportData report = GuildManager.Instance.GetLatestMonthlyReport();
+		Assert.Equal(-20, report.Profit);
+		Assert.Equal(30, report.TotalGold);
+		Assert.Equal(0, GuildManager.Instance.CurrentMonthlyData.TotalGoldIncome);
+		Assert.Equal(30, GuildManager.Instance.GoldReceivedAllTime);
+		Assert.Equal(-20f, GuildManager.Instance.GetAverageProfits());
 	}
 
 	class TestInventory : Inventory
