@@ -65,6 +65,62 @@ public class CompanyTests
 		finally { ES2.Delete(path); }
 	}
 
+	/// <summary>The managers the coin path reaches, on one object, as the start's Global prefab holds them, and the
+	/// console with its debug commands.</summary>
+	static void MakeCompany()
+	{
+		EngineHost.Reset();
+		var global = new GameObject("Global");
+		global.tag = "Global";
+		foreach (var type in new[] { typeof(GameSceneManager), typeof(WorldInfo), typeof(AchievementManager), typeof(TIO.Quests.QuestAndDialogueLoader), typeof(GuildManager) })
+			global.AddComponent(type);
+		// The data manager is internal to the game; the month's report asks it for council suggestions.
+		global.AddComponent(typeof(GuildManager).Assembly.GetType("DynamicDataManager"));
+		var console = new GameObject("Console");
+		new GameObject("Input").transform.SetParent(console.transform, false);
+		var gui = new GameObject("GUI");
+		gui.transform.SetParent(console.transform, false);
+		new GameObject("ConsoleGUI").transform.SetParent(gui.transform, false);
+		console.AddComponent<ConsoleInitializer>().OnEnableDebug(true);
+	}
+
+	[Fact]
+	public void GiveCoinCommandAddsToTheCompanysCoinAndTheMonthsIncome()
+	{
+		MakeCompany();
+		int before = GuildManager.Instance.Gold;
+		ConsoleCommandsRepository.Instance.RunLine("giveCoin 100");
+		Assert.Equal(before + 100, GuildManager.Instance.Gold);
+		Assert.Equal(100, GuildManager.Instance.CurrentMonthlyData.MiscIncome);
+		Assert.Equal(100, GuildManager.Instance.GoldReceivedThisMonth);
+	}
+
+	[Fact]
+	public void ACostLargerThanThePurseEmptiesItAndIsBookedInFull()
+	{
+		MakeCompany();
+		GuildManager.Instance.ModifyGold(100, GuildManager.GoldOriginType.MiscIncome);
+		GuildManager.Instance.ModifyGold(-250, GuildManager.GoldOriginType.SalaryCosts, sendNotification: false);
+		Assert.Equal(0, GuildManager.Instance.Gold);
+		Assert.Equal(250, GuildManager.Instance.CurrentMonthlyData.SalaryCosts);
+		Assert.Equal(-150, GuildManager.Instance.CurrentMonthlyData.Profit);
+	}
+
+	[Fact]
+	public void ClosingTheMonthFilesItsBooksAndStartsAnEmptyMonth()
+	{
+		MakeCompany();
+		GuildManager.Instance.ModifyGold(30, GuildManager.GoldOriginType.MissionReward);
+		GuildManager.Instance.ModifyGold(-50, GuildManager.GoldOriginType.DailyUpkeep);
+		GuildManager.Instance.AdvanceMonth();
+		GuildMonthlyReportData report = GuildManager.Instance.GetLatestMonthlyReport();
+		Assert.Equal(-20, report.Profit);
+		Assert.Equal(30, report.TotalGold);
+		Assert.Equal(0, GuildManager.Instance.CurrentMonthlyData.TotalGoldIncome);
+		Assert.Equal(30, GuildManager.Instance.GoldReceivedAllTime);
+		Assert.Equal(-20f, GuildManager.Instance.GetAverageProfits());
+	}
+
 	class TestInventory : Inventory
 	{
 		public void UsePrefabs(GameObject slot, GameObject item) { prefabSlot = slot; prefabItem = item; }
