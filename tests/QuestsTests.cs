@@ -222,4 +222,28 @@ public class QuestsTests
 		Assert.False(ConversationManager.Instance.DialogueActive);
 		Assert.DoesNotContain("This wound needs more than a night's rest.", EngineHost.DumpScreen());
 	}
+
+	[Fact]
+	public void AMerchantsChatterBubbleShowsALineFromTheDataAndGoesAwayAfterItsTime()
+	{
+		EngineHost.Reset();
+		Program.Start(false);
+		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
+		{
+			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
+		}
+		EngineHost.RunFrames(10);
+		var merchant = new GameObject("Merchant");
+		merchant.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform, false);
+		string[] lines = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "randomChatter.json"));
+
+		RandomChatterManager.Instance.StartDialogue(NpcType.Merchant, merchant.transform);
+		EngineHost.RunFrames(2);
+		var shown = EngineHost.DumpScreen().Split('\n').Where(l => l.StartsWith("Canvas/Merchant/")).ToList();
+		Assert.Single(shown);
+		Assert.Contains(lines, l => l.Contains(shown[0].Substring(shown[0].IndexOf(": ") + 2)));
+
+		EngineHost.RunFrames((int)(4.5f / EngineHost.FrameStep));
+		Assert.DoesNotContain("Canvas/Merchant/", EngineHost.DumpScreen());
+	}
 }
