@@ -115,6 +115,8 @@ public static class Program
 		GameObject party = Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
 		Make(party.transform, "inventory", "MainInventory", "Inventory");
 		Make(party.transform, "postCombatRewardsGameObject", null, "Inventory");
+		Make(party.transform, "characterSystem", null, "Inventory");
+		Make(party.transform, "lootSystem", null, "Inventory");
 		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
 		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
 		return root;
@@ -179,7 +181,7 @@ public static class Program
 		Camera();
 		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
-		Make(canvas.transform, "BlockInput", null);
+		Make(canvas.transform, "BlockInput", null, "UnityEngine.UI.Image");
 		Make(canvas.transform, "UiBottom", "UiBottom");
 		Make(canvas.transform, "UiTop", "UiTop");
 		Make(canvas.transform, "ResourcesTxt", null, "TMPro.TextMeshProUGUI");
