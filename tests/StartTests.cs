@@ -19,7 +19,7 @@ public class StartTests
 		Program.Do("screen", screen);
 		Assert.Contains("Mainmenu/NewBtn", screen.ToString());
 
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
 			Assert.True(Program.Do(line, TextWriter.Null));
 		}
@@ -27,7 +27,8 @@ public class StartTests
 		Assert.True(DynamicDataManager.Instance.FinishedLoading);
 		Assert.True(QuestAndDialogueLoader.IS_FULLY_LOADED);
 		Assert.True(RealmSimManager.Instance.WorldFinishedLoading);
-		Assert.NotEmpty(PartyManager.Instance.GetCurrentAliveParty());
+		Assert.NotEmpty(GuildManager.Instance.GetRoster(true));
+		Assert.Equal("andilon", GuildManager.Instance.GetCurrentCity().UniqueId);
 
 		int gold = GuildManager.Instance.Gold;
 		Program.Do("giveCoin 100", TextWriter.Null);

@@ -16,48 +16,12 @@ public class WorldTests : System.IDisposable
 
 	static readonly string[] Cities = { "andilon", "graveswood", "veldmar", "brookhaven", "sarhold", "fenwick", "dragmoor" };
 
-	static GameObject Obj(string name, Transform parent, Vector3 pos, string tag = null)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
-		go.transform.position = pos;
-		if (tag != null) go.tag = tag;
-		return go;
-	}
-
-	/// <summary>What the map scene holds besides the start's root objects: a marker per city on a chain of
-	/// path nodes, the A* graph over them, the player's marker and the objects path searches use.</summary>
-	static void WorldMapExtras()
-	{
-		var nodes = Obj("PathNodes", null, Vector3.zero);
-		for (int i = 0; i < Cities.Length; i++)
-		{
-			var city = Obj(Cities[i], nodes.transform, new Vector3(200 * i, 100 * (i % 2), 0), "City");
-			city.AddComponent<SpriteRenderer>();
-			city.AddComponent<CityStageObject>().CanClickToTravelTo = true;
-			if (i < Cities.Length - 1) Obj("Road" + i, nodes.transform, new Vector3(200 * i + 100, 50, 0));
-		}
-		foreach (var f in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
-			Obj(f, nodes.transform, new Vector3(50, 300, 0), "Faction").AddComponent<WorldFactionStageObject>();
-		GameObject.Find("WorldMap").GetComponent<WorldMap>().PathNodesParent = nodes.transform;
-		GameObject.Find("AStar").AddComponent<AstarPath>().graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
-		Obj("TargetPos", null, Vector3.zero);
-		Obj("DisabledNodes", null, Vector3.zero);
-		Obj("AStarPathStart", null, Vector3.zero).AddComponent<AIPath2DWorldMapPlayer>();
-		var icon = Obj("PlayerMapIcon", null, Vector3.zero, "PlayerMapIcon");
-		icon.AddComponent<AIPath2DWorldMapPlayer>();
-		WorldInfo.Instance.PlayerMapIconTransform = icon.transform;
-		WorldInfo.Instance.WorldMap = GameObject.Find("WorldMap").GetComponent<WorldMap>();
-	}
-
 	/// <summary>Starts the game and a new game that skips the prologue, as the main menu does, and runs frames
 	/// until the realm reports the world loaded.</summary>
 	static void StartNewGame()
 	{
 		EngineHost.Reset();
-		var startScene = typeof(Program).GetMethod("WorldMapScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Program.Start(false);
-		EngineHost.RegisterScene("WorldMap", () => { startScene.Invoke(null, null); WorldMapExtras(); });
 		if (RealmSimManager.Instance == null)
 			Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
 		EngineHost.RunFrames(300);
