@@ -232,16 +232,51 @@ public static class Program
 	static void DungeonScene()
 	{
 		Camera();
-		Make(null, "Systems", "Systems", "CombatEngineTIO", "PlayerControl", "CombatEngine", "TioDungeons");
-		Make(null, "CellGrid", null, "CellGrid");
-		Make(null, "MapGrid", null);
-		Make(null, "Units", "Units");
+		Make(null, "ReflectionCamera", null, "UnityEngine.Camera");
+		// The combat engine looks its screens up when it wakes: the canvas and the lights stand before the systems.
 		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		Make(Make(canvas.transform, "CombatUI", "CombatUI").transform, "Skillbar", null);
+		Make(canvas.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
+		Make(Make(canvas.transform, "CombatUI", "CombatUI", "UnityEngine.CanvasGroup").transform, "Skillbar", null, "SkillbarUI");
+		Make(canvas.transform, "TargetStats", "TargetStatsUI", "TargetStatsUI");
 		GameObject other = Make(canvas.transform, "CombatUIOther", null);
-		Make(other.transform, "PlayerTeamStats", null);
-		Make(other.transform, "EnemyTeamStats", null);
+		Make(other.transform, "PlayerTeamStats", null, "PlayerTeamStatsUI");
+		Make(other.transform, "EnemyTeamStats", null, "EnemyTeamStatsUI");
+		Make(canvas.transform, "TurnOrder", "TurnOrder", "TurnOrderUI");
+		Make(canvas.transform, "HealthBarOverlays", "HealthBarOverlays");
 		Make(canvas.transform, "ObjectiveTracker", "ObjectiveTracker", "ObjectiveTrackerUi");
+		Make(Make(null, "Lighting", null).transform, "PlayerTurnLight", null, "UnityEngine.SpriteRenderer");
+		Make(null, "DungeonFloor", "DungeonFloor");
+		Make(null, "Units", "Units");
+		Make(null, "_DeadUnits", null);
+		Make(null, "CombatEncounters", null);
+		Make(null, "MapGrid", null);
+		// The fight's players (the party, then the enemies' AI), outside the grid.
+		GameObject players = Make(null, "Players", null);
+		Set(Make(players.transform, "Player", null, "Player"), "Player", "PlayerNumber", 0);
+		Set(Make(players.transform, "Enemies", null, "TioAiFlow"), "TioAiFlow", "PlayerNumber", 1);
+		// The hex grid, built asleep: it wakes with its players and cells in place. Rows of 9 odd-row-shifted cells;
+		// Cells[19] (row 2, column 1) is the top-left corner of a tile's combat area.
+		GameObject grid = new GameObject("CellGrid");
+		grid.SetActive(false);
+		grid.AddComponent(GameType("CellGrid"));
+		grid.AddComponent(GameType("TioUnitDeploymentGenerator"));
+		Set(grid, "CellGrid", "PlayersParent", players.transform);
+		for (int row = 0; row < 12; row++)
+		{
+			for (int col = 0; col < 9; col++)
+			{
+				MyHexagon cell = Make(grid.transform, "Hex" + col + "_" + row, null, "MyHexagon").GetComponent<MyHexagon>();
+				cell.OffsetCoord = new Vector2(col, row);
+				cell.HexGridType = HexGridType.odd_r;
+				cell.MovementCost = 1;
+				cell.transform.localPosition = new Vector3(col * 134 + (row % 2 == 1 ? 67 : 0), -row * 75, 0);
+				CircleCollider2D hit = cell.gameObject.AddComponent<CircleCollider2D>();
+				hit.isTrigger = true;
+				hit.radius = 30;
+			}
+		}
+		grid.SetActive(true);
+		Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
 	}
 
 	static void SaveLoadScene()
