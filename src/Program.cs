@@ -236,12 +236,32 @@ public static class Program
 		// The combat engine looks its screens up when it wakes: the canvas and the lights stand before the systems.
 		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(canvas.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
-		Make(Make(canvas.transform, "CombatUI", "CombatUI", "UnityEngine.CanvasGroup").transform, "Skillbar", null, "SkillbarUI");
-		Make(canvas.transform, "TargetStats", "TargetStatsUI", "TargetStatsUI");
+		// The skill bar: its highlights and twelve ability slots, in place before it wakes.
+		GameObject skillbar = Make(Make(canvas.transform, "CombatUI", "CombatUI", "UnityEngine.CanvasGroup").transform, "Skillbar", null, "UnityEngine.CanvasGroup");
+		foreach (string highlight in new[] { "AbilityHighlight", "AbilityHighlightSmall", "AbilitySelect" })
+		{
+			Make(skillbar.transform, highlight, null, "UnityEngine.UI.Image");
+		}
+		SkillUI[] skills = new SkillUI[12];
+		for (int i = 0; i < skills.Length; i++)
+		{
+			skills[i] = Make(skillbar.transform, "Ability" + i, null, "UnityEngine.UI.Image", "SkillUI").GetComponent<SkillUI>();
+		}
+		skillbar.AddComponent<SkillbarUI>();
+		Set(skillbar, "SkillbarUI", "Skills", skills);
+		// The one turn order bar, which the combat engine and the target panel point at.
+		GameObject turnOrder = Make(canvas.transform, "TurnOrder", "TurnOrder", "TurnOrderUI");
+		Make(turnOrder.transform, "Reinforcements", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
+		GameObject target = Make(canvas.transform, "TargetStats", "TargetStatsUI");
+		Make(target.transform, "HealthText", null, "TMPro.TextMeshProUGUI");
+		Make(target.transform, "CharacterName", null, "TMPro.TextMeshProUGUI");
+		Make(Make(target.transform, "Info", null).transform, "Defense", null, "TMPro.TextMeshProUGUI");
+		Make(target.transform.Find("Info"), "ChanceToHit", null, "TMPro.TextMeshProUGUI");
+		target.AddComponent<TargetStatsUI>();
+		Set(target, "TargetStatsUI", "TurnOrderUi", turnOrder.GetComponent<TurnOrderUI>());
 		GameObject other = Make(canvas.transform, "CombatUIOther", null);
 		Make(other.transform, "PlayerTeamStats", null, "PlayerTeamStatsUI");
 		Make(other.transform, "EnemyTeamStats", null, "EnemyTeamStatsUI");
-		Make(canvas.transform, "TurnOrder", "TurnOrder", "TurnOrderUI");
 		Make(canvas.transform, "HealthBarOverlays", "HealthBarOverlays");
 		Make(canvas.transform, "ObjectiveTracker", "ObjectiveTracker", "ObjectiveTrackerUi");
 		Make(Make(null, "Lighting", null).transform, "PlayerTurnLight", null, "UnityEngine.SpriteRenderer");
@@ -276,7 +296,7 @@ public static class Program
 			}
 		}
 		grid.SetActive(true);
-		Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
+		Set(Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons"), "CombatEngineTIO", "TurnOrderUI", turnOrder.GetComponent<TurnOrderUI>());
 	}
 
 	static void SaveLoadScene()
@@ -380,7 +400,13 @@ public static class Program
 	static void Set(GameObject go, string component, string field, object value)
 	{
 		Component c = go.GetComponent(GameType(component));
-		c.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
+		// A private field of a base class is found on that class.
+		Type type = c.GetType();
+		while (type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) == null)
+		{
+			type = type.BaseType;
+		}
+		type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
 	}
 
 	static void Call(object target, string method)
