@@ -43,6 +43,7 @@ public static class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareForDungeonScreen);
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -177,6 +178,39 @@ public static class Program
 		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
 		Set(screen, "DifficultyOptionsScreen", "Menu", UnityEngine.Object.FindObjectOfType(GameType("MainMenu")));
 		return screen;
+	}
+
+	/// <summary>The screen before a dungeon: the party pick and the merchant, both pointing back at the screen, and
+	/// the scrolling lists with their content.</summary>
+	static GameObject PrepareForDungeonScreen()
+	{
+		GameObject screen = Make(null, "PrepareForDungeonScreen", null, "PrepareForDungeonScreen");
+		GameObject select = Make(screen.transform, "SelectPartyScreen", null, "NewMissionPartySelectScreen");
+		Set(select, "NewMissionPartySelectScreen", "PrepareForDungeonScreen", screen.GetComponent<PrepareForDungeonScreen>());
+		Set(Make(screen.transform, "MerchantScreen", null, "WanderingMerchantScreen"), "WanderingMerchantScreen", "PrepareScreen", screen.GetComponent<PrepareForDungeonScreen>());
+		ScrollList(select, "Tsr");
+		Make(Make(select.transform, "TopHint", null, "UnityEngine.UI.LayoutElement", "UiHintObject").transform, "Text", null, "TMPro.TextMeshProUGUI");
+		GameObject hint = Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject");
+		Make(hint.transform, "Text", null, "TMPro.TextMeshProUGUI");
+		SetField(Make(select.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", hint);
+		// The card templates: a roster line and a party seat.
+		GameObject rosterCard = Make(null, "PartySelectCompactListItem", null, "PartySelectCompactListItem");
+		Make(rosterCard.transform, "ExtraInfo", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
+		Make(rosterCard.transform, "JobButton", null, "UnityEngine.UI.Button", "UiElementWithTooltip");
+		Set(select, "NewMissionPartySelectScreen", "RosterCardPrefab", rosterCard);
+		Set(select, "NewMissionPartySelectScreen", "PartyCardPrefab", Make(null, "GuildMemberPartySelectCard", null, "GuildMemberPartySelectCard"));
+		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
+		select.SetActive(false);
+		ScrollList(screen, "PartyScrollRectList");
+		ScrollList(screen, "LargePartyScrollRectList");
+		return screen;
+	}
+
+	/// <summary>A scrolling list child, named after the field that holds it, with the content its items go under.</summary>
+	static void ScrollList(GameObject owner, string name)
+	{
+		GameObject list = Make(owner.transform, name, null, "TioScrollRect");
+		list.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)Make(list.transform, "Content", null).transform;
 	}
 
 	static void WorldMapScene()
