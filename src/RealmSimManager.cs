@@ -580,6 +580,9 @@ public class RealmSimManager : MonoBehaviour
 
 	public void LoadData(ES2Reader reader)
 	{
+		// A save loaded from the menu comes before any world map has built the realm it fills in.
+		if (!mWorldBuilt)
+			BuildWorld();
 		SimHouseDataManager.Instance.LoadData(reader);
 		var num = reader.Read<int>();
 		for (var i = 0; i < num; i++)
