@@ -112,8 +112,6 @@ public static class Program
 			"Yarn.Unity.DialogueRunner", "TIOQuestAndDialogueVariableStorage", "TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
-		// The world map is the WorldMap scene's: until it loads, the field holds a sleeping stand-in.
-		Make(root.transform, "WorldMap", null, "WorldMap").SetActive(false);
 		GameObject party = Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
 		Make(party.transform, "inventory", "MainInventory", "Inventory");
 		Make(party.transform, "postCombatRewardsGameObject", null, "Inventory");
