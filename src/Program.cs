@@ -44,6 +44,15 @@ public static class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareForDungeonScreen);
+		// The dungeon map's tile pictures and the paths between tiles, for each tile set that TileEngineHelper loads.
+		foreach (string set in new[] { "Crypt", "Fort", "Cave", "Dragate", "Marsh" })
+		{
+			EngineHost.RegisterPrefab("Prefabs/Dungeons/" + set + "/_TILES/Tile0.prefab", TileImage);
+		}
+		foreach (string set in new[] { "Cave", "Crypt", "Fort", "Ruins" })
+		{
+			EngineHost.RegisterPrefab("Prefabs/Dungeons/_Exploration/TilePath" + set + ".prefab", TilePath);
+		}
 		EngineHost.RegisterScene("Boot", BootScene);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -211,6 +220,28 @@ public static class Program
 	{
 		GameObject list = Make(owner.transform, name, null, "TioScrollRect");
 		list.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)Make(list.transform, "Content", null).transform;
+	}
+
+	/// <summary>A map tile's picture: its variants and the light that is none of them.</summary>
+	static GameObject TileImage()
+	{
+		GameObject tile = Make(null, "Tile0", null);
+		Make(tile.transform, "Variant0", null, "UnityEngine.SpriteRenderer");
+		Make(tile.transform, "Variant1", null, "UnityEngine.SpriteRenderer");
+		Make(tile.transform, "Light", null, "UnityEngine.SpriteRenderer");
+		tile.AddComponent<TioTileImage>();
+		return tile;
+	}
+
+	/// <summary>A path between two map tiles: the picture, the same-row path, the path across rows and its mirror.</summary>
+	static GameObject TilePath()
+	{
+		GameObject path = Make(null, "TilePath", null, "UnityEngine.Animator");
+		foreach (string part in new[] { "Picture", "Horizontal", "Vertical", "VerticalEnd" })
+		{
+			Make(path.transform, part, null, "UnityEngine.SpriteRenderer");
+		}
+		return path;
 	}
 
 	static void WorldMapScene()
