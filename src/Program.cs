@@ -44,6 +44,7 @@ public static class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareForDungeonScreen);
+		EngineHost.RegisterPrefab("Prefabs/Dungeons/_Tiles/MapTileNormal.prefab", () => Make(null, "MapTileNormal", null, "TioDungeonTile"));
 		// The dungeon map's tile pictures and the paths between tiles, for each tile set that TileEngineHelper loads.
 		foreach (string set in new[] { "Crypt", "Fort", "Cave", "Dragate", "Marsh" })
 		{
@@ -329,6 +330,9 @@ public static class Program
 		Make(other.transform, "EnemyTeamStats", null, "EnemyTeamStatsUI");
 		Make(canvas.transform, "HealthBarOverlays", "HealthBarOverlays");
 		Make(canvas.transform, "ObjectiveTracker", "ObjectiveTracker", "ObjectiveTrackerUi");
+		// The dungeon's name and the party's supplies, which WorldInfo writes.
+		Make(Make(canvas.transform, "WorldInfo", null).transform, "Info", null, "TMPro.TextMeshProUGUI");
+		Make(Make(canvas.transform, "Resources", null).transform, "Info", null, "TMPro.TextMeshProUGUI");
 		Make(Make(null, "Lighting", null).transform, "PlayerTurnLight", null, "UnityEngine.SpriteRenderer");
 		Make(null, "DungeonFloor", "DungeonFloor");
 		Make(null, "Units", "Units");
