@@ -44,7 +44,7 @@ public static class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareForDungeonScreen);
-		EngineHost.RegisterPrefab("Prefabs/Dungeons/_Tiles/MapTileNormal.prefab", () => Make(null, "MapTileNormal", null, "TioDungeonTile"));
+		EngineHost.RegisterPrefab("Prefabs/Dungeons/_Tiles/MapTileNormal.prefab", MapTile);
 		// The dungeon map's tile pictures and the paths between tiles, for each tile set that TileEngineHelper loads.
 		foreach (string set in new[] { "Crypt", "Fort", "Cave", "Dragate", "Marsh" })
 		{
@@ -221,6 +221,19 @@ public static class Program
 	{
 		GameObject list = Make(owner.transform, name, null, "TioScrollRect");
 		list.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)Make(list.transform, "Content", null).transform;
+	}
+
+	/// <summary>A tile of the dungeon map, with the sprites of the event icons it can show.</summary>
+	static GameObject MapTile()
+	{
+		GameObject tile = Make(null, "MapTileNormal", null, "TioDungeonTile");
+		GameObject icons = Make(tile.transform, "EventIcon", null, "DungeonTileEventIcon");
+		foreach (string icon in new[] { "Boss", "Combat", "Dialogue", "Entrance", "Fortified", "Hazard", "Knowledge", "Loot", "LootLocked", "MapFragment", "Mining",
+			"PrimaryObjective", "Runes", "SecondaryObjective", "Shrine", "Tracks", "Trap", "Unexplored", "Unknown", "VoidBreach", "Explored", "Visited" })
+		{
+			Make(icons.transform, icon + "Icon", null, "UnityEngine.SpriteRenderer");
+		}
+		return tile;
 	}
 
 	/// <summary>A map tile's picture: its variants and the light that is none of them.</summary>
