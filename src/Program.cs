@@ -200,9 +200,7 @@ public static class Program
 		Set(Make(screen.transform, "MerchantScreen", null, "WanderingMerchantScreen"), "WanderingMerchantScreen", "PrepareScreen", screen.GetComponent<PrepareForDungeonScreen>());
 		ScrollList(select, "Tsr");
 		Make(Make(select.transform, "TopHint", null, "UnityEngine.UI.LayoutElement", "UiHintObject").transform, "Text", null, "TMPro.TextMeshProUGUI");
-		GameObject hint = Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject");
-		Make(hint.transform, "Text", null, "TMPro.TextMeshProUGUI");
-		SetField(Make(select.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", hint);
+		HintBar(select);
 		// The card templates: a roster line and a party seat.
 		GameObject rosterCard = Make(null, "PartySelectCompactListItem", null, "PartySelectCompactListItem");
 		Make(rosterCard.transform, "ExtraInfo", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
@@ -214,6 +212,14 @@ public static class Program
 		ScrollList(screen, "PartyScrollRectList");
 		ScrollList(screen, "LargePartyScrollRectList");
 		return screen;
+	}
+
+	/// <summary>A screen's hint bar, with the hint it copies: a layout element with a text.</summary>
+	static void HintBar(GameObject owner)
+	{
+		GameObject hint = Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject");
+		Make(hint.transform, "Text", null, "TMPro.TextMeshProUGUI");
+		SetField(Make(owner.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", hint);
 	}
 
 	/// <summary>A scrolling list child, named after the field that holds it, with the content its items go under.</summary>
@@ -378,7 +384,9 @@ public static class Program
 			}
 		}
 		grid.SetActive(true);
-		Set(Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons"), "CombatEngineTIO", "TurnOrderUI", turnOrder.GetComponent<TurnOrderUI>());
+		GameObject systems = Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
+		Set(systems, "CombatEngineTIO", "TurnOrderUI", turnOrder.GetComponent<TurnOrderUI>());
+		HintBar(systems);
 	}
 
 	static void SaveLoadScene()
