@@ -34,4 +34,22 @@ public class StartTests
 		Program.Do("giveCoin 100", TextWriter.Null);
 		Assert.Equal(gold + 100, GuildManager.Instance.Gold);
 	}
+
+	[Fact]
+	public void ANewGameWithThePrologueEntersTheDungeonWhereTheCombatEngineHoldsItsGridAndScreens()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		{
+			Assert.True(Program.Do(line, TextWriter.Null));
+		}
+		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+		CombatEngineTIO combat = Object.FindObjectOfType<CombatEngineTIO>();
+		// Cells[19], the corner from which a tile's combat area is measured: row 2, column 1.
+		Assert.Equal(new Vector3(134, -150, 0), combat.CellGrid.Cells[19].transform.localPosition);
+		Assert.Equal(2, combat.CellGrid.Players.Count);
+		Assert.NotNull(combat.SkillBarUiObject);
+		Assert.Equal(0, GameObject.FindGameObjectWithTag("CombatUI").GetComponent<CanvasGroup>().alpha);
+	}
 }
