@@ -318,7 +318,7 @@ public static class Program
 	{
 		Camera();
 		Make(null, "ReflectionCamera", null, "UnityEngine.Camera");
-		// The combat engine looks its screens up when it wakes: the canvas and the lights stand before the systems.
+		// What the combat engine looks up when it wakes: its screens, the lights, the floor and the grid.
 		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(canvas.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
 		// The skill bar: its highlights and twelve ability slots, in place before it wakes.
@@ -362,12 +362,9 @@ public static class Program
 		GameObject players = Make(null, "Players", null);
 		Set(Make(players.transform, "Player", null, "Player"), "Player", "PlayerNumber", 0);
 		Set(Make(players.transform, "Enemies", null, "TioAiFlow"), "TioAiFlow", "PlayerNumber", 1);
-		// The hex grid, built asleep: it wakes with its players and cells in place. Rows of 9 odd-row-shifted cells;
-		// Cells[19] (row 2, column 1) is the top-left corner of a tile's combat area.
-		GameObject grid = new GameObject("CellGrid");
-		grid.SetActive(false);
-		grid.AddComponent(GameType("CellGrid"));
-		grid.AddComponent(GameType("TioUnitDeploymentGenerator"));
+		// The hex grid: rows of 9 odd-row-shifted cells; Cells[19] (row 2, column 1) is the top-left corner of a tile's
+		// combat area.
+		GameObject grid = Make(null, "CellGrid", null, "CellGrid", "TioUnitDeploymentGenerator");
 		Set(grid, "CellGrid", "PlayersParent", players.transform);
 		for (int row = 0; row < 12; row++)
 		{
@@ -383,7 +380,6 @@ public static class Program
 				hit.radius = 30;
 			}
 		}
-		grid.SetActive(true);
 		GameObject systems = Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
 		Set(systems, "CombatEngineTIO", "TurnOrderUI", turnOrder.GetComponent<TurnOrderUI>());
 		HintBar(systems);
