@@ -20,7 +20,7 @@ public class InfirmaryScreen : InputHandlerBase
     {
         base.OnEnable();
         City = GuildManager.Instance.GetCurrentCity();
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
+        AddCloseOnCancel();
         HasSoloFocus = true;
         BuildLists();
         Hints = new List<HintObject>();
@@ -69,16 +69,6 @@ public class InfirmaryScreen : InputHandlerBase
             City.Infirmary.RemovePatient((item as InfirmaryBedListitem).Character);
         }
         BuildLists();
-    }
-
-    private bool HandleInput(string action, HandledInputObject inputValue)
-    {
-        if (action == "Cancel" && inputValue.AsBool)
-        {
-            OnCloseButton();
-            return true;
-        }
-        return false;
     }
 
     protected override void OnCloseButton()

@@ -12,7 +12,7 @@ public class TownInnScreen : InputHandlerBase
     public override void OnEnable()
     {
         base.OnEnable();
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
+        AddCloseOnCancel();
         HasSoloFocus = true;
         BuildLists();
         Hints = new List<HintObject>();
@@ -44,16 +44,6 @@ public class TownInnScreen : InputHandlerBase
     public override void SelectItem(GridListItem item)
     {
         GuildManager.Instance.ShowNewRecruitNegotiationsScreen((item as RecruitCompactListItem).Character);
-    }
-
-    private bool HandleInput(string action, HandledInputObject inputValue)
-    {
-        if (action == "Cancel" && inputValue.AsBool)
-        {
-            OnCloseButton();
-            return true;
-        }
-        return false;
     }
 
     protected override void OnCloseButton()
