@@ -62,7 +62,7 @@ public static class Program
 		EngineHost.RegisterScene("GameOver", GameOverScene);
 		EngineHost.RegisterScene("Empty", () => { });
 		SceneManager.LoadScene("Boot");
-		Call(GameObject.Find("Loader").GetComponent(GameType("Loader")), "LoadAllAssets");
+		Loader.Instance.LoadAllAssets();
 		for (int i = 0; i < 20000 && !EngineHost.QuitRequested && SceneManager.GetActiveScene().name != "MainMenu"; i++)
 		{
 			EngineHost.RunFrame();
