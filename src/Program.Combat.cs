@@ -2,59 +2,188 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Program
 {
 	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterCombat()
 	{
+		// The units: a player class's prefab, and one for each enemy the data holds.
+		foreach (string name in new[] { "Guardian", "Pyrolancer", "Stormcaller", "Pugilist", "Valkyrie", "Huntress", "Icebinder", "Balladeer" })
+		{
+			EngineHost.RegisterPrefab("Prefabs/CharacterClasses/" + name + "/" + name + ".prefab", () => UnitPrefab<BaseUnitStageObject>(name).gameObject);
+		}
+		foreach (string folder in Directory.GetDirectories(Path.Combine(Application.streamingAssetsPath, "Data", "Actors", "Enemies")))
+		{
+			string name = Path.GetFileName(folder);
+			EngineHost.RegisterPrefab("Prefabs/Enemies/" + name + "/" + name + ".prefab", () =>
+			{
+				BaseEnemyStageObject enemy = UnitPrefab<BaseEnemyStageObject>(name);
+				enemy.EnemyId = Enum.Parse<EnemyIds>(name);
+				return enemy.gameObject;
+			});
+		}
+		// The screens and markers as a fight opens: health overlays, the stats panels, their status texts, the round
+		// text and the line-of-sight markers.
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/HealthOverlay.prefab", () => new GameObject("HealthOverlay").AddComponent<PlayerHealthbarOverlay>().gameObject);
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/PlayerStats.prefab", () => StatsPanel<PlayerStatsUI>("PlayerStats"));
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/EnemyStats.prefab", () => StatsPanel<EnemyStatsUI>("EnemyStats"));
+		foreach (string text in new[] { StatusText.STATUS_TEXT_PREFAB, StatusText.COMBAT_DMG_TEXT_PREFAB, StatusText.CRIT_TXT_PREFAB })
+		{
+			EngineHost.RegisterPrefab(text, () =>
+			{
+				GameObject status = new GameObject(Path.GetFileNameWithoutExtension(text));
+				status.AddComponent<StatusText>();
+				Node<TextMeshProUGUI>(status.transform, "Text");
+				return status;
+			});
+		}
+		EngineHost.RegisterPrefab("Prefabs/Combat/GeneralEffects/NewRoundText/RoundText.prefab", () => Banner("RoundText"));
+		foreach (string marker in new[] { "PartialLineOfSight", "NoLineOfSight", "HalfDamage" })
+		{
+			EngineHost.RegisterPrefab("Prefabs/Combat/HexPrefabs/" + marker + ".prefab", () => new GameObject(marker).AddComponent<PartialLoSBlockedCell>().gameObject);
+		}
+		// The prefabs that the dungeon's systems hold (registered under their fields' names): the off-screen pointers
+		// and the banners of an ambush and of the fight's start.
+		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerAllyPrefab", () => Pointer("CharacterPointerAlly"));
+		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerEnemyPrefab", () => Pointer("CharacterPointerEnemy"));
+		EngineHost.RegisterPrefab("TioDungeons.AmbushAnimPrefab", () =>
+		{
+			GameObject ambush = Banner("AmbushAnim");
+			Node<TextMeshProUGUI>(ambush.transform.GetChild(0), "Ambush").text = "AMBUSH!";
+			Node<TextMeshProUGUI>(ambush.transform.GetChild(0), "BeenAmbushed").text = "AMBUSHED!";
+			return ambush;
+		});
+		EngineHost.RegisterPrefab("TioDungeons.StartOfCombatAnimPrefab", () => Banner("StartOfCombatAnim"));
+	}
+
+	/// <summary>The dungeon's systems: the combat engine's UI root and the prefabs the dungeon holds for a fight.</summary>
+	static void CombatSystems(GameObject systems, GameObject canvas)
+	{
+		systems.GetComponent<CombatEngineTIO>().CombatUi = canvas.transform.Find("CombatUI");
+		TioDungeons dungeons = systems.GetComponent<TioDungeons>();
+		dungeons.CharacterPointerAllyPrefab = Loader.Instance.LoadAsset("TioDungeons.CharacterPointerAllyPrefab");
+		dungeons.CharacterPointerEnemyPrefab = Loader.Instance.LoadAsset("TioDungeons.CharacterPointerEnemyPrefab");
+		dungeons.AmbushAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.AmbushAnimPrefab");
+		dungeons.StartOfCombatAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.StartOfCombatAnimPrefab");
+	}
+
+	/// <summary>A stats panel of one unit, with the name the panel finds.</summary>
+	static GameObject StatsPanel<T>(string name) where T : PlayerStatsUI
+	{
+		GameObject panel = new GameObject(name);
+		panel.AddComponent<T>();
+		Node<TextMeshProUGUI>(panel.transform, "CharacterName");
+		return panel;
+	}
+
+	/// <summary>A banner that shows its text (its first child) for two seconds and goes.</summary>
+	static GameObject Banner(string name)
+	{
+		GameObject banner = new GameObject(name);
+		banner.AddComponent<DestroyThis>().DestroyTime = 2;
+		Node<TextMeshProUGUI>(banner.transform, "Text");
+		return banner;
+	}
+
+	/// <summary>An off-screen pointer at a unit, with the blinking arrow.</summary>
+	static GameObject Pointer(string name)
+	{
+		GameObject pointer = new GameObject(name);
+		Node<Animator>(pointer.transform, "Arrow");
+		return pointer;
+	}
+
+	/// <summary>A unit on the stage: its render with the animated character sprite (blood points under it), the feet,
+	/// the shadow, the centre and head, the light, the speech bubble and the mouse-over trigger.</summary>
+	static T UnitPrefab<T>(string name) where T : BaseUnitStageObject
+	{
+		GameObject unit = new GameObject(name);
+		T stage = unit.AddComponent<T>();
+		Transform render = Node(unit.transform, "Render").transform;
+		GameObject character = Node<SpriteRenderer>(render, "character").gameObject;
+		character.AddComponent<Animator>();
+		character.AddComponent<CharacterAnimationHandler>();
+		Transform blood = Node(character.transform, "bloodCenter").transform;
+		foreach (string kind in new[] { "piercing", "blunt", "slash" })
+		{
+			Node(blood, kind);
+		}
+		Node<SpriteRenderer>(render, "feetCircle");
+		foreach (string part in new[] { "Feet", "centerOfCharacter", "head", "Light", "SpeechBubble", "Trigger" })
+		{
+			Node(render, part);
+		}
+		return stage;
+	}
+
+	/// <summary>A blank child.</summary>
+	static GameObject Node(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	/// <summary>A child carrying one component.</summary>
+	static T Node<T>(Transform parent, string name) where T : Component
+	{
+		return Node(parent, name).AddComponent<T>();
 	}
 
 	/// <summary>The Dungeon scene's fight: the combat screens, the players and the hex grid; the turn order bar that the combat engine points at.</summary>
 	static TurnOrderUI CombatScene(GameObject canvas)
 	{
+		// The world info fades out while the fight is on.
+		canvas.transform.Find("WorldInfo").gameObject.AddComponent<CanvasGroup>();
 		// The skill bar: its highlights and twelve ability slots, in place before it wakes.
-		GameObject skillbar = Make(Make(canvas.transform, "CombatUI", "CombatUI", "UnityEngine.CanvasGroup").transform, "Skillbar", null, "UnityEngine.CanvasGroup");
+		GameObject combatUi = Node<CanvasGroup>(canvas.transform, "CombatUI").gameObject;
+		combatUi.tag = "CombatUI";
+		GameObject skillbar = Node<CanvasGroup>(combatUi.transform, "Skillbar").gameObject;
 		foreach (string highlight in new[] { "AbilityHighlight", "AbilityHighlightSmall", "AbilitySelect" })
 		{
-			Make(skillbar.transform, highlight, null, "UnityEngine.UI.Image");
+			Node<Image>(skillbar.transform, highlight);
 		}
 		SkillUI[] skills = new SkillUI[12];
 		for (int i = 0; i < skills.Length; i++)
 		{
-			skills[i] = Make(skillbar.transform, "Ability" + i, null, "UnityEngine.UI.Image", "SkillUI").GetComponent<SkillUI>();
+			skills[i] = Node<Image>(skillbar.transform, "Ability" + i).gameObject.AddComponent<SkillUI>();
 		}
-		skillbar.AddComponent<SkillbarUI>();
-		Set(skillbar, "SkillbarUI", "Skills", skills);
+		Serialized<SkillbarBase>(skillbar.AddComponent<SkillbarUI>(), "Skills", skills);
 		// The one turn order bar, which the combat engine and the target panel point at.
-		GameObject turnOrder = Make(canvas.transform, "TurnOrder", "TurnOrder", "TurnOrderUI");
-		Make(turnOrder.transform, "Reinforcements", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
-		GameObject target = Make(canvas.transform, "TargetStats", "TargetStatsUI");
-		Make(target.transform, "HealthText", null, "TMPro.TextMeshProUGUI");
-		Make(target.transform, "CharacterName", null, "TMPro.TextMeshProUGUI");
-		Make(Make(target.transform, "Info", null).transform, "Defense", null, "TMPro.TextMeshProUGUI");
-		Make(target.transform.Find("Info"), "ChanceToHit", null, "TMPro.TextMeshProUGUI");
-		target.AddComponent<TargetStatsUI>();
-		Set(target, "TargetStatsUI", "TurnOrderUi", turnOrder.GetComponent<TurnOrderUI>());
-		GameObject other = Make(canvas.transform, "CombatUIOther", null);
-		Make(other.transform, "PlayerTeamStats", null, "PlayerTeamStatsUI");
-		Make(other.transform, "EnemyTeamStats", null, "EnemyTeamStatsUI");
-		Make(canvas.transform, "HealthBarOverlays", "HealthBarOverlays");
-		Make(canvas.transform, "ObjectiveTracker", "ObjectiveTracker", "ObjectiveTrackerUi");
+		TurnOrderUI turnOrder = Node<TurnOrderUI>(canvas.transform, "TurnOrder");
+		turnOrder.tag = "TurnOrder";
+		Node<TextMeshProUGUI>(turnOrder.transform, "Reinforcements").gameObject.AddComponent<UiElementWithTooltip>();
+		GameObject target = Node(canvas.transform, "TargetStats");
+		target.tag = "TargetStatsUI";
+		Node<TextMeshProUGUI>(target.transform, "HealthText");
+		Node<TextMeshProUGUI>(target.transform, "CharacterName");
+		Transform info = Node(target.transform, "Info").transform;
+		Node<TextMeshProUGUI>(info, "Defense");
+		Node<TextMeshProUGUI>(info, "ChanceToHit");
+		Serialized<TargetStatsUI>(target.AddComponent<TargetStatsUI>(), "TurnOrderUi", turnOrder);
+		Transform other = Node(canvas.transform, "CombatUIOther").transform;
+		Node<PlayerTeamStatsUI>(other, "PlayerTeamStats");
+		Node<EnemyTeamStatsUI>(other, "EnemyTeamStats");
+		Node(canvas.transform, "HealthBarOverlays").tag = "HealthBarOverlays";
+		Node<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker").tag = "ObjectiveTracker";
 		// The fight's players (the party, then the enemies' AI), outside the grid.
-		GameObject players = Make(null, "Players", null);
-		Set(Make(players.transform, "Player", null, "Player"), "Player", "PlayerNumber", 0);
-		Set(Make(players.transform, "Enemies", null, "TioAiFlow"), "TioAiFlow", "PlayerNumber", 1);
+		GameObject players = new GameObject("Players");
+		Node<Player>(players.transform, "Player").PlayerNumber = 0;
+		Node<TioAiFlow>(players.transform, "Enemies").PlayerNumber = 1;
 		// The hex grid: rows of 9 odd-row-shifted cells; Cells[19] (row 2, column 1) is the top-left corner of a tile's
 		// combat area.
-		GameObject grid = Make(null, "CellGrid", null, "CellGrid", "TioUnitDeploymentGenerator");
-		Set(grid, "CellGrid", "PlayersParent", players.transform);
+		GameObject grid = new GameObject("CellGrid");
+		grid.AddComponent<CellGrid>().PlayersParent = players.transform;
+		grid.AddComponent<TioUnitDeploymentGenerator>();
 		for (int row = 0; row < 12; row++)
 		{
 			for (int col = 0; col < 9; col++)
 			{
-				MyHexagon cell = Make(grid.transform, "Hex" + col + "_" + row, null, "MyHexagon").GetComponent<MyHexagon>();
+				MyHexagon cell = Node<MyHexagon>(grid.transform, "Hex" + col + "_" + row);
 				cell.OffsetCoord = new Vector2(col, row);
 				cell.HexGridType = HexGridType.odd_r;
 				cell.MovementCost = 1;
@@ -64,6 +193,12 @@ public static partial class Program
 				hit.radius = 30;
 			}
 		}
-		return turnOrder.GetComponent<TurnOrderUI>();
+		return turnOrder;
+	}
+
+	/// <summary>Sets a private serialized field, as the editor wired it, on a component of the class that declares it.</summary>
+	static void Serialized<T>(T component, string field, object value) where T : Component
+	{
+		typeof(T).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
 	}
 }
