@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Program
 {
@@ -19,29 +21,99 @@ public static partial class Program
 		{
 			EngineHost.RegisterPrefab("Prefabs/Dungeons/_Exploration/TilePath" + set + ".prefab", TilePath);
 		}
+		// The rooms a map tile opens into, every Basic layout that TileEngineHelper names.
+		foreach (string set in new[] { "Cave/cave0", "CityGreen/cityGreen0", "CitySnow/citySnow0", "Crypt/crypt0", "Dragate/dragate0", "Fort/fort0", "Fort/fort1", "Fort/fort2",
+			"Marsh/marsh0", "Plains/plains0", "Sand/sand0", "Sewer/sewer0", "Snow/snow0" })
+		{
+			for (int k = 0; k < 10; k++)
+			{
+				EngineHost.RegisterPrefab("Prefabs/Dungeons/" + set.Replace("/", "/_SCENES/Layouts/Basic/") + "_layout" + k + "_ThemeBasic.prefab", Room);
+			}
+		}
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
+	}
+
+	/// <summary>A room: the theme over its layout; the layout holds the scene (the combat tile) and the layout's art with the
+	/// deployment spots. Root coordinates: the combat engine puts the hex grid at (-1071, -1717), so its cell (1, 2) is at
+	/// (-937, -1867); the combat area covers columns 1-7 and rows 2-9 of the grid.</summary>
+	static GameObject Room()
+	{
+		TioDungeonSceneTheme theme = DungeonObject<TioDungeonSceneTheme>(null, "Room");
+		theme.Layout = DungeonObject<TioDungeonSceneLayout>(theme.transform, "SceneLayout");
+		DungeonTile tile = DungeonObject<DungeonTile>(theme.Layout.transform, "Scene");
+		theme.Layout.Scene = tile;
+		tile.NumCols = 7;
+		tile.NumRows = 8;
+		BoxCollider2D area = DungeonObject<BoxCollider2D>(tile.transform, "COMBAT_AREA");
+		area.isTrigger = true;
+		area.transform.localPosition = new Vector3(-500, -2130, 0);
+		area.size = new Vector2(920, 580);
+		area.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+		area.gameObject.AddComponent<CombatAreaCollider>();
+		// Where the party (PC0..) and an event's people (NPC0..) stand when the room opens, and the other side.
+		tile.SpawnLocation = DungeonObject(tile.transform, "SpawnLocation").transform;
+		tile.SpawnLocationAlt = DungeonObject(tile.transform, "SpawnLocationAlt").transform;
+		tile.SpawnLocationAlt.localPosition = new Vector3(-200, -2100, 0);
+		for (int i = 0; i < 4; i++)
+		{
+			DungeonObject(tile.SpawnLocation, "PC" + i).transform.localPosition = new Vector3(-870, -1950 - 100 * i, 0);
+			DungeonObject(tile.SpawnLocation, "NPC" + i).transform.localPosition = new Vector3(-300, -1950 - 100 * i, 0);
+		}
+		// The deployment spots (Left, Standard, Ambushed): one set each, allies and villains on their side.
+		Transform deployment = DungeonObject(DungeonObject(theme.Layout.transform, "Layout").transform, "_DEPLOYMENT").transform;
+		foreach (string side in new[] { "Left", "Standard", "Ambushed" })
+		{
+			Transform set = DungeonObject(DungeonObject(deployment, side).transform, "Set0").transform;
+			float allyX = side == "Standard" ? -200 : -870;
+			float villainX = side == "Standard" ? -870 : -200;
+			Transform allies = DungeonObject(DungeonObject(set, "Ally").transform, "Group0").transform;
+			Transform villains = DungeonObject(DungeonObject(set, "Villain").transform, "Group0").transform;
+			for (int i = 0; i < 6; i++)
+			{
+				DungeonObject(allies, "Spot" + i).transform.localPosition = new Vector3(allyX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
+				DungeonObject(villains, "Spot" + i).transform.localPosition = new Vector3(villainX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
+			}
+		}
+		return theme.gameObject;
+	}
+
+	/// <summary>A new object under a parent (none: a root).</summary>
+	static GameObject DungeonObject(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		return go;
+	}
+
+	/// <summary>A new object under a parent carrying a component.</summary>
+	static T DungeonObject<T>(Transform parent, string name) where T : Component
+	{
+		return DungeonObject(parent, name).AddComponent<T>();
 	}
 
 	/// <summary>A tile of the dungeon map, with the sprites of the event icons it can show.</summary>
 	static GameObject MapTile()
 	{
-		GameObject tile = Make(null, "MapTileNormal", null, "TioDungeonTile");
-		GameObject icons = Make(tile.transform, "EventIcon", null, "DungeonTileEventIcon");
+		TioDungeonTile tile = DungeonObject<TioDungeonTile>(null, "MapTileNormal");
+		DungeonTileEventIcon icons = DungeonObject<DungeonTileEventIcon>(tile.transform, "EventIcon");
 		foreach (string icon in new[] { "Boss", "Combat", "Dialogue", "Entrance", "Fortified", "Hazard", "Knowledge", "Loot", "LootLocked", "MapFragment", "Mining",
 			"PrimaryObjective", "Runes", "SecondaryObjective", "Shrine", "Tracks", "Trap", "Unexplored", "Unknown", "VoidBreach", "Explored", "Visited" })
 		{
-			Make(icons.transform, icon + "Icon", null, "UnityEngine.SpriteRenderer");
+			DungeonObject<SpriteRenderer>(icons.transform, icon + "Icon");
 		}
-		return tile;
+		return tile.gameObject;
 	}
 
 	/// <summary>A map tile's picture: its variants and the light that is none of them.</summary>
 	static GameObject TileImage()
 	{
-		GameObject tile = Make(null, "Tile0", null);
-		Make(tile.transform, "Variant0", null, "UnityEngine.SpriteRenderer");
-		Make(tile.transform, "Variant1", null, "UnityEngine.SpriteRenderer");
-		Make(tile.transform, "Light", null, "UnityEngine.SpriteRenderer");
+		GameObject tile = DungeonObject(null, "Tile0");
+		DungeonObject<SpriteRenderer>(tile.transform, "Variant0");
+		DungeonObject<SpriteRenderer>(tile.transform, "Variant1");
+		DungeonObject<SpriteRenderer>(tile.transform, "Light");
 		tile.AddComponent<TioTileImage>();
 		return tile;
 	}
@@ -49,33 +121,46 @@ public static partial class Program
 	/// <summary>A path between two map tiles: the picture, the same-row path, the path across rows and its mirror.</summary>
 	static GameObject TilePath()
 	{
-		GameObject path = Make(null, "TilePath", null, "UnityEngine.Animator");
+		Animator path = DungeonObject<Animator>(null, "TilePath");
 		foreach (string part in new[] { "Picture", "Horizontal", "Vertical", "VerticalEnd" })
 		{
-			Make(path.transform, part, null, "UnityEngine.SpriteRenderer");
+			DungeonObject<SpriteRenderer>(path.transform, part);
 		}
-		return path;
+		return path.gameObject;
 	}
 
 	static void DungeonScene()
 	{
 		Camera();
-		Make(null, "ReflectionCamera", null, "UnityEngine.Camera");
+		DungeonObject<Camera>(null, "ReflectionCamera");
 		// What the combat engine looks up when it wakes: its screens, the lights, the floor and the grid.
-		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		Make(canvas.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
+		Canvas canvas = DungeonObject<Canvas>(null, "Canvas");
+		canvas.tag = "Canvas";
+		DungeonObject<CanvasGroup>(canvas.transform, "Fader").gameObject.AddComponent<Image>();
 		// The dungeon's name and the party's supplies, which WorldInfo writes.
-		Make(Make(canvas.transform, "WorldInfo", null).transform, "Info", null, "TMPro.TextMeshProUGUI");
-		Make(Make(canvas.transform, "Resources", null).transform, "Info", null, "TMPro.TextMeshProUGUI");
-		Make(Make(null, "Lighting", null).transform, "PlayerTurnLight", null, "UnityEngine.SpriteRenderer");
-		Make(null, "DungeonFloor", "DungeonFloor");
-		Make(null, "Units", "Units");
-		Make(null, "_DeadUnits", null);
-		Make(null, "CombatEncounters", null);
-		Make(null, "MapGrid", null);
-		TurnOrderUI turnOrder = CombatScene(canvas);
-		GameObject systems = Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
-		Set(systems, "CombatEngineTIO", "TurnOrderUI", turnOrder);
+		DungeonObject<TextMeshProUGUI>(DungeonObject(canvas.transform, "WorldInfo").transform, "Info");
+		DungeonObject<TextMeshProUGUI>(DungeonObject(canvas.transform, "Resources").transform, "Info");
+		DungeonObject<SpriteRenderer>(DungeonObject(null, "Lighting").transform, "PlayerTurnLight");
+		DungeonObject(null, "DungeonFloor").tag = "DungeonFloor";
+		DungeonObject(null, "Units").tag = "Units";
+		DungeonObject(null, "_DeadUnits");
+		DungeonObject(null, "CombatEncounters");
+		DungeonObject(null, "MapGrid");
+		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
+		GameObject systems = DungeonObject(null, "Systems");
+		systems.tag = "Systems";
+		systems.AddComponent<PlayerControl>();
+		systems.AddComponent<CombatEngine>();
+		systems.AddComponent<CombatEngineTIO>().TurnOrderUI = turnOrder;
+		systems.AddComponent<DungeonTime>();
+		TioDungeons dungeons = systems.AddComponent<TioDungeons>();
+		// The party's figures on the map, and the four labels: key, coin, combats won, tiles explored.
+		dungeons.PartyFigures = DungeonObject<Animator>(systems.transform, "PartyFigures").transform;
+		dungeons.DungeonUi = DungeonObject<DungeonUi>(systems.transform, "DungeonUi");
+		foreach (string label in new[] { "UiText1", "UiText2", "UiText3", "UiText4" })
+		{
+			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
+		}
 		HintBar(systems);
 	}
 }
