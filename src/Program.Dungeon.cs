@@ -30,7 +30,32 @@ public static partial class Program
 				EngineHost.RegisterPrefab("Prefabs/Dungeons/" + set.Replace("/", "/_SCENES/Layouts/Basic/") + "_layout" + k + "_ThemeBasic.prefab", Room);
 			}
 		}
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/TimeModUnlock.prefab", TimeModUnlock);
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
+	}
+
+	/// <summary>The pop-up of a new time mod: its name, description, icon, the mask and frame it grows, and the confirm button.</summary>
+	static GameObject TimeModUnlock()
+	{
+		NewTimeModPop pop = DungeonObject<NewTimeModPop>(null, "TimeModUnlock");
+		pop.gameObject.AddComponent<Animator>();
+		pop.NameText = DungeonObject<TextMeshProUGUI>(pop.transform, "NameText");
+		pop.DescriptionText = DungeonObject<TextMeshProUGUI>(pop.transform, "DescriptionText");
+		pop.Icon = DungeonObject<Image>(pop.transform, "Icon");
+		pop.MaskRect = (RectTransform)DungeonObject(pop.transform, "MaskRect").transform;
+		pop.FrameRect = (RectTransform)DungeonObject(pop.transform, "FrameRect").transform;
+		pop.ConfirmButton = DungeonObject<Button>(pop.transform, "ConfirmButton");
+		pop.ConfirmButton.gameObject.AddComponent<ConfirmsTimeMod>();
+		return pop.gameObject;
+	}
+
+	/// <summary>The editor's click listener of the time-mod pop-up's confirm button: confirms its own pop-up (a clone's too).</summary>
+	public class ConfirmsTimeMod : MonoBehaviour
+	{
+		void Awake()
+		{
+			GetComponent<Button>().onClick.AddListener(GetComponentInParent<NewTimeModPop>().OnConfirmClick);
+		}
 	}
 
 	/// <summary>A room: the theme over its layout; the layout holds the scene (the combat tile) and the layout's art with the

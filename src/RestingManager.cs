@@ -90,9 +90,13 @@ public class RestingManager : MonoBehaviour
     {
         risk = 0;
         DungeonMapManager map = TioDungeons.Instance.MapManager;
+        // GetNeighborTiles holds null where a side has no tile.
         foreach (TioDungeonTile tile in map.GetNeighborTiles(map.CurrentTile))
         {
-            risk += (!tile.TileObject.hasPartyVisitedHere && !tile.BeenScouted) ? 20 : 10;
+            if (tile != null)
+            {
+                risk += (!tile.TileObject.hasPartyVisitedHere && !tile.BeenScouted) ? 20 : 10;
+            }
         }
         risk = Mathf.Min(100, risk);
     }

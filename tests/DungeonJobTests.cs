@@ -24,4 +24,15 @@ public class DungeonJobTests
 		Assert.Equal(6, TioDungeons.Instance.OccupiedTiles.Count);
 		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
+
+	[Fact]
+	public void GiveTimeModShowsTheTimeModPopupWithItsNameAndDescription()
+	{
+		NewGameWithThePrologue();
+		StringWriter screen = new StringWriter();
+		Program.Do("giveTimeMod 2", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
+		Assert.Contains("TimeModUnlock(Clone)/ConfirmButton", screen.ToString());
+	}
 }
