@@ -10,6 +10,12 @@ public static partial class Program
 	static void RegisterFrontEnd()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/Popup.prefab", () => Popup<GenPop>("Popup", false));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupWithHeader.prefab", () => Popup<GenPop>("PopupWithHeader", false));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/SimplePopup.prefab", () => Popup<GenPop>("SimplePopup", true));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupSaveLoad.prefab", SavePopup);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupButton.prefab", PopupButton);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/SaveLoadListItem.prefab", SaveLoadListItem);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("SaveLoad", SaveLoadScene);
 		EngineHost.RegisterScene("GameOver", GameOverScene);
@@ -57,5 +63,101 @@ public static partial class Program
 		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "GameOver", null, "GameOver");
+	}
+
+	// ---------- the pop-ups ----------
+	/// <summary>The generic pop-up (GenPop): a panel with a header, a text, the scrolling list its buttons go
+	/// under and the X button; a simple pop-up sizes itself to its text.</summary>
+	static GameObject Popup<T>(string name, bool simple) where T : GenPop
+	{
+		T pop = Make<T>(null, name);
+		pop.mPanelRect = Make<RectTransform>(pop.transform, "Panel");
+		pop.mHeader = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Header");
+		pop.mText = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Text");
+		// The children named after the pop-up's own serialized fields are what the engine wires to them.
+		Field<GenPop>(pop, "TsrRectTransform", PopupList(pop.transform, "Tsr").transform);
+		PopupList(pop.transform, "Tsr2");
+		OnClick<GenPop>(pop.transform, "CloseXButton", p => p.OnCloseBtn());
+		Field<GenPop>(pop, "IsSimplePop", simple);
+		pop.CurChoice = -1;
+		return pop.gameObject;
+	}
+
+	/// <summary>A pop-up's list of buttons: a scroll list with its content laid out as a grid of one column.</summary>
+	static TioScrollRect PopupList(Transform parent, string name)
+	{
+		TioScrollRect list = Make<TioScrollRect>(parent, name);
+		list.content = Make<RectTransform>(list.transform, "Content");
+		list.content.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>().cellSize = new Vector2(500, 40);
+		return list;
+	}
+
+	static GameObject PopupButton()
+	{
+		PopupButtonObject button = Make<PopupButtonObject>(null, "PopupButton");
+		Make<TMPro.TextMeshProUGUI>(button.transform, "Text");
+		return button.gameObject;
+	}
+
+	/// <summary>The save pop-up: a generic pop-up with the name input of a new save file, its OK and Close.</summary>
+	static GameObject SavePopup()
+	{
+		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
+		GameObject input = Make<RectTransform>(pop.transform, "InputContainer").gameObject;
+		Make<TextInput>(input.transform, "TextInput");
+		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
+		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
+		input.SetActive(false);
+		return pop;
+	}
+
+	/// <summary>A row of the save and load lists: the company's flag, the file's name, date and info, and its delete button.</summary>
+	static GameObject SaveLoadListItem()
+	{
+		SaveLoadListItem item = Make<SaveLoadListItem>(null, "SaveLoadListItem");
+		OnClick<SaveLoadListItem>(item.transform, "DeleteButton", i => i.OnDelete());
+		return item.gameObject;
+	}
+
+	// ---------- typed helpers ----------
+	/// <summary>An object under a parent (or a root) carrying a component of the given class.</summary>
+	static T Make<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		T component = go.GetComponent<T>();
+		return component != null ? component : go.AddComponent<T>();
+	}
+
+	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class
+	/// above the button, as the editor's click listener did (a clone of a prefab calls its own copy).</summary>
+	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
+	{
+		UnityEngine.UI.Button button = Make<UnityEngine.UI.Button>(parent, name);
+		ClickHandler.Handlers.Add(t => handler(t.GetComponentInParent<T>()));
+		button.gameObject.AddComponent<ClickHandler>().Handler = ClickHandler.Handlers.Count - 1;
+		return button;
+	}
+
+	/// <summary>Calls, on a click of its object's button, the handler that OnClick registered under its number.</summary>
+	public class ClickHandler : MonoBehaviour
+	{
+		internal static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
+		public int Handler;
+
+		void Awake()
+		{
+			Action<Transform> handler = Handlers[Handler];
+			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler(transform));
+		}
+	}
+
+	/// <summary>Sets a private serialized field that the editor sets (no code can name it).</summary>
+	static void Field<T>(T component, string field, object value)
+	{
+		typeof(T).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
 	}
 }
