@@ -16,6 +16,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupSaveLoad.prefab", SavePopup);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupButton.prefab", PopupButton);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/SaveLoadListItem.prefab", SaveLoadListItem);
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/Credits.prefab", CreditsScreen);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("SaveLoad", SaveLoadScene);
 		EngineHost.RegisterScene("GameOver", GameOverScene);
@@ -24,16 +25,54 @@ public static partial class Program
 	static void MainMenuScene()
 	{
 		Camera();
-		Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
-		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
-		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
-		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
-		Wire(menu, "SettingsBtn", "MainMenu", "OnSettings");
-		Wire(menu, "CreditsBtn", "MainMenu", "OnCredits");
-		Wire(menu, "QuitBtn", "MainMenu", "OnQuit");
-		Wire(menu, "RoadmapBtn", "MainMenu", "OnRoadmap");
-		Wire(menu, "SkipPrologueBtn", "MainMenu", "SkipPrologueButton");
+		Make<Canvas>(null, "Canvas").tag = "Canvas";
+		MainMenu menu = Make<MainMenu>(null, "Mainmenu");
+		Transform t = menu.transform;
+		OnClick<MainMenu>(t, "NewBtn", m => m.StartNewGameFlow());
+		OnClick<MainMenu>(t, "ContinueBtn", m => m.OnContinue());
+		OnClick<MainMenu>(t, "LoadBtn", m => m.LoadFile());
+		OnClick<MainMenu>(t, "SettingsBtn", m => m.OnSettings());
+		OnClick<MainMenu>(t, "CreditsBtn", m => m.OnCredits());
+		OnClick<MainMenu>(t, "QuitBtn", m => m.OnQuit());
+		OnClick<MainMenu>(t, "RoadmapBtn", m => m.OnRoadmap());
+		OnClick<MainMenu>(t, "SkipPrologueBtn", m => m.SkipPrologueButton());
+		OnClick<MainMenu>(t, "PatchNotesBtn", m => m.OnPatchNotes());
+		OnClick<MainMenu>(t, "WishlistBtn", m => m.OnWishlist());
+		OnClick<MainMenu>(t, "DiscordBtn", m => m.OnDiscord());
+		OnClick<MainMenu>(t, "FeatureRequestBtn", m => m.OnFeatureRequest());
+		// The intro story waits, hidden, until a new game shows it.
+		menu.IntroScrollingText = Make<StoryTextAnimation>(t, "IntroScrollingText");
+		menu.IntroScrollingText.gameObject.SetActive(false);
+		menu.CreditsContainer = TextPanel(t, "CreditsContainer", "Credits", CreditsText).gameObject;
+		OnClick<MainMenu>(menu.CreditsContainer.transform, "CloseBtn", m => m.CreditsContainer.SetActive(false));
+		menu.RoadmapContainer = TextPanel(t, "RoadmapContainer", "Roadmap",
+			"Early access: new regions, quests and classes arrive with each update; the full release completes the campaign.").gameObject;
+		menu.RoadmapContainer.SetActive(false);
+		OnClick<MainMenu>(menu.RoadmapContainer.transform, "CloseBtn", m => m.OnRoadmap());
+		menu.PatchNotesContainer = Make<RectTransform>(t, "PatchNotesContainer").gameObject;
+		menu.PatchNotesText = Make<TMPro.TextMeshProUGUI>(menu.PatchNotesContainer.transform, "PatchNotesText");
+	}
+
+	const string CreditsText = "Design, code, art and sound: the team.\n\nThank you for playing.";
+
+	/// <summary>The credits that the story plays at its end (and the console's playCredits): over the game, which
+	/// they hide until they are closed.</summary>
+	static GameObject CreditsScreen()
+	{
+		Credits credits = Make<Credits>(null, "Credits");
+		credits.gameObject.AddComponent<Canvas>();
+		TextPanel(credits.transform, "Panel", "Credits", CreditsText);
+		OnClick<Credits>(credits.transform, "CloseBtn", c => UnityEngine.Object.Destroy(c.gameObject));
+		return credits.gameObject;
+	}
+
+	/// <summary>A panel with a header and a text: the credits, the roadmap.</summary>
+	static RectTransform TextPanel(Transform parent, string name, string header, string text)
+	{
+		RectTransform panel = Make<RectTransform>(parent, name);
+		Make<TMPro.TextMeshProUGUI>(panel, "Header").text = header;
+		Make<TMPro.TextMeshProUGUI>(panel, "Text").text = text;
+		return panel;
 	}
 
 	static GameObject DifficultyOptionsScreen()

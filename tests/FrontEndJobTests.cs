@@ -55,4 +55,14 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Canvas/PopupWithHeader(Clone)/Tsr/Content/SaveLoadListItem(Clone)/DeleteButton", screen);
 		Assert.DoesNotContain("PopupWithHeader", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", "screen"));
 	}
+
+	[Fact]
+	public void TheMainMenuStandsWithoutTheIntroAndShowsTheCreditsAndTheRoadmap()
+	{
+		string screen = Start("screen");
+		Assert.DoesNotContain("IntroScrollingText", screen);
+		Assert.Contains("Mainmenu/DiscordBtn", screen);
+		Assert.Contains("Mainmenu/CreditsContainer/Text: Design, code, art and sound", Run("click Mainmenu/CreditsBtn", "screen"));
+		Assert.Contains("Mainmenu/RoadmapContainer/Header: Roadmap", Run("click Mainmenu/CreditsContainer/CloseBtn", "click Mainmenu/RoadmapBtn", "screen"));
+	}
 }
