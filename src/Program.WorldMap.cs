@@ -17,6 +17,7 @@ public static partial class Program
 		Camera();
 		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
+		TownPrefabs(canvas.GetComponentInChildren<WorldMapCanvasUi>());
 		Make(canvas.transform, "BlockInput", null, "UnityEngine.UI.Image");
 		Make(canvas.transform, "UiBottom", "UiBottom");
 		Make(canvas.transform, "UiTop", "UiTop");

@@ -110,6 +110,7 @@ public static partial class Program
 			"Yarn.Unity.DialogueRunner", "TIOQuestAndDialogueVariableStorage", "TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
 			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "RandomChatterManager",
 			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
+		TownPrefabs(root.GetComponent<CityViewerController>());
 		GameObject party = Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
 		Make(party.transform, "inventory", "MainInventory", "Inventory");
 		Make(party.transform, "postCombatRewardsGameObject", null, "Inventory");
