@@ -14,8 +14,8 @@ public static partial class Program
 	static void RegisterQuests()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
-		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => Make(null, "DialogueUi", null, "DynamicDialogueUiPanel"));
-		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareForDungeonScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => new GameObject("DialogueUi").AddComponent<DynamicDialogueUiPanel>().gameObject);
+		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
 	}
 
@@ -96,40 +96,43 @@ public static partial class Program
 	/// line template it fills.</summary>
 	static GameObject ScriptedEventUi()
 	{
-		GameObject root = Make(null, "ScriptedEventUi", null, "UnityEngine.CanvasGroup", "ScriptedSceneUiPanel");
-		Make(root.transform, "Content", null);
-		GameObject list = Make(root.transform, "List", null, "TioScrollRect");
-		UnityEngine.UI.ScrollRect scroll = list.GetComponent<UnityEngine.UI.ScrollRect>();
-		if (scroll != null)
-		{
-			scroll.verticalScrollbar = Make(list.transform, "Scrollbar", null, "UnityEngine.UI.Scrollbar").GetComponent<UnityEngine.UI.Scrollbar>();
-		}
-		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", Make(null, "EventTextListItem", null, "EventTextListItem"));
-		SetField(Make(root.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject"));
+		GameObject root = new GameObject("ScriptedEventUi");
+		root.AddComponent<CanvasGroup>();
+		ScriptedSceneUiPanel panel = root.AddComponent<ScriptedSceneUiPanel>();
+		new GameObject("Content").transform.SetParent(root.transform, false);
+		TioScrollRect list = QuestUi<TioScrollRect>(root.transform, "List");
+		list.verticalScrollbar = QuestUi<Scrollbar>(list.transform, "Scrollbar");
+		SerializedField(panel, "TextListPrefab", new GameObject("EventTextListItem").AddComponent<EventTextListItem>().gameObject);
+		HintBar hints = QuestUi<HintBar>(root.transform, "HintBar");
+		GameObject hint = new GameObject("UiHintObject");
+		hint.AddComponent<LayoutElement>();
+		hint.AddComponent<UiHintObject>();
+		SerializedField(hints, "HintPrefab", hint);
 		return root;
 	}
 
 	/// <summary>The screen before a dungeon: the party pick and the merchant, both pointing back at the screen, and
 	/// the scrolling lists with their content.</summary>
-	static GameObject PrepareForDungeonScreen()
+	static GameObject PrepareScreen()
 	{
-		GameObject screen = Make(null, "PrepareForDungeonScreen", null, "PrepareForDungeonScreen");
-		GameObject select = Make(screen.transform, "SelectPartyScreen", null, "NewMissionPartySelectScreen");
-		Set(select, "NewMissionPartySelectScreen", "PrepareForDungeonScreen", screen.GetComponent<PrepareForDungeonScreen>());
-		Set(Make(screen.transform, "MerchantScreen", null, "WanderingMerchantScreen"), "WanderingMerchantScreen", "PrepareScreen", screen.GetComponent<PrepareForDungeonScreen>());
-		ScrollList(select, "Tsr");
-		Make(Make(select.transform, "TopHint", null, "UnityEngine.UI.LayoutElement", "UiHintObject").transform, "Text", null, "TMPro.TextMeshProUGUI");
-		HintBar(select);
+		PrepareForDungeonScreen screen = new GameObject("PrepareForDungeonScreen").AddComponent<PrepareForDungeonScreen>();
+		NewMissionPartySelectScreen select = QuestUi<NewMissionPartySelectScreen>(screen.transform, "SelectPartyScreen");
+		SerializedField(select, "PrepareForDungeonScreen", screen);
+		QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen").PrepareScreen = screen;
+		ScrollList(select.gameObject, "Tsr");
+		QuestUi<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
+		QuestUi<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
+		HintBar(select.gameObject);
 		// The card templates: a roster line and a party seat.
-		GameObject rosterCard = Make(null, "PartySelectCompactListItem", null, "PartySelectCompactListItem");
-		Make(rosterCard.transform, "ExtraInfo", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
-		Make(rosterCard.transform, "JobButton", null, "UnityEngine.UI.Button", "UiElementWithTooltip");
-		Set(select, "NewMissionPartySelectScreen", "RosterCardPrefab", rosterCard);
-		Set(select, "NewMissionPartySelectScreen", "PartyCardPrefab", Make(null, "GuildMemberPartySelectCard", null, "GuildMemberPartySelectCard"));
+		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
+		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
+		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
+		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
+		SerializedField(select, "PartyCardPrefab", new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>().gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
-		select.SetActive(false);
-		ScrollList(screen, "PartyScrollRectList");
-		ScrollList(screen, "LargePartyScrollRectList");
-		return screen;
+		select.gameObject.SetActive(false);
+		ScrollList(screen.gameObject, "PartyScrollRectList");
+		ScrollList(screen.gameObject, "LargePartyScrollRectList");
+		return screen.gameObject;
 	}
 }
