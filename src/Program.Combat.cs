@@ -46,6 +46,14 @@ public static partial class Program
 		{
 			EngineHost.RegisterPrefab("Prefabs/Combat/HexPrefabs/" + marker + ".prefab", () => new GameObject(marker).AddComponent<PartialLoSBlockedCell>().gameObject);
 		}
+		// Deployment: its hints; the start key (Confirm Action) ends it.
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/Combat/DeploymentUi.prefab", () =>
+		{
+			GameObject deployment = new GameObject("DeploymentUi");
+			deployment.AddComponent<DeploymentPhaseUI>();
+			HintBar(deployment);
+			return deployment;
+		});
 		// The prefabs that the dungeon's systems hold (registered under their fields' names): the off-screen pointers
 		// and the banners of an ambush and of the fight's start.
 		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerAllyPrefab", () => Pointer("CharacterPointerAlly"));
@@ -58,12 +66,18 @@ public static partial class Program
 			return ambush;
 		});
 		EngineHost.RegisterPrefab("TioDungeons.StartOfCombatAnimPrefab", () => Banner("StartOfCombatAnim"));
+		EngineHost.RegisterPrefab("TurnOrderUI.SlotPrefab", () => TurnOrderSlot("TurnOrderSlot"));
+		EngineHost.RegisterPrefab("TurnOrderUI.RoundDividerPrefab", () => TurnOrderSlot("RoundDivider"));
 	}
 
 	/// <summary>The dungeon's systems: the combat engine's UI root and the prefabs the dungeon holds for a fight.</summary>
 	static void CombatSystems(GameObject systems, GameObject canvas)
 	{
-		systems.GetComponent<CombatEngineTIO>().CombatUi = canvas.transform.Find("CombatUI");
+		CombatEngineTIO combat = systems.GetComponent<CombatEngineTIO>();
+		combat.CombatUi = canvas.transform.Find("CombatUI");
+		combat.OverlayMaterial = new Material();
+		// The units that deployment places on the grid stand under the Units object.
+		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = GameObject.FindGameObjectWithTag("Units").transform;
 		TioDungeons dungeons = systems.GetComponent<TioDungeons>();
 		dungeons.CharacterPointerAllyPrefab = Loader.Instance.LoadAsset("TioDungeons.CharacterPointerAllyPrefab");
 		dungeons.CharacterPointerEnemyPrefab = Loader.Instance.LoadAsset("TioDungeons.CharacterPointerEnemyPrefab");
@@ -71,13 +85,38 @@ public static partial class Program
 		dungeons.StartOfCombatAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.StartOfCombatAnimPrefab");
 	}
 
-	/// <summary>A stats panel of one unit, with the name the panel finds.</summary>
+	/// <summary>A stats panel of one unit: the name, the injury icons, the level-up icon and the hover details, each
+	/// under the name of the field the panel holds it in.</summary>
 	static GameObject StatsPanel<T>(string name) where T : PlayerStatsUI
 	{
 		GameObject panel = new GameObject(name);
 		panel.AddComponent<T>();
 		Node<TextMeshProUGUI>(panel.transform, "CharacterName");
+		foreach (string injury in new[] { "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury" })
+		{
+			Node<InjuryIconUI>(panel.transform, injury);
+		}
+		Node<Image>(panel.transform, "LevelUpIcon").gameObject.AddComponent<PlayerStatsUiLevelUpIcon>();
+		Transform hover = Node<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi").transform;
+		foreach (string stat in new[] { "Health", "Attack", "Accuracy", "Mending", "Defense", "Crit", "Evasion", "Movement", "Speed" })
+		{
+			Node<UiElementWithTooltip>(hover, stat + "TextTooltip");
+		}
+		foreach (string list in new[] { "ResistancesText", "VulnerabilitiesText", "ImmunitiesText", "RestedText" })
+		{
+			Node<TextMeshProUGUI>(hover, list).gameObject.AddComponent<TextWithTooltip>();
+		}
 		return panel;
+	}
+
+	/// <summary>A slot of the turn order bar (or the divider between rounds): its group fades it, its portrait shows a
+	/// party member's face.</summary>
+	static GameObject TurnOrderSlot(string name)
+	{
+		GameObject slot = new GameObject(name);
+		slot.AddComponent<TurnOrderSlotUI>().CanvasGroup = slot.AddComponent<CanvasGroup>();
+		Node<TioPortraits>(slot.transform, "TioPortrait");
+		return slot;
 	}
 
 	/// <summary>A banner that shows its text (its first child) for two seconds and goes.</summary>
@@ -97,7 +136,7 @@ public static partial class Program
 		return pointer;
 	}
 
-	/// <summary>A unit on the stage: its render with the animated character sprite (blood points under it), the feet,
+	/// <summary>A unit on the stage: its render with the animated character sprite (blood points and class parts under it), the feet,
 	/// the shadow, the centre and head, the light, the speech bubble and the mouse-over trigger.</summary>
 	static T UnitPrefab<T>(string name) where T : BaseUnitStageObject
 	{
@@ -112,6 +151,13 @@ public static partial class Program
 		{
 			Node(blood, kind);
 		}
+		// What some classes find on their sprite: the Pugilist's instinct, the Balladeer's auras, a thrower's hand.
+		foreach (string part in new[] { "Instinct", "hand", "thrownPosition" })
+		{
+			Node(character.transform, part);
+		}
+		Node<SpriteRenderer>(character.transform, "Destruction");
+		Node<SpriteRenderer>(character.transform, "Preservation");
 		Node<SpriteRenderer>(render, "feetCircle");
 		foreach (string part in new[] { "Feet", "centerOfCharacter", "head", "Light", "SpeechBubble", "Trigger" })
 		{
@@ -156,6 +202,8 @@ public static partial class Program
 		// The one turn order bar, which the combat engine and the target panel point at.
 		TurnOrderUI turnOrder = Node<TurnOrderUI>(canvas.transform, "TurnOrder");
 		turnOrder.tag = "TurnOrder";
+		Serialized<TurnOrderUI>(turnOrder, "SlotPrefab", Loader.Instance.LoadAsset("TurnOrderUI.SlotPrefab"));
+		Serialized<TurnOrderUI>(turnOrder, "RoundDividerPrefab", Loader.Instance.LoadAsset("TurnOrderUI.RoundDividerPrefab"));
 		Node<TextMeshProUGUI>(turnOrder.transform, "Reinforcements").gameObject.AddComponent<UiElementWithTooltip>();
 		GameObject target = Node(canvas.transform, "TargetStats");
 		target.tag = "TargetStatsUI";
@@ -166,8 +214,8 @@ public static partial class Program
 		Node<TextMeshProUGUI>(info, "ChanceToHit");
 		Serialized<TargetStatsUI>(target.AddComponent<TargetStatsUI>(), "TurnOrderUi", turnOrder);
 		Transform other = Node(canvas.transform, "CombatUIOther").transform;
-		Node<PlayerTeamStatsUI>(other, "PlayerTeamStats");
-		Node<EnemyTeamStatsUI>(other, "EnemyTeamStats");
+		Node<PlayerTeamStatsUI>(other, "PlayerTeamStats").gameObject.AddComponent<CanvasGroup>();
+		Node<EnemyTeamStatsUI>(other, "EnemyTeamStats").gameObject.AddComponent<CanvasGroup>();
 		Node(canvas.transform, "HealthBarOverlays").tag = "HealthBarOverlays";
 		Node<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker").tag = "ObjectiveTracker";
 		// The fight's players (the party, then the enemies' AI), outside the grid.
