@@ -236,9 +236,9 @@ public static partial class Program
 				cell.HexGridType = HexGridType.odd_r;
 				cell.MovementCost = 1;
 				cell.transform.localPosition = new Vector3(col * 134 + (row % 2 == 1 ? 67 : 0), -row * 75, 0);
-				CircleCollider2D hit = cell.gameObject.AddComponent<CircleCollider2D>();
+				PolygonCollider2D hit = cell.gameObject.AddComponent<PolygonCollider2D>();
 				hit.isTrigger = true;
-				hit.radius = 30;
+				hit.points = new[] { new Vector2(0, 30), new Vector2(26, 15), new Vector2(26, -15), new Vector2(0, -30), new Vector2(-26, -15), new Vector2(-26, 15) };
 			}
 		}
 		return turnOrder;

@@ -74,6 +74,9 @@ namespace UnityEngine.EventSystems
 			var es = current;
 			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerEnter = target };
 			bool handled = false;
+			// The pointer comes over the object before it presses, and leaves after the click.
+			var enterGo = Handler<IPointerEnterHandler>(target);
+			if (enterGo != null) foreach (var h in enterGo.GetComponents<IPointerEnterHandler>()) if (Live(h)) Run(() => h.OnPointerEnter(data));
 			var downGo = Handler<IPointerDownHandler>(target);
 			if (downGo != null) { data.pointerPress = downGo; foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { Run(() => h.OnPointerDown(data)); handled = true; } }
 			var upGo = Handler<IPointerUpHandler>(target);
@@ -84,6 +87,8 @@ namespace UnityEngine.EventSystems
 				data.pointerPress = data.pointerClick = clickGo;
 				foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { Run(() => h.OnPointerClick(data)); handled = true; }
 			}
+			var exitGo = Handler<IPointerExitHandler>(target);
+			if (exitGo != null) foreach (var h in exitGo.GetComponents<IPointerExitHandler>()) if (Live(h)) Run(() => h.OnPointerExit(data));
 			return handled;
 		}
 		/// <summary>A handler's exception is logged, as the engine's event system does, and the click goes on.</summary>
