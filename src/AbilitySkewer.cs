@@ -109,7 +109,7 @@ public class AbilitySkewer : PlayerSkill
 
                         maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, targetDmgAmount, mLastUser,
                             isCrit,
-                            CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            ignoresDefense: CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
 
                         if (CheckForUpgrade(1, 3))
                         {

@@ -80,7 +80,7 @@ public class AbilitySweepingSpear : PlayerSkill
                         }
                         maybeTargetClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser,
                             isCrit,
-                            CheckForUpgrade(0, 1) && maybeTargetClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            ignoresDefense: CheckForUpgrade(0, 1) && maybeTargetClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
                         if (CheckForUpgrade(1, 1))
                         {
                             // Slow lasts 2 turns, or 3 with upgrade (2,1). Marked and Weaken below

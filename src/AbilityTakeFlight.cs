@@ -89,7 +89,7 @@ public class AbilityTakeFlight : PlayerSkill
                                 // later unit in the path. Each further crit multiplies it again.
                                 dmgAmount = GetCritDamageAmount(dmgAmount);
                             }
-                            maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser, isCrit, CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser, isCrit, ignoresDefense: CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
                             FModSounds.Instance.PlayOneShot(FModEvents.ValkyrieTakeFlightHitLanded);
                             if (CheckForUpgrade(2, 1))
                             {

@@ -81,7 +81,7 @@ public class DebuffCharm : DebuffBase
 		int num = 9999;
 		if (character.IsGoodGuy)
 		{
-			foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty(true))
+			foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty())
 			{
 				if (item == character)
 				{

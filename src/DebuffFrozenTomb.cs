@@ -77,7 +77,7 @@ public class DebuffFrozenTomb : DebuffFrozen
 		{
 			// Frost damage to enemies that ignores immunity, so it still lands while the frozen
 			// unit is immune to damage.
-			character.TakeDamage(Ability, null, ResistType.FROST, Ability.GetDamageAmount(Ability.Caster, 1f), null, false, false, true, false, false, true, false);
+			character.TakeDamage(Ability, null, ResistType.FROST, Ability.GetDamageAmount(Ability.Caster, 1f), null, didWeCrit: false, damageFromStartOfTurn: false, canWeBeImmune: false);
 		}
 		return result;
 	}

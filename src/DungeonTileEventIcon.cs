@@ -191,7 +191,7 @@ public class DungeonTileEventIcon : MonoBehaviour
     /// entrance, combat, discovered secret and fortified override it in turn. A tile that is both
     /// an entrance and a combat tile shows Entrance.
     /// </summary>
-    public void ShowIcon(TileObject TileObject, bool animateIn = true)
+    public void ShowIcon(TileObject TileObject, bool animateIn = true, bool forcedIconShow = false)
     {
         TileEventIcon iconType = ScriptedDialogueSceneManager.Instance.GetIconForEvent(TileObject.scriptedEventName);
         if (TileObject.isEntrance)
@@ -234,7 +234,7 @@ public class DungeonTileEventIcon : MonoBehaviour
 
         // If tile must be scouted first, dont show it now.
         if (iconType != TileEventIcon.None && !TileObject.hasPartyVisitedHere
-            && !TileObject.wasScouted && ! ShowingIcon && iconType != TileEventIcon.Boss)
+            && !TileObject.wasScouted && ! ShowingIcon && iconType != TileEventIcon.Boss && !forcedIconShow)
         {
             // Boss icons are never masked. Once an icon has finished showing (ShowingIcon), later
             // calls no longer mask it either.

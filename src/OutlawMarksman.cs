@@ -274,7 +274,7 @@ public class OutlawMarksman : BaseEnemy
 					FModSounds.Instance.PlayOneShot(FModEvents.HitByArrow);
 					// The hit cannot be dodged. The final flag is true when the target's current
 					// defence is 20 or less.
-					ChargeAttack.ApplyDmgToTarget(1f, null, false, targets[curTarget].StageObject, targets[curTarget].GetCurrentDef() <= 20f);
+					ChargeAttack.ApplyDmgToTarget(1f, null, false, targets[curTarget].StageObject, targets[curTarget].GetCurrentDef() <= 20f, dodgable: false);
 				}
 				curTarget++;
 			}

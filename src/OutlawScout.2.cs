@@ -68,7 +68,7 @@ public class OutlawScout : ShieldWallSoldier
         {
             // Conditions are cleared before healing, so the chosen ally loses roots and pacify
             // even if the heal is small.
-            baseClass.ClearConditions(false, true, true);
+            baseClass.ClearConditions(false, true);
             caster.CastHeal(baseClass, 180);
         }
     }

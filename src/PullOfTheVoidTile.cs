@@ -53,7 +53,7 @@ internal class PullOfTheVoidTile : EffectedTile
             System.Collections.Generic.List<Cell> neighbours = OurCell.GetNeighbours();
             // Only party members have their restrain removed on teardown; restrained enemies are
             // left as they are.
-            foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty(false))
+            foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty())
             {
                 if (neighbours.Contains(currentAliveParty.StageObject.Cell))
                 {

@@ -28,12 +28,12 @@ public class ReinforcementTileHazard : HazardTileBase
             SpawnDetails.CellToSpawnIn.gameObject.SetActive(value: true);
             // With no living party member there is nothing for the spawn to face, so it is
             // skipped.
-            if (PartyManager.Instance.GetCurrentAliveParty(false).Count > 0)
+            if (PartyManager.Instance.GetCurrentAliveParty().Count > 0)
             {
                 BaseClass baseClass = CombatEngineTIO.Instance.AddEnemyToCurrentEncounter(SpawnDetails.id, SpawnDetails.CellToSpawnIn, true, new List<CharacterTrait>(), SpawnDetails.VariantType);
                 // Faces toward the first living party member, going by which side of the spawn
                 // cell they are on.
-                baseClass.StageObject.SetFacing(PartyManager.Instance.GetCurrentAliveParty(false)[0].StageObject.transform.position.x > SpawnDetails.CellToSpawnIn.transform.position.x);
+                baseClass.StageObject.SetFacing(PartyManager.Instance.GetCurrentAliveParty()[0].StageObject.transform.position.x > SpawnDetails.CellToSpawnIn.transform.position.x);
                 if (SpawnDetails.NPC != null)
                 {
                     baseClass.CharacterInfo.FirstName = SpawnDetails.NPC.Name;

@@ -171,7 +171,7 @@ public class SimpleSkillWithCallback: BaseSkill
         return ApplyDmgToTarget(attackStrength, LastCellTargeted, false, u, ignoreDefense);
     }
 
-    public BaseClass ApplyDmgToTarget(float attackStrength, Cell cellTargeted, bool forceCrit, Unit forcedUnit = null, bool ignoreDefense = false)
+    public BaseClass ApplyDmgToTarget(float attackStrength, Cell cellTargeted, bool forceCrit, Unit forcedUnit = null, bool ignoreDefense = false, bool dodgable = true)
     {
         // A null cell falls back to the last targeted cell.
         if (cellTargeted == null)
@@ -189,7 +189,7 @@ public class SimpleSkillWithCallback: BaseSkill
             BaseClass target = targetUnit.CharacterClass;
             // A blocked or dodged hit returns null and deals no damage, the same as a miss on an
             // empty cell.
-            if (!CheckForBlockOrDodge(target))
+            if (!dodgable || !CheckForBlockOrDodge(target))
             {
                 float dmgAmount = GetDamageAmount(mLastUser, attackStrength);
                 bool crit = false;

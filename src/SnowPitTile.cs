@@ -105,7 +105,7 @@ internal class SnowPitTile : EffectedTile
             Cell cell = OurCell;
             System.Collections.Generic.List<Cell> list = new System.Collections.Generic.List<Cell>();
             // Every living party member and enemy counts, since anyone on the cell falls.
-            System.Collections.Generic.List<BaseClass> list2 = new System.Collections.Generic.List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false));
+            System.Collections.Generic.List<BaseClass> list2 = new System.Collections.Generic.List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
             System.Collections.Generic.List<Cell> list3;
             foreach (BaseEnemy enemy in CombatEngineTIO.Instance.GetEnemies())
             {

@@ -38,7 +38,7 @@ public class TioDungeonSecrets
 			tile.TileObject.scriptedEventName = ScriptedEvent;
 			return;
 		}
-		tile.EventIcon.ShowIcon(tile.TileObject, true);
+		tile.EventIcon.ShowIcon(tile.TileObject, forcedIconShow: true);
 		// Can return null when the type has no event for the current tileset, which would fail on
 		// the next line.
 		SecretEvent secretEvent = QuestAndDialogueLoader.Instance.SecretManager.GetSecretEvent(SecretType, TioDungeons.Instance.GetCurrentTileSettingsDetails().Type);

@@ -223,12 +223,12 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 				// chance below 0 never does.
 				if ((float)Random.Range(0, 100) <= num)
 				{
-					EventIcon.ShowIcon(TileObject, true);
+					EventIcon.ShowIcon(TileObject, forcedIconShow: true);
 				}
 			}
 			else
 			{
-				EventIcon.ShowIcon(TileObject, true);
+				EventIcon.ShowIcon(TileObject, forcedIconShow: true);
 			}
 		}
 	}

@@ -749,7 +749,7 @@ public abstract class Unit : TioStageObject {
 			FModSounds.Instance.PlayOneShot( FModEvents.UseHealingPotion);
 			// The revive heal is the mover's MENDING rounded up, with a minimum of 1. For example,
 			// MENDING 2.3 heals 3 and MENDING 0 heals 1.
-			characterToRes.HealSelf(Mathf.Max(1, Mathf.CeilToInt(CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING))), false);
+			characterToRes.HealSelf(Mathf.Max(1, Mathf.CeilToInt(CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING))));
 			yield return new WaitForSeconds(1.0f);
 		}
 

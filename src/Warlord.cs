@@ -257,7 +257,7 @@ public class Warlord : BaseEnemy
 					BaseSkill skillById = GetSkillById("ViperAttack");
 					// Units in the way are knocked aside before taking crushing damage, so each
 					// cell is cleared before the unit moves in.
-					characterClass.TakeDamage(skillById, null, ResistType.CRUSHING, skillById.GetDamageAmount(characterClass), this, false, false, true, false, false, true, false);
+					characterClass.TakeDamage(skillById, null, ResistType.CRUSHING, skillById.GetDamageAmount(characterClass), this);
 					FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 				}
 				StageObject.ForceMoveToNewLocationGradually(cell);
@@ -286,7 +286,7 @@ public class Warlord : BaseEnemy
 				BaseClass characterClass2 = chargeToCell.Unit.CharacterClass;
 				chargeToCell.Unit.KnockbackCharacterToTheSide(StageObject.Cell, false, true, false);
 				BaseSkill skillById2 = GetSkillById("ViperAttack");
-				characterClass2.TakeDamage(skillById2, null, ResistType.CRUSHING, skillById2.GetDamageAmount(characterClass2), this, false, false, true, false, false, true, false);
+				characterClass2.TakeDamage(skillById2, null, ResistType.CRUSHING, skillById2.GetDamageAmount(characterClass2), this);
 				FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 			}
 			if (!EndCurrentTurnAsap)
@@ -320,7 +320,7 @@ public class Warlord : BaseEnemy
 		foreach (Cell item in validCellNeighbours)
 		{
 			// Only the first occupied neighbour is checked for the kill heal.
-			s.ApplyDmgToTarget(1f, item, false);
+			s.ApplyDmgToTarget(1f, item);
 			if (item.Unit != null)
 			{
 				item.Unit.CharacterClass.AddDebuff(new DebuffRestrain(item.Unit.CharacterClass));
@@ -347,7 +347,7 @@ public class Warlord : BaseEnemy
 	{
 		List<Cell> cellsInRange = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(caster.StageObject.Cell, 5);
 		Utility.Shuffle(cellsInRange);
-		foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty(false, true))
+		foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty())
 		{
 			// Each living party member has a 50% chance of moving their cell to the front of the
 			// shuffled list, so they are likely to be targeted.
@@ -367,7 +367,7 @@ public class Warlord : BaseEnemy
 				continue;
 			}
 			bool flag = false;
-			foreach (BaseClass currentAliveParty2 in PartyManager.Instance.GetCurrentAliveParty(false, true))
+			foreach (BaseClass currentAliveParty2 in PartyManager.Instance.GetCurrentAliveParty())
 			{
 				if (currentAliveParty2.StageObject.Cell.GetDistance(cellsInRange[i]) <= 3)
 				{
