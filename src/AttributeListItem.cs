@@ -129,7 +129,7 @@ public class AttributeListItem : SimpleListItem
 
             var healthPerLevel = Character.Gear.GetSubStatModifier(CharacterEnums.CharacterSubStats.HP);
             // During map combat the gear's per-level HP modifier is taken out of the base value.
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.MapCombat)
                 baseValue -= healthPerLevel;
 
         }

@@ -718,7 +718,7 @@ public class ConsoleInitializer : MonoBehaviour  {
                 // screen is up outside the guild.
                 while ((GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP &&
                         TIO.Quests.QuestAndDialogueLoader.Instance.GetCurrentScriptedSceneUiPanel() != null) // HACK - Scripted scene manager doesn't know when it is closed when doing traveling events bc no quest is active to it doesn't send a callback close so this is hacky
-                    || (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW && FindObjectOfType<PrepareForDungeonScreen>() != null))
+                    || (GameSceneManager.Instance.CurrentWorldState != WorldState.GUILD && FindObjectOfType<PrepareForDungeonScreen>() != null))
                 {
                     yield return new WaitForSeconds(0.1f);
                 }

@@ -544,8 +544,8 @@ public class Equipment : Item
 
     public void DestroyItem(BaseClass bc)
     {
-        // Broken gear is recorded only during an expedition (for its summary); elsewhere this does nothing.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+        // Broken gear is recorded only while in town; elsewhere this does nothing.
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.Town)
         {
             PartyManager.BrokenGear bg = new PartyManager.BrokenGear();
             bg.BC = bc;

@@ -246,7 +246,7 @@ public class PlayerSkill : BaseSkill
     public bool CanWeUpgrade(PlayerBaseClass character, AbilityUpgradeTierObject upgrade)
     {
         // Blocked only when in camp while combat is running at the same time.
-        if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive)
+        if(GameSceneManager.Instance.CurrentWorldState == WorldState.CAMP && CombatEngineTIO.Instance.IsCombatActive)
         {
             return false;
         }

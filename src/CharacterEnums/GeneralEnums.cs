@@ -4,7 +4,13 @@ public enum WorldState
 {
 	DUNGEON,
 	WORLD_MAP,
-	BOOTFLOW
+	BOOTFLOW,
+	Town,
+	CAMP,
+	Normal,
+	GUILD,
+	STATE_GUILD = GUILD,
+	MapCombat
 }
 
 namespace CharacterEnums

@@ -592,13 +592,13 @@ namespace TIO.Quests
         }
 
         /// <summary>
-        /// Combat rewards are only queued during play (not in the boot flow). In the boot flow the
+        /// Combat rewards are only queued while the world state is Normal. In any other state the
         /// call does nothing.
         /// </summary>
         [YarnCommand("AddCombatRewardEnchantment")]
         public void AddCombatRewardEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Normal)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(false);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -608,7 +608,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatRewardRareEnchantment")]
         public void AddCombatRewardRareEnchantment()
         {
-            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Normal)
             {
                 EnchantmentEquipmentItem enchantment = DynamicDataManager.Instance.LootManager.GetRandomEnchantment(true);
                 PartyManager.Instance.AddToNextEncounterLoot(enchantment.uniqueID);
@@ -624,7 +624,7 @@ namespace TIO.Quests
         [YarnCommand("AddCombatReward")]
         public void AddCombatReward(string item, string amount)
         {
-            if (GameSceneManager.Instance.CurrentWorldState != WorldState.BOOTFLOW)
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.Normal)
             {
                 int amountInt = 1;
                 if (int.TryParse(amount, out amountInt))
