@@ -72,7 +72,7 @@ public class CampingScreen : InputHandlerBase
         // and a Survivalist then add on top, so 5 plus a bonus of 3 gives 8.
         IncensePoints = 10;
 
-        if (PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.VeryShort)
+        if (PartyManager.Instance.CurrentCachedQuest != null && PartyManager.Instance.CurrentCachedQuest.DungeonLength == DungeonLength.ImmediatelyAfterCombat)
         {
             IncensePoints = 5;
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Any has value 3, after the three concrete lengths 0 to 2; VeryShort follows it.
+/// Any has value 3, after the three concrete lengths 0 to 2; VeryShort and ImmediatelyAfterCombat follow it.
 /// </summary>
 public enum DungeonLength
 {
@@ -7,5 +7,6 @@ public enum DungeonLength
 	Medium,
 	Long,
 	Any,
-	VeryShort
+	VeryShort,
+	ImmediatelyAfterCombat
 }
