@@ -1301,9 +1301,8 @@ public class GuildManager : MonoBehaviour
         {
             city = GetCurrentCity();
         }
-        // With no city given, this uses the current or nearest city. Before the realm has any
-        // city (item prices are read while the data loads) there is none, and so no events.
-        return city == null ? new List<RegionalWorldEvent>() : WorldInfo.Instance.GetActiveRegionalEvents(city.UniqueId);
+        // With no city given, this uses the current or nearest city.
+        return WorldInfo.Instance.GetActiveRegionalEvents(city.UniqueId);
     }
 
     public float GetTotalValueModifierFromRegionalEventEffect(CityDetails city, WorldEventEffectsEnum effect)
