@@ -34,11 +34,14 @@ public enum ResistType {
     WET,
     KNOCKBACK,
     GRIEVOUSWOUNDS,
-    VIRUS,
-    HEAL,
     /// <summary>
     /// NONE and TOTAL come after every real resistance; add new types above NONE.
     /// </summary>
     NONE,
-    TOTAL
+    TOTAL,
+    /// <summary>
+    /// Added after TOTAL so that no saved number (saves store the value) moves.
+    /// </summary>
+    VIRUS,
+    HEAL
 }
