@@ -49,7 +49,7 @@ public static partial class Program
 			"Early access: new regions, quests and classes arrive with each update; the full release completes the campaign.").gameObject;
 		menu.RoadmapContainer.SetActive(false);
 		OnClick<MainMenu>(menu.RoadmapContainer.transform, "CloseBtn", m => m.OnRoadmap());
-		menu.PatchNotesContainer = Make<RectTransform>(t, "PatchNotesContainer").gameObject;
+		menu.PatchNotesContainer = Rect(t, "PatchNotesContainer").gameObject;
 		menu.PatchNotesText = Make<TMPro.TextMeshProUGUI>(menu.PatchNotesContainer.transform, "PatchNotesText");
 	}
 
@@ -69,27 +69,58 @@ public static partial class Program
 	/// <summary>A panel with a header and a text: the credits, the roadmap.</summary>
 	static RectTransform TextPanel(Transform parent, string name, string header, string text)
 	{
-		RectTransform panel = Make<RectTransform>(parent, name);
+		RectTransform panel = Rect(parent, name);
 		Make<TMPro.TextMeshProUGUI>(panel, "Header").text = header;
 		Make<TMPro.TextMeshProUGUI>(panel, "Text").text = text;
 		return panel;
 	}
 
+	/// <summary>The new-company screen (and, in a game, the difficulty settings): its selectors with their arrows,
+	/// the name and title inputs, the toggles, the preset buttons and the buttons of its flow. The menu that opens
+	/// it sets its Menu.</summary>
 	static GameObject DifficultyOptionsScreen()
 	{
-		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
-		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
-		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
-		GameObject prologue = Make(screen.transform, "SkipPrologueSelector", null, "TextSelector");
-		Make(prologue.transform, "Left", null, "UnityEngine.UI.Button", "ButtonHold");
-		Make(prologue.transform, "Right", null, "UnityEngine.UI.Button", "ButtonHold");
-		Make(screen.transform, "RandomizeParty", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
-		Make(screen.transform, "CampaignTimer", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
+		DifficultyOptionsScreen screen = Make<DifficultyOptionsScreen>(null, "DifficultyOptionsScreen");
+		Transform t = screen.transform;
+		foreach (string selector in new[] { "SigilSelector", "SigilColorSelector", "BgSelector", "BgColorSelector", "SkipPrologueSelector", "IronmanSelector", "AgingSelector", "FileDirectorySelector" })
+		{
+			Selector(t, selector);
+		}
+		Make<TextInput>(t, "CompanyName");
+		Make<TextInput>(t, "Title");
+		Make<UnityEngine.UI.Toggle>(t, "RandomizeParty").gameObject.AddComponent<UiElementWithTooltip>();
+		UnityEngine.UI.Toggle timer = Make<UnityEngine.UI.Toggle>(t, "CampaignTimer");
+		timer.gameObject.AddComponent<UiElementWithTooltip>();
+		// The campaign expires by default (DifficultyOptions.CampaignTimerEnabled), as the toggle's tooltip says.
+		timer.isOn = true;
+		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.StartGame());
+		OnClick<DifficultyOptionsScreen>(t, "BackButton", d => d.OnBack());
+		OnClick<DifficultyOptionsScreen>(t, "RandomButton", d => d.RandomFlag());
+		OnClick<DifficultyOptionsScreen>(t, "ApplyButton", d => d.ApplyChanges()).gameObject.SetActive(false);
+		OnClick<DifficultyOptionsScreen>(t, "CloseButton", d => d.OnClose());
+		OnClick<DifficultyOptionsScreen>(t, "AdventurerButton", d => d.OnEasyDifficulty());
+		OnClick<DifficultyOptionsScreen>(t, "MercenaryButton", d => d.OnSemiEasyDifficulty());
+		OnClick<DifficultyOptionsScreen>(t, "BattleHardenedButton", d => d.OnMediumDifficulty());
+		OnClick<DifficultyOptionsScreen>(t, "WarlordButton", d => d.OnHardDifficulty());
+		OnClick<DifficultyOptionsScreen>(t, "EmperorButton", d => d.OnSuperHardDifficulty());
+		OnClick<DifficultyOptionsScreen>(t, "CustomButton", d => d.OnCustomDifficulty());
 		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
-		Set(screen, "DifficultyOptionsScreen", "Menu", UnityEngine.Object.FindObjectOfType(GameType("MainMenu")));
-		return screen;
+		screen.Menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
+		return screen.gameObject;
 	}
 
+	/// <summary>An arrow selector: its label and text with their tooltips, and the left and right arrows held down to step.</summary>
+	static TextSelector Selector(Transform parent, string name)
+	{
+		TextSelector selector = Make<TextSelector>(parent, name);
+		selector.Left = Make<UnityEngine.UI.Button>(selector.transform, "Left");
+		selector.Left.gameObject.AddComponent<ButtonHold>();
+		selector.Right = Make<UnityEngine.UI.Button>(selector.transform, "Right");
+		selector.Right.gameObject.AddComponent<ButtonHold>();
+		Make<TextWithTooltip>(selector.transform, "Tooltip");
+		Make<TextWithTooltip>(selector.transform, "TextTooltip");
+		return selector;
+	}
 
 	static void SaveLoadScene()
 	{
@@ -110,7 +141,7 @@ public static partial class Program
 	static GameObject Popup<T>(string name, bool simple) where T : GenPop
 	{
 		T pop = Make<T>(null, name);
-		pop.mPanelRect = Make<RectTransform>(pop.transform, "Panel");
+		pop.mPanelRect = Rect(pop.transform, "Panel");
 		pop.mHeader = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Header");
 		pop.mText = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Text");
 		// The children named after the pop-up's own serialized fields are what the engine wires to them.
@@ -126,7 +157,7 @@ public static partial class Program
 	static TioScrollRect PopupList(Transform parent, string name)
 	{
 		TioScrollRect list = Make<TioScrollRect>(parent, name);
-		list.content = Make<RectTransform>(list.transform, "Content");
+		list.content = Rect(list.transform, "Content");
 		list.content.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>().cellSize = new Vector2(500, 40);
 		return list;
 	}
@@ -142,7 +173,7 @@ public static partial class Program
 	static GameObject SavePopup()
 	{
 		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
-		GameObject input = Make<RectTransform>(pop.transform, "InputContainer").gameObject;
+		GameObject input = Rect(pop.transform, "InputContainer").gameObject;
 		Make<TextInput>(input.transform, "TextInput");
 		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
 		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
@@ -162,13 +193,18 @@ public static partial class Program
 	/// <summary>An object under a parent (or a root) carrying a component of the given class.</summary>
 	static T Make<T>(Transform parent, string name) where T : Component
 	{
+		return Rect(parent, name).gameObject.AddComponent<T>();
+	}
+
+	/// <summary>A plain object (a panel, a container) under a parent, or a root.</summary>
+	static RectTransform Rect(Transform parent, string name)
+	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
 		{
 			go.transform.SetParent(parent, false);
 		}
-		T component = go.GetComponent<T>();
-		return component != null ? component : go.AddComponent<T>();
+		return (RectTransform)go.transform;
 	}
 
 	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class

@@ -67,4 +67,16 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Mainmenu/CreditsContainer/Text: Design, code, art and sound", Run("click Mainmenu/CreditsBtn", "screen"));
 		Assert.Contains("Mainmenu/RoadmapContainer/Header: Roadmap", Run("click Mainmenu/CreditsContainer/CloseBtn", "click Mainmenu/RoadmapBtn", "screen"));
 	}
+
+	[Fact]
+	public void ANewCompanyTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
+	{
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "AgingSelector/Right", "screen"));
+		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", "key space", "key space", "wait 600", "screen");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: Let's get to work.", shown);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
+		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+	}
 }
