@@ -15,41 +15,44 @@ public static partial class Program
 	static void WorldMapScene()
 	{
 		Camera();
-		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
-		Make(canvas.transform, "BlockInput", null, "UnityEngine.UI.Image");
-		Make(canvas.transform, "UiBottom", "UiBottom");
-		Make(canvas.transform, "UiTop", "UiTop");
-		Make(canvas.transform, "ResourcesTxt", null, "TMPro.TextMeshProUGUI");
+		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
+		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
+		canvas.gameObject.AddComponent<WorldCanvasUi>();
+		MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
+		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
+		MapNode(canvas.transform, "UiBottom", "UiBottom");
+		MapNode(canvas.transform, "UiTop", "UiTop");
+		MapPart<TMPro.TextMeshProUGUI>(canvas.transform, "ResourcesTxt");
+		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
+			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
 		// The map's places on a chain of path nodes: a marker for each city of the data, named by its id, a road
 		// node between two cities, and the factions' holds; the A* graph runs over them.
-		GameObject nodes = Make(null, "PathNodes", null);
+		GameObject nodes = MapNode(null, "PathNodes");
 		string[] cities = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
 			l => Newtonsoft.Json.Linq.JObject.Parse(l).Value<string>("Id"));
 		for (int i = 0; i < cities.Length; i++)
 		{
-			GameObject city = Make(nodes.transform, cities[i], "City", "UnityEngine.SpriteRenderer", "CityStageObject");
+			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cities[i], "City");
 			city.transform.position = new Vector3(200 * i, 100 * (i % 2), 0);
-			city.GetComponent<CityStageObject>().CanClickToTravelTo = true;
-			Lights(city);
+			city.gameObject.AddComponent<CityStageObject>().CanClickToTravelTo = true;
+			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
-				Make(nodes.transform, "Road" + i, null).transform.position = new Vector3(200 * i + 100, 50, 0);
+				MapNode(nodes.transform, "Road" + i).transform.position = new Vector3(200 * i + 100, 50, 0);
 			}
 		}
 		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
 		{
-			GameObject hold = Make(nodes.transform, faction, "Faction", "WorldFactionStageObject");
+			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
 			hold.transform.position = new Vector3(50, 300, 0);
-			Lights(hold);
+			Lights(hold.gameObject);
 		}
-		GameObject aStar = Make(null, "AStar", null);
-		aStar.AddComponent<AstarPath>().graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
-		Make(null, "TargetPos", null);
-		Make(null, "DisabledNodes", null);
-		Make(null, "AStarPathStart", null, "AIPath2DWorldMapPlayer");
-		GameObject icon = Make(null, "PlayerMapIcon", "PlayerMapIcon", "AIPath2DWorldMapPlayer");
-		WorldMap map = Make(null, "WorldMap", null, "WorldMap").GetComponent<WorldMap>();
+		MapPart<AstarPath>(null, "AStar").graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
+		MapNode(null, "TargetPos");
+		MapNode(null, "DisabledNodes");
+		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
+		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
+		WorldMap map = MapPart<WorldMap>(null, "WorldMap");
 		map.PathNodesParent = nodes.transform;
 		// The game's managers (made here when no scene before made them) point at the map's marker and map.
 		if (SystemsManager.Instance != null)
@@ -58,7 +61,65 @@ public static partial class Program
 			WorldInfo.Instance.WorldMap = map;
 		}
 
-		Make(null, "MapGrid", null);
-		Make(null, "_SEA", null);
+		MapNode(null, "MapGrid");
+		MapNode(null, "_SEA");
+	}
+
+	/// <summary>The bar of HUD entries (SystemUi) on a scene's canvas: a button for each entry, with the selection it
+	/// shows under the pointer and its tooltip, named after the bar's field that holds it (the map's history entry sits
+	/// where the dungeon's inventory does), and the job-change notice.</summary>
+	static SystemUi SystemHud(Transform canvas, params SystemHudItem[] ids)
+	{
+		SystemUi hud = MapPart<SystemUi>(canvas, "SystemUi");
+		hud.gameObject.AddComponent<CanvasGroup>();
+		foreach (SystemHudItem id in ids)
+		{
+			SystemHudButton button = MapPart<SystemHudButton>(hud.transform, HudField(id));
+			button.mId = id;
+			button.gameObject.AddComponent<UiElementWithTooltip>();
+			MapNode(button.transform, "Selection").SetActive(false);
+		}
+		TMPro.TextMeshProUGUI jobs = MapPart<TMPro.TextMeshProUGUI>(hud.transform, "JobChangeAvailability");
+		jobs.gameObject.AddComponent<UiElementWithTooltip>();
+		jobs.gameObject.SetActive(false);
+		return hud;
+	}
+
+	static string HudField(SystemHudItem id)
+	{
+		switch (id)
+		{
+			case SystemHudItem.HUD_GUILD: case SystemHudItem.HUD_SHEET: return "CharacterSheet";
+			case SystemHudItem.HUD_HISTORY: case SystemHudItem.HUD_INVENTORY: return "Inventory";
+			case SystemHudItem.HUD_STORAGE: return "Storage";
+			case SystemHudItem.HUD_UPGRADES: return "GuildUpgrades";
+			case SystemHudItem.HUD_JOURNAL: return "Journal";
+			case SystemHudItem.HUD_REP: return "Reputation";
+			case SystemHudItem.HUD_CODEX: return "Codex";
+			case SystemHudItem.HUD_OPTIONS: return "OptionsMenu";
+			case SystemHudItem.HUD_EXIT_DUNGEON: return "ExitDungeon";
+			default: return "Map";
+		}
+	}
+
+	/// <summary>An object under a parent (none: at the scene's root), tagged if a tag is given.</summary>
+	static GameObject MapNode(Transform parent, string name, string tag = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		if (tag != null)
+		{
+			go.tag = tag;
+		}
+		return go;
+	}
+
+	/// <summary>An object under a parent carrying a component of the game or the engine.</summary>
+	static T MapPart<T>(Transform parent, string name, string tag = null) where T : Component
+	{
+		return MapNode(parent, name, tag).AddComponent<T>();
 	}
 }

@@ -196,9 +196,9 @@ public class SystemsManager : MonoBehaviour
 	{
 		if (!WorldInfo.Instance.IsSimRunning)
 		{
-			// Only blocked while on the world map with the map manager busy, unless combat or a
-			// scripted event is running.
-			if (GameSceneManager.Instance.CurrentWorldState != WorldState.WORLD_MAP || TioDungeons.Instance.MapManager.IsIdle || CombatEngineTIO.Instance.IsCombatActive || Instance.StateManager.CurrentGameState == GameState.ScriptedEvent)
+			// Always open on the world map; in a dungeon only while the map manager is idle, unless
+			// combat or a scripted event is running.
+			if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP || TioDungeons.Instance.MapManager.IsIdle || CombatEngineTIO.Instance.IsCombatActive || Instance.StateManager.CurrentGameState == GameState.ScriptedEvent)
 			{
 				GameObject gr = Instantiate(OptionsMenuPrefab, Vector3.zero, Quaternion.identity, GameObject.Find("Canvas").transform);
 				gr.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
@@ -498,7 +498,7 @@ public class SystemsManager : MonoBehaviour
 			log.ToggleVisibility();
 		}
 
-		if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
+		if (GameSceneManager.Instance.CurrentWorldState != WorldState.WORLD_MAP)
 		{
 			TioDungeons.Instance.UpdateHints();
 		}
