@@ -18,7 +18,7 @@ public static partial class Program
 		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
 		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
-		MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
+		TownPrefabs(MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas"));
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
