@@ -14,6 +14,8 @@ public static partial class Program
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/City/TownHubScreen.prefab", TownHubScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InTownHubScreen.prefab", InTownHubScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/City/TownInnScreen.prefab", TownInnScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/ContractNegotiationsScreen.prefab", ContractNegotiationsScreen);
 	}
 
 	/// <summary>The town prefabs that the world map's canvas and the Global prefab's city viewer hold.</summary>
@@ -32,18 +34,18 @@ public static partial class Program
 	{
 		GameObject go = new GameObject("TownHubScreen");
 		TownHubScreen screen = go.AddComponent<TownHubScreen>();
-		screen.Status = Row(go, "Status");
-		screen.RulingHouse = Row(go, "RulingHouse");
-		screen.Ruler = Row(go, "Ruler");
-		screen.Location = Row(go, "Location");
-		screen.Religion = Row(go, "Religion");
-		screen.Culture = Row(go, "Culture");
-		screen.MainExport = Row(go, "MainExport");
-		screen.KnownFor = Row(go, "KnownFor");
-		screen.CommonClasses = Row(go, "CommonClasses");
-		Field(screen, "HouseMeter", Meter(go, "HouseMeter"));
-		Field(screen, "CitizenMeter", Meter(go, "CitizenMeter"));
-		Field(screen, "EventIconsLinkText", Child<LinkText>(go, "EventIconsLinkText"));
+		screen.Status = Child<LabelAndValueButton>(go, "Status");
+		screen.RulingHouse = Child<LabelAndValueButton>(go, "RulingHouse");
+		screen.Ruler = Child<LabelAndValueButton>(go, "Ruler");
+		screen.Location = Child<LabelAndValueButton>(go, "Location");
+		screen.Religion = Child<LabelAndValueButton>(go, "Religion");
+		screen.Culture = Child<LabelAndValueButton>(go, "Culture");
+		screen.MainExport = Child<LabelAndValueButton>(go, "MainExport");
+		screen.KnownFor = Child<LabelAndValueButton>(go, "KnownFor");
+		screen.CommonClasses = Child<LabelAndValueButton>(go, "CommonClasses");
+		Part<TioMeter>(screen, "HouseMeter");
+		Part<TioMeter>(screen, "CitizenMeter");
+		Part<LinkText>(screen, "EventIconsLinkText");
 		screen.EnterCityButton = Button<TownHubScreen>(go, "EnterCityButton", s => s.OnEnterCityButtonClicked());
 		Child<TextMeshProUGUI>(screen.EnterCityButton.gameObject, "Text");
 		screen.CloseButton = Button<TownHubScreen>(go, "CloseButton", s => s.OnClosePressed());
@@ -58,11 +60,41 @@ public static partial class Program
 		GameObject go = new GameObject("InTownHubScreen");
 		InTownHubScreen screen = go.AddComponent<InTownHubScreen>();
 		screen.CityAnimator = go.AddComponent<Animator>();
+		Field(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
 		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
 		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
 		Button<InTownHubScreen>(go, "ContractsButton", s => s.OnContractsButtonClicked());
 		Button<InTownHubScreen>(go, "BountyButton", s => s.OnBountyButtonClicked());
 		Button<InTownHubScreen>(go, "ExitButton", s => CityViewerController.Instance.ExitCity());
+		return go;
+	}
+
+	/// <summary>The inn: the list of the town's recruits and the recruit card it fills.</summary>
+	static GameObject TownInnScreen()
+	{
+		GameObject go = new GameObject("TownInnScreen");
+		TownInnScreen screen = go.AddComponent<TownInnScreen>();
+		List(screen, "RecruitList");
+		Hints(screen);
+		GameObject row = new GameObject("RecruitCompactListItem");
+		RecruitCompactListItem item = row.AddComponent<RecruitCompactListItem>();
+		Part<TextWithTooltip>(item, "Cost").gameObject.AddComponent<TextMeshProUGUI>();
+		Part<CharacterLevelObject>(item, "Level");
+		Part<TioPortraits>(item, "Portrait");
+		Part<UiElementWithTooltip>(item, "Details");
+		Field(screen, "RecruitListItemPrefab", row);
+		return go;
+	}
+
+	/// <summary>The contract talk with a recruit or a member: the card, the list of offers and the choice it fills.</summary>
+	static GameObject ContractNegotiationsScreen()
+	{
+		GameObject go = new GameObject("ContractNegotiationsScreen");
+		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
+		List(screen, "Tsr");
+		Field(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		Field(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
+		Field(screen, "ListItemPrefab", Choice());
 		return go;
 	}
 
@@ -73,30 +105,83 @@ public static partial class Program
 		return AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(path);
 	}
 
-	/// <summary>A child object carrying a component.</summary>
-	static T Child<T>(GameObject parent, string name) where T : Component
+	/// <summary>A child object.</summary>
+	static GameObject Node(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
+		return go;
 	}
 
-	/// <summary>A label-and-value row with its two texts.</summary>
-	static LabelAndValueButton Row(GameObject parent, string name)
+	/// <summary>A child object carrying a component.</summary>
+	static T Child<T>(GameObject parent, string name) where T : Component
 	{
-		LabelAndValueButton row = Child<LabelAndValueButton>(parent, name);
-		row.Label = Child<TextMeshProUGUI>(row.gameObject, "Label");
-		row.Value = Child<TextMeshProUGUI>(row.gameObject, "Value");
-		return row;
+		return Node(parent, name).AddComponent<T>();
 	}
 
-	/// <summary>A meter with its fill and label.</summary>
-	static TioMeter Meter(GameObject parent, string name)
+	/// <summary>A child named after a serialized field of the owner, carrying T, wired to that field (the texts,
+	/// images and buttons of the engine's own types inside it are filled by the engine as the editor's were).</summary>
+	static T Part<T>(Component owner, string field) where T : Component
 	{
-		TioMeter meter = Child<TioMeter>(parent, name);
-		meter.Fill = Child<Image>(meter.gameObject, "Fill");
-		meter.Label = Child<TextMeshProUGUI>(meter.gameObject, "Label");
-		return meter;
+		T part = Child<T>(owner.gameObject, field);
+		Field(owner, field, part);
+		return part;
+	}
+
+	/// <summary>A screen's hint bar with the hint it copies.</summary>
+	static void Hints(InputHandlerBase screen)
+	{
+		GameObject hint = new GameObject("UiHintObject");
+		hint.AddComponent<LayoutElement>();
+		hint.AddComponent<UiHintObject>();
+		Child<TextMeshProUGUI>(hint, "Text");
+		screen.HintBar = Child<HintBar>(screen.gameObject, "HintBar");
+		Field(screen.HintBar, "HintPrefab", hint);
+	}
+
+	/// <summary>A scrolling list of a serialized field, with the content its rows go under.</summary>
+	static TioScrollRect List(Component owner, string field)
+	{
+		TioScrollRect list = Part<TioScrollRect>(owner, field);
+		list.content = (RectTransform)new GameObject("Content").transform;
+		list.content.SetParent(list.transform, false);
+		return list;
+	}
+
+	/// <summary>A roster card: its texts with their tooltips, meter, portrait, level-up icon and the job button
+	/// that opens the job pop-up.</summary>
+	static GuildMemberRosterCard RosterCard(GameObject go)
+	{
+		GuildMemberRosterCard card = go.AddComponent<GuildMemberRosterCard>();
+		Part<TextMeshProUGUI>(card, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
+		Part<TextMeshProUGUI>(card, "CostAndLoyalty").gameObject.AddComponent<UiElementWithTooltip>();
+		Part<LinkText>(card, "InjuriesLinkText");
+		Part<TioMeter>(card, "XpMeter");
+		Part<TioPortraits>(card, "Portrait");
+		Part<PlayerStatsUiLevelUpIcon>(card, "LevelUpIcon");
+		Button job = Button<GuildMemberRosterCard>(go, "JobButton", c => c.OnChangeJob());
+		job.gameObject.AddComponent<UiElementWithTooltip>();
+		Field(card, "JobButton", job);
+		Field(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
+		return card;
+	}
+
+	/// <summary>A numbered choice of a dialogue list: its texts, outline, trap buttons with their tooltips and
+	/// portrait; a click picks it.</summary>
+	static GameObject Choice()
+	{
+		GameObject go = new GameObject("ScriptedEventTextChoice");
+		TIO.ScriptedEventTextChoice choice = go.AddComponent<TIO.ScriptedEventTextChoice>();
+		go.AddComponent<Button>().onClick.AddListener(choice.SelectOption);
+		// The row's text is one object under both names: the choice writes mText, the base class reads Text.
+		Field(choice, "Text", Part<TextMeshProUGUI>(choice, "mText"));
+		Part<LinkText>(choice, "LinkText");
+		Part<TioPortraits>(choice, "Portrait");
+		foreach (string button in new[] { "ToolsButton", "SpendTimeButton", "KeyButton", "MinerButton", "BlastButton" })
+		{
+			Part<Button>(choice, button).gameObject.AddComponent<UiElementWithTooltip>();
+		}
+		return go;
 	}
 
 	/// <summary>A button child whose click, like the editor's click listener, calls the handler on the nearest T

@@ -33,4 +33,29 @@ public class TownJobTests
 		Assert.False(CityViewerController.Instance.IsInCity);
 		Assert.Null(GameObject.Find("Canvas/UiTop/InTownHubScreen(Clone)"));
 	}
+
+	[Fact]
+	public void RecruitsAtTheInnAndWithoutCoinIsOfferedNoSigningBonus()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
+		const string recruit = "click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)";
+		const string close = "click Canvas/UiBottom/ContractNegotiationsScreen(Clone)/CloseButton";
+		StringWriter broke = new StringWriter();
+		Program.Do(recruit, broke);
+		Program.Do("screen", broke);
+		Assert.DoesNotContain("signing bonus", broke.ToString());
+		Program.Do("key 2", TextWriter.Null);
+		Program.Do(close, TextWriter.Null);
+		Program.Do("giveCoin 1000", TextWriter.Null);
+		int roster = GuildManager.Instance.GetRoster().Count;
+		StringWriter screen = new StringWriter();
+		Program.Do(recruit, TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("signing bonus", screen.ToString());
+		Program.Do("key 2", TextWriter.Null);
+		Assert.Equal(roster + 1, GuildManager.Instance.GetRoster().Count);
+		Assert.True(GuildManager.Instance.Gold < 1000);
+		Program.Do(close, TextWriter.Null);
+		Assert.Null(GameObject.Find("Canvas/UiBottom/ContractNegotiationsScreen(Clone)"));
+	}
 }
