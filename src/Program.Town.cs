@@ -21,12 +21,12 @@ public static partial class Program
 	/// <summary>The town prefabs that the world map's canvas and the Global prefab's city viewer hold.</summary>
 	static void TownPrefabs(WorldMapCanvasUi mapUi)
 	{
-		Field(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
+		Wired(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
 	}
 
 	static void TownPrefabs(CityViewerController viewer)
 	{
-		Field(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
+		Wired(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
 	}
 
 	/// <summary>The town's overview pop-up on the world map: its texts, rows, meters and buttons.</summary>
@@ -60,7 +60,7 @@ public static partial class Program
 		GameObject go = new GameObject("InTownHubScreen");
 		InTownHubScreen screen = go.AddComponent<InTownHubScreen>();
 		screen.CityAnimator = go.AddComponent<Animator>();
-		Field(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
+		Wired(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
 		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
 		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
 		Button<InTownHubScreen>(go, "ContractsButton", s => s.OnContractsButtonClicked());
@@ -82,7 +82,7 @@ public static partial class Program
 		Part<CharacterLevelObject>(item, "Level");
 		Part<TioPortraits>(item, "Portrait");
 		Part<UiElementWithTooltip>(item, "Details");
-		Field(screen, "RecruitListItemPrefab", row);
+		Wired(screen, "RecruitListItemPrefab", row);
 		return go;
 	}
 
@@ -92,9 +92,9 @@ public static partial class Program
 		GameObject go = new GameObject("ContractNegotiationsScreen");
 		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
 		List(screen, "Tsr");
-		Field(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
-		Field(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
-		Field(screen, "ListItemPrefab", Choice());
+		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		Wired(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
+		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
 		return go;
 	}
 
@@ -124,7 +124,7 @@ public static partial class Program
 	static T Part<T>(Component owner, string field) where T : Component
 	{
 		T part = Child<T>(owner.gameObject, field);
-		Field(owner, field, part);
+		Wired(owner, field, part);
 		return part;
 	}
 
@@ -136,7 +136,7 @@ public static partial class Program
 		hint.AddComponent<UiHintObject>();
 		Child<TextMeshProUGUI>(hint, "Text");
 		screen.HintBar = Child<HintBar>(screen.gameObject, "HintBar");
-		Field(screen.HintBar, "HintPrefab", hint);
+		Wired(screen.HintBar, "HintPrefab", hint);
 	}
 
 	/// <summary>A scrolling list of a serialized field, with the content its rows go under.</summary>
@@ -161,27 +161,9 @@ public static partial class Program
 		Part<PlayerStatsUiLevelUpIcon>(card, "LevelUpIcon");
 		Button job = Button<GuildMemberRosterCard>(go, "JobButton", c => c.OnChangeJob());
 		job.gameObject.AddComponent<UiElementWithTooltip>();
-		Field(card, "JobButton", job);
-		Field(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
+		Wired(card, "JobButton", job);
+		Wired(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
 		return card;
-	}
-
-	/// <summary>A numbered choice of a dialogue list: its texts, outline, trap buttons with their tooltips and
-	/// portrait; a click picks it.</summary>
-	static GameObject Choice()
-	{
-		GameObject go = new GameObject("ScriptedEventTextChoice");
-		TIO.ScriptedEventTextChoice choice = go.AddComponent<TIO.ScriptedEventTextChoice>();
-		go.AddComponent<Button>().onClick.AddListener(choice.SelectOption);
-		// The row's text is one object under both names: the choice writes mText, the base class reads Text.
-		Field(choice, "Text", Part<TextMeshProUGUI>(choice, "mText"));
-		Part<LinkText>(choice, "LinkText");
-		Part<TioPortraits>(choice, "Portrait");
-		foreach (string button in new[] { "ToolsButton", "SpendTimeButton", "KeyButton", "MinerButton", "BlastButton" })
-		{
-			Part<Button>(choice, button).gameObject.AddComponent<UiElementWithTooltip>();
-		}
-		return go;
 	}
 
 	/// <summary>A button child whose click, like the editor's click listener, calls the handler on the nearest T
@@ -209,7 +191,7 @@ public static partial class Program
 	}
 
 	/// <summary>Sets a serialized field that the editor wired and the class keeps private.</summary>
-	static void Field(Component target, string field, object value)
+	static void Wired(Component target, string field, object value)
 	{
 		Type type = target.GetType();
 		while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
