@@ -16,6 +16,9 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InTownHubScreen.prefab", InTownHubScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/TownInnScreen.prefab", TownInnScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/ContractNegotiationsScreen.prefab", ContractNegotiationsScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/City/MerchantScreen.prefab", MerchantScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/RepairItemScreen.prefab", RepairItemScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Inventory/InvItemGraphic.prefab", () => ItemSlot(new GameObject("InvItemGraphic")).gameObject);
 	}
 
 	/// <summary>The town prefabs that the world map's canvas and the Global prefab's city viewer hold.</summary>
@@ -61,6 +64,7 @@ public static partial class Program
 		InTownHubScreen screen = go.AddComponent<InTownHubScreen>();
 		screen.CityAnimator = go.AddComponent<Animator>();
 		Wired(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
+		Wired(screen, "MerchantScreenPrefab", Prefab("Prefabs/UI/City/MerchantScreen.prefab"));
 		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
 		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
 		Button<InTownHubScreen>(go, "ContractsButton", s => s.OnContractsButtonClicked());
@@ -95,6 +99,78 @@ public static partial class Program
 		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
 		Wired(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
 		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
+		return go;
+	}
+
+	/// <summary>The merchant: the store, the stash and the roster's gear side by side, the coin, the sort hint, the
+	/// filter tabs, repair-all and close.</summary>
+	static GameObject MerchantScreen()
+	{
+		GameObject go = new GameObject("MerchantScreen");
+		MerchantScreen screen = go.AddComponent<MerchantScreen>();
+		Hints(screen);
+		List(screen, "StoreScrollList");
+		List(screen, "StashScrollList");
+		List(screen, "CompareScrollList");
+		// The merchant's speech bubble: the text's parent shows and hides.
+		Wired(screen, "DialogueText", Child<TextMeshProUGUI>(Node(go, "DialogueBubble"), "DialogueText"));
+		Child<TextMeshProUGUI>(Part<UiHintObject>(screen, "SortHint").gameObject, "Text");
+		Part<TioTabs>(screen, "Tabs");
+		foreach (string tip in new[] { "StashIcon", "StoreIcon", "StoreMoney", "CurrentMoney" })
+		{
+			Part<UiElementWithTooltip>(screen, tip);
+		}
+		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Inventory/InvItemGraphic.prefab"));
+		RosterMarketCompareListItem compare = new GameObject("RosterMarketCompareListItem").AddComponent<RosterMarketCompareListItem>();
+		Part<TioPortraits>(compare, "Portrait").gameObject.AddComponent<UiElementWithTooltip>();
+		foreach (string slot in new[] { "Armor", "Weapon", "Offhand", "Other" })
+		{
+			Wired(compare, slot, ItemSlot(Node(compare.gameObject, slot)));
+		}
+		Wired(screen, "MerchantCompareListItemPrefab", compare.gameObject);
+		Wired(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
+		Button<MerchantScreen>(go, "FilterAll", s => s.OnFilterAll());
+		Button<MerchantScreen>(go, "FilterWeapons", s => s.OnFilterWeapons());
+		Button<MerchantScreen>(go, "FilterArmor", s => s.OnFilterArmor());
+		Button<MerchantScreen>(go, "FilterRelics", s => s.OnFilterRelics());
+		Button<MerchantScreen>(go, "FilterOffhand", s => s.OnFilterOffhand());
+		Button<MerchantScreen>(go, "FilterMaterials", s => s.OnFilterMaterials());
+		Button<MerchantScreen>(go, "RepairAllButton", s => s.OnRepairAll());
+		Button<MerchantScreen>(go, "CloseButton", s => s.OnClose());
+		return go;
+	}
+
+	/// <summary>An item's slot: its icon, count, broken mark (an image) and the repair button shown on hover; the
+	/// hover tooltip is the item description prefab.</summary>
+	static InvItemGraphic ItemSlot(GameObject go)
+	{
+		InvItemGraphic slot = go.AddComponent<InvItemGraphic>();
+		slot.BrokenIcon = Child<Image>(go, "BrokenIcon").gameObject;
+		slot.RepairButton = Button<InvItemGraphic>(go, "RepairButton", i => i.OnRepair()).gameObject;
+		slot.TooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab");
+		slot.EnchantmentTooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionEnchantmentHover.prefab");
+		return slot;
+	}
+
+	/// <summary>The repair of one item: the item, its material and scrap with their pickers, apply and close.</summary>
+	static GameObject RepairItemScreen()
+	{
+		GameObject go = new GameObject("RepairItemScreen");
+		RepairItemScreen screen = go.AddComponent<RepairItemScreen>();
+		foreach (string slot in new[] { "ItemGraphic", "RepairMat", "ScrapItem" })
+		{
+			Wired(screen, slot, ItemSlot(Node(go, slot)));
+		}
+		foreach (string picker in new[] { "MatSelector", "ScrapSelector" })
+		{
+			TextSelector selector = Part<TextSelector>(screen, picker);
+			selector.Left = Child<Button>(selector.gameObject, "Left");
+			selector.Left.gameObject.AddComponent<ButtonHold>();
+			selector.Right = Child<Button>(selector.gameObject, "Right");
+			selector.Right.gameObject.AddComponent<ButtonHold>();
+		}
+		Wired(screen, "RepairButton", Button<RepairItemScreen>(go, "RepairButton", s => s.OnApply()));
+		Button<RepairItemScreen>(go, "CloseButton", s => s.OnClose());
 		return go;
 	}
 

@@ -58,4 +58,35 @@ public class TownJobTests
 		Program.Do(close, TextWriter.Null);
 		Assert.Null(GameObject.Find("Canvas/UiBottom/ContractNegotiationsScreen(Clone)"));
 	}
+
+	[Fact]
+	public void BuysAndSellsAtTheMerchantAndRepairsWithCoinAndScrap()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
+		const string merchant = "click Canvas/UiTop/MerchantScreen(Clone)/";
+		const string yes = "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)";
+		int gold = GuildManager.Instance.Gold;
+		int items = GuildManager.Instance.GuildInventoryItems.Count;
+		Program.Do(merchant + "StoreScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold < gold);
+		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
+		gold = GuildManager.Instance.Gold;
+		Program.Do(merchant + "StashScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold > gold);
+		Assert.Equal(items, GuildManager.Instance.GuildInventoryItems.Count);
+		// Without coin the merchant sells nothing.
+		Program.Do("giveCoin -100000", TextWriter.Null);
+		Program.Do(merchant + "StoreScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.Equal(items, GuildManager.Instance.GuildInventoryItems.Count);
+		Program.Do("giveCoin 1000", TextWriter.Null);
+		Program.Do("damageGear", TextWriter.Null);
+		Program.Do(merchant + "RepairAllButton", TextWriter.Null);
+		Program.Do(yes, TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold < 1000);
+		Program.Do("giveItem tioScrap 30", TextWriter.Null);
+		Program.Do("damageGear", TextWriter.Null);
+		Program.Do("RepairWithScrap", TextWriter.Null);
+		Program.Do(yes, TextWriter.Null);
+		Assert.True(GuildManager.Instance.GetTotalScrap() < 30);
+	}
 }
