@@ -17,6 +17,20 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => new GameObject("DialogueUi").AddComponent<DynamicDialogueUiPanel>().gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", MissionCompleteScreen);
+	}
+
+	/// <summary>The end of a contract: its texts (blanks named after the fields), the animator that plays its exit, and the
+	/// rewards list with the item line it fills.</summary>
+	static GameObject MissionCompleteScreen()
+	{
+		ContractCompletedUI screen = new GameObject("MissionCompleteScreen").AddComponent<ContractCompletedUI>();
+		screen.gameObject.AddComponent<Animator>();
+		TioScrollRect list = QuestUi<TioScrollRect>(screen.transform, "ScrollRect");
+		list.content = (RectTransform)new GameObject("Content").transform;
+		list.content.SetParent(list.transform, false);
+		SerializedField(screen, "ListItemPrefab", new GameObject("InvItemGraphic").AddComponent<InvItemGraphic>().gameObject);
+		return screen.gameObject;
 	}
 
 	/// <summary>An event's option: its number and its text (a link text; the base's text is the same one), the trap

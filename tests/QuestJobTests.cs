@@ -31,4 +31,19 @@ public class QuestJobTests
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
 	}
+
+	[Fact]
+	public void AFailedQuestShowsTheFailureScreenAndPaysNothing()
+	{
+		NewCompanyOnTheMap();
+		int gold = GuildManager.Instance.Gold;
+		Assert.True(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
+		Program.Do("failQuest Quest.CampaignPrologue", TextWriter.Null);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen.ToString());
+		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 0", screen.ToString());
+		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
+		Assert.Equal(gold, GuildManager.Instance.Gold);
+	}
 }

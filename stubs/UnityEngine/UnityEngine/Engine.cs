@@ -695,7 +695,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
+			// What a component makes while it is torn down (an OnDisable that asks for a manager) is torn down too.
+			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed && (object)g.transform.parentT == null); i++)
+				foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
 			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); sceneQueue.Clear(); assetCache.Clear();
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
