@@ -10,6 +10,13 @@ public static partial class Program
 	static void RegisterFrontEnd()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/Popup.prefab", () => Popup<GenPop>("Popup", false));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupWithHeader.prefab", () => Popup<GenPop>("PopupWithHeader", false));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/SimplePopup.prefab", () => Popup<GenPop>("SimplePopup", true));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupSaveLoad.prefab", SavePopup);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupButton.prefab", PopupButton);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/SaveLoadListItem.prefab", SaveLoadListItem);
+		EngineHost.RegisterPrefab("Prefabs/UI/Screens/Credits.prefab", CreditsScreen);
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("SaveLoad", SaveLoadScene);
 		EngineHost.RegisterScene("GameOver", GameOverScene);
@@ -18,16 +25,54 @@ public static partial class Program
 	static void MainMenuScene()
 	{
 		Camera();
-		Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
-		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
-		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
-		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
-		Wire(menu, "SettingsBtn", "MainMenu", "OnSettings");
-		Wire(menu, "CreditsBtn", "MainMenu", "OnCredits");
-		Wire(menu, "QuitBtn", "MainMenu", "OnQuit");
-		Wire(menu, "RoadmapBtn", "MainMenu", "OnRoadmap");
-		Wire(menu, "SkipPrologueBtn", "MainMenu", "SkipPrologueButton");
+		Make<Canvas>(null, "Canvas").tag = "Canvas";
+		MainMenu menu = Make<MainMenu>(null, "Mainmenu");
+		Transform t = menu.transform;
+		OnClick<MainMenu>(t, "NewBtn", m => m.StartNewGameFlow());
+		OnClick<MainMenu>(t, "ContinueBtn", m => m.OnContinue());
+		OnClick<MainMenu>(t, "LoadBtn", m => m.LoadFile());
+		OnClick<MainMenu>(t, "SettingsBtn", m => m.OnSettings());
+		OnClick<MainMenu>(t, "CreditsBtn", m => m.OnCredits());
+		OnClick<MainMenu>(t, "QuitBtn", m => m.OnQuit());
+		OnClick<MainMenu>(t, "RoadmapBtn", m => m.OnRoadmap());
+		OnClick<MainMenu>(t, "SkipPrologueBtn", m => m.SkipPrologueButton());
+		OnClick<MainMenu>(t, "PatchNotesBtn", m => m.OnPatchNotes());
+		OnClick<MainMenu>(t, "WishlistBtn", m => m.OnWishlist());
+		OnClick<MainMenu>(t, "DiscordBtn", m => m.OnDiscord());
+		OnClick<MainMenu>(t, "FeatureRequestBtn", m => m.OnFeatureRequest());
+		// The intro story waits, hidden, until a new game shows it.
+		menu.IntroScrollingText = Make<StoryTextAnimation>(t, "IntroScrollingText");
+		menu.IntroScrollingText.gameObject.SetActive(false);
+		menu.CreditsContainer = TextPanel(t, "CreditsContainer", "Credits", CreditsText).gameObject;
+		OnClick<MainMenu>(menu.CreditsContainer.transform, "CloseBtn", m => m.CreditsContainer.SetActive(false));
+		menu.RoadmapContainer = TextPanel(t, "RoadmapContainer", "Roadmap",
+			"Early access: new regions, quests and classes arrive with each update; the full release completes the campaign.").gameObject;
+		menu.RoadmapContainer.SetActive(false);
+		OnClick<MainMenu>(menu.RoadmapContainer.transform, "CloseBtn", m => m.OnRoadmap());
+		menu.PatchNotesContainer = Make<RectTransform>(t, "PatchNotesContainer").gameObject;
+		menu.PatchNotesText = Make<TMPro.TextMeshProUGUI>(menu.PatchNotesContainer.transform, "PatchNotesText");
+	}
+
+	const string CreditsText = "Design, code, art and sound: the team.\n\nThank you for playing.";
+
+	/// <summary>The credits that the story plays at its end (and the console's playCredits): over the game, which
+	/// they hide until they are closed.</summary>
+	static GameObject CreditsScreen()
+	{
+		Credits credits = Make<Credits>(null, "Credits");
+		credits.gameObject.AddComponent<Canvas>();
+		TextPanel(credits.transform, "Panel", "Credits", CreditsText);
+		OnClick<Credits>(credits.transform, "CloseBtn", c => UnityEngine.Object.Destroy(c.gameObject));
+		return credits.gameObject;
+	}
+
+	/// <summary>A panel with a header and a text: the credits, the roadmap.</summary>
+	static RectTransform TextPanel(Transform parent, string name, string header, string text)
+	{
+		RectTransform panel = Make<RectTransform>(parent, name);
+		Make<TMPro.TextMeshProUGUI>(panel, "Header").text = header;
+		Make<TMPro.TextMeshProUGUI>(panel, "Text").text = text;
+		return panel;
 	}
 
 	static GameObject DifficultyOptionsScreen()
@@ -57,5 +102,101 @@ public static partial class Program
 		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
 		Make(null, "GameOver", null, "GameOver");
+	}
+
+	// ---------- the pop-ups ----------
+	/// <summary>The generic pop-up (GenPop): a panel with a header, a text, the scrolling list its buttons go
+	/// under and the X button; a simple pop-up sizes itself to its text.</summary>
+	static GameObject Popup<T>(string name, bool simple) where T : GenPop
+	{
+		T pop = Make<T>(null, name);
+		pop.mPanelRect = Make<RectTransform>(pop.transform, "Panel");
+		pop.mHeader = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Header");
+		pop.mText = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Text");
+		// The children named after the pop-up's own serialized fields are what the engine wires to them.
+		Field<GenPop>(pop, "TsrRectTransform", PopupList(pop.transform, "Tsr").transform);
+		PopupList(pop.transform, "Tsr2");
+		OnClick<GenPop>(pop.transform, "CloseXButton", p => p.OnCloseBtn());
+		Field<GenPop>(pop, "IsSimplePop", simple);
+		pop.CurChoice = -1;
+		return pop.gameObject;
+	}
+
+	/// <summary>A pop-up's list of buttons: a scroll list with its content laid out as a grid of one column.</summary>
+	static TioScrollRect PopupList(Transform parent, string name)
+	{
+		TioScrollRect list = Make<TioScrollRect>(parent, name);
+		list.content = Make<RectTransform>(list.transform, "Content");
+		list.content.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>().cellSize = new Vector2(500, 40);
+		return list;
+	}
+
+	static GameObject PopupButton()
+	{
+		PopupButtonObject button = Make<PopupButtonObject>(null, "PopupButton");
+		Make<TMPro.TextMeshProUGUI>(button.transform, "Text");
+		return button.gameObject;
+	}
+
+	/// <summary>The save pop-up: a generic pop-up with the name input of a new save file, its OK and Close.</summary>
+	static GameObject SavePopup()
+	{
+		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
+		GameObject input = Make<RectTransform>(pop.transform, "InputContainer").gameObject;
+		Make<TextInput>(input.transform, "TextInput");
+		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
+		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
+		input.SetActive(false);
+		return pop;
+	}
+
+	/// <summary>A row of the save and load lists: the company's flag, the file's name, date and info, and its delete button.</summary>
+	static GameObject SaveLoadListItem()
+	{
+		SaveLoadListItem item = Make<SaveLoadListItem>(null, "SaveLoadListItem");
+		OnClick<SaveLoadListItem>(item.transform, "DeleteButton", i => i.OnDelete());
+		return item.gameObject;
+	}
+
+	// ---------- typed helpers ----------
+	/// <summary>An object under a parent (or a root) carrying a component of the given class.</summary>
+	static T Make<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		T component = go.GetComponent<T>();
+		return component != null ? component : go.AddComponent<T>();
+	}
+
+	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class
+	/// above the button, as the editor's click listener did (a clone of a prefab calls its own copy).</summary>
+	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
+	{
+		UnityEngine.UI.Button button = Make<UnityEngine.UI.Button>(parent, name);
+		ClickHandler.Handlers.Add(t => handler(t.GetComponentInParent<T>()));
+		button.gameObject.AddComponent<ClickHandler>().Handler = ClickHandler.Handlers.Count - 1;
+		return button;
+	}
+
+	/// <summary>Calls, on a click of its object's button, the handler that OnClick registered under its number.</summary>
+	public class ClickHandler : MonoBehaviour
+	{
+		internal static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
+		public int Handler;
+
+		void Awake()
+		{
+			Action<Transform> handler = Handlers[Handler];
+			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler(transform));
+		}
+	}
+
+	/// <summary>Sets a private serialized field that the editor sets (no code can name it).</summary>
+	static void Field<T>(T component, string field, object value)
+	{
+		typeof(T).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
 	}
 }
