@@ -132,8 +132,10 @@ public static partial class Program
 		PrepareForDungeonScreen screen = new GameObject("PrepareForDungeonScreen").AddComponent<PrepareForDungeonScreen>();
 		NewMissionPartySelectScreen select = QuestUi<NewMissionPartySelectScreen>(screen.transform, "SelectPartyScreen");
 		SerializedField(select, "PrepareForDungeonScreen", screen);
-		QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen").PrepareScreen = screen;
+		Merchant(screen);
 		ScrollList(select.gameObject, "Tsr");
+		TextMeshProUGUI advance = QuestUi<TextMeshProUGUI>(select.transform, "AdvanceButtonText");
+		OnClick<PrepareForDungeonScreen>(advance.gameObject.AddComponent<Button>(), s => s.OnPartySelectedContinue());
 		QuestUi<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
 		QuestUi<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
 		HintBar(select.gameObject);
@@ -142,11 +144,29 @@ public static partial class Program
 		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
-		SerializedField(select, "PartyCardPrefab", new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>().gameObject);
+		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
+		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
+		SerializedField(select, "PartyCardPrefab", partyCard.gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
 		select.gameObject.SetActive(false);
 		ScrollList(screen.gameObject, "PartyScrollRectList");
 		ScrollList(screen.gameObject, "LargePartyScrollRectList");
+		OnClick<PrepareForDungeonScreen>(QuestUi<Button>(screen.transform, "StartButton"), s => s.OnVentureForthPressed());
 		return screen.gameObject;
+	}
+
+	/// <summary>The provisions merchant: the store and provisions lists with the item line they fill, the coin carried
+	/// (with its tooltip) and its slider, its hint bar, pointing back at the prepare screen.</summary>
+	static void Merchant(PrepareForDungeonScreen screen)
+	{
+		WanderingMerchantScreen merchant = QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
+		merchant.PrepareScreen = screen;
+		ScrollList(merchant.gameObject, "StoreScrollList");
+		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
+		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
+		HintBar(merchant.gameObject);
+		EquipScreenItemGraphic item = new GameObject("EquipScreenItemGraphic").AddComponent<EquipScreenItemGraphic>();
+		new GameObject("Frame").transform.SetParent(item.transform, false);
+		SerializedField(merchant, "ListItemPrefab", item.gameObject);
 	}
 }

@@ -22,6 +22,7 @@ public class TioScrollRect : ScrollRect
 
 	public GridListItem CurrentHighlight { get; private set; }
 	public GridListItem CurrentSelection { get; private set; }
+	Vector2 FocusPosition;
 
 	/// <summary>
 	/// The active items of the list, in their order.
@@ -184,6 +185,12 @@ public class TioScrollRect : ScrollRect
 	/// </summary>
 	public void SelectItem()
 	{
+		// A focus put on a list being rebuilt can land on a row that has gone since (rows are destroyed at the end of
+		// the frame): it moves to the row now at that place.
+		if (CurrentHighlight == null)
+		{
+			FocusBasedOnPosition(FocusPosition);
+		}
 		if (CurrentHighlight != null)
 		{
 			CurrentHighlight.OnSelect(null);
@@ -207,6 +214,7 @@ public class TioScrollRect : ScrollRect
 	/// </summary>
 	public void FocusBasedOnPosition(Vector2 position)
 	{
+		FocusPosition = position;
 		List<GridListItem> items = GetItems();
 		GridListItem best = null;
 		float bestDist = float.MaxValue;

@@ -46,4 +46,31 @@ public class QuestJobTests
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
 		Assert.Equal(gold, GuildManager.Instance.Gold);
 	}
+
+	[Fact]
+	public void ThePrepareScreenPicksThePartyBuysProvisionsAndEntersTheContractsDungeon()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
+		Program.Do("key 1", TextWriter.Null);
+		// What a click on the contract's dungeon site calls (DungeonTravelDestinationObj.AttemptToEnter).
+		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.ContractCellarRats");
+		const string Screen = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
+		foreach (string line in new[] { "key return", "key f", Screen + "MerchantScreen/StoreScrollList/Content/EquipScreenItemGraphic(Clone)" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("MerchantScreen/TotalCostText: Cost Of Provisions 55", screen.ToString());
+		int gold = GuildManager.Instance.Gold;
+		Program.Do(Screen + "StartButton", TextWriter.Null);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/Popup(Clone)/Panel/Header: Team Not Full", screen.ToString());
+		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
+		Assert.Equal("Dungeon", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Single(PartyManager.Instance.GetEveryParty());
+		Assert.Equal(gold - 55, GuildManager.Instance.Gold);
+	}
 }
