@@ -76,6 +76,7 @@ public static partial class Program
 		TurnOrderUI turnOrder = CombatScene(canvas);
 		GameObject systems = Make(null, "Systems", "Systems", "PlayerControl", "CombatEngine", "CombatEngineTIO", "DungeonTime", "TioDungeons");
 		Set(systems, "CombatEngineTIO", "TurnOrderUI", turnOrder);
+		Placeholders(systems, "Weather", "DungeonUi", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
 	}
 }

@@ -20,6 +20,7 @@ public static partial class Program
 		Camera();
 		Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
 		GameObject menu = Make(null, "Mainmenu", null, "MainMenu");
+		Make<StoryTextAnimation>(menu.transform, "IntroScrollingText").gameObject.SetActive(false);
 		Wire(menu, "NewBtn", "MainMenu", "StartNewGameFlow");
 		Wire(menu, "ContinueBtn", "MainMenu", "OnContinue");
 		Wire(menu, "LoadBtn", "MainMenu", "LoadFile");
@@ -35,9 +36,12 @@ public static partial class Program
 		GameObject screen = Make(null, "DifficultyOptionsScreen", null, "DifficultyOptionsScreen");
 		Wire(screen, "NewGameButton", "DifficultyOptionsScreen", "StartGame");
 		Wire(screen, "RandomButton", "DifficultyOptionsScreen", "RandomFlag");
-		GameObject prologue = Make(screen.transform, "SkipPrologueSelector", null, "TextSelector");
-		Make(prologue.transform, "Left", null, "UnityEngine.UI.Button", "ButtonHold");
-		Make(prologue.transform, "Right", null, "UnityEngine.UI.Button", "ButtonHold");
+		foreach (string selector in new[] { "SigilSelector", "SigilColorSelector", "BgSelector", "BgColorSelector", "SkipPrologueSelector", "IronmanSelector", "AgingSelector", "FileDirectorySelector" })
+		{
+			Selector(screen.transform, selector);
+		}
+		Make<TextInput>(screen.transform, "CompanyName");
+		Make<TextInput>(screen.transform, "Title");
 		Make(screen.transform, "RandomizeParty", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
 		Make(screen.transform, "CampaignTimer", null, "UnityEngine.UI.Toggle", "UiElementWithTooltip");
 		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
@@ -45,6 +49,16 @@ public static partial class Program
 		return screen;
 	}
 
+	/// <summary>An arrow picker: its arrows take held presses; its label and its value have tooltips.</summary>
+	static TextSelector Selector(Transform parent, string name)
+	{
+		TextSelector selector = Make<TextSelector>(parent, name);
+		Make<UnityEngine.UI.Button>(selector.transform, "Left").gameObject.AddComponent<ButtonHold>();
+		Make<UnityEngine.UI.Button>(selector.transform, "Right").gameObject.AddComponent<ButtonHold>();
+		Make<TextWithTooltip>(selector.transform, "Tooltip");
+		Make<TextWithTooltip>(selector.transform, "TextTooltip");
+		return selector;
+	}
 
 	static void SaveLoadScene()
 	{

@@ -26,7 +26,11 @@ public static partial class Program
 		{
 			scroll.verticalScrollbar = Make(list.transform, "Scrollbar", null, "UnityEngine.UI.Scrollbar").GetComponent<UnityEngine.UI.Scrollbar>();
 		}
-		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", Make(null, "EventTextListItem", null, "EventTextListItem"));
+		GameObject line = Make(null, "EventTextListItem", null, "EventTextListItem");
+		Make<TioPortraits>(line.transform, "Portrait");
+		Make<LinkText>(line.transform, "LinkText");
+		Make<TioScrollRect>(line.transform, "TioSR");
+		SetField(root, "ScriptedSceneUiPanel", "TextListPrefab", line);
 		SetField(Make(root.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject"));
 		return root;
 	}
@@ -40,12 +44,14 @@ public static partial class Program
 		Set(select, "NewMissionPartySelectScreen", "PrepareForDungeonScreen", screen.GetComponent<PrepareForDungeonScreen>());
 		Set(Make(screen.transform, "MerchantScreen", null, "WanderingMerchantScreen"), "WanderingMerchantScreen", "PrepareScreen", screen.GetComponent<PrepareForDungeonScreen>());
 		ScrollList(select, "Tsr");
+		Placeholders(select, "QuestDescriptionText");
 		Make(Make(select.transform, "TopHint", null, "UnityEngine.UI.LayoutElement", "UiHintObject").transform, "Text", null, "TMPro.TextMeshProUGUI");
 		HintBar(select);
 		// The card templates: a roster line and a party seat.
 		GameObject rosterCard = Make(null, "PartySelectCompactListItem", null, "PartySelectCompactListItem");
 		Make(rosterCard.transform, "ExtraInfo", null, "TMPro.TextMeshProUGUI", "UiElementWithTooltip");
 		Make(rosterCard.transform, "JobButton", null, "UnityEngine.UI.Button", "UiElementWithTooltip");
+		Placeholders(rosterCard, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		Set(select, "NewMissionPartySelectScreen", "RosterCardPrefab", rosterCard);
 		Set(select, "NewMissionPartySelectScreen", "PartyCardPrefab", Make(null, "GuildMemberPartySelectCard", null, "GuildMemberPartySelectCard"));
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.

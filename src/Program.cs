@@ -178,6 +178,24 @@ public static partial class Program
 		return go;
 	}
 
+	/// <summary>A child of the parent carrying the game's component T, named as the field that the editor wired to it.</summary>
+	static T Make<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>Children named after fields of the owner's components: objects the scene held there whose insides the
+	/// start does not build; the engine gives each the field's component, blank.</summary>
+	static void Placeholders(GameObject owner, params string[] fields)
+	{
+		foreach (string field in fields)
+		{
+			new GameObject(field).transform.SetParent(owner.transform, false);
+		}
+	}
+
 	/// <summary>A button child that, like the editor's click listener, calls a method of a component above it.</summary>
 	static GameObject Wire(GameObject owner, string name, string target, string method)
 	{

@@ -106,6 +106,9 @@ public class QuestsTests
 			// As SystemsManager.Instance does when the game's managers are first needed.
 			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
 		}
+		// What the world map does when it wakes: the data counts as loaded and the realm is built.
+		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
+		RealmSimManager.Instance.SetupWorldMap();
 		for (int i = 0; i < 3000 && !TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED; i++)
 		{
 			EngineHost.RunFrame();
@@ -142,6 +145,9 @@ public class QuestsTests
 		{
 			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
 		}
+		// What the world map does when it wakes: the data counts as loaded and the realm is built.
+		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
+		RealmSimManager.Instance.SetupWorldMap();
 		// The data folder loads over the first frames.
 		EngineHost.RunFrames(300);
 		Assert.NotNull(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
@@ -204,6 +210,9 @@ public class QuestsTests
 		{
 			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
 		}
+		// What the world map does when it wakes: the data counts as loaded and the realm is built.
+		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
+		RealmSimManager.Instance.SetupWorldMap();
 		EngineHost.RunFrames(300);
 		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
 		PlayerBaseClass member = new Guardian();

@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static int assetMode, suspend, fillMode, sceneGen;
+		internal static int assetMode, suspend, fillMode, sceneGen, placeholder;
 		internal static bool inFrame, endPhase;
 		internal static int frameCount;
 		static readonly List<GameObject> objects = new List<GameObject>();
@@ -354,7 +354,8 @@ namespace UnityEngine
 
 		// ---------- fields the editor would have wired ----------
 		/// <summary>Runs a scene or prefab setup: life-cycle calls wait until it is done, then the empty serialized
-		/// fields of the game's components that it made get blank stand-ins, then Awake/OnEnable run.</summary>
+		/// fields of the game's components that it made are filled (a child of the field's name; a blank for an engine
+		/// type; null for a game class, except in placeholders), then Awake/OnEnable run.</summary>
 		internal static T RunBuild<T>(Func<T> build)
 		{
 			T result = default;
@@ -398,29 +399,37 @@ namespace UnityEngine
 					var named = (object)tr == null ? null : tr.children.Find(x => x.go.name == f.Name && !x.go.destroyed);
 					if ((object)named != null)
 					{
-						// A child that the scene's setup made under the field's name is what the editor wired.
+						// A child that the scene's setup made under the field's name is what the editor wired; if the
+						// setup gave it no such component, it is a placeholder: the component is added, blank throughout.
 						object wired = ct == typeof(GameObject) ? named.go : (object)named.go.GetComponent(ct);
 						if (wired == null)
 						{
+							placeholder++;
 							var made = AddComponent(named.go, ct);
 							if (made != null && !IsStubType(ct) && depth < 2) Fill(made, depth + 1);
+							placeholder--;
 							wired = made;
 						}
 						f.SetValue(c, wired);
 						continue;
 					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+					// A field of one of the game's classes that the start's setup left unwired stays null, as in the
+					// engine; only a placeholder prefab (one without a builder) is blank throughout.
+					if (!detached && !IsStubType(ct) && placeholder == 0) continue;
 					if (detached) assetMode++;
 					var g = new GameObject(f.Name.TrimStart('_', 'm').Length > 0 ? f.Name : "Blank");
-					if (detached) assetMode--;
-					else { g.transform.parentT = tr; tr.children.Add(g.transform); }
+					if (!detached) { g.transform.parentT = tr; tr.children.Add(g.transform); }
 					if (ct == typeof(GameObject)) v = g;
 					else
 					{
+						if (detached) placeholder++;
 						var comp = AddComponent(g, ct);
 						v = comp;
 						if (!IsStubType(ct) && depth < 2 && comp != null) Fill(comp, depth + 1);
+						if (detached) placeholder--;
 					}
+					if (detached) assetMode--;
 				}
 				else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && depth < 4)
 				{
@@ -525,7 +534,7 @@ namespace UnityEngine
 					try { var g = RunBuild(build); if ((object)g != null) return g; }
 					finally { assetMode--; }
 				}
-			assetMode++;
+			assetMode++; placeholder++;
 			try
 			{
 				return RunBuild(() =>
@@ -536,7 +545,7 @@ namespace UnityEngine
 					return g;
 				});
 			}
-			finally { assetMode--; }
+			finally { assetMode--; placeholder--; }
 		}
 
 		// ---------- coroutines and Invoke ----------
