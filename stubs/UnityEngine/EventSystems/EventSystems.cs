@@ -1,6 +1,8 @@
 // Stand-in for the game engine (UnityEngine.EventSystems): the event system, pointer event data and the pointer
-// handler interfaces. Pointer events come from EngineHost.Click; there is no ray casting against the screen.
+// handler interfaces. Pointer events come from EngineHost.Click (the pointer enters the object, then presses,
+// releases and clicks); there is no ray casting against the screen.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
@@ -74,6 +76,7 @@ namespace UnityEngine.EventSystems
 			var es = current;
 			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerEnter = target };
 			bool handled = false;
+			Hover(target, data);
 			var downGo = Handler<IPointerDownHandler>(target);
 			if (downGo != null) { data.pointerPress = downGo; foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { Run(() => h.OnPointerDown(data)); handled = true; } }
 			var upGo = Handler<IPointerUpHandler>(target);
@@ -85,6 +88,19 @@ namespace UnityEngine.EventSystems
 				foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { Run(() => h.OnPointerClick(data)); handled = true; }
 			}
 			return handled;
+		}
+		static GameObject hovered;
+		/// <summary>The pointer moves onto the target, as a mouse does before it clicks: the objects it leaves (from the
+		/// one it was over up to the first parent the two share) get pointer-exit, those it enters pointer-enter.</summary>
+		static void Hover(GameObject target, PointerEventData data)
+		{
+			if (hovered == target) return;
+			var left = new List<GameObject>(); var entered = new List<GameObject>();
+			for (var t = hovered ? hovered.transform : null; t != null; t = t.parent) left.Add(t.gameObject);
+			for (var t = target.transform; t != null; t = t.parent) entered.Add(t.gameObject);
+			hovered = target;
+			foreach (var g in left) if (!entered.Contains(g)) foreach (var h in g.GetComponents<IPointerExitHandler>()) if (Live(h)) Run(() => h.OnPointerExit(data));
+			foreach (var g in entered) if (!left.Contains(g)) foreach (var h in g.GetComponents<IPointerEnterHandler>()) if (Live(h)) Run(() => h.OnPointerEnter(data));
 		}
 		/// <summary>A handler's exception is logged, as the engine's event system does, and the click goes on.</summary>
 		static void Run(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }

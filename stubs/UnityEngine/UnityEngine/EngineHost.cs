@@ -34,8 +34,8 @@ namespace UnityEngine
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
 
-		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): pointer down, up and
-		/// click go to the first object from there upwards that handles them. False if nothing took it.</summary>
+		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): the pointer enters it, then
+		/// pointer down, up and click go to the first object from there upwards that handles them. False if nothing took it.</summary>
 		public static bool Click(string path)
 		{
 			var go = Engine.FindByName(path);
