@@ -187,6 +187,7 @@ public static partial class Program
 			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		CombatSystems(systems, canvas.gameObject);
+		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
 	}
 }

@@ -116,7 +116,11 @@ public static partial class Program
 		new GameObject("Content").transform.SetParent(root.transform, false);
 		TioScrollRect list = QuestUi<TioScrollRect>(root.transform, "List");
 		list.verticalScrollbar = QuestUi<Scrollbar>(list.transform, "Scrollbar");
-		SerializedField(panel, "TextListPrefab", new GameObject("EventTextListItem").AddComponent<EventTextListItem>().gameObject);
+		EventTextListItem line = new GameObject("EventTextListItem").AddComponent<EventTextListItem>();
+		QuestUi<TioPortraits>(line.transform, "Portrait");
+		QuestUi<LinkText>(line.transform, "LinkText");
+		QuestUi<TioScrollRect>(line.transform, "TioSR");
+		SerializedField(panel, "TextListPrefab", line.gameObject);
 		HintBar hints = QuestUi<HintBar>(root.transform, "HintBar");
 		GameObject hint = new GameObject("UiHintObject");
 		hint.AddComponent<LayoutElement>();
@@ -139,10 +143,12 @@ public static partial class Program
 		QuestUi<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
 		QuestUi<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
 		HintBar(select.gameObject);
+		Placeholders(select.gameObject, "QuestDescriptionText");
 		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
 		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
+		Placeholders(rosterCard.gameObject, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
 		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
