@@ -17,6 +17,17 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/PopupButton.prefab", PopupButton);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/SaveLoadListItem.prefab", SaveLoadListItem);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/Credits.prefab", CreditsScreen);
+		EngineHost.RegisterPrefab(OptionsScreenPath, OptionsScreen);
+		EngineHost.RegisterPrefab(OptionsMenuPath, OptionsMenu);
+		// The game's managers hold the pause menu and the settings screen as their prefabs.
+		EngineHost.RegisterPrefab(GlobalPrefab, () =>
+		{
+			GameObject global = Global();
+			SystemsManager systems = global.GetComponent<SystemsManager>();
+			systems.OptionsMenuPrefab = Loader.Instance.LoadAsset(OptionsMenuPath);
+			systems.SettingsScreenPrefab = Loader.Instance.LoadAsset(OptionsScreenPath);
+			return global;
+		});
 		EngineHost.RegisterScene("MainMenu", MainMenuScene);
 		EngineHost.RegisterScene("SaveLoad", SaveLoadScene);
 		EngineHost.RegisterScene("GameOver", GameOverScene);
@@ -49,6 +60,7 @@ public static partial class Program
 			"Early access: new regions, quests and classes arrive with each update; the full release completes the campaign.").gameObject;
 		menu.RoadmapContainer.SetActive(false);
 		OnClick<MainMenu>(menu.RoadmapContainer.transform, "CloseBtn", m => m.OnRoadmap());
+		menu.OptionsScreenPrefab = Loader.Instance.LoadAsset(OptionsScreenPath);
 		menu.PatchNotesContainer = Rect(t, "PatchNotesContainer").gameObject;
 		menu.PatchNotesText = Make<TMPro.TextMeshProUGUI>(menu.PatchNotesContainer.transform, "PatchNotesText");
 	}
@@ -120,6 +132,66 @@ public static partial class Program
 		Make<TextWithTooltip>(selector.transform, "Tooltip");
 		Make<TextWithTooltip>(selector.transform, "TextTooltip");
 		return selector;
+	}
+
+	const string OptionsScreenPath = "Prefabs/UI/Screens/OptionsScreen.prefab";
+	const string OptionsMenuPath = "Prefabs/UI/Screens/OptionsMenu.prefab";
+
+	/// <summary>The settings screen: its tabs with their selectors, the key bindings under the controls tab, Apply,
+	/// Reset and Close.</summary>
+	static GameObject OptionsScreen()
+	{
+		OptionsScreen screen = Make<OptionsScreen>(null, "OptionsScreen");
+		Transform t = screen.transform;
+		OnClick<OptionsScreen>(t, "VideoTab", o => o.OnVideoTab());
+		OnClick<OptionsScreen>(t, "AudioTab", o => o.OnAudioTab());
+		OnClick<OptionsScreen>(t, "ControlsTab", o => o.OnControlsTab());
+		OnClick<OptionsScreen>(t, "OtherTab", o => o.OnOtherTab());
+		OnClick<OptionsScreen>(t, "ApplyButton", o => o.OnApply());
+		OnClick<OptionsScreen>(t, "ResetButton", o => o.OnReset());
+		OnClick<OptionsScreen>(t, "CloseButton", o => o.OnClose());
+		string[][] tabs =
+		{
+			new[] { "VideoContentList", "ResolutionSelector", "FullScreenSelector", "VsynkSelector", "BloomSelector", "PixelRatioSelector", "VfxSelector",
+				"FpsSelector", "ScreenshakeSelector", "ZoomSelector", "PanToHazardSelector", "MainMenuPanningSelector", "FlashingSelector" },
+			new[] { "AudioContentList", "MasterVolumeSelector", "SfxVolume", "MusicVolume" },
+			new[] { "OtherContentList", "TextSizeSelector", "TextScrollSpeedSelector", "ViolentDeathsSelector", "TutorialSelector", "SpeedUpCombatSelector",
+				"PanToOnTurnSelector", "CameraSpeedWorldSelector", "CameraSpeedBattleSelector", "RunInBackgroundSelector" },
+			new[] { "ControlsContentList" },
+		};
+		foreach (string[] tab in tabs)
+		{
+			RectTransform list = Rect(t, tab[0]);
+			for (int i = 1; i < tab.Length; i++)
+			{
+				Field(screen, tab[i], Selector(list, tab[i]));
+			}
+		}
+		// The key bindings: a row for each action the player rebinds.
+		EditControlsUi controls = Make<EditControlsUi>(t.Find("ControlsContentList"), "EditControls");
+		foreach (string action in new[] { "OpenMenu", "Confirm", "Cancel", "OpenCodex" })
+		{
+			KeyRebindButton row = Make<KeyRebindButton>(controls.transform, action);
+			Make<TMPro.TextMeshProUGUI>(row.transform, "ActionLabel").text = action;
+			OnClick<KeyRebindButton>(row.transform, "Button", k => k.OnRebindPressed());
+		}
+		screen.RebindPanel = Rect(t, "RebindPanel").gameObject;
+		return screen.gameObject;
+	}
+
+	/// <summary>The pause menu: resume, save, load, settings, the difficulty (customize), report a bug and quit.</summary>
+	static GameObject OptionsMenu()
+	{
+		OptionsMenu menu = Make<OptionsMenu>(null, "OptionsMenu");
+		Transform t = menu.transform;
+		OnClick<OptionsMenu>(t, "ResumeButton", m => m.OnResume());
+		OnClick<OptionsMenu>(t, "SaveButton", m => m.OnSave());
+		OnClick<OptionsMenu>(t, "LoadButton", m => m.OnLoad());
+		OnClick<OptionsMenu>(t, "SettingsButton", m => m.OnSettings());
+		OnClick<OptionsMenu>(t, "CustomizeButton", m => m.OnCustomize());
+		OnClick<OptionsMenu>(t, "ReportBugButton", m => m.OnReportBug());
+		OnClick<OptionsMenu>(t, "QuitButton", m => m.OnQuit());
+		return menu.gameObject;
 	}
 
 	static void SaveLoadScene()

@@ -79,4 +79,15 @@ public class FrontEndJobTests : IDisposable
 		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
 		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
 	}
+
+	[Fact]
+	public void AnAppliedOptionIsWrittenToTheOptionsFileAndReadBackOnTheNextStart()
+	{
+		const string options = "click Canvas/OptionsScreen(Clone)/";
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", options + "AudioContentList/MusicVolume/Left", "screen"));
+		Assert.DoesNotContain("OptionsScreen", Run(options + "ApplyButton", "screen"));
+		Assert.Contains("\"MUSIC\": 40.0", File.ReadAllText(Path.Combine(Folder, "GameOptions.json")));
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", "screen"));
+		Assert.Contains("ControlsContentList/EditControls/OpenMenu/ActionLabel: OpenMenu", Run(options + "ControlsTab", "screen"));
+	}
 }
