@@ -199,12 +199,14 @@ public static partial class Program
 		Make(null, "SaveLoad", null, "SaveLoadScene");
 	}
 
+	/// <summary>The game over screen: the message, the prompt that fades in, and what returns to the menu on a key.</summary>
 	static void GameOverScene()
 	{
 		Camera();
-		Make(null, "MainText", null, "TMPro.TextMeshProUGUI");
-		Make(null, "ContinueText", null, "TMPro.TextMeshProUGUI");
-		Make(null, "GameOver", null, "GameOver");
+		Make<Canvas>(null, "Canvas").tag = "Canvas";
+		Make<TMPro.TextMeshProUGUI>(null, "MainText");
+		Make<TMPro.TextMeshProUGUI>(null, "ContinueText").gameObject.AddComponent<CanvasGroup>().alpha = 0;
+		Make<GameOver>(null, "GameOver");
 	}
 
 	// ---------- the pop-ups ----------

@@ -90,4 +90,17 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", "screen"));
 		Assert.Contains("ControlsContentList/EditControls/OpenMenu/ActionLabel: OpenMenu", Run(options + "ControlsTab", "screen"));
 	}
+
+	[Fact]
+	public void GameOverShowsItsMessageAndAKeyReturnsToTheMenu()
+	{
+		NewGameSkippingThePrologue();
+		// What a party wipe in a fight calls (GuildManager.KillCharacter, through the dialogue's TriggerGameOver).
+		TIO.Quests.QuestAndDialogueLoader.Instance.TriggerGameOver();
+		string screen = Run("wait", "screen");
+		Assert.Contains("MainText: Your oath has been severed", screen);
+		Assert.Contains("ContinueText: Press any key to continue...", screen);
+		Run("key space", "wait 100");
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+	}
 }
