@@ -9,8 +9,13 @@ public static partial class Program
 	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterWorldMap()
 	{
+		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
+		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
+
+	// The world map canvas's prefabs had no path the code loads; these name them.
+	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab";
 
 	static void WorldMapScene()
 	{
@@ -18,7 +23,9 @@ public static partial class Program
 		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
 		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
-		TownPrefabs(MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas"));
+		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
+		TownPrefabs(mapUi);
+		Field(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
@@ -63,6 +70,44 @@ public static partial class Program
 
 		MapNode(null, "MapGrid");
 		MapNode(null, "_SEA");
+	}
+
+	/// <summary>The company's coin, renown, upgrade points, roster, place, destination and date, the warnings, the
+	/// regional events' icons, and the buttons to camp, stop, change the travel speed and show the borders; each
+	/// named after the field that holds it.</summary>
+	static GameObject WorldUi()
+	{
+		WorldInfoUi ui = MapPart<WorldInfoUi>(null, "WorldUi");
+		foreach (string text in new[] { "CompanyCoinsText", "CompanyRenownText", "CompanyPerkPointsText", "CompanyRosterText", "CompanyLocationText", "CompanyDestinationText", "DaysText" })
+		{
+			MapPart<TextWithTooltip>(ui.transform, text);
+		}
+		MapNode(ui.transform, "EventIcons");
+		Field(ui, "EventIconPrefab", Prefab(EventIconPath));
+		foreach (string warning in new[] { "Overencumbered", "LatePayment", "LowFunds", "LowLoyalty", "LowRosterCount", "MissionsExpiring", "CriticalInjuries",
+			"CompanyRenownIconTooltip", "CompanyPerkIconTooltip", "CompanyRosterIconTooltip" })
+		{
+			MapPart<UiElementWithTooltip>(ui.transform, warning);
+		}
+		OnClick<WorldInfoUi>(ui.transform, "CampButtonTooltip", w => w.OnWait()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "StopButtonTooltip", w => w.StopTravel()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "RegionButtonTooltip", w => w.OnCountyBorder()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "KingdomButtonTooltip", w => w.OnKingdomBorder()).gameObject.AddComponent<UiElementWithTooltip>();
+		// The travel speed: one button for each speed, the one of the company's speed shown.
+		MapPart<UiElementWithTooltip>(ui.transform, "SpeedButtonTooltip");
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick<WorldInfoUi>(ui.transform, "TravelSpeedButton" + i, w => w.NextTravelSpeedPressed());
+		}
+		return ui.gameObject;
+	}
+
+	/// <summary>A regional event's icon beside the company's place.</summary>
+	static GameObject EventIcon()
+	{
+		GameObject icon = MapNode(null, "WorldEventIcon");
+		MapPart<TextWithTooltip>(icon.transform, "Icon");
+		return icon;
 	}
 
 	/// <summary>The bar of HUD entries (SystemUi) on a scene's canvas: a button for each entry, with the selection it

@@ -53,4 +53,26 @@ public class WorldMapJobTests
 			Assert.True(Opens("key " + key), key);
 		}
 	}
+
+	static string Screen()
+	{
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		return screen.ToString();
+	}
+
+	[Fact]
+	public void TheMapShowsTheCompanysDateCoinAndPlaceAndADayLaterTheNewDateAndCoin()
+	{
+		NewCompanyOnTheMap();
+		string screen = Screen();
+		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 1 / ", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Andilon, Northern Hold", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
+		Program.Do("key f5", TextWriter.Null);
+		Program.Do("giveCoin 100", TextWriter.Null);
+		screen = Screen();
+		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 2 / ", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
+	}
 }
