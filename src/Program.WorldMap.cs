@@ -11,11 +11,13 @@ public static partial class Program
 	{
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
+		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
 
 	// The world map canvas's prefabs had no path the code loads; these name them.
-	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab";
+	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab",
+		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab";
 
 	static void WorldMapScene()
 	{
@@ -26,6 +28,7 @@ public static partial class Program
 		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
 		TownPrefabs(mapUi);
 		Field(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
+		Field(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
@@ -55,6 +58,8 @@ public static partial class Program
 			Lights(hold.gameObject);
 		}
 		MapPart<AstarPath>(null, "AStar").graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
+		// Where the travel pop-up puts the dots of the path it shows.
+		MapNode(null, "TempTravelPath", "TempTravelPathVisual");
 		MapNode(null, "TargetPos");
 		MapNode(null, "DisabledNodes");
 		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");

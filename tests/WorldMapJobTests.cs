@@ -75,4 +75,30 @@ public class WorldMapJobTests
 		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 2 / ", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
 	}
+
+	const string Confirm = "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)";
+
+	[Fact]
+	public void TheCompanyTravelsThroughTheConfirmPopUpStopsMidwayAndArrivesAtAnotherCity()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("click PathNodes/fenwick", TextWriter.Null);
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", Screen());
+		Program.Do(Confirm, TextWriter.Null);
+		Assert.True(WorldInfo.Instance.IsSimRunning);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", Screen());
+		Program.Do("click Canvas/WorldUi(Clone)/StopButtonTooltip", TextWriter.Null);
+		Assert.False(WorldInfo.Instance.IsSimRunning);
+		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
+		Assert.True(stoppedOn > 1);
+		Assert.Contains("DaysText: Day " + stoppedOn + " /", Screen());
+
+		Program.Do("click PathNodes/graveswood", TextWriter.Null);
+		Program.Do(Confirm, TextWriter.Null);
+		Program.Do("wait 600", TextWriter.Null);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
+		Assert.Equal("graveswood", GuildManager.Instance.GetCurrentCity().UniqueId);
+		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
+		Assert.Empty(UiBottom());
+	}
 }
