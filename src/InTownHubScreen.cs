@@ -5,8 +5,8 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The hub shown inside a town: the tavern (recruits), the contracts on offer, the bounty board and
-/// the merchant. Entering turns in the active quests that end in this town.
+/// The hub shown inside a town: the tavern (recruits), the contracts on offer, the bounty board,
+/// the merchant and the infirmary. Entering turns in the active quests that end in this town.
 /// </summary>
 public class InTownHubScreen : InputHandlerBase
 {
@@ -17,6 +17,7 @@ public class InTownHubScreen : InputHandlerBase
     [SerializeField] private TextMeshProUGUI BountyNotification;
     [SerializeField] private GameObject TavernScreenPrefab;
     [SerializeField] private GameObject MerchantScreenPrefab;
+    [SerializeField] private GameObject InfirmaryScreenPrefab;
 
     public CityDetails City { get; private set; }
 
@@ -90,6 +91,11 @@ public class InTownHubScreen : InputHandlerBase
     {
         OpenScreen(MerchantScreenPrefab);
         mOpenScreen.GetComponent<MerchantScreen>().SetCity(City);
+    }
+
+    public void OnInfirmaryButtonClicked()
+    {
+        OpenScreen(InfirmaryScreenPrefab);
     }
 
     /// <summary>

@@ -17,6 +17,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/TownInnScreen.prefab", TownInnScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/ContractNegotiationsScreen.prefab", ContractNegotiationsScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/MerchantScreen.prefab", MerchantScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/RepairItemScreen.prefab", RepairItemScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Inventory/InvItemGraphic.prefab", () => ItemSlot(new GameObject("InvItemGraphic")).gameObject);
 	}
@@ -65,8 +66,10 @@ public static partial class Program
 		screen.CityAnimator = go.AddComponent<Animator>();
 		Wired(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
 		Wired(screen, "MerchantScreenPrefab", Prefab("Prefabs/UI/City/MerchantScreen.prefab"));
+		Wired(screen, "InfirmaryScreenPrefab", Prefab("Prefabs/UI/City/InfirmaryScreen.prefab"));
 		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
 		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
+		Button<InTownHubScreen>(go, "InfirmaryButton", s => s.OnInfirmaryButtonClicked());
 		Button<InTownHubScreen>(go, "ContractsButton", s => s.OnContractsButtonClicked());
 		Button<InTownHubScreen>(go, "BountyButton", s => s.OnBountyButtonClicked());
 		Button<InTownHubScreen>(go, "ExitButton", s => CityViewerController.Instance.ExitCity());
@@ -99,6 +102,24 @@ public static partial class Program
 		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
 		Wired(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
 		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
+		return go;
+	}
+
+	/// <summary>The infirmary: the wounded and the beds, each row with its portrait, and the patient's details.</summary>
+	static GameObject InfirmaryScreen()
+	{
+		GameObject go = new GameObject("InfirmaryScreen");
+		InfirmaryScreen screen = go.AddComponent<InfirmaryScreen>();
+		Hints(screen);
+		List(screen, "PatientList");
+		List(screen, "BedList");
+		InfirmaryPatientListItem patient = new GameObject("InfirmaryPatientListItem").AddComponent<InfirmaryPatientListItem>();
+		Part<TioPortraits>(patient, "Portrait");
+		Wired(screen, "PatientListItemPrefab", patient.gameObject);
+		InfirmaryBedListitem bed = new GameObject("InfirmaryBedListitem").AddComponent<InfirmaryBedListitem>();
+		Part<TioPortraits>(bed, "Portrait");
+		Part<LinkText>(bed, "InjuriesLinkText");
+		Wired(screen, "BedListItemPrefab", bed.gameObject);
 		return go;
 	}
 

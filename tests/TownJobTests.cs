@@ -89,4 +89,21 @@ public class TownJobTests
 		Program.Do(yes, TextWriter.Null);
 		Assert.True(GuildManager.Instance.GetTotalScrap() < 30);
 	}
+
+	[Fact]
+	public void AWoundedMemberIsAdmittedToTheInfirmaryAndDischarged()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		BaseClass wounded = System.Linq.Enumerable.First(GuildManager.Instance.GetRoster(), c => c.GetInjuries().Count > 0);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen.ToString());
+		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/PatientList/Content/InfirmaryPatientListItem(Clone)", TextWriter.Null);
+		Assert.Equal("andilon", wounded.RestingAtInfirmary);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen.ToString());
+		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/BedList/Content/InfirmaryBedListitem(Clone)", TextWriter.Null);
+		Assert.Equal("", wounded.RestingAtInfirmary);
+	}
 }
