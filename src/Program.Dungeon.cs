@@ -186,6 +186,7 @@ public static partial class Program
 		{
 			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
+		CombatSystems(systems, canvas.gameObject);
 		HintBar(systems);
 	}
 }

@@ -42,6 +42,8 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
+		// The save manager is one for the process, as in the game; its last autosave time is of an earlier test's clock.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
@@ -64,5 +66,17 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Mainmenu/DiscordBtn", screen);
 		Assert.Contains("Mainmenu/CreditsContainer/Text: Design, code, art and sound", Run("click Mainmenu/CreditsBtn", "screen"));
 		Assert.Contains("Mainmenu/RoadmapContainer/Header: Roadmap", Run("click Mainmenu/CreditsContainer/CloseBtn", "click Mainmenu/RoadmapBtn", "screen"));
+	}
+
+	[Fact]
+	public void ANewCompanyTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
+	{
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "AgingSelector/Right", "screen"));
+		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", "key space", "key space", "wait 600", "screen");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: Let's get to work.", shown);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
+		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
 	}
 }
