@@ -42,6 +42,8 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
+		// The save manager is one for the process, as in the game; its last autosave time is of an earlier test's clock.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
