@@ -18,6 +18,41 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", MissionCompleteScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestLog.prefab", QuestLog);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestCategoryDropDown.prefab", QuestCategory);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestTitle.prefab", () => new GameObject("QuestTitle").AddComponent<QuestTitleUI>().gameObject);
+	}
+
+	/// <summary>The quest log, tagged as its rows look it up: the categories' list, the quest's details with the
+	/// objective line it fills, the sort hint, the hint bar, and the destination, abandon and close buttons.</summary>
+	static GameObject QuestLog()
+	{
+		GameObject root = new GameObject("QuestLog");
+		root.tag = "QuestLogUi";
+		root.AddComponent<CanvasGroup>();
+		root.AddComponent<QuestLogUi>();
+		QuestUi<VerticalLayoutGroup>(root.transform, "ContentTransform");
+		QuestUi<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
+		QuestUi<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
+		HintBar(root);
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mDestinationButton"), log => log.OnDestinationButtonClicked());
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mAbandonButton"), log => log.OnAbandon());
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "CloseButton"), log => log.OnCloseXPressed());
+		SerializedField(root.GetComponent<QuestLogUi>(), "ObjectivesPrefab", new GameObject("Objective").AddComponent<TextMeshProUGUI>().gameObject);
+		return root;
+	}
+
+	/// <summary>A category of the quest log: its header texts (the second with a tooltip), the arrows, and the list
+	/// its quest rows go under.</summary>
+	static GameObject QuestCategory()
+	{
+		QuestCategoryDropDown category = new GameObject("QuestCategoryDropDown").AddComponent<QuestCategoryDropDown>();
+		category.CategoryText = QuestUi<TextMeshProUGUI>(category.transform, "CategoryText").gameObject;
+		category.CategoryTextAlt = QuestUi<TextMeshProUGUI>(category.transform, "CategoryTextAlt").gameObject;
+		category.CategoryTextAlt.AddComponent<UiElementWithTooltip>();
+		category.ArrowExpanded = QuestUi<Image>(category.transform, "ArrowExpanded").gameObject;
+		category.ArrowCollapsed = QuestUi<Image>(category.transform, "ArrowCollapsed").gameObject;
+		return category.gameObject;
 	}
 
 	/// <summary>The end of a contract: its texts (blanks named after the fields), the animator that plays its exit, and the

@@ -85,12 +85,29 @@ namespace UnityEngine
 				foreach (var g in LiveObjects())
 				{
 					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null)) continue;
-					var t = rest.Length == 0 ? g.transform : g.transform.Find(rest);
+					var t = rest.Length == 0 ? g.transform : FindActive(g.transform, rest);
 					if ((object)t != null && t.go.activeInHierarchy) return t.go;
 				}
 				return null;
 			}
 			foreach (var g in LiveObjects()) if (g.name == name && g.activeInHierarchy) return g;
+			return null;
+		}
+
+		/// <summary>The first active object at the path below t: of several children of one name, each is tried
+		/// ("Name#2" takes only the second active child of that name).</summary>
+		static Transform FindActive(Transform t, string path)
+		{
+			int cut = path.IndexOf('/');
+			string first = cut < 0 ? path : path.Substring(0, cut);
+			int hash = first.LastIndexOf('#'), nth = 0;
+			if (hash > 0 && int.TryParse(first.Substring(hash + 1), out nth)) first = first.Substring(0, hash);
+			foreach (var c in t.children)
+			{
+				if (c.go.name != first || !c.go.activeInHierarchy || (nth > 0 && --nth > 0)) continue;
+				var found = cut < 0 ? c : FindActive(c, path.Substring(cut + 1));
+				if ((object)found != null || hash > 0) return found;
+			}
 			return null;
 		}
 
