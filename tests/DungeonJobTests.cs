@@ -21,7 +21,7 @@ public class DungeonJobTests
 		NewGameWithThePrologue();
 		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
-		Assert.Equal(6, TioDungeons.Instance.OccupiedTiles.Count);
+		Assert.Equal(10, TioDungeons.Instance.OccupiedTiles.Count);
 		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
 

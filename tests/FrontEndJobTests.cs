@@ -12,6 +12,8 @@ public class FrontEndJobTests : IDisposable
 	public FrontEndJobTests()
 	{
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Folder);
+		// The game's autosave clock outlives the engine's reset: an earlier test's autosave, less than 30 s of game time before, would hold back this one's.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 	}
 
 	public void Dispose()
