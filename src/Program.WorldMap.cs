@@ -9,48 +9,62 @@ public static partial class Program
 	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterWorldMap()
 	{
+		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
+		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
+		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
+
+	// The world map canvas's prefabs had no path the code loads; these name them.
+	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab",
+		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab";
 
 	static void WorldMapScene()
 	{
 		Camera();
-		GameObject canvas = Make(null, "Canvas", "Canvas", "UnityEngine.Canvas");
-		Make(canvas.transform, "MapUi", "WorldMapCanvas", "WorldMapCanvasUi");
-		TownPrefabs(canvas.GetComponentInChildren<WorldMapCanvasUi>());
-		Make(canvas.transform, "BlockInput", null, "UnityEngine.UI.Image");
-		Make(canvas.transform, "UiBottom", "UiBottom");
-		Make(canvas.transform, "UiTop", "UiTop");
-		Make(canvas.transform, "ResourcesTxt", null, "TMPro.TextMeshProUGUI");
+		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
+		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
+		canvas.gameObject.AddComponent<WorldCanvasUi>();
+		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
+		TownPrefabs(mapUi);
+		Field(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
+		Field(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
+		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
+		MapNode(canvas.transform, "UiBottom", "UiBottom");
+		MapNode(canvas.transform, "UiTop", "UiTop");
+		MapPart<TMPro.TextMeshProUGUI>(canvas.transform, "ResourcesTxt");
+		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
+			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
 		// The map's places on a chain of path nodes: a marker for each city of the data, named by its id, a road
 		// node between two cities, and the factions' holds; the A* graph runs over them.
-		GameObject nodes = Make(null, "PathNodes", null);
+		GameObject nodes = MapNode(null, "PathNodes");
 		string[] cities = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
 			l => Newtonsoft.Json.Linq.JObject.Parse(l).Value<string>("Id"));
 		for (int i = 0; i < cities.Length; i++)
 		{
-			GameObject city = Make(nodes.transform, cities[i], "City", "UnityEngine.SpriteRenderer", "CityStageObject");
+			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cities[i], "City");
 			city.transform.position = new Vector3(200 * i, 100 * (i % 2), 0);
-			city.GetComponent<CityStageObject>().CanClickToTravelTo = true;
-			Lights(city);
+			city.gameObject.AddComponent<CityStageObject>().CanClickToTravelTo = true;
+			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
-				Make(nodes.transform, "Road" + i, null).transform.position = new Vector3(200 * i + 100, 50, 0);
+				MapNode(nodes.transform, "Road" + i).transform.position = new Vector3(200 * i + 100, 50, 0);
 			}
 		}
 		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
 		{
-			GameObject hold = Make(nodes.transform, faction, "Faction", "WorldFactionStageObject");
+			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
 			hold.transform.position = new Vector3(50, 300, 0);
-			Lights(hold);
+			Lights(hold.gameObject);
 		}
-		GameObject aStar = Make(null, "AStar", null);
-		aStar.AddComponent<AstarPath>().graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
-		Make(null, "TargetPos", null);
-		Make(null, "DisabledNodes", null);
-		Make(null, "AStarPathStart", null, "AIPath2DWorldMapPlayer");
-		GameObject icon = Make(null, "PlayerMapIcon", "PlayerMapIcon", "AIPath2DWorldMapPlayer");
-		WorldMap map = Make(null, "WorldMap", null, "WorldMap").GetComponent<WorldMap>();
+		MapPart<AstarPath>(null, "AStar").graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
+		// Where the travel pop-up puts the dots of the path it shows.
+		MapNode(null, "TempTravelPath", "TempTravelPathVisual");
+		MapNode(null, "TargetPos");
+		MapNode(null, "DisabledNodes");
+		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
+		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
+		WorldMap map = MapPart<WorldMap>(null, "WorldMap");
 		map.PathNodesParent = nodes.transform;
 		// The game's managers (made here when no scene before made them) point at the map's marker and map.
 		if (SystemsManager.Instance != null)
@@ -59,7 +73,103 @@ public static partial class Program
 			WorldInfo.Instance.WorldMap = map;
 		}
 
-		Make(null, "MapGrid", null);
-		Make(null, "_SEA", null);
+		MapNode(null, "MapGrid");
+		MapNode(null, "_SEA");
+	}
+
+	/// <summary>The company's coin, renown, upgrade points, roster, place, destination and date, the warnings, the
+	/// regional events' icons, and the buttons to camp, stop, change the travel speed and show the borders; each
+	/// named after the field that holds it.</summary>
+	static GameObject WorldUi()
+	{
+		WorldInfoUi ui = MapPart<WorldInfoUi>(null, "WorldUi");
+		foreach (string text in new[] { "CompanyCoinsText", "CompanyRenownText", "CompanyPerkPointsText", "CompanyRosterText", "CompanyLocationText", "CompanyDestinationText", "DaysText" })
+		{
+			MapPart<TextWithTooltip>(ui.transform, text);
+		}
+		MapNode(ui.transform, "EventIcons");
+		Field(ui, "EventIconPrefab", Prefab(EventIconPath));
+		foreach (string warning in new[] { "Overencumbered", "LatePayment", "LowFunds", "LowLoyalty", "LowRosterCount", "MissionsExpiring", "CriticalInjuries",
+			"CompanyRenownIconTooltip", "CompanyPerkIconTooltip", "CompanyRosterIconTooltip" })
+		{
+			MapPart<UiElementWithTooltip>(ui.transform, warning);
+		}
+		OnClick<WorldInfoUi>(ui.transform, "CampButtonTooltip", w => w.OnWait()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "StopButtonTooltip", w => w.StopTravel()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "RegionButtonTooltip", w => w.OnCountyBorder()).gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<WorldInfoUi>(ui.transform, "KingdomButtonTooltip", w => w.OnKingdomBorder()).gameObject.AddComponent<UiElementWithTooltip>();
+		// The travel speed: one button for each speed, the one of the company's speed shown.
+		MapPart<UiElementWithTooltip>(ui.transform, "SpeedButtonTooltip");
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick<WorldInfoUi>(ui.transform, "TravelSpeedButton" + i, w => w.NextTravelSpeedPressed());
+		}
+		return ui.gameObject;
+	}
+
+	/// <summary>A regional event's icon beside the company's place.</summary>
+	static GameObject EventIcon()
+	{
+		GameObject icon = MapNode(null, "WorldEventIcon");
+		MapPart<TextWithTooltip>(icon.transform, "Icon");
+		return icon;
+	}
+
+	/// <summary>The bar of HUD entries (SystemUi) on a scene's canvas: a button for each entry, with the selection it
+	/// shows under the pointer and its tooltip, named after the bar's field that holds it (the map's history entry sits
+	/// where the dungeon's inventory does), and the job-change notice.</summary>
+	static SystemUi SystemHud(Transform canvas, params SystemHudItem[] ids)
+	{
+		SystemUi hud = MapPart<SystemUi>(canvas, "SystemUi");
+		hud.gameObject.AddComponent<CanvasGroup>();
+		foreach (SystemHudItem id in ids)
+		{
+			SystemHudButton button = MapPart<SystemHudButton>(hud.transform, HudField(id));
+			button.mId = id;
+			button.gameObject.AddComponent<UiElementWithTooltip>();
+			MapNode(button.transform, "Selection").SetActive(false);
+		}
+		TMPro.TextMeshProUGUI jobs = MapPart<TMPro.TextMeshProUGUI>(hud.transform, "JobChangeAvailability");
+		jobs.gameObject.AddComponent<UiElementWithTooltip>();
+		jobs.gameObject.SetActive(false);
+		return hud;
+	}
+
+	static string HudField(SystemHudItem id)
+	{
+		switch (id)
+		{
+			case SystemHudItem.HUD_GUILD: case SystemHudItem.HUD_SHEET: return "CharacterSheet";
+			case SystemHudItem.HUD_HISTORY: case SystemHudItem.HUD_INVENTORY: return "Inventory";
+			case SystemHudItem.HUD_STORAGE: return "Storage";
+			case SystemHudItem.HUD_UPGRADES: return "GuildUpgrades";
+			case SystemHudItem.HUD_JOURNAL: return "Journal";
+			case SystemHudItem.HUD_REP: return "Reputation";
+			case SystemHudItem.HUD_CODEX: return "Codex";
+			case SystemHudItem.HUD_OPTIONS: return "OptionsMenu";
+			case SystemHudItem.HUD_EXIT_DUNGEON: return "ExitDungeon";
+			default: return "Map";
+		}
+	}
+
+	/// <summary>An object under a parent (none: at the scene's root), tagged if a tag is given.</summary>
+	static GameObject MapNode(Transform parent, string name, string tag = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent, false);
+		}
+		if (tag != null)
+		{
+			go.tag = tag;
+		}
+		return go;
+	}
+
+	/// <summary>An object under a parent carrying a component of the game or the engine.</summary>
+	static T MapPart<T>(Transform parent, string name, string tag = null) where T : Component
+	{
+		return MapNode(parent, name, tag).AddComponent<T>();
 	}
 }

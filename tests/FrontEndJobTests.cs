@@ -12,6 +12,8 @@ public class FrontEndJobTests : IDisposable
 	public FrontEndJobTests()
 	{
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Folder);
+		// The game's autosave clock outlives the engine's reset: an earlier test's autosave, less than 30 s of game time before, would hold back this one's.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 	}
 
 	public void Dispose()
@@ -42,6 +44,8 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
+		// The save manager is one for the process, as in the game; its last autosave time is of an earlier test's clock.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
@@ -64,5 +68,41 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Mainmenu/DiscordBtn", screen);
 		Assert.Contains("Mainmenu/CreditsContainer/Text: Design, code, art and sound", Run("click Mainmenu/CreditsBtn", "screen"));
 		Assert.Contains("Mainmenu/RoadmapContainer/Header: Roadmap", Run("click Mainmenu/CreditsContainer/CloseBtn", "click Mainmenu/RoadmapBtn", "screen"));
+	}
+
+	[Fact]
+	public void ANewCompanyTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
+	{
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "AgingSelector/Right", "screen"));
+		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", "key space", "key space", "wait 600", "screen");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: Let's get to work.", shown);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
+		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
+		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+	}
+
+	[Fact]
+	public void AnAppliedOptionIsWrittenToTheOptionsFileAndReadBackOnTheNextStart()
+	{
+		const string options = "click Canvas/OptionsScreen(Clone)/";
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", options + "AudioContentList/MusicVolume/Left", "screen"));
+		Assert.DoesNotContain("OptionsScreen", Run(options + "ApplyButton", "screen"));
+		Assert.Contains("\"MUSIC\": 40.0", File.ReadAllText(Path.Combine(Folder, "GameOptions.json")));
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", "screen"));
+		Assert.Contains("ControlsContentList/EditControls/OpenMenu/ActionLabel: OpenMenu", Run(options + "ControlsTab", "screen"));
+	}
+
+	[Fact]
+	public void GameOverShowsItsMessageAndAKeyReturnsToTheMenu()
+	{
+		NewGameSkippingThePrologue();
+		// What a party wipe in a fight calls (GuildManager.KillCharacter, through the dialogue's TriggerGameOver).
+		TIO.Quests.QuestAndDialogueLoader.Instance.TriggerGameOver();
+		string screen = Run("wait", "screen");
+		Assert.Contains("MainText: Your oath has been severed", screen);
+		Assert.Contains("ContinueText: Press any key to continue...", screen);
+		Run("key space", "wait 100");
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static int assetMode, suspend, fillMode, sceneGen;
+		internal static int assetMode, suspend, fillMode, sceneGen, placeholder;
 		internal static bool inFrame, endPhase;
 		internal static int frameCount;
 		static readonly List<GameObject> objects = new List<GameObject>();
@@ -85,12 +85,29 @@ namespace UnityEngine
 				foreach (var g in LiveObjects())
 				{
 					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null)) continue;
-					var t = rest.Length == 0 ? g.transform : g.transform.Find(rest);
+					var t = rest.Length == 0 ? g.transform : FindActive(g.transform, rest);
 					if ((object)t != null && t.go.activeInHierarchy) return t.go;
 				}
 				return null;
 			}
 			foreach (var g in LiveObjects()) if (g.name == name && g.activeInHierarchy) return g;
+			return null;
+		}
+
+		/// <summary>The first active object at the path below t: of several children of one name, each is tried
+		/// ("Name#2" takes only the second active child of that name).</summary>
+		static Transform FindActive(Transform t, string path)
+		{
+			int cut = path.IndexOf('/');
+			string first = cut < 0 ? path : path.Substring(0, cut);
+			int hash = first.LastIndexOf('#'), nth = 0;
+			if (hash > 0 && int.TryParse(first.Substring(hash + 1), out nth)) first = first.Substring(0, hash);
+			foreach (var c in t.children)
+			{
+				if (c.go.name != first || !c.go.activeInHierarchy || (nth > 0 && --nth > 0)) continue;
+				var found = cut < 0 ? c : FindActive(c, path.Substring(cut + 1));
+				if ((object)found != null || hash > 0) return found;
+			}
 			return null;
 		}
 
@@ -354,7 +371,8 @@ namespace UnityEngine
 
 		// ---------- fields the editor would have wired ----------
 		/// <summary>Runs a scene or prefab setup: life-cycle calls wait until it is done, then the empty serialized
-		/// fields of the game's components that it made get blank stand-ins, then Awake/OnEnable run.</summary>
+		/// fields of the game's components that it made are filled (a child of the field's name; a blank for an engine
+		/// type; null for a game class, except in placeholders), then Awake/OnEnable run.</summary>
 		internal static T RunBuild<T>(Func<T> build)
 		{
 			T result = default;
@@ -398,29 +416,37 @@ namespace UnityEngine
 					var named = (object)tr == null ? null : tr.children.Find(x => x.go.name == f.Name && !x.go.destroyed);
 					if ((object)named != null)
 					{
-						// A child that the scene's setup made under the field's name is what the editor wired.
+						// A child that the scene's setup made under the field's name is what the editor wired; if the
+						// setup gave it no such component, it is a placeholder: the component is added, blank throughout.
 						object wired = ct == typeof(GameObject) ? named.go : (object)named.go.GetComponent(ct);
 						if (wired == null)
 						{
+							placeholder++;
 							var made = AddComponent(named.go, ct);
 							if (made != null && !IsStubType(ct) && depth < 2) Fill(made, depth + 1);
+							placeholder--;
 							wired = made;
 						}
 						f.SetValue(c, wired);
 						continue;
 					}
 					bool detached = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+					// A field of one of the game's classes that the start's setup left unwired stays null, as in the
+					// engine; only a placeholder prefab (one without a builder) is blank throughout.
+					if (!detached && !IsStubType(ct) && placeholder == 0) continue;
 					if (detached) assetMode++;
 					var g = new GameObject(f.Name.TrimStart('_', 'm').Length > 0 ? f.Name : "Blank");
-					if (detached) assetMode--;
-					else { g.transform.parentT = tr; tr.children.Add(g.transform); }
+					if (!detached) { g.transform.parentT = tr; tr.children.Add(g.transform); }
 					if (ct == typeof(GameObject)) v = g;
 					else
 					{
+						if (detached) placeholder++;
 						var comp = AddComponent(g, ct);
 						v = comp;
 						if (!IsStubType(ct) && depth < 2 && comp != null) Fill(comp, depth + 1);
+						if (detached) placeholder--;
 					}
+					if (detached) assetMode--;
 				}
 				else if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && depth < 4)
 				{
@@ -525,7 +551,7 @@ namespace UnityEngine
 					try { var g = RunBuild(build); if ((object)g != null) return g; }
 					finally { assetMode--; }
 				}
-			assetMode++;
+			assetMode++; placeholder++;
 			try
 			{
 				return RunBuild(() =>
@@ -536,7 +562,7 @@ namespace UnityEngine
 					return g;
 				});
 			}
-			finally { assetMode--; }
+			finally { assetMode--; placeholder--; }
 		}
 
 		// ---------- coroutines and Invoke ----------
@@ -695,7 +721,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
+			// What a component makes while it is torn down (an OnDisable that asks for a manager) is torn down too.
+			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed && (object)g.transform.parentT == null); i++)
+				foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
 			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); sceneQueue.Clear(); assetCache.Clear();
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
