@@ -1,5 +1,6 @@
 // The start's piece for combat.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using TMPro;
@@ -46,6 +47,8 @@ public static partial class Program
 		{
 			EngineHost.RegisterPrefab("Prefabs/Combat/HexPrefabs/" + marker + ".prefab", () => new GameObject(marker).AddComponent<PartialLoSBlockedCell>().gameObject);
 		}
+		// The marker of reinforcements on their way.
+		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
 		// Deployment: its hints; the start key (Confirm Action) ends it.
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/Combat/DeploymentUi.prefab", () =>
 		{
@@ -66,6 +69,7 @@ public static partial class Program
 			return ambush;
 		});
 		EngineHost.RegisterPrefab("TioDungeons.StartOfCombatAnimPrefab", () => Banner("StartOfCombatAnim"));
+		EngineHost.RegisterPrefab("SkillUI.ObjectToShowHide", () => new GameObject("AbilityToolTip").AddComponent<ShowHideOnMouseOverObjBase>().gameObject);
 		EngineHost.RegisterPrefab("TurnOrderUI.SlotPrefab", () => TurnOrderSlot("TurnOrderSlot"));
 		EngineHost.RegisterPrefab("TurnOrderUI.RoundDividerPrefab", () => TurnOrderSlot("RoundDivider"));
 	}
@@ -142,10 +146,15 @@ public static partial class Program
 	{
 		GameObject unit = new GameObject(name);
 		T stage = unit.AddComponent<T>();
+		// A unit walks from cell to cell (at 0 it would jump, and its walk would never end).
+		stage.MovementSpeed = 300;
+		// The effect a unit throws (a scout's knife).
+		stage.EffectPrefabs = new[] { new GameObject("Effect") };
 		Transform render = Node(unit.transform, "Render").transform;
 		GameObject character = Node<SpriteRenderer>(render, "character").gameObject;
 		character.AddComponent<Animator>();
 		character.AddComponent<CharacterAnimationHandler>();
+		character.AddComponent<UnitClips>();
 		Transform blood = Node(character.transform, "bloodCenter").transform;
 		foreach (string kind in new[] { "piercing", "blunt", "slash" })
 		{
@@ -164,6 +173,58 @@ public static partial class Program
 			Node(render, part);
 		}
 		return stage;
+	}
+
+	/// <summary>The events that a unit's animation clips call on its animation handler, as the editor set them in the
+	/// clips: an attack's clip lands the blow and then ends the attack; a death's clip finishes the death. The engine's
+	/// animator plays no clips, so a trigger counts as its clip played.</summary>
+	public class UnitClips : MonoBehaviour
+	{
+		static readonly string[] Attacks = { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" };
+		static readonly string[] Deaths = { "IsDead", "ViolentDeath" };
+		Animator animator;
+		CharacterAnimationHandler handler;
+
+		void Awake()
+		{
+			animator = GetComponent<Animator>();
+			handler = GetComponent<CharacterAnimationHandler>();
+		}
+
+		void Update()
+		{
+			foreach (string attack in Attacks)
+			{
+				if (animator.GetBool(attack))
+				{
+					animator.ResetTrigger(attack);
+					StartCoroutine(Attack());
+				}
+			}
+			foreach (string death in Deaths)
+			{
+				if (animator.GetBool(death))
+				{
+					animator.ResetTrigger(death);
+					StartCoroutine(Death());
+				}
+			}
+		}
+
+		IEnumerator Attack()
+		{
+			yield return new WaitForSeconds(0.3f);
+			handler.OnVoice();
+			handler.OnAttackHit();
+			yield return new WaitForSeconds(0.5f);
+			handler.OnAnimComplete();
+		}
+
+		IEnumerator Death()
+		{
+			yield return new WaitForSeconds(0.5f);
+			handler.OnDeathAnimFinishedPlaying();
+		}
 	}
 
 	/// <summary>A blank child.</summary>
@@ -194,10 +255,14 @@ public static partial class Program
 			Node<Image>(skillbar.transform, highlight);
 		}
 		SkillUI[] skills = new SkillUI[12];
+		GameObject tooltip = Loader.Instance.LoadAsset("SkillUI.ObjectToShowHide");
 		for (int i = 0; i < skills.Length; i++)
 		{
 			skills[i] = Node<Image>(skillbar.transform, "Ability" + i).gameObject.AddComponent<SkillUI>();
+			skills[i].ObjectToShowHide = tooltip;
 		}
+		// The layer the abilities' tooltips go on.
+		Node(canvas.transform, "UiTooltip").tag = "UiTooltip";
 		Serialized<SkillbarBase>(skillbar.AddComponent<SkillbarUI>(), "Skills", skills);
 		// The one turn order bar, which the combat engine and the target panel point at.
 		TurnOrderUI turnOrder = Node<TurnOrderUI>(canvas.transform, "TurnOrder");
@@ -226,7 +291,7 @@ public static partial class Program
 		// combat area.
 		GameObject grid = new GameObject("CellGrid");
 		grid.AddComponent<CellGrid>().PlayersParent = players.transform;
-		grid.AddComponent<TioUnitDeploymentGenerator>();
+		grid.AddComponent<TioUnitDeploymentGenerator>().CellsParent = grid.transform;
 		for (int row = 0; row < 12; row++)
 		{
 			for (int col = 0; col < 9; col++)
