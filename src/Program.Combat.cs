@@ -69,6 +69,7 @@ public static partial class Program
 			return ambush;
 		});
 		EngineHost.RegisterPrefab("TioDungeons.StartOfCombatAnimPrefab", () => Banner("StartOfCombatAnim"));
+		EngineHost.RegisterPrefab("CombatEngineTIO.DeathBloodSpray", () => Banner("DeathBloodSpray"));
 		EngineHost.RegisterPrefab("SkillUI.ObjectToShowHide", () => new GameObject("AbilityToolTip").AddComponent<ShowHideOnMouseOverObjBase>().gameObject);
 		EngineHost.RegisterPrefab("TurnOrderUI.SlotPrefab", () => TurnOrderSlot("TurnOrderSlot"));
 		EngineHost.RegisterPrefab("TurnOrderUI.RoundDividerPrefab", () => TurnOrderSlot("RoundDivider"));
@@ -80,6 +81,7 @@ public static partial class Program
 		CombatEngineTIO combat = systems.GetComponent<CombatEngineTIO>();
 		combat.CombatUi = canvas.transform.Find("CombatUI");
 		combat.OverlayMaterial = new Material();
+		Serialized<CombatEngineTIO>(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
 		// The units that deployment places on the grid stand under the Units object.
 		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = GameObject.FindGameObjectWithTag("Units").transform;
 		TioDungeons dungeons = systems.GetComponent<TioDungeons>();
