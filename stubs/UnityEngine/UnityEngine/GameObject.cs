@@ -84,13 +84,13 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); GetComponentsInChildren(includeInactive, results, false); }
+		/// <summary>The object it is called on is always searched; its children only when active, or includeInactive.</summary>
 		bool GetComponentsInChildren<T>(bool includeInactive, List<T> results, bool firstOnly)
 		{
-			if (!includeInactive && !activeInHierarchy) return false;
 			foreach (var c in components)
 				if (!c.destroyed && c is T t) { results.Add(t); if (firstOnly) return true; }
 			foreach (var child in tr.children.ToArray())
-				if (child.go.GetComponentsInChildren(includeInactive, results, firstOnly) && firstOnly) return true;
+				if ((includeInactive || child.go.activeInHierarchy) && child.go.GetComponentsInChildren(includeInactive, results, firstOnly) && firstOnly) return true;
 			return false;
 		}
 
