@@ -569,7 +569,8 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) { Debug.LogError("StartCoroutine: the routine is null"); return null; }
-			if (owner.destroyed || !owner.go.activeInHierarchy)
+			// A prefab asset's component is in no scene: as the engine, it runs no coroutine.
+			if (owner.destroyed || owner.isAsset || !owner.go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
@@ -626,6 +627,7 @@ namespace UnityEngine
 			foreach (var co in coroutines.ToArray())
 			{
 				if (co.done) continue;
+				// A coroutine ends with the object or component that runs it.
 				if (co.owner.destroyed || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
 				if (Ready(co, end)) Step(co);
 			}
