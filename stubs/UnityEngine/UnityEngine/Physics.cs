@@ -52,6 +52,9 @@ namespace UnityEngine
 		internal virtual bool HitSegment(Vector2 a, Vector2 b, out float t) { t = 0; return false; }
 		internal virtual bool Contains(Vector2 p) => false;
 		public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
+		/// <summary>A collider that is disabled or deactivated leaves its contacts (the other side is told it exited);
+		/// enabled again, it enters anew.</summary>
+		void OnDisable() => Contacts.Drop(this);
 		protected Vector2 ToLocal(Vector2 p)
 		{
 			var l = (Vector2)transform.InverseTransformPoint(p);
@@ -170,7 +173,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-	/// <summary>The stand-in's per-frame contact work: trigger enter/exit between 2D colliders (one a trigger,
+	/// <summary>The stand-in's per-frame contact work: trigger enter/stay/exit between 2D colliders (one a trigger,
 	/// one with a body, shapes overlapping as circles and boxes) and the mouse messages (OnMouseEnter, Over,
 	/// Exit, Down, Up) for the collider under the pointer as the main camera sees it.</summary>
 	internal static class Contacts
@@ -224,6 +227,27 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Engine.CallByName(mb, message, arg);
 		}
 
+		/// <summary>A trigger message goes to the collider's object and, if the collider's body is on another
+		/// object above it, to that one too.</summary>
+		static void SendTrigger(Collider2D col, string message, Collider2D other)
+		{
+			Send(col, message, other);
+			var body = col.GetComponentInParent<Rigidbody2D>();
+			if (body != null && body.gameObject != col.gameObject) Send(body, message, other);
+		}
+
+		static void Pair((Collider2D, Collider2D) p, string message)
+		{
+			SendTrigger(p.Item1, message, p.Item2);
+			SendTrigger(p.Item2, message, p.Item1);
+		}
+
+		internal static void Drop(Collider2D col)
+		{
+			foreach (var p in new List<(Collider2D, Collider2D)>(touching))
+				if (p.Item1 == col || p.Item2 == col) { touching.Remove(p); Pair(p, "OnTriggerExit2D"); }
+		}
+
 		internal static void Step()
 		{
 			var cols = new List<Collider2D>();
@@ -244,12 +268,13 @@ namespace UnityEngine
 					now.Add(key);
 				}
 			}
-			foreach (var p in now)
-				if (!touching.Contains(p)) { Send(p.Item1, "OnTriggerEnter2D", p.Item2); Send(p.Item2, "OnTriggerEnter2D", p.Item1); }
-			foreach (var p in touching)
-				if (!now.Contains(p) && p.Item1 && p.Item2) { Send(p.Item1, "OnTriggerExit2D", p.Item2); Send(p.Item2, "OnTriggerExit2D", p.Item1); }
+			var before = new HashSet<(Collider2D, Collider2D)>(touching);
 			touching.Clear();
 			touching.UnionWith(now);
+			foreach (var p in before)
+				if (!now.Contains(p) && p.Item1 && p.Item2) Pair(p, "OnTriggerExit2D");
+			foreach (var p in now)
+				Pair(p, before.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
 		}
 
 		internal static void Mouse()
