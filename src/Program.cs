@@ -48,6 +48,7 @@ public static partial class Program
 		RegisterQuests();
 		RegisterDungeon();
 		RegisterCombat();
+		ClipEvents();
 		SceneManager.LoadScene("Boot");
 		Loader.Instance.LoadAllAssets();
 		for (int i = 0; i < 20000 && !EngineHost.QuitRequested && SceneManager.GetActiveScene().name != "MainMenu"; i++)
@@ -119,6 +120,26 @@ public static partial class Program
 		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
 		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
 		return root;
+	}
+
+	/// <summary>What the engine's animation clips call, and when (frames after their trigger): a character's attack
+	/// sounds, lands and ends; its death shows the death icon and then lets the fight go on; the time mod pop-up's
+	/// exit hands the mod to the time meter and then closes.</summary>
+	static void ClipEvents()
+	{
+		foreach (string attack in new[] { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" })
+		{
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 2, h => h.OnPlayAudio());
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 10, h => h.OnAttackHit());
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 20, h => h.OnAnimComplete());
+		}
+		foreach (string death in new[] { "IsDead", "ViolentDeath" })
+		{
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 5, h => h.OnShowDeathIcon());
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 20, h => h.OnDeathAnimFinishedPlaying());
+		}
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 5, p => p.SendToTimeMeter());
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 15, p => p.OnExit());
 	}
 
 	// ---------- the scenes ----------

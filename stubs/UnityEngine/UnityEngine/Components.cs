@@ -89,21 +89,22 @@ namespace UnityEngine
 	}
 
 	/// <summary>Keeps the parameters and the state played; there are no state machines, so a played state counts
-	/// as finished (normalized time 1).</summary>
+	/// as finished (normalized time 1). A trigger set or a state played starts the clip events that the start
+	/// registered under that name (EngineHost.RegisterClipEvent).</summary>
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		string state = "";
 		public float speed { get; set; } = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public void SetTrigger(string name) => parameters[name] = true;
+		public void SetTrigger(string name) { parameters[name] = true; Engine.StartClip(this, name); }
 		public void ResetTrigger(string name) => parameters.Remove(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 		public void SetFloat(string name, float value) => parameters[name] = value;
-		public void Play(string stateName) => state = stateName;
-		public void Play(string stateName, int layer) => state = stateName;
-		public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
+		public void Play(string stateName) { state = stateName; Engine.StartClip(this, stateName); }
+		public void Play(string stateName, int layer) => Play(stateName);
+		public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, time = 1f };
 	}
 

@@ -25,6 +25,8 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(MonoBehaviour owner, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<(Object obj, float time)> toDestroy = new List<(Object, float)>();
+		internal static readonly List<(Type receiver, string name, int frames, Action<Component> call)> clipEvents = new List<(Type, string, int, Action<Component>)>();
+		static readonly List<(Animator anim, Type receiver, int frame, Action<Component> call)> dueClipEvents = new List<(Animator, Type, int, Action<Component>)>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		internal static readonly List<(string path, Func<GameObject> build)> prefabBuilders = new List<(string, Func<GameObject>)>();
 		static readonly Dictionary<string, Object> assetCache = new Dictionary<string, Object>();
@@ -660,6 +662,32 @@ namespace UnityEngine
 			}
 		}
 
+		// ---------- animation clip events ----------
+		/// <summary>A clip starts: its registered events fall due the given frames later; a clip started over another
+		/// cuts off the events of the one it replaces.</summary>
+		internal static void StartClip(Animator anim, string name)
+		{
+			if (anim.isAsset || anim.destroyed || !clipEvents.Exists(e => e.name == name)) return;
+			dueClipEvents.RemoveAll(e => ReferenceEquals(e.anim, anim));
+			foreach (var e in clipEvents)
+				if (e.name == name && anim.GetComponent(e.receiver) != null) dueClipEvents.Add((anim, e.receiver, frameCount + e.frames, e.call));
+		}
+
+		/// <summary>Clip events due this frame call their receiver on the animator's object; an animator that is off
+		/// does not play on, so its events wait.</summary>
+		static void RunClipEvents()
+		{
+			foreach (var e in dueClipEvents.ToArray())
+			{
+				if (e.anim.destroyed) { dueClipEvents.Remove(e); continue; }
+				if (e.frame > frameCount || !e.anim.isActiveAndEnabled || !dueClipEvents.Remove(e)) continue;
+				var receiver = e.anim.GetComponent(e.receiver);
+				if (receiver == null) continue;
+				try { e.call(receiver); }
+				catch (Exception ex) { Debug.LogException(ex); }
+			}
+		}
+
 		// ---------- scenes ----------
 		internal static void LoadScene(string name, AsyncOperation op, bool additive)
 		{
@@ -705,6 +733,7 @@ namespace UnityEngine
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "Update");
 			RunCoroutines(false);
 			RunInvokes();
+			RunClipEvents();
 			foreach (var c in behaviours.ToArray())
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "LateUpdate");
 			endPhase = true;
@@ -727,7 +756,7 @@ namespace UnityEngine
 			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed && (object)g.transform.parentT == null); i++)
 				foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
-			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); sceneQueue.Clear(); assetCache.Clear();
+			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); dueClipEvents.Clear(); clipEvents.Clear(); sceneQueue.Clear(); assetCache.Clear();
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();
 			Input.ResetState();

@@ -28,6 +28,13 @@ namespace UnityEngine
 			Engine.prefabBuilders.RemoveAll(x => x.path == p);
 			Engine.prefabBuilders.Add((p, build));
 		}
+		/// <summary>Registers what an animation clip calls, as the engine's clip events do: when an Animator whose
+		/// object carries a T gets the trigger (or plays the state) of that name, the call is made on that T the given
+		/// frames later.</summary>
+		public static void RegisterClipEvent<T>(string triggerOrState, int frames, Action<T> call) where T : Component
+		{
+			Engine.clipEvents.Add((typeof(T), triggerOrState, frames, c => call((T)c)));
+		}
 		/// <summary>Runs one frame: Start, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines,
 		/// then due Destroy calls and scene loads.</summary>
 		public static void RunFrame() => Engine.RunFrame();
