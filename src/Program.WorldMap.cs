@@ -11,6 +11,7 @@ public static partial class Program
 	{
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}

@@ -101,4 +101,23 @@ public class WorldMapJobTests
 		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
 		Assert.Empty(UiBottom());
 	}
+
+	[Fact]
+	public void TheCompanyRestsOnTheMapADayPassesAndFatigueHealsButNotWhileAScreenIsOpen()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("giveFatigue", TextWriter.Null);
+		int fatigue = GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays);
+		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Text: Choose how many days to make camp and rest.", Screen());
+		Program.Do("click Canvas/RestingPopup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
+		string screen = Screen();
+		Assert.Contains("DaysText: Day 2 /", screen);
+		Assert.DoesNotContain("RestingPopup", screen);
+		Assert.True(GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays) < fatigue);
+
+		Program.Do("key h", TextWriter.Null);
+		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
+		Assert.Contains("Cannot Rest Right Now", Screen());
+	}
 }
