@@ -18,6 +18,11 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/ContractNegotiationsScreen.prefab", ContractNegotiationsScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/MerchantScreen.prefab", MerchantScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildManagementDetails.prefab", GuildManagementDetails);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildHistoryNew.prefab", GuildHistoryScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildStorageScreen.prefab", GuildStorageScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildReputationScreen.prefab", GuildReputationScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildPerkUpgradesScreen.prefab", GuildPerkUpgradesScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/RepairItemScreen.prefab", RepairItemScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Inventory/InvItemGraphic.prefab", () => ItemSlot(new GameObject("InvItemGraphic")).gameObject);
 	}
@@ -31,6 +36,7 @@ public static partial class Program
 	static void TownPrefabs(CityViewerController viewer)
 	{
 		Wired(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
+		Wired(viewer.GetComponent<SystemsManager>(), "GuildManagementPrefab", Prefab("Prefabs/UI/Guild/GuildManagementDetails.prefab"));
 	}
 
 	/// <summary>The town's overview pop-up on the world map: its texts, rows, meters and buttons.</summary>
@@ -123,6 +129,170 @@ public static partial class Program
 		return go;
 	}
 
+	/// <summary>The company screen of one member: the roster card and list, traits, attributes with their spend
+	/// buttons, abilities, equipped gear and storage, bio, contract, affinity and dismissal.</summary>
+	static GameObject GuildManagementDetails()
+	{
+		GameObject go = new GameObject("GuildManagementDetails");
+		GuildManagementDetails screen = go.AddComponent<GuildManagementDetails>();
+		Hints(screen);
+		foreach (string list in new[] { "TraitsScrollRect", "AttributesScrollRect", "ItemsScrollRectGearStorage", "RosterList" })
+		{
+			List(screen, list);
+		}
+		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		SimpleListItem trait = new GameObject("SimpleListItem").AddComponent<SimpleListItem>();
+		Wired(screen, "ListItemPrefabTrait", trait.gameObject);
+		Wired(screen, "ListItemPrefabGear", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
+		foreach (string slot in new[] { "CurOffhandItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
+		{
+			Wired(screen, slot, ItemSlot<EquipScreenItemGraphic>(Node(go, slot)));
+		}
+		foreach (string stat in new[] { "HP", "Pwr", "Morale", "Mending", "CritChance", "Acc", "Def", "Evasion", "Speed", "Move" })
+		{
+			AttributeListItem item = Child<AttributeListItem>(screen.transform.Find("AttributesScrollRect/Content").gameObject, stat);
+			foreach (string tip in new[] { "Tooltip", "LabelTooltip", "ButtonTooltip" })
+			{
+				Part<UiElementWithTooltip>(item, tip);
+			}
+			Wired(item, "SpendPointButton", Button<AttributeListItem>(item.gameObject, "SpendPointButton", a => a.SpendPoint()).gameObject);
+			Wired(item, "SpentPoints", Pips(item.gameObject, "SpentPoint"));
+			Wired(item, "EmptyPoints", Pips(item.gameObject, "EmptyPoint"));
+			Wired(screen, stat, item);
+		}
+		Part<TextMeshProUGUI>(screen, "Passive").gameObject.AddComponent<UiElementWithTooltip>();
+		Child<TextMeshProUGUI>(Button<GuildManagementDetails>(go, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
+		Wired(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
+		Wired(screen, "ContractButton", Button<GuildManagementDetails>(go, "ContractButton", s => s.OnContractButton()).gameObject);
+		Wired(screen, "AffinityButton", Button<GuildManagementDetails>(go, "AffinityButton", s => s.OnAffinity()).gameObject);
+		Button<GuildManagementDetails>(go, "BioButton", s => s.OnBiography());
+		Button<GuildManagementDetails>(go, "DismissButton", s => s.OnDismiss());
+		Button<GuildManagementDetails>(go, "RepairAllButton", s => s.OnRepairAll());
+		Button<GuildManagementDetails>(go, "PrevCharacterButton", s => s.OnPrevCharacter());
+		Button<GuildManagementDetails>(go, "NextCharacterButton", s => s.OnNextCharacter());
+		Button<GuildManagementDetails>(go, "CloseButton", s => s.CloseButtonCallback());
+		Hint(screen, "RosterSortText");
+		RosterCardMini mini = new GameObject("RosterCardMini").AddComponent<RosterCardMini>();
+		Part<TextMeshProUGUI>(mini, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
+		Part<TioMeter>(mini, "XpMeter");
+		Part<TioPortraits>(mini, "Portrait");
+		Wired(screen, "RosterCardPrefab", mini.gameObject);
+		// No enchantment hangs on the cursor when the screen opens: the field holds nothing (a destroyed object, which
+		// the engine's null check counts as none and the stand-in does not fill).
+		RectTransform none = (RectTransform)new GameObject("CursorAttachedItem").transform;
+		UnityEngine.Object.DestroyImmediate(none.gameObject);
+		Wired(screen, "CursorAttachedItem", none);
+		return go;
+	}
+
+	/// <summary>The company's history: its numbers, the name input that renames it, the renown meter, the notes and
+	/// the members with their row templates.</summary>
+	static GameObject GuildHistoryScreen()
+	{
+		GameObject go = new GameObject("GuildHistoryNew");
+		GuildHistoryScreen screen = go.AddComponent<GuildHistoryScreen>();
+		Hints(screen);
+		List(screen, "AchievementsScrollRect");
+		List(screen, "MemberScrollRect");
+		Part<TioMeter>(screen, "GuildXpMeter");
+		TextInput name = Part<TextInput>(screen, "GuildNameInput");
+		// The name is taken as it is typed; the screen refuses an empty one.
+		Wired(name, "InputField", Listen<GuildHistoryScreen>(Node(name.gameObject, "InputField").AddComponent<InputField>(), s => s.OnNameUpdate()));
+		GuildMemberHistoryListItem note = new GameObject("GuildMemberHistoryListItem").AddComponent<GuildMemberHistoryListItem>();
+		Wired(screen, "ListItemPrefab", note.gameObject);
+		GuildHistoryMembeItem member = new GameObject("GuildHistoryMembeItem").AddComponent<GuildHistoryMembeItem>();
+		Wired(screen, "MemberItemPrefab", member.gameObject);
+		Wired(screen, "DivPrefab", new GameObject("Div"));
+		Button<GuildHistoryScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		return go;
+	}
+
+	/// <summary>The company's storage: the item list with its slot, the sort hint, the filter's name and dropdown, and
+	/// the repair screen.</summary>
+	static GameObject GuildStorageScreen()
+	{
+		GameObject go = new GameObject("GuildStorageScreen");
+		GuildManagementStorageScreen screen = go.AddComponent<GuildManagementStorageScreen>();
+		Hints(screen);
+		List(screen, "ItemsScrollRect");
+		Hint(screen, "SortHint");
+		Part<TextWithTooltip>(screen, "FilterName").gameObject.AddComponent<TextMeshProUGUI>();
+		Wired(screen, "ListItemPrefab", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
+		Wired(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
+		Button<GuildManagementStorageScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		return go;
+	}
+
+	/// <summary>The company's standing with cities, houses and factions: three lists with scrollbars and the row they
+	/// fill (its background first, the name and kingdom texts third and fourth).</summary>
+	static GameObject GuildReputationScreen()
+	{
+		GameObject go = new GameObject("GuildReputationScreen");
+		GuildReputationScreen screen = go.AddComponent<GuildReputationScreen>();
+		Hints(screen);
+		foreach (string list in new[] { "CityRepList", "HouseRepList", "FactionRepList" })
+		{
+			TioScrollRect rect = List(screen, list);
+			rect.verticalScrollbar = Child<Scrollbar>(rect.gameObject, "Scrollbar");
+		}
+		Hint(screen, "TopHint");
+		ReputationGridListItem row = new GameObject("ReputationGridListItem").AddComponent<ReputationGridListItem>();
+		Node(row.gameObject, "BG");
+		Part<TioMeter>(row, "Meter");
+		Child<TextMeshProUGUI>(row.gameObject, "Name");
+		Child<TextMeshProUGUI>(row.gameObject, "Kingdom");
+		Wired(row, "LocateButton", Button<ReputationGridListItem>(row.gameObject, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
+		Wired(screen, "ListItemPrefab", row.gameObject);
+		return go;
+	}
+
+	/// <summary>The company's perks: the perk rows with their notches, the tiers' info rows (two texts), apply, undo
+	/// and the category tabs.</summary>
+	static GameObject GuildPerkUpgradesScreen()
+	{
+		GameObject go = new GameObject("GuildPerkUpgradesScreen");
+		GuildPerkUpgradeScreen screen = go.AddComponent<GuildPerkUpgradeScreen>();
+		Hints(screen);
+		List(screen, "PerkScrollList");
+		List(screen, "TierScrollList");
+		PerkScreenItem perk = new GameObject("PerkScreenItem").AddComponent<PerkScreenItem>();
+		// The row's screen is set by the screen that fills the list.
+		perk.Screen = screen;
+		perk.Label = Child<TextMeshProUGUI>(perk.gameObject, "Label");
+		perk.Lock = Node(perk.gameObject, "Lock");
+		Wired(perk, "NotchParent", Node(perk.gameObject, "NotchParent").transform);
+		GameObject notch = new GameObject("PerkNotch");
+		Node(notch, "Activated");
+		Wired(perk, "PerkNotchPrefab", notch);
+		Wired(screen, "PerkPrefab", perk.gameObject);
+		Wired(screen, "BlankPerkPrefab", new GameObject("BlankPerk"));
+		Wired(screen, "DividerPrefab", new GameObject("Divider"));
+		GameObject tier = new GameObject("TierInfo");
+		Child<TextMeshProUGUI>(tier, "Header");
+		Child<TextMeshProUGUI>(tier, "Description");
+		Wired(screen, "TierInfoPrefab", tier);
+		Wired(screen, "ApplyButton", Button<GuildPerkUpgradeScreen>(go, "ApplyButton", s => s.ApplyUpgrades()).gameObject);
+		Wired(screen, "UndoButton", Button<GuildPerkUpgradeScreen>(go, "UndoButton", s => s.UndoUpgrades()).gameObject);
+		Button<GuildPerkUpgradeScreen>(go, "GeneralTab", s => s.OnGeneralTab());
+		Button<GuildPerkUpgradeScreen>(go, "ExpeditionsTab", s => s.OnExpeditionsTab());
+		Button<GuildPerkUpgradeScreen>(go, "TrainingTab", s => s.OnTrainingTab());
+		Button<GuildPerkUpgradeScreen>(go, "CouncilTab", s => s.OnCouncilTab());
+		Button<GuildPerkUpgradeScreen>(go, "AlchemyTab", s => s.OnAlchemyTab());
+		Button<GuildPerkUpgradeScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		return go;
+	}
+
+	/// <summary>The six pips of an attribute's points.</summary>
+	static GameObject[] Pips(GameObject parent, string name)
+	{
+		GameObject[] pips = new GameObject[6];
+		for (int i = 0; i < pips.Length; i++)
+		{
+			pips[i] = Node(parent, name + i);
+		}
+		return pips;
+	}
+
 	/// <summary>The merchant: the store, the stash and the roster's gear side by side, the coin, the sort hint, the
 	/// filter tabs, repair-all and close.</summary>
 	static GameObject MerchantScreen()
@@ -135,7 +305,7 @@ public static partial class Program
 		List(screen, "CompareScrollList");
 		// The merchant's speech bubble: the text's parent shows and hides.
 		Wired(screen, "DialogueText", Child<TextMeshProUGUI>(Node(go, "DialogueBubble"), "DialogueText"));
-		Child<TextMeshProUGUI>(Part<UiHintObject>(screen, "SortHint").gameObject, "Text");
+		Hint(screen, "SortHint");
 		Part<TioTabs>(screen, "Tabs");
 		foreach (string tip in new[] { "StashIcon", "StoreIcon", "StoreMoney", "CurrentMoney" })
 		{
@@ -165,7 +335,12 @@ public static partial class Program
 	/// hover tooltip is the item description prefab.</summary>
 	static InvItemGraphic ItemSlot(GameObject go)
 	{
-		InvItemGraphic slot = go.AddComponent<InvItemGraphic>();
+		return ItemSlot<InvItemGraphic>(go);
+	}
+
+	static T ItemSlot<T>(GameObject go) where T : InvItemGraphic
+	{
+		T slot = go.AddComponent<T>();
 		slot.BrokenIcon = Child<Image>(go, "BrokenIcon").gameObject;
 		slot.RepairButton = Button<InvItemGraphic>(go, "RepairButton", i => i.OnRepair()).gameObject;
 		slot.TooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab");
@@ -228,12 +403,17 @@ public static partial class Program
 	/// <summary>A screen's hint bar with the hint it copies.</summary>
 	static void Hints(InputHandlerBase screen)
 	{
-		GameObject hint = new GameObject("UiHintObject");
-		hint.AddComponent<LayoutElement>();
-		hint.AddComponent<UiHintObject>();
-		Child<TextMeshProUGUI>(hint, "Text");
 		screen.HintBar = Child<HintBar>(screen.gameObject, "HintBar");
-		Wired(screen.HintBar, "HintPrefab", hint);
+		Wired(screen.HintBar, "HintPrefab", Hint(null, "UiHintObject").gameObject);
+	}
+
+	/// <summary>A hint: its layout and its text before the fallback (of the owner's field of that name, or a template).</summary>
+	static UiHintObject Hint(Component owner, string field)
+	{
+		UiHintObject hint = owner == null ? new GameObject(field).AddComponent<UiHintObject>() : Part<UiHintObject>(owner, field);
+		hint.gameObject.AddComponent<LayoutElement>();
+		Child<TextMeshProUGUI>(hint.gameObject, "Text");
+		return hint;
 	}
 
 	/// <summary>A scrolling list of a serialized field, with the content its rows go under.</summary>
@@ -273,6 +453,14 @@ public static partial class Program
 		return button;
 	}
 
+	/// <summary>An input field whose typed text, like the editor's listener, calls the handler on the nearest T above it.</summary>
+	static InputField Listen<T>(InputField field, Action<T> handler) where T : Component
+	{
+		field.gameObject.AddComponent<Click<T>>().Handler = ClickHandlers.Count;
+		ClickHandlers.Add(c => handler((T)c));
+		return field;
+	}
+
 	static readonly List<Action<Component>> ClickHandlers = new List<Action<Component>>();
 
 	public class Click<T> : MonoBehaviour where T : Component
@@ -283,7 +471,14 @@ public static partial class Program
 		{
 			T target = GetComponentInParent<T>();
 			Action<Component> handler = ClickHandlers[Handler];
-			GetComponent<Button>().onClick.AddListener(() => handler(target));
+			if (TryGetComponent(out Button button))
+			{
+				button.onClick.AddListener(() => handler(target));
+			}
+			else
+			{
+				GetComponent<InputField>().onValueChanged.AddListener(text => handler(target));
+			}
 		}
 	}
 
