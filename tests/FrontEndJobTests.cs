@@ -12,6 +12,8 @@ public class FrontEndJobTests : IDisposable
 	public FrontEndJobTests()
 	{
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Folder);
+		// The game's autosave clock outlives the engine's reset: an earlier test's autosave, less than 30 s of game time before, would hold back this one's.
+		SaveLoadManager.Instance.AllowAutosaveImmediately();
 	}
 
 	public void Dispose()
@@ -78,5 +80,29 @@ public class FrontEndJobTests : IDisposable
 		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
 		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
 		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+	}
+
+	[Fact]
+	public void AnAppliedOptionIsWrittenToTheOptionsFileAndReadBackOnTheNextStart()
+	{
+		const string options = "click Canvas/OptionsScreen(Clone)/";
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", options + "AudioContentList/MusicVolume/Left", "screen"));
+		Assert.DoesNotContain("OptionsScreen", Run(options + "ApplyButton", "screen"));
+		Assert.Contains("\"MUSIC\": 40.0", File.ReadAllText(Path.Combine(Folder, "GameOptions.json")));
+		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", "screen"));
+		Assert.Contains("ControlsContentList/EditControls/OpenMenu/ActionLabel: OpenMenu", Run(options + "ControlsTab", "screen"));
+	}
+
+	[Fact]
+	public void GameOverShowsItsMessageAndAKeyReturnsToTheMenu()
+	{
+		NewGameSkippingThePrologue();
+		// What a party wipe in a fight calls (GuildManager.KillCharacter, through the dialogue's TriggerGameOver).
+		TIO.Quests.QuestAndDialogueLoader.Instance.TriggerGameOver();
+		string screen = Run("wait", "screen");
+		Assert.Contains("MainText: Your oath has been severed", screen);
+		Assert.Contains("ContinueText: Press any key to continue...", screen);
+		Run("key space", "wait 100");
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
 }
