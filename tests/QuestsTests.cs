@@ -195,10 +195,10 @@ public class QuestsTests
 		Assert.Equal("Skeleton", codex.GetEntryFromId("Skeleton").Name);
 		Assert.False(codex.GetEntryFromId("Skeleton").Visible);
 		Assert.NotNull(codex.GetLinkInfo("Andilon"));
-		Assert.True(codex.HasJournalAvailableInRegion("andilon"));
-		Assert.Equal("A Torn Letter", codex.GetNewJournalEntry("andilon").Name);
+		Assert.True(codex.HasJournalAvailableInRegion("NorthernHold"));
+		Assert.Equal("A Torn Letter", codex.GetNewJournalEntry("NorthernHold").Name);
 		codex.SetEntryVisible("Collection_1", true, false);
-		Assert.False(codex.HasJournalAvailableInRegion("andilon"));
+		Assert.False(codex.HasJournalAvailableInRegion("NorthernHold"));
 	}
 
 	[Fact]
