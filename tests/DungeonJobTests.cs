@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using TIO.Quests;
 using Xunit;
 
 public class DungeonJobTests
@@ -34,5 +35,38 @@ public class DungeonJobTests
 		Program.Do("screen", screen);
 		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
 		Assert.Contains("TimeModUnlock(Clone)/ConfirmButton", screen.ToString());
+	}
+
+	static float PartyHp()
+	{
+		float hp = 0;
+		foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
+		{
+			hp += member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
+		}
+		return hp;
+	}
+
+	[Fact]
+	public void TheFloorsEventsDoTheirPartAShrineBlessesATrapHurtsACacheAndALockedStrongboxOpenWithTheKey()
+	{
+		NewGameWithThePrologue();
+		string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
+		Program.Do("runEvent SE.DungeonWaysideShrine", TextWriter.Null);
+		Program.Do(choice + "0/mText", TextWriter.Null);
+		Assert.NotEmpty(PartyManager.Instance.ActiveShrineEffects);
+
+		float hp = PartyHp();
+		Program.Do("runEvent SE.DungeonTripwire", TextWriter.Null);
+		Program.Do(choice + "1/mText", TextWriter.Null);
+		Assert.True(PartyHp() < hp);
+
+		Program.Do("runEvent SE.DungeonHiddenCache", TextWriter.Null);
+		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
+
+		Program.Do("giveItem tio_DungeonKey", TextWriter.Null);
+		Program.Do("runEvent SE.Lock.DungeonStrongbox", TextWriter.Null);
+		Program.Do(choice + "0/KeyButton", TextWriter.Null);
+		Assert.Equal("true", QuestAndDialogueLoader.Instance.GetVariable("$DungeonStrongboxOpened").ToLowerInvariant());
 	}
 }
