@@ -17,6 +17,55 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab", () => new GameObject("DialogueUi").AddComponent<DynamicDialogueUiPanel>().gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", MissionCompleteScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestLog.prefab", QuestLog);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestCategoryDropDown.prefab", QuestCategory);
+		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestTitle.prefab", () => new GameObject("QuestTitle").AddComponent<QuestTitleUI>().gameObject);
+	}
+
+	/// <summary>The quest log, tagged as its rows look it up: the categories' list, the quest's details with the
+	/// objective line it fills, the sort hint, the hint bar, and the destination, abandon and close buttons.</summary>
+	static GameObject QuestLog()
+	{
+		GameObject root = new GameObject("QuestLog");
+		root.tag = "QuestLogUi";
+		root.AddComponent<CanvasGroup>();
+		root.AddComponent<QuestLogUi>();
+		QuestUi<VerticalLayoutGroup>(root.transform, "ContentTransform");
+		QuestUi<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
+		QuestUi<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
+		HintBar(root);
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mDestinationButton"), log => log.OnDestinationButtonClicked());
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mAbandonButton"), log => log.OnAbandon());
+		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "CloseButton"), log => log.OnCloseXPressed());
+		SerializedField(root.GetComponent<QuestLogUi>(), "ObjectivesPrefab", new GameObject("Objective").AddComponent<TextMeshProUGUI>().gameObject);
+		return root;
+	}
+
+	/// <summary>A category of the quest log: its header texts (the second with a tooltip), the arrows, and the list
+	/// its quest rows go under.</summary>
+	static GameObject QuestCategory()
+	{
+		QuestCategoryDropDown category = new GameObject("QuestCategoryDropDown").AddComponent<QuestCategoryDropDown>();
+		category.CategoryText = QuestUi<TextMeshProUGUI>(category.transform, "CategoryText").gameObject;
+		category.CategoryTextAlt = QuestUi<TextMeshProUGUI>(category.transform, "CategoryTextAlt").gameObject;
+		category.CategoryTextAlt.AddComponent<UiElementWithTooltip>();
+		category.ArrowExpanded = QuestUi<Image>(category.transform, "ArrowExpanded").gameObject;
+		category.ArrowCollapsed = QuestUi<Image>(category.transform, "ArrowCollapsed").gameObject;
+		return category.gameObject;
+	}
+
+	/// <summary>The end of a contract: its texts (blanks named after the fields), the animator that plays its exit, and the
+	/// rewards list with the item line it fills.</summary>
+	static GameObject MissionCompleteScreen()
+	{
+		ContractCompletedUI screen = new GameObject("MissionCompleteScreen").AddComponent<ContractCompletedUI>();
+		screen.gameObject.AddComponent<Animator>();
+		TioScrollRect list = QuestUi<TioScrollRect>(screen.transform, "ScrollRect");
+		list.content = (RectTransform)new GameObject("Content").transform;
+		list.content.SetParent(list.transform, false);
+		SerializedField(screen, "ListItemPrefab", new GameObject("InvItemGraphic").AddComponent<InvItemGraphic>().gameObject);
+		return screen.gameObject;
 	}
 
 	/// <summary>An event's option: its number and its text (a link text; the base's text is the same one), the trap
@@ -102,7 +151,11 @@ public static partial class Program
 		new GameObject("Content").transform.SetParent(root.transform, false);
 		TioScrollRect list = QuestUi<TioScrollRect>(root.transform, "List");
 		list.verticalScrollbar = QuestUi<Scrollbar>(list.transform, "Scrollbar");
-		SerializedField(panel, "TextListPrefab", new GameObject("EventTextListItem").AddComponent<EventTextListItem>().gameObject);
+		EventTextListItem line = new GameObject("EventTextListItem").AddComponent<EventTextListItem>();
+		QuestUi<TioPortraits>(line.transform, "Portrait");
+		QuestUi<LinkText>(line.transform, "LinkText");
+		QuestUi<TioScrollRect>(line.transform, "TioSR");
+		SerializedField(panel, "TextListPrefab", line.gameObject);
 		HintBar hints = QuestUi<HintBar>(root.transform, "HintBar");
 		GameObject hint = new GameObject("UiHintObject");
 		hint.AddComponent<LayoutElement>();
@@ -118,21 +171,43 @@ public static partial class Program
 		PrepareForDungeonScreen screen = new GameObject("PrepareForDungeonScreen").AddComponent<PrepareForDungeonScreen>();
 		NewMissionPartySelectScreen select = QuestUi<NewMissionPartySelectScreen>(screen.transform, "SelectPartyScreen");
 		SerializedField(select, "PrepareForDungeonScreen", screen);
-		QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen").PrepareScreen = screen;
+		Merchant(screen);
 		ScrollList(select.gameObject, "Tsr");
+		TextMeshProUGUI advance = QuestUi<TextMeshProUGUI>(select.transform, "AdvanceButtonText");
+		OnClick<PrepareForDungeonScreen>(advance.gameObject.AddComponent<Button>(), s => s.OnPartySelectedContinue());
 		QuestUi<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
 		QuestUi<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
 		HintBar(select.gameObject);
+		Placeholders(select.gameObject, "QuestDescriptionText");
 		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
 		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
+		Placeholders(rosterCard.gameObject, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
-		SerializedField(select, "PartyCardPrefab", new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>().gameObject);
+		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
+		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
+		SerializedField(select, "PartyCardPrefab", partyCard.gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
 		select.gameObject.SetActive(false);
 		ScrollList(screen.gameObject, "PartyScrollRectList");
 		ScrollList(screen.gameObject, "LargePartyScrollRectList");
+		OnClick<PrepareForDungeonScreen>(QuestUi<Button>(screen.transform, "StartButton"), s => s.OnVentureForthPressed());
 		return screen.gameObject;
+	}
+
+	/// <summary>The provisions merchant: the store and provisions lists with the item line they fill, the coin carried
+	/// (with its tooltip) and its slider, its hint bar, pointing back at the prepare screen.</summary>
+	static void Merchant(PrepareForDungeonScreen screen)
+	{
+		WanderingMerchantScreen merchant = QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
+		merchant.PrepareScreen = screen;
+		ScrollList(merchant.gameObject, "StoreScrollList");
+		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
+		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
+		HintBar(merchant.gameObject);
+		EquipScreenItemGraphic item = new GameObject("EquipScreenItemGraphic").AddComponent<EquipScreenItemGraphic>();
+		new GameObject("Frame").transform.SetParent(item.transform, false);
+		SerializedField(merchant, "ListItemPrefab", item.gameObject);
 	}
 }

@@ -33,4 +33,77 @@ public class TownJobTests
 		Assert.False(CityViewerController.Instance.IsInCity);
 		Assert.Null(GameObject.Find("Canvas/UiTop/InTownHubScreen(Clone)"));
 	}
+
+	[Fact]
+	public void RecruitsAtTheInnAndWithoutCoinIsOfferedNoSigningBonus()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
+		const string recruit = "click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)";
+		const string close = "click Canvas/UiBottom/ContractNegotiationsScreen(Clone)/CloseButton";
+		StringWriter broke = new StringWriter();
+		Program.Do(recruit, broke);
+		Program.Do("screen", broke);
+		Assert.DoesNotContain("signing bonus", broke.ToString());
+		Program.Do("key 2", TextWriter.Null);
+		Program.Do(close, TextWriter.Null);
+		Program.Do("giveCoin 1000", TextWriter.Null);
+		int roster = GuildManager.Instance.GetRoster().Count;
+		StringWriter screen = new StringWriter();
+		Program.Do(recruit, TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("signing bonus", screen.ToString());
+		Program.Do("key 2", TextWriter.Null);
+		Assert.Equal(roster + 1, GuildManager.Instance.GetRoster().Count);
+		Assert.True(GuildManager.Instance.Gold < 1000);
+		Program.Do(close, TextWriter.Null);
+		Assert.Null(GameObject.Find("Canvas/UiBottom/ContractNegotiationsScreen(Clone)"));
+	}
+
+	[Fact]
+	public void BuysAndSellsAtTheMerchantAndRepairsWithCoinAndScrap()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
+		const string merchant = "click Canvas/UiTop/MerchantScreen(Clone)/";
+		const string yes = "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)";
+		int gold = GuildManager.Instance.Gold;
+		int items = GuildManager.Instance.GuildInventoryItems.Count;
+		Program.Do(merchant + "StoreScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold < gold);
+		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
+		gold = GuildManager.Instance.Gold;
+		Program.Do(merchant + "StashScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold > gold);
+		Assert.Equal(items, GuildManager.Instance.GuildInventoryItems.Count);
+		// Without coin the merchant sells nothing.
+		Program.Do("giveCoin -100000", TextWriter.Null);
+		Program.Do(merchant + "StoreScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
+		Assert.Equal(items, GuildManager.Instance.GuildInventoryItems.Count);
+		Program.Do("giveCoin 1000", TextWriter.Null);
+		Program.Do("damageGear", TextWriter.Null);
+		Program.Do(merchant + "RepairAllButton", TextWriter.Null);
+		Program.Do(yes, TextWriter.Null);
+		Assert.True(GuildManager.Instance.Gold < 1000);
+		Program.Do("giveItem tioScrap 30", TextWriter.Null);
+		Program.Do("damageGear", TextWriter.Null);
+		Program.Do("RepairWithScrap", TextWriter.Null);
+		Program.Do(yes, TextWriter.Null);
+		Assert.True(GuildManager.Instance.GetTotalScrap() < 30);
+	}
+
+	[Fact]
+	public void AWoundedMemberIsAdmittedToTheInfirmaryAndDischarged()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		BaseClass wounded = System.Linq.Enumerable.First(GuildManager.Instance.GetRoster(), c => c.GetInjuries().Count > 0);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen.ToString());
+		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/PatientList/Content/InfirmaryPatientListItem(Clone)", TextWriter.Null);
+		Assert.Equal("andilon", wounded.RestingAtInfirmary);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen.ToString());
+		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/BedList/Content/InfirmaryBedListitem(Clone)", TextWriter.Null);
+		Assert.Equal("", wounded.RestingAtInfirmary);
+	}
 }

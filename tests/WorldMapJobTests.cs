@@ -1,0 +1,104 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The world map's jobs, from the start with typed lines: the HUD and hotkeys, the company's date and coin,
+/// travel, rest, dungeon sites, faction holds, the map's other parts, month end and the world's events.</summary>
+public class WorldMapJobTests
+{
+	/// <summary>A new company that skips the tutorial mission, on the world map with no screen open over it.</summary>
+	static void NewCompanyOnTheMap()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		while (Object.FindObjectOfType<PrepareForDungeonScreen>() != null)
+		{
+			Program.Do("key escape", TextWriter.Null);
+		}
+	}
+
+	static string[] UiBottom()
+	{
+		Transform bottom = GameObject.FindGameObjectWithTag("UiBottom").transform;
+		return Enumerable.Range(0, bottom.childCount).Select(i => bottom.GetChild(i).name).ToArray();
+	}
+
+	/// <summary>Runs a line and tells whether it opened a screen under the canvas; what it opened is closed again.</summary>
+	static bool Opens(string line)
+	{
+		Transform canvas = GameObject.FindGameObjectWithTag("Canvas").transform;
+		var before = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToList();
+		Program.Do(line, TextWriter.Null);
+		var opened = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(g => g.name.EndsWith("(Clone)") && !before.Contains(g) && before.Contains(g.transform.parent.gameObject)).ToList();
+		opened.ForEach(Object.Destroy);
+		EngineHost.RunFrame();
+		return opened.Count > 0;
+	}
+
+	[Fact]
+	public void EachHudEntryAndHotkeyOfTheMapOpensItsScreen()
+	{
+		NewCompanyOnTheMap();
+		foreach (string entry in new[] { "CharacterSheet", "Inventory", "Storage", "GuildUpgrades", "Journal", "Reputation", "Codex", "OptionsMenu" })
+		{
+			Assert.True(Opens("click Canvas/SystemUi/" + entry), entry);
+		}
+		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "escape" })
+		{
+			Assert.True(Opens("key " + key), key);
+		}
+	}
+
+	static string Screen()
+	{
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		return screen.ToString();
+	}
+
+	[Fact]
+	public void TheMapShowsTheCompanysDateCoinAndPlaceAndADayLaterTheNewDateAndCoin()
+	{
+		NewCompanyOnTheMap();
+		string screen = Screen();
+		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 1 / ", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Andilon, Northern Hold", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
+		Program.Do("key f5", TextWriter.Null);
+		Program.Do("giveCoin 100", TextWriter.Null);
+		screen = Screen();
+		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 2 / ", screen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
+	}
+
+	const string Confirm = "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)";
+
+	[Fact]
+	public void TheCompanyTravelsThroughTheConfirmPopUpStopsMidwayAndArrivesAtAnotherCity()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("click PathNodes/fenwick", TextWriter.Null);
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", Screen());
+		Program.Do(Confirm, TextWriter.Null);
+		Assert.True(WorldInfo.Instance.IsSimRunning);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", Screen());
+		Program.Do("click Canvas/WorldUi(Clone)/StopButtonTooltip", TextWriter.Null);
+		Assert.False(WorldInfo.Instance.IsSimRunning);
+		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
+		Assert.True(stoppedOn > 1);
+		Assert.Contains("DaysText: Day " + stoppedOn + " /", Screen());
+
+		Program.Do("click PathNodes/graveswood", TextWriter.Null);
+		Program.Do(Confirm, TextWriter.Null);
+		Program.Do("wait 600", TextWriter.Null);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
+		Assert.Equal("graveswood", GuildManager.Instance.GetCurrentCity().UniqueId);
+		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
+		Assert.Empty(UiBottom());
+	}
+}
