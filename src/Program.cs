@@ -4,6 +4,7 @@
 // lines that drive the game as a player would:
 //   click PATH   clicks the object at that path      key NAME   presses a key for a frame
 //   screen       prints the text the screen shows    wait [N]   runs N more frames
+//   type PATH TEXT   types the text into the input field at that path
 //   quit         ends the game                       any other line goes to the in-game console
 // Components are named by class, as the engine's scene files name their scripts.
 using System;
@@ -80,6 +81,10 @@ public static partial class Program
 				break;
 			case "key":
 				EngineHost.PressKey(rest);
+				break;
+			case "type":
+				string[] field = rest.Split(new[] { ' ' }, 2);
+				EngineHost.Type(field[0], field.Length > 1 ? field[1] : "");
 				break;
 			case "wait":
 				EngineHost.RunFrames(rest == "" ? FramesPerLine : int.Parse(rest));

@@ -102,6 +102,8 @@ namespace UnityEngine.UI
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		string txt = "";
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		/// <summary>Sent when typing ends (EngineHost.Type), with the text.</summary>
+		public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
 		Text textComp;
 		/// <summary>The text child that shows the input; the editor wires one, so one is made when none is set.</summary>
 		public Text textComponent
@@ -119,5 +121,6 @@ namespace UnityEngine.UI
 		}
 
 		public void ActivateInputField() => isFocused = true;
+		public void DeactivateInputField() => isFocused = false;
 	}
 }

@@ -49,6 +49,21 @@ namespace UnityEngine
 			if (go == null) { Debug.LogWarning("Click: no active object at '" + path + "'"); return false; }
 			return EventSystems.EventSystem.SendClick(go);
 		}
+		/// <summary>Types text into the input field at the path (or under it), as a player does: the field takes the
+		/// focus, each character goes in (the field's onValueChanged sees every step), then editing ends (onEndEdit).
+		/// False if no active input field is there.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = Engine.FindByName(path);
+			var field = go == null ? null : go.GetComponentInChildren<UI.InputField>();
+			if (field == null) { Debug.LogWarning("Type: no active input field at '" + path + "'"); return false; }
+			field.ActivateInputField();
+			field.text = "";
+			foreach (char ch in text) field.text += ch;
+			field.DeactivateInputField();
+			field.onEndEdit.Invoke(field.text);
+			return true;
+		}
 		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
 		public static void PressKey(string name) => Input.Queue(name);
 
