@@ -113,10 +113,10 @@ public class TownJobTests
 		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
 			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
-		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)/Name:", screen);
+		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
-		Assert.Contains("GuildReputationScreen(Clone)/CityRepList/Content/ReputationGridListItem(Clone)/Name: Andilon", screen);
-		Assert.Contains("GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)/Label:", screen);
+		Assert.Matches(@"GuildReputationScreen\(Clone\)/CityRepList/Content/ReputationGridListItem\(Clone\)#\d+/Name: Andilon", screen);
+		Assert.Matches(@"GuildPerkUpgradesScreen\(Clone\)/PerkScrollList/Content/PerkScreenItem\(Clone\)(#\d+)?/Label:", screen);
 		int points = GuildManager.Instance.Upgrades.PerkPoints;
 		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
 		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);

@@ -78,17 +78,21 @@ namespace UnityEngine
 
 		internal static GameObject FindByName(string name)
 		{
-			if (name.Contains("/"))
+			if (name.Contains("/") || name.Contains("#"))
 			{
 				bool rooted = name.StartsWith("/");
 				var parts = name.TrimStart('/');
 				int cut = parts.IndexOf('/');
 				string first = cut < 0 ? parts : parts.Substring(0, cut), rest = cut < 0 ? "" : parts.Substring(cut + 1);
+				// "Name#2" first: the second active root of that name.
+				int hash = first.LastIndexOf('#'), nth = 0;
+				if (hash > 0 && int.TryParse(first.Substring(hash + 1), out nth)) { first = first.Substring(0, hash); rooted = true; }
 				foreach (var g in LiveObjects())
 				{
-					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null)) continue;
+					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null) || (nth > 0 && --nth > 0)) continue;
 					var t = rest.Length == 0 ? g.transform : FindActive(g.transform, rest);
 					if ((object)t != null && t.go.activeInHierarchy) return t.go;
+					if (hash > 0) return null;
 				}
 				return null;
 			}
@@ -114,6 +118,19 @@ namespace UnityEngine
 		}
 
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
+
+		/// <summary>The path that the screen lists print and a click takes: a name that active siblings (or roots)
+		/// share gets its place among them ("Name#2").</summary>
+		internal static string ShownPath(Transform t)
+		{
+			IEnumerable<Transform> siblings = (object)t.parentT != null ? t.parentT.children
+				: objects.Where(g => !g.destroyed && (object)g.transform.parentT == null).Select(g => g.transform);
+			int count = 0, place = 0;
+			foreach (var s in siblings)
+				if (s.go.name == t.go.name && s.go.activeInHierarchy) { count++; if (ReferenceEquals(s, t)) place = count; }
+			string name = count > 1 ? t.go.name + "#" + place : t.go.name;
+			return (object)t.parentT == null ? name : ShownPath(t.parentT) + "/" + name;
+		}
 
 		// ---------- reflection helpers ----------
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();

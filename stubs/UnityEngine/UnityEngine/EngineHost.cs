@@ -41,7 +41,8 @@ namespace UnityEngine
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
 
-		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): the pointer enters it, then
+		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name; "Name#2" is the second active
+		/// sibling of that name, as the screen lists print it): the pointer enters it, then
 		/// pointer down, up and click go to the first object from there upwards that handles them. False if nothing took it.</summary>
 		public static bool Click(string path)
 		{
@@ -79,7 +80,7 @@ namespace UnityEngine
 					if (c is IShownText t && !c.destroyed && (!(c is Behaviour b) || b.enabled))
 					{
 						string s = t.ShownText;
-						if (!string.IsNullOrEmpty(s)) sb.Append(Engine.PathOf(g.transform)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
+						if (!string.IsNullOrEmpty(s)) sb.Append(Engine.ShownPath(g.transform)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
 					}
 			}
 			return sb.ToString();
@@ -102,7 +103,7 @@ namespace UnityEngine
 		{
 			var l = new List<string>();
 			foreach (var g in Engine.LiveObjects())
-				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.PathOf(g.transform));
+				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.ShownPath(g.transform));
 			return l;
 		}
 		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
