@@ -217,7 +217,9 @@ public static partial class Program
 		Node<PlayerTeamStatsUI>(other, "PlayerTeamStats").gameObject.AddComponent<CanvasGroup>();
 		Node<EnemyTeamStatsUI>(other, "EnemyTeamStats").gameObject.AddComponent<CanvasGroup>();
 		Node(canvas.transform, "HealthBarOverlays").tag = "HealthBarOverlays";
-		Node<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker").tag = "ObjectiveTracker";
+		ObjectiveTrackerUi tracker = Node<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker");
+		tracker.tag = "ObjectiveTracker";
+		Placeholders(tracker.gameObject, "QuestTitle");
 		// The fight's players (the party, then the enemies' AI), outside the grid.
 		GameObject players = new GameObject("Players");
 		Node<Player>(players.transform, "Player").PlayerNumber = 0;

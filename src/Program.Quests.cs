@@ -83,6 +83,7 @@ public static partial class Program
 		TrapButton(root, "KeyButton", c => c.OnKeyButton());
 		TrapButton(root, "MinerButton", c => c.OnMinerButton());
 		TrapButton(root, "BlastButton", c => c.OnBlastButton());
+		Placeholders(choice.gameObject, "Portrait");
 		return choice.gameObject;
 	}
 
@@ -187,6 +188,7 @@ public static partial class Program
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
 		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
+		Placeholders(partyCard.gameObject, "Portrait", "Details");
 		SerializedField(select, "PartyCardPrefab", partyCard.gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
 		select.gameObject.SetActive(false);
@@ -202,6 +204,7 @@ public static partial class Program
 	{
 		WanderingMerchantScreen merchant = QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
 		merchant.PrepareScreen = screen;
+		Placeholders(merchant.gameObject, "CoinSlider");
 		ScrollList(merchant.gameObject, "StoreScrollList");
 		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
 		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
