@@ -116,8 +116,6 @@ public static partial class Program
 		OnClick<DifficultyOptionsScreen>(t, "WarlordButton", d => d.OnHardDifficulty());
 		OnClick<DifficultyOptionsScreen>(t, "EmperorButton", d => d.OnSuperHardDifficulty());
 		OnClick<DifficultyOptionsScreen>(t, "CustomButton", d => d.OnCustomDifficulty());
-		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
-		screen.Menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
 		return screen.gameObject;
 	}
 
@@ -248,7 +246,7 @@ public static partial class Program
 	{
 		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
 		GameObject input = Rect(pop.transform, "InputContainer").gameObject;
-		Make<TextInput>(input.transform, "TextInput");
+		Field(pop.GetComponent<SavePop>(), "TextInput", Make<TextInput>(input.transform, "TextInput"));
 		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
 		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
 		input.SetActive(false);

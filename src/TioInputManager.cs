@@ -289,6 +289,9 @@ public class TioInputManager : MonoBehaviour
 			}
 		}
 
+		// A copy, since handlers open and close screens that register and unregister: a screen opened by this
+		// frame's input (the pause menu on escape's OpenMenu) does not take the same press as its Cancel.
+		List<TioInputRegister> regs = new List<TioInputRegister>(mRegistered);
 		foreach (string action in actions)
 		{
 			if (ActionsUsedThisFrame.Contains(action))
@@ -300,8 +303,6 @@ public class TioInputManager : MonoBehaviour
 			{
 				continue;
 			}
-			// A copy, since handlers open and close screens that register and unregister.
-			List<TioInputRegister> regs = new List<TioInputRegister>(mRegistered);
 			for (int i = regs.Count - 1; i >= 0; i--)
 			{
 				TioInputRegister reg = regs[i];

@@ -44,8 +44,6 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
-		// The save manager is one for the process, as in the game; its last autosave time is of an earlier test's clock.
-		SaveLoadManager.Instance.AllowAutosaveImmediately();
 		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
@@ -104,5 +102,32 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("ContinueText: Press any key to continue...", screen);
 		Run("key space", "wait 100");
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void APauseMenuSaveWritesANewFileThatTheMenusLoadListShows()
+	{
+		NewGameSkippingThePrologue();
+		Assert.Contains("Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)/Text: Create New Save File",
+			Run("giveCoin 1234", "key escape", "click Canvas/OptionsMenu(Clone)/SaveButton", "screen"));
+		Run("click Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)", "click Canvas/PopupSaveLoad(Clone)/InputContainer/OkButton");
+		Assert.Single(Directory.GetFiles(Path.Combine(Folder, "saves"), "*_1.tio"));
+		// Quit to the main menu; its Load lists the campaign with both files, the autosave and the new one.
+		Run("click Canvas/OptionsMenu(Clone)/QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 2 save files", Run("click Mainmenu/LoadBtn", "screen"));
+	}
+
+	[Fact]
+	public void ThePauseMenuOpensOnEscapeAndItsEntriesOpenTheSettingsTheLoadListAndTheBugReport()
+	{
+		NewGameSkippingThePrologue();
+		const string menu = "click Canvas/OptionsMenu(Clone)/";
+		Assert.Contains("Canvas/OptionsMenu(Clone)/VersionNumber: Version 1.10.0.12", Run("key escape", "screen"));
+		Assert.Contains("Canvas/OptionsScreen(Clone)/Header: Settings", Run(menu + "SettingsButton", "screen"));
+		Assert.Contains("Canvas/PopupWithHeader(Clone)/Panel/Header: Choose Campaign", Run("click Canvas/OptionsScreen(Clone)/CloseButton", menu + "LoadButton", "screen"));
+		Assert.DoesNotContain("OptionsMenu(Clone)", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "ReportBugButton", "screen"));
+		Assert.True(GlobalPrefabs.Instance.Feedback.IsShown);
+		Assert.DoesNotContain("OptionsMenu(Clone)", Run("key escape", menu + "ResumeButton", "screen"));
 	}
 }
