@@ -48,7 +48,7 @@ public class WorldMapJobTests
 		{
 			Assert.True(Opens("click Canvas/SystemUi/" + entry), entry);
 		}
-		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "escape" })
+		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "j" })
 		{
 			Assert.True(Opens("key " + key), key);
 		}
@@ -87,7 +87,7 @@ public class WorldMapJobTests
 		Program.Do(Confirm, TextWriter.Null);
 		Assert.True(WorldInfo.Instance.IsSimRunning);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", Screen());
-		Program.Do("click Canvas/WorldUi(Clone)/StopButtonTooltip", TextWriter.Null);
+		Program.Do("key n", TextWriter.Null);
 		Assert.False(WorldInfo.Instance.IsSimRunning);
 		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
 		Assert.True(stoppedOn > 1);
@@ -96,8 +96,11 @@ public class WorldMapJobTests
 		Program.Do("click PathNodes/graveswood", TextWriter.Null);
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
+		// The company arrives: the town's hub opens; the place shows from the next day.
+		Assert.Contains("Canvas/MapUi/TownHubScreen(Clone)/CityNameText: Graveswood", Screen());
 		Assert.Equal("graveswood", GuildManager.Instance.GetCurrentCity().UniqueId);
+		Program.Do("key f5", TextWriter.Null);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
 		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
 		Assert.Empty(UiBottom());
 	}
@@ -108,7 +111,7 @@ public class WorldMapJobTests
 		NewCompanyOnTheMap();
 		Program.Do("giveFatigue", TextWriter.Null);
 		int fatigue = GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays);
-		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
+		Program.Do("key v", TextWriter.Null);
 		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Text: Choose how many days to make camp and rest.", Screen());
 		Program.Do("click Canvas/RestingPopup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
 		string screen = Screen();
@@ -117,7 +120,7 @@ public class WorldMapJobTests
 		Assert.True(GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays) < fatigue);
 
 		Program.Do("key h", TextWriter.Null);
-		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
+		Program.Do("key v", TextWriter.Null);
 		Assert.Contains("Cannot Rest Right Now", Screen());
 	}
 }
