@@ -12,13 +12,14 @@ public static partial class Program
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
+		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
 
 	// The world map canvas's prefabs had no path the code loads; these name them.
 	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab",
-		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab";
+		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab", OffscreenIndicatorPath = "Prefabs/UI/WorldMap/OffscreenIndicator.prefab";
 
 	static void WorldMapScene()
 	{
@@ -67,6 +68,8 @@ public static partial class Program
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
 		WorldMap map = MapPart<WorldMap>(null, "WorldMap");
 		map.PathNodesParent = nodes.transform;
+		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
+		DungeonSites(map.transform, cities);
 		// The game's managers (made here when no scene before made them) point at the map's marker and map.
 		if (SystemsManager.Instance != null)
 		{
@@ -76,6 +79,47 @@ public static partial class Program
 
 		MapNode(null, "MapGrid");
 		MapNode(null, "_SEA");
+	}
+
+	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
+	/// to its active ones): beside each city one in the open, named after its place (the quest's DungeonLocation), with
+	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls.</summary>
+	static void DungeonSites(Transform map, string[] cities)
+	{
+		Transform inactive = MapNode(map, "mInactiveDungeons").transform;
+		MapNode(map, "mActiveDungeons");
+		string[] regions = { "NorthernHold", "NorthernHold", "Midland", "Midland", "Redlands", "Westmire", "Dragate" };
+		WorldMapTerrainType[] terrains = { WorldMapTerrainType.Grass, WorldMapTerrainType.Snow, WorldMapTerrainType.Grass, WorldMapTerrainType.Grass,
+			WorldMapTerrainType.Sand, WorldMapTerrainType.Marsh, WorldMapTerrainType.Wasteland };
+		for (int i = 0; i < cities.Length; i++)
+		{
+			Vector3 city = new Vector3(200 * i, 100 * (i % 2), 0);
+			DungeonSite(inactive, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0));
+			if (i == 0)
+			{
+				DungeonSite(inactive, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0));
+			}
+		}
+	}
+
+	static void DungeonSite(Transform parent, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
+	{
+		DungeonTravelDestinationObj site = MapPart<DungeonTravelDestinationObj>(parent, location);
+		site.transform.position = position;
+		site.Region = region;
+		site.Terrain = terrain;
+		site.IsInCity = inCity;
+		site.IsGeneric = !inCity;
+		site.CanClickToTravelTo = true;
+	}
+
+	/// <summary>The arrow at the screen's edge pointing at a site off screen: its glow and its arrow.</summary>
+	static GameObject OffscreenIndicator()
+	{
+		GameObject pointer = MapNode(null, "OffscreenIndicator");
+		MapPart<UnityEngine.UI.Image>(pointer.transform, "Glow");
+		MapPart<UnityEngine.UI.Image>(pointer.transform, "Arrow");
+		return pointer;
 	}
 
 	/// <summary>The company's coin, renown, upgrade points, roster, place, destination and date, the warnings, the

@@ -123,4 +123,26 @@ public class WorldMapJobTests
 		Program.Do("key v", TextWriter.Null);
 		Assert.Contains("Cannot Rest Right Now", Screen());
 	}
+
+	[Fact]
+	public void AContractsDungeonSiteShowsOnTheMapAndTravellingThereOpensThePrepareScreenOnce()
+	{
+		NewCompanyOnTheMap();
+		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		int roster = GuildManager.Instance.GetRoster(false).Count;
+		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
+		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", Screen());
+
+		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", Screen());
+		Program.Do(Confirm, TextWriter.Null);
+		Program.Do("wait 300", TextWriter.Null);
+		Assert.Single(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		Assert.Contains("PrepareForDungeonScreen(Clone)/SelectPartyScreen/QuestNameText: Rats in the Cellar", Screen());
+		Program.Do("key escape", TextWriter.Null);
+		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		Assert.Equal(roster, GuildManager.Instance.GetRoster(false).Count);
+	}
 }
