@@ -119,8 +119,9 @@ public class WorldMapJobTests
 		Assert.DoesNotContain("RestingPopup", screen);
 		Assert.True(GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays) < fatigue);
 
+		// With the company's history open (it holds the keys), the camp button refuses.
 		Program.Do("key h", TextWriter.Null);
-		Program.Do("key v", TextWriter.Null);
+		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
 		Assert.Contains("Cannot Rest Right Now", Screen());
 	}
 
