@@ -13,6 +13,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
 		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
+		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
@@ -57,6 +58,7 @@ public static partial class Program
 		{
 			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
 			hold.transform.position = new Vector3(50, 300, 0);
+			hold.CanClickToTravelTo = true;
 			Lights(hold.gameObject);
 		}
 		MapPart<AstarPath>(null, "AStar").graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
@@ -111,6 +113,29 @@ public static partial class Program
 		site.IsInCity = inCity;
 		site.IsGeneric = !inCity;
 		site.CanClickToTravelTo = true;
+	}
+
+	/// <summary>The company advisor's message: its header, sub-header and text, up to three answers (each with its text
+	/// and the seal it shows under the pointer) and the X.</summary>
+	static GameObject AdvisorMessage()
+	{
+		AdvisorMessage message = MapPart<AdvisorMessage>(null, "AdvisorMessage");
+		message.mHeader = MapPart<TMPro.TextMeshProUGUI>(message.transform, "Header");
+		message.mSubHeader = MapPart<TMPro.TextMeshProUGUI>(message.transform, "SubHeader");
+		message.mText = MapPart<TMPro.TextMeshProUGUI>(message.transform, "Text");
+		message.Button0 = AdvisorButton(message.transform, "Button0", a => a.OnButton0Pressed());
+		message.Button1 = AdvisorButton(message.transform, "Button1", a => a.OnButton1Pressed());
+		message.Button2 = AdvisorButton(message.transform, "Button2", a => a.OnButton2Pressed());
+		message.CloseButton = OnClick<AdvisorMessage>(message.transform, "CloseButton", a => a.ClosePopup()).gameObject;
+		return message.gameObject;
+	}
+
+	static GameObject AdvisorButton(Transform message, string name, Action<AdvisorMessage> press)
+	{
+		GameObject button = OnClick(message, name, press).gameObject;
+		MapPart<TMPro.TextMeshProUGUI>(button.transform, "Text");
+		MapPart<UnityEngine.UI.Image>(button.transform, "Seal");
+		return button;
 	}
 
 	/// <summary>The arrow at the screen's edge pointing at a site off screen: its glow and its arrow.</summary>

@@ -146,4 +146,16 @@ public class WorldMapJobTests
 		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
 		Assert.Equal(roster, GuildManager.Instance.GetRoster(false).Count);
 	}
+
+	[Fact]
+	public void AFactionHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("click PathNodes/vanguard", TextWriter.Null);
+		string screen = Screen();
+		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Text: We should attend to our own affairs before visiting the Vanguard.", screen);
+		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
+		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
+		Assert.DoesNotContain("AdvisorMessage", Screen());
+	}
 }
