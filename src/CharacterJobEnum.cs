@@ -5,6 +5,6 @@
 public enum CharacterJobEnum
 {
     None,
-    FieldMedic, Theologian, Pathfinder, Survivalist, Tracker, Scavenger, Picklock, Scholar, Herbalist, Miner,
+    Tracker, FieldMedic, Theologian, Pathfinder, Survivalist, Scavenger, Picklock, Scholar, Herbalist, Miner,
     MAX
 }

@@ -182,7 +182,10 @@ public static partial class Program
 		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
 		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
-		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
+		Button jobButton = QuestUi<Button>(rosterCard.transform, "JobButton");
+		jobButton.gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<PartySelectCompactListItem>(jobButton, c => c.OnEditJob());
+		SerializedField(rosterCard, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		Placeholders(rosterCard.gameObject, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();

@@ -19,6 +19,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/MerchantScreen.prefab", MerchantScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildManagementDetails.prefab", GuildManagementDetails);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/AssignJobPopup.prefab", AssignJobPopup);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildHistoryNew.prefab", GuildHistoryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildStorageScreen.prefab", GuildStorageScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildReputationScreen.prefab", GuildReputationScreen);
@@ -182,6 +183,26 @@ public static partial class Program
 		RectTransform none = (RectTransform)new GameObject("CursorAttachedItem").transform;
 		UnityEngine.Object.DestroyImmediate(none.gameObject);
 		Wired(screen, "CursorAttachedItem", none);
+		return go;
+	}
+
+	/// <summary>The job pop-up: the list of jobs with its row, the chosen job's texts, its cost and the assign and
+	/// close buttons.</summary>
+	static GameObject AssignJobPopup()
+	{
+		GameObject go = new GameObject("AssignJobPopup");
+		AssignJobPopup popup = go.AddComponent<AssignJobPopup>();
+		Hints(popup);
+		List(popup, "ScrollRect");
+		Part<TextMeshProUGUI>(popup, "CostText").gameObject.AddComponent<UiElementWithTooltip>();
+		Button assign = Button<AssignJobPopup>(go, "AssignJobButton", p => p.ApplyJob());
+		assign.gameObject.AddComponent<UiElementWithTooltip>();
+		Wired(popup, "AssignJobButton", assign);
+		Button<AssignJobPopup>(go, "CloseButton", p => p.OnCloseSelected());
+		JobListItem row = new GameObject("JobListItem").AddComponent<JobListItem>();
+		// The row's pop-up is set by the pop-up that fills the list.
+		row.Screen = popup;
+		Wired(popup, "ListItemPrefab", row.gameObject);
 		return go;
 	}
 
@@ -440,6 +461,7 @@ public static partial class Program
 		job.gameObject.AddComponent<UiElementWithTooltip>();
 		Wired(card, "JobButton", job);
 		Wired(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
+		Wired(card, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		return card;
 	}
 

@@ -121,4 +121,20 @@ public class TownJobTests
 		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
 		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);
 	}
+
+	[Fact]
+	public void AssignsAJobAndEquipsAndUnequipsGear()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "giveAllJobs", "key k",
+			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
+			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
+		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
+		Assert.Equal(CharacterJobEnum.FieldMedic, member.Job);
+		Item armor = member.GetEquippedItem(ItemType.Armor);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/CurArmorItem", TextWriter.Null);
+		Assert.Null(member.GetEquippedItem(ItemType.Armor));
+		Assert.Contains(armor, GuildManager.Instance.GuildInventoryItemsNotEquipped);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/ItemsScrollRectGearStorage/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
+		Assert.Same(armor, member.GetEquippedItem(ItemType.Armor));
+	}
 }
