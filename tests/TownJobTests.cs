@@ -137,4 +137,17 @@ public class TownJobTests
 		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/ItemsScrollRectGearStorage/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
 		Assert.Same(armor, member.GetEquippedItem(ItemType.Armor));
 	}
+
+	[Fact]
+	public void SpendsLevelUpPointsOnAnAttribute()
+	{
+		Play("forceLevelUp 0", "key k");
+		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
+		int points = member.AttributePointsAvailable;
+		int spent = member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent;
+		Assert.True(points > 0);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
+		Assert.Equal(points - 1, member.AttributePointsAvailable);
+		Assert.Equal(spent + 1, member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent);
+	}
 }
