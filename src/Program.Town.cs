@@ -20,6 +20,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildManagementDetails.prefab", GuildManagementDetails);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/AssignJobPopup.prefab", AssignJobPopup);
+		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/Codex.prefab", Codex);
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/ReadableScreen.prefab", ReadableScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildHistoryNew.prefab", GuildHistoryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildStorageScreen.prefab", GuildStorageScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildReputationScreen.prefab", GuildReputationScreen);
@@ -203,6 +205,50 @@ public static partial class Program
 		// The row's pop-up is set by the pop-up that fills the list.
 		row.Screen = popup;
 		Wired(popup, "ListItemPrefab", row.gameObject);
+		return go;
+	}
+
+	/// <summary>The codex: the search field, the category list with its expandable category and entry rows, and the
+	/// basic, enemy and journal pages with their texts and page buttons.</summary>
+	static GameObject Codex()
+	{
+		GameObject go = new GameObject("Codex");
+		CodexManager codex = go.AddComponent<CodexManager>();
+		Hints(codex);
+		List(codex, "CategoryList").content.gameObject.AddComponent<VerticalLayoutGroup>();
+		codex.SearchFieldText = Child<TextInput>(go, "SearchFieldText");
+		Wired(codex.SearchFieldText, "InputField", Listen<CodexManager>(Child<InputField>(codex.SearchFieldText.gameObject, "InputField"), c => c.OnSearchFieldTextChange()));
+		ExpandableListItem category = new GameObject("ExpandableListItem").AddComponent<ExpandableListItem>();
+		Wired(category, "CodexRectContainer", (RectTransform)Node(category.gameObject, "CodexRectContainer").transform);
+		category.transform.Find("CodexRectContainer").gameObject.AddComponent<VerticalLayoutGroup>();
+		Wired(category, "ArrowExpanded", Child<Image>(category.gameObject, "ArrowExpanded").gameObject);
+		Wired(category, "ArrowCollapsed", Child<Image>(category.gameObject, "ArrowCollapsed").gameObject);
+		codex.CategoryPrefab = category;
+		codex.EntryPrefab = new GameObject("SimpleListItem").AddComponent<SimpleListItem>();
+		foreach (string page in new[] { "Basic", "Enemy", "Journal" })
+		{
+			GameObject template = Node(go, page + "Template");
+			Wired(codex, page + "Template", template);
+			foreach (string text in page == "Basic" ? new[] { "BasicHeader", "BasicTextDescription" } : page == "Journal" ? new[] { "JournalHeader", "JournalDescription", "PaperPageText" } : new[] { "EnemyName", "Description" })
+			{
+				Wired(codex, text, Child<TextMeshProUGUI>(template, text));
+			}
+		}
+		codex.PrevButton = Button<CodexManager>(go, "PrevButton", c => c.OnPrevJournalPage()).gameObject;
+		codex.NextButton = Button<CodexManager>(go, "NextButton", c => c.OnNextJournalPage()).gameObject;
+		Button<CodexManager>(go, "CloseButton", c => c.OnClose());
+		return go;
+	}
+
+	/// <summary>A letter or journal to read: its header, pages and page buttons, and the hint bar.</summary>
+	static GameObject ReadableScreen()
+	{
+		GameObject go = new GameObject("ReadableScreen");
+		ReadableScreen screen = go.AddComponent<ReadableScreen>();
+		Hints(screen);
+		screen.PrevButton = Button<ReadableScreen>(go, "PrevButton", s => s.OnPrevPage()).gameObject;
+		screen.NextButton = Button<ReadableScreen>(go, "NextButton", s => s.OnNextPage()).gameObject;
+		Button<ReadableScreen>(go, "CloseButton", s => s.OnClose());
 		return go;
 	}
 

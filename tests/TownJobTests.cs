@@ -150,4 +150,25 @@ public class TownJobTests
 		Assert.Equal(points - 1, member.AttributePointsAvailable);
 		Assert.Equal(spent + 1, member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent);
 	}
+
+	[Fact]
+	public void ReadsAJournalFoundInTheKingdomAndTheCodexAndGetsNamedGear()
+	{
+		string screen = Play("runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen");
+		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
+		Assert.Contains("Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)/Label: Journals", screen);
+		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
+		StringWriter page = new StringWriter();
+		foreach (string line in new[] { journals, journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)/CodexRectContainer/SimpleListItem(Clone)", "screen" })
+		{
+			Program.Do(line, page);
+		}
+		Assert.Contains("Codex(Clone)/JournalTemplate/JournalHeader: A Torn Letter", page.ToString());
+		int items = GuildManager.Instance.GuildInventoryItems.Count;
+		Program.Do("giveNamedItem", TextWriter.Null);
+		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
+		Assert.Equal(RarityTier.Masterwork, GuildManager.Instance.GuildInventoryItems[items].rarity);
+		// The codex database is one for the process, as the engine's statics are: the journal is hidden again for the next test.
+		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
+	}
 }
