@@ -32,6 +32,7 @@ public static partial class Program
 		root.AddComponent<CanvasGroup>();
 		root.AddComponent<QuestLogUi>();
 		QuestUi<VerticalLayoutGroup>(root.transform, "ContentTransform");
+		Placeholders(root, "DifficultyText");
 		QuestUi<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
 		QuestUi<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
 		HintBar(root);
@@ -83,6 +84,7 @@ public static partial class Program
 		TrapButton(root, "KeyButton", c => c.OnKeyButton());
 		TrapButton(root, "MinerButton", c => c.OnMinerButton());
 		TrapButton(root, "BlastButton", c => c.OnBlastButton());
+		Placeholders(choice.gameObject, "Portrait");
 		return choice.gameObject;
 	}
 
@@ -187,6 +189,7 @@ public static partial class Program
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
 		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
+		Placeholders(partyCard.gameObject, "Portrait", "Details");
 		SerializedField(select, "PartyCardPrefab", partyCard.gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
 		select.gameObject.SetActive(false);
@@ -206,8 +209,12 @@ public static partial class Program
 		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
 		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
 		HintBar(merchant.gameObject);
+		Placeholders(merchant.gameObject, "CoinSlider");
 		EquipScreenItemGraphic item = new GameObject("EquipScreenItemGraphic").AddComponent<EquipScreenItemGraphic>();
 		new GameObject("Frame").transform.SetParent(item.transform, false);
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global"));
+		item.TooltipPrefab = bundle.LoadAsset<GameObject>("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab");
+		item.EnchantmentTooltipPrefab = bundle.LoadAsset<GameObject>("Prefabs/UI/Tooltips/ItemDescriptionEnchantmentHover.prefab");
 		SerializedField(merchant, "ListItemPrefab", item.gameObject);
 	}
 }

@@ -73,4 +73,29 @@ public class QuestJobTests
 		Assert.Single(PartyManager.Instance.GetEveryParty());
 		Assert.Equal(gold - 55, GuildManager.Instance.Gold);
 	}
+
+	[Fact]
+	public void TheQuestLogListsATakenContractWithItsObjectiveAndAbandonsIt()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
+		Program.Do("key 1", TextWriter.Null);
+		const string Log = "Canvas/UiBottom/QuestLog(Clone)/";
+		// The journal's HUD entry; the campaign's category (the first) folded away; the contract picked.
+		foreach (string line in new[] { "click Canvas/SystemUi/Journal", "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)", "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)/QuestRectContainer/QuestTitle(Clone)" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains(Log + "QuestName: Rats in the Cellar", screen.ToString());
+		Assert.Contains(Log + "QuestInfoContent/Objective(Clone):  Clear the crypt under the town.", screen.ToString());
+		Program.Do("click " + Log + "mAbandonButton", TextWriter.Null);
+		// The pop-up's cancel button stands first, its yes second.
+		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
+		Assert.False(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen.ToString());
+	}
 }
