@@ -172,6 +172,10 @@ public static partial class Program
 		DungeonObject(null, "CombatEncounters");
 		DungeonObject(null, "MapGrid");
 		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
+		// The objective tracker's quest title, which entering the dungeon fills.
+		ObjectiveTitleUI title = DungeonObject<ObjectiveTitleUI>(canvas.GetComponentInChildren<ObjectiveTrackerUi>().transform, "QuestTitle");
+		canvas.GetComponentInChildren<ObjectiveTrackerUi>().QuestTitle = title;
+		title.Difficulty = DungeonObject<TextMeshProUGUI>(title.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
 		GameObject systems = DungeonObject(null, "Systems");
 		systems.tag = "Systems";
 		systems.AddComponent<PlayerControl>();

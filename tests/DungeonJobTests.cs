@@ -69,4 +69,31 @@ public class DungeonJobTests
 		Program.Do(choice + "0/KeyButton", TextWriter.Null);
 		Assert.Equal("true", QuestAndDialogueLoader.Instance.GetVariable("$DungeonStrongboxOpened").ToLowerInvariant());
 	}
+
+	/// <summary>The map's tiles in the level's order: the third is the entrance, the fourth the next room on the way.</summary>
+	const string NextRoom = "click MapGrid/MapTileNormal(Clone)#4";
+
+	[Fact]
+	public void AClickOnTheNextTileMovesThePartyThereAndThePipsAndExploredCountGoUp()
+	{
+		NewGameWithThePrologue();
+		StringWriter screen = new StringWriter();
+		Program.Do(NextRoom, TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Systems/PipsText: 2/", screen.ToString());
+		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen.ToString());
+		Assert.False(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
+	}
+
+	[Fact]
+	public void TheRoomOfTheEnteredTileStandsWithItsCombatAreaSpawnPointsAndDeploymentSpots()
+	{
+		NewGameWithThePrologue();
+		Program.Do(NextRoom, TextWriter.Null);
+		DungeonTile room = TioDungeons.Instance.CurrentCombatTile;
+		Assert.NotNull(room.transform.Find("COMBAT_AREA").GetComponent<CombatAreaCollider>());
+		Assert.Single(room.UnitSpawnCollectionsLeft);
+		Assert.Equal(6, room.UnitSpawnCollectionsAmbushed[0].Villains[0].Positions.Count);
+		Assert.Contains(CombatEngineTIO.Instance.CellGrid.Cells, cell => ((MyHexagon)cell).ValidHexInCombat);
+	}
 }
