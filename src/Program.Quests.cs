@@ -32,6 +32,7 @@ public static partial class Program
 		root.AddComponent<CanvasGroup>();
 		root.AddComponent<QuestLogUi>();
 		QuestUi<VerticalLayoutGroup>(root.transform, "ContentTransform");
+		Placeholders(root, "DifficultyText");
 		QuestUi<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
 		QuestUi<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
 		HintBar(root);
@@ -183,7 +184,10 @@ public static partial class Program
 		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
 		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
-		QuestUi<Button>(rosterCard.transform, "JobButton").gameObject.AddComponent<UiElementWithTooltip>();
+		Button jobButton = QuestUi<Button>(rosterCard.transform, "JobButton");
+		jobButton.gameObject.AddComponent<UiElementWithTooltip>();
+		OnClick<PartySelectCompactListItem>(jobButton, c => c.OnEditJob());
+		SerializedField(rosterCard, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		Placeholders(rosterCard.gameObject, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
@@ -209,8 +213,12 @@ public static partial class Program
 		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
 		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
 		HintBar(merchant.gameObject);
+		Placeholders(merchant.gameObject, "CoinSlider");
 		EquipScreenItemGraphic item = new GameObject("EquipScreenItemGraphic").AddComponent<EquipScreenItemGraphic>();
 		new GameObject("Frame").transform.SetParent(item.transform, false);
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global"));
+		item.TooltipPrefab = bundle.LoadAsset<GameObject>("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab");
+		item.EnchantmentTooltipPrefab = bundle.LoadAsset<GameObject>("Prefabs/UI/Tooltips/ItemDescriptionEnchantmentHover.prefab");
 		SerializedField(merchant, "ListItemPrefab", item.gameObject);
 	}
 }
