@@ -156,7 +156,7 @@ public class TownJobTests
 	{
 		string screen = Play("runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen");
 		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
-		Assert.Contains("Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)/Label: Journals", screen);
+		Assert.Matches(@"Codex\(Clone\)/CategoryList/Content/ExpandableListItem\(Clone\)(#\d+)?/Label: Journals", screen);
 		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
 		StringWriter page = new StringWriter();
 		foreach (string line in new[] { journals, journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)/CodexRectContainer/SimpleListItem(Clone)", "screen" })
