@@ -105,7 +105,7 @@ public class FrontEndJobTests : IDisposable
 	}
 
 	[Fact]
-	public void APauseMenuSaveWritesANewFileThatTheMenusLoadListShows()
+	public void APauseMenuSaveWritesANewFileThatTheMenusLoadListShowsAndDeletes()
 	{
 		NewGameSkippingThePrologue();
 		Assert.Contains("Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)/Text: Create New Save File",
@@ -116,6 +116,11 @@ public class FrontEndJobTests : IDisposable
 		Run("click Canvas/OptionsMenu(Clone)/QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 2 save files", Run("click Mainmenu/LoadBtn", "screen"));
+		// The campaign's files, newest first; deleting the new one (the simple pop-up puts its Cancel first) leaves the autosave.
+		const string list = "click Canvas/PopupWithHeader(Clone)/Tsr/Content/SaveLoadListItem(Clone)";
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Delete File?", Run(list, list + "/DeleteButton", "screen"));
+		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 1 save files", Run("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", "screen"));
+		Assert.Empty(Directory.GetFiles(Path.Combine(Folder, "saves"), "*_1.tio"));
 	}
 
 	[Fact]
