@@ -12,13 +12,15 @@ public static partial class Program
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
+		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
+		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
 
 	// The world map canvas's prefabs had no path the code loads; these name them.
 	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab",
-		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab";
+		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab", OffscreenIndicatorPath = "Prefabs/UI/WorldMap/OffscreenIndicator.prefab";
 
 	static void WorldMapScene()
 	{
@@ -56,6 +58,7 @@ public static partial class Program
 		{
 			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
 			hold.transform.position = new Vector3(50, 300, 0);
+			hold.CanClickToTravelTo = true;
 			Lights(hold.gameObject);
 		}
 		MapPart<AstarPath>(null, "AStar").graphs.Add(new Pathfinding.PointGraph { root = nodes.transform, maxDistance = 250 });
@@ -67,6 +70,8 @@ public static partial class Program
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
 		WorldMap map = MapPart<WorldMap>(null, "WorldMap");
 		map.PathNodesParent = nodes.transform;
+		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
+		DungeonSites(map.transform, cities);
 		// The game's managers (made here when no scene before made them) point at the map's marker and map.
 		if (SystemsManager.Instance != null)
 		{
@@ -76,6 +81,70 @@ public static partial class Program
 
 		MapNode(null, "MapGrid");
 		MapNode(null, "_SEA");
+	}
+
+	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
+	/// to its active ones): beside each city one in the open, named after its place (the quest's DungeonLocation), with
+	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls.</summary>
+	static void DungeonSites(Transform map, string[] cities)
+	{
+		Transform inactive = MapNode(map, "mInactiveDungeons").transform;
+		MapNode(map, "mActiveDungeons");
+		string[] regions = { "NorthernHold", "NorthernHold", "Midland", "Midland", "Redlands", "Westmire", "Dragate" };
+		WorldMapTerrainType[] terrains = { WorldMapTerrainType.Grass, WorldMapTerrainType.Snow, WorldMapTerrainType.Grass, WorldMapTerrainType.Grass,
+			WorldMapTerrainType.Sand, WorldMapTerrainType.Marsh, WorldMapTerrainType.Wasteland };
+		for (int i = 0; i < cities.Length; i++)
+		{
+			Vector3 city = new Vector3(200 * i, 100 * (i % 2), 0);
+			DungeonSite(inactive, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0));
+			if (i == 0)
+			{
+				DungeonSite(inactive, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0));
+			}
+		}
+	}
+
+	static void DungeonSite(Transform parent, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
+	{
+		DungeonTravelDestinationObj site = MapPart<DungeonTravelDestinationObj>(parent, location);
+		site.transform.position = position;
+		site.Region = region;
+		site.Terrain = terrain;
+		site.IsInCity = inCity;
+		site.IsGeneric = !inCity;
+		site.CanClickToTravelTo = true;
+	}
+
+	/// <summary>The company advisor's message: its header, sub-header and text, up to three answers (each with its text
+	/// and the seal it shows under the pointer) and the X.</summary>
+	static GameObject AdvisorMessage()
+	{
+		AdvisorMessage message = MapPart<AdvisorMessage>(null, "AdvisorMessage");
+		message.mHeader = MapPart<TMPro.TextMeshProUGUI>(message.transform, "Header");
+		message.mSubHeader = MapPart<TMPro.TextMeshProUGUI>(message.transform, "SubHeader");
+		message.mText = MapPart<TMPro.TextMeshProUGUI>(message.transform, "Text");
+		message.Button0 = AdvisorButton(message.transform, "Button0", a => a.OnButton0Pressed());
+		message.Button1 = AdvisorButton(message.transform, "Button1", a => a.OnButton1Pressed());
+		message.Button2 = AdvisorButton(message.transform, "Button2", a => a.OnButton2Pressed());
+		message.CloseButton = OnClick<AdvisorMessage>(message.transform, "CloseButton", a => a.ClosePopup()).gameObject;
+		return message.gameObject;
+	}
+
+	static GameObject AdvisorButton(Transform message, string name, Action<AdvisorMessage> press)
+	{
+		GameObject button = OnClick(message, name, press).gameObject;
+		MapPart<TMPro.TextMeshProUGUI>(button.transform, "Text");
+		MapPart<UnityEngine.UI.Image>(button.transform, "Seal");
+		return button;
+	}
+
+	/// <summary>The arrow at the screen's edge pointing at a site off screen: its glow and its arrow.</summary>
+	static GameObject OffscreenIndicator()
+	{
+		GameObject pointer = MapNode(null, "OffscreenIndicator");
+		MapPart<UnityEngine.UI.Image>(pointer.transform, "Glow");
+		MapPart<UnityEngine.UI.Image>(pointer.transform, "Arrow");
+		return pointer;
 	}
 
 	/// <summary>The company's coin, renown, upgrade points, roster, place, destination and date, the warnings, the

@@ -121,4 +121,54 @@ public class TownJobTests
 		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
 		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);
 	}
+
+	[Fact]
+	public void AssignsAJobAndEquipsAndUnequipsGear()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "giveAllJobs", "key k",
+			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
+			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
+		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
+		Assert.Equal(CharacterJobEnum.FieldMedic, member.Job);
+		Item armor = member.GetEquippedItem(ItemType.Armor);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/CurArmorItem", TextWriter.Null);
+		Assert.Null(member.GetEquippedItem(ItemType.Armor));
+		Assert.Contains(armor, GuildManager.Instance.GuildInventoryItemsNotEquipped);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/ItemsScrollRectGearStorage/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
+		Assert.Same(armor, member.GetEquippedItem(ItemType.Armor));
+	}
+
+	[Fact]
+	public void SpendsLevelUpPointsOnAnAttribute()
+	{
+		Play("forceLevelUp 0", "key k");
+		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
+		int points = member.AttributePointsAvailable;
+		int spent = member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent;
+		Assert.True(points > 0);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
+		Assert.Equal(points - 1, member.AttributePointsAvailable);
+		Assert.Equal(spent + 1, member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent);
+	}
+
+	[Fact]
+	public void ReadsAJournalFoundInTheKingdomAndTheCodexAndGetsNamedGear()
+	{
+		string screen = Play("runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen");
+		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
+		Assert.Contains("Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)/Label: Journals", screen);
+		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
+		StringWriter page = new StringWriter();
+		foreach (string line in new[] { journals, journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)/CodexRectContainer/SimpleListItem(Clone)", "screen" })
+		{
+			Program.Do(line, page);
+		}
+		Assert.Contains("Codex(Clone)/JournalTemplate/JournalHeader: A Torn Letter", page.ToString());
+		int items = GuildManager.Instance.GuildInventoryItems.Count;
+		Program.Do("giveNamedItem", TextWriter.Null);
+		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
+		Assert.Equal(RarityTier.Masterwork, GuildManager.Instance.GuildInventoryItems[items].rarity);
+		// The codex database is one for the process, as the engine's statics are: the journal is hidden again for the next test.
+		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
+	}
 }
