@@ -105,7 +105,8 @@ public static partial class Program
 		timer.gameObject.AddComponent<UiElementWithTooltip>();
 		// The campaign expires by default (DifficultyOptions.CampaignTimerEnabled), as the toggle's tooltip says.
 		timer.isOn = true;
-		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.StartGame());
+		// Next: from the company page (once it has a name and a title) to the difficulty page, and from there the game.
+		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.OnNext());
 		OnClick<DifficultyOptionsScreen>(t, "BackButton", d => d.OnBack());
 		OnClick<DifficultyOptionsScreen>(t, "RandomButton", d => d.RandomFlag());
 		OnClick<DifficultyOptionsScreen>(t, "ApplyButton", d => d.ApplyChanges()).gameObject.SetActive(false);

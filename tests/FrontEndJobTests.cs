@@ -44,7 +44,7 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
-		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
+		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
 
@@ -69,12 +69,17 @@ public class FrontEndJobTests : IDisposable
 	}
 
 	[Fact]
-	public void ANewCompanyTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
+	public void ANewCompanyNeedsItsNameTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
 	{
 		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
 		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "AgingSelector/Right", "screen"));
-		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", "key space", "key space", "wait 600", "screen");
+		// Without a name the screen goes no further.
+		Assert.Contains("Canvas/Popup(Clone)/Panel/Header: Enter Company Name", Run(screen + "NewGameButton", "screen"));
+		Run("click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company");
+		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", screen + "NewGameButton",
+			"key space", "key space", "wait 600", "screen");
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: Let's get to work.", shown);
+		Assert.Equal("The Iron Company", GuildManager.Instance.GuildName);
 		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
 		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
 		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
