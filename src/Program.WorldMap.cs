@@ -13,6 +13,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
 		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
+		EngineHost.RegisterPrefab(DynamicDestinationPath, () => MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination").gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
@@ -20,7 +21,8 @@ public static partial class Program
 
 	// The world map canvas's prefabs had no path the code loads; these name them.
 	const string WorldUiPath = "Prefabs/UI/WorldMap/WorldUi.prefab", EventIconPath = "Prefabs/UI/WorldMap/WorldEventIcon.prefab",
-		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab", OffscreenIndicatorPath = "Prefabs/UI/WorldMap/OffscreenIndicator.prefab";
+		TravelConfirmPath = "Prefabs/UI/WorldMap/TravelConfirmPop.prefab", OffscreenIndicatorPath = "Prefabs/UI/WorldMap/OffscreenIndicator.prefab",
+		DynamicDestinationPath = "Prefabs/WorldMap/DynamicDestination.prefab";
 
 	static void WorldMapScene()
 	{
@@ -51,7 +53,7 @@ public static partial class Program
 			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
-				MapNode(nodes.transform, "Road" + i).transform.position = new Vector3(200 * i + 100, 50, 0);
+				MapPart<TravelPathNode>(nodes.transform, "Road" + i).transform.position = new Vector3(200 * i + 100, 50, 0);
 			}
 		}
 		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
@@ -68,10 +70,25 @@ public static partial class Program
 		MapNode(null, "DisabledNodes");
 		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
-		WorldMap map = MapPart<WorldMap>(null, "WorldMap");
+		// The map under its root, which a dungeon hides and a path search across it shows; the weather over it.
+		WorldMap map = MapPart<WorldMap>(MapNode(null, "Map").transform, "WorldMap");
+		MapPart<WorldMapWeather>(null, "WorldMapWeather");
 		map.PathNodesParent = nodes.transform;
 		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
+		map.DynamicDestinationNodePrefab = Prefab(DynamicDestinationPath);
 		DungeonSites(map.transform, cities);
+		// The void portals that the scourge opens around a city under siege: a group, a node for each city, its portals.
+		Transform portals = MapNode(MapNode(null, "VoidPortalRoot").transform, "VoidPortals").transform;
+		for (int i = 0; i < cities.Length; i++)
+		{
+			Transform city = MapNode(portals, cities[i]).transform;
+			for (int p = 0; p < 3; p++)
+			{
+				VoidPortalDestinationObj portal = MapPart<VoidPortalDestinationObj>(city, cities[i] + "_voidportal" + p);
+				portal.transform.position = new Vector3(200 * i - 60 + 60 * p, 100 * (i % 2) + 80, 0);
+				portal.CanClickToTravelTo = true;
+			}
+		}
 		// The game's managers (made here when no scene before made them) point at the map's marker and map.
 		if (SystemsManager.Instance != null)
 		{

@@ -158,4 +158,19 @@ public class WorldMapJobTests
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
 		Assert.DoesNotContain("AdvisorMessage", Screen());
 	}
+
+	[Fact]
+	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("revealDragate", TextWriter.Null);
+		Program.Do("wait 900", TextWriter.Null);
+		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
+		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+
+		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
+		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
+		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
+		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
+	}
 }

@@ -143,9 +143,9 @@ namespace TIO.Quests
                 }
             }
 
-            // Restores the world map's state once placement is done, but only when the game is
-            // still on the world map.
-            if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
+            // Hides the world map again once placement is done, when the search showed it from a
+            // dungeon.
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
             {
                 WorldInfo.Instance.WorldMap.transform.parent.gameObject.SetActive(false);
                 WorldInfo.Instance.WorldMap.transform.position = new Vector3(0, 0, 0);
