@@ -28,6 +28,13 @@ namespace UnityEngine
 			Engine.prefabBuilders.RemoveAll(x => x.path == p);
 			Engine.prefabBuilders.Add((p, build));
 		}
+		/// <summary>Registers what an animation clip calls, as the engine's clip events do: when an Animator whose
+		/// object carries a T gets the trigger (or plays the state) of that name, the call is made on that T the given
+		/// frames later.</summary>
+		public static void RegisterClipEvent<T>(string triggerOrState, int frames, Action<T> call) where T : Component
+		{
+			Engine.clipEvents.Add((typeof(T), triggerOrState, frames, c => call((T)c)));
+		}
 		/// <summary>Runs one frame: Start, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines,
 		/// then due Destroy calls and scene loads.</summary>
 		public static void RunFrame() => Engine.RunFrame();
@@ -41,6 +48,21 @@ namespace UnityEngine
 			var go = Engine.FindByName(path);
 			if (go == null) { Debug.LogWarning("Click: no active object at '" + path + "'"); return false; }
 			return EventSystems.EventSystem.SendClick(go);
+		}
+		/// <summary>Types text into the input field at the path (or under it), as a player does: the field takes the
+		/// focus, each character goes in (the field's onValueChanged sees every step), then editing ends (onEndEdit).
+		/// False if no active input field is there.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = Engine.FindByName(path);
+			var field = go == null ? null : go.GetComponentInChildren<UI.InputField>();
+			if (field == null) { Debug.LogWarning("Type: no active input field at '" + path + "'"); return false; }
+			field.ActivateInputField();
+			field.text = "";
+			foreach (char ch in text) field.text += ch;
+			field.DeactivateInputField();
+			field.onEndEdit.Invoke(field.text);
+			return true;
 		}
 		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
 		public static void PressKey(string name) => Input.Queue(name);
