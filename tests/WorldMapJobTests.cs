@@ -173,4 +173,14 @@ public class WorldMapJobTests
 		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
 		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
 	}
+
+	[Fact]
+	public void TheWorldEventsTourShowsTheTravelEventsAndTheGameGoesOn()
+	{
+		NewCompanyOnTheMap();
+		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", Screen());
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.True(Program.Do("wait 60", TextWriter.Null));
+	}
 }
