@@ -158,4 +158,29 @@ public class WorldMapJobTests
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
 		Assert.DoesNotContain("AdvisorMessage", Screen());
 	}
+
+	[Fact]
+	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("revealDragate", TextWriter.Null);
+		Program.Do("wait 900", TextWriter.Null);
+		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
+		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+
+		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
+		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
+		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
+		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
+	}
+
+	[Fact]
+	public void TheWorldEventsTourShowsTheTravelEventsAndTheGameGoesOn()
+	{
+		NewCompanyOnTheMap();
+		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", Screen());
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.True(Program.Do("wait 60", TextWriter.Null));
+	}
 }
