@@ -20,6 +20,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildManagementDetails.prefab", GuildManagementDetails);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/AssignJobPopup.prefab", AssignJobPopup);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab", AbilityUpgradesScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/Codex.prefab", Codex);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/ReadableScreen.prefab", ReadableScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildHistoryNew.prefab", GuildHistoryScreen);
@@ -164,6 +165,13 @@ public static partial class Program
 			Wired(screen, stat, item);
 		}
 		Part<TextMeshProUGUI>(screen, "Passive").gameObject.AddComponent<UiElementWithTooltip>();
+		AbilityIcon[] icons = new AbilityIcon[4];
+		for (int i = 0; i < icons.Length; i++)
+		{
+			icons[i] = Icon(Child<AbilityIcon>(go, "AbilityIcon" + i));
+		}
+		Wired(screen, "AbilityIcons", icons);
+		Wired(screen, "AbilityUpgradeScreenPrefab", Prefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab"));
 		Child<TextMeshProUGUI>(Button<GuildManagementDetails>(go, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
 		Wired(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
 		Wired(screen, "ContractButton", Button<GuildManagementDetails>(go, "ContractButton", s => s.OnContractButton()).gameObject);
@@ -186,6 +194,43 @@ public static partial class Program
 		UnityEngine.Object.DestroyImmediate(none.gameObject);
 		Wired(screen, "CursorAttachedItem", none);
 		return go;
+	}
+
+	/// <summary>An ability's upgrade tree: its icon and tooltip, the twelve upgrades (title, description, lock), the
+	/// points, apply, undo, revert-all and close.</summary>
+	static GameObject AbilityUpgradesScreen()
+	{
+		GameObject go = new GameObject("GuildCharacterAbilityUpgradesScreen");
+		GuildCharacterAbilityUpgradesScreen screen = go.AddComponent<GuildCharacterAbilityUpgradesScreen>();
+		Hints(screen);
+		Icon(Part<AbilityIcon>(screen, "AbilityIcon"));
+		AbilityToolTipUi tooltip = Part<AbilityToolTipUi>(screen, "AbilityTooltip");
+		tooltip.gameObject.AddComponent<VerticalLayoutGroup>();
+		foreach (string tip in new[] { "CostValue", "RangeValue", "CastTimeValue", "AttackPowerValue" })
+		{
+			Part<TextMeshProUGUI>(tooltip, tip).gameObject.AddComponent<UiElementWithTooltip>();
+		}
+		foreach (string tip in new[] { "ChargesIcon", "RangeIcon", "CastTimeIcon", "DamageIcon" })
+		{
+			Part<Image>(tooltip, tip).gameObject.AddComponent<UiElementWithTooltip>();
+		}
+		foreach (string tier in new[] { "0_0", "0_1", "1_0", "1_1", "1_2", "1_3", "2_0", "2_1", "2_2", "2_3", "3_0", "3_1" })
+		{
+			Part<AbilityUpgradeScreenItem>(screen, "Tier" + tier).Screen = screen;
+		}
+		Wired(screen, "ApplyButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "ApplyButton", s => s.OnApplyButton()).gameObject);
+		Wired(screen, "UndoButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "UndoButton", s => s.OnUndoButton()).gameObject);
+		Wired(screen, "RevertAllButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "RevertAllButton", s => s.RevertAll()).gameObject);
+		Button<GuildCharacterAbilityUpgradesScreen>(go, "CloseButton", s => s.OnClose());
+		return go;
+	}
+
+	/// <summary>An ability's icon: its equipped frame, whose first child marks the ability in use.</summary>
+	static AbilityIcon Icon(AbilityIcon icon)
+	{
+		icon.IsEquippedObject = Node(icon.gameObject, "IsEquippedObject");
+		Node(icon.IsEquippedObject, "InUse");
+		return icon;
 	}
 
 	/// <summary>The job pop-up: the list of jobs with its row, the chosen job's texts, its cost and the assign and

@@ -139,7 +139,7 @@ public class TownJobTests
 	}
 
 	[Fact]
-	public void SpendsLevelUpPointsOnAnAttribute()
+	public void SpendsLevelUpPointsOnAnAttributeAndAnAbilityUpgrade()
 	{
 		Play("forceLevelUp 0", "key k");
 		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
@@ -149,6 +149,13 @@ public class TownJobTests
 		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
 		Assert.Equal(points - 1, member.AttributePointsAvailable);
 		Assert.Equal(spent + 1, member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent);
+		int abilityPoints = member.AbilityUpgradePoints;
+		Assert.True(abilityPoints > 0);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AbilityIcon0", TextWriter.Null);
+		// A first-tier upgrade that the member's class does not start with.
+		string tier = member.GetPlayerSkills()[0].UpgradeData.GetUpgrade(0, 0).IsUnlocked ? "Tier0_1" : "Tier0_0";
+		Program.Do("click Canvas/GuildCharacterAbilityUpgradesScreen(Clone)/" + tier, TextWriter.Null);
+		Assert.Equal(abilityPoints - 1, member.AbilityUpgradePoints);
 	}
 
 	[Fact]
