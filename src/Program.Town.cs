@@ -308,8 +308,8 @@ public static partial class Program
 		List(screen, "MemberScrollRect");
 		Part<TioMeter>(screen, "GuildXpMeter");
 		TextInput name = Part<TextInput>(screen, "GuildNameInput");
-		// The name is taken as it is typed; the screen refuses an empty one.
-		Wired(name, "InputField", Listen<GuildHistoryScreen>(Node(name.gameObject, "InputField").AddComponent<InputField>(), s => s.OnNameUpdate()));
+		// The name is taken when its editing ends; the screen refuses an empty one.
+		Wired(name, "InputField", Listen<GuildHistoryScreen>(Node(name.gameObject, "InputField").AddComponent<InputField>(), s => s.OnNameUpdate(), true));
 		GuildMemberHistoryListItem note = new GameObject("GuildMemberHistoryListItem").AddComponent<GuildMemberHistoryListItem>();
 		Wired(screen, "ListItemPrefab", note.gameObject);
 		GuildHistoryMembeItem member = new GameObject("GuildHistoryMembeItem").AddComponent<GuildHistoryMembeItem>();
@@ -566,10 +566,13 @@ public static partial class Program
 		return button;
 	}
 
-	/// <summary>An input field whose typed text, like the editor's listener, calls the handler on the nearest T above it.</summary>
-	static InputField Listen<T>(InputField field, Action<T> handler) where T : Component
+	/// <summary>An input field whose text, like the editor's listener, calls the handler on the nearest T above it: as it
+	/// changes, or when its editing ends.</summary>
+	static InputField Listen<T>(InputField field, Action<T> handler, bool onEndEdit = false) where T : Component
 	{
-		field.gameObject.AddComponent<Click<T>>().Handler = ClickHandlers.Count;
+		Click<T> listener = field.gameObject.AddComponent<Click<T>>();
+		listener.OnEndEdit = onEndEdit;
+		listener.Handler = ClickHandlers.Count;
 		ClickHandlers.Add(c => handler((T)c));
 		return field;
 	}
@@ -579,6 +582,7 @@ public static partial class Program
 	public class Click<T> : MonoBehaviour where T : Component
 	{
 		public int Handler;
+		public bool OnEndEdit;
 
 		void Awake()
 		{
@@ -590,7 +594,8 @@ public static partial class Program
 			}
 			else
 			{
-				GetComponent<InputField>().onValueChanged.AddListener(text => handler(target));
+				InputField field = GetComponent<InputField>();
+				(OnEndEdit ? field.onEndEdit : field.onValueChanged).AddListener(text => handler(target));
 			}
 		}
 	}

@@ -28,8 +28,13 @@ public class TownJobTests
 		Assert.Contains("TownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.Contains("InTownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.True(CityViewerController.Instance.IsInCity);
-		Program.Do("addPlayer guardian", TextWriter.Null);
-		Program.Do("click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", TextWriter.Null);
+		// With fewer than five members the advisor suggests the inn first; its second answer leaves.
+		StringWriter advice = new StringWriter();
+		Program.Do("click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", advice);
+		Program.Do("screen", advice);
+		Assert.Contains("AdvisorMessage(Clone)/Button1/Text: Exit town.", advice.ToString());
+		Assert.True(CityViewerController.Instance.IsInCity);
+		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button1", TextWriter.Null);
 		Assert.False(CityViewerController.Instance.IsInCity);
 		Assert.Null(GameObject.Find("Canvas/UiTop/InTownHubScreen(Clone)"));
 	}
@@ -108,15 +113,18 @@ public class TownJobTests
 	}
 
 	[Fact]
-	public void OpensEachCompanyScreenAndBuysAPerk()
+	public void OpensEachCompanyScreenRenamesTheCompanyAndBuysAPerk()
 	{
-		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
+		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
+			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
 			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
 		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
 		Assert.Contains("GuildReputationScreen(Clone)/CityRepList/Content/ReputationGridListItem(Clone)/Name: Andilon", screen);
 		Assert.Contains("GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)/Label:", screen);
+		// Renamed in the history screen, and an empty name refused.
+		Assert.Equal("The Grey Lanterns", GuildManager.Instance.GuildName);
 		int points = GuildManager.Instance.Upgrades.PerkPoints;
 		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
 		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);
@@ -161,7 +169,16 @@ public class TownJobTests
 	[Fact]
 	public void ReadsAJournalFoundInTheKingdomAndTheCodexAndGetsNamedGear()
 	{
-		string screen = Play("runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen");
+		Play();
+		// The codex database is one for the process, as the engine's statics are: the journal starts hidden, and is hidden
+		// again at the end for the next test.
+		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
+		StringWriter output = new StringWriter();
+		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen" })
+		{
+			Program.Do(line, output);
+		}
+		string screen = output.ToString();
 		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
 		Assert.Contains("Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)/Label: Journals", screen);
 		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
@@ -175,7 +192,6 @@ public class TownJobTests
 		Program.Do("giveNamedItem", TextWriter.Null);
 		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
 		Assert.Equal(RarityTier.Masterwork, GuildManager.Instance.GuildInventoryItems[items].rarity);
-		// The codex database is one for the process, as the engine's statics are: the journal is hidden again for the next test.
 		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
 	}
 }
