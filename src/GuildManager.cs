@@ -2345,9 +2345,8 @@ public class GuildManager : MonoBehaviour
                 if (!quest.DidWeFailQuest)
                 {
                     // Reputation is gained only on success: 5 points times one plus the emissary's
-                    // bonus, so a 0.2 bonus gives 6. GuildCouncil.Emissary is read with no null
-                    // check.
-                    quest.CityAssociatedWithQuest.CitizenReputationOfGuild.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
+                    // bonus, so a 0.2 bonus gives 6; with no emissary on the council, no bonus.
+                    quest.CityAssociatedWithQuest.CitizenReputationOfGuild.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
                     
                     //This is about a bit more than relations
                     EventManager.Instance.TriggerCityRepModiedEvent(quest.CityAssociatedWithQuest);
@@ -2359,7 +2358,7 @@ public class GuildManager : MonoBehaviour
                 // we gained rep with our completing this quest
                 if (!quest.DidWeFailQuest)
                 {
-                    quest.HouseAssociatedWithQuest.GuildReputation.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
+                    quest.HouseAssociatedWithQuest.GuildReputation.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
                 }
             }
 
@@ -2371,7 +2370,7 @@ public class GuildManager : MonoBehaviour
                 WorldFactionDetails otherFactionDetails;
                 if (DynamicDataManager.Instance.WorldFactions.TryGetValue(quest.PrimaryFactionAssociated, out otherFactionDetails))
                 {
-                    otherFactionDetails.ReputationWithGuild.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
+                    otherFactionDetails.ReputationWithGuild.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
                 }
             }
 

@@ -19,8 +19,18 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", MissionCompleteScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestLog.prefab", QuestLog);
+		EngineHost.RegisterPrefab("Prefabs/UI/City/QuestContractButton.prefab", QuestContractButton);
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestCategoryDropDown.prefab", QuestCategory);
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestTitle.prefab", () => new GameObject("QuestTitle").AddComponent<QuestTitleUI>().gameObject);
+	}
+
+	/// <summary>A contract on a board: its name, rewards, details and description (blanks named after the fields), its
+	/// difficulty (a text with a tooltip) and the giver's images; a click takes it.</summary>
+	static GameObject QuestContractButton()
+	{
+		QuestContractButton button = new GameObject("QuestContractButton").AddComponent<QuestContractButton>();
+		QuestUi<TextMeshProUGUI>(button.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
+		return button.gameObject;
 	}
 
 	/// <summary>The quest log, tagged as its rows look it up: the categories' list, the quest's details with the

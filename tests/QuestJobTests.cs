@@ -4,11 +4,18 @@ using Xunit;
 
 public class QuestJobTests
 {
-	static void NewCompanyOnTheMap()
+	/// <summary>A new company on the map, from the start point the selector's arrow reaches in that many clicks (one:
+	/// after the tutorial mission, the prologue's quest done but not turned in; two: after the prologue).</summary>
+	static void NewCompanyOnTheMap(int startingPoint = 1)
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
+		Program.Do("click Mainmenu/NewBtn", TextWriter.Null);
+		for (int i = 0; i < startingPoint; i++)
+		{
+			Program.Do("click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", TextWriter.Null);
+		}
+		foreach (string line in new[] { "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
 		{
 			Assert.True(Program.Do(line, TextWriter.Null));
 		}
@@ -97,5 +104,39 @@ public class QuestJobTests
 		screen = new StringWriter();
 		Program.Do("screen", screen);
 		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen.ToString());
+	}
+
+	[Fact]
+	public void ACompletedQuestTurnedInAtItsTownPaysItsRewards()
+	{
+		NewCompanyOnTheMap();
+		int gold = GuildManager.Instance.Gold;
+		// Entering the town turns the prologue's quest in: its turn-in event, then the screen that pays.
+		foreach (string line in new[] { "click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Completed", screen.ToString());
+		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 150", screen.ToString());
+		Assert.Equal(gold + 150, GuildManager.Instance.Gold);
+		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
+	}
+
+	[Fact]
+	public void AContractIsTakenFromTheTownsBoard()
+	{
+		NewCompanyOnTheMap(2);
+		foreach (string line in new[] { "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/ContractsButton" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)/Name: Rats in the Cellar", screen.ToString());
+		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)", TextWriter.Null);
+		Program.Do("key 1", TextWriter.Null);
+		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
 	}
 }
