@@ -60,8 +60,10 @@ public class QuestJobTests
 		NewCompanyOnTheMap();
 		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
-		// What a click on the contract's dungeon site calls (DungeonTravelDestinationObj.AttemptToEnter).
-		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.ContractCellarRats");
+		// The contract's dungeon site on the map, the journey there confirmed: on arrival the prepare screen opens.
+		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
+		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
+		Program.Do("wait 600", TextWriter.Null);
 		const string Screen = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
 		foreach (string line in new[] { "key return", "key f", Screen + "MerchantScreen/StoreScrollList/Content/EquipScreenItemGraphic(Clone)" })
 		{
