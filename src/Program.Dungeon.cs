@@ -191,6 +191,8 @@ public static partial class Program
 			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		CombatSystems(systems, canvas.gameObject);
+		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
+		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
 		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
 	}

@@ -96,4 +96,37 @@ public class DungeonJobTests
 		Assert.Equal(6, room.UnitSpawnCollectionsAmbushed[0].Villains[0].Positions.Count);
 		Assert.Contains(CombatEngineTIO.Instance.CellGrid.Cells, cell => ((MyHexagon)cell).ValidHexInCombat);
 	}
+
+	/// <summary>A new company takes the cellar contract and enters its dungeon from the prepare screen with its party.</summary>
+	static void EnterTheContractsDungeon()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		// What a click on the contract's dungeon site calls (DungeonTravelDestinationObj.AttemptToEnter).
+		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.ContractCellarRats");
+		foreach (string line in new[] { "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+	}
+
+	[Fact]
+	public void TheHudsExitLeavesTheContractsDungeonForTheWorldMap()
+	{
+		EnterTheContractsDungeon();
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen.ToString());
+		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
+		screen = new StringWriter();
+		Program.Do("click Canvas/SystemUi/ExitDungeon", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen.ToString());
+		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
+		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
+	}
 }
