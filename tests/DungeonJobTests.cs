@@ -129,4 +129,17 @@ public class DungeonJobTests
 		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void ScoutingAsksForATileAndAClickRevealsIt()
+	{
+		NewGameWithThePrologue();
+		StringWriter screen = new StringWriter();
+		Program.Do("key r", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen.ToString());
+		Program.Do(NextRoom, TextWriter.Null);
+		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);
+		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
+	}
 }
