@@ -27,14 +27,18 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void GiveTimeModShowsTheTimeModPopupWithItsNameAndDescription()
+	public void GiveTimeModShowsTheTimeModPopupWhoseConfirmSendsTheModToTheTimeMeter()
 	{
 		NewGameWithThePrologue();
 		StringWriter screen = new StringWriter();
 		Program.Do("giveTimeMod 2", TextWriter.Null);
 		Program.Do("screen", screen);
 		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
-		Assert.Contains("TimeModUnlock(Clone)/ConfirmButton", screen.ToString());
+		Program.Do("click Canvas/UiBlocker/TimeModUnlock(Clone)/ConfirmButton", TextWriter.Null);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.DoesNotContain("TimeModUnlock", screen.ToString());
+		Assert.True(TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.RANDOM_ENCOUNTER));
 	}
 
 	static float PartyHp()
