@@ -31,6 +31,9 @@ public static partial class Program
 			}
 		}
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/TimeModUnlock.prefab", TimeModUnlock);
+		// The time-mod pop-up's exit clip: the mod flies to the time meter, then the pop-up goes.
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 10, pop => pop.SendToTimeMeter());
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 20, pop => pop.OnExit());
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
 	}
 
@@ -172,6 +175,10 @@ public static partial class Program
 		DungeonObject(null, "CombatEncounters");
 		DungeonObject(null, "MapGrid");
 		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
+		// The objective tracker's quest title, which entering the dungeon fills.
+		ObjectiveTitleUI title = DungeonObject<ObjectiveTitleUI>(canvas.GetComponentInChildren<ObjectiveTrackerUi>().transform, "QuestTitle");
+		canvas.GetComponentInChildren<ObjectiveTrackerUi>().QuestTitle = title;
+		title.Difficulty = DungeonObject<TextMeshProUGUI>(title.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
 		GameObject systems = DungeonObject(null, "Systems");
 		systems.tag = "Systems";
 		systems.AddComponent<PlayerControl>();
@@ -187,6 +194,8 @@ public static partial class Program
 			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		CombatSystems(systems, canvas.gameObject);
+		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
+		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
 		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
 	}

@@ -105,7 +105,8 @@ public static partial class Program
 		timer.gameObject.AddComponent<UiElementWithTooltip>();
 		// The campaign expires by default (DifficultyOptions.CampaignTimerEnabled), as the toggle's tooltip says.
 		timer.isOn = true;
-		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.StartGame());
+		// Next: from the company page (once it has a name and a title) to the difficulty page, and from there the game.
+		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.OnNext());
 		OnClick<DifficultyOptionsScreen>(t, "BackButton", d => d.OnBack());
 		OnClick<DifficultyOptionsScreen>(t, "RandomButton", d => d.RandomFlag());
 		OnClick<DifficultyOptionsScreen>(t, "ApplyButton", d => d.ApplyChanges()).gameObject.SetActive(false);
@@ -116,8 +117,6 @@ public static partial class Program
 		OnClick<DifficultyOptionsScreen>(t, "WarlordButton", d => d.OnHardDifficulty());
 		OnClick<DifficultyOptionsScreen>(t, "EmperorButton", d => d.OnSuperHardDifficulty());
 		OnClick<DifficultyOptionsScreen>(t, "CustomButton", d => d.OnCustomDifficulty());
-		// The menu that opens the screen sets its Menu; the prefab holds none of its own.
-		screen.Menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
 		return screen.gameObject;
 	}
 
@@ -248,7 +247,7 @@ public static partial class Program
 	{
 		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
 		GameObject input = Rect(pop.transform, "InputContainer").gameObject;
-		Make<TextInput>(input.transform, "TextInput");
+		Field(pop.GetComponent<SavePop>(), "TextInput", Make<TextInput>(input.transform, "TextInput"));
 		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
 		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
 		input.SetActive(false);

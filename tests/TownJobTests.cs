@@ -9,7 +9,7 @@ public class TownJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -28,8 +28,13 @@ public class TownJobTests
 		Assert.Contains("TownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.Contains("InTownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.True(CityViewerController.Instance.IsInCity);
-		Program.Do("addPlayer guardian", TextWriter.Null);
-		Program.Do("click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", TextWriter.Null);
+		// With fewer than five members the advisor suggests the inn first; its second answer leaves.
+		StringWriter advice = new StringWriter();
+		Program.Do("click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", advice);
+		Program.Do("screen", advice);
+		Assert.Contains("AdvisorMessage(Clone)/Button1/Text: Exit town.", advice.ToString());
+		Assert.True(CityViewerController.Instance.IsInCity);
+		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button1", TextWriter.Null);
 		Assert.False(CityViewerController.Instance.IsInCity);
 		Assert.Null(GameObject.Find("Canvas/UiTop/InTownHubScreen(Clone)"));
 	}
@@ -105,5 +110,88 @@ public class TownJobTests
 		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen.ToString());
 		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/BedList/Content/InfirmaryBedListitem(Clone)", TextWriter.Null);
 		Assert.Equal("", wounded.RestingAtInfirmary);
+	}
+
+	[Fact]
+	public void OpensEachCompanyScreenRenamesTheCompanyAndBuysAPerk()
+	{
+		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
+			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
+			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
+		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
+		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
+		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
+		Assert.Matches(@"GuildReputationScreen\(Clone\)/CityRepList/Content/ReputationGridListItem\(Clone\)#\d+/Name: Andilon", screen);
+		Assert.Matches(@"GuildPerkUpgradesScreen\(Clone\)/PerkScrollList/Content/PerkScreenItem\(Clone\)(#\d+)?/Label:", screen);
+		// Renamed in the history screen, and an empty name refused.
+		Assert.Equal("The Grey Lanterns", GuildManager.Instance.GuildName);
+		int points = GuildManager.Instance.Upgrades.PerkPoints;
+		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
+		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);
+	}
+
+	[Fact]
+	public void AssignsAJobAndEquipsAndUnequipsGear()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "giveAllJobs", "key k",
+			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
+			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
+		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
+		Assert.Equal(CharacterJobEnum.FieldMedic, member.Job);
+		Item armor = member.GetEquippedItem(ItemType.Armor);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/CurArmorItem", TextWriter.Null);
+		Assert.Null(member.GetEquippedItem(ItemType.Armor));
+		Assert.Contains(armor, GuildManager.Instance.GuildInventoryItemsNotEquipped);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/ItemsScrollRectGearStorage/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
+		Assert.Same(armor, member.GetEquippedItem(ItemType.Armor));
+	}
+
+	[Fact]
+	public void SpendsLevelUpPointsOnAnAttributeAndAnAbilityUpgrade()
+	{
+		Play("forceLevelUp 0", "key k");
+		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
+		int points = member.AttributePointsAvailable;
+		int spent = member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent;
+		Assert.True(points > 0);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
+		Assert.Equal(points - 1, member.AttributePointsAvailable);
+		Assert.Equal(spent + 1, member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent);
+		int abilityPoints = member.AbilityUpgradePoints;
+		Assert.True(abilityPoints > 0);
+		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AbilityIcon0", TextWriter.Null);
+		// A first-tier upgrade that the member's class does not start with.
+		string tier = member.GetPlayerSkills()[0].UpgradeData.GetUpgrade(0, 0).IsUnlocked ? "Tier0_1" : "Tier0_0";
+		Program.Do("click Canvas/GuildCharacterAbilityUpgradesScreen(Clone)/" + tier, TextWriter.Null);
+		Assert.Equal(abilityPoints - 1, member.AbilityUpgradePoints);
+	}
+
+	[Fact]
+	public void ReadsAJournalFoundInTheKingdomAndTheCodexAndGetsNamedGear()
+	{
+		Play();
+		// The codex database is one for the process, as the engine's statics are: the journal starts hidden, and is hidden
+		// again at the end for the next test.
+		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
+		StringWriter output = new StringWriter();
+		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen" })
+		{
+			Program.Do(line, output);
+		}
+		string screen = output.ToString();
+		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
+		Assert.Matches(@"Codex\(Clone\)/CategoryList/Content/ExpandableListItem\(Clone\)(#\d+)?/Label: Journals", screen);
+		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
+		StringWriter page = new StringWriter();
+		foreach (string line in new[] { journals, journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)/CodexRectContainer/SimpleListItem(Clone)", "screen" })
+		{
+			Program.Do(line, page);
+		}
+		Assert.Contains("Codex(Clone)/JournalTemplate/JournalHeader: A Torn Letter", page.ToString());
+		int items = GuildManager.Instance.GuildInventoryItems.Count;
+		Program.Do("giveNamedItem", TextWriter.Null);
+		Assert.Equal(items + 1, GuildManager.Instance.GuildInventoryItems.Count);
+		Assert.Equal(RarityTier.Masterwork, GuildManager.Instance.GuildInventoryItems[items].rarity);
+		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
 	}
 }

@@ -12,7 +12,7 @@ public class WorldMapJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -48,7 +48,7 @@ public class WorldMapJobTests
 		{
 			Assert.True(Opens("click Canvas/SystemUi/" + entry), entry);
 		}
-		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "escape" })
+		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "j" })
 		{
 			Assert.True(Opens("key " + key), key);
 		}
@@ -87,7 +87,7 @@ public class WorldMapJobTests
 		Program.Do(Confirm, TextWriter.Null);
 		Assert.True(WorldInfo.Instance.IsSimRunning);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", Screen());
-		Program.Do("click Canvas/WorldUi(Clone)/StopButtonTooltip", TextWriter.Null);
+		Program.Do("key n", TextWriter.Null);
 		Assert.False(WorldInfo.Instance.IsSimRunning);
 		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
 		Assert.True(stoppedOn > 1);
@@ -96,9 +96,91 @@ public class WorldMapJobTests
 		Program.Do("click PathNodes/graveswood", TextWriter.Null);
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
+		// The company arrives: the town's hub opens; the place shows from the next day.
+		Assert.Contains("Canvas/MapUi/TownHubScreen(Clone)/CityNameText: Graveswood", Screen());
 		Assert.Equal("graveswood", GuildManager.Instance.GetCurrentCity().UniqueId);
+		Program.Do("key f5", TextWriter.Null);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
 		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
 		Assert.Empty(UiBottom());
+	}
+
+	[Fact]
+	public void TheCompanyRestsOnTheMapADayPassesAndFatigueHealsButNotWhileAScreenIsOpen()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("giveFatigue", TextWriter.Null);
+		int fatigue = GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays);
+		Program.Do("key v", TextWriter.Null);
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Text: Choose how many days to make camp and rest.", Screen());
+		Program.Do("click Canvas/RestingPopup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
+		string screen = Screen();
+		Assert.Contains("DaysText: Day 2 /", screen);
+		Assert.DoesNotContain("RestingPopup", screen);
+		Assert.True(GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays) < fatigue);
+
+		// With the company's history open (it holds the keys), the camp button refuses.
+		Program.Do("key h", TextWriter.Null);
+		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
+		Assert.Contains("Cannot Rest Right Now", Screen());
+	}
+
+	[Fact]
+	public void AContractsDungeonSiteShowsOnTheMapAndTravellingThereOpensThePrepareScreenOnce()
+	{
+		NewCompanyOnTheMap();
+		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		int roster = GuildManager.Instance.GetRoster(false).Count;
+		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
+		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", Screen());
+
+		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", Screen());
+		Program.Do(Confirm, TextWriter.Null);
+		Program.Do("wait 300", TextWriter.Null);
+		Assert.Single(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		Assert.Contains("PrepareForDungeonScreen(Clone)/SelectPartyScreen/QuestNameText: Rats in the Cellar", Screen());
+		Program.Do("key escape", TextWriter.Null);
+		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
+		Assert.Equal(roster, GuildManager.Instance.GetRoster(false).Count);
+	}
+
+	[Fact]
+	public void AFactionHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("click PathNodes/vanguard", TextWriter.Null);
+		string screen = Screen();
+		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Text: We should attend to our own affairs before visiting the Vanguard.", screen);
+		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
+		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
+		Assert.DoesNotContain("AdvisorMessage", Screen());
+	}
+
+	[Fact]
+	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("revealDragate", TextWriter.Null);
+		Program.Do("wait 900", TextWriter.Null);
+		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
+		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+
+		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
+		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
+		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
+		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
+	}
+
+	[Fact]
+	public void TheWorldEventsTourShowsTheTravelEventsAndTheGameGoesOn()
+	{
+		NewCompanyOnTheMap();
+		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", Screen());
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.True(Program.Do("wait 60", TextWriter.Null));
 	}
 }

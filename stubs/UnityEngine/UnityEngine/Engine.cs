@@ -25,6 +25,8 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(MonoBehaviour owner, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<(Object obj, float time)> toDestroy = new List<(Object, float)>();
+		internal static readonly List<(Type receiver, string name, int frames, Action<Component> call)> clipEvents = new List<(Type, string, int, Action<Component>)>();
+		static readonly List<(Animator anim, Type receiver, int frame, Action<Component> call)> dueClipEvents = new List<(Animator, Type, int, Action<Component>)>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		internal static readonly List<(string path, Func<GameObject> build)> prefabBuilders = new List<(string, Func<GameObject>)>();
 		static readonly Dictionary<string, Object> assetCache = new Dictionary<string, Object>();
@@ -76,17 +78,21 @@ namespace UnityEngine
 
 		internal static GameObject FindByName(string name)
 		{
-			if (name.Contains("/"))
+			if (name.Contains("/") || name.Contains("#"))
 			{
 				bool rooted = name.StartsWith("/");
 				var parts = name.TrimStart('/');
 				int cut = parts.IndexOf('/');
 				string first = cut < 0 ? parts : parts.Substring(0, cut), rest = cut < 0 ? "" : parts.Substring(cut + 1);
+				// "Name#2" first: the second active root of that name.
+				int hash = first.LastIndexOf('#'), nth = 0;
+				if (hash > 0 && int.TryParse(first.Substring(hash + 1), out nth)) { first = first.Substring(0, hash); rooted = true; }
 				foreach (var g in LiveObjects())
 				{
-					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null)) continue;
+					if (g.name != first || !g.activeInHierarchy || (rooted && (object)g.transform.parentT != null) || (nth > 0 && --nth > 0)) continue;
 					var t = rest.Length == 0 ? g.transform : FindActive(g.transform, rest);
 					if ((object)t != null && t.go.activeInHierarchy) return t.go;
+					if (hash > 0) return null;
 				}
 				return null;
 			}
@@ -112,6 +118,19 @@ namespace UnityEngine
 		}
 
 		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
+
+		/// <summary>The path that the screen lists print and a click takes: a name that active siblings (or roots)
+		/// share gets its place among them ("Name#2").</summary>
+		internal static string ShownPath(Transform t)
+		{
+			IEnumerable<Transform> siblings = (object)t.parentT != null ? t.parentT.children
+				: objects.Where(g => !g.destroyed && (object)g.transform.parentT == null).Select(g => g.transform);
+			int count = 0, place = 0;
+			foreach (var s in siblings)
+				if (s.go.name == t.go.name && s.go.activeInHierarchy) { count++; if (ReferenceEquals(s, t)) place = count; }
+			string name = count > 1 ? t.go.name + "#" + place : t.go.name;
+			return (object)t.parentT == null ? name : ShownPath(t.parentT) + "/" + name;
+		}
 
 		// ---------- reflection helpers ----------
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
@@ -569,7 +588,8 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) { Debug.LogError("StartCoroutine: the routine is null"); return null; }
-			if (owner.destroyed || !owner.go.activeInHierarchy)
+			// A prefab asset's component is in no scene: as the engine, it runs no coroutine.
+			if (owner.destroyed || owner.isAsset || !owner.go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
@@ -626,6 +646,7 @@ namespace UnityEngine
 			foreach (var co in coroutines.ToArray())
 			{
 				if (co.done) continue;
+				// A coroutine ends with the object or component that runs it.
 				if (co.owner.destroyed || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
 				if (Ready(co, end)) Step(co);
 			}
@@ -655,6 +676,32 @@ namespace UnityEngine
 				if (Time.time < inv.time - 1e-5f || !inv.owner.go.activeInHierarchy) continue;
 				if (!invokes.Remove(inv)) continue;
 				CallByName(inv.owner, inv.method);
+			}
+		}
+
+		// ---------- animation clip events ----------
+		/// <summary>A clip starts: its registered events fall due the given frames later; a clip started over another
+		/// cuts off the events of the one it replaces.</summary>
+		internal static void StartClip(Animator anim, string name)
+		{
+			if (anim.isAsset || anim.destroyed || !clipEvents.Exists(e => e.name == name)) return;
+			dueClipEvents.RemoveAll(e => ReferenceEquals(e.anim, anim));
+			foreach (var e in clipEvents)
+				if (e.name == name && anim.GetComponent(e.receiver) != null) dueClipEvents.Add((anim, e.receiver, frameCount + e.frames, e.call));
+		}
+
+		/// <summary>Clip events due this frame call their receiver on the animator's object; an animator that is off
+		/// does not play on, so its events wait.</summary>
+		static void RunClipEvents()
+		{
+			foreach (var e in dueClipEvents.ToArray())
+			{
+				if (e.anim.destroyed) { dueClipEvents.Remove(e); continue; }
+				if (e.frame > frameCount || !e.anim.isActiveAndEnabled || !dueClipEvents.Remove(e)) continue;
+				var receiver = e.anim.GetComponent(e.receiver);
+				if (receiver == null) continue;
+				try { e.call(receiver); }
+				catch (Exception ex) { Debug.LogException(ex); }
 			}
 		}
 
@@ -703,6 +750,7 @@ namespace UnityEngine
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "Update");
 			RunCoroutines(false);
 			RunInvokes();
+			RunClipEvents();
 			foreach (var c in behaviours.ToArray())
 				if (c.started && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) CallByName(c, "LateUpdate");
 			endPhase = true;
@@ -725,7 +773,7 @@ namespace UnityEngine
 			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed && (object)g.transform.parentT == null); i++)
 				foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
-			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); sceneQueue.Clear(); assetCache.Clear();
+			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); dueClipEvents.Clear(); clipEvents.Clear(); sceneQueue.Clear(); assetCache.Clear();
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();
 			Input.ResetState();

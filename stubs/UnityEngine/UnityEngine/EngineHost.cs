@@ -28,19 +28,42 @@ namespace UnityEngine
 			Engine.prefabBuilders.RemoveAll(x => x.path == p);
 			Engine.prefabBuilders.Add((p, build));
 		}
+		/// <summary>Registers what an animation clip calls, as the engine's clip events do: when an Animator whose
+		/// object carries a T gets the trigger (or plays the state) of that name, the call is made on that T the given
+		/// frames later.</summary>
+		public static void RegisterClipEvent<T>(string triggerOrState, int frames, Action<T> call) where T : Component
+		{
+			Engine.clipEvents.Add((typeof(T), triggerOrState, frames, c => call((T)c)));
+		}
 		/// <summary>Runs one frame: Start, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines,
 		/// then due Destroy calls and scene loads.</summary>
 		public static void RunFrame() => Engine.RunFrame();
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
 
-		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name): the pointer enters it, then
+		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name; "Name#2" is the second active
+		/// sibling of that name, as the screen lists print it): the pointer enters it, then
 		/// pointer down, up and click go to the first object from there upwards that handles them. False if nothing took it.</summary>
 		public static bool Click(string path)
 		{
 			var go = Engine.FindByName(path);
 			if (go == null) { Debug.LogWarning("Click: no active object at '" + path + "'"); return false; }
 			return EventSystems.EventSystem.SendClick(go);
+		}
+		/// <summary>Types text into the input field at the path (or under it), as a player does: the field takes the
+		/// focus, each character goes in (the field's onValueChanged sees every step), then editing ends (onEndEdit).
+		/// False if no active input field is there.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = Engine.FindByName(path);
+			var field = go == null ? null : go.GetComponentInChildren<UI.InputField>();
+			if (field == null) { Debug.LogWarning("Type: no active input field at '" + path + "'"); return false; }
+			field.ActivateInputField();
+			field.text = "";
+			foreach (char ch in text) field.text += ch;
+			field.DeactivateInputField();
+			field.onEndEdit.Invoke(field.text);
+			return true;
 		}
 		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
 		public static void PressKey(string name) => Input.Queue(name);
@@ -57,7 +80,7 @@ namespace UnityEngine
 					if (c is IShownText t && !c.destroyed && (!(c is Behaviour b) || b.enabled))
 					{
 						string s = t.ShownText;
-						if (!string.IsNullOrEmpty(s)) sb.Append(Engine.PathOf(g.transform)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
+						if (!string.IsNullOrEmpty(s)) sb.Append(Engine.ShownPath(g.transform)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
 					}
 			}
 			return sb.ToString();
@@ -80,7 +103,7 @@ namespace UnityEngine
 		{
 			var l = new List<string>();
 			foreach (var g in Engine.LiveObjects())
-				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.PathOf(g.transform));
+				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.ShownPath(g.transform));
 			return l;
 		}
 		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
