@@ -1,6 +1,5 @@
 // The start's piece for combat.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using TMPro;
@@ -156,7 +155,6 @@ public static partial class Program
 		GameObject character = Node<SpriteRenderer>(render, "character").gameObject;
 		character.AddComponent<Animator>();
 		character.AddComponent<CharacterAnimationHandler>();
-		character.AddComponent<UnitClips>();
 		Transform blood = Node(character.transform, "bloodCenter").transform;
 		foreach (string kind in new[] { "piercing", "blunt", "slash" })
 		{
@@ -175,58 +173,6 @@ public static partial class Program
 			Node(render, part);
 		}
 		return stage;
-	}
-
-	/// <summary>The events that a unit's animation clips call on its animation handler, as the editor set them in the
-	/// clips: an attack's clip lands the blow and then ends the attack; a death's clip finishes the death. The engine's
-	/// animator plays no clips, so a trigger counts as its clip played.</summary>
-	public class UnitClips : MonoBehaviour
-	{
-		static readonly string[] Attacks = { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" };
-		static readonly string[] Deaths = { "IsDead", "ViolentDeath" };
-		Animator animator;
-		CharacterAnimationHandler handler;
-
-		void Awake()
-		{
-			animator = GetComponent<Animator>();
-			handler = GetComponent<CharacterAnimationHandler>();
-		}
-
-		void Update()
-		{
-			foreach (string attack in Attacks)
-			{
-				if (animator.GetBool(attack))
-				{
-					animator.ResetTrigger(attack);
-					StartCoroutine(Attack());
-				}
-			}
-			foreach (string death in Deaths)
-			{
-				if (animator.GetBool(death))
-				{
-					animator.ResetTrigger(death);
-					StartCoroutine(Death());
-				}
-			}
-		}
-
-		IEnumerator Attack()
-		{
-			yield return new WaitForSeconds(0.3f);
-			handler.OnVoice();
-			handler.OnAttackHit();
-			yield return new WaitForSeconds(0.5f);
-			handler.OnAnimComplete();
-		}
-
-		IEnumerator Death()
-		{
-			yield return new WaitForSeconds(0.5f);
-			handler.OnDeathAnimFinishedPlaying();
-		}
 	}
 
 	/// <summary>A blank child.</summary>

@@ -78,8 +78,8 @@ public class CombatJobTests
 		StartTheDebugBattle();
 		StringWriter screen = new StringWriter();
 		Program.Do("screen", screen);
-		Assert.Contains("Canvas/DeploymentUi(Clone)/HintBar/UiHintObject(Clone)/Text: Start Combat", screen.ToString());
-		Assert.Contains("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)/CharacterName: Outlaw", screen.ToString());
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?/Text: Start Combat", screen.ToString());
+		Assert.Matches("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats\\(Clone\\)(#\\d)?/CharacterName: Outlaw", screen.ToString());
 		Program.Do("key f", TextWriter.Null);
 		Assert.IsType<CellGridStateUnitSelected>(CombatEngineTIO.Instance.CellGrid.CellGridState);
 		// The first unit walks to a free neighbouring cell.
