@@ -56,6 +56,9 @@ public static partial class Program
 			HintBar(deployment);
 			return deployment;
 		});
+		// The end of the fight: XP for each survivor and the loot; its exit clip closes it.
+		EngineHost.RegisterPrefab("CombatEngineTIO.PostCombatScreenPrefab", PostCombatScreen);
+		EngineHost.RegisterClipEvent<PostCombatUI>("Exit", 15, screen => screen.OnExit());
 		// The prefabs that the dungeon's systems hold (registered under their fields' names): the off-screen pointers
 		// and the banners of an ambush and of the fight's start.
 		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerAllyPrefab", () => Pointer("CharacterPointerAlly"));
@@ -80,6 +83,7 @@ public static partial class Program
 		CombatEngineTIO combat = systems.GetComponent<CombatEngineTIO>();
 		combat.CombatUi = canvas.transform.Find("CombatUI");
 		combat.OverlayMaterial = new Material();
+		combat.PostCombatScreenPrefab = Loader.Instance.LoadAsset("CombatEngineTIO.PostCombatScreenPrefab");
 		Serialized<CombatEngineTIO>(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
 		// The units that deployment places on the grid stand under the Units object.
 		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = GameObject.FindGameObjectWithTag("Units").transform;
@@ -88,6 +92,27 @@ public static partial class Program
 		dungeons.CharacterPointerEnemyPrefab = Loader.Instance.LoadAsset("TioDungeons.CharacterPointerEnemyPrefab");
 		dungeons.AmbushAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.AmbushAnimPrefab");
 		dungeons.StartOfCombatAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.StartOfCombatAnimPrefab");
+	}
+
+	/// <summary>The post-combat screen: its texts (blanks named after its fields), the animator that plays its exit, the
+	/// loot list with its item slot, a survivor's XP panel (meter, portrait, the stats link) and the hints.</summary>
+	static GameObject PostCombatScreen()
+	{
+		PostCombatUI screen = new GameObject("PostCombatScreen").AddComponent<PostCombatUI>();
+		screen.gameObject.AddComponent<Animator>();
+		TioScrollRect list = Node<TioScrollRect>(screen.transform, "ScrollRect");
+		list.content = (RectTransform)Node(list.transform, "Content").transform;
+		InvItemGraphic item = new GameObject("InvItemGraphic").AddComponent<InvItemGraphic>();
+		Node<Image>(item.transform, "HighlightBG");
+		Node(item.transform, "Frame");
+		Serialized<PostCombatUI>(screen, "ListItemPrefab", item.gameObject);
+		EndOfCombatPartyXPGet xp = new GameObject("EndOfCombatPartyXPGet").AddComponent<EndOfCombatPartyXPGet>();
+		Node<TioMeter>(xp.transform, "XpMeter");
+		Node<TioPortraits>(xp.transform, "Portrait");
+		Node<TextMeshProUGUI>(xp.transform, "StatusTextLink").gameObject.AddComponent<LinkText>();
+		Serialized<PostCombatUI>(screen, "EndOfCombatPartyXPGetPrefab", xp);
+		HintBar(screen.gameObject);
+		return screen.gameObject;
 	}
 
 	/// <summary>A stats panel of one unit: the name, the injury icons, the level-up icon and the hover details, each
