@@ -106,7 +106,7 @@ public class DungeonJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
