@@ -193,9 +193,11 @@ public static partial class Program
 		return menu.gameObject;
 	}
 
+	/// <summary>The scene that reads a save: the world map that the file's map state is read into, and the script.</summary>
 	static void SaveLoadScene()
 	{
-		Make(null, "SaveLoad", null, "SaveLoadScene");
+		WorldMapScene();
+		new GameObject("SaveLoad").AddComponent<SaveLoadScene>();
 	}
 
 	/// <summary>The game over screen: the message, the prompt that fades in, and what returns to the menu on a key.</summary>

@@ -16,7 +16,16 @@ public static partial class Program
 		EngineHost.RegisterPrefab(DynamicDestinationPath, () => MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination").gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
+		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/VoidBreachOverheadText.prefab", VoidBreachOverheadText);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
+	}
+
+	/// <summary>A void breach's label: its frame fades with a canvas group.</summary>
+	static GameObject VoidBreachOverheadText()
+	{
+		VoidBreachOverheadText label = MapPart<VoidBreachOverheadText>(null, "VoidBreachOverheadText");
+		MapPart<UnityEngine.UI.Image>(label.transform, "Frame").gameObject.AddComponent<CanvasGroup>();
+		return label.gameObject;
 	}
 
 	// The world map canvas's prefabs had no path the code loads; these name them.

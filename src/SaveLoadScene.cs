@@ -16,7 +16,8 @@ public class SaveLoadScene : MonoBehaviour
 		{
 			yield break;
 		}
-		while (!DynamicDataManager.Instance.FinishedLoading)
+		// The scene's world map sets up the realm (its cities on the map) that the file is read into.
+		while (!DynamicDataManager.Instance.FinishedLoading || !RealmSimManager.Instance.WorldFinishedLoading)
 		{
 			yield return null;
 		}

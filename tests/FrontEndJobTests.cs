@@ -115,11 +115,17 @@ public class FrontEndJobTests : IDisposable
 		NewGameSkippingThePrologue();
 		Assert.Contains("Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)/Text: Create New Save File",
 			Run("giveCoin 1234", "key escape", "click Canvas/OptionsMenu(Clone)/SaveButton", "screen"));
+		int saved = GuildManager.Instance.Gold;
 		Run("click Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)", "click Canvas/PopupSaveLoad(Clone)/InputContainer/OkButton");
 		Assert.Single(Directory.GetFiles(Path.Combine(Folder, "saves"), "*_1.tio"));
 		// Quit to the main menu; its Load lists the campaign with both files, the autosave and the new one.
 		Run("click Canvas/OptionsMenu(Clone)/QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+		// Continue reads the newest file back: the coin as it was saved.
+		Run("click Mainmenu/ContinueBtn", "wait 1000");
+		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
+		Assert.Equal(saved, GuildManager.Instance.Gold);
+		Run("key escape", "click Canvas/OptionsMenu(Clone)/QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
 		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 2 save files", Run("click Mainmenu/LoadBtn", "screen"));
 		// The campaign's files, newest first; deleting the new one (the simple pop-up puts its Cancel first) leaves the autosave.
 		const string list = "click Canvas/PopupWithHeader(Clone)/Tsr/Content/SaveLoadListItem(Clone)";
