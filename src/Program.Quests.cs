@@ -18,6 +18,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/WorldMap/DungeonPrepScreens/PrepareForDungeonScreen.prefab", PrepareScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab", EventTextChoice);
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", MissionCompleteScreen);
+		// The end screen's exit clip ends by removing the screen.
+		EngineHost.RegisterClipEvent<ContractCompletedUI>("Exit", 10, screen => screen.OnExit());
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestLog.prefab", QuestLog);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/QuestContractButton.prefab", QuestContractButton);
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestCategoryDropDown.prefab", QuestCategory);

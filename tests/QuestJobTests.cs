@@ -124,6 +124,10 @@ public class QuestJobTests
 		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 150", screen.ToString());
 		Assert.Equal(gold + 150, GuildManager.Instance.Gold);
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
+		screen = new StringWriter();
+		Program.Do("key escape", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.DoesNotContain("MissionCompleteScreen", screen.ToString());
 	}
 
 	[Fact]

@@ -125,7 +125,8 @@ public class TownJobTests
 	[Fact]
 	public void AssignsAJobAndEquipsAndUnequipsGear()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "giveAllJobs", "key k",
+		// Entering the town turns in the prologue's quest: its event's option, then the end screen closed.
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1", "key escape", "giveAllJobs", "key k",
 			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
 			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
 		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
