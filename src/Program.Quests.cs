@@ -220,6 +220,7 @@ public static partial class Program
 	{
 		WanderingMerchantScreen merchant = QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
 		merchant.PrepareScreen = screen;
+		Placeholders(merchant.gameObject, "CoinSlider");
 		ScrollList(merchant.gameObject, "StoreScrollList");
 		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
 		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();

@@ -15,7 +15,7 @@ public class QuestJobTests
 		{
 			Program.Do("click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", TextWriter.Null);
 		}
-		foreach (string line in new[] { "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
+		foreach (string line in new[] { "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
 		{
 			Assert.True(Program.Do(line, TextWriter.Null));
 		}
