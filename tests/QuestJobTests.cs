@@ -54,21 +54,24 @@ public class QuestJobTests
 		Assert.Equal(gold, GuildManager.Instance.Gold);
 	}
 
-	[Fact]
-	public void ThePrepareScreenPicksThePartyBuysProvisionsAndEntersTheContractsDungeon()
+	/// <summary>A contract taken, its dungeon site on the map and the journey there confirmed: on arrival the prepare
+	/// screen opens, where the first of the company joins the party and F goes on to the merchant.</summary>
+	static void ToTheMerchantOfTheContractsDungeon()
 	{
 		NewCompanyOnTheMap();
-		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
-		Program.Do("key 1", TextWriter.Null);
-		// The contract's dungeon site on the map, the journey there confirmed: on arrival the prepare screen opens.
-		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
-		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
-		Program.Do("wait 600", TextWriter.Null);
-		const string Screen = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
-		foreach (string line in new[] { "key return", "key f", Screen + "MerchantScreen/StoreScrollList/Content/EquipScreenItemGraphic(Clone)" })
+		foreach (string line in new[] { "runEvent SE.ContractCellarRatsIntro", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity",
+			"click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600", "key return", "key f" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
+	}
+
+	[Fact]
+	public void ThePrepareScreenPicksThePartyBuysProvisionsAndEntersTheContractsDungeon()
+	{
+		ToTheMerchantOfTheContractsDungeon();
+		const string Screen = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
+		Program.Do(Screen + "MerchantScreen/StoreScrollList/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
 		StringWriter screen = new StringWriter();
 		Program.Do("screen", screen);
 		Assert.Contains("MerchantScreen/TotalCostText: Cost Of Provisions 55", screen.ToString());
@@ -144,5 +147,14 @@ public class QuestJobTests
 		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
+	}
+
+	[Fact]
+	public void ACompanyMemberBantersWhereTheDataSaysTheMerchantScreenTriggersIt()
+	{
+		ToTheMerchantOfTheContractsDungeon();
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/DialogueUi(Clone)/Text: Bandages first. Always bandages first.", screen.ToString());
 	}
 }
