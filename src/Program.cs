@@ -6,7 +6,8 @@
 //   screen       prints the text the screen shows    wait [N]   runs N more frames
 //   type PATH TEXT   types the text into the input field at that path
 //   quit         ends the game                       any other line goes to the in-game console
-// Components are named by class, as the engine's scene files name their scripts.
+// The objects are built with the game's types (AddComponent<T>, plain field sets); a private serialized field that
+// the editor wired is set through SerializedField.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -101,29 +102,58 @@ public static partial class Program
 	/// <summary>The systems that stay for the whole run: sound, input, pop-ups, fonts, the console.</summary>
 	static GameObject MainSystems()
 	{
-		GameObject root = Make(null, "MainSystems", null, "GlobalPrefabs", "FModSounds", "TioInputManager", "PopupManager", "TMPro.FontContainer", "ResolutionManager", "NotificationManager");
-		GameObject console = Make(root.transform, "Console", null, "ConsoleInitializer");
-		Make(console.transform, "Input", null);
-		Make(Make(console.transform, "GUI", null).transform, "ConsoleGUI", null);
-		Set(root, "GlobalPrefabs", "mGlobal", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(GlobalPrefab));
+		GameObject root = new GameObject("MainSystems");
+		GlobalPrefabs prefabs = root.AddComponent<GlobalPrefabs>();
+		root.AddComponent<FModSounds>();
+		root.AddComponent<TioInputManager>();
+		root.AddComponent<PopupManager>();
+		root.AddComponent<TMPro.FontContainer>();
+		root.AddComponent<ResolutionManager>();
+		root.AddComponent<NotificationManager>();
+		ConsoleInitializer console = Make<ConsoleInitializer>(root.transform, "Console");
+		Empty(console.transform, "Input");
+		Empty(Empty(console.transform, "GUI").transform, "ConsoleGUI");
+		SerializedField(prefabs, "mGlobal", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(GlobalPrefab));
 		return root;
 	}
 
 	/// <summary>The game's managers, tagged Global; SystemsManager.Instance makes it when none stands.</summary>
 	static GameObject Global()
 	{
-		GameObject root = Make(null, "Global", "Global", "SystemsManager", "GuildManager", "WorldInfo", "DynamicDataManager", "QuestEngine",
-			"Yarn.Unity.DialogueRunner", "TIOQuestAndDialogueVariableStorage", "TIO.Quests.QuestAndDialogueLoader", "ScriptedDialogueSceneManager", "NpcEventManager", "PopulationManager", "AchievementManager",
-			"CityViewerController", "RealmSimManager", "SimHouseDataManager", "ReligionDataManager", "RandomChatterManager",
-			"ConversationManager", "DynamicDialogueManager", "SeaTravelDataManager", "RestingManager", "CameraAnimManager");
-		TownPrefabs(root.GetComponent<CityViewerController>());
-		GameObject party = Make(root.transform, "Party", "Party", "PartyManager", "PlayerInventory");
-		Make(party.transform, "inventory", "MainInventory", "Inventory");
-		Make(party.transform, "postCombatRewardsGameObject", null, "Inventory");
-		Make(party.transform, "characterSystem", null, "Inventory");
-		Make(party.transform, "lootSystem", null, "Inventory");
+		GameObject root = new GameObject("Global");
+		root.tag = "Global";
+		root.AddComponent<SystemsManager>();
+		root.AddComponent<GuildManager>();
+		root.AddComponent<WorldInfo>();
+		root.AddComponent<DynamicDataManager>();
+		root.AddComponent<QuestEngine>();
+		root.AddComponent<Yarn.Unity.DialogueRunner>();
+		root.AddComponent<TIOQuestAndDialogueVariableStorage>();
+		root.AddComponent<TIO.Quests.QuestAndDialogueLoader>();
+		ScriptedDialogueSceneManager scripted = root.AddComponent<ScriptedDialogueSceneManager>();
+		root.AddComponent<NpcEventManager>();
+		root.AddComponent<PopulationManager>();
+		root.AddComponent<AchievementManager>();
+		CityViewerController viewer = root.AddComponent<CityViewerController>();
+		root.AddComponent<RealmSimManager>();
+		root.AddComponent<SimHouseDataManager>();
+		root.AddComponent<ReligionDataManager>();
+		root.AddComponent<RandomChatterManager>();
+		root.AddComponent<ConversationManager>();
+		root.AddComponent<DynamicDialogueManager>();
+		root.AddComponent<SeaTravelDataManager>();
+		root.AddComponent<RestingManager>();
+		root.AddComponent<CameraAnimManager>();
+		TownPrefabs(viewer);
+		PartyManager party = Make<PartyManager>(root.transform, "Party");
+		party.tag = "Party";
+		party.gameObject.AddComponent<PlayerInventory>();
+		Make<Inventory>(party.transform, "inventory").tag = "MainInventory";
+		Make<Inventory>(party.transform, "postCombatRewardsGameObject");
+		Make<Inventory>(party.transform, "characterSystem");
+		Make<Inventory>(party.transform, "lootSystem");
 		// The scripted events' effect animations, in the order ScriptedDialogueSceneManager names them.
-		SetField(root, "ScriptedDialogueSceneManager", "AnimationsContainer", new List<GameObject> { Make(null, "SmokeBomb", null), Make(null, "Tempest", null), Make(null, "FloorExplosion", null) });
+		SerializedField(scripted, "AnimationsContainer", new List<GameObject> { new GameObject("SmokeBomb"), new GameObject("Tempest"), new GameObject("FloorExplosion") });
 		return root;
 	}
 
@@ -150,33 +180,42 @@ public static partial class Program
 	// ---------- the scenes ----------
 	static void BootScene()
 	{
-		GameObject loader = Make(null, "Loader", null, "Loader");
+		Loader loader = Make<Loader>(null, "Loader");
 		// The build's version, as the boot scene held it; saves are stamped with it and read back by it.
-		Set(loader, "Loader", "Version", "1.10.0.12");
-		Make(loader.transform, "Steam", null).SetActive(false);
-		Make(loader.transform, "Fader", null, "UnityEngine.CanvasGroup", "UnityEngine.UI.Image");
+		loader.Version = "1.10.0.12";
+		Empty(loader.transform, "Steam").SetActive(false);
+		Make<CanvasGroup>(loader.transform, "Fader").gameObject.AddComponent<UnityEngine.UI.Image>();
 	}
 
 	/// <summary>A screen's hint bar, with the hint it copies: a layout element with a text.</summary>
 	static void HintBar(GameObject owner)
 	{
-		GameObject hint = Make(null, "UiHintObject", null, "UnityEngine.UI.LayoutElement", "UiHintObject");
-		Make(hint.transform, "Text", null, "TMPro.TextMeshProUGUI");
-		SetField(Make(owner.transform, "HintBar", null, "HintBar"), "HintBar", "HintPrefab", hint);
+		UiHintObject hint = Make<UiHintObject>(null, "UiHintObject");
+		hint.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
+		Make<TMPro.TextMeshProUGUI>(hint.transform, "Text");
+		SerializedField(Make<HintBar>(owner.transform, "HintBar"), "HintPrefab", hint.gameObject);
 	}
 
 	/// <summary>A scrolling list child, named after the field that holds it, with the content its items go under.</summary>
 	static void ScrollList(GameObject owner, string name)
 	{
-		GameObject list = Make(owner.transform, name, null, "TioScrollRect");
-		list.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)Make(list.transform, "Content", null).transform;
+		TioScrollRect list = Make<TioScrollRect>(owner.transform, name);
+		list.content = (RectTransform)Empty(list.transform, "Content").transform;
 	}
 
 	// ---------- helpers ----------
 	/// <summary>The scene's main camera.</summary>
 	static void Camera()
 	{
-		Make(null, "Main Camera", "MainCamera", "UnityEngine.Camera");
+		Make<UnityEngine.Camera>(null, "Main Camera").tag = "MainCamera";
+	}
+
+	/// <summary>A plain object under a parent (or a root).</summary>
+	static GameObject Empty(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
 	}
 
 	/// <summary>An object under a parent, tagged, carrying the named components; a class that is not in the
@@ -256,7 +295,7 @@ public static partial class Program
 	/// <summary>A map marker's lights: the fade reads the sprite of their first child.</summary>
 	static void Lights(GameObject marker)
 	{
-		Make(Make(marker.transform, "Lights", null, "UnityEngine.Experimental.Rendering.Universal.Light2D").transform, "Light", null, "UnityEngine.SpriteRenderer");
+		Make<SpriteRenderer>(Make<UnityEngine.Experimental.Rendering.Universal.Light2D>(marker.transform, "Lights").transform, "Light");
 	}
 
 	static Type GameType(string name)
