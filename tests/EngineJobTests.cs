@@ -13,6 +13,20 @@ public class EngineJobTests
 	}
 
 	[Fact]
+	public void OnTheWorldMapTheCampKeyReachesTheScenesMap()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		foreach (string line in new[] { "click Mainmenu/NewBtn", screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", "key space", "key space", "wait 600",
+			"click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "key v" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Header: Camp", Screen());
+	}
+
+	[Fact]
 	public void ThePrologueMapGoesIdleAndAClickOnTheNeighbouringTileByItsPlaceMovesTheParty()
 	{
 		EngineHost.Reset();
