@@ -10,7 +10,7 @@ public class DungeonJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
 			Assert.True(Program.Do(line, TextWriter.Null));
 		}
@@ -27,14 +27,18 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void GiveTimeModShowsTheTimeModPopupWithItsNameAndDescription()
+	public void GiveTimeModShowsTheTimeModPopupWhoseConfirmSendsTheModToTheTimeMeter()
 	{
 		NewGameWithThePrologue();
 		StringWriter screen = new StringWriter();
 		Program.Do("giveTimeMod 2", TextWriter.Null);
 		Program.Do("screen", screen);
 		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
-		Assert.Contains("TimeModUnlock(Clone)/ConfirmButton", screen.ToString());
+		Program.Do("click Canvas/UiBlocker/TimeModUnlock(Clone)/ConfirmButton", TextWriter.Null);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.DoesNotContain("TimeModUnlock", screen.ToString());
+		Assert.True(TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.RANDOM_ENCOUNTER));
 	}
 
 	static float PartyHp()
@@ -95,5 +99,51 @@ public class DungeonJobTests
 		Assert.Single(room.UnitSpawnCollectionsLeft);
 		Assert.Equal(6, room.UnitSpawnCollectionsAmbushed[0].Villains[0].Positions.Count);
 		Assert.Contains(CombatEngineTIO.Instance.CellGrid.Cells, cell => ((MyHexagon)cell).ValidHexInCombat);
+	}
+
+	/// <summary>A new company takes the cellar contract and enters its dungeon from the prepare screen with its party.</summary>
+	static void EnterTheContractsDungeon()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		// What a click on the contract's dungeon site calls (DungeonTravelDestinationObj.AttemptToEnter).
+		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.ContractCellarRats");
+		foreach (string line in new[] { "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+	}
+
+	[Fact]
+	public void TheHudsExitLeavesTheContractsDungeonForTheWorldMap()
+	{
+		EnterTheContractsDungeon();
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen.ToString());
+		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
+		screen = new StringWriter();
+		Program.Do("click Canvas/SystemUi/ExitDungeon", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen.ToString());
+		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
+		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void ScoutingAsksForATileAndAClickRevealsIt()
+	{
+		NewGameWithThePrologue();
+		StringWriter screen = new StringWriter();
+		Program.Do("key r", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen.ToString());
+		Program.Do(NextRoom, TextWriter.Null);
+		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);
+		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
 }
