@@ -31,6 +31,9 @@ public static partial class Program
 			}
 		}
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/TimeModUnlock.prefab", TimeModUnlock);
+		// The time-mod pop-up's exit clip: the mod flies to the time meter, then the pop-up goes.
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 10, pop => pop.SendToTimeMeter());
+		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 20, pop => pop.OnExit());
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
 	}
 
@@ -191,6 +194,8 @@ public static partial class Program
 			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		CombatSystems(systems, canvas.gameObject);
+		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
+		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
 		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
 	}

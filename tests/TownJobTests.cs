@@ -9,7 +9,7 @@ public class TownJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -119,10 +119,10 @@ public class TownJobTests
 			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
 			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
-		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)/Name:", screen);
+		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
-		Assert.Contains("GuildReputationScreen(Clone)/CityRepList/Content/ReputationGridListItem(Clone)/Name: Andilon", screen);
-		Assert.Contains("GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)/Label:", screen);
+		Assert.Matches(@"GuildReputationScreen\(Clone\)/CityRepList/Content/ReputationGridListItem\(Clone\)#\d+/Name: Andilon", screen);
+		Assert.Matches(@"GuildPerkUpgradesScreen\(Clone\)/PerkScrollList/Content/PerkScreenItem\(Clone\)(#\d+)?/Label:", screen);
 		// Renamed in the history screen, and an empty name refused.
 		Assert.Equal("The Grey Lanterns", GuildManager.Instance.GuildName);
 		int points = GuildManager.Instance.Upgrades.PerkPoints;
@@ -180,7 +180,7 @@ public class TownJobTests
 		}
 		string screen = output.ToString();
 		Assert.Contains("Canvas/ReadableScreen(Clone)/HeaderText: A Torn Letter", screen);
-		Assert.Contains("Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)/Label: Journals", screen);
+		Assert.Matches(@"Codex\(Clone\)/CategoryList/Content/ExpandableListItem\(Clone\)(#\d+)?/Label: Journals", screen);
 		const string journals = "click Canvas/UiBottom/Codex(Clone)/CategoryList/Content/ExpandableListItem(Clone)";
 		StringWriter page = new StringWriter();
 		foreach (string line in new[] { journals, journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)", journals + "/CodexRectContainer/ExpandableListItem(Clone)/CodexRectContainer/SimpleListItem(Clone)", "screen" })

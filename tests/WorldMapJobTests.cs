@@ -12,7 +12,7 @@ public class WorldMapJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -157,5 +157,30 @@ public class WorldMapJobTests
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
 		Assert.DoesNotContain("AdvisorMessage", Screen());
+	}
+
+	[Fact]
+	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("revealDragate", TextWriter.Null);
+		Program.Do("wait 900", TextWriter.Null);
+		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
+		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+
+		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
+		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
+		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
+		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
+	}
+
+	[Fact]
+	public void TheWorldEventsTourShowsTheTravelEventsAndTheGameGoesOn()
+	{
+		NewCompanyOnTheMap();
+		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", Screen());
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Assert.True(Program.Do("wait 60", TextWriter.Null));
 	}
 }
