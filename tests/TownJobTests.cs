@@ -133,7 +133,8 @@ public class TownJobTests
 	[Fact]
 	public void AssignsAJobAndEquipsAndUnequipsGear()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "giveAllJobs", "key k",
+		// Entering turns in the prologue's contract: its pay is taken, and its screen, which holds the keys, stays: the HUD opens the company screen.
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "giveAllJobs", "click Canvas/SystemUi/CharacterSheet",
 			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
 			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
 		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
