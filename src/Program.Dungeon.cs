@@ -122,10 +122,11 @@ public static partial class Program
 		return DungeonObject(parent, name).AddComponent<T>();
 	}
 
-	/// <summary>A tile of the dungeon map, with the sprites of the event icons it can show.</summary>
+	/// <summary>A tile of the dungeon map, with its icon flash and the sprites of the event icons it can show.</summary>
 	static GameObject MapTile()
 	{
 		TioDungeonTile tile = DungeonObject<TioDungeonTile>(null, "MapTileNormal");
+		DungeonObject<SpriteRenderer>(tile.transform, "IconFlash");
 		DungeonTileEventIcon icons = DungeonObject<DungeonTileEventIcon>(tile.transform, "EventIcon");
 		foreach (string icon in new[] { "Boss", "Combat", "Dialogue", "Entrance", "Fortified", "Hazard", "Knowledge", "Loot", "LootLocked", "MapFragment", "Mining",
 			"PrimaryObjective", "Runes", "SecondaryObjective", "Shrine", "Tracks", "Trap", "Unexplored", "Unknown", "VoidBreach", "Explored", "Visited" })

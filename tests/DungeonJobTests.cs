@@ -141,6 +141,12 @@ public class DungeonJobTests
 		StringWriter screen = new StringWriter();
 		Program.Do("key r", TextWriter.Null);
 		Program.Do("screen", screen);
+		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
+		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
+		{
+			Assert.DoesNotContain("Select Tile To Scout", screen.ToString());
+			return;
+		}
 		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen.ToString());
 		Program.Do(NextRoom, TextWriter.Null);
 		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);
