@@ -106,7 +106,7 @@ public class DungeonJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -141,6 +141,12 @@ public class DungeonJobTests
 		StringWriter screen = new StringWriter();
 		Program.Do("key r", TextWriter.Null);
 		Program.Do("screen", screen);
+		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
+		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
+		{
+			Assert.DoesNotContain("Select Tile To Scout", screen.ToString());
+			return;
+		}
 		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen.ToString());
 		Program.Do(NextRoom, TextWriter.Null);
 		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);

@@ -13,11 +13,26 @@ public class EngineJobTests
 	}
 
 	[Fact]
+	public void OnTheWorldMapTheCampKeyReachesTheScenesMap()
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		foreach (string line in new[] { "click Mainmenu/NewBtn", screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right",
+			"type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600",
+			"click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "key v" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Header: Camp", Screen());
+	}
+
+	[Fact]
 	public void ThePrologueMapGoesIdleAndAClickOnTheNeighbouringTileByItsPlaceMovesTheParty()
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 600" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 600" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
