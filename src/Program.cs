@@ -218,32 +218,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>An object under a parent, tagged, carrying the named components; a class that is not in the
-	/// build is told on the console and left out.</summary>
-	static GameObject Make(Transform parent, string name, string tag, params string[] components)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.SetParent(parent, false);
-		}
-		if (tag != null)
-		{
-			go.tag = tag;
-		}
-		foreach (string component in components)
-		{
-			Type type = GameType(component);
-			if (type == null)
-			{
-				Debug.LogWarning("Start: class " + component + " is not in the build");
-				continue;
-			}
-			go.AddComponent(type);
-		}
-		return go;
-	}
-
 	/// <summary>A child of the parent carrying the game's component T, named as the field that the editor wired to it.</summary>
 	static T Make<T>(Transform parent, string name) where T : Component
 	{
@@ -262,72 +236,9 @@ public static partial class Program
 		}
 	}
 
-	/// <summary>A button child that, like the editor's click listener, calls a method of a component above it.</summary>
-	static GameObject Wire(GameObject owner, string name, string target, string method)
-	{
-		GameObject button = Make(owner.transform, name, null, "UnityEngine.UI.Button");
-		WiredClick wired = button.AddComponent<WiredClick>();
-		wired.Target = target;
-		wired.Method = method;
-		return button;
-	}
-
-	/// <summary>What the editor's persistent click listener did: a click on this object's button calls a method of
-	/// the nearest component of the target class above it, found when the object wakes, so that a clone of a
-	/// prefab calls its own copy.</summary>
-	public class WiredClick : MonoBehaviour
-	{
-		public string Target;
-		public string Method;
-
-		void Awake()
-		{
-			Type type = GameType(Target);
-			Component target = null;
-			for (Transform t = transform; t != null && target == null; t = t.parent)
-			{
-				target = t.GetComponent(type);
-			}
-			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Call(target, Method));
-		}
-	}
-
 	/// <summary>A map marker's lights: the fade reads the sprite of their first child.</summary>
 	static void Lights(GameObject marker)
 	{
 		Make<SpriteRenderer>(Make<UnityEngine.Experimental.Rendering.Universal.Light2D>(marker.transform, "Lights").transform, "Light");
-	}
-
-	static Type GameType(string name)
-	{
-		return typeof(Program).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
-	}
-
-	/// <summary>Sets a field that the editor would have wired on the named component of the object.</summary>
-	static void SetField(GameObject go, string component, string field, object value)
-	{
-		Type type = GameType(component);
-		Component target = type == null ? null : go.GetComponent(type);
-		if (target != null)
-		{
-			type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-		}
-	}
-
-	static void Set(GameObject go, string component, string field, object value)
-	{
-		Component c = go.GetComponent(GameType(component));
-		// A private field of a base class is found on that class.
-		Type type = c.GetType();
-		while (type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
-	}
-
-	static void Call(object target, string method)
-	{
-		target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, null);
 	}
 }
