@@ -37,7 +37,7 @@ public static partial class Program
 			{
 				GameObject status = new GameObject(Path.GetFileNameWithoutExtension(text));
 				status.AddComponent<StatusText>();
-				Node<TextMeshProUGUI>(status.transform, "Text");
+				Make<TextMeshProUGUI>(status.transform, "Text");
 				return status;
 			});
 		}
@@ -66,8 +66,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("TioDungeons.AmbushAnimPrefab", () =>
 		{
 			GameObject ambush = Banner("AmbushAnim");
-			Node<TextMeshProUGUI>(ambush.transform.GetChild(0), "Ambush").text = "AMBUSH!";
-			Node<TextMeshProUGUI>(ambush.transform.GetChild(0), "BeenAmbushed").text = "AMBUSHED!";
+			Make<TextMeshProUGUI>(ambush.transform.GetChild(0), "Ambush").text = "AMBUSH!";
+			Make<TextMeshProUGUI>(ambush.transform.GetChild(0), "BeenAmbushed").text = "AMBUSHED!";
 			return ambush;
 		});
 		EngineHost.RegisterPrefab("TioDungeons.StartOfCombatAnimPrefab", () => Banner("StartOfCombatAnim"));
@@ -84,7 +84,7 @@ public static partial class Program
 		combat.CombatUi = canvas.transform.Find("CombatUI");
 		combat.OverlayMaterial = new Material();
 		combat.PostCombatScreenPrefab = Loader.Instance.LoadAsset("CombatEngineTIO.PostCombatScreenPrefab");
-		Serialized<CombatEngineTIO>(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
+		SerializedField(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
 		// The units that deployment places on the grid stand under the Units object.
 		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = GameObject.FindGameObjectWithTag("Units").transform;
 		TioDungeons dungeons = systems.GetComponent<TioDungeons>();
@@ -100,17 +100,17 @@ public static partial class Program
 	{
 		PostCombatUI screen = new GameObject("PostCombatScreen").AddComponent<PostCombatUI>();
 		screen.gameObject.AddComponent<Animator>();
-		TioScrollRect list = Node<TioScrollRect>(screen.transform, "ScrollRect");
-		list.content = (RectTransform)Node(list.transform, "Content").transform;
+		TioScrollRect list = Make<TioScrollRect>(screen.transform, "ScrollRect");
+		list.content = (RectTransform)Empty(list.transform, "Content").transform;
 		InvItemGraphic item = new GameObject("InvItemGraphic").AddComponent<InvItemGraphic>();
-		Node<Image>(item.transform, "HighlightBG");
-		Node(item.transform, "Frame");
-		Serialized<PostCombatUI>(screen, "ListItemPrefab", item.gameObject);
+		Make<Image>(item.transform, "HighlightBG");
+		Empty(item.transform, "Frame");
+		SerializedField(screen, "ListItemPrefab", item.gameObject);
 		EndOfCombatPartyXPGet xp = new GameObject("EndOfCombatPartyXPGet").AddComponent<EndOfCombatPartyXPGet>();
-		Node<TioMeter>(xp.transform, "XpMeter");
-		Node<TioPortraits>(xp.transform, "Portrait");
-		Node<TextMeshProUGUI>(xp.transform, "StatusTextLink").gameObject.AddComponent<LinkText>();
-		Serialized<PostCombatUI>(screen, "EndOfCombatPartyXPGetPrefab", xp);
+		Make<TioMeter>(xp.transform, "XpMeter");
+		Make<TioPortraits>(xp.transform, "Portrait");
+		Make<TextMeshProUGUI>(xp.transform, "StatusTextLink").gameObject.AddComponent<LinkText>();
+		SerializedField(screen, "EndOfCombatPartyXPGetPrefab", xp);
 		HintBar(screen.gameObject);
 		return screen.gameObject;
 	}
@@ -121,20 +121,20 @@ public static partial class Program
 	{
 		GameObject panel = new GameObject(name);
 		panel.AddComponent<T>();
-		Node<TextMeshProUGUI>(panel.transform, "CharacterName");
+		Make<TextMeshProUGUI>(panel.transform, "CharacterName");
 		foreach (string injury in new[] { "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury" })
 		{
-			Node<InjuryIconUI>(panel.transform, injury);
+			Make<InjuryIconUI>(panel.transform, injury);
 		}
-		Node<Image>(panel.transform, "LevelUpIcon").gameObject.AddComponent<PlayerStatsUiLevelUpIcon>();
-		Transform hover = Node<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi").transform;
+		Make<Image>(panel.transform, "LevelUpIcon").gameObject.AddComponent<PlayerStatsUiLevelUpIcon>();
+		Transform hover = Make<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi").transform;
 		foreach (string stat in new[] { "Health", "Attack", "Accuracy", "Mending", "Defense", "Crit", "Evasion", "Movement", "Speed" })
 		{
-			Node<UiElementWithTooltip>(hover, stat + "TextTooltip");
+			Make<UiElementWithTooltip>(hover, stat + "TextTooltip");
 		}
 		foreach (string list in new[] { "ResistancesText", "VulnerabilitiesText", "ImmunitiesText", "RestedText" })
 		{
-			Node<TextMeshProUGUI>(hover, list).gameObject.AddComponent<TextWithTooltip>();
+			Make<TextMeshProUGUI>(hover, list).gameObject.AddComponent<TextWithTooltip>();
 		}
 		return panel;
 	}
@@ -145,7 +145,7 @@ public static partial class Program
 	{
 		GameObject slot = new GameObject(name);
 		slot.AddComponent<TurnOrderSlotUI>().CanvasGroup = slot.AddComponent<CanvasGroup>();
-		Node<TioPortraits>(slot.transform, "TioPortrait");
+		Make<TioPortraits>(slot.transform, "TioPortrait");
 		return slot;
 	}
 
@@ -154,7 +154,7 @@ public static partial class Program
 	{
 		GameObject banner = new GameObject(name);
 		banner.AddComponent<DestroyThis>().DestroyTime = 2;
-		Node<TextMeshProUGUI>(banner.transform, "Text");
+		Make<TextMeshProUGUI>(banner.transform, "Text");
 		return banner;
 	}
 
@@ -162,7 +162,7 @@ public static partial class Program
 	static GameObject Pointer(string name)
 	{
 		GameObject pointer = new GameObject(name);
-		Node<Animator>(pointer.transform, "Arrow");
+		Make<Animator>(pointer.transform, "Arrow");
 		return pointer;
 	}
 
@@ -176,42 +176,28 @@ public static partial class Program
 		stage.MovementSpeed = 300;
 		// The effect a unit throws (a scout's knife).
 		stage.EffectPrefabs = new[] { new GameObject("Effect") };
-		Transform render = Node(unit.transform, "Render").transform;
-		GameObject character = Node<SpriteRenderer>(render, "character").gameObject;
+		Transform render = Empty(unit.transform, "Render").transform;
+		GameObject character = Make<SpriteRenderer>(render, "character").gameObject;
 		character.AddComponent<Animator>();
 		character.AddComponent<CharacterAnimationHandler>();
-		Transform blood = Node(character.transform, "bloodCenter").transform;
+		Transform blood = Empty(character.transform, "bloodCenter").transform;
 		foreach (string kind in new[] { "piercing", "blunt", "slash" })
 		{
-			Node(blood, kind);
+			Empty(blood, kind);
 		}
 		// What some classes find on their sprite: the Pugilist's instinct, the Balladeer's auras, a thrower's hand.
 		foreach (string part in new[] { "Instinct", "hand", "thrownPosition" })
 		{
-			Node(character.transform, part);
+			Empty(character.transform, part);
 		}
-		Node<SpriteRenderer>(character.transform, "Destruction");
-		Node<SpriteRenderer>(character.transform, "Preservation");
-		Node<SpriteRenderer>(render, "feetCircle");
+		Make<SpriteRenderer>(character.transform, "Destruction");
+		Make<SpriteRenderer>(character.transform, "Preservation");
+		Make<SpriteRenderer>(render, "feetCircle");
 		foreach (string part in new[] { "Feet", "centerOfCharacter", "head", "Light", "SpeechBubble", "Trigger" })
 		{
-			Node(render, part);
+			Empty(render, part);
 		}
 		return stage;
-	}
-
-	/// <summary>A blank child.</summary>
-	static GameObject Node(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go;
-	}
-
-	/// <summary>A child carrying one component.</summary>
-	static T Node<T>(Transform parent, string name) where T : Component
-	{
-		return Node(parent, name).AddComponent<T>();
 	}
 
 	/// <summary>The Dungeon scene's fight: the combat screens, the players and the hex grid; the turn order bar that the combat engine points at.</summary>
@@ -220,48 +206,48 @@ public static partial class Program
 		// The world info fades out while the fight is on.
 		canvas.transform.Find("WorldInfo").gameObject.AddComponent<CanvasGroup>();
 		// The skill bar: its highlights and twelve ability slots, in place before it wakes.
-		GameObject combatUi = Node<CanvasGroup>(canvas.transform, "CombatUI").gameObject;
+		GameObject combatUi = Make<CanvasGroup>(canvas.transform, "CombatUI").gameObject;
 		combatUi.tag = "CombatUI";
-		GameObject skillbar = Node<CanvasGroup>(combatUi.transform, "Skillbar").gameObject;
+		GameObject skillbar = Make<CanvasGroup>(combatUi.transform, "Skillbar").gameObject;
 		foreach (string highlight in new[] { "AbilityHighlight", "AbilityHighlightSmall", "AbilitySelect" })
 		{
-			Node<Image>(skillbar.transform, highlight);
+			Make<Image>(skillbar.transform, highlight);
 		}
 		SkillUI[] skills = new SkillUI[12];
 		GameObject tooltip = Loader.Instance.LoadAsset("SkillUI.ObjectToShowHide");
 		for (int i = 0; i < skills.Length; i++)
 		{
-			skills[i] = Node<Image>(skillbar.transform, "Ability" + i).gameObject.AddComponent<SkillUI>();
+			skills[i] = Make<Image>(skillbar.transform, "Ability" + i).gameObject.AddComponent<SkillUI>();
 			skills[i].ObjectToShowHide = tooltip;
 		}
 		// The layer the abilities' tooltips go on.
-		Node(canvas.transform, "UiTooltip").tag = "UiTooltip";
-		Serialized<SkillbarBase>(skillbar.AddComponent<SkillbarUI>(), "Skills", skills);
+		Empty(canvas.transform, "UiTooltip").tag = "UiTooltip";
+		SerializedField(skillbar.AddComponent<SkillbarUI>(), "Skills", skills);
 		// The one turn order bar, which the combat engine and the target panel point at.
-		TurnOrderUI turnOrder = Node<TurnOrderUI>(canvas.transform, "TurnOrder");
+		TurnOrderUI turnOrder = Make<TurnOrderUI>(canvas.transform, "TurnOrder");
 		turnOrder.tag = "TurnOrder";
-		Serialized<TurnOrderUI>(turnOrder, "SlotPrefab", Loader.Instance.LoadAsset("TurnOrderUI.SlotPrefab"));
-		Serialized<TurnOrderUI>(turnOrder, "RoundDividerPrefab", Loader.Instance.LoadAsset("TurnOrderUI.RoundDividerPrefab"));
-		Node<TextMeshProUGUI>(turnOrder.transform, "Reinforcements").gameObject.AddComponent<UiElementWithTooltip>();
-		GameObject target = Node(canvas.transform, "TargetStats");
+		SerializedField(turnOrder, "SlotPrefab", Loader.Instance.LoadAsset("TurnOrderUI.SlotPrefab"));
+		SerializedField(turnOrder, "RoundDividerPrefab", Loader.Instance.LoadAsset("TurnOrderUI.RoundDividerPrefab"));
+		Make<TextMeshProUGUI>(turnOrder.transform, "Reinforcements").gameObject.AddComponent<UiElementWithTooltip>();
+		GameObject target = Empty(canvas.transform, "TargetStats");
 		target.tag = "TargetStatsUI";
-		Node<TextMeshProUGUI>(target.transform, "HealthText");
-		Node<TextMeshProUGUI>(target.transform, "CharacterName");
-		Transform info = Node(target.transform, "Info").transform;
-		Node<TextMeshProUGUI>(info, "Defense");
-		Node<TextMeshProUGUI>(info, "ChanceToHit");
-		Serialized<TargetStatsUI>(target.AddComponent<TargetStatsUI>(), "TurnOrderUi", turnOrder);
-		Transform other = Node(canvas.transform, "CombatUIOther").transform;
-		Node<PlayerTeamStatsUI>(other, "PlayerTeamStats").gameObject.AddComponent<CanvasGroup>();
-		Node<EnemyTeamStatsUI>(other, "EnemyTeamStats").gameObject.AddComponent<CanvasGroup>();
-		Node(canvas.transform, "HealthBarOverlays").tag = "HealthBarOverlays";
-		ObjectiveTrackerUi tracker = Node<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker");
+		Make<TextMeshProUGUI>(target.transform, "HealthText");
+		Make<TextMeshProUGUI>(target.transform, "CharacterName");
+		Transform info = Empty(target.transform, "Info").transform;
+		Make<TextMeshProUGUI>(info, "Defense");
+		Make<TextMeshProUGUI>(info, "ChanceToHit");
+		SerializedField(target.AddComponent<TargetStatsUI>(), "TurnOrderUi", turnOrder);
+		Transform other = Empty(canvas.transform, "CombatUIOther").transform;
+		Make<PlayerTeamStatsUI>(other, "PlayerTeamStats").gameObject.AddComponent<CanvasGroup>();
+		Make<EnemyTeamStatsUI>(other, "EnemyTeamStats").gameObject.AddComponent<CanvasGroup>();
+		Empty(canvas.transform, "HealthBarOverlays").tag = "HealthBarOverlays";
+		ObjectiveTrackerUi tracker = Make<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker");
 		tracker.tag = "ObjectiveTracker";
 		Placeholders(tracker.gameObject, "QuestTitle");
 		// The fight's players (the party, then the enemies' AI), outside the grid.
 		GameObject players = new GameObject("Players");
-		Node<Player>(players.transform, "Player").PlayerNumber = 0;
-		Node<TioAiFlow>(players.transform, "Enemies").PlayerNumber = 1;
+		Make<Player>(players.transform, "Player").PlayerNumber = 0;
+		Make<TioAiFlow>(players.transform, "Enemies").PlayerNumber = 1;
 		// The hex grid: rows of 9 odd-row-shifted cells; Cells[19] (row 2, column 1) is the top-left corner of a tile's
 		// combat area.
 		GameObject grid = new GameObject("CellGrid");
@@ -271,7 +257,7 @@ public static partial class Program
 		{
 			for (int col = 0; col < 9; col++)
 			{
-				MyHexagon cell = Node<MyHexagon>(grid.transform, "Hex" + col + "_" + row);
+				MyHexagon cell = Make<MyHexagon>(grid.transform, "Hex" + col + "_" + row);
 				cell.OffsetCoord = new Vector2(col, row);
 				cell.HexGridType = HexGridType.odd_r;
 				cell.MovementCost = 1;
@@ -282,11 +268,5 @@ public static partial class Program
 			}
 		}
 		return turnOrder;
-	}
-
-	/// <summary>Sets a private serialized field, as the editor wired it, on a component of the class that declares it.</summary>
-	static void Serialized<T>(T component, string field, object value) where T : Component
-	{
-		typeof(T).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
 	}
 }

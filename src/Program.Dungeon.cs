@@ -40,14 +40,14 @@ public static partial class Program
 	/// <summary>The pop-up of a new time mod: its name, description, icon, the mask and frame it grows, and the confirm button.</summary>
 	static GameObject TimeModUnlock()
 	{
-		NewTimeModPop pop = DungeonObject<NewTimeModPop>(null, "TimeModUnlock");
+		NewTimeModPop pop = Make<NewTimeModPop>(null, "TimeModUnlock");
 		pop.gameObject.AddComponent<Animator>();
-		pop.NameText = DungeonObject<TextMeshProUGUI>(pop.transform, "NameText");
-		pop.DescriptionText = DungeonObject<TextMeshProUGUI>(pop.transform, "DescriptionText");
-		pop.Icon = DungeonObject<Image>(pop.transform, "Icon");
-		pop.MaskRect = (RectTransform)DungeonObject(pop.transform, "MaskRect").transform;
-		pop.FrameRect = (RectTransform)DungeonObject(pop.transform, "FrameRect").transform;
-		pop.ConfirmButton = DungeonObject<Button>(pop.transform, "ConfirmButton");
+		pop.NameText = Make<TextMeshProUGUI>(pop.transform, "NameText");
+		pop.DescriptionText = Make<TextMeshProUGUI>(pop.transform, "DescriptionText");
+		pop.Icon = Make<Image>(pop.transform, "Icon");
+		pop.MaskRect = (RectTransform)Empty(pop.transform, "MaskRect").transform;
+		pop.FrameRect = (RectTransform)Empty(pop.transform, "FrameRect").transform;
+		pop.ConfirmButton = Make<Button>(pop.transform, "ConfirmButton");
 		pop.ConfirmButton.gameObject.AddComponent<ConfirmsTimeMod>();
 		return pop.gameObject;
 	}
@@ -66,72 +66,55 @@ public static partial class Program
 	/// (-937, -1867); the combat area covers columns 1-7 and rows 2-9 of the grid.</summary>
 	static GameObject Room()
 	{
-		TioDungeonSceneTheme theme = DungeonObject<TioDungeonSceneTheme>(null, "Room");
-		theme.Layout = DungeonObject<TioDungeonSceneLayout>(theme.transform, "SceneLayout");
-		DungeonTile tile = DungeonObject<DungeonTile>(theme.Layout.transform, "Scene");
+		TioDungeonSceneTheme theme = Make<TioDungeonSceneTheme>(null, "Room");
+		theme.Layout = Make<TioDungeonSceneLayout>(theme.transform, "SceneLayout");
+		DungeonTile tile = Make<DungeonTile>(theme.Layout.transform, "Scene");
 		theme.Layout.Scene = tile;
 		tile.NumCols = 7;
 		tile.NumRows = 8;
-		BoxCollider2D area = DungeonObject<BoxCollider2D>(tile.transform, "COMBAT_AREA");
+		BoxCollider2D area = Make<BoxCollider2D>(tile.transform, "COMBAT_AREA");
 		area.isTrigger = true;
 		area.transform.localPosition = new Vector3(-500, -2130, 0);
 		area.size = new Vector2(920, 580);
 		area.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		area.gameObject.AddComponent<CombatAreaCollider>();
 		// Where the party (PC0..) and an event's people (NPC0..) stand when the room opens, and the other side.
-		tile.SpawnLocation = DungeonObject(tile.transform, "SpawnLocation").transform;
-		tile.SpawnLocationAlt = DungeonObject(tile.transform, "SpawnLocationAlt").transform;
+		tile.SpawnLocation = Empty(tile.transform, "SpawnLocation").transform;
+		tile.SpawnLocationAlt = Empty(tile.transform, "SpawnLocationAlt").transform;
 		tile.SpawnLocationAlt.localPosition = new Vector3(-200, -2100, 0);
 		for (int i = 0; i < 4; i++)
 		{
-			DungeonObject(tile.SpawnLocation, "PC" + i).transform.localPosition = new Vector3(-870, -1950 - 100 * i, 0);
-			DungeonObject(tile.SpawnLocation, "NPC" + i).transform.localPosition = new Vector3(-300, -1950 - 100 * i, 0);
+			Empty(tile.SpawnLocation, "PC" + i).transform.localPosition = new Vector3(-870, -1950 - 100 * i, 0);
+			Empty(tile.SpawnLocation, "NPC" + i).transform.localPosition = new Vector3(-300, -1950 - 100 * i, 0);
 		}
 		// The deployment spots (Left, Standard, Ambushed): one set each, allies and villains on their side.
-		Transform deployment = DungeonObject(DungeonObject(theme.Layout.transform, "Layout").transform, "_DEPLOYMENT").transform;
+		Transform deployment = Empty(Empty(theme.Layout.transform, "Layout").transform, "_DEPLOYMENT").transform;
 		foreach (string side in new[] { "Left", "Standard", "Ambushed" })
 		{
-			Transform set = DungeonObject(DungeonObject(deployment, side).transform, "Set0").transform;
+			Transform set = Empty(Empty(deployment, side).transform, "Set0").transform;
 			float allyX = side == "Standard" ? -200 : -870;
 			float villainX = side == "Standard" ? -870 : -200;
-			Transform allies = DungeonObject(DungeonObject(set, "Ally").transform, "Group0").transform;
-			Transform villains = DungeonObject(DungeonObject(set, "Villain").transform, "Group0").transform;
+			Transform allies = Empty(Empty(set, "Ally").transform, "Group0").transform;
+			Transform villains = Empty(Empty(set, "Villain").transform, "Group0").transform;
 			for (int i = 0; i < 6; i++)
 			{
-				DungeonObject(allies, "Spot" + i).transform.localPosition = new Vector3(allyX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
-				DungeonObject(villains, "Spot" + i).transform.localPosition = new Vector3(villainX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
+				Empty(allies, "Spot" + i).transform.localPosition = new Vector3(allyX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
+				Empty(villains, "Spot" + i).transform.localPosition = new Vector3(villainX + 134 * (i % 2), -1950 - 150 * (i / 2), 0);
 			}
 		}
 		return theme.gameObject;
 	}
 
-	/// <summary>A new object under a parent (none: a root).</summary>
-	static GameObject DungeonObject(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.SetParent(parent, false);
-		}
-		return go;
-	}
-
-	/// <summary>A new object under a parent carrying a component.</summary>
-	static T DungeonObject<T>(Transform parent, string name) where T : Component
-	{
-		return DungeonObject(parent, name).AddComponent<T>();
-	}
-
 	/// <summary>A tile of the dungeon map, with its icon flash and the sprites of the event icons it can show.</summary>
 	static GameObject MapTile()
 	{
-		TioDungeonTile tile = DungeonObject<TioDungeonTile>(null, "MapTileNormal");
-		DungeonObject<SpriteRenderer>(tile.transform, "IconFlash");
-		DungeonTileEventIcon icons = DungeonObject<DungeonTileEventIcon>(tile.transform, "EventIcon");
+		TioDungeonTile tile = Make<TioDungeonTile>(null, "MapTileNormal");
+		Make<SpriteRenderer>(tile.transform, "IconFlash");
+		DungeonTileEventIcon icons = Make<DungeonTileEventIcon>(tile.transform, "EventIcon");
 		foreach (string icon in new[] { "Boss", "Combat", "Dialogue", "Entrance", "Fortified", "Hazard", "Knowledge", "Loot", "LootLocked", "MapFragment", "Mining",
 			"PrimaryObjective", "Runes", "SecondaryObjective", "Shrine", "Tracks", "Trap", "Unexplored", "Unknown", "VoidBreach", "Explored", "Visited" })
 		{
-			DungeonObject<SpriteRenderer>(icons.transform, icon + "Icon");
+			Make<SpriteRenderer>(icons.transform, icon + "Icon");
 		}
 		return tile.gameObject;
 	}
@@ -139,10 +122,10 @@ public static partial class Program
 	/// <summary>A map tile's picture: its variants and the light that is none of them.</summary>
 	static GameObject TileImage()
 	{
-		GameObject tile = DungeonObject(null, "Tile0");
-		DungeonObject<SpriteRenderer>(tile.transform, "Variant0");
-		DungeonObject<SpriteRenderer>(tile.transform, "Variant1");
-		DungeonObject<SpriteRenderer>(tile.transform, "Light");
+		GameObject tile = Empty(null, "Tile0");
+		Make<SpriteRenderer>(tile.transform, "Variant0");
+		Make<SpriteRenderer>(tile.transform, "Variant1");
+		Make<SpriteRenderer>(tile.transform, "Light");
 		tile.AddComponent<TioTileImage>();
 		return tile;
 	}
@@ -150,10 +133,10 @@ public static partial class Program
 	/// <summary>A path between two map tiles: the picture, the same-row path, the path across rows and its mirror.</summary>
 	static GameObject TilePath()
 	{
-		Animator path = DungeonObject<Animator>(null, "TilePath");
+		Animator path = Make<Animator>(null, "TilePath");
 		foreach (string part in new[] { "Picture", "Horizontal", "Vertical", "VerticalEnd" })
 		{
-			DungeonObject<SpriteRenderer>(path.transform, part);
+			Make<SpriteRenderer>(path.transform, part);
 		}
 		return path.gameObject;
 	}
@@ -161,26 +144,26 @@ public static partial class Program
 	static void DungeonScene()
 	{
 		Camera();
-		DungeonObject<Camera>(null, "ReflectionCamera");
+		Make<Camera>(null, "ReflectionCamera");
 		// What the combat engine looks up when it wakes: its screens, the lights, the floor and the grid.
-		Canvas canvas = DungeonObject<Canvas>(null, "Canvas");
+		Canvas canvas = Make<Canvas>(null, "Canvas");
 		canvas.tag = "Canvas";
-		DungeonObject<CanvasGroup>(canvas.transform, "Fader").gameObject.AddComponent<Image>();
+		Make<CanvasGroup>(canvas.transform, "Fader").gameObject.AddComponent<Image>();
 		// The dungeon's name and the party's supplies, which WorldInfo writes.
-		DungeonObject<TextMeshProUGUI>(DungeonObject(canvas.transform, "WorldInfo").transform, "Info");
-		DungeonObject<TextMeshProUGUI>(DungeonObject(canvas.transform, "Resources").transform, "Info");
-		DungeonObject<SpriteRenderer>(DungeonObject(null, "Lighting").transform, "PlayerTurnLight");
-		DungeonObject(null, "DungeonFloor").tag = "DungeonFloor";
-		DungeonObject(null, "Units").tag = "Units";
-		DungeonObject(null, "_DeadUnits");
-		DungeonObject(null, "CombatEncounters");
-		DungeonObject(null, "MapGrid");
+		Make<TextMeshProUGUI>(Empty(canvas.transform, "WorldInfo").transform, "Info");
+		Make<TextMeshProUGUI>(Empty(canvas.transform, "Resources").transform, "Info");
+		Make<SpriteRenderer>(Empty(null, "Lighting").transform, "PlayerTurnLight");
+		Empty(null, "DungeonFloor").tag = "DungeonFloor";
+		Empty(null, "Units").tag = "Units";
+		Empty(null, "_DeadUnits");
+		Empty(null, "CombatEncounters");
+		Empty(null, "MapGrid");
 		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
 		// The objective tracker's quest title, which entering the dungeon fills.
-		ObjectiveTitleUI title = DungeonObject<ObjectiveTitleUI>(canvas.GetComponentInChildren<ObjectiveTrackerUi>().transform, "QuestTitle");
+		ObjectiveTitleUI title = Make<ObjectiveTitleUI>(canvas.GetComponentInChildren<ObjectiveTrackerUi>().transform, "QuestTitle");
 		canvas.GetComponentInChildren<ObjectiveTrackerUi>().QuestTitle = title;
-		title.Difficulty = DungeonObject<TextMeshProUGUI>(title.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
-		GameObject systems = DungeonObject(null, "Systems");
+		title.Difficulty = Make<TextMeshProUGUI>(title.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
+		GameObject systems = Empty(null, "Systems");
 		systems.tag = "Systems";
 		systems.AddComponent<PlayerControl>();
 		systems.AddComponent<CombatEngine>();
@@ -188,11 +171,11 @@ public static partial class Program
 		systems.AddComponent<DungeonTime>();
 		TioDungeons dungeons = systems.AddComponent<TioDungeons>();
 		// The party's figures on the map, and the four labels: key, coin, combats won, tiles explored.
-		dungeons.PartyFigures = DungeonObject<Animator>(systems.transform, "PartyFigures").transform;
-		dungeons.DungeonUi = DungeonObject<DungeonUi>(systems.transform, "DungeonUi");
+		dungeons.PartyFigures = Make<Animator>(systems.transform, "PartyFigures").transform;
+		dungeons.DungeonUi = Make<DungeonUi>(systems.transform, "DungeonUi");
 		foreach (string label in new[] { "UiText1", "UiText2", "UiText3", "UiText4" })
 		{
-			DungeonObject<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
+			Make<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		CombatSystems(systems, canvas.gameObject);
 		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.

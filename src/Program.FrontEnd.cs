@@ -163,7 +163,7 @@ public static partial class Program
 			RectTransform list = Rect(t, tab[0]);
 			for (int i = 1; i < tab.Length; i++)
 			{
-				Field(screen, tab[i], Selector(list, tab[i]));
+				SerializedField(screen, tab[i], Selector(list, tab[i]));
 			}
 		}
 		// The key bindings: a row for each action the player rebinds.
@@ -220,10 +220,10 @@ public static partial class Program
 		pop.mHeader = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Header");
 		pop.mText = Make<TMPro.TextMeshProUGUI>(pop.mPanelRect, "Text");
 		// The children named after the pop-up's own serialized fields are what the engine wires to them.
-		Field<GenPop>(pop, "TsrRectTransform", PopupList(pop.transform, "Tsr").transform);
+		SerializedField(pop, "TsrRectTransform", PopupList(pop.transform, "Tsr").transform);
 		PopupList(pop.transform, "Tsr2");
 		OnClick<GenPop>(pop.transform, "CloseXButton", p => p.OnCloseBtn());
-		Field<GenPop>(pop, "IsSimplePop", simple);
+		SerializedField(pop, "IsSimplePop", simple);
 		pop.CurChoice = -1;
 		return pop.gameObject;
 	}
@@ -249,7 +249,7 @@ public static partial class Program
 	{
 		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
 		GameObject input = Rect(pop.transform, "InputContainer").gameObject;
-		Field(pop.GetComponent<SavePop>(), "TextInput", Make<TextInput>(input.transform, "TextInput"));
+		SerializedField(pop.GetComponent<SavePop>(), "TextInput", Make<TextInput>(input.transform, "TextInput"));
 		OnClick<SavePop>(input.transform, "OkButton", p => p.CloseInput());
 		OnClick<SavePop>(input.transform, "CloseButton", p => p.CloseButtonClicked());
 		input.SetActive(false);
@@ -297,11 +297,5 @@ public static partial class Program
 			Action<Transform> handler = Handlers[Handler];
 			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler(transform));
 		}
-	}
-
-	/// <summary>Sets a private serialized field that the editor sets (no code can name it).</summary>
-	static void Field<T>(T component, string field, object value)
-	{
-		typeof(T).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, value);
 	}
 }

@@ -31,7 +31,7 @@ public static partial class Program
 	static GameObject QuestContractButton()
 	{
 		QuestContractButton button = new GameObject("QuestContractButton").AddComponent<QuestContractButton>();
-		QuestUi<TextMeshProUGUI>(button.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
+		Make<TextMeshProUGUI>(button.transform, "Difficulty").gameObject.AddComponent<TextWithTooltip>();
 		return button.gameObject;
 	}
 
@@ -43,14 +43,14 @@ public static partial class Program
 		root.tag = "QuestLogUi";
 		root.AddComponent<CanvasGroup>();
 		root.AddComponent<QuestLogUi>();
-		QuestUi<VerticalLayoutGroup>(root.transform, "ContentTransform");
+		Make<VerticalLayoutGroup>(root.transform, "ContentTransform");
 		Placeholders(root, "DifficultyText");
-		QuestUi<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
-		QuestUi<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
+		Make<LayoutElement>(root.transform, "SortHint").gameObject.AddComponent<UiHintObject>();
+		Make<TextMeshProUGUI>(root.transform.Find("SortHint"), "Text");
 		HintBar(root);
-		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mDestinationButton"), log => log.OnDestinationButtonClicked());
-		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "mAbandonButton"), log => log.OnAbandon());
-		OnClick<QuestLogUi>(QuestUi<Button>(root.transform, "CloseButton"), log => log.OnCloseXPressed());
+		OnClick<QuestLogUi>(Make<Button>(root.transform, "mDestinationButton"), log => log.OnDestinationButtonClicked());
+		OnClick<QuestLogUi>(Make<Button>(root.transform, "mAbandonButton"), log => log.OnAbandon());
+		OnClick<QuestLogUi>(Make<Button>(root.transform, "CloseButton"), log => log.OnCloseXPressed());
 		SerializedField(root.GetComponent<QuestLogUi>(), "ObjectivesPrefab", new GameObject("Objective").AddComponent<TextMeshProUGUI>().gameObject);
 		return root;
 	}
@@ -60,11 +60,11 @@ public static partial class Program
 	static GameObject QuestCategory()
 	{
 		QuestCategoryDropDown category = new GameObject("QuestCategoryDropDown").AddComponent<QuestCategoryDropDown>();
-		category.CategoryText = QuestUi<TextMeshProUGUI>(category.transform, "CategoryText").gameObject;
-		category.CategoryTextAlt = QuestUi<TextMeshProUGUI>(category.transform, "CategoryTextAlt").gameObject;
+		category.CategoryText = Make<TextMeshProUGUI>(category.transform, "CategoryText").gameObject;
+		category.CategoryTextAlt = Make<TextMeshProUGUI>(category.transform, "CategoryTextAlt").gameObject;
 		category.CategoryTextAlt.AddComponent<UiElementWithTooltip>();
-		category.ArrowExpanded = QuestUi<Image>(category.transform, "ArrowExpanded").gameObject;
-		category.ArrowCollapsed = QuestUi<Image>(category.transform, "ArrowCollapsed").gameObject;
+		category.ArrowExpanded = Make<Image>(category.transform, "ArrowExpanded").gameObject;
+		category.ArrowCollapsed = Make<Image>(category.transform, "ArrowCollapsed").gameObject;
 		return category.gameObject;
 	}
 
@@ -74,7 +74,7 @@ public static partial class Program
 	{
 		ContractCompletedUI screen = new GameObject("MissionCompleteScreen").AddComponent<ContractCompletedUI>();
 		screen.gameObject.AddComponent<Animator>();
-		TioScrollRect list = QuestUi<TioScrollRect>(screen.transform, "ScrollRect");
+		TioScrollRect list = Make<TioScrollRect>(screen.transform, "ScrollRect");
 		list.content = (RectTransform)new GameObject("Content").transform;
 		list.content.SetParent(list.transform, false);
 		SerializedField(screen, "ListItemPrefab", new GameObject("InvItemGraphic").AddComponent<InvItemGraphic>().gameObject);
@@ -87,8 +87,8 @@ public static partial class Program
 	{
 		ScriptedEventTextChoice choice = new GameObject("ScriptedEventTextChoice").AddComponent<ScriptedEventTextChoice>();
 		Transform root = choice.transform;
-		QuestUi<TextMeshProUGUI>(root, "mIndexText");
-		TextMeshProUGUI text = QuestUi<TextMeshProUGUI>(root, "mText");
+		Make<TextMeshProUGUI>(root, "mIndexText");
+		TextMeshProUGUI text = Make<TextMeshProUGUI>(root, "mText");
 		SerializedField(choice, "Text", text);
 		SerializedField(choice, "LinkText", text.gameObject.AddComponent<LinkText>());
 		TrapButton(root, "ToolsButton", c => c.OnToolsButton());
@@ -102,29 +102,9 @@ public static partial class Program
 
 	static void TrapButton(Transform choice, string name, Action<ScriptedEventTextChoice> call)
 	{
-		Button button = QuestUi<Button>(choice, name);
+		Button button = Make<Button>(choice, name);
 		button.gameObject.AddComponent<UiElementWithTooltip>();
 		OnClick(button, call);
-	}
-
-	/// <summary>A child, named after the serialized field that it fills, carrying a component.</summary>
-	static T QuestUi<T>(Transform parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go.AddComponent<T>();
-	}
-
-	/// <summary>A serialized field that is not public, set to what the editor wired (of two fields that hold one object,
-	/// the stand-in's wiring by name fills only one).</summary>
-	static void SerializedField<T>(T component, string field, object value) where T : Component
-	{
-		Type type = typeof(T);
-		while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(component, value);
 	}
 
 	static readonly List<Action<GameObject>> ClickCalls = new List<Action<GameObject>>();
@@ -163,14 +143,14 @@ public static partial class Program
 		root.AddComponent<CanvasGroup>();
 		ScriptedSceneUiPanel panel = root.AddComponent<ScriptedSceneUiPanel>();
 		new GameObject("Content").transform.SetParent(root.transform, false);
-		TioScrollRect list = QuestUi<TioScrollRect>(root.transform, "List");
-		list.verticalScrollbar = QuestUi<Scrollbar>(list.transform, "Scrollbar");
+		TioScrollRect list = Make<TioScrollRect>(root.transform, "List");
+		list.verticalScrollbar = Make<Scrollbar>(list.transform, "Scrollbar");
 		EventTextListItem line = new GameObject("EventTextListItem").AddComponent<EventTextListItem>();
-		QuestUi<TioPortraits>(line.transform, "Portrait");
-		QuestUi<LinkText>(line.transform, "LinkText");
-		QuestUi<TioScrollRect>(line.transform, "TioSR");
+		Make<TioPortraits>(line.transform, "Portrait");
+		Make<LinkText>(line.transform, "LinkText");
+		Make<TioScrollRect>(line.transform, "TioSR");
 		SerializedField(panel, "TextListPrefab", line.gameObject);
-		HintBar hints = QuestUi<HintBar>(root.transform, "HintBar");
+		HintBar hints = Make<HintBar>(root.transform, "HintBar");
 		GameObject hint = new GameObject("UiHintObject");
 		hint.AddComponent<LayoutElement>();
 		hint.AddComponent<UiHintObject>();
@@ -183,34 +163,34 @@ public static partial class Program
 	static GameObject PrepareScreen()
 	{
 		PrepareForDungeonScreen screen = new GameObject("PrepareForDungeonScreen").AddComponent<PrepareForDungeonScreen>();
-		NewMissionPartySelectScreen select = QuestUi<NewMissionPartySelectScreen>(screen.transform, "SelectPartyScreen");
+		NewMissionPartySelectScreen select = Make<NewMissionPartySelectScreen>(screen.transform, "SelectPartyScreen");
 		SerializedField(select, "PrepareForDungeonScreen", screen);
 		Merchant(screen);
 		ScrollList(select.gameObject, "Tsr");
-		TextMeshProUGUI advance = QuestUi<TextMeshProUGUI>(select.transform, "AdvanceButtonText");
+		TextMeshProUGUI advance = Make<TextMeshProUGUI>(select.transform, "AdvanceButtonText");
 		OnClick<PrepareForDungeonScreen>(advance.gameObject.AddComponent<Button>(), s => s.OnPartySelectedContinue());
-		QuestUi<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
-		QuestUi<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
+		Make<LayoutElement>(select.transform, "TopHint").gameObject.AddComponent<UiHintObject>();
+		Make<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
 		HintBar(select.gameObject);
 		Placeholders(select.gameObject, "QuestDescriptionText");
 		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
-		QuestUi<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
-		Button jobButton = QuestUi<Button>(rosterCard.transform, "JobButton");
+		Make<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
+		Button jobButton = Make<Button>(rosterCard.transform, "JobButton");
 		jobButton.gameObject.AddComponent<UiElementWithTooltip>();
 		OnClick<PartySelectCompactListItem>(jobButton, c => c.OnEditJob());
 		SerializedField(rosterCard, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		Placeholders(rosterCard.gameObject, "DetailsButton", "XpMeter", "Portrait", "TioSR");
 		SerializedField(select, "RosterCardPrefab", rosterCard.gameObject);
 		GuildMemberPartySelectCard partyCard = new GameObject("GuildMemberPartySelectCard").AddComponent<GuildMemberPartySelectCard>();
-		QuestUi<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
+		Make<TextMeshProUGUI>(partyCard.transform, "Job").gameObject.AddComponent<UiElementWithTooltip>();
 		Placeholders(partyCard.gameObject, "Portrait", "Details");
 		SerializedField(select, "PartyCardPrefab", partyCard.gameObject);
 		// The party pick stands hidden: the screen shows it when it wakes, and it reads the roster as it shows.
 		select.gameObject.SetActive(false);
 		ScrollList(screen.gameObject, "PartyScrollRectList");
 		ScrollList(screen.gameObject, "LargePartyScrollRectList");
-		OnClick<PrepareForDungeonScreen>(QuestUi<Button>(screen.transform, "StartButton"), s => s.OnVentureForthPressed());
+		OnClick<PrepareForDungeonScreen>(Make<Button>(screen.transform, "StartButton"), s => s.OnVentureForthPressed());
 		return screen.gameObject;
 	}
 
@@ -218,12 +198,12 @@ public static partial class Program
 	/// (with its tooltip) and its slider, its hint bar, pointing back at the prepare screen.</summary>
 	static void Merchant(PrepareForDungeonScreen screen)
 	{
-		WanderingMerchantScreen merchant = QuestUi<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
+		WanderingMerchantScreen merchant = Make<WanderingMerchantScreen>(screen.transform, "MerchantScreen");
 		merchant.PrepareScreen = screen;
 		Placeholders(merchant.gameObject, "CoinSlider");
 		ScrollList(merchant.gameObject, "StoreScrollList");
 		ScrollList(merchant.gameObject, "DungeonprovisionsScrollList");
-		QuestUi<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
+		Make<TextMeshProUGUI>(merchant.transform, "CoinOnHand").gameObject.AddComponent<UiElementWithTooltip>();
 		HintBar(merchant.gameObject);
 		Placeholders(merchant.gameObject, "CoinSlider");
 		EquipScreenItemGraphic item = new GameObject("EquipScreenItemGraphic").AddComponent<EquipScreenItemGraphic>();

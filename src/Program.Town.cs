@@ -34,13 +34,13 @@ public static partial class Program
 	/// <summary>The town prefabs that the world map's canvas and the Global prefab's city viewer hold.</summary>
 	static void TownPrefabs(WorldMapCanvasUi mapUi)
 	{
-		Wired(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
+		SerializedField(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
 	}
 
 	static void TownPrefabs(CityViewerController viewer)
 	{
-		Wired(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
-		Wired(viewer.GetComponent<SystemsManager>(), "GuildManagementPrefab", Prefab("Prefabs/UI/Guild/GuildManagementDetails.prefab"));
+		SerializedField(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
+		SerializedField(viewer.GetComponent<SystemsManager>(), "GuildManagementPrefab", Prefab("Prefabs/UI/Guild/GuildManagementDetails.prefab"));
 	}
 
 	/// <summary>The town's overview pop-up on the world map: its texts, rows, meters and buttons.</summary>
@@ -74,9 +74,9 @@ public static partial class Program
 		GameObject go = new GameObject("InTownHubScreen");
 		InTownHubScreen screen = go.AddComponent<InTownHubScreen>();
 		screen.CityAnimator = go.AddComponent<Animator>();
-		Wired(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
-		Wired(screen, "MerchantScreenPrefab", Prefab("Prefabs/UI/City/MerchantScreen.prefab"));
-		Wired(screen, "InfirmaryScreenPrefab", Prefab("Prefabs/UI/City/InfirmaryScreen.prefab"));
+		SerializedField(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
+		SerializedField(screen, "MerchantScreenPrefab", Prefab("Prefabs/UI/City/MerchantScreen.prefab"));
+		SerializedField(screen, "InfirmaryScreenPrefab", Prefab("Prefabs/UI/City/InfirmaryScreen.prefab"));
 		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
 		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
 		Button<InTownHubScreen>(go, "InfirmaryButton", s => s.OnInfirmaryButtonClicked());
@@ -99,7 +99,7 @@ public static partial class Program
 		Part<CharacterLevelObject>(item, "Level");
 		Part<TioPortraits>(item, "Portrait");
 		Part<UiElementWithTooltip>(item, "Details");
-		Wired(screen, "RecruitListItemPrefab", row);
+		SerializedField(screen, "RecruitListItemPrefab", row);
 		return go;
 	}
 
@@ -109,9 +109,9 @@ public static partial class Program
 		GameObject go = new GameObject("ContractNegotiationsScreen");
 		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
 		List(screen, "Tsr");
-		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
-		Wired(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
-		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
+		SerializedField(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		SerializedField(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
+		SerializedField(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
 		return go;
 	}
 
@@ -125,11 +125,11 @@ public static partial class Program
 		List(screen, "BedList");
 		InfirmaryPatientListItem patient = new GameObject("InfirmaryPatientListItem").AddComponent<InfirmaryPatientListItem>();
 		Part<TioPortraits>(patient, "Portrait");
-		Wired(screen, "PatientListItemPrefab", patient.gameObject);
+		SerializedField(screen, "PatientListItemPrefab", patient.gameObject);
 		InfirmaryBedListitem bed = new GameObject("InfirmaryBedListitem").AddComponent<InfirmaryBedListitem>();
 		Part<TioPortraits>(bed, "Portrait");
 		Part<LinkText>(bed, "InjuriesLinkText");
-		Wired(screen, "BedListItemPrefab", bed.gameObject);
+		SerializedField(screen, "BedListItemPrefab", bed.gameObject);
 		return go;
 	}
 
@@ -144,13 +144,13 @@ public static partial class Program
 		{
 			List(screen, list);
 		}
-		Wired(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		SerializedField(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
 		SimpleListItem trait = new GameObject("SimpleListItem").AddComponent<SimpleListItem>();
-		Wired(screen, "ListItemPrefabTrait", trait.gameObject);
-		Wired(screen, "ListItemPrefabGear", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
+		SerializedField(screen, "ListItemPrefabTrait", trait.gameObject);
+		SerializedField(screen, "ListItemPrefabGear", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
 		foreach (string slot in new[] { "CurOffhandItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
 		{
-			Wired(screen, slot, ItemSlot<EquipScreenItemGraphic>(Node(go, slot)));
+			SerializedField(screen, slot, ItemSlot<EquipScreenItemGraphic>(Node(go, slot)));
 		}
 		foreach (string stat in new[] { "HP", "Pwr", "Morale", "Mending", "CritChance", "Acc", "Def", "Evasion", "Speed", "Move" })
 		{
@@ -159,10 +159,10 @@ public static partial class Program
 			{
 				Part<UiElementWithTooltip>(item, tip);
 			}
-			Wired(item, "SpendPointButton", Button<AttributeListItem>(item.gameObject, "SpendPointButton", a => a.SpendPoint()).gameObject);
-			Wired(item, "SpentPoints", Pips(item.gameObject, "SpentPoint"));
-			Wired(item, "EmptyPoints", Pips(item.gameObject, "EmptyPoint"));
-			Wired(screen, stat, item);
+			SerializedField(item, "SpendPointButton", Button<AttributeListItem>(item.gameObject, "SpendPointButton", a => a.SpendPoint()).gameObject);
+			SerializedField(item, "SpentPoints", Pips(item.gameObject, "SpentPoint"));
+			SerializedField(item, "EmptyPoints", Pips(item.gameObject, "EmptyPoint"));
+			SerializedField(screen, stat, item);
 		}
 		Part<TextMeshProUGUI>(screen, "Passive").gameObject.AddComponent<UiElementWithTooltip>();
 		AbilityIcon[] icons = new AbilityIcon[4];
@@ -170,12 +170,12 @@ public static partial class Program
 		{
 			icons[i] = Icon(Child<AbilityIcon>(go, "AbilityIcon" + i));
 		}
-		Wired(screen, "AbilityIcons", icons);
-		Wired(screen, "AbilityUpgradeScreenPrefab", Prefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab"));
+		SerializedField(screen, "AbilityIcons", icons);
+		SerializedField(screen, "AbilityUpgradeScreenPrefab", Prefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab"));
 		Child<TextMeshProUGUI>(Button<GuildManagementDetails>(go, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
-		Wired(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
-		Wired(screen, "ContractButton", Button<GuildManagementDetails>(go, "ContractButton", s => s.OnContractButton()).gameObject);
-		Wired(screen, "AffinityButton", Button<GuildManagementDetails>(go, "AffinityButton", s => s.OnAffinity()).gameObject);
+		SerializedField(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
+		SerializedField(screen, "ContractButton", Button<GuildManagementDetails>(go, "ContractButton", s => s.OnContractButton()).gameObject);
+		SerializedField(screen, "AffinityButton", Button<GuildManagementDetails>(go, "AffinityButton", s => s.OnAffinity()).gameObject);
 		Button<GuildManagementDetails>(go, "BioButton", s => s.OnBiography());
 		Button<GuildManagementDetails>(go, "DismissButton", s => s.OnDismiss());
 		Button<GuildManagementDetails>(go, "RepairAllButton", s => s.OnRepairAll());
@@ -187,12 +187,12 @@ public static partial class Program
 		Part<TextMeshProUGUI>(mini, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		Part<TioMeter>(mini, "XpMeter");
 		Part<TioPortraits>(mini, "Portrait");
-		Wired(screen, "RosterCardPrefab", mini.gameObject);
+		SerializedField(screen, "RosterCardPrefab", mini.gameObject);
 		// No enchantment hangs on the cursor when the screen opens: the field holds nothing (a destroyed object, which
 		// the engine's null check counts as none and the stand-in does not fill).
 		RectTransform none = (RectTransform)new GameObject("CursorAttachedItem").transform;
 		UnityEngine.Object.DestroyImmediate(none.gameObject);
-		Wired(screen, "CursorAttachedItem", none);
+		SerializedField(screen, "CursorAttachedItem", none);
 		return go;
 	}
 
@@ -218,9 +218,9 @@ public static partial class Program
 		{
 			Part<AbilityUpgradeScreenItem>(screen, "Tier" + tier).Screen = screen;
 		}
-		Wired(screen, "ApplyButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "ApplyButton", s => s.OnApplyButton()).gameObject);
-		Wired(screen, "UndoButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "UndoButton", s => s.OnUndoButton()).gameObject);
-		Wired(screen, "RevertAllButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "RevertAllButton", s => s.RevertAll()).gameObject);
+		SerializedField(screen, "ApplyButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "ApplyButton", s => s.OnApplyButton()).gameObject);
+		SerializedField(screen, "UndoButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "UndoButton", s => s.OnUndoButton()).gameObject);
+		SerializedField(screen, "RevertAllButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "RevertAllButton", s => s.RevertAll()).gameObject);
 		Button<GuildCharacterAbilityUpgradesScreen>(go, "CloseButton", s => s.OnClose());
 		return go;
 	}
@@ -244,12 +244,12 @@ public static partial class Program
 		Part<TextMeshProUGUI>(popup, "CostText").gameObject.AddComponent<UiElementWithTooltip>();
 		Button assign = Button<AssignJobPopup>(go, "AssignJobButton", p => p.ApplyJob());
 		assign.gameObject.AddComponent<UiElementWithTooltip>();
-		Wired(popup, "AssignJobButton", assign);
+		SerializedField(popup, "AssignJobButton", assign);
 		Button<AssignJobPopup>(go, "CloseButton", p => p.OnCloseSelected());
 		JobListItem row = new GameObject("JobListItem").AddComponent<JobListItem>();
 		// The row's pop-up is set by the pop-up that fills the list.
 		row.Screen = popup;
-		Wired(popup, "ListItemPrefab", row.gameObject);
+		SerializedField(popup, "ListItemPrefab", row.gameObject);
 		return go;
 	}
 
@@ -262,21 +262,21 @@ public static partial class Program
 		Hints(codex);
 		List(codex, "CategoryList").content.gameObject.AddComponent<VerticalLayoutGroup>();
 		codex.SearchFieldText = Child<TextInput>(go, "SearchFieldText");
-		Wired(codex.SearchFieldText, "InputField", Listen<CodexManager>(Child<InputField>(codex.SearchFieldText.gameObject, "InputField"), c => c.OnSearchFieldTextChange()));
+		SerializedField(codex.SearchFieldText, "InputField", Listen<CodexManager>(Child<InputField>(codex.SearchFieldText.gameObject, "InputField"), c => c.OnSearchFieldTextChange()));
 		ExpandableListItem category = new GameObject("ExpandableListItem").AddComponent<ExpandableListItem>();
-		Wired(category, "CodexRectContainer", (RectTransform)Node(category.gameObject, "CodexRectContainer").transform);
+		SerializedField(category, "CodexRectContainer", (RectTransform)Node(category.gameObject, "CodexRectContainer").transform);
 		category.transform.Find("CodexRectContainer").gameObject.AddComponent<VerticalLayoutGroup>();
-		Wired(category, "ArrowExpanded", Child<Image>(category.gameObject, "ArrowExpanded").gameObject);
-		Wired(category, "ArrowCollapsed", Child<Image>(category.gameObject, "ArrowCollapsed").gameObject);
+		SerializedField(category, "ArrowExpanded", Child<Image>(category.gameObject, "ArrowExpanded").gameObject);
+		SerializedField(category, "ArrowCollapsed", Child<Image>(category.gameObject, "ArrowCollapsed").gameObject);
 		codex.CategoryPrefab = category;
 		codex.EntryPrefab = new GameObject("SimpleListItem").AddComponent<SimpleListItem>();
 		foreach (string page in new[] { "Basic", "Enemy", "Journal" })
 		{
 			GameObject template = Node(go, page + "Template");
-			Wired(codex, page + "Template", template);
+			SerializedField(codex, page + "Template", template);
 			foreach (string text in page == "Basic" ? new[] { "BasicHeader", "BasicTextDescription" } : page == "Journal" ? new[] { "JournalHeader", "JournalDescription", "PaperPageText" } : new[] { "EnemyName", "Description" })
 			{
-				Wired(codex, text, Child<TextMeshProUGUI>(template, text));
+				SerializedField(codex, text, Child<TextMeshProUGUI>(template, text));
 			}
 		}
 		codex.PrevButton = Button<CodexManager>(go, "PrevButton", c => c.OnPrevJournalPage()).gameObject;
@@ -309,12 +309,12 @@ public static partial class Program
 		Part<TioMeter>(screen, "GuildXpMeter");
 		TextInput name = Part<TextInput>(screen, "GuildNameInput");
 		// The name is taken when its editing ends; the screen refuses an empty one.
-		Wired(name, "InputField", Listen<GuildHistoryScreen>(Node(name.gameObject, "InputField").AddComponent<InputField>(), s => s.OnNameUpdate(), true));
+		SerializedField(name, "InputField", Listen<GuildHistoryScreen>(Node(name.gameObject, "InputField").AddComponent<InputField>(), s => s.OnNameUpdate(), true));
 		GuildMemberHistoryListItem note = new GameObject("GuildMemberHistoryListItem").AddComponent<GuildMemberHistoryListItem>();
-		Wired(screen, "ListItemPrefab", note.gameObject);
+		SerializedField(screen, "ListItemPrefab", note.gameObject);
 		GuildHistoryMembeItem member = new GameObject("GuildHistoryMembeItem").AddComponent<GuildHistoryMembeItem>();
-		Wired(screen, "MemberItemPrefab", member.gameObject);
-		Wired(screen, "DivPrefab", new GameObject("Div"));
+		SerializedField(screen, "MemberItemPrefab", member.gameObject);
+		SerializedField(screen, "DivPrefab", new GameObject("Div"));
 		Button<GuildHistoryScreen>(go, "CloseButton", s => s.CloseButtonCallback());
 		return go;
 	}
@@ -329,8 +329,8 @@ public static partial class Program
 		List(screen, "ItemsScrollRect");
 		Hint(screen, "SortHint");
 		Part<TextWithTooltip>(screen, "FilterName").gameObject.AddComponent<TextMeshProUGUI>();
-		Wired(screen, "ListItemPrefab", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
-		Wired(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
+		SerializedField(screen, "ListItemPrefab", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
+		SerializedField(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
 		Button<GuildManagementStorageScreen>(go, "CloseButton", s => s.CloseButtonCallback());
 		return go;
 	}
@@ -353,8 +353,8 @@ public static partial class Program
 		Part<TioMeter>(row, "Meter");
 		Child<TextMeshProUGUI>(row.gameObject, "Name");
 		Child<TextMeshProUGUI>(row.gameObject, "Kingdom");
-		Wired(row, "LocateButton", Button<ReputationGridListItem>(row.gameObject, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
-		Wired(screen, "ListItemPrefab", row.gameObject);
+		SerializedField(row, "LocateButton", Button<ReputationGridListItem>(row.gameObject, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
+		SerializedField(screen, "ListItemPrefab", row.gameObject);
 		return go;
 	}
 
@@ -372,19 +372,19 @@ public static partial class Program
 		perk.Screen = screen;
 		perk.Label = Child<TextMeshProUGUI>(perk.gameObject, "Label");
 		perk.Lock = Node(perk.gameObject, "Lock");
-		Wired(perk, "NotchParent", Node(perk.gameObject, "NotchParent").transform);
+		SerializedField(perk, "NotchParent", Node(perk.gameObject, "NotchParent").transform);
 		GameObject notch = new GameObject("PerkNotch");
 		Node(notch, "Activated");
-		Wired(perk, "PerkNotchPrefab", notch);
-		Wired(screen, "PerkPrefab", perk.gameObject);
-		Wired(screen, "BlankPerkPrefab", new GameObject("BlankPerk"));
-		Wired(screen, "DividerPrefab", new GameObject("Divider"));
+		SerializedField(perk, "PerkNotchPrefab", notch);
+		SerializedField(screen, "PerkPrefab", perk.gameObject);
+		SerializedField(screen, "BlankPerkPrefab", new GameObject("BlankPerk"));
+		SerializedField(screen, "DividerPrefab", new GameObject("Divider"));
 		GameObject tier = new GameObject("TierInfo");
 		Child<TextMeshProUGUI>(tier, "Header");
 		Child<TextMeshProUGUI>(tier, "Description");
-		Wired(screen, "TierInfoPrefab", tier);
-		Wired(screen, "ApplyButton", Button<GuildPerkUpgradeScreen>(go, "ApplyButton", s => s.ApplyUpgrades()).gameObject);
-		Wired(screen, "UndoButton", Button<GuildPerkUpgradeScreen>(go, "UndoButton", s => s.UndoUpgrades()).gameObject);
+		SerializedField(screen, "TierInfoPrefab", tier);
+		SerializedField(screen, "ApplyButton", Button<GuildPerkUpgradeScreen>(go, "ApplyButton", s => s.ApplyUpgrades()).gameObject);
+		SerializedField(screen, "UndoButton", Button<GuildPerkUpgradeScreen>(go, "UndoButton", s => s.UndoUpgrades()).gameObject);
 		Button<GuildPerkUpgradeScreen>(go, "GeneralTab", s => s.OnGeneralTab());
 		Button<GuildPerkUpgradeScreen>(go, "ExpeditionsTab", s => s.OnExpeditionsTab());
 		Button<GuildPerkUpgradeScreen>(go, "TrainingTab", s => s.OnTrainingTab());
@@ -416,22 +416,22 @@ public static partial class Program
 		List(screen, "StashScrollList");
 		List(screen, "CompareScrollList");
 		// The merchant's speech bubble: the text's parent shows and hides.
-		Wired(screen, "DialogueText", Child<TextMeshProUGUI>(Node(go, "DialogueBubble"), "DialogueText"));
+		SerializedField(screen, "DialogueText", Child<TextMeshProUGUI>(Node(go, "DialogueBubble"), "DialogueText"));
 		Hint(screen, "SortHint");
 		Part<TioTabs>(screen, "Tabs");
 		foreach (string tip in new[] { "StashIcon", "StoreIcon", "StoreMoney", "CurrentMoney" })
 		{
 			Part<UiElementWithTooltip>(screen, tip);
 		}
-		Wired(screen, "ListItemPrefab", Prefab("Prefabs/UI/Inventory/InvItemGraphic.prefab"));
+		SerializedField(screen, "ListItemPrefab", Prefab("Prefabs/UI/Inventory/InvItemGraphic.prefab"));
 		RosterMarketCompareListItem compare = new GameObject("RosterMarketCompareListItem").AddComponent<RosterMarketCompareListItem>();
 		Part<TioPortraits>(compare, "Portrait").gameObject.AddComponent<UiElementWithTooltip>();
 		foreach (string slot in new[] { "Armor", "Weapon", "Offhand", "Other" })
 		{
-			Wired(compare, slot, ItemSlot(Node(compare.gameObject, slot)));
+			SerializedField(compare, slot, ItemSlot(Node(compare.gameObject, slot)));
 		}
-		Wired(screen, "MerchantCompareListItemPrefab", compare.gameObject);
-		Wired(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
+		SerializedField(screen, "MerchantCompareListItemPrefab", compare.gameObject);
+		SerializedField(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
 		Button<MerchantScreen>(go, "FilterAll", s => s.OnFilterAll());
 		Button<MerchantScreen>(go, "FilterWeapons", s => s.OnFilterWeapons());
 		Button<MerchantScreen>(go, "FilterArmor", s => s.OnFilterArmor());
@@ -467,7 +467,7 @@ public static partial class Program
 		RepairItemScreen screen = go.AddComponent<RepairItemScreen>();
 		foreach (string slot in new[] { "ItemGraphic", "RepairMat", "ScrapItem" })
 		{
-			Wired(screen, slot, ItemSlot(Node(go, slot)));
+			SerializedField(screen, slot, ItemSlot(Node(go, slot)));
 		}
 		foreach (string picker in new[] { "MatSelector", "ScrapSelector" })
 		{
@@ -477,7 +477,7 @@ public static partial class Program
 			selector.Right = Child<Button>(selector.gameObject, "Right");
 			selector.Right.gameObject.AddComponent<ButtonHold>();
 		}
-		Wired(screen, "RepairButton", Button<RepairItemScreen>(go, "RepairButton", s => s.OnApply()));
+		SerializedField(screen, "RepairButton", Button<RepairItemScreen>(go, "RepairButton", s => s.OnApply()));
 		Button<RepairItemScreen>(go, "CloseButton", s => s.OnClose());
 		return go;
 	}
@@ -508,7 +508,7 @@ public static partial class Program
 	static T Part<T>(Component owner, string field) where T : Component
 	{
 		T part = Child<T>(owner.gameObject, field);
-		Wired(owner, field, part);
+		SerializedField(owner, field, part);
 		return part;
 	}
 
@@ -516,7 +516,7 @@ public static partial class Program
 	static void Hints(InputHandlerBase screen)
 	{
 		screen.HintBar = Child<HintBar>(screen.gameObject, "HintBar");
-		Wired(screen.HintBar, "HintPrefab", Hint(null, "UiHintObject").gameObject);
+		SerializedField(screen.HintBar, "HintPrefab", Hint(null, "UiHintObject").gameObject);
 	}
 
 	/// <summary>A hint: its layout and its text before the fallback (of the owner's field of that name, or a template).</summary>
@@ -550,9 +550,9 @@ public static partial class Program
 		Part<PlayerStatsUiLevelUpIcon>(card, "LevelUpIcon");
 		Button job = Button<GuildMemberRosterCard>(go, "JobButton", c => c.OnChangeJob());
 		job.gameObject.AddComponent<UiElementWithTooltip>();
-		Wired(card, "JobButton", job);
-		Wired(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
-		Wired(card, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
+		SerializedField(card, "JobButton", job);
+		SerializedField(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
+		SerializedField(card, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		return card;
 	}
 
@@ -598,16 +598,5 @@ public static partial class Program
 				(OnEndEdit ? field.onEndEdit : field.onValueChanged).AddListener(text => handler(target));
 			}
 		}
-	}
-
-	/// <summary>Sets a serialized field that the editor wired and the class keeps private.</summary>
-	static void Wired(Component target, string field, object value)
-	{
-		Type type = target.GetType();
-		while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
-		{
-			type = type.BaseType;
-		}
-		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(target, value);
 	}
 }

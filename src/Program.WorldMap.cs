@@ -41,8 +41,8 @@ public static partial class Program
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
 		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
 		TownPrefabs(mapUi);
-		Field(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
-		Field(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
+		SerializedField(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
+		SerializedField(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
@@ -184,7 +184,7 @@ public static partial class Program
 			MapPart<TextWithTooltip>(ui.transform, text);
 		}
 		MapNode(ui.transform, "EventIcons");
-		Field(ui, "EventIconPrefab", Prefab(EventIconPath));
+		SerializedField(ui, "EventIconPrefab", Prefab(EventIconPath));
 		foreach (string warning in new[] { "Overencumbered", "LatePayment", "LowFunds", "LowLoyalty", "LowRosterCount", "MissionsExpiring", "CriticalInjuries",
 			"CompanyRenownIconTooltip", "CompanyPerkIconTooltip", "CompanyRosterIconTooltip" })
 		{

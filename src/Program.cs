@@ -226,6 +226,17 @@ public static partial class Program
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>Sets a serialized field that the editor wired and the class (or a class it derives from) keeps private.</summary>
+	static void SerializedField(Component component, string field, object value)
+	{
+		Type type = component.GetType();
+		while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null)
+		{
+			type = type.BaseType;
+		}
+		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(component, value);
+	}
+
 	/// <summary>Children named after fields of the owner's components: objects the scene held there whose insides the
 	/// start does not build; the engine gives each the field's component, blank.</summary>
 	static void Placeholders(GameObject owner, params string[] fields)
