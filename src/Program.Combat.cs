@@ -120,7 +120,9 @@ public static partial class Program
 	static GameObject StatsPanel<T>(string name) where T : PlayerStatsUI
 	{
 		GameObject panel = new GameObject(name);
-		panel.AddComponent<T>();
+		panel.AddComponent<T>().Fader = Empty(panel.transform, "Fader");
+		panel.GetComponent<T>().Fader.SetActive(false);
+		panel.AddComponent<ClicksStatsPanel>();
 		Make<TextMeshProUGUI>(panel.transform, "CharacterName");
 		foreach (string injury in new[] { "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury" })
 		{

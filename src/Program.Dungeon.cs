@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Program
@@ -180,7 +181,46 @@ public static partial class Program
 		CombatSystems(systems, canvas.gameObject);
 		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
 		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
+		UseItemPanel(canvas.transform);
 		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
+	}
+
+	/// <summary>The panel of provisions that `I` opens (the party's inventory keeps it): the list of consumables, whose first
+	/// row is the row it copies, the holder of the party's portraits (a click on one uses the held item), the skill slots,
+	/// the cost and warning texts and the backdrop.</summary>
+	static void UseItemPanel(Transform canvas)
+	{
+		UseItemUi panel = Make<UseItemUi>(canvas, "UseItemUi");
+		TioScrollRect list = Make<TioScrollRect>(panel.transform, "ItemsScrollRect");
+		list.content = (RectTransform)Empty(list.transform, "Content").transform;
+		SerializedField(panel, "ItemsScrollRect", list);
+		SerializedField(panel, "RT", (RectTransform)list.transform);
+		panel.prefabItem = ItemSlot<EquipScreenItemGraphic>(Empty(list.content, "Item")).gameObject;
+		panel.prefabItem.AddComponent<CanvasGroup>();
+		panel.Thumbnails = (RectTransform)Empty(panel.transform, "Thumbnails").transform;
+		panel.BG = Empty(canvas, "UseItemBG");
+		panel.Skills = new OutOfCombatSkillUI[12];
+		for (int i = 0; i < panel.Skills.Length; i++)
+		{
+			panel.Skills[i] = Make<OutOfCombatSkillUI>(panel.transform, "Skill" + i);
+			panel.Skills[i].gameObject.AddComponent<Image>();
+			SerializedField(panel.Skills[i], "SelectedFrame", Empty(panel.Skills[i].transform, "SelectedFrame"));
+			SerializedField(panel.Skills[i], "Tooltip", panel.Skills[i].gameObject.AddComponent<UiElementWithTooltip>());
+		}
+		SerializedField(panel, "AbilityDraggablePrefab", Make<Image>(panel.transform, "AbilityDraggable").gameObject);
+		SerializedField(panel, "UseItemText", Make<TextMeshProUGUI>(panel.transform, "UseItemText"));
+		panel.Warning = Make<TextMeshProUGUI>(panel.transform, "Warning");
+		PlayerInventory.Instance.useItemUi = panel.gameObject;
+	}
+
+	/// <summary>The editor's click trigger of a unit's stats panel: a click goes to the panel's OnClick (with an item held
+	/// in the use-item panel, the item is used on that member).</summary>
+	public class ClicksStatsPanel : MonoBehaviour, IPointerClickHandler
+	{
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			GetComponent<PlayerStatsUI>().OnClick(eventData);
+		}
 	}
 }

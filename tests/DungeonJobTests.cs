@@ -152,4 +152,22 @@ public class DungeonJobTests
 		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);
 		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
+
+	[Fact]
+	public void IOpensTheProvisionsAndAPotionHeldOverAHurtMemberHealsThem()
+	{
+		NewGameWithThePrologue();
+		BaseClass member = PartyManager.Instance.GetCurrentAliveParty(false, false)[0];
+		member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = 10;
+		Program.Do("giveItem tio_smallHealthPotion", TextWriter.Null);
+		Program.Do("key i", TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen.ToString());
+		PlayerStatsUI portrait = CombatEngineTIO.Instance.GetPlayerStatsUI(member);
+		Assert.Equal("Thumbnails", portrait.transform.parent.name);
+		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
+		Assert.True(member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
+	}
 }
