@@ -35,6 +35,8 @@ public static partial class Program
 		// The time-mod pop-up's exit clip: the mod flies to the time meter, then the pop-up goes.
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 10, pop => pop.SendToTimeMeter());
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 20, pop => pop.OnExit());
+		EngineHost.RegisterPrefab("Prefabs/UI/Camping/PreCampingScreen.prefab", PreCampingScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Camping/CampingScreen.prefab", CampingScreen);
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
 	}
 
@@ -222,5 +224,58 @@ public static partial class Program
 		{
 			GetComponent<PlayerStatsUI>().OnClick(eventData);
 		}
+	}
+
+	/// <summary>The question before a camp: its texts, the camps left with the risk, the confirm and cancel buttons (the
+	/// confirm text sits in its button, which goes when no camp is left).</summary>
+	static GameObject PreCampingScreen()
+	{
+		GameObject go = Empty(null, "PreCampingScreen");
+		go.AddComponent<PreCampingScreen>();
+		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
+		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "CancelButton", s => s.OnCancel()).transform, "CancelText");
+		Placeholders(go, "Header", "Description", "RemainingCamps", "ItemsScrollRect");
+		return go;
+	}
+
+	/// <summary>The camp: its texts, the two lookout slots, the incense button, the time pips, the party's portraits
+	/// and the begin button.</summary>
+	static GameObject CampingScreen()
+	{
+		CampingScreen screen = Make<CampingScreen>(null, "CampingScreen");
+		GameObject go = screen.gameObject;
+		screen.BeginCampButton = Button<CampingScreen>(go, "BeginCampButton", s => s.OnBeginCampButton());
+		SerializedField(screen, "CampingButtonText", Make<TextMeshProUGUI>(screen.BeginCampButton.transform, "CampingButtonText"));
+		// The two lookout slots, each a button that offers the living party.
+		TioScrollRect lookouts = Make<TioScrollRect>(go.transform, "LookoutList");
+		SerializedField(screen, "LookoutList", lookouts);
+		lookouts.content = (RectTransform)Empty(lookouts.transform, "Content").transform;
+		for (int i = 0; i < 2; i++)
+		{
+			CampingLookoutButton lookout = Make<CampingLookoutButton>(lookouts.content, "Lookout" + i);
+			lookout.Screen = screen;
+			lookout.Index = i;
+			SerializedField(lookout, "HighlightBG", Empty(lookout.transform, "HighlightBG"));
+			SerializedField(lookout, "Text", Make<TextMeshProUGUI>(lookout.transform, "Text"));
+		}
+		Placeholders(go, "IncenseList", "Header", "CampLengthText", "LookoutText", "EffectsOfIncenseText", "SecondaryEffectsOfIncenseText",
+			"EffectsOfIncenseHeader", "SecondaryEffectsOfIncenseHeader", "IncenseHeaderText", "IncenseTimeText", "DetailsText",
+			"IncenseAnimHighlight", "IncenseAnimDefault", "IncenseTooltip", "PrimaryHeaderTooltip", "SecondaryHeaderTooltip", "FaderGroup", "TimeRemainingAnimator");
+		Hint(screen, "HintLeftBtn");
+		Hint(screen, "HintRightBtn");
+		Transform pips = Empty(go.transform, "TimePipsTransform").transform;
+		SerializedField(screen, "TimePipsTransform", pips);
+		for (int i = 0; i < 10; i++)
+		{
+			Make<Image>(pips, "Pip" + i);
+		}
+		PlayerStatsCampingUI[] portraits = new PlayerStatsCampingUI[4];
+		for (int i = 0; i < portraits.Length; i++)
+		{
+			portraits[i] = Make<PlayerStatsCampingUI>(go.transform, "Portrait" + i);
+			Placeholders(portraits[i].gameObject, "CharacterName", "Portrait", "Health");
+		}
+		SerializedField(screen, "Portraits", portraits);
+		return go;
 	}
 }

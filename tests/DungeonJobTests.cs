@@ -170,4 +170,22 @@ public class DungeonJobTests
 		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
 		Assert.True(member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 	}
+
+	[Fact]
+	public void VAsksBeforeCampingAndTheConfirmOpensTheCampWhereALookoutIsChosen()
+	{
+		NewGameWithThePrologue();
+		Program.Do("giveItem tio_campsite", TextWriter.Null);
+		Program.Do("key v", TextWriter.Null);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/PreCampingScreen(Clone)/ConfirmText: Confirm", screen.ToString());
+		foreach (string line in new[] { "click Canvas/PreCampingScreen(Clone)/ConfirmButton", "wait 100", "click Canvas/CampingScreen(Clone)/LookoutList/Content/Lookout0", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#2" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_campsite"));
+		CampingScreen camp = Object.FindObjectOfType<CampingScreen>();
+		Assert.Equal(PartyManager.Instance.GetCurrentAliveParty(false, true)[1], camp.Lookout0);
+	}
 }
