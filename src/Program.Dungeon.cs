@@ -32,9 +32,6 @@ public static partial class Program
 			}
 		}
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/TimeModUnlock.prefab", TimeModUnlock);
-		// The time-mod pop-up's exit clip: the mod flies to the time meter, then the pop-up goes.
-		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 10, pop => pop.SendToTimeMeter());
-		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 20, pop => pop.OnExit());
 		EngineHost.RegisterPrefab("Prefabs/UI/Camping/PreCampingScreen.prefab", PreCampingScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Camping/CampingScreen.prefab", CampingScreen);
 		EngineHost.RegisterScene("Dungeon", DungeonScene);

@@ -268,12 +268,7 @@ public static partial class Program
 	/// <summary>A plain object (a panel, a container) under a parent, or a root.</summary>
 	static RectTransform Rect(Transform parent, string name)
 	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.SetParent(parent, false);
-		}
-		return (RectTransform)go.transform;
+		return (RectTransform)Empty(parent, name).transform;
 	}
 
 	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class

@@ -492,15 +492,13 @@ public static partial class Program
 	/// <summary>A child object.</summary>
 	static GameObject Node(GameObject parent, string name)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
+		return Empty(parent.transform, name);
 	}
 
 	/// <summary>A child object carrying a component.</summary>
 	static T Child<T>(GameObject parent, string name) where T : Component
 	{
-		return Node(parent, name).AddComponent<T>();
+		return Make<T>(parent.transform, name);
 	}
 
 	/// <summary>A child named after a serialized field of the owner, carrying T, wired to that field (the texts,

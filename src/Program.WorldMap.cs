@@ -251,11 +251,7 @@ public static partial class Program
 	/// <summary>An object under a parent (none: at the scene's root), tagged if a tag is given.</summary>
 	static GameObject MapNode(Transform parent, string name, string tag = null)
 	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.SetParent(parent, false);
-		}
+		GameObject go = Empty(parent, name);
 		if (tag != null)
 		{
 			go.tag = tag;
