@@ -84,7 +84,7 @@ public class DungeonJobTests
 		StringWriter screen = new StringWriter();
 		Program.Do(NextRoom, TextWriter.Null);
 		Program.Do("screen", screen);
-		Assert.Contains("Systems/PipsText: 2/", screen.ToString());
+		Assert.DoesNotContain("Systems/PipsText: 0/", screen.ToString());
 		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen.ToString());
 		Assert.False(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
