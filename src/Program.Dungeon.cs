@@ -34,6 +34,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/TimeModUnlock.prefab", TimeModUnlock);
 		EngineHost.RegisterPrefab("Prefabs/UI/Camping/PreCampingScreen.prefab", PreCampingScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Camping/CampingScreen.prefab", CampingScreen);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/ExitDungeonAnim.prefab", ExitDungeonAnim);
+		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/ExpeditionSummary/ExpeditionSummary.prefab", ExpeditionSummary);
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
 	}
 
@@ -181,8 +183,70 @@ public static partial class Program
 		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
 		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
 		UseItemPanel(canvas.transform);
-		Placeholders(systems, "Weather", "ExitDungeonUi", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
+		Empty(canvas.transform, "UiBottom").tag = "UiBottom";
+		// The way out that a finished dungeon shows (its animation's button opens the summary).
+		dungeons.ExitDungeonUi = Make<ExitDungeonUi>(canvas.transform, "ExitDungeonUi");
+		SerializedField(dungeons.ExitDungeonUi, "Group", dungeons.ExitDungeonUi.gameObject.AddComponent<CanvasGroup>());
+		dungeons.ExitDungeonUi.ExitAnimPrefab = Prefab("Prefabs/UI/Dungeon/ExitDungeonAnim.prefab");
+		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
 		HintBar(systems);
+	}
+
+	/// <summary>The way-out animation a finished dungeon shows: its button.</summary>
+	static GameObject ExitDungeonAnim()
+	{
+		GameObject anim = Empty(null, "ExitDungeonAnim");
+		Make<Button>(anim.transform, "Button");
+		return anim;
+	}
+
+	/// <summary>The expedition's summary: the party's cards, the loot, the refunds and the gear's wear (each list with the
+	/// row it copies), the banner, the counts and the continue button that leaves for the world map.</summary>
+	static GameObject ExpeditionSummary()
+	{
+		ExpeditionSummary summary = Make<ExpeditionSummary>(null, "ExpeditionSummary");
+		GameObject go = summary.gameObject;
+		SerializedField(summary, "CG", go.AddComponent<CanvasGroup>());
+		foreach (string list in new[] { "Tsr", "ObjectiveList", "ItemsList", "RefundList", "BreakdownList" })
+		{
+			ScrollList(go, list);
+		}
+		Placeholders(go, "BannerText", "Summary");
+		SerializedField(summary, "ContinueButtonText", Make<TextMeshProUGUI>(Button<ExpeditionSummary>(go, "ContinueButton", s => s.OnContinueButton()).transform, "ContinueButtonText"));
+		foreach (string count in new[] { "TilesEpxlored", "CombatsCleared", "TimeSpent", "CoinTotal", "RenownTotal" })
+		{
+			LabelAndValueButton row = Make<LabelAndValueButton>(go.transform, count);
+			row.Label = Make<TextMeshProUGUI>(row.transform, "Label");
+			row.Value = Make<TextMeshProUGUI>(row.transform, "Value");
+			SerializedField(summary, count, row);
+		}
+		summary.PartyListScreen = Empty(go.transform, "PartyListScreen");
+		summary.ObjectiveListScreen = Empty(go.transform, "ObjectiveListScreen");
+		summary.ListItemPrefab = Prefab("Prefabs/UI/Inventory/InvItemGraphic.prefab");
+		// A party member's card: name, XP and its meter, portrait, fatigue, the fight's counts, loyalty, class, injuries.
+		ExpeditionSummaryRosterCard card = Make<ExpeditionSummaryRosterCard>(null, "RosterCard");
+		Placeholders(card.gameObject, "FrameHighlight", "Name", "ExtraInfo", "XpMeter", "Portrait", "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury", "BrokenGear");
+		foreach (string text in new[] { "FatigueLength", "KillsText", "DmgDealtText", "DmgTaken", "HealText", "LoyaltyChange", "ClassIcon" })
+		{
+			SerializedField(card, text, Make<TextMeshProUGUI>(card.transform, text));
+			card.transform.Find(text).gameObject.AddComponent<UiElementWithTooltip>();
+		}
+		SerializedField(summary, "RosterCardPrefab", card.gameObject);
+		// A refund (or wear) row: the item and what it became, their counts, the coin and arrow, its backdrop and reveal.
+		RefundRowItem refund = Make<RefundRowItem>(null, "RefundRow");
+		refund.gameObject.AddComponent<Animator>();
+		Empty(Empty(refund.transform, "Container").transform, "BG");
+		Placeholders(refund.gameObject, "RefundedItemText", "ExchangedIntoItemText", "CurDurabilityText", "CoinImage", "ArrowImage");
+		foreach (string item in new[] { "RefundedItem", "ExchangedIntoItem" })
+		{
+			// The row shows its items in minimal mode: their highlight's image off and their frame hidden.
+			InvItemGraphic slot = ItemSlot(Empty(refund.transform, item));
+			SerializedField(slot, "HighlightBG", Make<Image>(slot.transform, "HighlightBG").gameObject);
+			Empty(slot.transform, "Frame");
+			SerializedField(refund, item, slot);
+		}
+		summary.RefundListItemPrefab = refund.gameObject;
+		return go;
 	}
 
 	/// <summary>The panel of provisions that `I` opens (the party's inventory keeps it): the list of consumables, whose first
@@ -235,14 +299,36 @@ public static partial class Program
 		return go;
 	}
 
+	/// <summary>The incense pop-up: its list, whose row is the prefab it copies (a click chooses that incense), the texts
+	/// of the chosen incense and the close button.</summary>
+	static GameObject IncensePop()
+	{
+		CampingIncenseSelectionPop pop = Make<CampingIncenseSelectionPop>(null, "CampingIncenseSelectionPop");
+		TioScrollRect list = Make<TioScrollRect>(pop.transform, "ScrollRect");
+		list.content = (RectTransform)Empty(list.transform, "Content").transform;
+		SerializedField(pop, "ScrollRect", list);
+		CampingIncenseListItem row = Make<CampingIncenseListItem>(null, "Incense");
+		SerializedField(row, "Name", Make<TextMeshProUGUI>(row.transform, "Name"));
+		SerializedField(row, "Cost", Make<TextMeshProUGUI>(row.transform, "Cost"));
+		SerializedField(row, "BG", Empty(row.transform, "BG"));
+		SerializedField(pop, "ListItemPrefab", row.gameObject);
+		Placeholders(pop.gameObject, "Header", "IncenseNameText", "CostInfoText", "PrimaryEffectHeaderText", "PrimaryEffecText", "SecondaryEffectHeaderText", "SecondaryEffecText");
+		Button<CampingIncenseSelectionPop>(pop.gameObject, "CloseButton", p => p.OnCloseSelected());
+		return pop.gameObject;
+	}
+
 	/// <summary>The camp: its texts, the two lookout slots, the incense button, the time pips, the party's portraits
 	/// and the begin button.</summary>
 	static GameObject CampingScreen()
 	{
 		CampingScreen screen = Make<CampingScreen>(null, "CampingScreen");
 		GameObject go = screen.gameObject;
+		// The begin button's text is on the button itself: the code sets it through the button once the button is hidden.
 		screen.BeginCampButton = Button<CampingScreen>(go, "BeginCampButton", s => s.OnBeginCampButton());
-		SerializedField(screen, "CampingButtonText", Make<TextMeshProUGUI>(screen.BeginCampButton.transform, "CampingButtonText"));
+		SerializedField(screen, "CampingButtonText", screen.BeginCampButton.gameObject.AddComponent<TextMeshProUGUI>());
+		// The incense button opens the incense pop-up.
+		SerializedField(screen, "IncenseTooltip", Button<CampingScreen>(go, "IncenseButton", s => s.IncenseClick()).gameObject.AddComponent<UiElementWithTooltip>());
+		screen.IncensePopupPrefab = IncensePop();
 		// The two lookout slots, each a button that offers the living party.
 		TioScrollRect lookouts = Make<TioScrollRect>(go.transform, "LookoutList");
 		SerializedField(screen, "LookoutList", lookouts);
@@ -257,7 +343,7 @@ public static partial class Program
 		}
 		Placeholders(go, "IncenseList", "Header", "CampLengthText", "LookoutText", "EffectsOfIncenseText", "SecondaryEffectsOfIncenseText",
 			"EffectsOfIncenseHeader", "SecondaryEffectsOfIncenseHeader", "IncenseHeaderText", "IncenseTimeText", "DetailsText",
-			"IncenseAnimHighlight", "IncenseAnimDefault", "IncenseTooltip", "PrimaryHeaderTooltip", "SecondaryHeaderTooltip", "FaderGroup", "TimeRemainingAnimator");
+			"IncenseAnimHighlight", "IncenseAnimDefault", "PrimaryHeaderTooltip", "SecondaryHeaderTooltip", "FaderGroup", "TimeRemainingAnimator");
 		Hint(screen, "HintLeftBtn");
 		Hint(screen, "HintRightBtn");
 		Transform pips = Empty(go.transform, "TimePipsTransform").transform;

@@ -101,18 +101,18 @@ public class DungeonJobTests
 		Assert.Contains(CombatEngineTIO.Instance.CellGrid.Cells, cell => ((MyHexagon)cell).ValidHexInCombat);
 	}
 
-	/// <summary>A new company takes the cellar contract and enters its dungeon from the prepare screen with its party.</summary>
+	/// <summary>A new company buys the lavender incense (the Alchemy tab's third perk), takes the cellar contract, travels to
+	/// its dungeon site, picks its party on the prepare screen and enters with it.</summary>
 	static void EnterTheContractsDungeon()
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "runEvent SE.ContractCellarRatsIntro", "key 1" })
-		{
-			Program.Do(line, TextWriter.Null);
-		}
-		// What a click on the contract's dungeon site calls (DungeonTravelDestinationObj.AttemptToEnter).
-		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.ContractCellarRats");
-		foreach (string line in new[] { "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600" })
+		const string Perks = "click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/";
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company",
+			"click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space",
+			"givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", Perks + "AlchemyTab", Perks + "PerkScrollList/Content/PerkScreenItem(Clone)#3", Perks + "ApplyButton", Perks + "CloseButton",
+			"runEvent SE.ContractCellarRatsIntro", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity", "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600",
+			"key return", "key return", "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#1", "wait 600" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -134,22 +134,56 @@ public class DungeonJobTests
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
 
+	static string Screen(params string[] lines)
+	{
+		StringWriter screen = new StringWriter();
+		foreach (string line in lines)
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Program.Do("screen", screen);
+		return screen.ToString();
+	}
+
+	[Fact]
+	public void AFinishedDungeonsWayOutOpensTheSummaryWhoseContinueTakesTheRefundsAndTheQuestsStateToTheWorldMap()
+	{
+		EnterTheContractsDungeon();
+		Program.Do("giveItem tio_bandage 2", TextWriter.Null);
+		int coin = GuildManager.Instance.Gold;
+		// The contract's fights are the combat helper's: the console finishes the dungeon, as its last fight would.
+		string screen = Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
+		Assert.Contains("Canvas/ExpeditionSummary(Clone)/CombatsCleared/Label: Combats Cleared", screen);
+		Assert.Contains("RefundList/Content/RefundRow(Clone)#2/RefundedItemText: x2", screen);
+		Program.Do("click Canvas/ExpeditionSummary(Clone)/ContinueButton", TextWriter.Null);
+		Program.Do("wait 600", TextWriter.Null);
+		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
+		Assert.True(GuildManager.Instance.Gold > coin);
+		Assert.Equal(QuestObjectiveStatus.SUCCESS, GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").Objectives[0].Status);
+	}
+
 	[Fact]
 	public void ScoutingAsksForATileAndAClickRevealsIt()
 	{
 		NewGameWithThePrologue();
-		StringWriter screen = new StringWriter();
-		Program.Do("key r", TextWriter.Null);
-		Program.Do("screen", screen);
+		string screen = Screen("key r");
 		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
 		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
 		{
-			Assert.DoesNotContain("Select Tile To Scout", screen.ToString());
+			Assert.DoesNotContain("Select Tile To Scout", screen);
 			return;
 		}
-		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen.ToString());
-		Program.Do(NextRoom, TextWriter.Null);
-		Assert.Contains(TioDungeons.Instance.OccupiedTiles, tile => tile.wasScouted);
+		// The floor may put a fight, which no scout reaches, on each tile in reach: a new floor is drawn (the console's newDun)
+		// until a tile is in reach.
+		for (int i = 0; i < 10 && screen.Contains("No tiles to Scout in range"); i++)
+		{
+			screen = Screen("key r", "newDun", "key r");
+		}
+		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen);
+		TioDungeonTile[] tiles = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();
+		int place = System.Array.FindIndex(tiles, tile => tile.ScoutingIcon.activeSelf);
+		Program.Do("click MapGrid/MapTileNormal(Clone)#" + (place + 1), TextWriter.Null);
+		Assert.True(tiles[place].TileObject.wasScouted);
 		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
 
@@ -172,20 +206,26 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void VAsksBeforeCampingAndTheConfirmOpensTheCampWhereALookoutIsChosen()
+	public void ACampWithALookoutAndLavenderIncenseHealsThePartyAndItsSecondPressClosesIt()
 	{
-		NewGameWithThePrologue();
-		Program.Do("giveItem tio_campsite", TextWriter.Null);
-		Program.Do("key v", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/PreCampingScreen(Clone)/ConfirmText: Confirm", screen.ToString());
-		foreach (string line in new[] { "click Canvas/PreCampingScreen(Clone)/ConfirmButton", "wait 100", "click Canvas/CampingScreen(Clone)/LookoutList/Content/Lookout0", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#2" })
+		EnterTheContractsDungeon();
+		Assert.Equal(3, PartyManager.Instance.GetCurrentParty().Count);
+		BaseClass hurt = PartyManager.Instance.GetCurrentParty()[0];
+		const string Camp = "click Canvas/CampingScreen(Clone)/";
+		foreach (string line in new[] { "setPartyHp 0 10", "giveItem tio_campsite", "key v", "click Canvas/PreCampingScreen(Clone)/ConfirmButton", "wait 100",
+			Camp + "LookoutList/Content/Lookout0", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#2", Camp + "IncenseButton",
+			"click Canvas/UiBottom/CampingIncenseSelectionPop(Clone)/ScrollRect/Content/Incense(Clone)", "click Canvas/UiBottom/CampingIncenseSelectionPop(Clone)/CloseButton", Camp + "BeginCampButton" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_campsite"));
 		CampingScreen camp = Object.FindObjectOfType<CampingScreen>();
 		Assert.Equal(PartyManager.Instance.GetCurrentAliveParty(false, true)[1], camp.Lookout0);
+		Assert.Equal("Lavender Incense", Assert.Single(camp.IncenseSelected).Name);
+		Assert.True(hurt.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen.ToString());
+		Program.Do(Camp + "BeginCampButton", TextWriter.Null);
+		Assert.Null(Object.FindObjectOfType<CampingScreen>());
 	}
 }
