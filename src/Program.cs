@@ -187,12 +187,13 @@ public static partial class Program
 		Make<CanvasGroup>(loader.transform, "Fader").gameObject.AddComponent<UnityEngine.UI.Image>();
 	}
 
-	/// <summary>A screen's hint bar, with the hint it copies: a layout element with a text.</summary>
+	/// <summary>A screen's hint bar, with the hint it copies: a layout element with its text on itself, where the hint
+	/// finds it even while its bar is hidden (the dungeon fills its bar so).</summary>
 	static void HintBar(GameObject owner)
 	{
 		UiHintObject hint = Make<UiHintObject>(null, "UiHintObject");
 		hint.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
-		Make<TMPro.TextMeshProUGUI>(hint.transform, "Text");
+		hint.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
 		SerializedField(Make<HintBar>(owner.transform, "HintBar"), "HintPrefab", hint.gameObject);
 	}
 

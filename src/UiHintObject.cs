@@ -118,9 +118,9 @@ public class UiHintObject :
       image.SetNativeSize();
     }
 
-    // Takes the first TextMeshPro in children, which may be the Fallback label if it comes first;
-    // inactive ones count, as a hint is set while its bar is hidden.
-    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>(true);
+    // Takes the first TextMeshPro in children, which may be the Fallback label if it is active and
+    // comes first.
+    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>();
     componentInChildren.SetText(text);
     // Forcing a mesh update makes preferredWidth current before UpdateTextPosition reads it.
     componentInChildren.ForceMeshUpdate();
@@ -129,7 +129,7 @@ public class UiHintObject :
 
   protected virtual void UpdateTextPosition(TextAlignment alignment)
   {
-    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>(true);
+    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>();
     Image image = this.Image;
     switch (alignment)
     {

@@ -78,7 +78,7 @@ public class CombatJobTests
 		StartTheDebugBattle();
 		StringWriter screen = new StringWriter();
 		Program.Do("screen", screen);
-		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?/Text: Start Combat", screen.ToString());
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?: Start Combat", screen.ToString());
 		Assert.Matches("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats\\(Clone\\)(#\\d)?/CharacterName: Outlaw", screen.ToString());
 		Program.Do("key f", TextWriter.Null);
 		Assert.IsType<CellGridStateUnitSelected>(CombatEngineTIO.Instance.CellGrid.CellGridState);

@@ -90,6 +90,17 @@ public class DungeonJobTests
 	}
 
 	[Fact]
+	public void TheMapsHintBarHidBeforeTheRoomOpensIsRefilledWithItsHints()
+	{
+		NewGameWithThePrologue();
+		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", Screen());
+		Program.Do(NextRoom, TextWriter.Null);
+		Assert.False(TioDungeons.Instance.HintBar.gameObject.activeSelf);
+		string[] hints = System.Array.ConvertAll(TioDungeons.Instance.HintBar.gameObject.GetComponentsInChildren<UiHintObject>(true), hint => hint.GetComponent<TMPro.TextMeshProUGUI>().text);
+		Assert.Equal(new[] { "Move", "Toggle Scouting", "Camp", "Legend" }, hints);
+	}
+
+	[Fact]
 	public void TheRoomOfTheEnteredTileStandsWithItsCombatAreaSpawnPointsAndDeploymentSpots()
 	{
 		NewGameWithThePrologue();
