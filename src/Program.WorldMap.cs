@@ -107,6 +107,7 @@ public static partial class Program
 
 		MapNode(null, "MapGrid");
 		MapNode(null, "_SEA");
+		WorldMapCombat(canvas);
 	}
 
 	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves

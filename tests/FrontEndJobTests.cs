@@ -145,5 +145,25 @@ public class FrontEndJobTests : IDisposable
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "ReportBugButton", "screen"));
 		Assert.True(GlobalPrefabs.Instance.Feedback.IsShown);
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("key escape", menu + "ResumeButton", "screen"));
+		// Customize: the campaign's difficulty screen, whose Apply replaces the campaign's options (aging turned off here).
+		Assert.True(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/Header: Difficulty Settings", Run("key escape", menu + "CustomizeButton", "screen"));
+		Assert.DoesNotContain("DifficultyOptionsScreen", Run("click Canvas/DifficultyOptionsScreen(Clone)/AgingSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/ApplyButton", "screen"));
+		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+		// The combat engine the world map holds, idle.
+		Assert.Contains("Current Combat State : WAITING", Run("debugCombat"));
+	}
+
+	[Fact]
+	public void InTheProloguesDungeonThePauseMenuSavesANewFileAndQuitsToTheMenu()
+	{
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/", menu = "click Canvas/OptionsMenu(Clone)/";
+		Start("click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600");
+		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+		Run("key escape", menu + "SaveButton", "click Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)", "click Canvas/PopupSaveLoad(Clone)/InputContainer/OkButton");
+		Assert.Single(Directory.GetFiles(Path.Combine(Folder, "saves"), "*_1.tio"));
+		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 1 save files", Run(menu + "LoadButton", "screen"));
+		Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
 }
