@@ -97,14 +97,21 @@ public class FrontEndJobTests : IDisposable
 	}
 
 	[Fact]
-	public void GameOverShowsItsMessageAndAKeyReturnsToTheMenu()
+	public void APartyWipedInTheProloguesFirstFightEndsTheGameAndAKeyReturnsToTheMenu()
 	{
-		NewGameSkippingThePrologue();
-		// What a party wipe in a fight calls (GuildManager.KillCharacter, through the dialogue's TriggerGameOver).
-		TIO.Quests.QuestAndDialogueLoader.Instance.TriggerGameOver();
-		string screen = Run("wait", "screen");
-		Assert.Contains("MainText: Your oath has been severed", screen);
-		Assert.Contains("ContinueText: Press any key to continue...", screen);
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		// On the prologue's map every member is knocked down (no HP left); the neighbouring tile holds its first fight, which
+		// finds nobody up when its first turn comes and lets them all die: the company is wiped.
+		Start("click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600",
+			"setPartyHp 0 0", "setPartyHp 1 0", "setPartyHp 2 0", "setPartyHp 3 0", "click MapGrid/MapTileNormal(Clone)#4");
+		for (int i = 0; i < 10 && SceneManager.GetActiveScene().name != "GameOver"; i++)
+		{
+			Run("wait");
+		}
+		string shown = Run("wait", "screen");
+		Assert.Contains("MainText: Your oath has been severed, and with it the end to your time as the leader of The Iron Company.", shown);
+		Assert.Contains("ContinueText: Press any key to continue...", shown);
+		Assert.Equal(1f, GameObject.Find("ContinueText").GetComponent<CanvasGroup>().alpha);
 		Run("key space", "wait 100");
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
