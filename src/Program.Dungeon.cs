@@ -177,6 +177,11 @@ public static partial class Program
 		{
 			Make<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
+		// The note of new codex entries that the map shows as it opens (its tooltip lists them); a click hides it.
+		Button codexNote = Make<Button>(canvas.transform, "NewCodexEntry");
+		codexNote.gameObject.AddComponent<UiElementWithTooltip>();
+		codexNote.onClick.AddListener(dungeons.OnNewCodexClicked);
+		dungeons.NewCodexEntry = codexNote.gameObject;
 		CombatSystems(systems, canvas.gameObject);
 		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
 		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
