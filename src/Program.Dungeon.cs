@@ -47,18 +47,8 @@ public static partial class Program
 		pop.Icon = Make<Image>(pop.transform, "Icon");
 		pop.MaskRect = (RectTransform)Empty(pop.transform, "MaskRect").transform;
 		pop.FrameRect = (RectTransform)Empty(pop.transform, "FrameRect").transform;
-		pop.ConfirmButton = Make<Button>(pop.transform, "ConfirmButton");
-		pop.ConfirmButton.gameObject.AddComponent<ConfirmsTimeMod>();
+		pop.ConfirmButton = OnClick<NewTimeModPop>(pop.transform, "ConfirmButton", p => p.OnConfirmClick());
 		return pop.gameObject;
-	}
-
-	/// <summary>The editor's click listener of the time-mod pop-up's confirm button: confirms its own pop-up (a clone's too).</summary>
-	public class ConfirmsTimeMod : MonoBehaviour
-	{
-		void Awake()
-		{
-			GetComponent<Button>().onClick.AddListener(GetComponentInParent<NewTimeModPop>().OnConfirmClick);
-		}
 	}
 
 	/// <summary>A room: the theme over its layout; the layout holds the scene (the combat tile) and the layout's art with the
@@ -234,8 +224,8 @@ public static partial class Program
 	{
 		GameObject go = Empty(null, "PreCampingScreen");
 		go.AddComponent<PreCampingScreen>();
-		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
-		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "CancelButton", s => s.OnCancel()).transform, "CancelText");
+		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
+		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "CancelButton", s => s.OnCancel()).transform, "CancelText");
 		Placeholders(go, "Header", "Description", "RemainingCamps", "ItemsScrollRect");
 		return go;
 	}
@@ -246,7 +236,7 @@ public static partial class Program
 	{
 		CampingScreen screen = Make<CampingScreen>(null, "CampingScreen");
 		GameObject go = screen.gameObject;
-		screen.BeginCampButton = Button<CampingScreen>(go, "BeginCampButton", s => s.OnBeginCampButton());
+		screen.BeginCampButton = OnClick<CampingScreen>(go.transform, "BeginCampButton", s => s.OnBeginCampButton());
 		SerializedField(screen, "CampingButtonText", Make<TextMeshProUGUI>(screen.BeginCampButton.transform, "CampingButtonText"));
 		// The two lookout slots, each a button that offers the living party.
 		TioScrollRect lookouts = Make<TioScrollRect>(go.transform, "LookoutList");

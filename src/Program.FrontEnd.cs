@@ -270,27 +270,4 @@ public static partial class Program
 	{
 		return (RectTransform)Empty(parent, name).transform;
 	}
-
-	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class
-	/// above the button, as the editor's click listener did (a clone of a prefab calls its own copy).</summary>
-	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
-	{
-		UnityEngine.UI.Button button = Make<UnityEngine.UI.Button>(parent, name);
-		ClickHandler.Handlers.Add(t => handler(t.GetComponentInParent<T>()));
-		button.gameObject.AddComponent<ClickHandler>().Handler = ClickHandler.Handlers.Count - 1;
-		return button;
-	}
-
-	/// <summary>Calls, on a click of its object's button, the handler that OnClick registered under its number.</summary>
-	public class ClickHandler : MonoBehaviour
-	{
-		internal static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
-		public int Handler;
-
-		void Awake()
-		{
-			Action<Transform> handler = Handlers[Handler];
-			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler(transform));
-		}
-	}
 }

@@ -107,34 +107,6 @@ public static partial class Program
 		OnClick(button, call);
 	}
 
-	static readonly List<Action<GameObject>> ClickCalls = new List<Action<GameObject>>();
-
-	/// <summary>What the editor's persistent click listener did: a click on the button calls a method of the nearest T at or
-	/// above it, so that a clone of a prefab calls its own copy (a clone does not take over run-time listeners).</summary>
-	static void OnClick<T>(Button button, Action<T> call) where T : Component
-	{
-		button.gameObject.AddComponent<ClickCall>().Call = ClickCalls.Count;
-		ClickCalls.Add(go =>
-		{
-			T target = null;
-			for (Transform t = go.transform; t != null && target == null; t = t.parent)
-			{
-				target = t.GetComponent<T>();
-			}
-			call(target);
-		});
-	}
-
-	public class ClickCall : MonoBehaviour
-	{
-		public int Call;
-
-		void Awake()
-		{
-			GetComponent<Button>().onClick.AddListener(() => ClickCalls[Call](gameObject));
-		}
-	}
-
 	/// <summary>The scripted event window: its text panel ("Content"), the scrolling list, the hint bar and the
 	/// line template it fills.</summary>
 	static GameObject ScriptedEventUi()

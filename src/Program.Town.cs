@@ -60,10 +60,10 @@ public static partial class Program
 		Part<TioMeter>(screen, "HouseMeter");
 		Part<TioMeter>(screen, "CitizenMeter");
 		Part<LinkText>(screen, "EventIconsLinkText");
-		screen.EnterCityButton = Button<TownHubScreen>(go, "EnterCityButton", s => s.OnEnterCityButtonClicked());
+		screen.EnterCityButton = OnClick<TownHubScreen>(go.transform, "EnterCityButton", s => s.OnEnterCityButtonClicked());
 		Child<TextMeshProUGUI>(screen.EnterCityButton.gameObject, "Text");
-		screen.CloseButton = Button<TownHubScreen>(go, "CloseButton", s => s.OnClosePressed());
-		screen.DetailsButton = Button<TownHubScreen>(go, "DetailsButton", s => s.OnHistoryButton());
+		screen.CloseButton = OnClick<TownHubScreen>(go.transform, "CloseButton", s => s.OnClosePressed());
+		screen.DetailsButton = OnClick<TownHubScreen>(go.transform, "DetailsButton", s => s.OnHistoryButton());
 		Child<TextMeshProUGUI>(screen.DetailsButton.gameObject, "Text");
 		return go;
 	}
@@ -77,12 +77,12 @@ public static partial class Program
 		SerializedField(screen, "TavernScreenPrefab", Prefab("Prefabs/UI/City/TownInnScreen.prefab"));
 		SerializedField(screen, "MerchantScreenPrefab", Prefab("Prefabs/UI/City/MerchantScreen.prefab"));
 		SerializedField(screen, "InfirmaryScreenPrefab", Prefab("Prefabs/UI/City/InfirmaryScreen.prefab"));
-		Button<InTownHubScreen>(go, "TavernButton", s => s.OnTavernButtonClicked());
-		Button<InTownHubScreen>(go, "MerchantButton", s => s.OnMerchantButtonClicked());
-		Button<InTownHubScreen>(go, "InfirmaryButton", s => s.OnInfirmaryButtonClicked());
-		Button<InTownHubScreen>(go, "ContractsButton", s => s.OnContractsButtonClicked());
-		Button<InTownHubScreen>(go, "BountyButton", s => s.OnBountyButtonClicked());
-		Button<InTownHubScreen>(go, "ExitButton", s => CityViewerController.Instance.ExitCity());
+		OnClick<InTownHubScreen>(go.transform, "TavernButton", s => s.OnTavernButtonClicked());
+		OnClick<InTownHubScreen>(go.transform, "MerchantButton", s => s.OnMerchantButtonClicked());
+		OnClick<InTownHubScreen>(go.transform, "InfirmaryButton", s => s.OnInfirmaryButtonClicked());
+		OnClick<InTownHubScreen>(go.transform, "ContractsButton", s => s.OnContractsButtonClicked());
+		OnClick<InTownHubScreen>(go.transform, "BountyButton", s => s.OnBountyButtonClicked());
+		OnClick<InTownHubScreen>(go.transform, "ExitButton", s => CityViewerController.Instance.ExitCity());
 		return go;
 	}
 
@@ -110,7 +110,7 @@ public static partial class Program
 		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
 		List(screen, "Tsr");
 		SerializedField(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
-		SerializedField(screen, "CloseButton", Button<ContractNegotiationsScreen>(go, "CloseButton", s => s.OnCloseButtonPressed()));
+		SerializedField(screen, "CloseButton", OnClick<ContractNegotiationsScreen>(go.transform, "CloseButton", s => s.OnCloseButtonPressed()));
 		SerializedField(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
 		return go;
 	}
@@ -159,7 +159,7 @@ public static partial class Program
 			{
 				Part<UiElementWithTooltip>(item, tip);
 			}
-			SerializedField(item, "SpendPointButton", Button<AttributeListItem>(item.gameObject, "SpendPointButton", a => a.SpendPoint()).gameObject);
+			SerializedField(item, "SpendPointButton", OnClick<AttributeListItem>(item.transform, "SpendPointButton", a => a.SpendPoint()).gameObject);
 			SerializedField(item, "SpentPoints", Pips(item.gameObject, "SpentPoint"));
 			SerializedField(item, "EmptyPoints", Pips(item.gameObject, "EmptyPoint"));
 			SerializedField(screen, stat, item);
@@ -172,16 +172,16 @@ public static partial class Program
 		}
 		SerializedField(screen, "AbilityIcons", icons);
 		SerializedField(screen, "AbilityUpgradeScreenPrefab", Prefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab"));
-		Child<TextMeshProUGUI>(Button<GuildManagementDetails>(go, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
+		Child<TextMeshProUGUI>(OnClick<GuildManagementDetails>(go.transform, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
 		SerializedField(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
-		SerializedField(screen, "ContractButton", Button<GuildManagementDetails>(go, "ContractButton", s => s.OnContractButton()).gameObject);
-		SerializedField(screen, "AffinityButton", Button<GuildManagementDetails>(go, "AffinityButton", s => s.OnAffinity()).gameObject);
-		Button<GuildManagementDetails>(go, "BioButton", s => s.OnBiography());
-		Button<GuildManagementDetails>(go, "DismissButton", s => s.OnDismiss());
-		Button<GuildManagementDetails>(go, "RepairAllButton", s => s.OnRepairAll());
-		Button<GuildManagementDetails>(go, "PrevCharacterButton", s => s.OnPrevCharacter());
-		Button<GuildManagementDetails>(go, "NextCharacterButton", s => s.OnNextCharacter());
-		Button<GuildManagementDetails>(go, "CloseButton", s => s.CloseButtonCallback());
+		SerializedField(screen, "ContractButton", OnClick<GuildManagementDetails>(go.transform, "ContractButton", s => s.OnContractButton()).gameObject);
+		SerializedField(screen, "AffinityButton", OnClick<GuildManagementDetails>(go.transform, "AffinityButton", s => s.OnAffinity()).gameObject);
+		OnClick<GuildManagementDetails>(go.transform, "BioButton", s => s.OnBiography());
+		OnClick<GuildManagementDetails>(go.transform, "DismissButton", s => s.OnDismiss());
+		OnClick<GuildManagementDetails>(go.transform, "RepairAllButton", s => s.OnRepairAll());
+		OnClick<GuildManagementDetails>(go.transform, "PrevCharacterButton", s => s.OnPrevCharacter());
+		OnClick<GuildManagementDetails>(go.transform, "NextCharacterButton", s => s.OnNextCharacter());
+		OnClick<GuildManagementDetails>(go.transform, "CloseButton", s => s.CloseButtonCallback());
 		Hint(screen, "RosterSortText");
 		RosterCardMini mini = new GameObject("RosterCardMini").AddComponent<RosterCardMini>();
 		Part<TextMeshProUGUI>(mini, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
@@ -218,10 +218,10 @@ public static partial class Program
 		{
 			Part<AbilityUpgradeScreenItem>(screen, "Tier" + tier).Screen = screen;
 		}
-		SerializedField(screen, "ApplyButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "ApplyButton", s => s.OnApplyButton()).gameObject);
-		SerializedField(screen, "UndoButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "UndoButton", s => s.OnUndoButton()).gameObject);
-		SerializedField(screen, "RevertAllButton", Button<GuildCharacterAbilityUpgradesScreen>(go, "RevertAllButton", s => s.RevertAll()).gameObject);
-		Button<GuildCharacterAbilityUpgradesScreen>(go, "CloseButton", s => s.OnClose());
+		SerializedField(screen, "ApplyButton", OnClick<GuildCharacterAbilityUpgradesScreen>(go.transform, "ApplyButton", s => s.OnApplyButton()).gameObject);
+		SerializedField(screen, "UndoButton", OnClick<GuildCharacterAbilityUpgradesScreen>(go.transform, "UndoButton", s => s.OnUndoButton()).gameObject);
+		SerializedField(screen, "RevertAllButton", OnClick<GuildCharacterAbilityUpgradesScreen>(go.transform, "RevertAllButton", s => s.RevertAll()).gameObject);
+		OnClick<GuildCharacterAbilityUpgradesScreen>(go.transform, "CloseButton", s => s.OnClose());
 		return go;
 	}
 
@@ -242,10 +242,10 @@ public static partial class Program
 		Hints(popup);
 		List(popup, "ScrollRect");
 		Part<TextMeshProUGUI>(popup, "CostText").gameObject.AddComponent<UiElementWithTooltip>();
-		Button assign = Button<AssignJobPopup>(go, "AssignJobButton", p => p.ApplyJob());
+		Button assign = OnClick<AssignJobPopup>(go.transform, "AssignJobButton", p => p.ApplyJob());
 		assign.gameObject.AddComponent<UiElementWithTooltip>();
 		SerializedField(popup, "AssignJobButton", assign);
-		Button<AssignJobPopup>(go, "CloseButton", p => p.OnCloseSelected());
+		OnClick<AssignJobPopup>(go.transform, "CloseButton", p => p.OnCloseSelected());
 		JobListItem row = new GameObject("JobListItem").AddComponent<JobListItem>();
 		// The row's pop-up is set by the pop-up that fills the list.
 		row.Screen = popup;
@@ -279,9 +279,9 @@ public static partial class Program
 				SerializedField(codex, text, Child<TextMeshProUGUI>(template, text));
 			}
 		}
-		codex.PrevButton = Button<CodexManager>(go, "PrevButton", c => c.OnPrevJournalPage()).gameObject;
-		codex.NextButton = Button<CodexManager>(go, "NextButton", c => c.OnNextJournalPage()).gameObject;
-		Button<CodexManager>(go, "CloseButton", c => c.OnClose());
+		codex.PrevButton = OnClick<CodexManager>(go.transform, "PrevButton", c => c.OnPrevJournalPage()).gameObject;
+		codex.NextButton = OnClick<CodexManager>(go.transform, "NextButton", c => c.OnNextJournalPage()).gameObject;
+		OnClick<CodexManager>(go.transform, "CloseButton", c => c.OnClose());
 		return go;
 	}
 
@@ -291,9 +291,9 @@ public static partial class Program
 		GameObject go = new GameObject("ReadableScreen");
 		ReadableScreen screen = go.AddComponent<ReadableScreen>();
 		Hints(screen);
-		screen.PrevButton = Button<ReadableScreen>(go, "PrevButton", s => s.OnPrevPage()).gameObject;
-		screen.NextButton = Button<ReadableScreen>(go, "NextButton", s => s.OnNextPage()).gameObject;
-		Button<ReadableScreen>(go, "CloseButton", s => s.OnClose());
+		screen.PrevButton = OnClick<ReadableScreen>(go.transform, "PrevButton", s => s.OnPrevPage()).gameObject;
+		screen.NextButton = OnClick<ReadableScreen>(go.transform, "NextButton", s => s.OnNextPage()).gameObject;
+		OnClick<ReadableScreen>(go.transform, "CloseButton", s => s.OnClose());
 		return go;
 	}
 
@@ -315,7 +315,7 @@ public static partial class Program
 		GuildHistoryMembeItem member = new GameObject("GuildHistoryMembeItem").AddComponent<GuildHistoryMembeItem>();
 		SerializedField(screen, "MemberItemPrefab", member.gameObject);
 		SerializedField(screen, "DivPrefab", new GameObject("Div"));
-		Button<GuildHistoryScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		OnClick<GuildHistoryScreen>(go.transform, "CloseButton", s => s.CloseButtonCallback());
 		return go;
 	}
 
@@ -331,7 +331,7 @@ public static partial class Program
 		Part<TextWithTooltip>(screen, "FilterName").gameObject.AddComponent<TextMeshProUGUI>();
 		SerializedField(screen, "ListItemPrefab", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
 		SerializedField(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
-		Button<GuildManagementStorageScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		OnClick<GuildManagementStorageScreen>(go.transform, "CloseButton", s => s.CloseButtonCallback());
 		return go;
 	}
 
@@ -353,7 +353,7 @@ public static partial class Program
 		Part<TioMeter>(row, "Meter");
 		Child<TextMeshProUGUI>(row.gameObject, "Name");
 		Child<TextMeshProUGUI>(row.gameObject, "Kingdom");
-		SerializedField(row, "LocateButton", Button<ReputationGridListItem>(row.gameObject, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
+		SerializedField(row, "LocateButton", OnClick<ReputationGridListItem>(row.transform, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
 		SerializedField(screen, "ListItemPrefab", row.gameObject);
 		return go;
 	}
@@ -383,14 +383,14 @@ public static partial class Program
 		Child<TextMeshProUGUI>(tier, "Header");
 		Child<TextMeshProUGUI>(tier, "Description");
 		SerializedField(screen, "TierInfoPrefab", tier);
-		SerializedField(screen, "ApplyButton", Button<GuildPerkUpgradeScreen>(go, "ApplyButton", s => s.ApplyUpgrades()).gameObject);
-		SerializedField(screen, "UndoButton", Button<GuildPerkUpgradeScreen>(go, "UndoButton", s => s.UndoUpgrades()).gameObject);
-		Button<GuildPerkUpgradeScreen>(go, "GeneralTab", s => s.OnGeneralTab());
-		Button<GuildPerkUpgradeScreen>(go, "ExpeditionsTab", s => s.OnExpeditionsTab());
-		Button<GuildPerkUpgradeScreen>(go, "TrainingTab", s => s.OnTrainingTab());
-		Button<GuildPerkUpgradeScreen>(go, "CouncilTab", s => s.OnCouncilTab());
-		Button<GuildPerkUpgradeScreen>(go, "AlchemyTab", s => s.OnAlchemyTab());
-		Button<GuildPerkUpgradeScreen>(go, "CloseButton", s => s.CloseButtonCallback());
+		SerializedField(screen, "ApplyButton", OnClick<GuildPerkUpgradeScreen>(go.transform, "ApplyButton", s => s.ApplyUpgrades()).gameObject);
+		SerializedField(screen, "UndoButton", OnClick<GuildPerkUpgradeScreen>(go.transform, "UndoButton", s => s.UndoUpgrades()).gameObject);
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "GeneralTab", s => s.OnGeneralTab());
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "ExpeditionsTab", s => s.OnExpeditionsTab());
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "TrainingTab", s => s.OnTrainingTab());
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "CouncilTab", s => s.OnCouncilTab());
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "AlchemyTab", s => s.OnAlchemyTab());
+		OnClick<GuildPerkUpgradeScreen>(go.transform, "CloseButton", s => s.CloseButtonCallback());
 		return go;
 	}
 
@@ -432,14 +432,14 @@ public static partial class Program
 		}
 		SerializedField(screen, "MerchantCompareListItemPrefab", compare.gameObject);
 		SerializedField(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
-		Button<MerchantScreen>(go, "FilterAll", s => s.OnFilterAll());
-		Button<MerchantScreen>(go, "FilterWeapons", s => s.OnFilterWeapons());
-		Button<MerchantScreen>(go, "FilterArmor", s => s.OnFilterArmor());
-		Button<MerchantScreen>(go, "FilterRelics", s => s.OnFilterRelics());
-		Button<MerchantScreen>(go, "FilterOffhand", s => s.OnFilterOffhand());
-		Button<MerchantScreen>(go, "FilterMaterials", s => s.OnFilterMaterials());
-		Button<MerchantScreen>(go, "RepairAllButton", s => s.OnRepairAll());
-		Button<MerchantScreen>(go, "CloseButton", s => s.OnClose());
+		OnClick<MerchantScreen>(go.transform, "FilterAll", s => s.OnFilterAll());
+		OnClick<MerchantScreen>(go.transform, "FilterWeapons", s => s.OnFilterWeapons());
+		OnClick<MerchantScreen>(go.transform, "FilterArmor", s => s.OnFilterArmor());
+		OnClick<MerchantScreen>(go.transform, "FilterRelics", s => s.OnFilterRelics());
+		OnClick<MerchantScreen>(go.transform, "FilterOffhand", s => s.OnFilterOffhand());
+		OnClick<MerchantScreen>(go.transform, "FilterMaterials", s => s.OnFilterMaterials());
+		OnClick<MerchantScreen>(go.transform, "RepairAllButton", s => s.OnRepairAll());
+		OnClick<MerchantScreen>(go.transform, "CloseButton", s => s.OnClose());
 		return go;
 	}
 
@@ -454,7 +454,7 @@ public static partial class Program
 	{
 		T slot = go.AddComponent<T>();
 		slot.BrokenIcon = Child<Image>(go, "BrokenIcon").gameObject;
-		slot.RepairButton = Button<InvItemGraphic>(go, "RepairButton", i => i.OnRepair()).gameObject;
+		slot.RepairButton = OnClick<InvItemGraphic>(go.transform, "RepairButton", i => i.OnRepair()).gameObject;
 		slot.TooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab");
 		slot.EnchantmentTooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionEnchantmentHover.prefab");
 		return slot;
@@ -477,8 +477,8 @@ public static partial class Program
 			selector.Right = Child<Button>(selector.gameObject, "Right");
 			selector.Right.gameObject.AddComponent<ButtonHold>();
 		}
-		SerializedField(screen, "RepairButton", Button<RepairItemScreen>(go, "RepairButton", s => s.OnApply()));
-		Button<RepairItemScreen>(go, "CloseButton", s => s.OnClose());
+		SerializedField(screen, "RepairButton", OnClick<RepairItemScreen>(go.transform, "RepairButton", s => s.OnApply()));
+		OnClick<RepairItemScreen>(go.transform, "CloseButton", s => s.OnClose());
 		return go;
 	}
 
@@ -546,55 +546,11 @@ public static partial class Program
 		Part<TioMeter>(card, "XpMeter");
 		Part<TioPortraits>(card, "Portrait");
 		Part<PlayerStatsUiLevelUpIcon>(card, "LevelUpIcon");
-		Button job = Button<GuildMemberRosterCard>(go, "JobButton", c => c.OnChangeJob());
+		Button job = OnClick<GuildMemberRosterCard>(go.transform, "JobButton", c => c.OnChangeJob());
 		job.gameObject.AddComponent<UiElementWithTooltip>();
 		SerializedField(card, "JobButton", job);
-		SerializedField(card, "EditButton", Button<GuildMemberRosterCard>(go, "EditButton", c => c.OnEditButton()));
+		SerializedField(card, "EditButton", OnClick<GuildMemberRosterCard>(go.transform, "EditButton", c => c.OnEditButton()));
 		SerializedField(card, "AssignJobPrefab", Prefab("Prefabs/UI/Guild/AssignJobPopup.prefab"));
 		return card;
-	}
-
-	/// <summary>A button child whose click, like the editor's click listener, calls the handler on the nearest T
-	/// above it, found when the button wakes, so that a clone of a prefab calls its own copy.</summary>
-	static Button Button<T>(GameObject parent, string name, Action<T> handler) where T : Component
-	{
-		Button button = Child<Button>(parent, name);
-		button.gameObject.AddComponent<Click<T>>().Handler = ClickHandlers.Count;
-		ClickHandlers.Add(c => handler((T)c));
-		return button;
-	}
-
-	/// <summary>An input field whose text, like the editor's listener, calls the handler on the nearest T above it: as it
-	/// changes, or when its editing ends.</summary>
-	static InputField Listen<T>(InputField field, Action<T> handler, bool onEndEdit = false) where T : Component
-	{
-		Click<T> listener = field.gameObject.AddComponent<Click<T>>();
-		listener.OnEndEdit = onEndEdit;
-		listener.Handler = ClickHandlers.Count;
-		ClickHandlers.Add(c => handler((T)c));
-		return field;
-	}
-
-	static readonly List<Action<Component>> ClickHandlers = new List<Action<Component>>();
-
-	public class Click<T> : MonoBehaviour where T : Component
-	{
-		public int Handler;
-		public bool OnEndEdit;
-
-		void Awake()
-		{
-			T target = GetComponentInParent<T>();
-			Action<Component> handler = ClickHandlers[Handler];
-			if (TryGetComponent(out Button button))
-			{
-				button.onClick.AddListener(() => handler(target));
-			}
-			else
-			{
-				InputField field = GetComponent<InputField>();
-				(OnEndEdit ? field.onEndEdit : field.onValueChanged).AddListener(text => handler(target));
-			}
-		}
 	}
 }

@@ -226,6 +226,59 @@ public static partial class Program
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A button under a parent whose click, like the editor's persistent click listener, calls the handler with the
+	/// nearest T at or above the button, so that a clone of a prefab calls its own copy.</summary>
+	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
+	{
+		return OnClick(Make<UnityEngine.UI.Button>(parent, name), handler);
+	}
+
+	/// <summary>The editor's click listener on a button already made.</summary>
+	static UnityEngine.UI.Button OnClick<T>(UnityEngine.UI.Button button, Action<T> handler) where T : Component
+	{
+		Listener.Add(button.gameObject, handler, false);
+		return button;
+	}
+
+	/// <summary>An input field whose text, like the editor's listener, calls the handler on the nearest T above it: as it
+	/// changes, or when its editing ends.</summary>
+	static UnityEngine.UI.InputField Listen<T>(UnityEngine.UI.InputField field, Action<T> handler, bool onEndEdit = false) where T : Component
+	{
+		Listener.Add(field.gameObject, handler, onEndEdit);
+		return field;
+	}
+
+	/// <summary>Adds, as its object wakes, the listener that OnClick or Listen registered under its number to the object's
+	/// button or input field (a clone copies this component, not the run-time listeners).</summary>
+	public class Listener : MonoBehaviour
+	{
+		static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
+		public int Handler;
+		public bool OnEndEdit;
+
+		internal static void Add<T>(GameObject go, Action<T> handler, bool onEndEdit) where T : Component
+		{
+			Listener listener = go.AddComponent<Listener>();
+			listener.Handler = Handlers.Count;
+			listener.OnEndEdit = onEndEdit;
+			Handlers.Add(t => handler(t.GetComponentInParent<T>()));
+		}
+
+		void Awake()
+		{
+			Action<Transform> handler = Handlers[Handler];
+			if (TryGetComponent(out UnityEngine.UI.Button button))
+			{
+				button.onClick.AddListener(() => handler(transform));
+			}
+			else
+			{
+				UnityEngine.UI.InputField field = GetComponent<UnityEngine.UI.InputField>();
+				(OnEndEdit ? field.onEndEdit : field.onValueChanged).AddListener(text => handler(transform));
+			}
+		}
+	}
+
 	/// <summary>Sets a serialized field that the editor wired and the class (or a class it derives from) keeps private.</summary>
 	static void SerializedField(Component component, string field, object value)
 	{
