@@ -183,4 +183,54 @@ public class WorldMapJobTests
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
 		Assert.True(Program.Do("wait 60", TextWriter.Null));
 	}
+
+	/// <summary>The label of a city on the map: the path of the label whose name text is the city's.</summary>
+	static string Label(string screen, string city)
+	{
+		string line = screen.Split('\n').First(l => l.EndsWith("/Text: " + city));
+		return line.Substring(0, line.Length - ("/Text: " + city).Length);
+	}
+
+	[Fact]
+	public void ACitysLabelShowsItsNewContractsAndItsWorldEventsWhenThePointerComesOverIt()
+	{
+		NewCompanyOnTheMap();
+		Program.Do("key f5", TextWriter.Null);
+		CityDetails city = RealmSimManager.Instance.GetCities().First(c => c.NumQuestsAvailable > 0 && c != GuildManager.Instance.GetCurrentCity());
+		string label = Label(Screen(), city.UniqueId);
+		Assert.Contains(label + "/Contracts: Contracts Available: 0\n", Screen());
+		Program.Do("click PathNodes/" + city.UniqueId, TextWriter.Null);
+		Assert.Contains(label + "/Contracts: Contracts Available: " + city.NumQuestsAvailable + "\n", Screen());
+		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)#3", TextWriter.Null);
+
+		// The realm's first regional event comes 25 to 27 days in; its icon (if its kind has one) joins the label.
+		while (!WorldInfo.Instance.ActiveRegionalWorldEvents.Values.Any(l => l.Count > 0))
+		{
+			Program.Do("key f5", TextWriter.Null);
+		}
+		string place = WorldInfo.Instance.ActiveRegionalWorldEvents.First(kv => kv.Value.Count > 0).Key;
+		int icons = WorldInfo.Instance.ActiveRegionalWorldEvents[place].Count(e => e.EventData.EventIcon != "");
+		label = Label(Screen(), place);
+		Program.Do("click PathNodes/" + place, TextWriter.Null);
+		string screen = Screen();
+		Assert.Equal(icons > 0, screen.Contains(label + "/EventIcons: " + string.Concat(Enumerable.Repeat(" / ", icons)) + "\n"));
+		Assert.Contains(label + "/Contracts: Contracts Available: " + RealmSimManager.Instance.GetCityDetails(place).NumQuestsAvailable + "\n", screen);
+	}
+
+	[Fact]
+	public void TheMonthEndsAfterItsLastDayAndItsReportIsFiled()
+	{
+		NewCompanyOnTheMap();
+		Assert.Null(GuildManager.Instance.GetLatestMonthlyReport());
+		for (int day = 18; day <= 30; day++)
+		{
+			Program.Do("key f5", TextWriter.Null);
+		}
+		Assert.Contains("DaysText: Day 14 / 1st of Harvestmoon, year 386", Screen());
+		GuildMonthlyReportData report = GuildManager.Instance.GetLatestMonthlyReport();
+		Assert.NotNull(report);
+		Assert.Equal(0, report.QuestsCompleted);
+		Assert.Equal("We have no battlemaster. A good one would train our people.", report.BattlemasterSuggestion);
+		Assert.NotEqual("", report.AdviserSuggestion);
+	}
 }
