@@ -49,18 +49,8 @@ public static partial class Program
 		pop.Icon = Make<Image>(pop.transform, "Icon");
 		pop.MaskRect = (RectTransform)Empty(pop.transform, "MaskRect").transform;
 		pop.FrameRect = (RectTransform)Empty(pop.transform, "FrameRect").transform;
-		pop.ConfirmButton = Make<Button>(pop.transform, "ConfirmButton");
-		pop.ConfirmButton.gameObject.AddComponent<ConfirmsTimeMod>();
+		pop.ConfirmButton = OnClick<NewTimeModPop>(pop.transform, "ConfirmButton", p => p.OnConfirmClick());
 		return pop.gameObject;
-	}
-
-	/// <summary>The editor's click listener of the time-mod pop-up's confirm button: confirms its own pop-up (a clone's too).</summary>
-	public class ConfirmsTimeMod : MonoBehaviour
-	{
-		void Awake()
-		{
-			GetComponent<Button>().onClick.AddListener(GetComponentInParent<NewTimeModPop>().OnConfirmClick);
-		}
 	}
 
 	/// <summary>A room: the theme over its layout; the layout holds the scene (the combat tile) and the layout's art with the
@@ -179,6 +169,11 @@ public static partial class Program
 		{
 			Make<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
+		// The note of new codex entries that the map shows as it opens (its tooltip lists them); a click hides it.
+		Button codexNote = Make<Button>(canvas.transform, "NewCodexEntry");
+		codexNote.gameObject.AddComponent<UiElementWithTooltip>();
+		codexNote.onClick.AddListener(dungeons.OnNewCodexClicked);
+		dungeons.NewCodexEntry = codexNote.gameObject;
 		CombatSystems(systems, canvas.gameObject);
 		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
 		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
@@ -212,7 +207,7 @@ public static partial class Program
 			ScrollList(go, list);
 		}
 		Placeholders(go, "BannerText", "Summary");
-		SerializedField(summary, "ContinueButtonText", Make<TextMeshProUGUI>(Button<ExpeditionSummary>(go, "ContinueButton", s => s.OnContinueButton()).transform, "ContinueButtonText"));
+		SerializedField(summary, "ContinueButtonText", Make<TextMeshProUGUI>(OnClick<ExpeditionSummary>(go.transform, "ContinueButton", s => s.OnContinueButton()).transform, "ContinueButtonText"));
 		foreach (string count in new[] { "TilesEpxlored", "CombatsCleared", "TimeSpent", "CoinTotal", "RenownTotal" })
 		{
 			LabelAndValueButton row = Make<LabelAndValueButton>(go.transform, count);
@@ -293,8 +288,8 @@ public static partial class Program
 	{
 		GameObject go = Empty(null, "PreCampingScreen");
 		go.AddComponent<PreCampingScreen>();
-		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
-		Make<TextMeshProUGUI>(Button<PreCampingScreen>(go, "CancelButton", s => s.OnCancel()).transform, "CancelText");
+		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
+		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "CancelButton", s => s.OnCancel()).transform, "CancelText");
 		Placeholders(go, "Header", "Description", "RemainingCamps", "ItemsScrollRect");
 		return go;
 	}
@@ -313,7 +308,7 @@ public static partial class Program
 		SerializedField(row, "BG", Empty(row.transform, "BG"));
 		SerializedField(pop, "ListItemPrefab", row.gameObject);
 		Placeholders(pop.gameObject, "Header", "IncenseNameText", "CostInfoText", "PrimaryEffectHeaderText", "PrimaryEffecText", "SecondaryEffectHeaderText", "SecondaryEffecText");
-		Button<CampingIncenseSelectionPop>(pop.gameObject, "CloseButton", p => p.OnCloseSelected());
+		OnClick<CampingIncenseSelectionPop>(pop.transform, "CloseButton", p => p.OnCloseSelected());
 		return pop.gameObject;
 	}
 
@@ -324,10 +319,10 @@ public static partial class Program
 		CampingScreen screen = Make<CampingScreen>(null, "CampingScreen");
 		GameObject go = screen.gameObject;
 		// The begin button's text is on the button itself: the code sets it through the button once the button is hidden.
-		screen.BeginCampButton = Button<CampingScreen>(go, "BeginCampButton", s => s.OnBeginCampButton());
+		screen.BeginCampButton = OnClick<CampingScreen>(go.transform, "BeginCampButton", s => s.OnBeginCampButton());
 		SerializedField(screen, "CampingButtonText", screen.BeginCampButton.gameObject.AddComponent<TextMeshProUGUI>());
 		// The incense button opens the incense pop-up.
-		SerializedField(screen, "IncenseTooltip", Button<CampingScreen>(go, "IncenseButton", s => s.IncenseClick()).gameObject.AddComponent<UiElementWithTooltip>());
+		SerializedField(screen, "IncenseTooltip", OnClick<CampingScreen>(go.transform, "IncenseButton", s => s.IncenseClick()).gameObject.AddComponent<UiElementWithTooltip>());
 		screen.IncensePopupPrefab = IncensePop();
 		// The two lookout slots, each a button that offers the living party.
 		TioScrollRect lookouts = Make<TioScrollRect>(go.transform, "LookoutList");

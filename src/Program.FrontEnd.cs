@@ -193,6 +193,25 @@ public static partial class Program
 		return menu.gameObject;
 	}
 
+	/// <summary>The combat engine as the world map holds it, idle until a fight starts there: the Systems object with the
+	/// engines (the pause menu's save check and Customize, the console's debugCombat read them), the fight's screens and
+	/// grid that it looks up when it wakes, and the world info it fades during a fight.</summary>
+	static void WorldMapCombat(Canvas canvas)
+	{
+		Empty(canvas.transform, "WorldInfo");
+		Make<SpriteRenderer>(Empty(null, "Lighting").transform, "PlayerTurnLight");
+		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
+		GameObject units = Empty(null, "Units");
+		units.tag = "Units";
+		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = units.transform;
+		GameObject systems = Empty(null, "Systems");
+		systems.tag = "Systems";
+		systems.AddComponent<CombatEngine>();
+		CombatEngineTIO combat = systems.AddComponent<CombatEngineTIO>();
+		combat.TurnOrderUI = turnOrder;
+		combat.CombatUi = canvas.transform.Find("CombatUI");
+	}
+
 	/// <summary>The scene that reads a save: the world map that the file's map state is read into, and the script.</summary>
 	static void SaveLoadScene()
 	{
@@ -269,28 +288,5 @@ public static partial class Program
 	static RectTransform Rect(Transform parent, string name)
 	{
 		return (RectTransform)Empty(parent, name).transform;
-	}
-
-	/// <summary>A button under a parent whose click calls the handler with the nearest component of the class
-	/// above the button, as the editor's click listener did (a clone of a prefab calls its own copy).</summary>
-	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
-	{
-		UnityEngine.UI.Button button = Make<UnityEngine.UI.Button>(parent, name);
-		ClickHandler.Handlers.Add(t => handler(t.GetComponentInParent<T>()));
-		button.gameObject.AddComponent<ClickHandler>().Handler = ClickHandler.Handlers.Count - 1;
-		return button;
-	}
-
-	/// <summary>Calls, on a click of its object's button, the handler that OnClick registered under its number.</summary>
-	public class ClickHandler : MonoBehaviour
-	{
-		internal static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
-		public int Handler;
-
-		void Awake()
-		{
-			Action<Transform> handler = Handlers[Handler];
-			GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler(transform));
-		}
 	}
 }
