@@ -157,10 +157,11 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void AFinishedDungeonsWayOutOpensTheSummaryWhoseContinueTakesTheRefundsAndTheQuestsStateToTheWorldMap()
+	public void AFinishedDungeonsWayOutOpensTheSummaryWhoseContinueTakesTheRefundsLootAndQuestsStateToTheWorldMap()
 	{
 		EnterTheContractsDungeon();
 		Program.Do("giveItem tio_bandage 2", TextWriter.Null);
+		Program.Do("giveItem tio_sword", TextWriter.Null);
 		int coin = GuildManager.Instance.Gold;
 		// The contract's fights are the combat helper's: the console finishes the dungeon, as its last fight would.
 		string screen = Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
@@ -171,6 +172,8 @@ public class DungeonJobTests
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 		Assert.True(GuildManager.Instance.Gold > coin);
 		Assert.Equal(QuestObjectiveStatus.SUCCESS, GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").Objectives[0].Status);
+		// The sword the party carried is in the company's storage.
+		Assert.Contains("Canvas/UiBottom/GuildStorageScreen(Clone)/FilterName: Total (1/", Screen("click Canvas/SystemUi/Storage"));
 	}
 
 	[Fact]
