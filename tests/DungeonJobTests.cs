@@ -8,12 +8,7 @@ public class DungeonJobTests
 {
 	static void NewGameWithThePrologue()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
+		NewCompany.Start(0, 1000);
 	}
 
 	[Fact]
@@ -116,12 +111,9 @@ public class DungeonJobTests
 	/// its dungeon site, picks its party on the prepare screen and enters with it.</summary>
 	static void EnterTheContractsDungeon()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
+		NewCompany.Start(1, 0);
 		const string Perks = "click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/";
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company",
-			"click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space",
-			"givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", Perks + "AlchemyTab", Perks + "PerkScrollList/Content/PerkScreenItem(Clone)#3", Perks + "ApplyButton", Perks + "CloseButton",
+		foreach (string line in new[] { "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", Perks + "AlchemyTab", Perks + "PerkScrollList/Content/PerkScreenItem(Clone)#3", Perks + "ApplyButton", Perks + "CloseButton",
 			"runEvent SE.ContractCellarRatsIntro", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity", "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600",
 			"key return", "key return", "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#1", "wait 600" })
 		{

@@ -15,12 +15,8 @@ public class EngineJobTests
 	[Fact]
 	public void OnTheWorldMapTheCampKeyReachesTheScenesMap()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
-		foreach (string line in new[] { "click Mainmenu/NewBtn", screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right",
-			"type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600",
-			"click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "key v" })
+		NewCompany.Start(2, 600);
+		foreach (string line in new[] { "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "key v" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}

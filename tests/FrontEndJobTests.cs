@@ -44,7 +44,7 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>A new company that skips the prologue reaches the world map, where the game saves itself.</summary>
 	static void NewGameSkippingThePrologue()
 	{
-		Start("click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000");
+		NewCompany.Start(1, 1000);
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 	}
 
@@ -99,11 +99,10 @@ public class FrontEndJobTests : IDisposable
 	[Fact]
 	public void APartyWipedInTheProloguesFirstFightEndsTheGameAndAKeyReturnsToTheMenu()
 	{
-		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
 		// On the prologue's map every member is knocked down (no HP left); the neighbouring tile holds its first fight, which
 		// finds nobody up when its first turn comes and lets them all die: the company is wiped.
-		Start("click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600",
-			"setPartyHp 0 0", "setPartyHp 1 0", "setPartyHp 2 0", "setPartyHp 3 0", "click MapGrid/MapTileNormal(Clone)#4");
+		NewCompany.Start(0, 600);
+		Run("setPartyHp 0 0", "setPartyHp 1 0", "setPartyHp 2 0", "setPartyHp 3 0", "click MapGrid/MapTileNormal(Clone)#4");
 		for (int i = 0; i < 10 && SceneManager.GetActiveScene().name != "GameOver"; i++)
 		{
 			Run("wait");
@@ -164,8 +163,8 @@ public class FrontEndJobTests : IDisposable
 	[Fact]
 	public void InTheProloguesDungeonThePauseMenuSavesANewFileAndQuitsToTheMenu()
 	{
-		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/", menu = "click Canvas/OptionsMenu(Clone)/";
-		Start("click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", screen + "NewGameButton", screen + "NewGameButton", "key space", "key space", "wait 600");
+		const string menu = "click Canvas/OptionsMenu(Clone)/";
+		NewCompany.Start(0, 600);
 		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 		Run("key escape", menu + "SaveButton", "click Canvas/PopupSaveLoad(Clone)/Tsr2/Content/PopupButton(Clone)", "click Canvas/PopupSaveLoad(Clone)/InputContainer/OkButton");
 		Assert.Single(Directory.GetFiles(Path.Combine(Folder, "saves"), "*_1.tio"));

@@ -7,12 +7,7 @@ public class MeaningTests
 	[Fact]
 	public void PoisonHurtsACharacterImmuneToPoisonBecauseItsDamageIgnoresImmunity()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
+		NewCompany.Start(0, 1000);
 		BaseClass character = PartyManager.Instance.GetCurrentParty()[0];
 		character.AddTempImmunity(ResistType.POISON);
 		Assert.True(character.AreWeImmune(ResistType.POISON));

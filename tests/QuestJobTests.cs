@@ -8,17 +8,7 @@ public class QuestJobTests
 	/// after the tutorial mission, the prologue's quest done but not turned in; two: after the prologue).</summary>
 	static void NewCompanyOnTheMap(int startingPoint = 1)
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		Program.Do("click Mainmenu/NewBtn", TextWriter.Null);
-		for (int i = 0; i < startingPoint; i++)
-		{
-			Program.Do("click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", TextWriter.Null);
-		}
-		foreach (string line in new[] { "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
+		NewCompany.Start(startingPoint, 0);
 	}
 
 	[Fact]

@@ -38,12 +38,7 @@ public class StartTests
 	[Fact]
 	public void ANewGameWithThePrologueEntersTheDungeonWhereTheCombatEngineHoldsItsGridAndScreens()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
+		NewCompany.Start(0, 1000);
 		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 		CombatEngineTIO combat = Object.FindObjectOfType<CombatEngineTIO>();
 		// Cells[19], the corner from which a tile's combat area is measured: row 2, column 1.

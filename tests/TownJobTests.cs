@@ -7,12 +7,7 @@ public class TownJobTests
 	/// <summary>A new company that skips the prologue, on the world map, then the given lines; what the screen shows.</summary>
 	static string Play(params string[] lines)
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space" })
-		{
-			Program.Do(line, TextWriter.Null);
-		}
+		NewCompany.Start(1, 0);
 		StringWriter output = new StringWriter();
 		foreach (string line in lines)
 		{

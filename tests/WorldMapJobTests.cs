@@ -10,12 +10,7 @@ public class WorldMapJobTests
 	/// <summary>A new company that skips the tutorial mission, on the world map with no screen open over it.</summary>
 	static void NewCompanyOnTheMap()
 	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
-		{
-			Program.Do(line, TextWriter.Null);
-		}
+		NewCompany.Start(1, 1000);
 		while (Object.FindObjectOfType<PrepareForDungeonScreen>() != null)
 		{
 			Program.Do("key escape", TextWriter.Null);

@@ -1,0 +1,32 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>How the job tests begin: the game from its start, and a new company made by the lines a player types.</summary>
+static class NewCompany
+{
+	/// <summary>The new-campaign screen's path.</summary>
+	const string Screen = "Canvas/DifficultyOptionsScreen(Clone)/";
+
+	/// <summary>Starts the game afresh and makes The Iron Company on the starting point that the Starting Point arrow
+	/// reaches in that many clicks (none: the prologue; one: past the tutorial mission; two: after the prologue), through
+	/// the opening's two screens; then waits that many frames more.</summary>
+	public static void Start(int startingPoint, int frames)
+	{
+		EngineHost.Reset();
+		Program.Start(true);
+		Assert.True(Program.Do("click Mainmenu/NewBtn", TextWriter.Null));
+		for (int i = 0; i < startingPoint; i++)
+		{
+			Assert.True(Program.Do("click " + Screen + "SkipPrologueSelector/Right", TextWriter.Null));
+		}
+		foreach (string line in new[] { "type " + Screen + "CompanyName The Iron Company", "click " + Screen + "NewGameButton", "click " + Screen + "NewGameButton", "key space", "key space" })
+		{
+			Assert.True(Program.Do(line, TextWriter.Null));
+		}
+		if (frames > 0)
+		{
+			Program.Do("wait " + frames, TextWriter.Null);
+		}
+	}
+}
