@@ -1,10 +1,9 @@
 /// <summary>
-/// What the combat engine is doing: waiting (input ignored), at the start of a turn, waiting for an action, or waiting for the target of the chosen action.
+/// What the combat engine is doing: waiting (input ignored), waiting for an action (from the start of a turn), or waiting for the target of the chosen action.
 /// </summary>
 public enum CombatState
 {
 	WAITING,
-	START_OF_TURN,
 	CHOOSE_ACTION,
 	CHOOSE_TARGET
 }

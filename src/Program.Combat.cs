@@ -46,6 +46,8 @@ public static partial class Program
 		{
 			EngineHost.RegisterPrefab("Prefabs/Combat/HexPrefabs/" + marker + ".prefab", () => new GameObject(marker).AddComponent<PartialLoSBlockedCell>().gameObject);
 		}
+		// A magic hit's impact, which shows the variant of its damage type.
+		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab", () => Make<MagicHitEffect>(Empty(null, "MagicImpact").transform, "Effect").transform.parent.gameObject);
 		// The marker of reinforcements on their way.
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
 		// Deployment: its hints; the start key (Confirm Action) ends it.
@@ -129,7 +131,11 @@ public static partial class Program
 			Make<InjuryIconUI>(panel.transform, injury);
 		}
 		Make<Image>(panel.transform, "LevelUpIcon").gameObject.AddComponent<PlayerStatsUiLevelUpIcon>();
-		Transform hover = Make<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi").transform;
+		EnemyHoverDetailsUi details = Make<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi");
+		Transform hover = details.transform;
+		// A trait's line in the hover details.
+		details.ListItemPrefabTrait = Make<TextMeshProUGUI>(null, "TraitItem").gameObject;
+		details.ListItemPrefabTrait.AddComponent<TextWithTooltip>();
 		foreach (string stat in new[] { "Health", "Attack", "Accuracy", "Mending", "Defense", "Crit", "Evasion", "Movement", "Speed" })
 		{
 			Make<UiElementWithTooltip>(hover, stat + "TextTooltip");

@@ -104,7 +104,8 @@ public static partial class Program
 		foreach (string icon in new[] { "Boss", "Combat", "Dialogue", "Entrance", "Fortified", "Hazard", "Knowledge", "Loot", "LootLocked", "MapFragment", "Mining",
 			"PrimaryObjective", "Runes", "SecondaryObjective", "Shrine", "Tracks", "Trap", "Unexplored", "Unknown", "VoidBreach", "Explored", "Visited" })
 		{
-			Make<SpriteRenderer>(icons.transform, icon + "Icon");
+			// Its first child marks the event finished.
+			Empty(Make<SpriteRenderer>(icons.transform, icon + "Icon").transform, "Finished");
 		}
 		return tile.gameObject;
 	}

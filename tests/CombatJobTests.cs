@@ -1,6 +1,6 @@
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,42 +11,55 @@ public class CombatJobTests
 	{
 		EngineHost.Reset();
 		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 600" })
 		{
 			Assert.True(Program.Do(line, TextWriter.Null));
 		}
 	}
 
-	/// <summary>The prologue's party meets the foes of the debug battle in the entrance's room, and the fight's deployment
-	/// opens. The dungeon is not walkable yet and startBattle stops at the dungeon's hint bar, so the room is shown as
-	/// ShowParty shows it after its hints, and the time-mod pop-up (which waits on its closing clip) is taken away.</summary>
-	static void StartTheDebugBattle()
+	/// <summary>From the prologue's map, the neighbouring tile holds its first fight: the turn order and deployment open.</summary>
+	static string EnterTheProloguesFirstFight()
 	{
 		EnterThePrologueDungeon();
-		foreach (NewTimeModPop popup in Object.FindObjectsOfType<NewTimeModPop>())
-		{
-			Object.Destroy(popup.gameObject);
-		}
-		TioDungeons dungeons = TioDungeons.Instance;
-		dungeons.MapManager.IsReadyToMove = false;
-		dungeons.MapManager.ShowingMap = false;
-		CombatEngineTIO.Instance.DeploymentEnabled = true;
-		dungeons.StartCoroutine((IEnumerator)typeof(TioDungeons).GetMethod("ShowDungeonVisuals", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dungeons, new object[] { "" }));
-		foreach (string line in new[] { "wait 600", "runEvent SE.DEBUG_BATTLE", "key 1", "wait 600" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
+		StringWriter screen = new StringWriter();
+		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
+		Program.Do("screen", screen);
+		return screen.ToString();
 	}
 
-	/// <summary>Guards with each party member whose turn it is (the skill bar's slot 9) while the enemies act, for at
-	/// most the given number of lines or until the test holds.</summary>
-	static void GuardWhile(System.Func<bool> going, int lines)
+	static string At(Cell cell) => "click CellGrid/" + cell.name;
+
+	/// <summary>One turn of the party member whose turn it is: the basic attack (the skill bar's key 1) on the nearest
+	/// foe, else (out of reach) a step towards it; a guard (key 9) if the turn is still on.</summary>
+	static void PlayATurn(BaseClass member)
 	{
-		for (int i = 0; i < lines && going(); i++)
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int step = 0; step < 2 && combat.GetCurrentCharactersTurn() == member; step++)
 		{
-			BaseClass current = CombatEngineTIO.Instance.GetCurrentCharactersTurn();
-			bool ours = current != null && current.IsGoodGuy && CombatEngineTIO.Instance.CellGrid.CellGridState is CellGridStateUnitSelected;
-			Program.Do(ours ? "click Canvas/CombatUI/Skillbar/Ability9" : "wait 60", TextWriter.Null);
+			List<BaseEnemy> foes = combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null).OrderBy(e => e.StageObject.Cell.GetDistance(member.StageObject.Cell)).ToList();
+			if (foes.Count == 0)
+			{
+				break;
+			}
+			Program.Do("key 1", TextWriter.Null);
+			Program.Do(At(foes[0].StageObject.Cell), TextWriter.Null);
+			if (combat.GetCurrentCharactersTurn() != member)
+			{
+				return;
+			}
+			if (combat.CellGrid.CellGridState is CellGridStateAbilitySelected)
+			{
+				Program.Do("key backspace", TextWriter.Null);
+			}
+			Cell towards = member.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Where(c => !c.IsTaken && c.ValidHexInCombat).OrderBy(c => c.GetDistance(foes[0].StageObject.Cell)).FirstOrDefault();
+			if (towards != null)
+			{
+				Program.Do(At(towards), TextWriter.Null);
+			}
+		}
+		if (combat.GetCurrentCharactersTurn() == member)
+		{
+			Program.Do("key 9", TextWriter.Null);
 		}
 	}
 
@@ -73,24 +86,45 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void TheFightIsDeployedThenAUnitMovesAndTheEnemiesAttackWhileThePartyGuards()
+	public void TheProloguesFirstFightIsDeployedAndPlayedWithMovesSkillsAndTheEnemiesTurns()
 	{
-		StartTheDebugBattle();
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?/Text: Start Combat", screen.ToString());
-		Assert.Matches("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats\\(Clone\\)(#\\d)?/CharacterName: Outlaw", screen.ToString());
+		string screen = EnterTheProloguesFirstFight();
+		Assert.Contains("Canvas/TurnOrder/", screen);
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?/Text: Start Combat", screen);
+		// Deployment: a member is picked up from its cell and set down on a free deployment cell; F starts the fight.
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		BaseClass member = PartyManager.Instance.GetCurrentParty()[0];
+		Cell free = combat.CellGrid.GetComponent<TioUnitDeploymentGenerator>().GetDeploymentHexList().First(c => !c.IsTaken);
+		Assert.Contains("/CellGrid/" + free.name, screen);
+		Program.Do(At(member.StageObject.Cell), TextWriter.Null);
+		Program.Do(At(free), TextWriter.Null);
+		Assert.Equal(free, member.StageObject.Cell);
 		Program.Do("key f", TextWriter.Null);
-		Assert.IsType<CellGridStateUnitSelected>(CombatEngineTIO.Instance.CellGrid.CellGridState);
-		// The first unit walks to a free neighbouring cell.
-		BaseClass first = CombatEngineTIO.Instance.GetCurrentCharactersTurn();
-		Cell to = first.StageObject.Cell.GetNeighbours(CombatEngineTIO.Instance.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
-		Program.Do("click CellGrid/" + to.name, TextWriter.Null);
+		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
+		// The first unit walks to a free neighbouring cell, then guards with the skill bar's key 9: the next turn comes.
+		BaseClass first = combat.GetCurrentCharactersTurn();
+		Cell to = first.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
+		Program.Do(At(to), TextWriter.Null);
 		Assert.Equal(to, first.StageObject.Cell);
 		Assert.Equal(to.transform.position.x, first.StageObject.transform.position.x);
-		// The party guards; the enemies come and strike.
+		Program.Do("key 9", TextWriter.Null);
+		Assert.NotEqual(first, combat.GetCurrentCharactersTurn());
+		// The party fights (attacks on the nearest foe, steps towards it) and the enemies come and strike, until both
+		// sides are hurt.
 		float health = PartyHealth();
-		GuardWhile(() => PartyHealth() == health, 60);
+		for (int i = 0; i < 40 && (PartyHealth() == health || combat.GetEnemies().All(e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) == 1)); i++)
+		{
+			BaseClass current = combat.GetCurrentCharactersTurn();
+			if (current != null && current.IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
+			{
+				PlayATurn(current);
+			}
+			else
+			{
+				Program.Do("wait 100", TextWriter.Null);
+			}
+		}
 		Assert.True(PartyHealth() < health);
+		Assert.Contains(combat.GetEnemies(), e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 1);
 	}
 }

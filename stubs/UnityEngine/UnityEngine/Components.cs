@@ -7,15 +7,17 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		/// <summary>The first enabled camera tagged "MainCamera" (kept while it stays so: the game asks for it many times a frame).</summary>
 		public static Camera main
 		{
 			get
 			{
-				foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
+				if (mainCamera != null && mainCamera.isActiveAndEnabled && mainCamera.CompareTag("MainCamera")) return mainCamera;
+				foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return mainCamera = c;
 				return null;
 			}
 		}
+		static Camera mainCamera;
 
 		public float orthographicSize { get; set; } = 5f;
 		public Color backgroundColor { get; set; }

@@ -98,12 +98,12 @@ namespace UnityEngine
 			}
 			return false;
 		}
-		/// <summary>The paths of the active, shown objects that take clicks (buttons, toggles, pointer handlers).</summary>
+		/// <summary>The paths of the active, shown objects that take clicks (buttons, toggles, pointer click or press handlers).</summary>
 		public static List<string> Clickables()
 		{
 			var l = new List<string>();
 			foreach (var g in Engine.LiveObjects())
-				if (g.activeInHierarchy && !Hidden(g) && g.GetComponent<EventSystems.IPointerClickHandler>() != null) l.Add(Engine.ShownPath(g.transform));
+				if (g.activeInHierarchy && !Hidden(g) && (g.GetComponent<EventSystems.IPointerClickHandler>() != null || g.GetComponent<EventSystems.IPointerDownHandler>() != null)) l.Add(Engine.ShownPath(g.transform));
 			return l;
 		}
 		/// <summary>Destroys every object (kept ones too), stops coroutines and clears time, input and scene state.</summary>
