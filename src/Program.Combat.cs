@@ -48,6 +48,8 @@ public static partial class Program
 		}
 		// A magic hit's impact, which shows the variant of its damage type.
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab", () => Make<MagicHitEffect>(Empty(null, "MagicImpact").transform, "Effect").transform.parent.gameObject);
+		// The mark over a unit that waits (its animator plays the exit as the wait ends).
+		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/ConditionEffects/PassTurn/PassTurn.prefab", () => Make<Animator>(Empty(null, "PassTurn").transform, "Effect").transform.parent.gameObject);
 		// The marker of reinforcements on their way.
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
 		// Deployment: its hints; the start key (Confirm Action) ends it.

@@ -127,4 +127,30 @@ public class CombatJobTests
 		Assert.True(PartyHealth() < health);
 		Assert.Contains(combat.GetEnemies(), e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 1);
 	}
+
+	[Fact]
+	public void InTheFightAMoveIsUndoneAUnitWaitsAndAnotherCannotFleeThePrologue()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		// A step, then the skill bar's undo (backspace): the unit stands on its cell again, and its turn goes on.
+		BaseClass first = combat.GetCurrentCharactersTurn();
+		Cell from = first.StageObject.Cell;
+		Cell to = from.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
+		Program.Do(At(to), TextWriter.Null);
+		Assert.Equal(to, first.StageObject.Cell);
+		Program.Do("key backspace", TextWriter.Null);
+		Assert.Equal(from, first.StageObject.Cell);
+		Assert.Equal(first, combat.GetCurrentCharactersTurn());
+		// Wait (key 0) hands the turn on.
+		Program.Do("key 0", TextWriter.Null);
+		Assert.NotEqual(first, combat.GetCurrentCharactersTurn());
+		// Flee (key 8): the prologue's fight cannot be run from, and a pop-up says so.
+		StringWriter screen = new StringWriter();
+		Program.Do("key 8", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Unable To Run", screen.ToString());
+		Assert.True(combat.IsCombatActive);
+	}
 }
