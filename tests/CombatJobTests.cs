@@ -90,7 +90,7 @@ public class CombatJobTests
 	{
 		string screen = EnterTheProloguesFirstFight();
 		Assert.Contains("Canvas/TurnOrder/", screen);
-		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?/Text: Start Combat", screen);
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?: Start Combat", screen);
 		// Deployment: a member is picked up from its cell and set down on a free deployment cell; F starts the fight.
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		BaseClass member = PartyManager.Instance.GetCurrentParty()[0];
