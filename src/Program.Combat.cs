@@ -26,12 +26,19 @@ public static partial class Program
 				return enemy.gameObject;
 			});
 		}
-		// The screens and markers as a fight opens: health overlays, the stats panels, their status texts, the round
-		// text and the line-of-sight markers.
-		EngineHost.RegisterPrefab("Prefabs/UI/Combat/HealthOverlay.prefab", () => new GameObject("HealthOverlay").AddComponent<PlayerHealthbarOverlay>().gameObject);
+		// The screens and markers as a fight opens: health overlays, the stats panels, their status texts (with the slashes
+		// and the smear under damage), the round text and the line-of-sight markers.
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/HealthOverlay.prefab", () =>
+		{
+			// Tagged: a unit finds its overlay by the tag, and takes conditions only while it has one.
+			GameObject overlay = new GameObject("HealthOverlay");
+			overlay.tag = "HPOverlay";
+			overlay.AddComponent<PlayerHealthbarOverlay>();
+			return overlay;
+		});
 		EngineHost.RegisterPrefab("Prefabs/UI/Combat/PlayerStats.prefab", () => StatsPanel<PlayerStatsUI>("PlayerStats"));
 		EngineHost.RegisterPrefab("Prefabs/UI/Combat/EnemyStats.prefab", () => StatsPanel<EnemyStatsUI>("EnemyStats"));
-		foreach (string text in new[] { StatusText.STATUS_TEXT_PREFAB, StatusText.COMBAT_DMG_TEXT_PREFAB, StatusText.CRIT_TXT_PREFAB })
+		foreach (string text in new[] { StatusText.STATUS_TEXT_PREFAB, StatusText.COMBAT_DMG_TEXT_PREFAB, StatusText.CRIT_TXT_PREFAB, StatusText.CRIT_SLASH_PREFAB, StatusText.DAMAGE_SLASH_PREFAB })
 		{
 			EngineHost.RegisterPrefab(text, () =>
 			{
@@ -41,6 +48,13 @@ public static partial class Program
 				return status;
 			});
 		}
+		EngineHost.RegisterPrefab(StatusText.SMEAR_BG_PREFAB, () =>
+		{
+			GameObject smear = Empty(null, "SmearBG");
+			Make<StatusText>(smear.transform, "Smear").gameObject.AddComponent<Animator>();
+			Make<TextMeshProUGUI>(smear.transform.GetChild(0), "Text");
+			return smear;
+		});
 		EngineHost.RegisterPrefab("Prefabs/Combat/GeneralEffects/NewRoundText/RoundText.prefab", () => Banner("RoundText"));
 		foreach (string marker in new[] { "PartialLineOfSight", "NoLineOfSight", "HalfDamage" })
 		{
@@ -48,6 +62,17 @@ public static partial class Program
 		}
 		// A magic hit's impact, which shows the variant of its damage type.
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab", () => Make<MagicHitEffect>(Empty(null, "MagicImpact").transform, "Effect").transform.parent.gameObject);
+		// A condition's icon in a stats panel: its picture, value and rounds left, and the tooltip it shows.
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/BuffIcon.prefab", () =>
+		{
+			BuffDebuffMouseOverUI icon = new GameObject("BuffIcon").AddComponent<BuffDebuffMouseOverUI>();
+			icon.Rt = (RectTransform)icon.transform;
+			icon.Icon = Make<Image>(icon.transform, "Icon");
+			icon.Text = Make<TextMeshProUGUI>(icon.transform, "Text");
+			icon.Rounds = Make<TextMeshProUGUI>(icon.transform, "Rounds");
+			icon.ObjectToShowHide = Loader.Instance.LoadAsset("SkillUI.ObjectToShowHide");
+			return icon.gameObject;
+		});
 		// The mark over a unit that waits (its animator plays the exit as the wait ends).
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/ConditionEffects/PassTurn/PassTurn.prefab", () => Make<Animator>(Empty(null, "PassTurn").transform, "Effect").transform.parent.gameObject);
 		// The marker of reinforcements on their way.

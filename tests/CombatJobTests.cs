@@ -153,4 +153,28 @@ public class CombatJobTests
 		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Unable To Run", screen.ToString());
 		Assert.True(combat.IsCombatActive);
 	}
+
+	[Fact]
+	public void TheConsolesFightCommandsActInARunningFight()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		StringWriter screen = new StringWriter();
+		Program.Do("setPartyHp 0 50", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen.ToString());
+		// The party guards until the foes stand on the grid (they come in with the first round's end).
+		for (int i = 0; i < 10 && combat.GetEnemies().All(e => e.StageObject.Cell == null); i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		BaseEnemy first = combat.GetEnemies()[0];
+		Program.Do("stunEnemy", TextWriter.Null);
+		Assert.True(first.HasDebuff(ResistType.STUN));
+		// A freeze clears the other conditions.
+		Program.Do("freezeEnemy", TextWriter.Null);
+		Assert.True(first.HasDebuff(ResistType.FREEZE));
+		Assert.False(first.HasDebuff(ResistType.STUN));
+	}
 }
