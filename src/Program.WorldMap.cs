@@ -50,7 +50,7 @@ public static partial class Program
 		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
 			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
 		// The map's places on a chain of path nodes: a marker for each city of the data, named by its id, a road
-		// node between two cities, and the factions' holds; the A* graph runs over them.
+		// node between two cities (where events and encounters may come up), and the factions' holds; the A* graph runs over them.
 		GameObject nodes = MapNode(null, "PathNodes");
 		string[] cities = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
 			l => Newtonsoft.Json.Linq.JObject.Parse(l).Value<string>("Id"));
@@ -62,7 +62,9 @@ public static partial class Program
 			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
-				MapPart<TravelPathNode>(nodes.transform, "Road" + i).transform.position = new Vector3(200 * i + 100, 50, 0);
+				TravelPathNode road = MapPart<TravelPathNode>(nodes.transform, "Road" + i);
+				road.transform.position = new Vector3(200 * i + 100, 50, 0);
+				road.CanTriggerEvents = road.CanTriggerEncounters = true;
 			}
 		}
 		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })

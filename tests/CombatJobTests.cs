@@ -177,4 +177,30 @@ public class CombatJobTests
 		Assert.True(first.HasDebuff(ResistType.FREEZE));
 		Assert.False(first.HasDebuff(ResistType.STUN));
 	}
+
+	[Fact]
+	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPick()
+	{
+		NewCompany.Start(2, 600);
+		const string Prepare = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
+		foreach (string line in new[] { "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "startBattle Bandits", "key return", "key return", "key return", "key return",
+			"key f", Prepare + "StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#1", "wait 600" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Debug Battle", screen.ToString());
+		// The event's choice brings the foes of the console's encounter onto the party's tile: the deployment opens.
+		screen = new StringWriter();
+		Program.Do("key 1", TextWriter.Null);
+		Program.Do("screen", screen);
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?: Start Combat", screen.ToString());
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		Assert.Equal(4, PartyManager.Instance.GetCurrentParty().Count);
+		Assert.NotEmpty(combat.GetEnemies());
+		Program.Do("key f", TextWriter.Null);
+		Assert.True(combat.IsCombatActive);
+		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
+	}
 }
