@@ -164,6 +164,21 @@ public class CombatJobTests
 		Program.Do("setPartyHp 0 50", TextWriter.Null);
 		Program.Do("screen", screen);
 		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen.ToString());
+		// A potion through the skill bar's use-item key (7): the bag opens, the potion is picked and held over the hurt
+		// member whose turn it is; it heals them and ends the turn.
+		BaseClass current = combat.GetCurrentCharactersTurn();
+		Program.Do("setPartyHp " + PartyManager.Instance.GetCurrentParty().IndexOf(current) + " 10", TextWriter.Null);
+		Program.Do("giveItem tio_smallHealthPotion", TextWriter.Null);
+		Program.Do("key 7", TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
+		PlayerStatsUI portrait = combat.GetPlayerStatsUI(current);
+		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
+		Assert.True(current.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
+		Assert.NotEqual(current, combat.GetCurrentCharactersTurn());
+		// debugCombat lists the turn order, its round dividers among the units.
+		int logged = ConsoleLog.Instance.log.Length;
+		Program.Do("debugCombat", TextWriter.Null);
+		Assert.Matches("TurnOrder\n0 [^\n]+\n(.*\n)*\\d+ NewRoundTurnorderObj", ConsoleLog.Instance.log.Substring(logged));
 		// The party guards until the foes stand on the grid (they come in with the first round's end).
 		for (int i = 0; i < 10 && combat.GetEnemies().All(e => e.StageObject.Cell == null); i++)
 		{
