@@ -164,8 +164,9 @@ public class CombatJobTests
 		Program.Do("setPartyHp 0 50", TextWriter.Null);
 		Program.Do("screen", screen);
 		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen.ToString());
-		// The party guards until the foes stand on the grid (they come in with the first round's end).
-		for (int i = 0; i < 10 && combat.GetEnemies().All(e => e.StageObject.Cell == null); i++)
+		// The party guards until the first foe stands on the grid (the foes come in from the first round's end; a freeze is
+		// set on the foe's cell).
+		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
 		{
 			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
 		}
