@@ -34,7 +34,7 @@ public class CombatJobTests
 	static void PlayATurn(BaseClass member)
 	{
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		for (int step = 0; step < 2 && combat.GetCurrentCharactersTurn() == member; step++)
+		for (int step = 0; step < 2 && combat.GetCurrentCharactersTurn() == member && member.StageObject.Cell != null; step++)
 		{
 			List<BaseEnemy> foes = combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null).OrderBy(e => e.StageObject.Cell.GetDistance(member.StageObject.Cell)).ToList();
 			if (foes.Count == 0)
@@ -50,6 +50,10 @@ public class CombatJobTests
 			if (combat.CellGrid.CellGridState is CellGridStateAbilitySelected)
 			{
 				Program.Do("key backspace", TextWriter.Null);
+			}
+			if (foes[0].StageObject.Cell == null || member.StageObject.Cell == null)
+			{
+				continue;
 			}
 			Cell towards = member.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Where(c => !c.IsTaken && c.ValidHexInCombat).OrderBy(c => c.GetDistance(foes[0].StageObject.Cell)).FirstOrDefault();
 			if (towards != null)
@@ -218,5 +222,47 @@ public class CombatJobTests
 		Program.Do("key f", TextWriter.Null);
 		Assert.True(combat.IsCombatActive);
 		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
+	}
+
+	[Fact]
+	public void TheProloguesFirstFightIsWonByPlayAndTheRewardsScreenShowsEachSurvivorsXp()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		for (int i = 0; i < 300 && combat.IsCombatActive; i++)
+		{
+			BaseClass current = combat.GetCurrentCharactersTurn();
+			if (current != null && current.IsGoodGuy && current.StageObject.Cell != null && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
+			{
+				for (int m = 0; m < party.Count; m++)
+				{
+					if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
+					{
+						Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
+					}
+				}
+				foreach (BaseEnemy foe in combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null && !e.HasDebuff(ResistType.STUN)))
+				{
+					Program.Do("stunEnemy", TextWriter.Null);
+				}
+				PlayATurn(current);
+			}
+			else
+			{
+				Program.Do("wait 100", TextWriter.Null);
+			}
+		}
+		// The rewards screen shows each survivor's XP; F loots all and the dungeon map takes clicks again.
+		Assert.False(combat.IsCombatActive);
+		StringWriter screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.Equal(party.Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen.ToString(), "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		Program.Do("key f", TextWriter.Null);
+		screen = new StringWriter();
+		Program.Do("screen", screen);
+		Assert.DoesNotContain("PostCombatScreen", screen.ToString());
+		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen.ToString());
 	}
 }
