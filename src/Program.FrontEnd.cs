@@ -193,25 +193,6 @@ public static partial class Program
 		return menu.gameObject;
 	}
 
-	/// <summary>The combat engine as the world map holds it, idle until a fight starts there: the Systems object with the
-	/// engines (the pause menu's save check and Customize, the console's debugCombat read them), the fight's screens and
-	/// grid that it looks up when it wakes, and the world info it fades during a fight.</summary>
-	static void WorldMapCombat(Canvas canvas)
-	{
-		Empty(canvas.transform, "WorldInfo");
-		Make<SpriteRenderer>(Empty(null, "Lighting").transform, "PlayerTurnLight");
-		TurnOrderUI turnOrder = CombatScene(canvas.gameObject);
-		GameObject units = Empty(null, "Units");
-		units.tag = "Units";
-		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = units.transform;
-		GameObject systems = Empty(null, "Systems");
-		systems.tag = "Systems";
-		systems.AddComponent<CombatEngine>();
-		CombatEngineTIO combat = systems.AddComponent<CombatEngineTIO>();
-		combat.TurnOrderUI = turnOrder;
-		combat.CombatUi = canvas.transform.Find("CombatUI");
-	}
-
 	/// <summary>The scene that reads a save: the world map that the file's map state is read into, and the script.</summary>
 	static void SaveLoadScene()
 	{
