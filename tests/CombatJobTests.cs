@@ -6,65 +6,11 @@ using Xunit;
 
 public class CombatJobTests
 {
-	/// <summary>A new game with the prologue, into its dungeon.</summary>
-	static void EnterThePrologueDungeon()
-	{
-		EngineHost.Reset();
-		Program.Start(true);
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 600" })
-		{
-			Assert.True(Program.Do(line, TextWriter.Null));
-		}
-	}
-
 	/// <summary>From the prologue's map, the neighbouring tile holds its first fight: the turn order and deployment open.</summary>
 	static string EnterTheProloguesFirstFight()
 	{
-		EnterThePrologueDungeon();
-		StringWriter screen = new StringWriter();
-		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
-		Program.Do("screen", screen);
-		return screen.ToString();
-	}
-
-	static string At(Cell cell) => "click CellGrid/" + cell.name;
-
-	/// <summary>One turn of the party member whose turn it is: the basic attack (the skill bar's key 1) on the nearest
-	/// foe, else (out of reach) a step towards it; a guard (key 9) if the turn is still on.</summary>
-	static void PlayATurn(BaseClass member)
-	{
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		for (int step = 0; step < 2 && combat.GetCurrentCharactersTurn() == member && member.StageObject.Cell != null; step++)
-		{
-			List<BaseEnemy> foes = combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null).OrderBy(e => e.StageObject.Cell.GetDistance(member.StageObject.Cell)).ToList();
-			if (foes.Count == 0)
-			{
-				break;
-			}
-			Program.Do("key 1", TextWriter.Null);
-			Program.Do(At(foes[0].StageObject.Cell), TextWriter.Null);
-			if (combat.GetCurrentCharactersTurn() != member)
-			{
-				return;
-			}
-			if (combat.CellGrid.CellGridState is CellGridStateAbilitySelected)
-			{
-				Program.Do("key backspace", TextWriter.Null);
-			}
-			if (foes[0].StageObject.Cell == null || member.StageObject.Cell == null)
-			{
-				continue;
-			}
-			Cell towards = member.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Where(c => !c.IsTaken && c.ValidHexInCombat).OrderBy(c => c.GetDistance(foes[0].StageObject.Cell)).FirstOrDefault();
-			if (towards != null)
-			{
-				Program.Do(At(towards), TextWriter.Null);
-			}
-		}
-		if (combat.GetCurrentCharactersTurn() == member)
-		{
-			Program.Do("key 9", TextWriter.Null);
-		}
+		NewCompany.Start(0, 600);
+		return TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#4");
 	}
 
 	static float PartyHealth()
@@ -80,7 +26,7 @@ public class CombatJobTests
 	[Fact]
 	public void ThePartyEntersTheDungeonAsUnitsOnTheStage()
 	{
-		EnterThePrologueDungeon();
+		NewCompany.Start(0, 600);
 		foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
 		{
 			Assert.NotNull(member.StageObject.CharacterSprite);
@@ -100,15 +46,15 @@ public class CombatJobTests
 		BaseClass member = PartyManager.Instance.GetCurrentParty()[0];
 		Cell free = combat.CellGrid.GetComponent<TioUnitDeploymentGenerator>().GetDeploymentHexList().First(c => !c.IsTaken);
 		Assert.Contains("/CellGrid/" + free.name, screen);
-		Program.Do(At(member.StageObject.Cell), TextWriter.Null);
-		Program.Do(At(free), TextWriter.Null);
+		Program.Do(TypedLines.At(member.StageObject.Cell), TextWriter.Null);
+		Program.Do(TypedLines.At(free), TextWriter.Null);
 		Assert.Equal(free, member.StageObject.Cell);
 		Program.Do("key f", TextWriter.Null);
 		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
 		// The first unit walks to a free neighbouring cell, then guards with the skill bar's key 9: the next turn comes.
 		BaseClass first = combat.GetCurrentCharactersTurn();
 		Cell to = first.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
-		Program.Do(At(to), TextWriter.Null);
+		Program.Do(TypedLines.At(to), TextWriter.Null);
 		Assert.Equal(to, first.StageObject.Cell);
 		Assert.Equal(to.transform.position.x, first.StageObject.transform.position.x);
 		Program.Do("key 9", TextWriter.Null);
@@ -121,7 +67,7 @@ public class CombatJobTests
 			BaseClass current = combat.GetCurrentCharactersTurn();
 			if (current != null && current.IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
 			{
-				PlayATurn(current);
+				TypedLines.PlayATurn(current);
 			}
 			else
 			{
@@ -142,7 +88,7 @@ public class CombatJobTests
 		BaseClass first = combat.GetCurrentCharactersTurn();
 		Cell from = first.StageObject.Cell;
 		Cell to = from.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
-		Program.Do(At(to), TextWriter.Null);
+		Program.Do(TypedLines.At(to), TextWriter.Null);
 		Assert.Equal(to, first.StageObject.Cell);
 		Program.Do("key backspace", TextWriter.Null);
 		Assert.Equal(from, first.StageObject.Cell);
@@ -151,10 +97,8 @@ public class CombatJobTests
 		Program.Do("key 0", TextWriter.Null);
 		Assert.NotEqual(first, combat.GetCurrentCharactersTurn());
 		// Flee (key 8): the prologue's fight cannot be run from, and a pop-up says so.
-		StringWriter screen = new StringWriter();
-		Program.Do("key 8", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Unable To Run", screen.ToString());
+		string screen = TypedLines.Screen("key 8");
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Unable To Run", screen);
 		Assert.True(combat.IsCombatActive);
 	}
 
@@ -164,10 +108,8 @@ public class CombatJobTests
 		EnterTheProloguesFirstFight();
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		StringWriter screen = new StringWriter();
-		Program.Do("setPartyHp 0 50", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen.ToString());
+		string screen = TypedLines.Screen("setPartyHp 0 50");
+		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen);
 		// A potion through the skill bar's use-item key (7): the bag opens, the potion is picked and held over the hurt
 		// member whose turn it is; it heals them and ends the turn.
 		BaseClass current = combat.GetCurrentCharactersTurn();
@@ -208,14 +150,11 @@ public class CombatJobTests
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Debug Battle", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Debug Battle", screen);
 		// The event's choice brings the foes of the console's encounter onto the party's tile: the deployment opens.
-		screen = new StringWriter();
-		Program.Do("key 1", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?: Start Combat", screen.ToString());
+		screen = TypedLines.Screen("key 1");
+		Assert.Matches("Canvas/DeploymentUi\\(Clone\\)/HintBar/UiHintObject\\(Clone\\)(#\\d)?: Start Combat", screen);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		Assert.Equal(4, PartyManager.Instance.GetCurrentParty().Count);
 		Assert.NotEmpty(combat.GetEnemies());
@@ -228,41 +167,14 @@ public class CombatJobTests
 	public void TheProloguesFirstFightIsWonByPlayAndTheRewardsScreenShowsEachSurvivorsXp()
 	{
 		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		TypedLines.WinTheFight();
 		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
-		for (int i = 0; i < 300 && combat.IsCombatActive; i++)
-		{
-			BaseClass current = combat.GetCurrentCharactersTurn();
-			if (current != null && current.IsGoodGuy && current.StageObject.Cell != null && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
-			{
-				for (int m = 0; m < party.Count; m++)
-				{
-					if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
-					{
-						Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
-					}
-				}
-				foreach (BaseEnemy foe in combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null && !e.HasDebuff(ResistType.STUN)))
-				{
-					Program.Do("stunEnemy", TextWriter.Null);
-				}
-				PlayATurn(current);
-			}
-			else
-			{
-				Program.Do("wait 100", TextWriter.Null);
-			}
-		}
 		// The rewards screen shows each survivor's XP; F loots all and the dungeon map takes clicks again.
-		Assert.False(combat.IsCombatActive);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Equal(party.Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen.ToString(), "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		string screen = TypedLines.Screen();
+		Assert.Equal(party.Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
 		Program.Do("key f", TextWriter.Null);
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("PostCombatScreen", screen.ToString());
-		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.DoesNotContain("PostCombatScreen", screen);
+		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen);
 	}
 }

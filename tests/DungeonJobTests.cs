@@ -25,14 +25,11 @@ public class DungeonJobTests
 	public void GiveTimeModShowsTheTimeModPopupWhoseConfirmSendsTheModToTheTimeMeter()
 	{
 		NewGameWithThePrologue();
-		StringWriter screen = new StringWriter();
-		Program.Do("giveTimeMod 2", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
+		string screen = TypedLines.Screen("giveTimeMod 2");
+		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen);
 		Program.Do("click Canvas/UiBlocker/TimeModUnlock(Clone)/ConfirmButton", TextWriter.Null);
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("TimeModUnlock", screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.DoesNotContain("TimeModUnlock", screen);
 		Assert.True(TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.RANDOM_ENCOUNTER));
 	}
 
@@ -76,11 +73,9 @@ public class DungeonJobTests
 	public void AClickOnTheNextTileMovesThePartyThereAndThePipsAndExploredCountGoUp()
 	{
 		NewGameWithThePrologue();
-		StringWriter screen = new StringWriter();
-		Program.Do(NextRoom, TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("Systems/PipsText: 0/", screen.ToString());
-		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen.ToString());
+		string screen = TypedLines.Screen(NextRoom);
+		Assert.DoesNotContain("Systems/PipsText: 0/", screen);
+		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen);
 		Assert.False(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
 
@@ -88,7 +83,7 @@ public class DungeonJobTests
 	public void TheMapsHintBarHidBeforeTheRoomOpensIsRefilledWithItsHints()
 	{
 		NewGameWithThePrologue();
-		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", Screen());
+		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", TypedLines.Screen());
 		Program.Do(NextRoom, TextWriter.Null);
 		Assert.False(TioDungeons.Instance.HintBar.gameObject.activeSelf);
 		string[] hints = System.Array.ConvertAll(TioDungeons.Instance.HintBar.gameObject.GetComponentsInChildren<UiHintObject>(true), hint => hint.GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -125,27 +120,13 @@ public class DungeonJobTests
 	public void TheHudsExitLeavesTheContractsDungeonForTheWorldMap()
 	{
 		EnterTheContractsDungeon();
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen);
 		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
-		screen = new StringWriter();
-		Program.Do("click Canvas/SystemUi/ExitDungeon", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen.ToString());
+		screen = TypedLines.Screen("click Canvas/SystemUi/ExitDungeon");
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen);
 		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
-	}
-
-	static string Screen(params string[] lines)
-	{
-		StringWriter screen = new StringWriter();
-		foreach (string line in lines)
-		{
-			Program.Do(line, TextWriter.Null);
-		}
-		Program.Do("screen", screen);
-		return screen.ToString();
 	}
 
 	[Fact]
@@ -156,7 +137,7 @@ public class DungeonJobTests
 		Program.Do("giveItem tio_sword", TextWriter.Null);
 		int coin = GuildManager.Instance.Gold;
 		// The contract's fights are the combat helper's: the console finishes the dungeon, as its last fight would.
-		string screen = Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
+		string screen = TypedLines.Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
 		Assert.Contains("Canvas/ExpeditionSummary(Clone)/CombatsCleared/Label: Combats Cleared", screen);
 		Assert.Contains("RefundList/Content/RefundRow(Clone)#2/RefundedItemText: x2", screen);
 		Program.Do("click Canvas/ExpeditionSummary(Clone)/ContinueButton", TextWriter.Null);
@@ -165,14 +146,14 @@ public class DungeonJobTests
 		Assert.True(GuildManager.Instance.Gold > coin);
 		Assert.Equal(QuestObjectiveStatus.SUCCESS, GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").Objectives[0].Status);
 		// The sword the party carried is in the company's storage.
-		Assert.Contains("Canvas/UiBottom/GuildStorageScreen(Clone)/FilterName: Total (1/", Screen("click Canvas/SystemUi/Storage"));
+		Assert.Contains("Canvas/UiBottom/GuildStorageScreen(Clone)/FilterName: Total (1/", TypedLines.Screen("click Canvas/SystemUi/Storage"));
 	}
 
 	[Fact]
 	public void ScoutingAsksForATileAndAClickRevealsIt()
 	{
 		NewGameWithThePrologue();
-		string screen = Screen("key r");
+		string screen = TypedLines.Screen("key r");
 		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
 		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
 		{
@@ -183,7 +164,7 @@ public class DungeonJobTests
 		// until a tile is in reach.
 		for (int i = 0; i < 10 && screen.Contains("No tiles to Scout in range"); i++)
 		{
-			screen = Screen("key r", "newDun", "key r");
+			screen = TypedLines.Screen("key r", "newDun", "key r");
 		}
 		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen);
 		TioDungeonTile[] tiles = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();
@@ -202,9 +183,8 @@ public class DungeonJobTests
 		Program.Do("giveItem tio_smallHealthPotion", TextWriter.Null);
 		Program.Do("key i", TextWriter.Null);
 		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen);
 		PlayerStatsUI portrait = CombatEngineTIO.Instance.GetPlayerStatsUI(member);
 		Assert.Equal("Thumbnails", portrait.transform.parent.name);
 		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
@@ -228,9 +208,8 @@ public class DungeonJobTests
 		Assert.Equal(PartyManager.Instance.GetCurrentAliveParty(false, true)[1], camp.Lookout0);
 		Assert.Equal("Lavender Incense", Assert.Single(camp.IncenseSelected).Name);
 		Assert.True(hurt.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen);
 		Program.Do(Camp + "BeginCampButton", TextWriter.Null);
 		Assert.Null(Object.FindObjectOfType<CampingScreen>());
 	}

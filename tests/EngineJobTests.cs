@@ -5,13 +5,6 @@ using Xunit;
 [Collection("Engine")]
 public class EngineJobTests
 {
-	static string Screen()
-	{
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		return screen.ToString();
-	}
-
 	[Fact]
 	public void OnTheWorldMapTheCampKeyReachesTheScenesMap()
 	{
@@ -20,7 +13,7 @@ public class EngineJobTests
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Header: Camp", Screen());
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Header: Camp", TypedLines.Screen());
 	}
 
 	[Fact]
@@ -30,7 +23,7 @@ public class EngineJobTests
 		Program.Start(true);
 		Program.Do("click Mainmenu/NewBtn", TextWriter.Null);
 		Program.Do("type Canvas/DifficultyOptionsScreen(Clone)/CompanyName Iron Wolves", TextWriter.Null);
-		string screen = Screen();
+		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/CompanyName/InputField/Text: Iron Wolves", screen);
 		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/CompanyNameHeader: Iron Wolves", screen);
 	}

@@ -21,9 +21,8 @@ public class QuestJobTests
 		Assert.Equal(gold + 25, GuildManager.Instance.Gold);
 
 		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("TextChoice0/mText: We'll take the contract.", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("TextChoice0/mText: We'll take the contract.", screen);
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
@@ -36,10 +35,9 @@ public class QuestJobTests
 		int gold = GuildManager.Instance.Gold;
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
 		Program.Do("failQuest Quest.CampaignPrologue", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen.ToString());
-		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 0", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen);
+		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 0", screen);
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
 		Assert.Equal(gold, GuildManager.Instance.Gold);
 	}
@@ -62,14 +60,12 @@ public class QuestJobTests
 		ToTheMerchantOfTheContractsDungeon();
 		const string Screen = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
 		Program.Do(Screen + "MerchantScreen/StoreScrollList/Content/EquipScreenItemGraphic(Clone)", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("MerchantScreen/TotalCostText: Cost Of Provisions 55", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("MerchantScreen/TotalCostText: Cost Of Provisions 55", screen);
 		int gold = GuildManager.Instance.Gold;
 		Program.Do(Screen + "StartButton", TextWriter.Null);
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/Popup(Clone)/Panel/Header: Team Not Full", screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.Contains("Canvas/Popup(Clone)/Panel/Header: Team Not Full", screen);
 		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
 		Assert.Equal("Dungeon", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Single(PartyManager.Instance.GetEveryParty());
@@ -88,17 +84,15 @@ public class QuestJobTests
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains(Log + "QuestName: Rats in the Cellar", screen.ToString());
-		Assert.Contains(Log + "QuestInfoContent/Objective(Clone):  Clear the crypt under the town.", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains(Log + "QuestName: Rats in the Cellar", screen);
+		Assert.Contains(Log + "QuestInfoContent/Objective(Clone):  Clear the crypt under the town.", screen);
 		Program.Do("click " + Log + "mAbandonButton", TextWriter.Null);
 		// The pop-up's cancel button stands first, its yes second.
 		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Failed", screen);
 	}
 
 	[Fact]
@@ -111,16 +105,13 @@ public class QuestJobTests
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Completed", screen.ToString());
-		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 150", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("MissionCompleteScreen(Clone)/Header: Contract Completed", screen);
+		Assert.Contains("MissionCompleteScreen(Clone)/CoinText: 150", screen);
 		Assert.Equal(gold + 150, GuildManager.Instance.Gold);
 		Assert.False(GuildManager.Instance.IsQuestActive("Quest.CampaignPrologue"));
-		screen = new StringWriter();
-		Program.Do("key escape", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("MissionCompleteScreen", screen.ToString());
+		screen = TypedLines.Screen("key escape");
+		Assert.DoesNotContain("MissionCompleteScreen", screen);
 	}
 
 	[Fact]
@@ -131,9 +122,8 @@ public class QuestJobTests
 		{
 			Program.Do(line, TextWriter.Null);
 		}
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)/Name: Rats in the Cellar", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)/Name: Rats in the Cellar", screen);
 		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
@@ -143,8 +133,7 @@ public class QuestJobTests
 	public void ACompanyMemberBantersWhereTheDataSaysTheMerchantScreenTriggersIt()
 	{
 		ToTheMerchantOfTheContractsDungeon();
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/DialogueUi(Clone)/Text: Bandages first. Always bandages first.", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/DialogueUi(Clone)/Text: Bandages first. Always bandages first.", screen);
 	}
 }

@@ -15,9 +15,8 @@ public class StartTests
 		EngineHost.Reset();
 		Program.Start(true);
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Mainmenu/NewBtn", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Mainmenu/NewBtn", screen);
 
 		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{

@@ -48,10 +48,8 @@ public class TownJobTests
 		Program.Do(close, TextWriter.Null);
 		Program.Do("giveCoin 1000", TextWriter.Null);
 		int roster = GuildManager.Instance.GetRoster().Count;
-		StringWriter screen = new StringWriter();
-		Program.Do(recruit, TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("signing bonus", screen.ToString());
+		string screen = TypedLines.Screen(recruit);
+		Assert.Contains("signing bonus", screen);
 		Program.Do("key 2", TextWriter.Null);
 		Assert.Equal(roster + 1, GuildManager.Instance.GetRoster().Count);
 		Assert.True(GuildManager.Instance.Gold < 1000);
@@ -95,14 +93,12 @@ public class TownJobTests
 	{
 		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
 		BaseClass wounded = System.Linq.Enumerable.First(GuildManager.Instance.GetRoster(), c => c.GetInjuries().Count > 0);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen);
 		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/PatientList/Content/InfirmaryPatientListItem(Clone)", TextWriter.Null);
 		Assert.Equal("andilon", wounded.RestingAtInfirmary);
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen);
 		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/BedList/Content/InfirmaryBedListitem(Clone)", TextWriter.Null);
 		Assert.Equal("", wounded.RestingAtInfirmary);
 	}

@@ -49,24 +49,17 @@ public class WorldMapJobTests
 		}
 	}
 
-	static string Screen()
-	{
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		return screen.ToString();
-	}
-
 	[Fact]
 	public void TheMapShowsTheCompanysDateCoinAndPlaceAndADayLaterTheNewDateAndCoin()
 	{
 		NewCompanyOnTheMap();
-		string screen = Screen();
+		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 1 / ", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Andilon, Northern Hold", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
 		Program.Do("key f5", TextWriter.Null);
 		Program.Do("giveCoin 100", TextWriter.Null);
-		screen = Screen();
+		screen = TypedLines.Screen();
 		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 2 / ", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
 	}
@@ -78,24 +71,24 @@ public class WorldMapJobTests
 	{
 		NewCompanyOnTheMap();
 		Program.Do("click PathNodes/fenwick", TextWriter.Null);
-		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", Screen());
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Assert.True(WorldInfo.Instance.IsSimRunning);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", Screen());
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", TypedLines.Screen());
 		Program.Do("key n", TextWriter.Null);
 		Assert.False(WorldInfo.Instance.IsSimRunning);
 		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
 		Assert.True(stoppedOn > 1);
-		Assert.Contains("DaysText: Day " + stoppedOn + " /", Screen());
+		Assert.Contains("DaysText: Day " + stoppedOn + " /", TypedLines.Screen());
 
 		Program.Do("click PathNodes/graveswood", TextWriter.Null);
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
 		// The company arrives: the town's hub opens; the place shows from the next day.
-		Assert.Contains("Canvas/MapUi/TownHubScreen(Clone)/CityNameText: Graveswood", Screen());
+		Assert.Contains("Canvas/MapUi/TownHubScreen(Clone)/CityNameText: Graveswood", TypedLines.Screen());
 		Assert.Equal("graveswood", GuildManager.Instance.GetCurrentCity().UniqueId);
 		Program.Do("key f5", TextWriter.Null);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", Screen());
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Graveswood, Northern Hold", TypedLines.Screen());
 		Assert.True(WorldInfo.Instance.TotalDaysPlayed > stoppedOn);
 		Assert.Empty(UiBottom());
 	}
@@ -107,9 +100,9 @@ public class WorldMapJobTests
 		Program.Do("giveFatigue", TextWriter.Null);
 		int fatigue = GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays);
 		Program.Do("key v", TextWriter.Null);
-		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Text: Choose how many days to make camp and rest.", Screen());
+		Assert.Contains("Canvas/RestingPopup(Clone)/Panel/Text: Choose how many days to make camp and rest.", TypedLines.Screen());
 		Program.Do("click Canvas/RestingPopup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
-		string screen = Screen();
+		string screen = TypedLines.Screen();
 		Assert.Contains("DaysText: Day 2 /", screen);
 		Assert.DoesNotContain("RestingPopup", screen);
 		Assert.True(GuildManager.Instance.GetRoster(true).Sum(c => c.FatigueDays) < fatigue);
@@ -117,7 +110,7 @@ public class WorldMapJobTests
 		// With the company's history open (it holds the keys), the camp button refuses.
 		Program.Do("key h", TextWriter.Null);
 		Program.Do("click Canvas/WorldUi(Clone)/CampButtonTooltip", TextWriter.Null);
-		Assert.Contains("Cannot Rest Right Now", Screen());
+		Assert.Contains("Cannot Rest Right Now", TypedLines.Screen());
 	}
 
 	[Fact]
@@ -129,14 +122,14 @@ public class WorldMapJobTests
 		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
 		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
-		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", Screen());
+		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", TypedLines.Screen());
 
 		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
-		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", Screen());
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 300", TextWriter.Null);
 		Assert.Single(Object.FindObjectsOfType<PrepareForDungeonScreen>());
-		Assert.Contains("PrepareForDungeonScreen(Clone)/SelectPartyScreen/QuestNameText: Rats in the Cellar", Screen());
+		Assert.Contains("PrepareForDungeonScreen(Clone)/SelectPartyScreen/QuestNameText: Rats in the Cellar", TypedLines.Screen());
 		Program.Do("key escape", TextWriter.Null);
 		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
 		Assert.Equal(roster, GuildManager.Instance.GetRoster(false).Count);
@@ -147,11 +140,11 @@ public class WorldMapJobTests
 	{
 		NewCompanyOnTheMap();
 		Program.Do("click PathNodes/vanguard", TextWriter.Null);
-		string screen = Screen();
+		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Text: We should attend to our own affairs before visiting the Vanguard.", screen);
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
-		Assert.DoesNotContain("AdvisorMessage", Screen());
+		Assert.DoesNotContain("AdvisorMessage", TypedLines.Screen());
 	}
 
 	[Fact]
@@ -166,7 +159,7 @@ public class WorldMapJobTests
 		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
 		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
 		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
-		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", Screen());
+		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", TypedLines.Screen());
 	}
 
 	[Fact]
@@ -174,7 +167,7 @@ public class WorldMapJobTests
 	{
 		NewCompanyOnTheMap();
 		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
-		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", Screen());
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen());
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
 		Assert.True(Program.Do("wait 60", TextWriter.Null));
 	}
@@ -192,10 +185,10 @@ public class WorldMapJobTests
 		NewCompanyOnTheMap();
 		Program.Do("key f5", TextWriter.Null);
 		CityDetails city = RealmSimManager.Instance.GetCities().First(c => c.NumQuestsAvailable > 0 && c != GuildManager.Instance.GetCurrentCity());
-		string label = Label(Screen(), city.UniqueId);
-		Assert.Contains(label + "/Contracts: Contracts Available: 0\n", Screen());
+		string label = Label(TypedLines.Screen(), city.UniqueId);
+		Assert.Contains(label + "/Contracts: Contracts Available: 0\n", TypedLines.Screen());
 		Program.Do("click PathNodes/" + city.UniqueId, TextWriter.Null);
-		Assert.Contains(label + "/Contracts: Contracts Available: " + city.NumQuestsAvailable + "\n", Screen());
+		Assert.Contains(label + "/Contracts: Contracts Available: " + city.NumQuestsAvailable + "\n", TypedLines.Screen());
 		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)#3", TextWriter.Null);
 
 		// The realm's first regional event comes 25 to 27 days in; its icon (if its kind has one) joins the label.
@@ -205,9 +198,9 @@ public class WorldMapJobTests
 		}
 		string place = WorldInfo.Instance.ActiveRegionalWorldEvents.First(kv => kv.Value.Count > 0).Key;
 		int icons = WorldInfo.Instance.ActiveRegionalWorldEvents[place].Count(e => e.EventData.EventIcon != "");
-		label = Label(Screen(), place);
+		label = Label(TypedLines.Screen(), place);
 		Program.Do("click PathNodes/" + place, TextWriter.Null);
-		string screen = Screen();
+		string screen = TypedLines.Screen();
 		Assert.Equal(icons > 0, screen.Contains(label + "/EventIcons: " + string.Concat(Enumerable.Repeat(" / ", icons)) + "\n"));
 		Assert.Contains(label + "/Contracts: Contracts Available: " + RealmSimManager.Instance.GetCityDetails(place).NumQuestsAvailable + "\n", screen);
 	}
@@ -221,7 +214,7 @@ public class WorldMapJobTests
 		{
 			Program.Do("key f5", TextWriter.Null);
 		}
-		Assert.Contains("DaysText: Day 14 / 1st of Harvestmoon, year 386", Screen());
+		Assert.Contains("DaysText: Day 14 / 1st of Harvestmoon, year 386", TypedLines.Screen());
 		GuildMonthlyReportData report = GuildManager.Instance.GetLatestMonthlyReport();
 		Assert.NotNull(report);
 		Assert.Equal(0, report.QuestsCompleted);
