@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TIO.Quests;
@@ -212,5 +213,42 @@ public class DungeonJobTests
 		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen);
 		Program.Do(Camp + "BeginCampButton", TextWriter.Null);
 		Assert.Null(Object.FindObjectOfType<CampingScreen>());
+	}
+
+	/// <summary>A room the party walks to from the floor's entrance without a fight, a lock or another event on the way.</summary>
+	static bool InReach(TileObject room)
+	{
+		TileObject entrance = TioDungeons.Instance.MapManager.CurrentTile.TileObject;
+		var route = TioDungeons.Instance.MapManager.GetTilesToDestination(entrance, room, true);
+		return route.Count > 0 && route.All(t => t == room || t == entrance || (t.battleEncounter.Count == 0 && (t.scriptedEventName == "" || !t.showScriptedEvents)));
+	}
+
+	[Fact]
+	public void AContractsFloorHoldsATrapAndASecretThatActWhenThePartyStepsOnThem()
+	{
+		EnterTheContractsDungeon();
+		// A new floor (the console's newDun) is drawn until a trap and a secret lie in reach of the entrance.
+		TioDungeonTile[] rooms = null;
+		int trap = -1, secret = -1;
+		for (int i = 0; i < 150 && (trap < 0 || secret < 0); i++)
+		{
+			Program.Do("newDun", TextWriter.Null);
+			rooms = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();
+			trap = System.Array.FindIndex(rooms, r => ScriptedDialogueSceneManager.Instance.GetIconForEvent(r.TileObject.scriptedEventName) == TileEventIcon.Trap && InReach(r.TileObject));
+			secret = System.Array.FindIndex(rooms, r => ScriptedDialogueSceneManager.Instance.GetIconForEvent(r.TileObject.scriptedEventName) == TileEventIcon.Secret && InReach(r.TileObject));
+		}
+		Assert.True(trap >= 0 && secret >= 0);
+		float hp = PartyHp();
+		string screen = TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#" + (trap + 1));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: ", screen);
+		Assert.Contains(" Disarm trap.", screen);
+		// The second choice walks into the trap: it springs on the party.
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice1/mText", TextWriter.Null);
+		Assert.True(PartyHp() < hp);
+		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
+		// The secret's stash is found when the party steps on it.
+		Program.Do("click MapGrid/MapTileNormal(Clone)#" + (secret + 1), TextWriter.Null);
+		Assert.Equal(rooms[secret], TioDungeons.Instance.MapManager.CurrentTile);
+		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
 	}
 }
