@@ -238,11 +238,16 @@ public class DungeonJobTests
 			secret = System.Array.FindIndex(rooms, r => ScriptedDialogueSceneManager.Instance.GetIconForEvent(r.TileObject.scriptedEventName) == TileEventIcon.Secret && InReach(r.TileObject));
 		}
 		Assert.True(trap >= 0 && secret >= 0);
+		// A trap disarmed with tools spares the party.
 		float hp = PartyHp();
+		Program.Do("giveItem tio_tools", TextWriter.Null);
+		Program.Do("runEvent SE.DungeonArrowSlits", TextWriter.Null);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/ToolsButton", TextWriter.Null);
+		Assert.Equal(hp, PartyHp());
 		string screen = TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#" + (trap + 1));
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: ", screen);
 		Assert.Contains(" Disarm trap.", screen);
-		// The second choice walks into the trap: it springs on the party.
+		// The second choice walks into the floor's trap: it springs on the party.
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice1/mText", TextWriter.Null);
 		Assert.True(PartyHp() < hp);
 		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_bandage"));

@@ -366,9 +366,10 @@ namespace TIO.Quests
         public void InitTrap()
         {
             TioDungeons.Instance.MapManager.CurrentTile.TileObject.trapVisited++;
-            // A new list, not a cleared one, so targets from an earlier trap are never carried
-            // over.
+            // New lists, not cleared ones, so targets and avoids from an earlier trap are never
+            // carried over.
             TrapManager.TargetOfCurrentTrap = new List<BaseClass>();
+            TrapManager.AvoidedCurrentTrap = new List<BaseClass>();
             IList<BaseClass> baseTargets = PartyManager.Instance.GetCurrentAliveParty(false, false);
             for (int i = 0; i < baseTargets.Count; i++)
             {
