@@ -141,7 +141,7 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPick()
+	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPickWonByPlayToTheRewardsAndBackToTheMap()
 	{
 		NewCompany.Start(2, 600);
 		const string Prepare = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
@@ -158,9 +158,16 @@ public class CombatJobTests
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		Assert.Equal(4, PartyManager.Instance.GetCurrentParty().Count);
 		Assert.NotEmpty(combat.GetEnemies());
-		Program.Do("key f", TextWriter.Null);
-		Assert.True(combat.IsCombatActive);
-		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
+		TypedLines.WinTheFight();
+		// The rewards screen: each survivor's XP and the loot; F loots all, and (the party was sent only for this fight)
+		// the area's summary opens, whose continue takes the company back to the world map.
+		screen = TypedLines.Screen();
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		Assert.Contains("PostCombatScreen(Clone)/ScrollRect/Content/InvItemGraphic(Clone)", screen);
+		screen = TypedLines.Screen("key f");
+		Assert.Contains("Canvas/ExpeditionSummary(Clone)/BannerText: Area Cleared", screen);
+		screen = TypedLines.Screen("click Canvas/ExpeditionSummary(Clone)/ContinueButton", "wait 600");
+		Assert.Equal("WorldMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
