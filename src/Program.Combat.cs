@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Program
@@ -145,13 +146,15 @@ public static partial class Program
 	}
 
 	/// <summary>A stats panel of one unit: the name, the injury icons, the level-up icon and the hover details, each
-	/// under the name of the field the panel holds it in.</summary>
+	/// under the name of the field the panel holds it in; the pointer over it shows its unit's details and the target
+	/// panel (a foe's health).</summary>
 	static GameObject StatsPanel<T>(string name) where T : PlayerStatsUI
 	{
 		GameObject panel = new GameObject(name);
 		panel.AddComponent<T>().Fader = Empty(panel.transform, "Fader");
 		panel.GetComponent<T>().Fader.SetActive(false);
 		panel.AddComponent<ClicksStatsPanel>();
+		panel.AddComponent<HoversStatsPanel>();
 		Make<TextMeshProUGUI>(panel.transform, "CharacterName");
 		foreach (string injury in new[] { "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury" })
 		{
@@ -172,6 +175,13 @@ public static partial class Program
 			Make<TextMeshProUGUI>(hover, list).gameObject.AddComponent<TextWithTooltip>();
 		}
 		return panel;
+	}
+
+	/// <summary>The pointer entering or leaving a stats panel, as its prefab's event trigger calls it.</summary>
+	public class HoversStatsPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+	{
+		public void OnPointerEnter(PointerEventData eventData) => GetComponent<PlayerStatsUI>().OnOver();
+		public void OnPointerExit(PointerEventData eventData) => GetComponent<PlayerStatsUI>().OnOff();
 	}
 
 	/// <summary>A slot of the turn order bar (or the divider between rounds): its group fades it, its portrait shows a

@@ -184,4 +184,27 @@ public class CombatJobTests
 		Assert.DoesNotContain("PostCombatScreen", screen);
 		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen);
 	}
+
+	[Fact]
+	public void InAFightTheScreenShowsTheTurnOrderThePartysHealthAndAFoesHealthWhenItsPanelIsPointedAt()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		// The turn order bar's slots and each member's health in the party's panels.
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/TurnOrder/TurnOrderSlot(Clone)#2", screen);
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count, System.Text.RegularExpressions.Regex.Matches(screen, "PlayerTeamStats/PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+").Count);
+		// The pointer over a foe's panel: the target panel shows its name and health.
+		BaseEnemy foe = combat.GetEnemies()[0];
+		PlayerStatsUI panel = combat.GetPlayerStatsUI(foe);
+		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)#" + (System.Array.IndexOf(panel.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), panel) + 1));
+		Assert.Matches("Canvas/TargetStats/CharacterName: [^\\n]*" + System.Text.RegularExpressions.Regex.Escape(foe.CharacterInfo.FirstLastName.Trim()), screen);
+		CharacterStatObject hp = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP);
+		Assert.Contains("Canvas/TargetStats/HealthText: " + Utility.RoundToInt(hp.BaseValue) + "/" + Utility.RoundToInt(hp.GetMaxHP()), screen);
+	}
 }
