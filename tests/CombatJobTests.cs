@@ -141,7 +141,7 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPick()
+	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPickWonByPlayToTheRewardsAndBackToTheMap()
 	{
 		NewCompany.Start(2, 600);
 		const string Prepare = "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/";
@@ -158,9 +158,16 @@ public class CombatJobTests
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		Assert.Equal(4, PartyManager.Instance.GetCurrentParty().Count);
 		Assert.NotEmpty(combat.GetEnemies());
-		Program.Do("key f", TextWriter.Null);
-		Assert.True(combat.IsCombatActive);
-		Assert.IsType<CellGridStateUnitSelected>(combat.CellGrid.CellGridState);
+		TypedLines.WinTheFight();
+		// The rewards screen: each survivor's XP and the loot; F loots all, and (the party was sent only for this fight)
+		// the area's summary opens, whose continue takes the company back to the world map.
+		screen = TypedLines.Screen();
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		Assert.Contains("PostCombatScreen(Clone)/ScrollRect/Content/InvItemGraphic(Clone)", screen);
+		screen = TypedLines.Screen("key f");
+		Assert.Contains("Canvas/ExpeditionSummary(Clone)/BannerText: Area Cleared", screen);
+		screen = TypedLines.Screen("click Canvas/ExpeditionSummary(Clone)/ContinueButton", "wait 600");
+		Assert.Equal("WorldMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
@@ -176,5 +183,28 @@ public class CombatJobTests
 		screen = TypedLines.Screen();
 		Assert.DoesNotContain("PostCombatScreen", screen);
 		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen);
+	}
+
+	[Fact]
+	public void InAFightTheScreenShowsTheTurnOrderThePartysHealthAndAFoesHealthWhenItsPanelIsPointedAt()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		// The turn order bar's slots and each member's health in the party's panels.
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/TurnOrder/TurnOrderSlot(Clone)#2", screen);
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count, System.Text.RegularExpressions.Regex.Matches(screen, "PlayerTeamStats/PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+").Count);
+		// The pointer over a foe's panel: the target panel shows its name and health.
+		BaseEnemy foe = combat.GetEnemies()[0];
+		PlayerStatsUI panel = combat.GetPlayerStatsUI(foe);
+		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)#" + (System.Array.IndexOf(panel.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), panel) + 1));
+		Assert.Matches("Canvas/TargetStats/CharacterName: [^\\n]*" + System.Text.RegularExpressions.Regex.Escape(foe.CharacterInfo.FirstLastName.Trim()), screen);
+		CharacterStatObject hp = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP);
+		Assert.Contains("Canvas/TargetStats/HealthText: " + Utility.RoundToInt(hp.BaseValue) + "/" + Utility.RoundToInt(hp.GetMaxHP()), screen);
 	}
 }
