@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TIO.Quests;
@@ -50,7 +51,8 @@ public class DungeonJobTests
 		string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
 		Program.Do("runEvent SE.DungeonWaysideShrine", TextWriter.Null);
 		Program.Do(choice + "0/mText", TextWriter.Null);
-		Assert.NotEmpty(PartyManager.Instance.ActiveShrineEffects);
+		Program.Do(choice + "0#2/mText", TextWriter.Null);
+		Assert.Equal("atkBuff", Assert.Single(PartyManager.Instance.ActiveShrineEffects));
 
 		float hp = PartyHp();
 		Program.Do("runEvent SE.DungeonTripwire", TextWriter.Null);
@@ -68,6 +70,58 @@ public class DungeonJobTests
 
 	/// <summary>The map's tiles in the level's order: the third is the entrance, the fourth the next room on the way.</summary>
 	const string NextRoom = "click MapGrid/MapTileNormal(Clone)#4";
+
+	/// <summary>The party's provisions and finds, each stack counted by its size.</summary>
+	static int ItemsCarried() => PartyManager.Instance.InventoryItems.Sum(item => item.itenCount);
+
+	[Fact]
+	public void ThePrologueFloorsEventsAreMetByWalkingPastItsFirstFight()
+	{
+		NewGameWithThePrologue();
+		const string Tile = "click MapGrid/MapTileNormal(Clone)#";
+		const string Choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
+		// The side room off the first fight's room (the first tile) holds one of the floor's repeatable events, drawn at random.
+		TioDungeonTile side = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>()[0];
+		ScriptedEventObject sideEvent = ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo(side.TileObject.scriptedEventName);
+		Program.Do(NextRoom, TextWriter.Null);
+		TypedLines.WinTheFight();
+		Program.Do("key f", TextWriter.Null);
+		int items = ItemsCarried();
+		int coin = GuildManager.Instance.Gold;
+		string screen = TypedLines.Screen(Tile + "1");
+		switch (sideEvent.EventIcon)
+		{
+			case TileEventIcon.Shrine:
+				// A prayer offers the shrine's own blessing (its ShrineData) and two unknown ones; the first is taken.
+				Assert.Contains("/TextChoice0#2/mText: Grants ", TypedLines.Screen(Choice + "0/mText"));
+				Program.Do(Choice + "0#2/mText", TextWriter.Null);
+				Assert.Single(PartyManager.Instance.ActiveShrineEffects);
+				break;
+			case TileEventIcon.LootLocked:
+				// The locked strongbox's choice is taken by blasting it open: its loot is the party's, or the company's coin.
+				Assert.Contains(Choice.Substring(6) + "0/BlastButton", screen);
+				Program.Do(Choice + "0/BlastButton", TextWriter.Null);
+				Assert.True(ItemsCarried() > items || GuildManager.Instance.Gold > coin);
+				break;
+			default:
+				// Another event shows its title and choices (the first is taken), or gives its find at once.
+				Assert.True(screen.Contains("ScriptedEventUi(Clone)/HeaderText: " + sideEvent.EventTitle) || ItemsCarried() > items, screen);
+				Program.Do(Choice + "0/mText", TextWriter.Null);
+				break;
+		}
+		Assert.DoesNotContain("ScriptedEventUi", TypedLines.Screen());
+		// Rubble blocks the way on from the first fight's room: time is spent to clear it, then the way on is open.
+		screen = TypedLines.Screen(NextRoom, Tile + "5");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Fallen Rubble", screen);
+		int time = TioDungeons.Instance.MapManager.CurrentTime;
+		Program.Do(Choice + "0/SpendTimeButton", TextWriter.Null);
+		Assert.True(TioDungeons.Instance.MapManager.CurrentTime > time);
+		// The next room's scripted event is the ambush: its choice opens the next fight at its deployment.
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Ambush on the Road", TypedLines.Screen(Tile + "5"));
+		screen = TypedLines.Screen(Choice + "0/mText");
+		Assert.Contains("Canvas/DeploymentUi(Clone)/HintBar/UiHintObject(Clone)#2: Start Combat", screen);
+		Assert.Contains("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)#1/CharacterName: Outlaw", screen);
+	}
 
 	[Fact]
 	public void AClickOnTheNextTileMovesThePartyThereAndThePipsAndExploredCountGoUp()
