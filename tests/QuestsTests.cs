@@ -99,6 +99,8 @@ public class QuestsTests
 	[Fact]
 	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
 	{
+		// The loader's flag is static: an earlier test's load leaves it set.
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
