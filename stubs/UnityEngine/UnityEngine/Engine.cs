@@ -42,6 +42,22 @@ namespace UnityEngine
 
 		// ---------- registry ----------
 		internal static void Register(GameObject g) { if (!g.isAsset) objects.Add(g); }
+		/// <summary>The scene's 2D colliders in FindObjectsOfType's order (objects as made, then each one's components),
+		/// so that the casts and contacts of every frame need not go through every object.</summary>
+		static readonly List<Collider2D> colliders = new List<Collider2D>();
+		static void AddCollider(Collider2D c)
+		{
+			int i = colliders.Count;
+			while (i > 0 && colliders[i - 1].go.GetInstanceID() > c.go.GetInstanceID()) i--;
+			colliders.Insert(i, c);
+		}
+
+		/// <summary>What FindObjectsOfType&lt;Collider2D&gt;() returns: the live colliders on active objects.</summary>
+		internal static List<Collider2D> ActiveColliders()
+		{
+			colliders.RemoveAll(c => c.destroyed);
+			return colliders.FindAll(c => c.go.activeInHierarchy);
+		}
 		static bool compact;
 		internal static IEnumerable<GameObject> LiveObjects()
 		{
@@ -183,6 +199,7 @@ namespace UnityEngine
 			c.isAsset = g.isAsset;
 			g.components.Add(c);
 			if (!g.isAsset && c is Behaviour) behaviours.Add(c);
+			if (!g.isAsset && c is Collider2D col) AddCollider(col);
 			return c;
 		}
 
@@ -772,7 +789,7 @@ namespace UnityEngine
 			// What a component makes while it is torn down (an OnDisable that asks for a manager) is torn down too.
 			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed && (object)g.transform.parentT == null); i++)
 				foreach (var g in objects.ToArray()) if (!g.destroyed && (object)g.transform.parentT == null) DestroyNow(g);
-			objects.Clear(); behaviours.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
+			objects.Clear(); behaviours.Clear(); colliders.Clear(); pending.Clear(); pendingSet.Clear(); fillList.Clear();
 			coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); dueClipEvents.Clear(); clipEvents.Clear(); sceneQueue.Clear(); assetCache.Clear();
 			assetMode = suspend = fillMode = 0; frameCount = 0; activeScene = ""; quit = false; inFrame = false;
 			Time.ResetClock();

@@ -142,7 +142,7 @@ namespace UnityEngine
 		{
 			var hits = new List<RaycastHit2D>();
 			float len = (b - a).magnitude;
-			foreach (var c in Object.FindObjectsOfType<Collider2D>())
+			foreach (var c in Engine.ActiveColliders())
 			{
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
 				if (c.HitSegment(a, b, out float t))
@@ -251,7 +251,7 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			var cols = new List<Collider2D>();
-			foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled) cols.Add(c);
+			foreach (var c in Engine.ActiveColliders()) if (c.enabled) cols.Add(c);
 			if (cols.Count == 0 && touching.Count == 0) return;
 			var shapes = new Dictionary<Collider2D, Shape>();
 			foreach (var c in cols) shapes[c] = ShapeOf(c);
@@ -282,7 +282,7 @@ namespace UnityEngine
 			var cam = Camera.main;
 			Vector2 world = cam != null ? (Vector2)cam.ScreenToWorldPoint(EngineHost.MousePosition) : EngineHost.MousePosition;
 			Collider2D hit = null; float bestZ = float.MaxValue;
-			foreach (var c in Object.FindObjectsOfType<Collider2D>())
+			foreach (var c in Engine.ActiveColliders())
 			{
 				if (!c.enabled || !c.Contains(world)) continue;
 				float z = c.transform.position.z;
