@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TIO.Quests;
@@ -25,14 +26,11 @@ public class DungeonJobTests
 	public void GiveTimeModShowsTheTimeModPopupWhoseConfirmSendsTheModToTheTimeMeter()
 	{
 		NewGameWithThePrologue();
-		StringWriter screen = new StringWriter();
-		Program.Do("giveTimeMod 2", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen.ToString());
+		string screen = TypedLines.Screen("giveTimeMod 2");
+		Assert.Contains("TimeModUnlock(Clone)/NameText: Wandering Foes", screen);
 		Program.Do("click Canvas/UiBlocker/TimeModUnlock(Clone)/ConfirmButton", TextWriter.Null);
-		screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("TimeModUnlock", screen.ToString());
+		screen = TypedLines.Screen();
+		Assert.DoesNotContain("TimeModUnlock", screen);
 		Assert.True(TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.RANDOM_ENCOUNTER));
 	}
 
@@ -53,7 +51,8 @@ public class DungeonJobTests
 		string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
 		Program.Do("runEvent SE.DungeonWaysideShrine", TextWriter.Null);
 		Program.Do(choice + "0/mText", TextWriter.Null);
-		Assert.NotEmpty(PartyManager.Instance.ActiveShrineEffects);
+		Program.Do(choice + "0#2/mText", TextWriter.Null);
+		Assert.Equal("atkBuff", Assert.Single(PartyManager.Instance.ActiveShrineEffects));
 
 		float hp = PartyHp();
 		Program.Do("runEvent SE.DungeonTripwire", TextWriter.Null);
@@ -72,15 +71,65 @@ public class DungeonJobTests
 	/// <summary>The map's tiles in the level's order: the third is the entrance, the fourth the next room on the way.</summary>
 	const string NextRoom = "click MapGrid/MapTileNormal(Clone)#4";
 
+	/// <summary>The party's provisions and finds, each stack counted by its size.</summary>
+	static int ItemsCarried() => PartyManager.Instance.InventoryItems.Sum(item => item.itenCount);
+
+	[Fact]
+	public void ThePrologueFloorsEventsAreMetByWalkingPastItsFirstFight()
+	{
+		NewGameWithThePrologue();
+		const string Tile = "click MapGrid/MapTileNormal(Clone)#";
+		const string Choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
+		// The side room off the first fight's room (the first tile) holds one of the floor's repeatable events, drawn at random.
+		TioDungeonTile side = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>()[0];
+		ScriptedEventObject sideEvent = ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo(side.TileObject.scriptedEventName);
+		Program.Do(NextRoom, TextWriter.Null);
+		TypedLines.WinTheFight();
+		Program.Do("key f", TextWriter.Null);
+		int items = ItemsCarried();
+		int coin = GuildManager.Instance.Gold;
+		string screen = TypedLines.Screen(Tile + "1");
+		switch (sideEvent.EventIcon)
+		{
+			case TileEventIcon.Shrine:
+				// A prayer offers the shrine's own blessing (its ShrineData) and two unknown ones; the first is taken.
+				Assert.Contains("/TextChoice0#2/mText: Grants ", TypedLines.Screen(Choice + "0/mText"));
+				Program.Do(Choice + "0#2/mText", TextWriter.Null);
+				Assert.Single(PartyManager.Instance.ActiveShrineEffects);
+				break;
+			case TileEventIcon.LootLocked:
+				// The locked strongbox's choice is taken by blasting it open: its loot is the party's, or the company's coin.
+				Assert.Contains(Choice.Substring(6) + "0/BlastButton", screen);
+				Program.Do(Choice + "0/BlastButton", TextWriter.Null);
+				Assert.True(ItemsCarried() > items || GuildManager.Instance.Gold > coin);
+				break;
+			default:
+				// Another event shows its title and choices (the first is taken), or gives its find at once.
+				Assert.True(screen.Contains("ScriptedEventUi(Clone)/HeaderText: " + sideEvent.EventTitle) || ItemsCarried() > items, screen);
+				Program.Do(Choice + "0/mText", TextWriter.Null);
+				break;
+		}
+		Assert.DoesNotContain("ScriptedEventUi", TypedLines.Screen());
+		// Rubble blocks the way on from the first fight's room: time is spent to clear it, then the way on is open.
+		screen = TypedLines.Screen(NextRoom, Tile + "5");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Fallen Rubble", screen);
+		int time = TioDungeons.Instance.MapManager.CurrentTime;
+		Program.Do(Choice + "0/SpendTimeButton", TextWriter.Null);
+		Assert.True(TioDungeons.Instance.MapManager.CurrentTime > time);
+		// The next room's scripted event is the ambush: its choice opens the next fight at its deployment.
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Ambush on the Road", TypedLines.Screen(Tile + "5"));
+		screen = TypedLines.Screen(Choice + "0/mText");
+		Assert.Contains("Canvas/DeploymentUi(Clone)/HintBar/UiHintObject(Clone)#2: Start Combat", screen);
+		Assert.Contains("Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)#1/CharacterName: Outlaw", screen);
+	}
+
 	[Fact]
 	public void AClickOnTheNextTileMovesThePartyThereAndThePipsAndExploredCountGoUp()
 	{
 		NewGameWithThePrologue();
-		StringWriter screen = new StringWriter();
-		Program.Do(NextRoom, TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.DoesNotContain("Systems/PipsText: 0/", screen.ToString());
-		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen.ToString());
+		string screen = TypedLines.Screen(NextRoom);
+		Assert.DoesNotContain("Systems/PipsText: 0/", screen);
+		Assert.Contains("Systems/DungeonUi/UiText4: 2/10", screen);
 		Assert.False(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
 	}
 
@@ -88,7 +137,7 @@ public class DungeonJobTests
 	public void TheMapsHintBarHidBeforeTheRoomOpensIsRefilledWithItsHints()
 	{
 		NewGameWithThePrologue();
-		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", Screen());
+		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", TypedLines.Screen());
 		Program.Do(NextRoom, TextWriter.Null);
 		Assert.False(TioDungeons.Instance.HintBar.gameObject.activeSelf);
 		string[] hints = System.Array.ConvertAll(TioDungeons.Instance.HintBar.gameObject.GetComponentsInChildren<UiHintObject>(true), hint => hint.GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -125,27 +174,13 @@ public class DungeonJobTests
 	public void TheHudsExitLeavesTheContractsDungeonForTheWorldMap()
 	{
 		EnterTheContractsDungeon();
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/WorldInfo/Info: the crypt under Andilon", screen);
 		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
-		screen = new StringWriter();
-		Program.Do("click Canvas/SystemUi/ExitDungeon", TextWriter.Null);
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen.ToString());
+		screen = TypedLines.Screen("click Canvas/SystemUi/ExitDungeon");
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Exit Area?", screen);
 		Program.Do("click Canvas/SimplePopup(Clone)/Tsr/Content/PopupButton(Clone)#2", TextWriter.Null);
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
-	}
-
-	static string Screen(params string[] lines)
-	{
-		StringWriter screen = new StringWriter();
-		foreach (string line in lines)
-		{
-			Program.Do(line, TextWriter.Null);
-		}
-		Program.Do("screen", screen);
-		return screen.ToString();
 	}
 
 	[Fact]
@@ -156,7 +191,7 @@ public class DungeonJobTests
 		Program.Do("giveItem tio_sword", TextWriter.Null);
 		int coin = GuildManager.Instance.Gold;
 		// The contract's fights are the combat helper's: the console finishes the dungeon, as its last fight would.
-		string screen = Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
+		string screen = TypedLines.Screen("DungeonComplete", "click Canvas/ExitDungeonUi/ExitDungeonAnim(Clone)/Button");
 		Assert.Contains("Canvas/ExpeditionSummary(Clone)/CombatsCleared/Label: Combats Cleared", screen);
 		Assert.Contains("RefundList/Content/RefundRow(Clone)#2/RefundedItemText: x2", screen);
 		Program.Do("click Canvas/ExpeditionSummary(Clone)/ContinueButton", TextWriter.Null);
@@ -165,14 +200,14 @@ public class DungeonJobTests
 		Assert.True(GuildManager.Instance.Gold > coin);
 		Assert.Equal(QuestObjectiveStatus.SUCCESS, GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").Objectives[0].Status);
 		// The sword the party carried is in the company's storage.
-		Assert.Contains("Canvas/UiBottom/GuildStorageScreen(Clone)/FilterName: Total (1/", Screen("click Canvas/SystemUi/Storage"));
+		Assert.Contains("Canvas/UiBottom/GuildStorageScreen(Clone)/FilterName: Total (1/", TypedLines.Screen("click Canvas/SystemUi/Storage"));
 	}
 
 	[Fact]
 	public void ScoutingAsksForATileAndAClickRevealsIt()
 	{
 		NewGameWithThePrologue();
-		string screen = Screen("key r");
+		string screen = TypedLines.Screen("key r");
 		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
 		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
 		{
@@ -183,7 +218,7 @@ public class DungeonJobTests
 		// until a tile is in reach.
 		for (int i = 0; i < 10 && screen.Contains("No tiles to Scout in range"); i++)
 		{
-			screen = Screen("key r", "newDun", "key r");
+			screen = TypedLines.Screen("key r", "newDun", "key r");
 		}
 		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen);
 		TioDungeonTile[] tiles = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();
@@ -202,9 +237,8 @@ public class DungeonJobTests
 		Program.Do("giveItem tio_smallHealthPotion", TextWriter.Null);
 		Program.Do("key i", TextWriter.Null);
 		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen);
 		PlayerStatsUI portrait = CombatEngineTIO.Instance.GetPlayerStatsUI(member);
 		Assert.Equal("Thumbnails", portrait.transform.parent.name);
 		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
@@ -228,10 +262,51 @@ public class DungeonJobTests
 		Assert.Equal(PartyManager.Instance.GetCurrentAliveParty(false, true)[1], camp.Lookout0);
 		Assert.Equal("Lavender Incense", Assert.Single(camp.IncenseSelected).Name);
 		Assert.True(hurt.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
-		StringWriter screen = new StringWriter();
-		Program.Do("screen", screen);
-		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen.ToString());
+		string screen = TypedLines.Screen();
+		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen);
 		Program.Do(Camp + "BeginCampButton", TextWriter.Null);
 		Assert.Null(Object.FindObjectOfType<CampingScreen>());
+	}
+
+	/// <summary>A room the party walks to from the floor's entrance without a fight, a lock or another event on the way.</summary>
+	static bool InReach(TileObject room)
+	{
+		TileObject entrance = TioDungeons.Instance.MapManager.CurrentTile.TileObject;
+		var route = TioDungeons.Instance.MapManager.GetTilesToDestination(entrance, room, true);
+		return route.Count > 0 && route.All(t => t == room || t == entrance || (t.battleEncounter.Count == 0 && (t.scriptedEventName == "" || !t.showScriptedEvents)));
+	}
+
+	[Fact]
+	public void AContractsFloorHoldsATrapAndASecretThatActWhenThePartyStepsOnThem()
+	{
+		EnterTheContractsDungeon();
+		// A new floor (the console's newDun) is drawn until a trap and a secret lie in reach of the entrance.
+		TioDungeonTile[] rooms = null;
+		int trap = -1, secret = -1;
+		for (int i = 0; i < 150 && (trap < 0 || secret < 0); i++)
+		{
+			Program.Do("newDun", TextWriter.Null);
+			rooms = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();
+			trap = System.Array.FindIndex(rooms, r => ScriptedDialogueSceneManager.Instance.GetIconForEvent(r.TileObject.scriptedEventName) == TileEventIcon.Trap && InReach(r.TileObject));
+			secret = System.Array.FindIndex(rooms, r => ScriptedDialogueSceneManager.Instance.GetIconForEvent(r.TileObject.scriptedEventName) == TileEventIcon.Secret && InReach(r.TileObject));
+		}
+		Assert.True(trap >= 0 && secret >= 0);
+		// A trap disarmed with tools spares the party.
+		float hp = PartyHp();
+		Program.Do("giveItem tio_tools", TextWriter.Null);
+		Program.Do("runEvent SE.DungeonArrowSlits", TextWriter.Null);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/ToolsButton", TextWriter.Null);
+		Assert.Equal(hp, PartyHp());
+		string screen = TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#" + (trap + 1));
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: ", screen);
+		Assert.Contains(" Disarm trap.", screen);
+		// The second choice walks into the floor's trap: it springs on the party.
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice1/mText", TextWriter.Null);
+		Assert.True(PartyHp() < hp);
+		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
+		// The secret's stash is found when the party steps on it.
+		Program.Do("click MapGrid/MapTileNormal(Clone)#" + (secret + 1), TextWriter.Null);
+		Assert.Equal(rooms[secret], TioDungeons.Instance.MapManager.CurrentTile);
+		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
 	}
 }
