@@ -85,6 +85,8 @@ public partial class BaseClass
 
         // Sprint
         this.GetSubStat(CharacterEnums.CharacterSubStats.SPRINT).SetStartingValue(2);
+        // Morale runs from 0 to 100 (ResetMorale starts it at 50); without a cap it is clamped to 0.
+        this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).MaxStat = 100;
 
     }
 

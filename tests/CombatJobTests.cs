@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -102,18 +103,24 @@ public class CombatJobTests
 		Assert.True(combat.IsCombatActive);
 	}
 
+	static bool Open(BaseClass unit, params ResistType[] conditions) => conditions.All(c => !unit.AreWeImmune(c));
+
 	[Fact]
 	public void TheConsolesFightCommandsActInARunningFight()
 	{
 		EnterTheProloguesFirstFight();
+		// The dungeon draws two mods at random (Burden refuses provisions, Lingering Effects lengthens conditions): the
+		// console sets two that touch neither.
+		Program.Do("setDungeonMods XP Bounty", TextWriter.Null);
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		string screen = TypedLines.Screen("setPartyHp 0 50");
 		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen);
 		// A potion through the skill bar's use-item key (7): the bag opens, the potion is picked and held over the hurt
 		// member whose turn it is; it heals them and ends the turn.
 		BaseClass current = combat.GetCurrentCharactersTurn();
-		Program.Do("setPartyHp " + PartyManager.Instance.GetCurrentParty().IndexOf(current) + " 10", TextWriter.Null);
+		Program.Do("setPartyHp " + party.IndexOf(current) + " 10", TextWriter.Null);
 		Program.Do("giveItem tio_smallHealthPotion", TextWriter.Null);
 		Program.Do("key 7", TextWriter.Null);
 		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
@@ -125,6 +132,10 @@ public class CombatJobTests
 		int logged = ConsoleLog.Instance.log.Length;
 		Program.Do("debugCombat", TextWriter.Null);
 		Assert.Matches("TurnOrder\n0 [^\n]+\n(.*\n)*\\d+ NewRoundTurnorderObj", ConsoleLog.Instance.log.Substring(logged));
+		// Three rounds' immunity to the conditions, its icon on each member's portrait.
+		screen = TypedLines.Screen("givePlayerConditionalImmunity");
+		Assert.Equal(party.Count, Regex.Matches(screen, "PlayerStats\\(Clone\\)#\\d/mBuffsDebuffsContainer/Conditional Immunity/Rounds: 3").Count);
+		Assert.All(party, p => Assert.True(p.AreWeImmune(ResistType.CHARM)));
 		// The party guards until the first foe stands on the grid (the foes come in from the first round's end; a freeze is
 		// set on the foe's cell).
 		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
@@ -138,6 +149,94 @@ public class CombatJobTests
 		Program.Do("freezeEnemy", TextWriter.Null);
 		Assert.True(first.HasDebuff(ResistType.FREEZE));
 		Assert.False(first.HasDebuff(ResistType.STUN));
+		Program.Do("giveEnemyTempImmunity STUN", TextWriter.Null);
+		Assert.All(combat.GetEnemies(), e => Assert.True(e.AreWeImmune(ResistType.STUN)));
+		Program.Do("giveShieldsToEnemies", TextWriter.Null);
+		Assert.All(combat.GetEnemies(), e => Assert.Equal(500, e.GetDamageShieldAmount()));
+		// The first foe is set off the fight's cells.
+		Program.Do("setEnemyBrokenState", TextWriter.Null);
+		Assert.False(first.StageObject.Cell.ValidHexInCombat);
+		// New foes: one joins the reinforcements for the next round, a Warlord stands on the grid at once.
+		int reinforcements = int.Parse(Regex.Match(TypedLines.Screen(), "Reinforcements: +(\\d+)").Groups[1].Value);
+		Assert.Contains("Reinforcements:  " + (reinforcements + 1), TypedLines.Screen("addEnemy OutlawThug"));
+		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: Warlord", TypedLines.Screen("addWarlord"));
+		Assert.NotNull(combat.GetEnemies().Last().StageObject.Cell);
+		// The party guards (kept up by setPartyHp) until, on a member's turn with every foe on the grid, a member open to
+		// the conditions below (no Iron Will, no wounds; no immunity from the buff, a trait or gear) stands next to a foe
+		// open to them and not frozen: the commands take the first foe next to each member.
+		BaseClass member = null;
+		BaseClass foe = null;
+		for (int i = 0; i < 40 && foe == null; i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+			for (int m = 0; m < party.Count; m++)
+			{
+				if (party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
+				{
+					Program.Do("setPartyHp " + m + " 100", TextWriter.Null);
+				}
+			}
+			member = party.FirstOrDefault(p => p.StageObject.Cell != null && !p.HasTrait(CharacterTrait.IronWill) && !p.HasDebuff(ResistType.GRIEVOUSWOUNDS) && Open(p, ResistType.TAUNT, ResistType.CHARM, ResistType.FEAR, ResistType.RESTRAIN, ResistType.GRIEVOUSWOUNDS) && p.StageObject.Cell.GetNeighbourOpponents().Count > 0);
+			BaseClass next = member?.StageObject.Cell.GetNeighbourOpponents()[0].CharacterClass;
+			if (next != null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected && combat.GetEnemies().All(e => e.StageObject.Cell != null) && !next.HasDebuff(ResistType.FREEZE) && Open(next, ResistType.TAUNT, ResistType.CHARM))
+			{
+				foe = next;
+			}
+		}
+		Program.Do("tauntPlayer", TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.TAUNT));
+		Program.Do("charmPlayer", TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.CHARM));
+		Program.Do("fearPlayer", TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.FEAR));
+		Program.Do("tauntEnemy", TextWriter.Null);
+		Assert.True(foe.HasDebuff(ResistType.TAUNT));
+		Program.Do("charmEnemy", TextWriter.Null);
+		Assert.True(foe.HasDebuff(ResistType.CHARM));
+		Program.Do("addPartyDebuff " + party.IndexOf(member), TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.CHARM));
+		// The living members' shields (shown after their health), immunities, conditions, bleed-out pips and morale.
+		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+ / \\d+", TypedLines.Screen("giveDamageShield 20"));
+		Assert.True(member.GetDamageShieldAmount() > 0);
+		Program.Do("refreshShields", TextWriter.Null);
+		Assert.All(party, p => Assert.Equal(p.GetDamageShieldMaxAmount(), p.GetDamageShieldAmount()));
+		Program.Do("givePlayerTempImmunity STUN", TextWriter.Null);
+		Assert.All(party, p => Assert.True(p.AreWeImmune(ResistType.STUN)));
+		Program.Do("restrainUnits", TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.RESTRAIN));
+		Program.Do("giveWounds", TextWriter.Null);
+		Assert.True(member.HasDebuff(ResistType.GRIEVOUSWOUNDS));
+		Program.Do("setBleedOutPips 3", TextWriter.Null);
+		Assert.All(party, p => Assert.Equal(3, p.CurrentBleedOutPips));
+		Program.Do("setMorale 80", TextWriter.Null);
+		Assert.All(party, p => Assert.Equal(80, p.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue));
+		// Without knockdowns a member at no health is no longer up; with them again, knocked down, they are.
+		Program.Do("setPartyHp 1 0", TextWriter.Null);
+		Program.Do("allowPlayerKnockdowns 0", TextWriter.Null);
+		Assert.False(party[1].IsAlive);
+		Program.Do("allowPlayerKnockdowns 1", TextWriter.Null);
+		Assert.True(party[1].IsAlive);
+		// Only the first member stays in the living party that the commands reach.
+		Program.Do("SeparateUnits 0", TextWriter.Null);
+		Assert.Single(PartyManager.Instance.GetCurrentAliveParty());
+	}
+
+	[Fact]
+	public void APartyWipedInARunningFightEndsInTheGameOverSceneAndAKeyReturnsToTheMenu()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		// Every member's health to none in the fight: the turn handed on finds nobody up, and all bleed out.
+		for (int m = 0; m < PartyManager.Instance.GetCurrentParty().Count; m++)
+		{
+			Program.Do("setPartyHp " + m + " 0", TextWriter.Null);
+		}
+		string screen = TypedLines.Screen("key 9");
+		Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Contains("MainText: Your oath has been severed, and with it the end to your time as the leader of The Iron Company.", screen);
+		Assert.Contains("ContinueText: Press any key to continue...", screen);
+		Program.Do("key space", TextWriter.Null);
+		Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
