@@ -163,12 +163,14 @@ public class CombatJobTests
 		Assert.NotNull(combat.GetEnemies().Last().StageObject.Cell);
 		// The party guards (kept up by setPartyHp) until, on a member's turn with every foe on the grid, a member open to
 		// the conditions below (no Iron Will, no wounds; no immunity from the buff, a trait or gear) stands next to a foe
-		// open to them and not frozen: the commands take the first foe next to each member.
+		// open to them and not frozen, and still does a moment later (a forced act is done): the commands take the first
+		// foe next to each member.
 		BaseClass member = null;
 		BaseClass foe = null;
+		BaseClass seen = null;
 		for (int i = 0; i < 40 && foe == null; i++)
 		{
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+			Program.Do(seen == null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
 			for (int m = 0; m < party.Count; m++)
 			{
 				if (party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
@@ -178,10 +180,9 @@ public class CombatJobTests
 			}
 			member = party.FirstOrDefault(p => p.StageObject.Cell != null && !p.HasTrait(CharacterTrait.IronWill) && !p.HasDebuff(ResistType.GRIEVOUSWOUNDS) && Open(p, ResistType.TAUNT, ResistType.CHARM, ResistType.FEAR, ResistType.RESTRAIN, ResistType.GRIEVOUSWOUNDS) && p.StageObject.Cell.GetNeighbourOpponents().Count > 0);
 			BaseClass next = member?.StageObject.Cell.GetNeighbourOpponents()[0].CharacterClass;
-			if (next != null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected && combat.GetEnemies().All(e => e.StageObject.Cell != null) && !next.HasDebuff(ResistType.FREEZE) && Open(next, ResistType.TAUNT, ResistType.CHARM))
-			{
-				foe = next;
-			}
+			bool ready = next != null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected && combat.GetEnemies().All(e => e.StageObject.Cell != null) && !next.HasDebuff(ResistType.FREEZE) && Open(next, ResistType.TAUNT, ResistType.CHARM);
+			foe = ready && seen == next ? next : null;
+			seen = ready ? next : null;
 		}
 		Program.Do("tauntPlayer", TextWriter.Null);
 		Assert.True(member.HasDebuff(ResistType.TAUNT));
