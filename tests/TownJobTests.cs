@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -152,8 +153,8 @@ public class TownJobTests
 		int abilityPoints = member.AbilityUpgradePoints;
 		Assert.True(abilityPoints > 0);
 		Program.Do("click Canvas/UiBottom/GuildManagementDetails(Clone)/AbilityIcon0", TextWriter.Null);
-		// A first-tier upgrade that the member's class does not start with.
-		string tier = member.GetPlayerSkills()[0].UpgradeData.GetUpgrade(0, 0).IsUnlocked ? "Tier0_1" : "Tier0_0";
+		// An upgrade of the first two tiers that the member does not start with (a recruit starts with some at random).
+		string tier = "Tier" + new[] { "0_0", "0_1", "1_0", "1_1", "1_2", "1_3" }.First(t => !member.GetPlayerSkills()[0].UpgradeData.GetUpgrade(t[0] - '0', t[2] - '0').IsUnlocked);
 		Program.Do("click Canvas/GuildCharacterAbilityUpgradesScreen(Clone)/" + tier, TextWriter.Null);
 		Assert.Equal(abilityPoints - 1, member.AbilityUpgradePoints);
 	}
