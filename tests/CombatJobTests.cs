@@ -14,16 +14,6 @@ public class CombatJobTests
 		return TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#4");
 	}
 
-	static float PartyHealth()
-	{
-		float health = 0;
-		foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
-		{
-			health += member.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP);
-		}
-		return health;
-	}
-
 	[Fact]
 	public void ThePartyEntersTheDungeonAsUnitsOnTheStage()
 	{
@@ -62,8 +52,8 @@ public class CombatJobTests
 		Assert.NotEqual(first, combat.GetCurrentCharactersTurn());
 		// The party fights (attacks on the nearest foe, steps towards it) and the enemies come and strike, until both
 		// sides are hurt.
-		float health = PartyHealth();
-		for (int i = 0; i < 40 && (PartyHealth() == health || combat.GetEnemies().All(e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) == 1)); i++)
+		float health = TypedLines.PartyHealth();
+		for (int i = 0; i < 40 && (TypedLines.PartyHealth() == health || combat.GetEnemies().All(e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) == 1)); i++)
 		{
 			BaseClass current = combat.GetCurrentCharactersTurn();
 			if (current != null && current.IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
@@ -75,7 +65,7 @@ public class CombatJobTests
 				Program.Do("wait 100", TextWriter.Null);
 			}
 		}
-		Assert.True(PartyHealth() < health);
+		Assert.True(TypedLines.PartyHealth() < health);
 		Assert.Contains(combat.GetEnemies(), e => e.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 1);
 	}
 
@@ -103,6 +93,19 @@ public class CombatJobTests
 		Assert.True(combat.IsCombatActive);
 	}
 
+	/// <summary>The party guards (key 9) until the first foe stands on the grid: the foes come in from the first round's end.</summary>
+	static void GuardUntilTheFirstFoeIsOnTheGrid()
+	{
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
+		}
+	}
+
+	/// <summary>The rewards screen's XP lines, one for each survivor.</summary>
+	static int XpLines(string screen) => Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count;
+
 	static bool Open(BaseClass unit, params ResistType[] conditions) => conditions.All(c => !unit.AreWeImmune(c));
 
 	[Fact]
@@ -125,7 +128,7 @@ public class CombatJobTests
 		Program.Do("key 7", TextWriter.Null);
 		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item", TextWriter.Null);
 		PlayerStatsUI portrait = combat.GetPlayerStatsUI(current);
-		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)" + TypedLines.Place(portrait), TextWriter.Null);
 		Assert.True(current.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 		Assert.NotEqual(current, combat.GetCurrentCharactersTurn());
 		// debugCombat lists the turn order, its round dividers among the units.
@@ -136,12 +139,8 @@ public class CombatJobTests
 		screen = TypedLines.Screen("givePlayerConditionalImmunity");
 		Assert.Equal(party.Count, Regex.Matches(screen, "PlayerStats\\(Clone\\)#\\d/mBuffsDebuffsContainer/Conditional Immunity/Rounds: 3").Count);
 		Assert.All(party, p => Assert.True(p.AreWeImmune(ResistType.CHARM)));
-		// The party guards until the first foe stands on the grid (the foes come in from the first round's end; a freeze is
-		// set on the foe's cell).
-		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
-		{
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
-		}
+		// The foe must stand on the grid: a freeze is set on its cell.
+		GuardUntilTheFirstFoeIsOnTheGrid();
 		BaseEnemy first = combat.GetEnemies()[0];
 		Program.Do("stunEnemy", TextWriter.Null);
 		Assert.True(first.HasDebuff(ResistType.STUN));
@@ -262,11 +261,12 @@ public class CombatJobTests
 		// The rewards screen: each survivor's XP and the loot; F loots all, and (the party was sent only for this fight)
 		// the area's summary opens, whose continue takes the company back to the world map.
 		screen = TypedLines.Screen();
-		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count(p => p.IsAlive), XpLines(screen));
 		Assert.Contains("PostCombatScreen(Clone)/ScrollRect/Content/InvItemGraphic(Clone)", screen);
 		screen = TypedLines.Screen("key f");
 		Assert.Contains("Canvas/ExpeditionSummary(Clone)/BannerText: Area Cleared", screen);
-		screen = TypedLines.Screen("click Canvas/ExpeditionSummary(Clone)/ContinueButton", "wait 600");
+		Program.Do("click Canvas/ExpeditionSummary(Clone)/ContinueButton", TextWriter.Null);
+		Program.Do("wait 600", TextWriter.Null);
 		Assert.Equal("WorldMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
@@ -278,7 +278,7 @@ public class CombatJobTests
 		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		// The rewards screen shows each survivor's XP; F loots all and the dungeon map takes clicks again.
 		string screen = TypedLines.Screen();
-		Assert.Equal(party.Count(p => p.IsAlive), System.Text.RegularExpressions.Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count);
+		Assert.Equal(party.Count(p => p.IsAlive), XpLines(screen));
 		Program.Do("key f", TextWriter.Null);
 		screen = TypedLines.Screen();
 		Assert.DoesNotContain("PostCombatScreen", screen);
@@ -291,19 +291,16 @@ public class CombatJobTests
 		EnterTheProloguesFirstFight();
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
-		{
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
-		}
+		GuardUntilTheFirstFoeIsOnTheGrid();
 		// The turn order bar's slots and each member's health in the party's panels.
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/TurnOrder/TurnOrderSlot(Clone)#2", screen);
-		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count, System.Text.RegularExpressions.Regex.Matches(screen, "PlayerTeamStats/PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+").Count);
+		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count, Regex.Matches(screen, "PlayerTeamStats/PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+").Count);
 		// The pointer over a foe's panel: the target panel shows its name and health.
 		BaseEnemy foe = combat.GetEnemies()[0];
 		PlayerStatsUI panel = combat.GetPlayerStatsUI(foe);
-		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)#" + (System.Array.IndexOf(panel.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), panel) + 1));
-		Assert.Matches("Canvas/TargetStats/CharacterName: [^\\n]*" + System.Text.RegularExpressions.Regex.Escape(foe.CharacterInfo.FirstLastName.Trim()), screen);
+		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)" + TypedLines.Place(panel));
+		Assert.Matches("Canvas/TargetStats/CharacterName: [^\\n]*" + Regex.Escape(foe.CharacterInfo.FirstLastName.Trim()), screen);
 		CharacterStatObject hp = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP);
 		Assert.Contains("Canvas/TargetStats/HealthText: " + Utility.RoundToInt(hp.BaseValue) + "/" + Utility.RoundToInt(hp.GetMaxHP()), screen);
 	}

@@ -34,16 +34,6 @@ public class DungeonJobTests
 		Assert.True(TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.RANDOM_ENCOUNTER));
 	}
 
-	static float PartyHp()
-	{
-		float hp = 0;
-		foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
-		{
-			hp += member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
-		}
-		return hp;
-	}
-
 	[Fact]
 	public void TheFloorsEventsDoTheirPartAShrineBlessesATrapHurtsACacheAndALockedStrongboxOpenWithTheKey()
 	{
@@ -54,10 +44,10 @@ public class DungeonJobTests
 		Program.Do(choice + "0#2/mText", TextWriter.Null);
 		Assert.Equal("atkBuff", Assert.Single(PartyManager.Instance.ActiveShrineEffects));
 
-		float hp = PartyHp();
+		float hp = TypedLines.PartyHealth();
 		Program.Do("runEvent SE.DungeonTripwire", TextWriter.Null);
 		Program.Do(choice + "1/mText", TextWriter.Null);
-		Assert.True(PartyHp() < hp);
+		Assert.True(TypedLines.PartyHealth() < hp);
 
 		Program.Do("runEvent SE.DungeonHiddenCache", TextWriter.Null);
 		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
@@ -241,7 +231,7 @@ public class DungeonJobTests
 		Assert.Contains("Canvas/UseItemUi/UseItemText: Costs 1", screen);
 		PlayerStatsUI portrait = CombatEngineTIO.Instance.GetPlayerStatsUI(member);
 		Assert.Equal("Thumbnails", portrait.transform.parent.name);
-		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)#" + (System.Array.IndexOf(portrait.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), portrait) + 1), TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)" + TypedLines.Place(portrait), TextWriter.Null);
 		Assert.True(member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 	}
 
@@ -292,17 +282,17 @@ public class DungeonJobTests
 		}
 		Assert.True(trap >= 0 && secret >= 0);
 		// A trap disarmed with tools spares the party.
-		float hp = PartyHp();
+		float hp = TypedLines.PartyHealth();
 		Program.Do("giveItem tio_tools", TextWriter.Null);
 		Program.Do("runEvent SE.DungeonArrowSlits", TextWriter.Null);
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/ToolsButton", TextWriter.Null);
-		Assert.Equal(hp, PartyHp());
+		Assert.Equal(hp, TypedLines.PartyHealth());
 		string screen = TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#" + (trap + 1));
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: ", screen);
 		Assert.Contains(" Disarm trap.", screen);
 		// The second choice walks into the floor's trap: it springs on the party.
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice1/mText", TextWriter.Null);
-		Assert.True(PartyHp() < hp);
+		Assert.True(TypedLines.PartyHealth() < hp);
 		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
 		// The secret's stash is found when the party steps on it.
 		Program.Do("click MapGrid/MapTileNormal(Clone)#" + (secret + 1), TextWriter.Null);

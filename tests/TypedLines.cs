@@ -20,6 +20,12 @@ static class TypedLines
 
 	public static string At(Cell cell) => "click CellGrid/" + cell.name;
 
+	/// <summary>A stats panel's place among its bar's panels, as a click names it (`PlayerStats(Clone)#2`).</summary>
+	public static string Place(PlayerStatsUI panel) => "#" + (System.Array.IndexOf(panel.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), panel) + 1);
+
+	/// <summary>The party's health: the sum of each member's share of their most.</summary>
+	public static float PartyHealth() => PartyManager.Instance.GetCurrentParty().Sum(member => member.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP));
+
 	/// <summary>One turn of the party member whose turn it is: the basic attack (the skill bar's key 1) on the nearest
 	/// foe, else (out of reach) a step towards it; a guard (key 9) if the turn is still on.</summary>
 	public static void PlayATurn(BaseClass member)
