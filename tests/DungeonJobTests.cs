@@ -77,7 +77,6 @@ public class DungeonJobTests
 		TypedLines.WinTheFight();
 		Program.Do("key f", TextWriter.Null);
 		int items = ItemsCarried();
-		int coin = GuildManager.Instance.Gold;
 		string screen = TypedLines.Screen(Tile + "1");
 		switch (sideEvent.EventIcon)
 		{
@@ -88,14 +87,15 @@ public class DungeonJobTests
 				Assert.Single(PartyManager.Instance.ActiveShrineEffects);
 				break;
 			case TileEventIcon.LootLocked:
-				// The locked strongbox's choice is taken by blasting it open: its loot is the party's, or the company's coin.
+				// The locked strongbox's choice is taken by blasting it open (its loot is rolled: coin, provisions, or scrap,
+				// enchantments and gear for the company's stores).
 				Assert.Contains(Choice.Substring(6) + "0/BlastButton", screen);
 				Program.Do(Choice + "0/BlastButton", TextWriter.Null);
-				Assert.True(ItemsCarried() > items || GuildManager.Instance.Gold > coin);
+				Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$DungeonStrongboxOpened"));
 				break;
 			default:
 				// Another event shows its title and choices (the first is taken), or gives its find at once.
-				Assert.True(screen.Contains("ScriptedEventUi(Clone)/HeaderText: " + sideEvent.EventTitle) || ItemsCarried() > items, screen);
+				Assert.True(screen.Contains("ScriptedEventUi(Clone)/HeaderText: " + sideEvent.EventTitle) || ItemsCarried() > items, sideEvent.EventNameId + "\n" + screen);
 				Program.Do(Choice + "0/mText", TextWriter.Null);
 				break;
 		}
