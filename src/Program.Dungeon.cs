@@ -287,12 +287,11 @@ public static partial class Program
 	/// confirm text sits in its button, which goes when no camp is left).</summary>
 	static GameObject PreCampingScreen()
 	{
-		GameObject go = Empty(null, "PreCampingScreen");
-		go.AddComponent<PreCampingScreen>();
-		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText");
-		Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(go.transform, "CancelButton", s => s.OnCancel()).transform, "CancelText");
-		Placeholders(go, "Header", "Description", "RemainingCamps", "ItemsScrollRect");
-		return go;
+		PreCampingScreen screen = Make<PreCampingScreen>(null, "PreCampingScreen");
+		SerializedField(screen, "ConfirmText", Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(screen.transform, "ConfirmButton", s => s.OnConfirm()).transform, "ConfirmText"));
+		SerializedField(screen, "CancelText", Make<TextMeshProUGUI>(OnClick<PreCampingScreen>(screen.transform, "CancelButton", s => s.OnCancel()).transform, "CancelText"));
+		Placeholders(screen.gameObject, "Header", "Description", "RemainingCamps", "ItemsScrollRect");
+		return screen.gameObject;
 	}
 
 	/// <summary>The incense pop-up: its list, whose row is the prefab it copies (a click chooses that incense), the texts
