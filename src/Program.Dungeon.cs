@@ -184,8 +184,25 @@ public static partial class Program
 		dungeons.ExitDungeonUi = Make<ExitDungeonUi>(canvas.transform, "ExitDungeonUi");
 		SerializedField(dungeons.ExitDungeonUi, "Group", dungeons.ExitDungeonUi.gameObject.AddComponent<CanvasGroup>());
 		dungeons.ExitDungeonUi.ExitAnimPrefab = Prefab("Prefabs/UI/Dungeon/ExitDungeonAnim.prefab");
+		// The map's legend (`L`, or the hint bar's Legend): a row for each icon a tile shows, named as the tile's tooltip names it.
+		dungeons.Legend = Empty(canvas.transform, "Legend");
+		foreach (string icon in new[] { "Entrance", "Enemies Detected", "Boss Battle", "Loot", "Locked", "Shrine", "Trap Detected", "Hazard Detected",
+			"Event", "Reading", "Runes", "Fortified", "Goal", "Void Breach", "Unknown", "Unexplored" })
+		{
+			Make<TextMeshProUGUI>(Make<Image>(dungeons.Legend.transform, "Row").transform, "Label").text = icon;
+		}
 		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
-		HintBar(systems);
+		HintBar(systems, DungeonHint());
+	}
+
+	/// <summary>The hint that the dungeon's bar copies: its icons (the camp's is tinted as the pointer passes), the count
+	/// of scouts or camps left beside it, its tooltip; a click on its Camp or Legend entry acts.</summary>
+	static UiDungeonHintObject DungeonHint()
+	{
+		UiDungeonHintObject hint = Make<UiDungeonHintObject>(null, "UiDungeonHintObject");
+		Make<Image>(hint.transform, "CampIcon");
+		Placeholders(hint.gameObject, "Tooltip");
+		return hint;
 	}
 
 	/// <summary>The way-out animation a finished dungeon shows: its button.</summary>

@@ -187,11 +187,11 @@ public static partial class Program
 		Make<CanvasGroup>(loader.transform, "Fader").gameObject.AddComponent<UnityEngine.UI.Image>();
 	}
 
-	/// <summary>A screen's hint bar, with the hint it copies: a layout element with its text on itself, where the hint
-	/// finds it even while its bar is hidden (the dungeon fills its bar so).</summary>
-	static void HintBar(GameObject owner)
+	/// <summary>A screen's hint bar, with the hint it copies (a plain one unless one is given): a layout element with its text
+	/// on itself, where the hint finds it even while its bar is hidden (the dungeon fills its bar so).</summary>
+	static void HintBar(GameObject owner, UiHintObject hint = null)
 	{
-		UiHintObject hint = Make<UiHintObject>(null, "UiHintObject");
+		hint = hint ?? Make<UiHintObject>(null, "UiHintObject");
 		hint.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
 		hint.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
 		SerializedField(Make<HintBar>(owner.transform, "HintBar"), "HintPrefab", hint.gameObject);

@@ -127,7 +127,7 @@ public class DungeonJobTests
 	public void TheMapsHintBarHidBeforeTheRoomOpensIsRefilledWithItsHints()
 	{
 		NewGameWithThePrologue();
-		Assert.Contains("Systems/HintBar/UiHintObject(Clone)#2: Toggle Scouting", TypedLines.Screen());
+		Assert.Contains("Systems/HintBar/UiDungeonHintObject(Clone)#2: Toggle Scouting", TypedLines.Screen());
 		Program.Do(NextRoom, TextWriter.Null);
 		Assert.False(TioDungeons.Instance.HintBar.gameObject.activeSelf);
 		string[] hints = System.Array.ConvertAll(TioDungeons.Instance.HintBar.gameObject.GetComponentsInChildren<UiHintObject>(true), hint => hint.GetComponent<TMPro.TextMeshProUGUI>().text);
