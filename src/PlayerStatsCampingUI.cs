@@ -18,6 +18,11 @@ public class PlayerStatsCampingUI : MonoBehaviour
         gameObject.SetActive(true);
         CharacterName.SetText(character.CharacterInfo.FirstLastName);
         Portrait.SetCharacter(character);
-        Health.SetText(character.GetSubStatDisplayValueOverMax(CharacterEnums.CharacterSubStats.HP));
+    }
+
+    // The rest heals the party while the camp stands.
+    private void Update()
+    {
+        Health.SetText(mCharacter.GetSubStatDisplayValueOverMax(CharacterEnums.CharacterSubStats.HP));
     }
 }

@@ -135,6 +135,31 @@ public class DungeonJobTests
 	}
 
 	[Fact]
+	public void VWithoutACampsiteShowsThePreCampScreensRefusalWithOnlyItsCancel()
+	{
+		NewGameWithThePrologue();
+		string screen = TypedLines.Screen("key v");
+		Assert.Contains("Canvas/PreCampingScreen(Clone)/RemainingCamps: Campsites left: 0 ", screen);
+		Assert.Contains("Canvas/PreCampingScreen(Clone)/CancelButton/CancelText: Cancel", screen);
+		Assert.DoesNotContain("ConfirmButton", screen);
+	}
+
+	[Fact]
+	public void TheMapsHintBarShowsTheScoutsAndCampsLeftAndItsCampAndLegendEntriesAct()
+	{
+		NewGameWithThePrologue();
+		const string Hint = "Systems/HintBar/UiDungeonHintObject(Clone)#";
+		string screen = TypedLines.Screen();
+		Assert.Contains(Hint + "2/Number: " + PartyManager.Instance.GetScoutsRemaining(), screen);
+		Assert.Contains(Hint + "3/Number: 0", screen);
+		Assert.Contains("Canvas/PreCampingScreen(Clone)/Header: Make Camp", TypedLines.Screen("click " + Hint + "3"));
+		Program.Do("click Canvas/PreCampingScreen(Clone)/CancelButton", TextWriter.Null);
+		// `L` shows the legend; the bar's Legend entry hides it again.
+		Assert.Contains("Canvas/Legend/Row#4/Label: Loot", TypedLines.Screen("key l"));
+		Assert.DoesNotContain("Canvas/Legend", TypedLines.Screen("click " + Hint + "4"));
+	}
+
+	[Fact]
 	public void TheRoomOfTheEnteredTileStandsWithItsCombatAreaSpawnPointsAndDeploymentSpots()
 	{
 		NewGameWithThePrologue();
@@ -254,6 +279,7 @@ public class DungeonJobTests
 		Assert.True(hurt.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/CampingScreen(Clone)/EffectsOfIncenseText: Recover 25% of max health.", screen);
+		Assert.Contains("Canvas/CampingScreen(Clone)/Portrait0/Health: " + hurt.GetSubStatDisplayValueOverMax(CharacterEnums.CharacterSubStats.HP), screen);
 		Program.Do(Camp + "BeginCampButton", TextWriter.Null);
 		Assert.Null(Object.FindObjectOfType<CampingScreen>());
 	}
