@@ -171,6 +171,7 @@ public static partial class Program
 			icons[i] = Icon(Child<AbilityIcon>(go, "AbilityIcon" + i));
 		}
 		SerializedField(screen, "AbilityIcons", icons);
+		Listen<GuildManagementDetails>(Part<TMP_Dropdown>(screen, "FilterDropdown"), s => s.OnFilterChanged());
 		SerializedField(screen, "AbilityUpgradeScreenPrefab", Prefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab"));
 		Child<TextMeshProUGUI>(OnClick<GuildManagementDetails>(go.transform, "RefundAttributesButton", s => s.OnRefundAttributes()).gameObject, "Text");
 		SerializedField(screen, "RefundAttributesButton", go.transform.Find("RefundAttributesButton").gameObject);
@@ -329,6 +330,7 @@ public static partial class Program
 		List(screen, "ItemsScrollRect");
 		Hint(screen, "SortHint");
 		Part<TextWithTooltip>(screen, "FilterName").gameObject.AddComponent<TextMeshProUGUI>();
+		Listen<GuildManagementStorageScreen>(Part<TMP_Dropdown>(screen, "FilterDropdown"), s => s.OnFilterChanged());
 		SerializedField(screen, "ListItemPrefab", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
 		SerializedField(screen, "RepairPrefab", Prefab("Prefabs/UI/Screens/RepairItemScreen.prefab"));
 		OnClick<GuildManagementStorageScreen>(go.transform, "CloseButton", s => s.CloseButtonCallback());

@@ -3,6 +3,7 @@
 // scene and prefab files are not written), starts the boot scene, runs the frame loop, and reads typed
 // lines that drive the game as a player would:
 //   click PATH   clicks the object at that path      key NAME   presses a key for a frame
+//   key A+B      holds the keys together             click KEYS+PATH   clicks while the keys are held
 //   screen       prints the text the screen shows    wait [N]   runs N more frames
 //   type PATH TEXT   types the text into the input field at that path
 //   quit         ends the game                       any other line goes to the in-game console
@@ -78,7 +79,13 @@ public static partial class Program
 				output.WriteLine("clickable: " + string.Join(", ", EngineHost.Clickables()));
 				return true;
 			case "click":
-				EngineHost.Click(rest);
+				int held = rest.LastIndexOf('+');
+				if (held > 0)
+				{
+					EngineHost.PressKey(rest.Substring(0, held));
+					EngineHost.RunFrame();
+				}
+				EngineHost.Click(rest.Substring(held + 1));
 				break;
 			case "key":
 				EngineHost.PressKey(rest);
@@ -249,8 +256,15 @@ public static partial class Program
 		return field;
 	}
 
+	/// <summary>A dropdown whose choice, like the editor's listener, calls the handler on the nearest T above it.</summary>
+	static TMPro.TMP_Dropdown Listen<T>(TMPro.TMP_Dropdown dropdown, Action<T> handler) where T : Component
+	{
+		Listener.Add(dropdown.gameObject, handler, false);
+		return dropdown;
+	}
+
 	/// <summary>Adds, as its object wakes, the listener that OnClick or Listen registered under its number to the object's
-	/// button or input field (a clone copies this component, not the run-time listeners).</summary>
+	/// button, dropdown or input field (a clone copies this component, not the run-time listeners).</summary>
 	public class Listener : MonoBehaviour
 	{
 		static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
@@ -271,6 +285,10 @@ public static partial class Program
 			if (TryGetComponent(out UnityEngine.UI.Button button))
 			{
 				button.onClick.AddListener(() => handler(transform));
+			}
+			else if (TryGetComponent(out TMPro.TMP_Dropdown dropdown))
+			{
+				dropdown.onValueChanged.AddListener(value => handler(transform));
 			}
 			else
 			{

@@ -86,6 +86,19 @@ public class FrontEndJobTests : IDisposable
 	}
 
 	[Fact]
+	public void ACustomCampaignStartsWithTheCoinChosenInItsDropdown()
+	{
+		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
+		string list = Start("click Mainmenu/NewBtn", screen + "SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company",
+			screen + "NewGameButton", screen + "CustomButton", screen + "StartingCoin", "screen");
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/StartingCoin/Dropdown List/Item 5: 1700", list);
+		string chosen = Run(screen + "StartingCoin/Dropdown List/Item 5", "screen");
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/StartingCoin: 1700", chosen);
+		Assert.DoesNotContain("Dropdown List", chosen);
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + 1700.ToString("N0") + " ", Run(screen + "NewGameButton", "key space", "key space", "screen"));
+	}
+
+	[Fact]
 	public void AnAppliedOptionIsWrittenToTheOptionsFileAndReadBackOnTheNextStart()
 	{
 		const string options = "click Canvas/OptionsScreen(Clone)/";

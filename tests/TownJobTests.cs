@@ -160,6 +160,27 @@ public class TownJobTests
 	}
 
 	[Fact]
+	public void AClickWithLeftShiftHeldSpendsPointsOnAnAttributeUntilItRises()
+	{
+		Play("forceLevelUp 0", "key k");
+		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
+		int points = member.AttributePointsAvailable;
+		Program.Do("click leftShift+Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
+		Assert.True(member.AttributePointsAvailable < points - 1);
+	}
+
+	[Fact]
+	public void TheStorageFilterShowsOnlyTheChosenKind()
+	{
+		const string storage = "click Canvas/UiBottom/GuildStorageScreen(Clone)/";
+		Assert.Contains("GuildStorageScreen(Clone)/FilterName: Armor (", Play("giveAllGear", "click Canvas/SystemUi/Storage", storage + "FilterDropdown", storage + "FilterDropdown/Dropdown List/Item 2", "screen"));
+		Item[] shown = Object.FindObjectOfType<GuildManagementStorageScreen>().GetComponentsInChildren<EquipScreenItemGraphic>().Select(g => g.item).Where(i => i != null).ToArray();
+		Assert.NotEmpty(shown);
+		Assert.All(shown, i => Assert.Equal(ItemType.Armor, i.itemType));
+		Assert.Equal(GuildManager.Instance.GuildInventoryItemsNotEquipped.Count(i => i.itemType == ItemType.Armor), shown.Length);
+	}
+
+	[Fact]
 	public void ReadsAJournalFoundInTheKingdomAndTheCodexAndGetsNamedGear()
 	{
 		Play();

@@ -114,6 +114,23 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
+	public void ARestOfThreeDaysChosenInTheCampPopUpMovesTheDateByThreeDays()
+	{
+		NewCompanyOnTheMap();
+		const string popup = "click Canvas/RestingPopup(Clone)/";
+		Program.Do("key v", TextWriter.Null);
+		Assert.Contains("Canvas/RestingPopup(Clone)/DaysToWaitSelector: 3 Days", TypedLines.Screen(popup + "DaysToWaitSelector", popup + "DaysToWaitSelector/Dropdown List/Item 2"));
+		Assert.Contains("DaysText: Day 4 /", TypedLines.Screen(popup + "Tsr/Content/PopupButton(Clone)"));
+	}
+
+	[Fact]
+	public void CtrlF5OnTheMapSimulatesADayForEachFrameItIsHeldBesidesThePressOfF5()
+	{
+		NewCompanyOnTheMap();
+		Assert.Contains("DaysText: Day 3 /", TypedLines.Screen("key ctrl+f5"));
+	}
+
+	[Fact]
 	public void AContractsDungeonSiteShowsOnTheMapAndTravellingThereOpensThePrepareScreenOnce()
 	{
 		NewCompanyOnTheMap();

@@ -65,8 +65,8 @@ namespace UnityEngine
 			field.onEndEdit.Invoke(field.text);
 			return true;
 		}
-		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
-		public static void PressKey(string name) => Input.Queue(name);
+		/// <summary>Holds a key (or mouse/pad button) down for the next frame; keys joined by "+" ("ctrl+f5") are held together.</summary>
+		public static void PressKey(string name) { foreach (string key in name.Split('+')) Input.Queue(key); }
 
 		/// <summary>The text of every active text component that is not hidden (by a disabled canvas or a canvas
 		/// group at alpha 0), one line each: "path: text".</summary>
