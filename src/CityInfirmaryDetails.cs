@@ -11,6 +11,17 @@ public class CityInfirmaryDetails
 	}
 
 	/// <summary>
+	/// The character takes a bed: the company pays for the treatment, which heals the injuries day by day
+	/// until the character leaves healed.
+	/// </summary>
+	public void AddPatient(BaseClass character)
+	{
+		GuildManager.Instance.ModifyGold(-(int)character.CostToTreatInjuries(), GuildManager.GoldOriginType.InfirmaryCosts);
+		character.BeginInjuryTreatment(character.GetInjuries()[0].TypeEnum);
+		character.RestingAtInfirmary = CityId;
+	}
+
+	/// <summary>
 	/// The character leaves the infirmary.
 	/// </summary>
 	public void RemovePatient(BaseClass character)

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A city's infirmary: injured company members on one list, those resting in this city's beds on
-/// the other. Picking a patient admits them; picking a bed discharges its patient.
+/// the other. Picking a patient admits them: their treatment begins and its cost is paid. Picking a
+/// bed discharges its patient.
 /// </summary>
 public class InfirmaryScreen : InputHandlerBase
 {
@@ -54,7 +55,7 @@ public class InfirmaryScreen : InputHandlerBase
     /// </summary>
     public void HighlightPatient(BaseClass character)
     {
-        PatientDetails.SetText(character.CharacterInfo.FirstLastName + "\n" + Utility.AilmentIcon + character.GetInjuryIconString(null, false)
+        PatientDetails.SetText(character.CharacterInfo.FirstLastName + "\n" + Utility.AilmentIcon + character.GetInjuryIconString(PatientDetails.GetComponent<LinkText>(), false)
             + "\n" + Utility.CalendarIcon + character.GetTotalInjuryRecoveryTime(InjuryStatus.ACTIVE));
     }
 
@@ -62,7 +63,7 @@ public class InfirmaryScreen : InputHandlerBase
     {
         if (item is InfirmaryPatientListItem)
         {
-            (item as InfirmaryPatientListItem).Character.RestingAtInfirmary = City.UniqueId;
+            City.Infirmary.AddPatient((item as InfirmaryPatientListItem).Character);
         }
         else if (item is InfirmaryBedListitem && (item as InfirmaryBedListitem).Character != null)
         {

@@ -19,6 +19,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/City/MerchantScreen.prefab", MerchantScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/City/InfirmaryScreen.prefab", InfirmaryScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildManagementDetails.prefab", GuildManagementDetails);
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildMemberAffinityCard.prefab", () => RosterCard<GuildMemberAffinityCard>(new GameObject("GuildMemberAffinityCard")).gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/AssignJobPopup.prefab", AssignJobPopup);
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildCharacterAbilityUpgradesScreen.prefab", AbilityUpgradesScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/Codex.prefab", Codex);
@@ -29,18 +30,47 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/GuildPerkUpgradesScreen.prefab", GuildPerkUpgradesScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/RepairItemScreen.prefab", RepairItemScreen);
 		EngineHost.RegisterPrefab("Prefabs/UI/Inventory/InvItemGraphic.prefab", () => ItemSlot(new GameObject("InvItemGraphic")).gameObject);
+		EngineHost.RegisterPrefab("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab", ItemTooltip);
 	}
 
-	/// <summary>The town prefabs that the world map's canvas and the Global prefab's city viewer hold.</summary>
+	/// <summary>The town prefabs that the world map's canvas and the Global prefab's managers hold, and the map's
+	/// screen-space canvas that the character customizer opens on.</summary>
 	static void TownPrefabs(WorldMapCanvasUi mapUi)
 	{
 		SerializedField(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
+		Make<Canvas>(null, "CanvasScreenSpace").tag = "CanvasScreenSpace";
 	}
 
 	static void TownPrefabs(CityViewerController viewer)
 	{
 		SerializedField(viewer, "InsideTownHubScreenPrefab", Prefab("Prefabs/UI/City/InTownHubScreen.prefab"));
 		SerializedField(viewer.GetComponent<SystemsManager>(), "GuildManagementPrefab", Prefab("Prefabs/UI/Guild/GuildManagementDetails.prefab"));
+		SerializedField(viewer.GetComponent<GuildManager>(), "CharacterCustomizerPrefab", CharacterCustomizer());
+	}
+
+	/// <summary>The character customizer: the portrait, the two name inputs, the previous and next part of each
+	/// portrait layer, randomize, accept and cancel.</summary>
+	static CharacterCustomizerScreen CharacterCustomizer()
+	{
+		GameObject go = new GameObject("CharacterCustomizerScreen");
+		CharacterCustomizerScreen screen = go.AddComponent<CharacterCustomizerScreen>();
+		Part<TioPortraits>(screen, "Portrait");
+		foreach (string name in new[] { "FirstNameInput", "LastNameInput" })
+		{
+			TextInput input = Part<TextInput>(screen, name);
+			SerializedField(input, "InputField", Node(input.gameObject, "InputField").AddComponent<InputField>());
+		}
+		for (PortraitLayerEnum layer = 0; layer < PortraitLayerEnum.Count; layer++)
+		{
+			int index = (int)layer;
+			GameObject row = Node(go, layer.ToString());
+			OnClick<CharacterCustomizerScreen>(row.transform, "Prev", s => s.PrevOption(index));
+			OnClick<CharacterCustomizerScreen>(row.transform, "Next", s => s.NextOption(index));
+		}
+		OnClick<CharacterCustomizerScreen>(go.transform, "RandomizeButton", s => s.OnRandomize());
+		OnClick<CharacterCustomizerScreen>(go.transform, "AcceptButton", s => s.OnAccept());
+		OnClick<CharacterCustomizerScreen>(go.transform, "CancelButton", s => s.OnCancel());
+		return screen;
 	}
 
 	/// <summary>The town's overview pop-up on the world map: its texts, rows, meters and buttons.</summary>
@@ -109,7 +139,7 @@ public static partial class Program
 		GameObject go = new GameObject("ContractNegotiationsScreen");
 		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
 		List(screen, "Tsr");
-		SerializedField(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		SerializedField(screen, "RosterCard", RosterCard<GuildMemberRosterCard>(Node(go, "RosterCard")));
 		SerializedField(screen, "CloseButton", OnClick<ContractNegotiationsScreen>(go.transform, "CloseButton", s => s.OnCloseButtonPressed()));
 		SerializedField(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
 		return go;
@@ -128,8 +158,13 @@ public static partial class Program
 		SerializedField(screen, "PatientListItemPrefab", patient.gameObject);
 		InfirmaryBedListitem bed = new GameObject("InfirmaryBedListitem").AddComponent<InfirmaryBedListitem>();
 		Part<TioPortraits>(bed, "Portrait");
+		// A filled bed hides the empty bed's text.
+		GameObject empty = Node(bed.gameObject, "EmptyBedGameObject");
+		SerializedField(bed, "EmptyBedGameObject", empty);
+		SerializedField(bed, "EmptyBedText", Child<TextMeshProUGUI>(empty, "EmptyBedText"));
 		Part<LinkText>(bed, "InjuriesLinkText");
 		SerializedField(screen, "BedListItemPrefab", bed.gameObject);
+		Part<TextMeshProUGUI>(screen, "PatientDetails").gameObject.AddComponent<LinkText>();
 		return go;
 	}
 
@@ -144,7 +179,7 @@ public static partial class Program
 		{
 			List(screen, list);
 		}
-		SerializedField(screen, "RosterCard", RosterCard(Node(go, "RosterCard")));
+		SerializedField(screen, "RosterCard", RosterCard<GuildMemberRosterCard>(Node(go, "RosterCard")));
 		SimpleListItem trait = new GameObject("SimpleListItem").AddComponent<SimpleListItem>();
 		SerializedField(screen, "ListItemPrefabTrait", trait.gameObject);
 		SerializedField(screen, "ListItemPrefabGear", ItemSlot<EquipScreenItemGraphic>(new GameObject("EquipScreenItemGraphic")).gameObject);
@@ -460,6 +495,34 @@ public static partial class Program
 		return slot;
 	}
 
+	/// <summary>An item's tooltip: its texts (blanks named after the fields), the item's icon, the gear's two
+	/// enchantment slots (a child for each rarity) with the divider between them, the two repair materials, the repair
+	/// hints and the equipped header.</summary>
+	static GameObject ItemTooltip()
+	{
+		GameObject go = new GameObject("ItemDescriptionCondensedHover");
+		ItemDescriptionCondensedHover tooltip = go.AddComponent<ItemDescriptionCondensedHover>();
+		Part<InvItemGraphic>(tooltip, "ItemGraphic");
+		EnchantmentSlots enchantments = Part<EnchantmentSlots>(tooltip, "EnchantmentSlots");
+		EnchantmentSlotUi[] slots = new EnchantmentSlotUi[2];
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i] = Child<EnchantmentSlotUi>(enchantments.gameObject, "Slot" + i);
+			for (RarityTier rarity = 0; rarity < RarityTier.TOTAL; rarity++)
+			{
+				Node(slots[i].gameObject, rarity.ToString());
+			}
+			SerializedField(slots[i], "RarityObjects", slots[i].transform);
+			slots[i].EnchantmentTooltipPrefab = Prefab("Prefabs/UI/Tooltips/ItemDescriptionEnchantmentHover.prefab");
+		}
+		SerializedField(enchantments, "SlotObjects", slots);
+		SerializedField(enchantments, "SlotDivs", new[] { Node(enchantments.gameObject, "SlotDiv") });
+		SerializedField(tooltip, "RepairMats", new[] { Child<InvItemGraphic>(go, "RepairMat"), Child<InvItemGraphic>(go, "ScrapMat") });
+		Hint(tooltip, "RepairHint");
+		Hint(tooltip, "AltRepairHint");
+		return go;
+	}
+
 	/// <summary>The repair of one item: the item, its material and scrap with their pickers, apply and close.</summary>
 	static GameObject RepairItemScreen()
 	{
@@ -535,14 +598,15 @@ public static partial class Program
 		return list;
 	}
 
-	/// <summary>A roster card: its texts with their tooltips, meter, portrait, level-up icon and the job button
-	/// that opens the job pop-up.</summary>
-	static GuildMemberRosterCard RosterCard(GameObject go)
+	/// <summary>A roster card (or a card made from it): its texts with their tooltips (the availability's injury icons
+	/// link to theirs), meter, portrait, level-up icon and the job button that opens the job pop-up.</summary>
+	static T RosterCard<T>(GameObject go) where T : GuildMemberRosterCard
 	{
-		GuildMemberRosterCard card = go.AddComponent<GuildMemberRosterCard>();
+		T card = go.AddComponent<T>();
 		Part<TextMeshProUGUI>(card, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		Part<TextMeshProUGUI>(card, "CostAndLoyalty").gameObject.AddComponent<UiElementWithTooltip>();
 		Part<LinkText>(card, "InjuriesLinkText");
+		Part<TextMeshProUGUI>(card, "Available").gameObject.AddComponent<LinkText>();
 		Part<TioMeter>(card, "XpMeter");
 		Part<TioPortraits>(card, "Portrait");
 		Part<PlayerStatsUiLevelUpIcon>(card, "LevelUpIcon");
