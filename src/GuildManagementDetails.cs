@@ -199,7 +199,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		Speed.SetText(ScriptLocalization.tio_AttributeSpeed, CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPD).ToString(), CharacterEnums.CharacterSubStats.SPD, CurrentCharacter);
 		Move.SetText(ScriptLocalization.tio_AttributeMovement, CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MOV).ToString(), CharacterEnums.CharacterSubStats.MOV, CurrentCharacter);
 		AttributePoints.SetText(LocalizationManager.GetTranslation("tio_AttributePointsRemaining", CurrentCharacter.AttributePointsAvailable.ToString()));
-		RefundAttributesButton.GetComponentInChildren<TextMeshProUGUI>().SetText(ScriptLocalization.tio_AttributePointsRefund);
+		RefundAttributesButton.GetComponentInChildren<TextMeshProUGUI>(true).SetText(ScriptLocalization.tio_AttributePointsRefund);
 	}
 
 	public void OnRefundAttributes()

@@ -116,7 +116,8 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The inn: the list of the town's recruits and the recruit card it fills.</summary>
+	/// <summary>The inn: the list of the town's recruits and the recruit card it fills, whose details button opens the
+	/// talk with the recruit.</summary>
 	static GameObject TownInnScreen()
 	{
 		GameObject go = new GameObject("TownInnScreen");
@@ -128,18 +129,22 @@ public static partial class Program
 		Part<TextWithTooltip>(item, "Cost").gameObject.AddComponent<TextMeshProUGUI>();
 		Part<CharacterLevelObject>(item, "Level");
 		Part<TioPortraits>(item, "Portrait");
-		Part<UiElementWithTooltip>(item, "Details");
+		Button details = OnClick<RecruitCompactListItem>(row.transform, "RosterDetailsButton", r => r.GetAdditionalInfo());
+		SerializedField(item, "Details", details.gameObject.AddComponent<UiElementWithTooltip>());
 		SerializedField(screen, "RecruitListItemPrefab", row);
 		return go;
 	}
 
-	/// <summary>The contract talk with a recruit or a member: the card, the list of offers and the choice it fills.</summary>
+	/// <summary>The contract talk with a recruit or a member: the card (a click shows the recruit's page), the list of
+	/// offers and the choice it fills.</summary>
 	static GameObject ContractNegotiationsScreen()
 	{
 		GameObject go = new GameObject("ContractNegotiationsScreen");
 		ContractNegotiationsScreen screen = go.AddComponent<ContractNegotiationsScreen>();
 		List(screen, "Tsr");
-		SerializedField(screen, "RosterCard", RosterCard<GuildMemberRosterCard>(Node(go, "RosterCard")));
+		GuildMemberRosterCard card = RosterCard<GuildMemberRosterCard>(Node(go, "RosterCard"));
+		OnClick<ContractNegotiationsScreen>(card.gameObject.AddComponent<Button>(), s => s.OnClickCard());
+		SerializedField(screen, "RosterCard", card);
 		SerializedField(screen, "CloseButton", OnClick<ContractNegotiationsScreen>(go.transform, "CloseButton", s => s.OnCloseButtonPressed()));
 		SerializedField(screen, "ListItemPrefab", Prefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"));
 		return go;

@@ -8,8 +8,9 @@ using UnityEngine.InputSystem;
 /// Turns keyboard and mouse input into the game's named actions ("Confirm", "Move" ...) and hands
 /// them to the screens that registered for them. Each frame, every action that fired goes to its
 /// registrations newest first until a handler returns true. While a screen holds solo focus, only
-/// that screen's registrations receive input. BlockInput stops all handling, and actions marked in
-/// ActionsUsedThisFrame (a click already spent on an object) are skipped for the frame.
+/// that screen's registrations receive input, but for a Cancel that it leaves to others. BlockInput
+/// stops all handling, and actions marked in ActionsUsedThisFrame (a click already spent on an
+/// object) are skipped for the frame.
 /// </summary>
 public class TioInputManager : MonoBehaviour
 {
@@ -275,7 +276,8 @@ public class TioInputManager : MonoBehaviour
 
 	/// <summary>
 	/// Sends each action that fired this frame to its handlers, newest registration first, until
-	/// one reports it handled the input. With a solo-focus screen, only its registrations count.
+	/// one reports it handled the input. With a solo-focus screen, only its registrations count (see
+	/// ReachesPastFocus).
 	/// </summary>
 	private void DispatchInputs()
 	{
@@ -314,7 +316,7 @@ public class TioInputManager : MonoBehaviour
 				{
 					continue;
 				}
-				if (focus != null && reg.Owner != focus)
+				if (focus != null && reg.Owner != focus && !ReachesPastFocus(focus, reg))
 				{
 					continue;
 				}
@@ -328,6 +330,15 @@ public class TioInputManager : MonoBehaviour
 				return;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Cancel, where the screen with solo focus takes none itself, goes on to the screens that share their input: the
+	/// company's screens leave it to the world map's canvas, which closes them.
+	/// </summary>
+	private bool ReachesPastFocus(InputHandlerBase focus, TioInputRegister reg)
+	{
+		return reg.Action == "Cancel" && !reg.Owner.HasSoloFocus && !mRegistered.Exists(r => r.Owner == focus && r.Action == reg.Action);
 	}
 
 	private HandledInputObject GetFrameValue(string action)
