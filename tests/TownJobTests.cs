@@ -64,6 +64,13 @@ public class TownJobTests
 		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
 		const string merchant = "click Canvas/UiTop/MerchantScreen(Clone)/";
 		const string yes = "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)";
+		// A member's weapon beside the store: its tooltip names it and shows its attack and durability.
+		const string weapon = "CompareScrollList/Content/RosterMarketCompareListItem(Clone)#1/Weapon";
+		Program.Do(merchant + weapon, TextWriter.Null);
+		Equipment spear = (Equipment)GameObject.Find("Canvas/UiTop/MerchantScreen(Clone)/" + weapon).GetComponent<InvItemGraphic>().item;
+		string tooltip = TypedLines.Screen();
+		Assert.Contains("Canvas/ItemDescriptionCondensedHover(Clone)/EquippedItemName: " + spear.DisplayName, tooltip);
+		Assert.Matches(@"ItemDescriptionCondensedHover\(Clone\)/EquippedValueText: .*\d+ .*" + spear.Durability.DurabilityDisplay, tooltip);
 		int gold = GuildManager.Instance.Gold;
 		int items = GuildManager.Instance.GuildInventoryItems.Count;
 		Program.Do(merchant + "StoreScrollList/Content/InvItemGraphic(Clone)", TextWriter.Null);
@@ -102,6 +109,75 @@ public class TownJobTests
 		Assert.Contains("BedList/Content/InfirmaryBedListitem(Clone)/Name: " + wounded.CharacterInfo.FirstLastName, screen);
 		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/BedList/Content/InfirmaryBedListitem(Clone)", TextWriter.Null);
 		Assert.Equal("", wounded.RestingAtInfirmary);
+	}
+
+	[Fact]
+	public void AWoundedMemberIsTreatedAtTheInfirmaryForItsCostAndLeavesItHealed()
+	{
+		// The contract's pay taken and its screen closed, so that the map rests once the company leaves the town.
+		const string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText";
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", choice, "key escape", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		BaseClass wounded = GuildManager.Instance.GetRoster().First(c => c.GetInjuries().Count > 0);
+		int gold = GuildManager.Instance.Gold;
+		int cost = (int)wounded.CostToTreatInjuries();
+		Program.Do("click Canvas/UiTop/InfirmaryScreen(Clone)/PatientList/Content/InfirmaryPatientListItem(Clone)", TextWriter.Null);
+		Assert.Equal(gold - cost, GuildManager.Instance.Gold);
+		Assert.All(wounded.GetInjuries(), i => Assert.Equal(InjuryStatus.IS_BEING_TREATED, i.Status));
+		foreach (string line in new[] { "key escape", "click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", "click Canvas/UiBlocker/AdvisorMessage(Clone)/Button1", choice })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		for (int day = 0; day < 30 && wounded.RestingAtInfirmary != ""; day++)
+		{
+			Program.Do("key v", TextWriter.Null);
+			Program.Do("click Canvas/RestingPopup(Clone)/Tsr/Content/PopupButton(Clone)", TextWriter.Null);
+		}
+		Assert.Equal("", wounded.RestingAtInfirmary);
+		Assert.Empty(wounded.GetInjuries());
+	}
+
+	[Fact]
+	public void AWoundedMembersPageAndAffinityShow()
+	{
+		Play("applyInjury", "click Canvas/SystemUi/CharacterSheet");
+		BaseClass wounded = GuildManager.Instance.GetRoster().First(c => c.GetInjuries().Count > 0);
+		const string screen = "Canvas/UiBottom/GuildManagementDetails(Clone)/";
+		RosterCardMini[] cards = GameObject.Find(screen + "RosterList/Content").GetComponentsInChildren<RosterCardMini>();
+		string page = TypedLines.Screen("click " + screen + "RosterList/Content/RosterCardMini(Clone)#" + (System.Array.FindIndex(cards, c => c.Character == wounded) + 1));
+		Assert.Contains(screen + "RosterCard/Name: " + wounded.CharacterInfo.FirstLastName, page);
+		Assert.Matches("RosterCard/Available: .*CRITICAL", page);
+		string affinity = TypedLines.Screen("click " + screen + "AffinityButton");
+		Assert.Contains("Canvas/PopupWithHeader(Clone)/Panel/Header: Affinity", affinity);
+		BaseClass ally = wounded.Relationships.First(r => r.Them != wounded).Them;
+		Assert.Matches(@"GuildMemberAffinityCard\(Clone\)#\d+/Name: " + ally.CharacterInfo.FirstLastName, affinity);
+		Assert.Matches(@"GuildMemberAffinityCard\(Clone\)#\d+/RelationshipText: \w+ \(-?\d+\)", affinity);
+	}
+
+	[Fact]
+	public void RenamesAMemberInTheCustomizerAndEscapeClosesTheCompanyScreen()
+	{
+		const string customizer = "CanvasScreenSpace/CharacterCustomizerScreen(Clone)/";
+		Play("click Canvas/SystemUi/CharacterSheet", "click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/EditButton", "type " + customizer + "FirstNameInput Wolfram");
+		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
+		string screen = TypedLines.Screen("click " + customizer + "AcceptButton");
+		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: Wolfram " + member.CharacterInfo.LastName, screen);
+		Assert.DoesNotContain("CharacterCustomizerScreen", screen);
+		screen = TypedLines.Screen("key escape");
+		Assert.DoesNotContain("GuildManagementDetails", screen);
+		Assert.DoesNotContain("OptionsMenu(Clone)", screen);
+	}
+
+	[Fact]
+	public void ShowsARecruitsPageFromTheInn()
+	{
+		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton");
+		BaseClass recruit = GuildManager.Instance.GetCurrentCity().PotentialRecruits[0];
+		int roster = GuildManager.Instance.GetRoster().Count;
+		string screen = TypedLines.Screen("click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)#1/RosterDetailsButton",
+			"click Canvas/UiBottom/ContractNegotiationsScreen(Clone)/RosterCard");
+		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + recruit.CharacterInfo.FirstLastName, screen);
+		Assert.Contains("GuildManagementDetails(Clone)/AttributesScrollRect/Content/HP/Value: " + recruit.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), screen);
+		Assert.Equal(roster, GuildManager.Instance.GetRoster().Count);
 	}
 
 	[Fact]
