@@ -49,14 +49,16 @@ public static partial class Program
 		MapPart<TMPro.TextMeshProUGUI>(canvas.transform, "ResourcesTxt");
 		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
 			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
-		// The map's places on a chain of path nodes: a marker for each city of the data, named by its id, a road
-		// node between two cities (where events and encounters may come up), and the factions' holds; the A* graph runs over them.
+		// The map's places on a chain of path nodes: a marker for each city of the data, named by its name (the map takes
+		// the city's id from it in lower case), a road node between two cities (where events and encounters may come up),
+		// and the factions' holds; the A* graph runs over them.
 		GameObject nodes = MapNode(null, "PathNodes");
-		string[] cities = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
-			l => Newtonsoft.Json.Linq.JObject.Parse(l).Value<string>("Id"));
+		Newtonsoft.Json.Linq.JObject[] cityData = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
+			Newtonsoft.Json.Linq.JObject.Parse);
+		string[] cities = Array.ConvertAll(cityData, c => c.Value<string>("Id"));
 		for (int i = 0; i < cities.Length; i++)
 		{
-			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cities[i], "City");
+			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cityData[i].Value<string>("Name"), "City");
 			city.transform.position = new Vector3(200 * i, 100 * (i % 2), 0);
 			city.gameObject.AddComponent<CityStageObject>().CanClickToTravelTo = true;
 			Lights(city.gameObject);

@@ -101,7 +101,7 @@ public class QuestJobTests
 		NewCompanyOnTheMap();
 		int gold = GuildManager.Instance.Gold;
 		// Entering the town turns the prologue's quest in: its turn-in event, then the screen that pays.
-		foreach (string line in new[] { "click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1" })
+		foreach (string line in new[] { "click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -118,7 +118,7 @@ public class QuestJobTests
 	public void AContractIsTakenFromTheTownsBoard()
 	{
 		NewCompanyOnTheMap(2);
-		foreach (string line in new[] { "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/ContractsButton" })
+		foreach (string line in new[] { "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/ContractsButton" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}

@@ -20,7 +20,7 @@ public class TownJobTests
 	[Fact]
 	public void EntersAndilonFromTheMapAndLeavesIt()
 	{
-		string screen = Play("click PathNodes/andilon", "screen", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "screen");
+		string screen = Play("click PathNodes/Andilon", "screen", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "screen");
 		Assert.Contains("TownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.Contains("InTownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.True(CityViewerController.Instance.IsInCity);
@@ -38,7 +38,7 @@ public class TownJobTests
 	[Fact]
 	public void RecruitsAtTheInnAndWithoutCoinIsOfferedNoSigningBonus()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
 		const string recruit = "click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)";
 		const string close = "click Canvas/UiBottom/ContractNegotiationsScreen(Clone)/CloseButton";
 		StringWriter broke = new StringWriter();
@@ -61,7 +61,7 @@ public class TownJobTests
 	[Fact]
 	public void BuysAndSellsAtTheMerchantAndRepairsWithCoinAndScrap()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
 		const string merchant = "click Canvas/UiTop/MerchantScreen(Clone)/";
 		const string yes = "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)";
 		int gold = GuildManager.Instance.Gold;
@@ -92,7 +92,7 @@ public class TownJobTests
 	[Fact]
 	public void AWoundedMemberIsAdmittedToTheInfirmaryAndDischarged()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
 		BaseClass wounded = System.Linq.Enumerable.First(GuildManager.Instance.GetRoster(), c => c.GetInjuries().Count > 0);
 		string screen = TypedLines.Screen();
 		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen);
@@ -126,7 +126,7 @@ public class TownJobTests
 	public void AssignsAJobAndEquipsAndUnequipsGear()
 	{
 		// Entering turns in the prologue's contract: its pay is taken, and its screen, which holds the keys, stays: the HUD opens the company screen.
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "giveAllJobs", "click Canvas/SystemUi/CharacterSheet",
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "giveAllJobs", "click Canvas/SystemUi/CharacterSheet",
 			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
 			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
 		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];

@@ -56,6 +56,7 @@ public class WorldMapJobTests
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 1 / ", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Andilon, Northern Hold", screen);
+		Assert.Contains("/Text: Andilon\n", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
 		Program.Do("key f5", TextWriter.Null);
 		Program.Do("giveCoin 100", TextWriter.Null);
@@ -70,18 +71,18 @@ public class WorldMapJobTests
 	public void TheCompanyTravelsThroughTheConfirmPopUpStopsMidwayAndArrivesAtAnotherCity()
 	{
 		NewCompanyOnTheMap();
-		Program.Do("click PathNodes/fenwick", TextWriter.Null);
+		Program.Do("click PathNodes/Fenwick", TextWriter.Null);
 		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Assert.True(WorldInfo.Instance.IsSimRunning);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", TypedLines.Screen());
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  Fenwick", TypedLines.Screen());
 		Program.Do("key n", TextWriter.Null);
 		Assert.False(WorldInfo.Instance.IsSimRunning);
 		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
 		Assert.True(stoppedOn > 1);
 		Assert.Contains("DaysText: Day " + stoppedOn + " /", TypedLines.Screen());
 
-		Program.Do("click PathNodes/graveswood", TextWriter.Null);
+		Program.Do("click PathNodes/Graveswood", TextWriter.Null);
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
 		// The company arrives: the town's hub opens; the place shows from the next day.
@@ -185,9 +186,9 @@ public class WorldMapJobTests
 		NewCompanyOnTheMap();
 		Program.Do("key f5", TextWriter.Null);
 		CityDetails city = RealmSimManager.Instance.GetCities().First(c => c.NumQuestsAvailable > 0 && c != GuildManager.Instance.GetCurrentCity());
-		string label = Label(TypedLines.Screen(), city.UniqueId);
+		string label = Label(TypedLines.Screen(), city.CityNameDisplay);
 		Assert.Contains(label + "/Contracts: Contracts Available: 0\n", TypedLines.Screen());
-		Program.Do("click PathNodes/" + city.UniqueId, TextWriter.Null);
+		Program.Do("click PathNodes/" + city.CityNameDisplay, TextWriter.Null);
 		Assert.Contains(label + "/Contracts: Contracts Available: " + city.NumQuestsAvailable + "\n", TypedLines.Screen());
 		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)#3", TextWriter.Null);
 
@@ -198,8 +199,9 @@ public class WorldMapJobTests
 		}
 		string place = WorldInfo.Instance.ActiveRegionalWorldEvents.First(kv => kv.Value.Count > 0).Key;
 		int icons = WorldInfo.Instance.ActiveRegionalWorldEvents[place].Count(e => e.EventData.EventIcon != "");
-		label = Label(TypedLines.Screen(), place);
-		Program.Do("click PathNodes/" + place, TextWriter.Null);
+		string name = RealmSimManager.Instance.GetCityDetails(place).CityNameDisplay;
+		label = Label(TypedLines.Screen(), name);
+		Program.Do("click PathNodes/" + name, TextWriter.Null);
 		string screen = TypedLines.Screen();
 		Assert.Equal(icons > 0, screen.Contains(label + "/EventIcons: " + string.Concat(Enumerable.Repeat(" / ", icons)) + "\n"));
 		Assert.Contains(label + "/Contracts: Contracts Available: " + RealmSimManager.Instance.GetCityDetails(place).NumQuestsAvailable + "\n", screen);
