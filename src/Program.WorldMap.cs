@@ -69,10 +69,13 @@ public static partial class Program
 				road.CanTriggerEvents = road.CanTriggerEncounters = true;
 			}
 		}
-		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
+		// Each hold off the road in its kingdom's land, within the graph's reach of a road node (cities drop out of a search).
+		string[] factions = { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" };
+		Vector3[] holds = { new Vector3(100, 250, 0), new Vector3(800, -150, 0), new Vector3(500, 250, 0), new Vector3(1100, 250, 0), new Vector3(1150, -150, 0) };
+		for (int i = 0; i < factions.Length; i++)
 		{
-			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
-			hold.transform.position = new Vector3(50, 300, 0);
+			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, factions[i], "Faction");
+			hold.transform.position = holds[i];
 			hold.CanClickToTravelTo = true;
 			Lights(hold.gameObject);
 		}
