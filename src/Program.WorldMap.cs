@@ -13,7 +13,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
 		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
-		EngineHost.RegisterPrefab(DynamicDestinationPath, () => MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination").gameObject);
+		EngineHost.RegisterPrefab(DynamicDestinationPath, DynamicDestination);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/VoidBreachOverheadText.prefab", VoidBreachOverheadText);
@@ -147,6 +147,18 @@ public static partial class Program
 		site.IsInCity = inCity;
 		site.IsGeneric = !inCity;
 		site.CanClickToTravelTo = true;
+		GameObject path = MapNode(pathNodes, location + "_path");
+		path.transform.position = position;
+		path.SetActive(false);
+		return path;
+	}
+
+	/// <summary>A waypoint that an event puts on the map: the company may travel there.</summary>
+	static GameObject DynamicDestination()
+	{
+		DynamicTravelDestinationObj waypoint = MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination");
+		waypoint.CanClickToTravelTo = true;
+		return waypoint.gameObject;
 	}
 
 	/// <summary>The company advisor's message: its header, sub-header and text, up to three answers (each with its text
