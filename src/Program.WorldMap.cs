@@ -92,7 +92,7 @@ public static partial class Program
 		map.PathNodesParent = nodes.transform;
 		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
 		map.DynamicDestinationNodePrefab = Prefab(DynamicDestinationPath);
-		DungeonSites(map.transform, cities);
+		DungeonSites(map, nodes.transform, cities);
 		// The void portals that the scourge opens around a city under siege: a group, a node for each city, its portals.
 		Transform portals = MapNode(MapNode(null, "VoidPortalRoot").transform, "VoidPortals").transform;
 		for (int i = 0; i < cities.Length; i++)
@@ -119,26 +119,30 @@ public static partial class Program
 
 	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
 	/// to its active ones): beside each city one in the open, named after its place (the quest's DungeonLocation), with
-	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls.</summary>
-	static void DungeonSites(Transform map, string[] cities)
+	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls. Each site
+	/// has a path node on it, which the map turns on (its DungeonTravelPaths) while a search heads for a site or a hold.</summary>
+	static void DungeonSites(WorldMap map, Transform pathNodes, string[] cities)
 	{
-		Transform inactive = MapNode(map, "mInactiveDungeons").transform;
-		MapNode(map, "mActiveDungeons");
+		Transform inactive = MapNode(map.transform, "mInactiveDungeons").transform;
+		MapNode(map.transform, "mActiveDungeons");
+		List<GameObject> paths = new List<GameObject>();
 		string[] regions = { "NorthernHold", "NorthernHold", "Midland", "Midland", "Redlands", "Westmire", "Dragate" };
 		WorldMapTerrainType[] terrains = { WorldMapTerrainType.Grass, WorldMapTerrainType.Snow, WorldMapTerrainType.Grass, WorldMapTerrainType.Grass,
 			WorldMapTerrainType.Sand, WorldMapTerrainType.Marsh, WorldMapTerrainType.Wasteland };
 		for (int i = 0; i < cities.Length; i++)
 		{
 			Vector3 city = new Vector3(200 * i, 100 * (i % 2), 0);
-			DungeonSite(inactive, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0));
+			paths.Add(DungeonSite(inactive, pathNodes, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0)));
 			if (i == 0)
 			{
-				DungeonSite(inactive, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0));
+				paths.Add(DungeonSite(inactive, pathNodes, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0)));
 			}
 		}
+		SerializedField(map, "DungeonTravelPaths", paths.ToArray());
 	}
 
-	static void DungeonSite(Transform parent, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
+	/// <summary>A dungeon site, and its path node (off) under the path nodes.</summary>
+	static GameObject DungeonSite(Transform parent, Transform pathNodes, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
 	{
 		DungeonTravelDestinationObj site = MapPart<DungeonTravelDestinationObj>(parent, location);
 		site.transform.position = position;

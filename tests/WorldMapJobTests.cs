@@ -126,7 +126,8 @@ public class WorldMapJobTests
 		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", TypedLines.Screen());
 
 		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
-		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", TypedLines.Screen());
+		// The site is on the graph: the way is the few steps from the town, not a detour by the road.
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon? The journey takes about 1 days.", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 300", TextWriter.Null);
 		Assert.Single(Object.FindObjectsOfType<PrepareForDungeonScreen>());
@@ -148,19 +149,39 @@ public class WorldMapJobTests
 		Assert.DoesNotContain("AdvisorMessage", TypedLines.Screen());
 	}
 
+	/// <summary>Confirms the travel pop-up, whose text gives the days the journey takes, and travels until the company
+	/// arrives; returns the days that the pop-up gave and the days taken.</summary>
+	static (int estimate, int taken) Travel()
+	{
+		string text = TypedLines.Screen().Split('\n').First(l => l.StartsWith("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: "));
+		int estimate = int.Parse(text.Substring(text.IndexOf("takes about ") + "takes about ".Length).Split(' ')[0]);
+		float start = WorldInfo.Instance.TotalDaysPlayed;
+		Program.Do(Confirm, TextWriter.Null);
+		while (WorldInfo.Instance.WorldMap.IsTraveling)
+		{
+			Program.Do("wait 100", TextWriter.Null);
+		}
+		return (estimate, (int)(WorldInfo.Instance.TotalDaysPlayed - start));
+	}
+
 	[Fact]
-	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	public void AWaypointOnTheRoadLeadsToItsEventAndTheRevealedDragateRuinsAreReachedInTheDaysEstimated()
 	{
 		NewCompanyOnTheMap();
 		Program.Do("revealDragate", TextWriter.Null);
 		Program.Do("wait 900", TextWriter.Null);
 		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
-		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+		Program.Do("click PathNodes/dragatedungeon", TextWriter.Null);
+		var (estimate, taken) = Travel();
+		Assert.InRange(taken, estimate - 1, estimate);
+		Assert.Equal(GameObject.Find("dragatedungeon").transform.position, WorldInfo.Instance.PlayerMapIconTransform.position);
 
-		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
-		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
-		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
-		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", TypedLines.Screen());
+		// From the ruins, off the road, to a waypoint on it.
+		Program.Do("AddWayPointBetweenCities andilon sarhold SE.WorldMapPeddler wp middle", TextWriter.Null);
+		Program.Do("click Map/WorldMap/DynamicDestination(Clone)", TextWriter.Null);
+		(estimate, taken) = Travel();
+		Assert.InRange(taken, estimate - 1, estimate);
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen());
 	}
 
 	[Fact]

@@ -43,7 +43,8 @@ public class AstarPath : MonoBehaviour
         return best;
     }
 
-    /// <summary>Searches at once: from the node nearest the start to the node nearest the end, then calls the path's callback.</summary>
+    /// <summary>Searches at once: from the node nearest the start to the node nearest the end, then calls the path's callback.
+    /// The points walked begin at the start point itself, then go from node to node.</summary>
     public void StartPath(ABPath p)
     {
         p.startNode = GetNearest(p.startPoint);
@@ -54,6 +55,7 @@ public class AstarPath : MonoBehaviour
         if (chain != null)
         {
             p.path.AddRange(chain);
+            if (p.startPoint != chain[0].position) p.vectorPath.Add(p.startPoint);
             foreach (GraphNode n in chain) p.vectorPath.Add(n.position);
         }
         if (p.callback != null) p.callback(p);

@@ -52,7 +52,7 @@ namespace Pathfinding
     }
 
     /// <summary>
-    /// One node for each object under root (all depths) or, without a root, each object with
+    /// One node for each active object under root (all depths) or, without a root, each object with
     /// searchTag; nodes closer than maxDistance (0: any distance) are joined both ways, the step
     /// costing the distance.
     /// </summary>
@@ -88,6 +88,7 @@ namespace Pathfinding
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform c = t.GetChild(i);
+                if (!c.gameObject.activeSelf) continue;
                 into.Add(c.gameObject);
                 AddChildren(c, into);
             }
@@ -98,7 +99,7 @@ namespace Pathfinding
     {
         /// <summary>The nodes walked, start first.</summary>
         public List<GraphNode> path = new List<GraphNode>();
-        /// <summary>The points walked, start first.</summary>
+        /// <summary>The points walked: the start point, then the nodes' positions.</summary>
         public List<Vector3> vectorPath = new List<Vector3>();
         /// <summary>Told when the search is done; both lists are empty when no path was found.</summary>
         public Action<Path> callback;
