@@ -17,6 +17,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/VoidBreachOverheadText.prefab", VoidBreachOverheadText);
+		// A hold's label is a city's label, its flag and name.
+		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/FactionOverheadText.prefab", () => MapPart<OverheadText>(null, "FactionOverheadText").gameObject);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
 

@@ -138,9 +138,10 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void AFactionHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
+	public void AFactionHoldsLabelShowsItsNameAndTheHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
 	{
 		NewCompanyOnTheMap();
+		Assert.Contains(TypedLines.Screen().Split('\n'), l => l.StartsWith("Canvas/UiTop/FactionOverheadText(Clone)") && l.EndsWith("/Text: Vanguard Keep"));
 		Program.Do("click PathNodes/vanguard", TextWriter.Null);
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Text: We should attend to our own affairs before visiting the Vanguard.", screen);
