@@ -45,6 +45,9 @@ public static partial class Program
 		TownPrefabs(mapUi);
 		SerializedField(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
 		SerializedField(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
+		// The legend of the houses' regions, shown with them.
+		mapUi.HouseMapLegend = MapPart<HouseMapLegend>(mapUi.transform, "HouseMapLegend");
+		mapUi.HouseMapLegend.gameObject.SetActive(false);
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
@@ -95,6 +98,13 @@ public static partial class Program
 		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
 		map.DynamicDestinationNodePrefab = Prefab(DynamicDestinationPath);
 		DungeonSites(map, nodes.transform, cities);
+		// Each city's region: its border and its fill in its house's colour, named after the city.
+		GameObject borders = MapNode(map.transform, "Borders");
+		SerializedField(map, "Borders", borders);
+		foreach (Newtonsoft.Json.Linq.JObject city in cityData)
+		{
+			MapPart<RegionBorder>(borders.transform, city.Value<string>("Name"));
+		}
 		// The void portals that the scourge opens around a city under siege: a group, a node for each city, its portals.
 		Transform portals = MapNode(MapNode(null, "VoidPortalRoot").transform, "VoidPortals").transform;
 		for (int i = 0; i < cities.Length; i++)

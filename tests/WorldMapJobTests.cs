@@ -50,6 +50,22 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
+	public void TheRegionAndKingdomButtonsAndTheBordersKeyShowTheRegionsBordersOrTheHousesRegionsWithTheirLegend()
+	{
+		NewCompanyOnTheMap();
+		const string Legend = "Canvas/MapUi/HouseMapLegend/Text: ■ House Arnhold / ■ House Veld";
+		Assert.Contains(Legend, TypedLines.Screen("click Canvas/WorldUi(Clone)/KingdomButtonTooltip"));
+		Assert.DoesNotContain(Legend, TypedLines.Screen("click Canvas/WorldUi(Clone)/KingdomButtonTooltip"));
+		Program.Do("click Canvas/WorldUi(Clone)/RegionButtonTooltip", TextWriter.Null);
+		RegionBorder[] borders = Object.FindObjectsOfType<RegionBorder>();
+		Assert.Equal(7, borders.Count(b => b.Art.enabled));
+		// The key goes on from the borders to the houses' regions, then to neither.
+		Assert.Contains(Legend, TypedLines.Screen("key o"));
+		Assert.DoesNotContain(borders, b => b.Art.enabled);
+		Assert.DoesNotContain(Legend, TypedLines.Screen("key o"));
+	}
+
+	[Fact]
 	public void TheMapShowsTheCompanysDateCoinAndPlaceAndADayLaterTheNewDateAndCoin()
 	{
 		NewCompanyOnTheMap();
