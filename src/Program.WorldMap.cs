@@ -39,7 +39,7 @@ public static partial class Program
 	{
 		Camera();
 		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
-		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
+		// The map's hotkeys (G, H, R, O, U, I, J, escape) on the canvas, and the bar of HUD entries.
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
 		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
 		TownPrefabs(mapUi);

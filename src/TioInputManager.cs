@@ -55,7 +55,8 @@ public class TioInputManager : MonoBehaviour
 
 	/// <summary>
 	/// Default bindings: action name to control paths. A direction action lists up, down, left and
-	/// right in that order.
+	/// right in that order. The HUD's tooltips name the keys of its screens ([G] company, [O] codex,
+	/// [R] reputation, ...); actions whose key no text names take keys that are free.
 	/// </summary>
 	private static readonly Dictionary<string, string[]> DefaultBindings = new Dictionary<string, string[]>
 	{
@@ -82,20 +83,20 @@ public class TioInputManager : MonoBehaviour
 		{ "PrevGuildCategory", new[] { "<Keyboard>/home" } },
 		{ "NextGuildCategory", new[] { "<Keyboard>/end" } },
 		{ "Customize", new[] { "<Keyboard>/c" } },
-		{ "ScoutDungeon", new[] { "<Keyboard>/r" } },
-		{ "Repair Item", new[] { "<Keyboard>/g" } },
+		{ "ScoutDungeon", new[] { "<Keyboard>/k" } },
+		{ "Repair Item", new[] { "<Keyboard>/p" } },
 		{ "Repair With Coin", new[] { "<Keyboard>/y" } },
 		{ "Open Inventory", new[] { "<Keyboard>/i" } },
-		{ "Open Company Management", new[] { "<Keyboard>/k" } },
+		{ "Open Company Management", new[] { "<Keyboard>/g" } },
 		{ "Open Quest Journal", new[] { "<Keyboard>/j" } },
-		{ "OpenCodex", new[] { "<Keyboard>/b" } },
+		{ "OpenCodex", new[] { "<Keyboard>/o" } },
 		{ "Open History", new[] { "<Keyboard>/h" } },
 		{ "Open Upgrades", new[] { "<Keyboard>/u" } },
-		{ "Open Reputation", new[] { "<Keyboard>/p" } },
+		{ "Open Reputation", new[] { "<Keyboard>/r" } },
 		{ "Show Map", new[] { "<Keyboard>/m" } },
 		{ "Show Legend", new[] { "<Keyboard>/l" } },
 		{ "Begin Camping", new[] { "<Keyboard>/v" } },
-		{ "ToggleBorders", new[] { "<Keyboard>/o" } },
+		{ "ToggleBorders", new[] { "<Keyboard>/b" } },
 		{ "StopSim", new[] { "<Keyboard>/n" } },
 		{ "AugmentButton", new[] { "<Keyboard>/leftCtrl" } },
 		{ "Draw Movement Path", new[] { "<Keyboard>/leftShift" } },

@@ -197,7 +197,7 @@ public class DungeonJobTests
 	public void ScoutingAsksForATileAndAClickRevealsIt()
 	{
 		NewGameWithThePrologue();
-		string screen = TypedLines.Screen("key r");
+		string screen = TypedLines.Screen("key k");
 		// The floor's random dungeon mods may hold Gloom, which leaves no scouts.
 		if (PartyManager.Instance.DungeonMods.Contains(DungeonModsEnum.Gloom))
 		{
@@ -208,7 +208,7 @@ public class DungeonJobTests
 		// until a tile is in reach.
 		for (int i = 0; i < 10 && screen.Contains("No tiles to Scout in range"); i++)
 		{
-			screen = TypedLines.Screen("key r", "newDun", "key r");
+			screen = TypedLines.Screen("key k", "newDun", "key k");
 		}
 		Assert.Contains("Systems/ScoutingMessage:  Select Tile To Scout", screen);
 		TioDungeonTile[] tiles = GameObject.Find("MapGrid").GetComponentsInChildren<TioDungeonTile>();

@@ -107,9 +107,9 @@ public class TownJobTests
 	[Fact]
 	public void OpensEachCompanyScreenRenamesTheCompanyAndBuysAPerk()
 	{
-		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
+		string screen = Play("key g", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
 			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
-			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
+			"key r", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
 		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
@@ -142,7 +142,7 @@ public class TownJobTests
 	[Fact]
 	public void SpendsLevelUpPointsOnAnAttributeAndAnAbilityUpgrade()
 	{
-		Play("forceLevelUp 0", "key k");
+		Play("forceLevelUp 0", "key g");
 		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
 		int points = member.AttributePointsAvailable;
 		int spent = member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent;
@@ -167,7 +167,7 @@ public class TownJobTests
 		// again at the end for the next test.
 		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
 		StringWriter output = new StringWriter();
-		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen" })
+		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key o", "screen" })
 		{
 			Program.Do(line, output);
 		}

@@ -23,8 +23,8 @@ public class WorldMapJobTests
 		return Enumerable.Range(0, bottom.childCount).Select(i => bottom.GetChild(i).name).ToArray();
 	}
 
-	/// <summary>Runs a line and tells whether it opened a screen under the canvas; what it opened is closed again.</summary>
-	static bool Opens(string line)
+	/// <summary>Runs a line and names the screens it opened under the canvas; what it opened is closed again.</summary>
+	static string Opens(string line)
 	{
 		Transform canvas = GameObject.FindGameObjectWithTag("Canvas").transform;
 		var before = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToList();
@@ -32,21 +32,24 @@ public class WorldMapJobTests
 		var opened = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(g => g.name.EndsWith("(Clone)") && !before.Contains(g) && before.Contains(g.transform.parent.gameObject)).ToList();
 		opened.ForEach(Object.Destroy);
 		EngineHost.RunFrame();
-		return opened.Count > 0;
+		return string.Join(", ", opened.Select(g => g.name));
 	}
 
 	[Fact]
-	public void EachHudEntryAndHotkeyOfTheMapOpensItsScreen()
+	public void EachHudEntryAndTheKeyItsTooltipNamesOpensItsScreen()
 	{
 		NewCompanyOnTheMap();
 		foreach (string entry in new[] { "CharacterSheet", "Inventory", "Storage", "GuildUpgrades", "Journal", "Reputation", "Codex", "OptionsMenu" })
 		{
-			Assert.True(Opens("click Canvas/SystemUi/" + entry), entry);
+			Assert.NotEqual("", Opens("click Canvas/SystemUi/" + entry));
 		}
-		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "j" })
-		{
-			Assert.True(Opens("key " + key), key);
-		}
+		Assert.Equal("GuildManagementDetails(Clone)", Opens("key g"));
+		Assert.Equal("GuildHistoryNew(Clone)", Opens("key h"));
+		Assert.Equal("GuildPerkUpgradesScreen(Clone)", Opens("key u"));
+		Assert.Equal("GuildReputationScreen(Clone)", Opens("key r"));
+		Assert.Equal("Codex(Clone)", Opens("key o"));
+		Assert.Equal("GuildStorageScreen(Clone)", Opens("key i"));
+		Assert.Equal("QuestLog(Clone)", Opens("key j"));
 	}
 
 	[Fact]
@@ -60,9 +63,9 @@ public class WorldMapJobTests
 		RegionBorder[] borders = Object.FindObjectsOfType<RegionBorder>();
 		Assert.Equal(7, borders.Count(b => b.Art.enabled));
 		// The key goes on from the borders to the houses' regions, then to neither.
-		Assert.Contains(Legend, TypedLines.Screen("key o"));
+		Assert.Contains(Legend, TypedLines.Screen("key b"));
 		Assert.DoesNotContain(borders, b => b.Art.enabled);
-		Assert.DoesNotContain(Legend, TypedLines.Screen("key o"));
+		Assert.DoesNotContain(Legend, TypedLines.Screen("key b"));
 	}
 
 	[Fact]
