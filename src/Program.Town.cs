@@ -336,7 +336,7 @@ public static partial class Program
 	}
 
 	/// <summary>The company's standing with cities, houses and factions: three lists with scrollbars and the row they
-	/// fill (its background first, the name and kingdom texts third and fourth).</summary>
+	/// fill (its background first, the name and kingdom texts third and fourth), and the close button.</summary>
 	static GameObject GuildReputationScreen()
 	{
 		GameObject go = new GameObject("GuildReputationScreen");
@@ -355,6 +355,7 @@ public static partial class Program
 		Child<TextMeshProUGUI>(row.gameObject, "Kingdom");
 		SerializedField(row, "LocateButton", OnClick<ReputationGridListItem>(row.transform, "LocateButton", r => r.LocateOnMapClicked()).gameObject);
 		SerializedField(screen, "ListItemPrefab", row.gameObject);
+		OnClick<GuildReputationScreen>(go.transform, "CloseButton", s => s.CloseButtonPress());
 		return go;
 	}
 

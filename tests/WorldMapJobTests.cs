@@ -36,7 +36,7 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void EachHudEntryAndTheKeyItsTooltipNamesOpensItsScreen()
+	public void EachHudEntryAndTheKeyItsTooltipNamesOpensItsScreenAndTheReputationScreenClosesByItsButton()
 	{
 		NewCompanyOnTheMap();
 		foreach (string entry in new[] { "CharacterSheet", "Inventory", "Storage", "GuildUpgrades", "Journal", "Reputation", "Codex", "OptionsMenu" })
@@ -50,6 +50,8 @@ public class WorldMapJobTests
 		Assert.Equal("Codex(Clone)", Opens("key o"));
 		Assert.Equal("GuildStorageScreen(Clone)", Opens("key i"));
 		Assert.Equal("QuestLog(Clone)", Opens("key j"));
+		Assert.Contains("Canvas/UiBottom/GuildReputationScreen(Clone)/CloseButton", TypedLines.Screen("key r"));
+		Assert.DoesNotContain("GuildReputationScreen", TypedLines.Screen("click Canvas/UiBottom/GuildReputationScreen(Clone)/CloseButton"));
 	}
 
 	[Fact]
