@@ -64,19 +64,19 @@ public static partial class Program
 		for (int i = 0; i < cities.Length; i++)
 		{
 			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cityData[i].Value<string>("Name"), "City");
-			city.transform.position = new Vector3(200 * i, 100 * (i % 2), 0);
+			city.transform.position = OnMap(200 * i, 100 * (i % 2));
 			city.gameObject.AddComponent<CityStageObject>().CanClickToTravelTo = true;
 			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
 				TravelPathNode road = MapPart<TravelPathNode>(nodes.transform, "Road" + i);
-				road.transform.position = new Vector3(200 * i + 100, 50, 0);
+				road.transform.position = OnMap(200 * i + 100, 50);
 				road.CanTriggerEvents = road.CanTriggerEncounters = true;
 			}
 		}
 		// Each hold off the road in its kingdom's land, within the graph's reach of a road node (cities drop out of a search).
 		string[] factions = { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" };
-		Vector3[] holds = { new Vector3(100, 250, 0), new Vector3(800, -150, 0), new Vector3(500, 250, 0), new Vector3(1100, 250, 0), new Vector3(1150, -150, 0) };
+		Vector3[] holds = { OnMap(100, 250), OnMap(800, -150), OnMap(500, 250), OnMap(1100, 250), OnMap(1150, -150) };
 		for (int i = 0; i < factions.Length; i++)
 		{
 			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, factions[i], "Faction");
@@ -91,6 +91,7 @@ public static partial class Program
 		MapNode(null, "DisabledNodes");
 		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
+		icon.transform.position = OnMap(0, 0);
 		// The map under its root, which a dungeon hides and a path search across it shows; the weather over it.
 		WorldMap map = MapPart<WorldMap>(MapNode(null, "Map").transform, "WorldMap");
 		MapPart<WorldMapWeather>(null, "WorldMapWeather");
@@ -113,7 +114,7 @@ public static partial class Program
 			for (int p = 0; p < 3; p++)
 			{
 				VoidPortalDestinationObj portal = MapPart<VoidPortalDestinationObj>(city, cities[i] + "_voidportal" + p);
-				portal.transform.position = new Vector3(200 * i - 60 + 60 * p, 100 * (i % 2) + 80, 0);
+				portal.transform.position = OnMap(200 * i - 60 + 60 * p, 100 * (i % 2) + 80);
 				portal.CanClickToTravelTo = true;
 			}
 		}
@@ -121,12 +122,24 @@ public static partial class Program
 		if (SystemsManager.Instance != null)
 		{
 			WorldInfo.Instance.PlayerMapIconTransform = icon.transform;
+			// A new company begins where the scene's marker stands, by the first city.
+			if (Loader.Instance.IsNewGame)
+			{
+				GuildManager.Instance.GuildWorldMapLocation = icon.transform.position;
+			}
 			WorldInfo.Instance.WorldMap = map;
 		}
 
 		MapNode(null, "MapGrid");
 		MapNode(null, "_SEA");
 		WorldMapCombat(canvas);
+	}
+
+	/// <summary>A place on the map, from the first city: the map lies where the map's camera goes (x from 0 to 4700,
+	/// y from -3300 to -500).</summary>
+	static Vector3 OnMap(float x, float y)
+	{
+		return new Vector3(600 + x, -1200 + y, 0);
 	}
 
 	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
@@ -136,14 +149,14 @@ public static partial class Program
 	static void DungeonSites(WorldMap map, Transform pathNodes, string[] cities)
 	{
 		Transform inactive = MapNode(map.transform, "mInactiveDungeons").transform;
-		MapNode(map.transform, "mActiveDungeons");
+		MapNode(map.transform, "mActiveDungeons", "ActiveDungeons");
 		List<GameObject> paths = new List<GameObject>();
 		string[] regions = { "NorthernHold", "NorthernHold", "Midland", "Midland", "Redlands", "Westmire", "Dragate" };
 		WorldMapTerrainType[] terrains = { WorldMapTerrainType.Grass, WorldMapTerrainType.Snow, WorldMapTerrainType.Grass, WorldMapTerrainType.Grass,
 			WorldMapTerrainType.Sand, WorldMapTerrainType.Marsh, WorldMapTerrainType.Wasteland };
 		for (int i = 0; i < cities.Length; i++)
 		{
-			Vector3 city = new Vector3(200 * i, 100 * (i % 2), 0);
+			Vector3 city = OnMap(200 * i, 100 * (i % 2));
 			paths.Add(DungeonSite(inactive, pathNodes, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0)));
 			if (i == 0)
 			{

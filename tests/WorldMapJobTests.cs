@@ -136,7 +136,7 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void AContractsDungeonSiteShowsOnTheMapAndTravellingThereOpensThePrepareScreenOnce()
+	public void AContractsDungeonSiteShowsOnTheMapTheQuestLogShowsItAndTravellingThereOpensThePrepareScreenOnce()
 	{
 		NewCompanyOnTheMap();
 		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
@@ -145,6 +145,15 @@ public class WorldMapJobTests
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
 		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
 		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", TypedLines.Screen());
+		// The quest log's destination button shows the contract's site: the camera goes there.
+		Vector3 site = GameObject.Find("andilon_undercity").transform.position;
+		Assert.NotEqual((Vector2)site, (Vector2)Camera.main.transform.position);
+		foreach (string line in new[] { "key j", "click Canvas/UiBottom/QuestLog(Clone)/ContentTransform/QuestCategoryDropDown(Clone)#2/QuestRectContainer/QuestTitle(Clone)",
+			"click Canvas/UiBottom/QuestLog(Clone)/mDestinationButton", "click Canvas/UiBottom/QuestLog(Clone)/CloseButton" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Assert.Equal((Vector2)site, (Vector2)Camera.main.transform.position);
 
 		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
 		// The site is on the graph: the way is the few steps from the town, not a detour by the road.
