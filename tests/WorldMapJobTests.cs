@@ -168,7 +168,7 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void AFactionHoldsLabelShowsItsNameAndTheHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
+	public void AFactionHoldsLabelShowsItsNameAndTheVanguardsHoldAnswersWithTheAdvisorUntilTheVanguardSendsWordThenItsHubOpens()
 	{
 		NewCompanyOnTheMap();
 		Assert.Contains(TypedLines.Screen().Split('\n'), l => l.StartsWith("Canvas/UiTop/FactionOverheadText(Clone)") && l.EndsWith("/Text: Vanguard Keep"));
@@ -178,6 +178,18 @@ public class WorldMapJobTests
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
 		Assert.DoesNotContain("AdvisorMessage", TypedLines.Screen());
+
+		// The prologue's contract turned in, the company leaves the town: the Vanguard sends word.
+		screen = TypedLines.Screen("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1", "key escape",
+			"click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", "click Canvas/UiBlocker/AdvisorMessage(Clone)/Button1");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Word from the Vanguard", screen);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Program.Do("click PathNodes/vanguard", TextWriter.Null);
+		Travel();
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Vanguard Keep", TypedLines.Screen("wait"));
+		screen = TypedLines.Screen("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText");
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Vanguard Keep", screen);
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Text: Welcome! I don't currently have any work for you", screen);
 	}
 
 	/// <summary>Confirms the travel pop-up, whose text gives the days the journey takes, and travels until the company
