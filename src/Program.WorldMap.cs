@@ -13,10 +13,12 @@ public static partial class Program
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
 		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
 		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
-		EngineHost.RegisterPrefab(DynamicDestinationPath, () => MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination").gameObject);
+		EngineHost.RegisterPrefab(DynamicDestinationPath, DynamicDestination);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
 		EngineHost.RegisterPrefab(TravelConfirmPath, () => Popup<TravelConfirmPop>("TravelConfirmPop", false));
 		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/VoidBreachOverheadText.prefab", VoidBreachOverheadText);
+		// A hold's label is a city's label, its flag and name.
+		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/FactionOverheadText.prefab", () => MapPart<OverheadText>(null, "FactionOverheadText").gameObject);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
 	}
 
@@ -37,40 +39,48 @@ public static partial class Program
 	{
 		Camera();
 		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
-		// The map's hotkeys (K, H, P, B, U, I, escape) on the canvas, and the bar of HUD entries.
+		// The map's hotkeys (G, H, R, O, U, I, J, escape) on the canvas, and the bar of HUD entries.
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
 		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
 		TownPrefabs(mapUi);
 		SerializedField(mapUi, "WorldUiPrefab", Prefab(WorldUiPath));
 		SerializedField(mapUi, "TravelConfirmPopPrefab", Prefab(TravelConfirmPath));
+		// The legend of the houses' regions, shown with them.
+		mapUi.HouseMapLegend = MapPart<HouseMapLegend>(mapUi.transform, "HouseMapLegend");
+		mapUi.HouseMapLegend.gameObject.SetActive(false);
 		MapPart<UnityEngine.UI.Image>(canvas.transform, "BlockInput");
 		MapNode(canvas.transform, "UiBottom", "UiBottom");
 		MapNode(canvas.transform, "UiTop", "UiTop");
 		MapPart<TMPro.TextMeshProUGUI>(canvas.transform, "ResourcesTxt");
 		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
 			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
-		// The map's places on a chain of path nodes: a marker for each city of the data, named by its id, a road
-		// node between two cities (where events and encounters may come up), and the factions' holds; the A* graph runs over them.
+		// The map's places on a chain of path nodes: a marker for each city of the data, named by its name (the map takes
+		// the city's id from it in lower case), a road node between two cities (where events and encounters may come up),
+		// and the factions' holds; the A* graph runs over them.
 		GameObject nodes = MapNode(null, "PathNodes");
-		string[] cities = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
-			l => Newtonsoft.Json.Linq.JObject.Parse(l).Value<string>("Id"));
+		Newtonsoft.Json.Linq.JObject[] cityData = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
+			Newtonsoft.Json.Linq.JObject.Parse);
+		string[] cities = Array.ConvertAll(cityData, c => c.Value<string>("Id"));
 		for (int i = 0; i < cities.Length; i++)
 		{
-			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cities[i], "City");
-			city.transform.position = new Vector3(200 * i, 100 * (i % 2), 0);
+			SpriteRenderer city = MapPart<SpriteRenderer>(nodes.transform, cityData[i].Value<string>("Name"), "City");
+			city.transform.position = OnMap(200 * i, 100 * (i % 2));
 			city.gameObject.AddComponent<CityStageObject>().CanClickToTravelTo = true;
 			Lights(city.gameObject);
 			if (i < cities.Length - 1)
 			{
 				TravelPathNode road = MapPart<TravelPathNode>(nodes.transform, "Road" + i);
-				road.transform.position = new Vector3(200 * i + 100, 50, 0);
+				road.transform.position = OnMap(200 * i + 100, 50);
 				road.CanTriggerEvents = road.CanTriggerEncounters = true;
 			}
 		}
-		foreach (string faction in new[] { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" })
+		// Each hold off the road in its kingdom's land, within the graph's reach of a road node (cities drop out of a search).
+		string[] factions = { "vanguard", "pyramid", "circle", "blackskull", "dragatedungeon" };
+		Vector3[] holds = { OnMap(100, 250), OnMap(800, -150), OnMap(500, 250), OnMap(1100, 250), OnMap(1150, -150) };
+		for (int i = 0; i < factions.Length; i++)
 		{
-			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, faction, "Faction");
-			hold.transform.position = new Vector3(50, 300, 0);
+			WorldFactionStageObject hold = MapPart<WorldFactionStageObject>(nodes.transform, factions[i], "Faction");
+			hold.transform.position = holds[i];
 			hold.CanClickToTravelTo = true;
 			Lights(hold.gameObject);
 		}
@@ -81,13 +91,21 @@ public static partial class Program
 		MapNode(null, "DisabledNodes");
 		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
+		icon.transform.position = OnMap(0, 0);
 		// The map under its root, which a dungeon hides and a path search across it shows; the weather over it.
 		WorldMap map = MapPart<WorldMap>(MapNode(null, "Map").transform, "WorldMap");
 		MapPart<WorldMapWeather>(null, "WorldMapWeather");
 		map.PathNodesParent = nodes.transform;
 		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
 		map.DynamicDestinationNodePrefab = Prefab(DynamicDestinationPath);
-		DungeonSites(map.transform, cities);
+		DungeonSites(map, nodes.transform, cities);
+		// Each city's region: its border and its fill in its house's colour, named after the city.
+		GameObject borders = MapNode(map.transform, "Borders");
+		SerializedField(map, "Borders", borders);
+		foreach (Newtonsoft.Json.Linq.JObject city in cityData)
+		{
+			MapPart<RegionBorder>(borders.transform, city.Value<string>("Name"));
+		}
 		// The void portals that the scourge opens around a city under siege: a group, a node for each city, its portals.
 		Transform portals = MapNode(MapNode(null, "VoidPortalRoot").transform, "VoidPortals").transform;
 		for (int i = 0; i < cities.Length; i++)
@@ -96,7 +114,7 @@ public static partial class Program
 			for (int p = 0; p < 3; p++)
 			{
 				VoidPortalDestinationObj portal = MapPart<VoidPortalDestinationObj>(city, cities[i] + "_voidportal" + p);
-				portal.transform.position = new Vector3(200 * i - 60 + 60 * p, 100 * (i % 2) + 80, 0);
+				portal.transform.position = OnMap(200 * i - 60 + 60 * p, 100 * (i % 2) + 80);
 				portal.CanClickToTravelTo = true;
 			}
 		}
@@ -104,6 +122,11 @@ public static partial class Program
 		if (SystemsManager.Instance != null)
 		{
 			WorldInfo.Instance.PlayerMapIconTransform = icon.transform;
+			// A new company begins where the scene's marker stands, by the first city.
+			if (Loader.Instance.IsNewGame)
+			{
+				GuildManager.Instance.GuildWorldMapLocation = icon.transform.position;
+			}
 			WorldInfo.Instance.WorldMap = map;
 		}
 
@@ -112,28 +135,39 @@ public static partial class Program
 		WorldMapCombat(canvas);
 	}
 
+	/// <summary>A place on the map, from the first city: the map lies where the map's camera goes (x from 0 to 4700,
+	/// y from -3300 to -500).</summary>
+	static Vector3 OnMap(float x, float y)
+	{
+		return new Vector3(600 + x, -1200 + y, 0);
+	}
+
 	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
 	/// to its active ones): beside each city one in the open, named after its place (the quest's DungeonLocation), with
-	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls.</summary>
-	static void DungeonSites(Transform map, string[] cities)
+	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls. Each site
+	/// has a path node on it, which the map turns on (its DungeonTravelPaths) while a search heads for a site or a hold.</summary>
+	static void DungeonSites(WorldMap map, Transform pathNodes, string[] cities)
 	{
-		Transform inactive = MapNode(map, "mInactiveDungeons").transform;
-		MapNode(map, "mActiveDungeons");
+		Transform inactive = MapNode(map.transform, "mInactiveDungeons").transform;
+		MapNode(map.transform, "mActiveDungeons", "ActiveDungeons");
+		List<GameObject> paths = new List<GameObject>();
 		string[] regions = { "NorthernHold", "NorthernHold", "Midland", "Midland", "Redlands", "Westmire", "Dragate" };
 		WorldMapTerrainType[] terrains = { WorldMapTerrainType.Grass, WorldMapTerrainType.Snow, WorldMapTerrainType.Grass, WorldMapTerrainType.Grass,
 			WorldMapTerrainType.Sand, WorldMapTerrainType.Marsh, WorldMapTerrainType.Wasteland };
 		for (int i = 0; i < cities.Length; i++)
 		{
-			Vector3 city = new Vector3(200 * i, 100 * (i % 2), 0);
-			DungeonSite(inactive, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0));
+			Vector3 city = OnMap(200 * i, 100 * (i % 2));
+			paths.Add(DungeonSite(inactive, pathNodes, cities[i] + "_wilds", regions[i], terrains[i], false, city + new Vector3(40, -70, 0)));
 			if (i == 0)
 			{
-				DungeonSite(inactive, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0));
+				paths.Add(DungeonSite(inactive, pathNodes, cities[i] + "_undercity", regions[i], terrains[i], true, city + new Vector3(0, -20, 0)));
 			}
 		}
+		SerializedField(map, "DungeonTravelPaths", paths.ToArray());
 	}
 
-	static void DungeonSite(Transform parent, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
+	/// <summary>A dungeon site, and its path node (off) under the path nodes.</summary>
+	static GameObject DungeonSite(Transform parent, Transform pathNodes, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
 	{
 		DungeonTravelDestinationObj site = MapPart<DungeonTravelDestinationObj>(parent, location);
 		site.transform.position = position;
@@ -142,6 +176,18 @@ public static partial class Program
 		site.IsInCity = inCity;
 		site.IsGeneric = !inCity;
 		site.CanClickToTravelTo = true;
+		GameObject path = MapNode(pathNodes, location + "_path");
+		path.transform.position = position;
+		path.SetActive(false);
+		return path;
+	}
+
+	/// <summary>A waypoint that an event puts on the map: the company may travel there.</summary>
+	static GameObject DynamicDestination()
+	{
+		DynamicTravelDestinationObj waypoint = MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination");
+		waypoint.CanClickToTravelTo = true;
+		return waypoint.gameObject;
 	}
 
 	/// <summary>The company advisor's message: its header, sub-header and text, up to three answers (each with its text

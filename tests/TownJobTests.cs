@@ -20,7 +20,7 @@ public class TownJobTests
 	[Fact]
 	public void EntersAndilonFromTheMapAndLeavesIt()
 	{
-		string screen = Play("click PathNodes/andilon", "screen", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "screen");
+		string screen = Play("click PathNodes/Andilon", "screen", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "screen");
 		Assert.Contains("TownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.Contains("InTownHubScreen(Clone)/CityNameText: Andilon", screen);
 		Assert.True(CityViewerController.Instance.IsInCity);
@@ -38,7 +38,7 @@ public class TownJobTests
 	[Fact]
 	public void RecruitsAtTheInnAndWithoutCoinIsOfferedNoSigningBonus()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton", "giveCoin -100000");
 		const string recruit = "click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)";
 		const string close = "click Canvas/UiBottom/ContractNegotiationsScreen(Clone)/CloseButton";
 		StringWriter broke = new StringWriter();
@@ -61,7 +61,7 @@ public class TownJobTests
 	[Fact]
 	public void BuysAndSellsAtTheMerchantAndRepairsWithCoinAndScrap()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/MerchantButton");
 		const string merchant = "click Canvas/UiTop/MerchantScreen(Clone)/";
 		const string yes = "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)";
 		// A member's weapon beside the store: its tooltip names it and shows its attack and durability.
@@ -99,7 +99,7 @@ public class TownJobTests
 	[Fact]
 	public void AWoundedMemberIsAdmittedToTheInfirmaryAndDischarged()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
 		BaseClass wounded = System.Linq.Enumerable.First(GuildManager.Instance.GetRoster(), c => c.GetInjuries().Count > 0);
 		string screen = TypedLines.Screen();
 		Assert.Contains("PatientList/Content/InfirmaryPatientListItem(Clone)/Name:", screen);
@@ -116,7 +116,7 @@ public class TownJobTests
 	{
 		// The contract's pay taken and its screen closed, so that the map rests once the company leaves the town.
 		const string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText";
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", choice, "key escape", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", choice, "key escape", "applyInjury", "click Canvas/UiTop/InTownHubScreen(Clone)/InfirmaryButton");
 		BaseClass wounded = GuildManager.Instance.GetRoster().First(c => c.GetInjuries().Count > 0);
 		int gold = GuildManager.Instance.Gold;
 		int cost = (int)wounded.CostToTreatInjuries();
@@ -170,7 +170,7 @@ public class TownJobTests
 	[Fact]
 	public void ShowsARecruitsPageFromTheInn()
 	{
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton");
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/UiTop/InTownHubScreen(Clone)/TavernButton");
 		BaseClass recruit = GuildManager.Instance.GetCurrentCity().PotentialRecruits[0];
 		int roster = GuildManager.Instance.GetRoster().Count;
 		string screen = TypedLines.Screen("click Canvas/UiTop/TownInnScreen(Clone)/RecruitList/Content/RecruitCompactListItem(Clone)#1/RosterDetailsButton",
@@ -183,9 +183,9 @@ public class TownJobTests
 	[Fact]
 	public void OpensEachCompanyScreenRenamesTheCompanyAndBuysAPerk()
 	{
-		string screen = Play("key k", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
+		string screen = Play("key g", "screen", "click Canvas/UiBottom/GuildManagementDetails(Clone)/CloseButton", "key h", "screen",
 			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
-			"key p", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
+			"key r", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
 		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
@@ -202,7 +202,7 @@ public class TownJobTests
 	public void AssignsAJobAndEquipsAndUnequipsGear()
 	{
 		// Entering turns in the prologue's contract: its pay is taken, and its screen, which holds the keys, stays: the HUD opens the company screen.
-		Play("click PathNodes/andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "giveAllJobs", "click Canvas/SystemUi/CharacterSheet",
+		Play("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "giveAllJobs", "click Canvas/SystemUi/CharacterSheet",
 			"click Canvas/UiBottom/GuildManagementDetails(Clone)/RosterCard/JobButton",
 			"click Canvas/UiBottom/AssignJobPopup(Clone)/ScrollRect/Content/JobListItem(Clone)", "click Canvas/UiBottom/AssignJobPopup(Clone)/AssignJobButton");
 		BaseClass member = PartyManager.Instance.GetCurrentAliveParty()[0];
@@ -218,7 +218,7 @@ public class TownJobTests
 	[Fact]
 	public void SpendsLevelUpPointsOnAnAttributeAndAnAbilityUpgrade()
 	{
-		Play("forceLevelUp 0", "key k");
+		Play("forceLevelUp 0", "key g");
 		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
 		int points = member.AttributePointsAvailable;
 		int spent = member.GetSubStat(CharacterEnums.CharacterSubStats.ATK).UpgradeTotalPointsSpent;
@@ -238,7 +238,7 @@ public class TownJobTests
 	[Fact]
 	public void AClickWithLeftShiftHeldSpendsPointsOnAnAttributeUntilItRises()
 	{
-		Play("forceLevelUp 0", "key k");
+		Play("forceLevelUp 0", "key g");
 		PlayerBaseClass member = (PlayerBaseClass)GuildManager.Instance.GetRoster(true)[0];
 		int points = member.AttributePointsAvailable;
 		Program.Do("click leftShift+Canvas/UiBottom/GuildManagementDetails(Clone)/AttributesScrollRect/Content/Pwr/SpendPointButton", TextWriter.Null);
@@ -264,7 +264,7 @@ public class TownJobTests
 		// again at the end for the next test.
 		CodexDatabase.Instance.SetEntryVisible("Collection_1", false, false);
 		StringWriter output = new StringWriter();
-		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key b", "screen" })
+		foreach (string line in new[] { "runEvent SE.DungeonJournal", "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", "screen", "key escape", "key o", "screen" })
 		{
 			Program.Do(line, output);
 		}

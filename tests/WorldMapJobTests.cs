@@ -23,8 +23,8 @@ public class WorldMapJobTests
 		return Enumerable.Range(0, bottom.childCount).Select(i => bottom.GetChild(i).name).ToArray();
 	}
 
-	/// <summary>Runs a line and tells whether it opened a screen under the canvas; what it opened is closed again.</summary>
-	static bool Opens(string line)
+	/// <summary>Runs a line and names the screens it opened under the canvas; what it opened is closed again.</summary>
+	static string Opens(string line)
 	{
 		Transform canvas = GameObject.FindGameObjectWithTag("Canvas").transform;
 		var before = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToList();
@@ -32,21 +32,42 @@ public class WorldMapJobTests
 		var opened = canvas.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(g => g.name.EndsWith("(Clone)") && !before.Contains(g) && before.Contains(g.transform.parent.gameObject)).ToList();
 		opened.ForEach(Object.Destroy);
 		EngineHost.RunFrame();
-		return opened.Count > 0;
+		return string.Join(", ", opened.Select(g => g.name));
 	}
 
 	[Fact]
-	public void EachHudEntryAndHotkeyOfTheMapOpensItsScreen()
+	public void EachHudEntryAndTheKeyItsTooltipNamesOpensItsScreenAndTheReputationScreenClosesByItsButton()
 	{
 		NewCompanyOnTheMap();
 		foreach (string entry in new[] { "CharacterSheet", "Inventory", "Storage", "GuildUpgrades", "Journal", "Reputation", "Codex", "OptionsMenu" })
 		{
-			Assert.True(Opens("click Canvas/SystemUi/" + entry), entry);
+			Assert.NotEqual("", Opens("click Canvas/SystemUi/" + entry));
 		}
-		foreach (string key in new[] { "k", "h", "u", "p", "b", "i", "j" })
-		{
-			Assert.True(Opens("key " + key), key);
-		}
+		Assert.Equal("GuildManagementDetails(Clone)", Opens("key g"));
+		Assert.Equal("GuildHistoryNew(Clone)", Opens("key h"));
+		Assert.Equal("GuildPerkUpgradesScreen(Clone)", Opens("key u"));
+		Assert.Equal("GuildReputationScreen(Clone)", Opens("key r"));
+		Assert.Equal("Codex(Clone)", Opens("key o"));
+		Assert.Equal("GuildStorageScreen(Clone)", Opens("key i"));
+		Assert.Equal("QuestLog(Clone)", Opens("key j"));
+		Assert.Contains("Canvas/UiBottom/GuildReputationScreen(Clone)/CloseButton", TypedLines.Screen("key r"));
+		Assert.DoesNotContain("GuildReputationScreen", TypedLines.Screen("click Canvas/UiBottom/GuildReputationScreen(Clone)/CloseButton"));
+	}
+
+	[Fact]
+	public void TheRegionAndKingdomButtonsAndTheBordersKeyShowTheRegionsBordersOrTheHousesRegionsWithTheirLegend()
+	{
+		NewCompanyOnTheMap();
+		const string Legend = "Canvas/MapUi/HouseMapLegend/Text: ■ House Arnhold / ■ House Veld";
+		Assert.Contains(Legend, TypedLines.Screen("click Canvas/WorldUi(Clone)/KingdomButtonTooltip"));
+		Assert.DoesNotContain(Legend, TypedLines.Screen("click Canvas/WorldUi(Clone)/KingdomButtonTooltip"));
+		Program.Do("click Canvas/WorldUi(Clone)/RegionButtonTooltip", TextWriter.Null);
+		RegionBorder[] borders = Object.FindObjectsOfType<RegionBorder>();
+		Assert.Equal(7, borders.Count(b => b.Art.enabled));
+		// The key goes on from the borders to the houses' regions, then to neither.
+		Assert.Contains(Legend, TypedLines.Screen("key b"));
+		Assert.DoesNotContain(borders, b => b.Art.enabled);
+		Assert.DoesNotContain(Legend, TypedLines.Screen("key b"));
 	}
 
 	[Fact]
@@ -56,6 +77,7 @@ public class WorldMapJobTests
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/WorldUi(Clone)/DaysText: Day 1 / ", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyLocationText:  Andilon, Northern Hold", screen);
+		Assert.Contains("/Text: Andilon\n", screen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + GuildManager.Instance.Gold.ToString("N0") + " ", screen);
 		Program.Do("key f5", TextWriter.Null);
 		Program.Do("giveCoin 100", TextWriter.Null);
@@ -70,18 +92,18 @@ public class WorldMapJobTests
 	public void TheCompanyTravelsThroughTheConfirmPopUpStopsMidwayAndArrivesAtAnotherCity()
 	{
 		NewCompanyOnTheMap();
-		Program.Do("click PathNodes/fenwick", TextWriter.Null);
+		Program.Do("click PathNodes/Fenwick", TextWriter.Null);
 		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to Fenwick? The journey takes about ", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Assert.True(WorldInfo.Instance.IsSimRunning);
-		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  fenwick", TypedLines.Screen());
+		Assert.Contains("Canvas/WorldUi(Clone)/CompanyDestinationText:  Fenwick", TypedLines.Screen());
 		Program.Do("key n", TextWriter.Null);
 		Assert.False(WorldInfo.Instance.IsSimRunning);
 		float stoppedOn = WorldInfo.Instance.TotalDaysPlayed;
 		Assert.True(stoppedOn > 1);
 		Assert.Contains("DaysText: Day " + stoppedOn + " /", TypedLines.Screen());
 
-		Program.Do("click PathNodes/graveswood", TextWriter.Null);
+		Program.Do("click PathNodes/Graveswood", TextWriter.Null);
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
 		// The company arrives: the town's hub opens; the place shows from the next day.
@@ -131,7 +153,7 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void AContractsDungeonSiteShowsOnTheMapAndTravellingThereOpensThePrepareScreenOnce()
+	public void AContractsDungeonSiteShowsOnTheMapTheQuestLogShowsItAndTravellingThereOpensThePrepareScreenOnce()
 	{
 		NewCompanyOnTheMap();
 		Assert.Empty(Object.FindObjectsOfType<PrepareForDungeonScreen>());
@@ -140,9 +162,19 @@ public class WorldMapJobTests
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
 		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
 		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", TypedLines.Screen());
+		// The quest log's destination button shows the contract's site: the camera goes there.
+		Vector3 site = GameObject.Find("andilon_undercity").transform.position;
+		Assert.NotEqual((Vector2)site, (Vector2)Camera.main.transform.position);
+		foreach (string line in new[] { "key j", "click Canvas/UiBottom/QuestLog(Clone)/ContentTransform/QuestCategoryDropDown(Clone)#2/QuestRectContainer/QuestTitle(Clone)",
+			"click Canvas/UiBottom/QuestLog(Clone)/mDestinationButton", "click Canvas/UiBottom/QuestLog(Clone)/CloseButton" })
+		{
+			Program.Do(line, TextWriter.Null);
+		}
+		Assert.Equal((Vector2)site, (Vector2)Camera.main.transform.position);
 
 		Program.Do("click WorldMap/mActiveDungeons/andilon_undercity", TextWriter.Null);
-		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon?", TypedLines.Screen());
+		// The site is on the graph: the way is the few steps from the town, not a detour by the road.
+		Assert.Contains("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: Travel to the crypt under Andilon? The journey takes about 1 days.", TypedLines.Screen());
 		Program.Do(Confirm, TextWriter.Null);
 		Program.Do("wait 300", TextWriter.Null);
 		Assert.Single(Object.FindObjectsOfType<PrepareForDungeonScreen>());
@@ -153,30 +185,63 @@ public class WorldMapJobTests
 	}
 
 	[Fact]
-	public void AFactionHoldAnswersWithTheAdvisorsMessageWhichItsButtonCloses()
+	public void AFactionHoldsLabelShowsItsNameAndTheVanguardsHoldAnswersWithTheAdvisorUntilTheVanguardSendsWordThenItsHubOpens()
 	{
 		NewCompanyOnTheMap();
+		Assert.Contains(TypedLines.Screen().Split('\n'), l => l.StartsWith("Canvas/UiTop/FactionOverheadText(Clone)") && l.EndsWith("/Text: Vanguard Keep"));
 		Program.Do("click PathNodes/vanguard", TextWriter.Null);
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Text: We should attend to our own affairs before visiting the Vanguard.", screen);
 		Assert.Contains("Canvas/UiBlocker/AdvisorMessage(Clone)/Button0/Text: That's a good idea.", screen);
 		Program.Do("click Canvas/UiBlocker/AdvisorMessage(Clone)/Button0", TextWriter.Null);
 		Assert.DoesNotContain("AdvisorMessage", TypedLines.Screen());
+
+		// The prologue's contract turned in, the company leaves the town: the Vanguard sends word.
+		screen = TypedLines.Screen("click PathNodes/Andilon", "click Canvas/MapUi/TownHubScreen(Clone)/EnterCityButton", "key 1", "key escape",
+			"click Canvas/UiTop/InTownHubScreen(Clone)/ExitButton", "click Canvas/UiBlocker/AdvisorMessage(Clone)/Button1");
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Word from the Vanguard", screen);
+		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		Program.Do("click PathNodes/vanguard", TextWriter.Null);
+		Travel();
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Vanguard Keep", TypedLines.Screen("wait"));
+		screen = TypedLines.Screen("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText");
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Header: Vanguard Keep", screen);
+		Assert.Contains("Canvas/SimplePopup(Clone)/Panel/Text: Welcome! I don't currently have any work for you", screen);
+	}
+
+	/// <summary>Confirms the travel pop-up, whose text gives the days the journey takes, and travels until the company
+	/// arrives; returns the days that the pop-up gave and the days taken.</summary>
+	static (int estimate, int taken) Travel()
+	{
+		string text = TypedLines.Screen().Split('\n').First(l => l.StartsWith("Canvas/UiBottom/TravelConfirmPop(Clone)/Panel/Text: "));
+		int estimate = int.Parse(text.Substring(text.IndexOf("takes about ") + "takes about ".Length).Split(' ')[0]);
+		float start = WorldInfo.Instance.TotalDaysPlayed;
+		Program.Do(Confirm, TextWriter.Null);
+		while (WorldInfo.Instance.WorldMap.IsTraveling)
+		{
+			Program.Do("wait 100", TextWriter.Null);
+		}
+		return (estimate, (int)(WorldInfo.Instance.TotalDaysPlayed - start));
 	}
 
 	[Fact]
-	public void DragateIsRevealedAndEventsArePlacedOnTheRoadBetweenTwoCities()
+	public void AWaypointOnTheRoadLeadsToItsEventAndTheRevealedDragateRuinsAreReachedInTheDaysEstimated()
 	{
 		NewCompanyOnTheMap();
 		Program.Do("revealDragate", TextWriter.Null);
 		Program.Do("wait 900", TextWriter.Null);
 		Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
-		Assert.False(WorldInfo.Instance.WorldMap._animatingScourgeAttackCamera);
+		Program.Do("click PathNodes/dragatedungeon", TextWriter.Null);
+		var (estimate, taken) = Travel();
+		Assert.InRange(taken, estimate - 1, estimate);
+		Assert.Equal(GameObject.Find("dragatedungeon").transform.position, WorldInfo.Instance.PlayerMapIconTransform.position);
 
-		Program.Do("AddWayPointBetweenCities andilon veldmar SE.Test1,SE.Test2 wp none", TextWriter.Null);
-		Assert.Equal(2, WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count);
-		Assert.True(WorldInfo.Instance.WorldMap.gameObject.activeInHierarchy);
-		Assert.Contains("Map/WorldMap/DynamicDestination(Clone)", TypedLines.Screen());
+		// From the ruins, off the road, to a waypoint on it.
+		Program.Do("AddWayPointBetweenCities andilon sarhold SE.WorldMapPeddler wp middle", TextWriter.Null);
+		Program.Do("click Map/WorldMap/DynamicDestination(Clone)", TextWriter.Null);
+		(estimate, taken) = Travel();
+		Assert.InRange(taken, estimate - 1, estimate);
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen());
 	}
 
 	[Fact]
@@ -202,9 +267,9 @@ public class WorldMapJobTests
 		NewCompanyOnTheMap();
 		Program.Do("key f5", TextWriter.Null);
 		CityDetails city = RealmSimManager.Instance.GetCities().First(c => c.NumQuestsAvailable > 0 && c != GuildManager.Instance.GetCurrentCity());
-		string label = Label(TypedLines.Screen(), city.UniqueId);
+		string label = Label(TypedLines.Screen(), city.CityNameDisplay);
 		Assert.Contains(label + "/Contracts: Contracts Available: 0\n", TypedLines.Screen());
-		Program.Do("click PathNodes/" + city.UniqueId, TextWriter.Null);
+		Program.Do("click PathNodes/" + city.CityNameDisplay, TextWriter.Null);
 		Assert.Contains(label + "/Contracts: Contracts Available: " + city.NumQuestsAvailable + "\n", TypedLines.Screen());
 		Program.Do("click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)#3", TextWriter.Null);
 
@@ -215,8 +280,9 @@ public class WorldMapJobTests
 		}
 		string place = WorldInfo.Instance.ActiveRegionalWorldEvents.First(kv => kv.Value.Count > 0).Key;
 		int icons = WorldInfo.Instance.ActiveRegionalWorldEvents[place].Count(e => e.EventData.EventIcon != "");
-		label = Label(TypedLines.Screen(), place);
-		Program.Do("click PathNodes/" + place, TextWriter.Null);
+		string name = RealmSimManager.Instance.GetCityDetails(place).CityNameDisplay;
+		label = Label(TypedLines.Screen(), name);
+		Program.Do("click PathNodes/" + name, TextWriter.Null);
 		string screen = TypedLines.Screen();
 		Assert.Equal(icons > 0, screen.Contains(label + "/EventIcons: " + string.Concat(Enumerable.Repeat(" / ", icons)) + "\n"));
 		Assert.Contains(label + "/Contracts: Contracts Available: " + RealmSimManager.Instance.GetCityDetails(place).NumQuestsAvailable + "\n", screen);
