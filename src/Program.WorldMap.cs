@@ -11,7 +11,7 @@ public static partial class Program
 	{
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
 		EngineHost.RegisterPrefab(EventIconPath, EventIcon);
-		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", () => Popup<RestingPopup>("RestingPopup", false));
+		EngineHost.RegisterPrefab("Prefabs/UI/Popup/RestingPopup.prefab", RestingPopup);
 		EngineHost.RegisterPrefab(OffscreenIndicatorPath, OffscreenIndicator);
 		EngineHost.RegisterPrefab(DynamicDestinationPath, DynamicDestination);
 		EngineHost.RegisterPrefab("Prefabs/UI/TextInteraction/AdvisorMessage.prefab", AdvisorMessage);
@@ -20,6 +20,13 @@ public static partial class Program
 		// A hold's label is a city's label, its flag and name.
 		EngineHost.RegisterPrefab("Prefabs/WorldMap/Misc/FactionOverheadText.prefab", () => MapPart<OverheadText>(null, "FactionOverheadText").gameObject);
 		EngineHost.RegisterScene("WorldMap", WorldMapScene);
+	}
+
+	static GameObject RestingPopup()
+	{
+		GameObject pop = Popup<RestingPopup>("RestingPopup", false);
+		Listen<RestingPopup>(Part<TMPro.TMP_Dropdown>(pop.GetComponent<RestingPopup>(), "DaysToWaitSelector"), p => p.UpdateCost());
+		return pop;
 	}
 
 	/// <summary>A void breach's label: its frame fades with a canvas group.</summary>

@@ -140,8 +140,11 @@ public class WorldMapJobTests
 	{
 		NewCompanyOnTheMap();
 		const string popup = "click Canvas/RestingPopup(Clone)/";
+		int perDay = GuildManager.Instance.GetDailyUpkeepCost();
 		Program.Do("key v", TextWriter.Null);
-		Assert.Contains("Canvas/RestingPopup(Clone)/DaysToWaitSelector: 3 Days", TypedLines.Screen(popup + "DaysToWaitSelector", popup + "DaysToWaitSelector/Dropdown List/Item 2"));
+		string chosen = TypedLines.Screen(popup + "DaysToWaitSelector", popup + "DaysToWaitSelector/Dropdown List/Item 2");
+		Assert.Contains("Canvas/RestingPopup(Clone)/DaysToWaitSelector: 3 Days", chosen);
+		Assert.Contains("mLowerText: Cost: " + 3 * perDay + " ", chosen);
 		Assert.Contains("DaysText: Day 4 /", TypedLines.Screen(popup + "Tsr/Content/PopupButton(Clone)"));
 	}
 
