@@ -18,10 +18,6 @@ public class CameraEffects : MonoBehaviour
 
 	public float CurrentZoom { get; private set; } = 1f;
 	public bool IsZooming { get; private set; }
-	public bool TiltShiftActive { get; private set; }
-	public TiltShiftType CurrentTiltShift { get; private set; }
-	public int BlurCount { get; private set; }
-	public bool BloomEnabled { get; private set; }
 
 	/// <summary>
 	/// Zoomed in and not yet zoomed back out.
@@ -29,11 +25,6 @@ public class CameraEffects : MonoBehaviour
 	public bool IsZoomedIn
 	{
 		get { return CurrentZoom < 1f; }
-	}
-
-	public bool IsBlurred
-	{
-		get { return BlurCount > 0; }
 	}
 
 	private TinyTween.FloatTween mZoomTween;
@@ -137,27 +128,18 @@ public class CameraEffects : MonoBehaviour
 
 	public void TiltShiftOn(TiltShiftType type)
 	{
-		TiltShiftActive = true;
-		CurrentTiltShift = type;
 	}
 
 	public void TiltShiftOff()
 	{
-		TiltShiftActive = false;
 	}
 
-	/// <summary>
-	/// Each popup that blurs the scene behind it adds one; the blur stays until every one has
-	/// taken it away again.
-	/// </summary>
 	public void DoBlur()
 	{
-		BlurCount++;
 	}
 
 	public void UnDoBlur()
 	{
-		BlurCount = Mathf.Max(0, BlurCount - 1);
 	}
 
 	/// <summary>
@@ -185,6 +167,5 @@ public class CameraEffects : MonoBehaviour
 
 	public void UpdateBloom()
 	{
-		BloomEnabled = GlobalPrefabs.Instance.SystemOptions.Bloom != 0;
 	}
 }

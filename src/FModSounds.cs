@@ -41,34 +41,8 @@ public class FModSounds : MonoBehaviour
 	/// </summary>
 	public FModEvents PrevMusicEvent = FModEvents.Count;
 
-	public FModEvents CurrentAmbience { get; private set; } = FModEvents.Count;
-
-	public FModEvents LastOneShot { get; private set; } = FModEvents.Count;
-	public Vector3? LastOneShotPosition { get; private set; }
-	public int OneShotsPlayed { get; private set; }
-
-	public float MusicVolume { get; private set; } = 1f;
-	public float SoundEffectVolume { get; private set; } = 1f;
-	public float Pitch { get; private set; } = 1f;
-
-	public bool IsMusicPlaying
-	{
-		get { return CurrentMusic != FModEvents.Count; }
-	}
-
-	/// <summary>
-	/// Plays a sound effect once, at a world position when one is given. FModEvents.Count stands for
-	/// "no sound" and plays nothing.
-	/// </summary>
 	public void PlayOneShot(FModEvents sound, Vector3? position = null, GameObject attachTo = null)
 	{
-		if (sound == FModEvents.Count)
-		{
-			return;
-		}
-		LastOneShot = sound;
-		LastOneShotPosition = attachTo != null ? attachTo.transform.position : position;
-		OneShotsPlayed++;
 	}
 
 	/// <summary>
@@ -98,12 +72,10 @@ public class FModSounds : MonoBehaviour
 
 	public void PlayAmbience(FModEvents ambience)
 	{
-		CurrentAmbience = ambience;
 	}
 
 	public void StopAmbience()
 	{
-		CurrentAmbience = FModEvents.Count;
 	}
 
 	/// <summary>
@@ -116,20 +88,14 @@ public class FModSounds : MonoBehaviour
 
 	public void SetMusicVolume(float volume)
 	{
-		MusicVolume = volume;
 	}
 
 	public void SetSoundEffectVolume(float volume)
 	{
-		SoundEffectVolume = volume;
 	}
 
-	/// <summary>
-	/// Follows the game speed, so sound slows down and speeds up with it.
-	/// </summary>
 	public void SetPitch(float pitch)
 	{
-		Pitch = pitch;
 	}
 
 	/// <summary>

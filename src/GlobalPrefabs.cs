@@ -59,7 +59,6 @@ public class GlobalPrefabs : MonoBehaviour
 
 	public bool PlayLoadingAnim = false;
 	public bool IsLoadingScreenVisible { get; private set; }
-	public string CurrentScene { get; private set; } = "";
 
 	/// <summary>
 	/// Company sigils and flag backgrounds: by name, in load order, and grouped by their folder
@@ -242,7 +241,6 @@ public class GlobalPrefabs : MonoBehaviour
 	/// </summary>
 	public void SceneInit(string sceneName)
 	{
-		CurrentScene = sceneName;
 		if (IsLoadingScreenVisible)
 		{
 			IsLoadingScreenVisible = false;

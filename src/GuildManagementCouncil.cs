@@ -9,8 +9,6 @@ public class GuildManagementCouncil : BaseGuildManagementScreen
     [SerializeField] private GuildCouncilUiComponent BattlemasterUi;
     [SerializeField] private GuildCouncilUiComponent EmissaryUi;
     [SerializeField] private GuildCouncilUiComponent SpymasterUi;
-    [SerializeField] private GameObject FactionSelectorPrefab;
-    [SerializeField] private GameObject BountyScreenPrefab;
 
     private FactionSelectorScreen FactionScreen;
     private GuildCouncilBountyScreen BountyScreen;
@@ -28,45 +26,6 @@ public class GuildManagementCouncil : BaseGuildManagementScreen
         EmissaryUi.UpdateInfo(council.Emissary);
         SpymasterUi.UpdateInfo(council.Spymaster);
         base.RefreshPage();
-    }
-
-    /// <summary>
-    /// Opens the picker of cities and houses for the emissary's relations task.
-    /// </summary>
-    public void OnEmissaryRelationsTask()
-    {
-        OpenFactionScreen(false);
-    }
-
-    /// <summary>
-    /// Opens the picker of two houses for the spymaster's disruption task.
-    /// </summary>
-    public void OnSpymasterDisruptTask()
-    {
-        OpenFactionScreen(true);
-    }
-
-    public void OnSpymasterBountyTask()
-    {
-        ForceCloseBountyScreen();
-        BountyScreen = Instantiate(BountyScreenPrefab, transform).GetComponent<GuildCouncilBountyScreen>();
-        BountyScreen.Screen = this;
-    }
-
-    private void OpenFactionScreen(bool pick2)
-    {
-        ForceCloseFactionScreen();
-        GameObject go = Instantiate(FactionSelectorPrefab, transform);
-        go.SetActive(false);
-        FactionScreen = go.GetComponent<FactionSelectorScreen>();
-        FactionScreen.Screen = this;
-        FactionScreen.Pick2 = pick2;
-        FactionScreen.CurFilter = RepFilter.Houses;
-        go.SetActive(true);
-        if (pick2)
-        {
-            FactionScreen.HideTabs();
-        }
     }
 
     /// <summary>

@@ -11,16 +11,11 @@ public class GuildMemberInfoTxt : MonoBehaviour
 	[SerializeField]
 	public TextMeshProUGUI DetailsText;
 
-	public BaseClass Character { get; private set; }
-	public bool IsGuildMember { get; private set; }
-
 	/// <summary>
 	/// Shows the character; a company member's line also says so.
 	/// </summary>
 	public void SetCharacter(BaseClass character, bool isGuildMember)
 	{
-		Character = character;
-		IsGuildMember = isGuildMember;
 		NameText.SetText(character.CharacterInfo.FirstLastName);
 		string details = character.ClassNameDisplay + " - Lv " + character.CurrentCharacterLevel;
 		if (isGuildMember)

@@ -56,18 +56,6 @@ public class MerchantView : MonoBehaviour
         BuildCart();
     }
 
-    public void OnBuy()
-    {
-        if (GuildManager.Instance.Gold < CartTotal)
-            return;
-        foreach (Item item in Cart)
-        {
-            StaticPurchaseItem(item);
-        }
-        Cart.Clear();
-        BuildCart();
-    }
-
     private void BuildCart()
     {
         foreach (Transform child in CartList)

@@ -6,14 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class MovementEventArgs : EventArgs
 {
-	public Cell OriginCell;
-	public Cell DestinationCell;
-	public List<Cell> Path;
-
 	public MovementEventArgs(Cell sourceCell, Cell destinationCell, List<Cell> path)
 	{
-		OriginCell = sourceCell;
-		DestinationCell = destinationCell;
-		Path = path;
 	}
 }

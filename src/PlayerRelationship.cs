@@ -10,7 +10,6 @@ public class PlayerRelationship
     public const int MIN_AFFECTION = -100;
     public const int MAX_AFFECTION = 100;
 
-    private BaseClass mUs;
     private BaseClass mThem;
     private ShortGuid mThemId;
 
@@ -27,7 +26,6 @@ public class PlayerRelationship
 
     public PlayerRelationship(BaseClass us, BaseClass them, int affection)
     {
-        mUs = us;
         mThem = them;
         if (them != null)
         {

@@ -3,6 +3,4 @@
 /// </summary>
 public class ShipsToHire
 {
-	public string Name = "";
-	public int Cost;
 }

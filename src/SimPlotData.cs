@@ -5,14 +5,12 @@
 public class SimPlotData
 {
 	public SimPlotCategory Category;
-	public string Name;
 	public int DaysToComplete;
 	public int SuccessChance;
 
 	public SimPlotData(SimPlotDataJsonObject json)
 	{
 		Category = json.Category.GetEnumFromString<SimPlotCategory>();
-		Name = json.Name;
 		DaysToComplete = json.DaysToComplete;
 		SuccessChance = json.SuccessChance;
 	}

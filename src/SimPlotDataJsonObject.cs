@@ -4,7 +4,6 @@
 public class SimPlotDataJsonObject
 {
 	public string Category = "";
-	public string Name = "";
 	public int DaysToComplete = 30;
 	public int SuccessChance = 50;
 }

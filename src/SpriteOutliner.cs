@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Draws an outline (or, at full power, a solid fill) over a character's sprite in one colour. The
-/// colour's alpha and the outline's thickness (power) can be driven each frame for pulses.
+/// colour's alpha can be driven each frame for pulses.
 /// </summary>
 public class SpriteOutliner : MonoBehaviour
 {
@@ -13,7 +13,6 @@ public class SpriteOutliner : MonoBehaviour
 
 	public Color OutlineColor = Color.white;
 	public float Alpha = 1f;
-	public float Power = 1f;
 
 	private SpriteRenderer mRenderer;
 
@@ -44,6 +43,5 @@ public class SpriteOutliner : MonoBehaviour
 
 	public void SetPower(float power)
 	{
-		Power = Mathf.Max(0f, power);
 	}
 }

@@ -159,7 +159,6 @@ public class TioInputManager : MonoBehaviour
 
 	public bool IsFullyLoaded { get; private set; }
 	public bool ReticleVisible { get; private set; } = true;
-	public CursorType CurrentCursor { get; private set; } = CursorType.HAND;
 	public bool CursorLockAllowedOverride = true;
 
 	public void Awake()
@@ -525,7 +524,6 @@ public class TioInputManager : MonoBehaviour
 
 	public void SetCursor(CursorType type)
 	{
-		CurrentCursor = type;
 	}
 
 	/// <summary>

@@ -9,11 +9,8 @@ public class TioTabs : MonoBehaviour
 	[SerializeField]
 	public GameObject[] SelectedGraphics = new GameObject[0];
 
-	public int SelectedTab { get; private set; } = -1;
-
 	public void SetTabSelected(int index)
 	{
-		SelectedTab = index;
 		for (int i = 0; i < SelectedGraphics.Length; i++)
 		{
 			if (SelectedGraphics[i] != null)

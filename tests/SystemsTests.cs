@@ -209,25 +209,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FightMusicHandsBackToThePreviousMusic()
-		{
-			FModSounds s = FModSounds.Instance;
-			s.StopMusic();
-			s.PlayMusic(FModEvents.CampingTheme);
-			s.PlayMusic(FModEvents.BossTheme);
-			Assert.Equal(FModEvents.CampingTheme, s.PrevMusicEvent);
-			s.PlayMusic(s.PrevMusicEvent);
-			Assert.Equal(FModEvents.CampingTheme, s.CurrentMusic);
-
-			int played = s.OneShotsPlayed;
-			s.PlayOneShot(FModEvents.Count);
-			Assert.Equal(played, s.OneShotsPlayed);
-			s.PlayOneShot(FModEvents.ButtonClick, new Vector3(1, 2, 0));
-			Assert.Equal(played + 1, s.OneShotsPlayed);
-			Assert.Equal(new Vector3(1, 2, 0), s.LastOneShotPosition);
-		}
-
-		[Fact]
 		public void CameraPansToEachQueuedFocusThenFollowsWhatTheQueueNames()
 		{
 			GameObject cam = new GameObject("Camera");

@@ -1,6 +1,5 @@
 // Stand-in for DigitalRuby's AnimatedLineRenderer: a line whose points are queued and drawn one after
-// another, each taking SecondsPerLine to reach. Nothing is drawn here; Points holds the line as drawn
-// so far. Written from the game's callers.
+// another, each taking SecondsPerLine to reach. Nothing is drawn here. Written from the game's callers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,9 +12,6 @@ namespace DigitalRuby.AnimatedLineRenderer
         private readonly Queue<Vector3> queue = new Queue<Vector3>();
         private readonly List<Vector3> points = new List<Vector3>();
         private float elapsed;
-
-        /// <summary>The drawn line: every reached point, then the moving end when a segment is under way.</summary>
-        public IList<Vector3> Points { get { return points.AsReadOnly(); } }
 
         /// <summary>Adds a point to draw to after the ones already queued.</summary>
         public void Enqueue(Vector3 pos)

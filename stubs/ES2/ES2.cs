@@ -61,9 +61,7 @@ public class ES2Settings
 {
     public enum SaveLocation { File }
 
-    public SaveLocation saveLocation;
-
-    public ES2Settings(SaveLocation location) { saveLocation = location; }
+    public ES2Settings(SaveLocation location) { }
 }
 
 /// <summary>Marks a field that is not saved.</summary>

@@ -43,16 +43,9 @@ namespace Steamworks
     public sealed class Callback<T> : IDisposable
     {
         public delegate void DispatchDelegate(T param);
-        private DispatchDelegate func;
 
-        private Callback(DispatchDelegate func) { this.func = func; }
+        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>();
 
-        public static Callback<T> Create(DispatchDelegate func)
-        {
-            if (func == null) throw new ArgumentNullException(nameof(func));
-            return new Callback<T>(func);
-        }
-
-        public void Dispose() { func = null; }
+        public void Dispose() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset and the
+// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TMP_FontAsset and the
 // text-info records): text components that keep their text (shown by the start's screen dump) and
 // work out its characters, links and a simple fixed-advance layout (half the font size a character,
 // 1.2 font sizes a line) for sizes and link hits. No glyphs are drawn. Written from the game's callers.
@@ -19,9 +19,7 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
-        public int lineNumber;
         public int materialReferenceIndex;
         public int vertexIndex;
         /// <summary>Corners in the text's local space (fixed-advance layout).</summary>
@@ -129,7 +127,7 @@ namespace TMPro
                     line++;
                     column = 0;
                 }
-                var ci = new TMP_CharacterInfo { character = c, lineNumber = line, isVisible = !char.IsWhiteSpace(c) };
+                var ci = new TMP_CharacterInfo { isVisible = !char.IsWhiteSpace(c) };
                 ci.bottomLeft = new Vector3(column * Advance, -(line + 1) * LineHeight, 0f);
                 ci.topRight = new Vector3((column + 1) * Advance, -line * LineHeight, 0f);
                 if (ci.isVisible) { ci.vertexIndex = vertex; vertex += 4; }
@@ -206,7 +204,4 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    /// <summary>The text component for world space (not on a canvas).</summary>
-    public class TextMeshPro : TMP_Text { }
 }

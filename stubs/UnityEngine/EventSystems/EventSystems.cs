@@ -40,12 +40,8 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public GameObject pointerEnter { get; set; }
 		public Camera pressEventCamera { get; set; }
-		public GameObject pointerPress { get; set; }
-		public GameObject pointerClick { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
 	}
 
 
@@ -74,19 +70,15 @@ namespace UnityEngine.EventSystems
 		internal static bool SendClick(GameObject target)
 		{
 			var es = current;
-			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerEnter = target };
+			var data = new PointerEventData(es) { position = EngineHost.MousePosition, pointerEnter = target };
 			bool handled = false;
 			Hover(target, data);
 			var downGo = Handler<IPointerDownHandler>(target);
-			if (downGo != null) { data.pointerPress = downGo; foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { Run(() => h.OnPointerDown(data)); handled = true; } }
+			if (downGo != null) foreach (var h in downGo.GetComponents<IPointerDownHandler>()) if (Live(h)) { Run(() => h.OnPointerDown(data)); handled = true; }
 			var upGo = Handler<IPointerUpHandler>(target);
 			if (upGo != null) foreach (var h in upGo.GetComponents<IPointerUpHandler>()) if (Live(h)) { Run(() => h.OnPointerUp(data)); handled = true; }
 			var clickGo = Handler<IPointerClickHandler>(target);
-			if (clickGo != null)
-			{
-				data.pointerPress = data.pointerClick = clickGo;
-				foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { Run(() => h.OnPointerClick(data)); handled = true; }
-			}
+			if (clickGo != null) foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) if (Live(h)) { Run(() => h.OnPointerClick(data)); handled = true; }
 			return handled;
 		}
 		static GameObject hovered;

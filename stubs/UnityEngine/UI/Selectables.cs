@@ -90,11 +90,9 @@ namespace UnityEngine.UI
 		Vector2 normalized = new Vector2(0f, 1f);
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
-		public bool vertical { get; set; } = true;
 		public Scrollbar verticalScrollbar { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-		public Vector2 normalizedPosition { get => normalized; set { normalized = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); onValueChanged.Invoke(normalized); } }
-		public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
+		public float verticalNormalizedPosition { get => normalized.y; set { normalized = new Vector2(normalized.x, Mathf.Clamp01(value)); onValueChanged.Invoke(normalized); } }
 	}
 
 	public class InputField : Selectable

@@ -10,11 +10,10 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		static readonly List<AssetBundle> loaded = new List<AssetBundle>();
-		internal string path;
 
 		public static AssetBundle LoadFromFile(string path)
 		{
-			var b = new AssetBundle { path = path, name = System.IO.Path.GetFileName(path) };
+			var b = new AssetBundle { name = System.IO.Path.GetFileName(path) };
 			loaded.Add(b);
 			return b;
 		}
@@ -95,12 +94,11 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 		public Sprite() { texture = new Texture2D(1, 1); rect = new Rect(0, 0, 1, 1); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
 	}
 
 	public class Shader : Object
@@ -150,11 +148,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class TextAsset : Object
-	{
-		public TextAsset() { text = ""; }
-		public string text { get; private set; }
-	}
+	public class TextAsset : Object { }
 
 	public static class Graphics
 	{

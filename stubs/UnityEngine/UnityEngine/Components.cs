@@ -81,12 +81,9 @@ namespace UnityEngine
 
 	public class AnimatorOverrideController : RuntimeAnimatorController { }
 
-	public class AnimationClip : Object { }
-
 	public struct AnimatorStateInfo
 	{
 		internal string state;
-		internal float time;
 		public bool IsName(string name) => state == name || (state != null && state.EndsWith("." + name));
 	}
 
@@ -107,7 +104,7 @@ namespace UnityEngine
 		public void Play(string stateName) { state = stateName; Engine.StartClip(this, stateName); }
 		public void Play(string stateName, int layer) => Play(stateName);
 		public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, time = 1f };
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state };
 	}
 
 	public enum ParticleSystemTriggerEventType { Inside }
@@ -139,12 +136,11 @@ namespace UnityEngine
 		}
 
 		internal float simulationSpeed = 1f;
-		internal bool emissionEnabled = true, playing;
+		internal bool emissionEnabled = true;
 		public MainModule main => new MainModule { ps = this };
 		public EmissionModule emission => new EmissionModule { ps = this };
-		public void Play() => playing = true;
-		public void Stop() => playing = false;
-		public void Clear() { }
+		public void Play() { }
+		public void Stop() { }
 		public void Clear(bool withChildren) { }
 	}
 

@@ -36,18 +36,6 @@ namespace UnityEngine
 		public abstract bool keepWaiting { get; }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public override bool keepWaiting => predicate();
-	}
-
 	/// <summary>A load that finishes at the end of a frame (scene loads) or at once (bundle loads).</summary>
 	public class AsyncOperation : YieldInstruction
 	{

@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static int assetMode, suspend, fillMode, sceneGen, placeholder;
+		internal static int assetMode, suspend, fillMode, placeholder;
 		internal static bool inFrame, endPhase;
 		internal static int frameCount;
 		static readonly List<GameObject> objects = new List<GameObject>();
@@ -63,13 +63,6 @@ namespace UnityEngine
 		{
 			if (compact) { objects.RemoveAll(x => x.destroyed); behaviours.RemoveAll(x => x.destroyed); compact = false; }
 			foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g;
-		}
-
-		internal static int RootIndex(Transform t)
-		{
-			int i = 0;
-			foreach (var g in objects) { if ((object)g.transform.parentT != null || g.destroyed) continue; if (ReferenceEquals(g.transform, t)) return i; i++; }
-			return 0;
 		}
 
 		internal static List<GameObject> Subtree(GameObject g)
@@ -132,8 +125,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		internal static string PathOf(Transform t) => (object)t.parentT == null ? t.go.name : PathOf(t.parentT) + "/" + t.go.name;
 
 		/// <summary>The path that the screen lists print and a click takes: a name that active siblings (or roots)
 		/// share gets its place among them ("Name#2").</summary>
@@ -737,7 +728,6 @@ namespace UnityEngine
 					if ((object)g.transform.parentT == null && !g.keptOnLoad && !g.destroyed) DestroyNow(g);
 				toDestroy.RemoveAll(d => d.obj.destroyed);
 				activeScene = name;
-				sceneGen++;
 			}
 			if (scenes.TryGetValue(name, out var build)) RunBuild<object>(() => { build(); return null; });
 			else Debug.LogWarning("No scene setup registered for scene '" + name + "'");

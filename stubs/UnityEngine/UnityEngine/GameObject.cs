@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
 		internal bool keptOnLoad;
-		internal int sceneGen;
 		RectTransform tr;
 
 		public GameObject() : this("New Game Object") { }
@@ -19,7 +18,6 @@ namespace UnityEngine
 		{
 			this.name = name;
 			isAsset = Engine.assetMode > 0;
-			sceneGen = Engine.sceneGen;
 			tr = new RectTransform();
 			tr.go = this;
 			this.components.Add(tr);
@@ -99,21 +97,6 @@ namespace UnityEngine
 			for (Transform t = tr; (object)t != null; t = t.parentT)
 				if (t.go.activeInHierarchy || ReferenceEquals(t, tr)) { var c = t.go.GetComponent<T>(); if (c != null && !(c is Object o && !o)) return c; }
 			return default;
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			var l = new List<T>();
-			for (Transform t = tr; (object)t != null; t = t.parentT)
-				if (includeInactive || t.go.activeInHierarchy) foreach (var c in t.go.components) if (!c.destroyed && c is T x) l.Add(x);
-			return l.ToArray();
-		}
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null);
-		public void SendMessage(string methodName, object value)
-		{
-			foreach (var c in components.ToArray())
-				if (c is MonoBehaviour mb && !c.destroyed) Engine.CallByName(mb, methodName, value);
 		}
 
 		public static GameObject Find(string name) => Engine.FindByName(name);

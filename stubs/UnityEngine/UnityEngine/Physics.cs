@@ -14,9 +14,6 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value { get; set; }
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		/// <summary>The project's layer settings are not here: a name not met before takes the next free layer.</summary>
 		public static int NameToLayer(string layerName)
@@ -127,10 +124,7 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; set; }
-		public Vector2 point { get; set; }
-		public float distance { get; set; }
 		public float fraction { get; set; }
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -141,12 +135,11 @@ namespace UnityEngine
 		static List<RaycastHit2D> Cast(Vector2 a, Vector2 b, int layerMask)
 		{
 			var hits = new List<RaycastHit2D>();
-			float len = (b - a).magnitude;
 			foreach (var c in Engine.ActiveColliders())
 			{
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
 				if (c.HitSegment(a, b, out float t))
-					hits.Add(new RaycastHit2D { collider = c, fraction = t, distance = t * len, point = a + (b - a) * t });
+					hits.Add(new RaycastHit2D { collider = c, fraction = t });
 			}
 			hits.Sort((x, y) => x.fraction.CompareTo(y.fraction));
 			return hits;
