@@ -3,6 +3,5 @@
 /// </summary>
 public enum EnemyOffsetSide
 {
-	left,
-	right
+	left
 }

@@ -3,7 +3,5 @@
 /// </summary>
 public enum HistoricalImportance
 {
-	LOCAL,
-	REGIONAL,
-	WORLD
+	LOCAL
 }

@@ -3,7 +3,4 @@
 /// </summary>
 public enum HouseSuccessionRules
 {
-	Dynastic,
-	Elective,
-	Appointed
 }

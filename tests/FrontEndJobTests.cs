@@ -149,7 +149,7 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Canvas/OptionsScreen(Clone)/Header: Settings", Run(menu + "SettingsButton", "screen"));
 		Assert.Contains("Canvas/PopupWithHeader(Clone)/Panel/Header: Choose Campaign", Run("click Canvas/OptionsScreen(Clone)/CloseButton", menu + "LoadButton", "screen"));
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "ReportBugButton", "screen"));
-		Assert.True(GlobalPrefabs.Instance.Feedback.IsShown);
+		Assert.True(GlobalPrefabs.Instance.Feedback.gameObject.activeSelf);
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("key escape", menu + "ResumeButton", "screen"));
 		// Customize: the campaign's difficulty screen, whose Apply replaces the campaign's options (aging turned off here).
 		Assert.True(SystemsManager.Instance.DifficultyOptions.AgingEnabled);

@@ -10,11 +10,6 @@ namespace EasyFeedback
 	/// </summary>
 	public class FeedbackForm : MonoBehaviour
 	{
-		public bool IsShown
-		{
-			get { return gameObject.activeSelf; }
-		}
-
 		public void Show()
 		{
 			gameObject.SetActive(true);

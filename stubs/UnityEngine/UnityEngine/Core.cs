@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static void ResetClock() { t = unscaled = fixedT = 0f; timeScale = 1f; }
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { }
 
 	public static class Debug
 	{
