@@ -39,6 +39,7 @@ public static partial class Program
 	/// main menu stands (or the frame budget runs out).</summary>
 	public static void Start(bool debug)
 	{
+		EngineHost.Reset();
 		Boot.ALLOW_DEBUG = debug;
 		EngineHost.RegisterPrefab("Prefabs/CodeObjects/MainSystems.prefab", MainSystems);
 		EngineHost.RegisterPrefab(GlobalPrefab, Global);

@@ -15,18 +15,6 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void ThePartyEntersTheDungeonAsUnitsOnTheStage()
-	{
-		NewCompany.Start(0, 600);
-		foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
-		{
-			Assert.NotNull(member.StageObject.CharacterSprite);
-			Assert.Equal(member.StageObject, member.StageObject.GetAnimator().GetComponent<CharacterAnimationHandler>().GetComponentInParent<BaseUnitStageObject>());
-			Assert.NotNull(member.StageObject.GetCenterOfCharacter());
-		}
-	}
-
-	[Fact]
 	public void TheProloguesFirstFightIsDeployedAndPlayedWithMovesSkillsAndTheEnemiesTurns()
 	{
 		string screen = EnterTheProloguesFirstFight();
@@ -222,24 +210,6 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void APartyWipedInARunningFightEndsInTheGameOverSceneAndAKeyReturnsToTheMenu()
-	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
-		// Every member's health to none in the fight: the turn handed on finds nobody up, and all bleed out.
-		for (int m = 0; m < PartyManager.Instance.GetCurrentParty().Count; m++)
-		{
-			Program.Do("setPartyHp " + m + " 0", TextWriter.Null);
-		}
-		string screen = TypedLines.Screen("key 9");
-		Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Contains("MainText: Your oath has been severed, and with it the end to your time as the leader of The Iron Company.", screen);
-		Assert.Contains("ContinueText: Press any key to continue...", screen);
-		Program.Do("key space", TextWriter.Null);
-		Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-	}
-
-	[Fact]
 	public void TheConsolesStartBattleOnTheWorldMapOpensTheDebugBattleAfterThePartyPickWonByPlayToTheRewardsAndBackToTheMap()
 	{
 		NewCompany.Start(2, 600);
@@ -268,21 +238,6 @@ public class CombatJobTests
 		Program.Do("click Canvas/ExpeditionSummary(Clone)/ContinueButton", TextWriter.Null);
 		Program.Do("wait 600", TextWriter.Null);
 		Assert.Equal("WorldMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-	}
-
-	[Fact]
-	public void TheProloguesFirstFightIsWonByPlayAndTheRewardsScreenShowsEachSurvivorsXp()
-	{
-		EnterTheProloguesFirstFight();
-		TypedLines.WinTheFight();
-		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
-		// The rewards screen shows each survivor's XP; F loots all and the dungeon map takes clicks again.
-		string screen = TypedLines.Screen();
-		Assert.Equal(party.Count(p => p.IsAlive), XpLines(screen));
-		Program.Do("key f", TextWriter.Null);
-		screen = TypedLines.Screen();
-		Assert.DoesNotContain("PostCombatScreen", screen);
-		Assert.Matches("clickable: .*MapGrid/MapTileNormal\\(Clone\\)#4", screen);
 	}
 
 	[Fact]

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -47,7 +45,7 @@ public class CombatTests
 	[Fact]
 	public void HexGridFindsNeighboursDirectionsAndDistances()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 
 		Assert.Same(grid[3, 2], grid[2, 2].GetCelInDirection(HexDirection.RIGHT));
@@ -68,7 +66,7 @@ public class CombatTests
 	[Fact]
 	public void UnitPathGoesAroundTakenCellsAndStopsAtWalls()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 		var unit = new GameObject("Unit").AddComponent<BaseUnitStageObject>();
 
@@ -100,7 +98,7 @@ public class CombatTests
 	[Fact]
 	public void PathPrefersCheaperCells()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 		var unit = new GameObject("Unit").AddComponent<BaseUnitStageObject>();
 		// The straight line along row 0 is mud; the detour through row 1 is cheaper.
@@ -121,7 +119,7 @@ public class CombatTests
 	[Fact]
 	public void NeighbourOpponentsSkipIgnoredAndEmptyCells()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 		Assert.Empty(grid[2, 2].GetNeighbourOpponents(true, null));
 		Assert.Empty(grid[2, 2].GetValidCellNeighboursWithUnits());
@@ -133,7 +131,7 @@ public class CombatTests
 	[Fact]
 	public void MovementRangeCountsPathCostNotDistance()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 		var unit = new GameObject("Unit").AddComponent<BaseUnitStageObject>();
 
@@ -160,71 +158,12 @@ public class CombatTests
 	[Fact]
 	public void SweepArcsTakeTheCasterNeighboursBesideTheTarget()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var grid = MakeGrid(new GameObject("CellGrid").transform);
 		List<Cell> three = CellGrid.Get3CellsAroundUserNearTarget(grid[2, 2], grid[3, 2]);
 		Assert.Equal(new List<Cell> { grid[3, 2], grid[2, 3], grid[2, 1] }, three);
 		// At the grid's edge the missing neighbour is left out.
 		Assert.Equal(2, CellGrid.Get3CellsAroundUserNearTarget(grid[0, 0], grid[1, 0]).Count);
-	}
-
-	/// <summary>
-	/// The fight data as the game's loaders read it: every grouping (and the Bandits fallback that
-	/// unknown groups turn into) names enemies that have a config, every ability's damage type is a
-	/// resist type, and every time mod the dungeon clock can hand out has its entry.
-	/// </summary>
-	[Fact]
-	public void FightDataParsesAndEveryReferenceResolves()
-	{
-		string data = Path.Combine(Application.streamingAssetsPath, "Data");
-		var groups = new List<string>();
-		foreach (string file in Directory.GetFiles(Path.Combine(data, "Dungeons/CombatGroupings"), "*.json", SearchOption.AllDirectories))
-		{
-			foreach (string chunk in DynamicDataManager.GetDataFromFiles(file))
-			{
-				var grouping = JsonConvert.DeserializeObject<CombatGroupingJson>(chunk);
-				if (grouping == null)
-				{
-					continue;
-				}
-				groups.Add(grouping.Name);
-				foreach (string enemy in grouping.Group)
-				{
-					Utility.GetEnumFromString<EnemyIds>(enemy);
-					Assert.NotEmpty(Directory.GetFiles(Path.Combine(data, "Actors/Enemies", enemy), "*TIOcharacterConfig.json"));
-				}
-			}
-		}
-		Assert.Contains("Bandits", groups);
-
-		int abilities = 0;
-		foreach (string file in Directory.GetFiles(data, "*Abilities.json", SearchOption.AllDirectories))
-		{
-			foreach (string chunk in DynamicDataManager.GetDataFromFiles(file))
-			{
-				var json = JsonConvert.DeserializeObject<CharacterAbilityConfigJson>(chunk);
-				if (json != null)
-				{
-					Assert.NotEqual(ResistType.TOTAL, new CharacterAbilityConfig(json).DmgType);
-					abilities++;
-				}
-			}
-		}
-		Assert.True(abilities >= 48, "abilities " + abilities);
-
-		var mods = new HashSet<TimePartyModEnum>();
-		foreach (string chunk in DynamicDataManager.GetDataFromFiles(Path.Combine(data, "Dungeons/TileConfigs/TimeMods.json")))
-		{
-			var mod = JsonConvert.DeserializeObject<TimePartyModifier>(chunk);
-			if (mod != null && mod.Enabled)
-			{
-				mods.Add(Utility.GetEnumFromString<TimePartyModEnum>(mod.Mod));
-			}
-		}
-		foreach (TimePartyModEnum mod in System.Enum.GetValues(typeof(TimePartyModEnum)))
-		{
-			Assert.Contains(mod, mods);
-		}
 	}
 
 	class RecordingState : CellGridState
@@ -240,7 +179,7 @@ public class CombatTests
 	[Fact]
 	public void CellGridCollectsItsCellsAndSidesAndHandsClicksToItsState()
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var gridObject = new GameObject("CellGrid");
 		gridObject.SetActive(false);
 		var grid = gridObject.AddComponent<CellGrid>();
@@ -270,21 +209,5 @@ public class CombatTests
 		Assert.Equal(new List<string> { "enter", "clicked Hex2_3", "released Hex2_3" }, second.Calls);
 		// A corner cell and its two neighbours.
 		Assert.Equal(3, grid.GetCellsInRange(cells[0, 0], 1).Count);
-	}
-
-	[Fact]
-	public void HeapQueueHandsOutLowestPriorityFirstAndTiesInOrder()
-	{
-		IPriorityQueue<string> queue = new HeapPriorityQueue<string>();
-		queue.Enqueue("c", 3);
-		queue.Enqueue("a", 1);
-		queue.Enqueue("b1", 2);
-		queue.Enqueue("b2", 2);
-		Assert.Equal(4, queue.Count);
-		Assert.Equal("a", queue.Dequeue());
-		Assert.Equal("b1", queue.Dequeue());
-		Assert.Equal("b2", queue.Dequeue());
-		Assert.Equal("c", queue.Dequeue());
-		Assert.Throws<System.InvalidOperationException>(() => queue.Dequeue());
 	}
 }

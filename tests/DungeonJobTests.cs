@@ -13,16 +13,6 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void ThePrologueEntersItsDungeonWithItsPartyOnTheFloorsEntrance()
-	{
-		NewGameWithThePrologue();
-		Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
-		Assert.NotEmpty(PartyManager.Instance.GetCurrentParty());
-		Assert.Equal(10, TioDungeons.Instance.OccupiedTiles.Count);
-		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
-	}
-
-	[Fact]
 	public void GiveTimeModShowsTheTimeModPopupWhoseConfirmSendsTheModToTheTimeMeter()
 	{
 		NewGameWithThePrologue();

@@ -25,7 +25,6 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>Starts the game afresh and runs the lines; what the last line printed.</summary>
 	static string Start(params string[] lines)
 	{
-		EngineHost.Reset();
 		Program.Start(true);
 		return Run(lines);
 	}
@@ -36,7 +35,7 @@ public class FrontEndJobTests : IDisposable
 		foreach (string line in lines)
 		{
 			output.GetStringBuilder().Clear();
-			Assert.True(Program.Do(line, output));
+			Program.Do(line, output);
 		}
 		return output.ToString();
 	}

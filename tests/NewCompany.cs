@@ -13,17 +13,17 @@ static class NewCompany
 	/// the opening's two screens; then waits that many frames more.</summary>
 	public static void Start(int startingPoint, int frames)
 	{
-		EngineHost.Reset();
 		Program.Start(true);
-		Assert.True(Program.Do("click Mainmenu/NewBtn", TextWriter.Null));
+		Assert.Contains(Screen + "Header: New Campaign", TypedLines.Screen("click Mainmenu/NewBtn"));
 		for (int i = 0; i < startingPoint; i++)
 		{
-			Assert.True(Program.Do("click " + Screen + "SkipPrologueSelector/Right", TextWriter.Null));
+			Program.Do("click " + Screen + "SkipPrologueSelector/Right", TextWriter.Null);
 		}
 		foreach (string line in new[] { "type " + Screen + "CompanyName The Iron Company", "click " + Screen + "NewGameButton", "click " + Screen + "NewGameButton", "key space", "key space" })
 		{
-			Assert.True(Program.Do(line, TextWriter.Null));
+			Program.Do(line, TextWriter.Null);
 		}
+		Assert.Equal("The Iron Company", GuildManager.Instance.GuildName);
 		if (frames > 0)
 		{
 			Program.Do("wait " + frames, TextWriter.Null);

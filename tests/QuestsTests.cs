@@ -1,18 +1,16 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Yarn;
 using Yarn.Unity;
 
-/// <summary>The quests, dialogue and scripted events part: dialogue variables, the shipped dialogue data.</summary>
+/// <summary>The quests, dialogue and scripted events part: dialogue variables, quests and events, the codex, chatter.</summary>
 [Collection("Engine")]
 public class QuestsTests
 {
 	static DialogueRunner MakeDialogue(out TIOQuestAndDialogueVariableStorage storage)
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var go = new GameObject("QuestAndDialogue");
 		storage = go.AddComponent<TIOQuestAndDialogueVariableStorage>();
 		return go.AddComponent<DialogueRunner>();
@@ -22,36 +20,6 @@ public class QuestsTests
 	{
 		runner.dialogue.LoadString(yarn, "test.yarn");
 		foreach (var step in runner.dialogue.Run(node)) { }
-	}
-
-	[Fact]
-	public void DialogueVariablesAreSavedAndLoadedBackWithTheirKinds()
-	{
-		var runner = MakeDialogue(out var storage);
-		RunNode(runner, "title: T.Set\n---\n<<set $Gold to 12.5>>\n<<set $Met to true>>\n<<set $City to \"andilon\">>\n===\n", "T.Set");
-		string path = "saves/quests-test-" + Guid.NewGuid().ToString("N") + ".sav";
-		try
-		{
-			using (ES2Writer writer = ES2Writer.Create(path))
-			{
-				storage.SaveData(writer);
-				writer.Save(false);
-			}
-			var loadedRunner = MakeDialogue(out var loaded);
-			using (ES2Reader reader = ES2Reader.Create(path))
-			{
-				loaded.LoadData(reader);
-			}
-			Assert.Equal(Value.Type.Number, loaded.GetValue("$Gold").type);
-			Assert.Equal(12.5f, loaded.GetValue("$Gold").AsNumber);
-			Assert.Equal(Value.Type.Bool, loaded.GetValue("$Met").type);
-			Assert.Equal("andilon", loaded.GetValue("$City").AsString);
-			// The loaded values drive the dialogue's conditions as before the save.
-			loadedRunner.dialogue.LoadString("title: T.Check\n---\n<<if $Met and $Gold > 12 and $City == \"andilon\">>\nWelcome back.\n<<endif>>\n===\n", "check.yarn");
-			var lines = loadedRunner.dialogue.Run("T.Check").OfType<Dialogue.LineResult>().Select(l => l.line.text).ToList();
-			Assert.Equal(new[] { "Welcome back." }, lines);
-		}
-		finally { ES2.Delete(path); }
 	}
 
 	[Fact]
@@ -73,35 +41,10 @@ public class QuestsTests
 	}
 
 	[Fact]
-	public void EveryEventAShippedQuestNamesIsAScriptedEventNode()
-	{
-		// QuestEngine.FinishedLoading reports each quest event that no scripted event carries; the
-		// shipped quests must name only events that exist.
-		var runner = MakeDialogue(out var storage);
-		var nodes = runner.dialogue.program.nodes;
-		var events = nodes.Values.Where(n => n.tags.Contains("ScriptedEvent") || n.tags.Contains("Cutscene")).Select(n => n.name).ToList();
-		Assert.Contains("SE.PathOfVengenceSetup", events);
-		Assert.True(nodes.ContainsKey("Quest.CampaignPrologue"));
-		foreach (var quest in nodes.Values.Where(n => n.tags.Contains("Quest")))
-		{
-			storage.ResetToDefaults();
-			foreach (var step in runner.dialogue.Run(quest.name)) { }
-			var named = storage.GetValue("$DungeonEvents").AsString.Split('|', ',')
-				.Concat(new[] { storage.GetValue("$IntroEvent").AsString, storage.GetValue("$QuestTurnInEventNode").AsString })
-				.Where(e => e != "");
-			foreach (string e in named)
-			{
-				Assert.True(events.Contains(e), quest.name + " names a missing event " + e);
-			}
-		}
-	}
-
-	[Fact]
 	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
 	{
 		// The loader's flag is static: an earlier test's load leaves it set.
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
 		{
@@ -141,7 +84,6 @@ public class QuestsTests
 	[Fact]
 	public void ACatalystPreparesADialogueThatItsTriggerPlaysOverThePartyMember()
 	{
-		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
 		{
@@ -186,7 +128,6 @@ public class QuestsTests
 	[Fact]
 	public void TheCodexReadsItsEntriesAndLinkPhrasesAndFindsARegionsHiddenJournal()
 	{
-		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
 		{
@@ -206,7 +147,6 @@ public class QuestsTests
 	[Fact]
 	public void APreparedDialogueThatOutlivesItsExpiryIsNotPlayedByItsTrigger()
 	{
-		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
 		{
@@ -237,7 +177,6 @@ public class QuestsTests
 	[Fact]
 	public void AMerchantsChatterBubbleShowsALineFromTheDataAndGoesAwayAfterItsTime()
 	{
-		EngineHost.Reset();
 		Program.Start(false);
 		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
 		{

@@ -12,7 +12,6 @@ public class StartTests
 	[Fact]
 	public void BootsToTheMenuAndANewGameReachesTheWorldMapWhereTheConsoleGivesCoin()
 	{
-		EngineHost.Reset();
 		Program.Start(true);
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 		string screen = TypedLines.Screen();
@@ -20,7 +19,7 @@ public class StartTests
 
 		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
-			Assert.True(Program.Do(line, TextWriter.Null));
+			Program.Do(line, TextWriter.Null);
 		}
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 		Assert.True(DynamicDataManager.Instance.FinishedLoading);

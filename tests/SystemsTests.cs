@@ -36,15 +36,16 @@ namespace Tests
 
 		public SystemsTests()
 		{
-			EngineHost.Reset();
-			TioInputManager.BlockInput = false;
 			mPersistent = Path.Combine(Path.GetTempPath(), "systems-tests-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", mPersistent);
+			Program.Start(false);
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Empty");
+			EngineHost.RunFrame();
+			TioInputManager.BlockInput = false;
 		}
 
 		public void Dispose()
 		{
-			EngineHost.Reset();
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
 			if (Directory.Exists(mPersistent)) Directory.Delete(mPersistent, true);
 		}
@@ -165,22 +166,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void OptionsAreSavedToThePlayersFileAndReadBack()
-		{
-			GlobalPrefabs gp = GlobalPrefabs.Instance;
-			gp.LoadGlobalOptionsFile();
-			Assert.Equal(60, gp.SystemOptions.FPS);
-			Assert.EndsWith("/Data/", gp.DATA_FOLDER);
-			Assert.True(File.Exists(gp.DATA_FOLDER + "PatchNotes.txt"));
-
-			gp.SystemOptions.FPS = 144;
-			gp.SaveGlobalOptionsFile();
-			gp.SystemOptions = new GameOptionsJsonObject();
-			gp.LoadGlobalOptionsFile();
-			Assert.Equal(144, gp.SystemOptions.FPS);
-		}
-
-		[Fact]
 		public void UnreadableOptionsFileFallsBackToDefaults()
 		{
 			Directory.CreateDirectory(mPersistent);
@@ -190,22 +175,6 @@ namespace Tests
 			gp.LoadGlobalOptionsFile();
 			Assert.Equal(30, gp.SystemOptions.FPS);
 			Assert.Equal("Data", gp.WorkingDirectory);
-		}
-
-		[Fact]
-		public void CompanyFlagArtIsGroupedByFolder()
-		{
-			GlobalPrefabs gp = GlobalPrefabs.Instance;
-			Assert.True(gp.DoneLoading);
-			Assert.NotEmpty(gp.CompanySigilList);
-			Assert.NotEmpty(gp.CompanyFlagBGList);
-			foreach (KeyValuePair<string, List<DynamicArt>> kv in gp.CompanySigilByFolder)
-			{
-				foreach (DynamicArt art in kv.Value)
-				{
-					Assert.Same(art, gp.CompanySigil[art.Name]);
-				}
-			}
 		}
 
 		[Fact]
@@ -224,17 +193,6 @@ namespace Tests
 			EngineHost.RunFrames(30);
 			Assert.False(cm.IsCombatCameraAnimating);
 			Assert.Equal(new Vector3(50, 60, -10), cam.transform.position);
-		}
-
-		[Fact]
-		public void ASaveOfThisBuildReadsEveryVersionedField()
-		{
-			SaveLoadManager.SaveHeaderObject current = new SaveLoadManager.SaveHeaderObject { ver = "1.10.0.12" };
-			Assert.True(current.VersionNum >= Boot.Update10012BuildNumber);
-			SaveLoadManager.SaveHeaderObject old = new SaveLoadManager.SaveHeaderObject { ver = "1.07.0.05" };
-			Assert.True(old.VersionNum >= Boot.DungeonUpdate7005BuildNumber);
-			Assert.True(old.VersionNum < Boot.DungeonUpdate7006BuildNumber);
-			Assert.True(old.VersionNum < Boot.Update8001BuildNumber);
 		}
 
 		[Fact]

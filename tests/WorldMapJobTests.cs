@@ -166,10 +166,12 @@ public class WorldMapJobTests
 	public void TheWorldEventsTourShowsTheTravelEventsAndTheGameGoesOn()
 	{
 		NewCompanyOnTheMap();
-		Assert.True(Program.Do("doWorldEventsTour", TextWriter.Null));
-		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen());
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen("doWorldEventsTour"));
+		GameObject shown = GameObject.Find("ScriptedEventUi(Clone)");
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
-		Assert.True(Program.Do("wait 60", TextWriter.Null));
+		// The choice closes the event, and the tour goes on to its next: the only travel event, again.
+		Assert.True(shown == null);
+		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: A Peddler on the Road", TypedLines.Screen());
 	}
 
 	/// <summary>The label of a city on the map: the path of the label whose name text is the city's.</summary>

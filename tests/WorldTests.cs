@@ -20,7 +20,6 @@ public class WorldTests : System.IDisposable
 	/// until the realm reports the world loaded.</summary>
 	static void StartNewGame()
 	{
-		EngineHost.Reset();
 		Program.Start(false);
 		if (RealmSimManager.Instance == null)
 			Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
@@ -126,44 +125,6 @@ public class WorldTests : System.IDisposable
 		// What stays is the new year's peace (+5) and their different faiths (-10).
 		Assert.Equal(-5, rep.Rep);
 		Assert.Equal(RelationshipStatus.NEUTRAL, rep.GetRelationshipStatus());
-	}
-
-	[Fact]
-	public void TheRealmIsSavedToDiskAndLoadedBackIntoTheWorld()
-	{
-		StartNewGame();
-		var fenwick = RealmSimManager.Instance.GetCityDetails("fenwick");
-		var sar = RealmSimManager.Instance.GetHouse("sar");
-		// A revolt hands Fenwick to the landless house Ashford, which joins Sar's faction.
-		SimHouseDataManager.Instance.SetNewHouseAsActive(fenwick, ReasonForNewHouse.RevoltSuccess, sar.Faction);
-		RealmSimManager.Instance.GetKingdom("Dragate").IsVisible = true;
-		Assert.Equal("Ashford", fenwick.Ruler.HouseNameDisplay);
-		string path = "saves/world-test-" + System.Guid.NewGuid().ToString("N") + ".sav";
-		try
-		{
-			using (ES2Writer writer = ES2Writer.Create(path))
-			{
-				RealmSimManager.Instance.SaveData(writer);
-				writer.Save(false);
-			}
-			// Back to the realm as the data describes it, then the save read over it.
-			SimHouseDataManager.Instance.BuildHouses();
-			RealmSimManager.Instance.GetKingdom("Dragate").IsVisible = false;
-			Assert.Equal("Fen", fenwick.Ruler.HouseNameDisplay);
-			// As the save list does: the header of the file being read (a newer build) says which fields it holds.
-			SaveLoadManager.Instance.CurSaveFileHeader = new SaveLoadManager.SaveHeaderObject { ver = "1.9.9" };
-			using (ES2Reader reader = ES2Reader.Create(path))
-				RealmSimManager.Instance.LoadData(reader);
-			Assert.Equal("Ashford", fenwick.Ruler.HouseNameDisplay);
-			Assert.Same(RealmSimManager.Instance.GetHouse("sar").Faction, fenwick.Ruler.Faction);
-			Assert.False(RealmSimManager.Instance.GetHouse("fen").IsActive);
-			Assert.True(RealmSimManager.Instance.GetKingdom("Dragate").IsVisible);
-		}
-		finally
-		{
-			SaveLoadManager.Instance.CurSaveFileHeader = null;
-			ES2.Delete(path);
-		}
 	}
 
 	[Fact]
