@@ -5,5 +5,6 @@ public enum CombatState
 {
 	WAITING,
 	CHOOSE_ACTION,
+	START_OF_TURN = CHOOSE_ACTION,
 	CHOOSE_TARGET
 }

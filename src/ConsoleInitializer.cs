@@ -1619,9 +1619,8 @@ public class ConsoleInitializer : MonoBehaviour  {
         int count = 0;
         foreach (var t in combat.GetTurnOrder())
         {
-            // Lists turn order entries as zero-based position followed by name; a round divider or a
-            // hazard, which has no character, by its kind.
-            ret +=  count +" " +(t.character != null ? t.character.CharacterInfo.FirstLastName : t.GetType().Name) + NEWLINE;
+            // Lists turn order entries as zero-based position followed by name.
+            ret +=  count +" " +t.character.CharacterInfo.FirstLastName + NEWLINE;
             count++;
         }
         

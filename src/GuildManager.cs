@@ -640,6 +640,7 @@ public class GuildManager : MonoBehaviour
         GuildName = SystemsManager.Instance.DifficultyOptions.CompanyName;
         YourTitle = SystemsManager.Instance.DifficultyOptions.MyTitle;
         ModifyGold((int)SystemsManager.Instance.DifficultyOptions.StartingCoin, GoldOriginType.MiscIncome);
+        ReplaceEmissary(GuildCouncil.CreatePotentialEmissary(null, 0));
     }
     private void OnEnable()
     {
@@ -2345,8 +2346,9 @@ public class GuildManager : MonoBehaviour
                 if (!quest.DidWeFailQuest)
                 {
                     // Reputation is gained only on success: 5 points times one plus the emissary's
-                    // bonus, so a 0.2 bonus gives 6; with no emissary on the council, no bonus.
-                    quest.CityAssociatedWithQuest.CitizenReputationOfGuild.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
+                    // bonus, so a 0.2 bonus gives 6. GuildCouncil.Emissary is read with no null
+                    // check.
+                    quest.CityAssociatedWithQuest.CitizenReputationOfGuild.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
                     
                     //This is about a bit more than relations
                     EventManager.Instance.TriggerCityRepModiedEvent(quest.CityAssociatedWithQuest);
@@ -2358,7 +2360,7 @@ public class GuildManager : MonoBehaviour
                 // we gained rep with our completing this quest
                 if (!quest.DidWeFailQuest)
                 {
-                    quest.HouseAssociatedWithQuest.GuildReputation.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
+                    quest.HouseAssociatedWithQuest.GuildReputation.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
                 }
             }
 
@@ -2370,7 +2372,7 @@ public class GuildManager : MonoBehaviour
                 WorldFactionDetails otherFactionDetails;
                 if (DynamicDataManager.Instance.WorldFactions.TryGetValue(quest.PrimaryFactionAssociated, out otherFactionDetails))
                 {
-                    otherFactionDetails.ReputationWithGuild.ModifyReputation(5f * (1 + (GuildCouncil.Emissary?.FactionRepGainBonus ?? 0f)));
+                    otherFactionDetails.ReputationWithGuild.ModifyReputation(5f * (1 + GuildCouncil.Emissary.FactionRepGainBonus));
                 }
             }
 

@@ -1756,7 +1756,7 @@ public class LootManager
         // Pre-order weapons
         for (int i = 0; i < (int)WeaponTypeEnum.TOTAL; i++)
         {
-            Weapons[(WeaponTypeEnum)i] = Weapons[(WeaponTypeEnum)i].OrderBy(e => e.GetCost(checkWorldEvents: false)).ToList();
+            Weapons[(WeaponTypeEnum)i] = Weapons[(WeaponTypeEnum)i].OrderBy(e => e.GetCost()).ToList();
         }
 
         DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WeaponLootTablesLoaded);
@@ -1932,7 +1932,7 @@ public class LootManager
         // Pre-order arms
         for (int i = 0; i < (int)ArmorTypeEnum.TOTAL; i++)
         {
-            Armor[(ArmorTypeEnum)i] = Armor[(ArmorTypeEnum)i].OrderBy(e => e.GetCost(checkWorldEvents: false)).ToList();
+            Armor[(ArmorTypeEnum)i] = Armor[(ArmorTypeEnum)i].OrderBy(e => e.GetCost()).ToList();
         }
 
         // Relics only go into ItemDatabase. They are never in Armor, so random armor and gear
@@ -2116,7 +2116,7 @@ public class LootManager
         // Pre-order offhand
         for (int i = 0; i < (int)OffhandTypeEnum.TOTAL; i++)
         {
-            Offhand[(OffhandTypeEnum)i] = Offhand[(OffhandTypeEnum)i].OrderBy(e => e.GetCost(checkWorldEvents: false)).ToList();
+            Offhand[(OffhandTypeEnum)i] = Offhand[(OffhandTypeEnum)i].OrderBy(e => e.GetCost()).ToList();
         }
 
         DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.OffhandLootTablesLoaded);

@@ -71,6 +71,7 @@ public class RealmSimManager : MonoBehaviour
 	public void SetupWorldMap()
 	{
 		WorldFinishedLoading = false;
+		LinkStageObjects();
 		StartCoroutine(_setupWorld());
 	}
 
@@ -93,7 +94,6 @@ public class RealmSimManager : MonoBehaviour
 
 		if (!mWorldBuilt)
 			BuildWorld();
-		LinkStageObjects();
 		ScourgeDragonManager.WorldLoaded();
 
 		foreach (var city in CitiesDictionary.Values)
@@ -111,7 +111,6 @@ public class RealmSimManager : MonoBehaviour
 	private void BuildWorld()
 	{
 		mWorldBuilt = true;
-		CitiesDictionary = new Dictionary<string, CityDetails>();
 		mKingdoms = new Dictionary<string, Kingdom>();
 		var data = DynamicDataManager.Instance.CityData;
 		foreach (var pair in data)
@@ -124,7 +123,7 @@ public class RealmSimManager : MonoBehaviour
 				kingdom.IsVisible = kingdom.IdName != "Dragate";
 				mKingdoms[kingdom.IdName.ToLowerInvariant()] = kingdom;
 			}
-			var city = new CityDetails(pair.Key);
+			var city = GetCityDetails(pair.Key) ?? new CityDetails(pair.Key);
 			city.kingdom = kingdom;
 			kingdom.counties.Add(city);
 			if (pair.Value.ExcludedEvents != null)
@@ -175,15 +174,17 @@ public class RealmSimManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pairs each "City" object of the map with the city of the same (lower-case) name.
+	/// Pairs each "City" object of the map with the city of the same (lower-case) name. The city stands from the
+	/// moment the map does (the data fills it in later), as the loot tables ask for the company's closest city
+	/// while they load.
 	/// </summary>
 	private void LinkStageObjects()
 	{
 		foreach (var go in GameObject.FindGameObjectsWithTag("City"))
 		{
 			var stageObject = go.GetComponent<CityStageObject>();
-			var city = GetCityDetails(go.name.Trim());
-			if (stageObject == null || city == null) continue;
+			if (stageObject == null) continue;
+			var city = GetCityDetails(go.name.Trim()) ?? new CityDetails(go.name.Trim().ToLowerInvariant());
 			stageObject.Data = city;
 			city.stageObject = stageObject;
 			stageObject.UpdateCityArt();

@@ -34,14 +34,11 @@ public enum ResistType {
     WET,
     KNOCKBACK,
     GRIEVOUSWOUNDS,
+    VIRUS,
+    HEAL,
     /// <summary>
     /// NONE and TOTAL come after every real resistance; add new types above NONE.
     /// </summary>
     NONE,
-    TOTAL,
-    /// <summary>
-    /// Added after TOTAL so that no saved number (saves store the value) moves.
-    /// </summary>
-    VIRUS,
-    HEAL
+    TOTAL
 }

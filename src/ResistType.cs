@@ -52,8 +52,6 @@ public class Resist
         "Wet",
         "Knockback",
         "Grievous Wounds",
-        string.Empty,
-        string.Empty,
         "Virus",
         "Heal",
 };
@@ -62,7 +60,7 @@ public class Resist
     /// Parallel to Name by ResistType index; an empty entry means that type has no large icon.
     /// </summary>
     public static string[] LargeIconPrefab = { "holyDamage", "darkDamage", "lightningDamage", "fireDamage", "frostDamage", "earthDamage", "forceDamage", "slashingDamage", "piercingDamage", "crushingDamage", "bleeding", "poisoned", "stunned",
-            "charmed", "sleeping", "frozen", "burning", "silenced", "blinded", "feared", "rooted", "taunted", string.Empty, string.Empty, "flanked", "slowed", "genericDebuff", "damageShield", "staggered", "marked", "downed", "wet", "pushPull",  "grievousWounds", string.Empty, string.Empty, "genericDebuff", string.Empty };
+            "charmed", "sleeping", "frozen", "burning", "silenced", "blinded", "feared", "rooted", "taunted", string.Empty, string.Empty, "flanked", "slowed", "genericDebuff", "damageShield", "staggered", "marked", "downed", "wet", "pushPull",  "grievousWounds", "genericDebuff", string.Empty };
 
     /// <summary>
     /// Also indexed by ResistType value and must stay the same length and order as Name.
@@ -104,8 +102,6 @@ public class Resist
         "All Lightning attacks received take an additional 50% damage",
         "Attacks that can Push or Pull a character",
         "Cannot be Healed, Shielded, or receive any buffs",
-        string.Empty,
-        string.Empty,
         "Virus based attack",
         "Healing magic",
     };

@@ -122,7 +122,7 @@ public class SkillbarUI : SkillbarBase
     {
         if (SystemsManager.Instance.StateManager.CurrentGameState == GameState.Combat)
         {
-            if (CombatEngineTIO.Instance.CurrentCombatState == CombatState.CHOOSE_ACTION || CombatEngineTIO.Instance.CurrentCombatState == CombatState.CHOOSE_TARGET)
+            if (CombatEngineTIO.Instance.CurrentCombatState == CombatState.START_OF_TURN || CombatEngineTIO.Instance.CurrentCombatState == CombatState.CHOOSE_TARGET)
             {
                 if (TioInputManager.Instance.HandleInput("BasicAttack").AsBool)
                 {

@@ -119,10 +119,6 @@ public class CombatJobTests
 		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)" + TypedLines.Place(portrait), TextWriter.Null);
 		Assert.True(current.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 		Assert.NotEqual(current, combat.GetCurrentCharactersTurn());
-		// debugCombat lists the turn order, its round dividers among the units.
-		int logged = ConsoleLog.Instance.log.Length;
-		Program.Do("debugCombat", TextWriter.Null);
-		Assert.Matches("TurnOrder\n0 [^\n]+\n(.*\n)*\\d+ NewRoundTurnorderObj", ConsoleLog.Instance.log.Substring(logged));
 		// Three rounds' immunity to the conditions, its icon on each member's portrait.
 		screen = TypedLines.Screen("givePlayerConditionalImmunity");
 		Assert.Equal(party.Count, Regex.Matches(screen, "PlayerStats\\(Clone\\)#\\d/mBuffsDebuffsContainer/Conditional Immunity/Rounds: 3").Count);

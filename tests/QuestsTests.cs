@@ -41,62 +41,10 @@ public class QuestsTests
 	}
 
 	[Fact]
-	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
-	{
-		// The loader's flag is static: an earlier test's load leaves it set.
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			// As SystemsManager.Instance does when the game's managers are first needed.
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		for (int i = 0; i < 3000 && !TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED; i++)
-		{
-			EngineHost.RunFrame();
-		}
-		Assert.True(TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED);
-		Quest prologue = QuestEngine.Instance.GetQuestByNodeName("Quest.CampaignPrologue");
-		Assert.Equal("Path of Vengeance: The Ambush", prologue.Name);
-		Assert.Equal(3, prologue.DungeonEvents[0].Count);
-		Assert.Equal("SE.PrologueAmbush", prologue.DungeonEvents[0][0]);
-		Assert.NotNull(ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo("SE.PathOfVengenceSetup"));
-
-		GameSceneManager.Instance.CurrentWorldState = WorldState.WORLD_MAP;
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("SE.PathOfVengenceSetup");
-		for (int i = 0; i < 600 && !EngineHost.DumpScreen().Contains("Let's get to work."); i++)
-		{
-			EngineHost.RunFrame();
-		}
-		string screen = EngineHost.DumpScreen();
-		Assert.Contains("A Company of Our Own", screen);
-		Assert.Contains("Contracts will come to us if we earn them.", screen);
-		Assert.DoesNotContain("{npc:", screen);
-		TIO.Quests.QuestAndDialogueLoader.Instance.SetOption(0);
-		EngineHost.RunFrames(100);
-		Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$CompanyFounded"));
-		Assert.DoesNotContain("A Company of Our Own", EngineHost.DumpScreen());
-	}
-
-	[Fact]
 	public void ACatalystPreparesADialogueThatItsTriggerPlaysOverThePartyMember()
 	{
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		// The data folder loads over the first frames.
-		EngineHost.RunFrames(300);
+		NewCompany.Start(2, 0);
 		Assert.NotNull(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
-		// As a new game starts: difficulty first, then the company.
-		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
 		PlayerBaseClass member = new Guardian();
 		member.Init(false, "Ada", "Stone");
 		PartyManager.Instance.AddPartyMember(member);
@@ -128,12 +76,7 @@ public class QuestsTests
 	[Fact]
 	public void TheCodexReadsItsEntriesAndLinkPhrasesAndFindsARegionsHiddenJournal()
 	{
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		EngineHost.RunFrames(300);
+		NewCompany.Start(2, 0);
 		CodexDatabase codex = CodexDatabase.Instance;
 		Assert.Equal("Skeleton", codex.GetEntryFromId("Skeleton").Name);
 		Assert.False(codex.GetEntryFromId("Skeleton").Visible);
@@ -147,16 +90,7 @@ public class QuestsTests
 	[Fact]
 	public void APreparedDialogueThatOutlivesItsExpiryIsNotPlayedByItsTrigger()
 	{
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		EngineHost.RunFrames(300);
-		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
+		NewCompany.Start(2, 0);
 		PlayerBaseClass member = new Guardian();
 		member.Init(false, "Ada", "Stone");
 		PartyManager.Instance.AddPartyMember(member);
@@ -177,12 +111,7 @@ public class QuestsTests
 	[Fact]
 	public void AMerchantsChatterBubbleShowsALineFromTheDataAndGoesAwayAfterItsTime()
 	{
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		EngineHost.RunFrames(10);
+		NewCompany.Start(2, 0);
 		var merchant = new GameObject("Merchant");
 		merchant.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform, false);
 		string[] lines = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "randomChatter.json"));

@@ -16,17 +16,10 @@ public class WorldTests : System.IDisposable
 
 	static readonly string[] Cities = { "andilon", "graveswood", "veldmar", "brookhaven", "sarhold", "fenwick", "dragmoor" };
 
-	/// <summary>Starts the game and a new game that skips the prologue, as the main menu does, and runs frames
-	/// until the realm reports the world loaded.</summary>
+	/// <summary>A new game that skips the prologue, from the start, and frames until the realm reports the world loaded.</summary>
 	static void StartNewGame()
 	{
-		Program.Start(false);
-		if (RealmSimManager.Instance == null)
-			Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		EngineHost.RunFrames(300);
-		Loader.Instance.IsNewGame = true;
-		Loader.Instance.DifficultyOptionsSelected = new DifficultyOptions { SkipPrologue = true };
-		Loader.Instance.FinishedLoading();
+		NewCompany.Start(2, 0);
 		// The realm is ready once the map's city markers are linked and the world reports loaded.
 		for (int i = 0; i < 3000 && !(RealmSimManager.Instance.WorldFinishedLoading && Linked()); i++)
 			EngineHost.RunFrame();
