@@ -1,6 +1,3 @@
-/// <summary>
-/// Line-of-sight names used when judging attacks.
-/// </summary>
 public static class AIMaster
 {
 	public static class AILineOfSight

@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
 
-/// <summary>
-/// Moves a world map marker along travel paths. TrySearchPath finds the path from the marker to
-/// the "TargetPos" object over the scene's A* graph and announces it through
-/// EventManager.TriggerPathfindingComplete. While canMove is set the marker walks the path at
-/// maxSpeed units a second; the player's marker arrives at its Destination at the end.
-/// </summary>
 public class AIPath2DWorldMapPlayer : MonoBehaviour
 {
 	public const float BaseSpeed = 35f;
@@ -18,9 +12,6 @@ public class AIPath2DWorldMapPlayer : MonoBehaviour
 	public Path path = new Path();
 	private int mNextPoint;
 
-	/// <summary>
-	/// A copy of the points of the current path, start first.
-	/// </summary>
 	public List<Vector3> CurrentPath => new List<Vector3>(path.vectorPath);
 
 	public List<GraphNode> CurrentNodePath => new List<GraphNode>(path.path);

@@ -1,7 +1,3 @@
-/// <summary>
-/// A screen that shows a character's abilities as icons: the icons report hovering and
-/// selection to it, and the upgrade screen reports upgrades and paging back to it.
-/// </summary>
 public interface AbilityIconHelper
 {
     PlayerBaseClass GetCurrentCharacter();

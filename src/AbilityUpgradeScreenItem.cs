@@ -2,10 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// One node of an ability's upgrade tree. Clicking an open node unlocks it; clicking a node
-/// unlocked on this visit of the screen takes it back.
-/// </summary>
 public class AbilityUpgradeScreenItem : MonoBehaviour, IPointerClickHandler
 {
     public GuildCharacterAbilityUpgradesScreen Screen;
@@ -25,10 +21,6 @@ public class AbilityUpgradeScreenItem : MonoBehaviour, IPointerClickHandler
         UpdateLockedStatus();
     }
 
-    /// <summary>
-    /// Locked while the character cannot take this node now (no points, no unlocked node before
-    /// it, the skill full ...); highlighted once taken.
-    /// </summary>
     public void UpdateLockedStatus()
     {
         if (mUpgrade == null)

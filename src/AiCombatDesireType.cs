@@ -1,6 +1,3 @@
-/// <summary>
-/// The kind of action an AI combatant wants to take.
-/// </summary>
 public enum AiCombatDesireType
 {
 	None,

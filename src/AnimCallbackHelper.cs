@@ -14,9 +14,6 @@ public class AnimCallbackHelper : MonoBehaviour
 		FModSounds.Instance.PlayOneShot(SoundEffect, transform.position);
 	}
 
-	/// <summary>
-	/// Removes the effect object this helper sits on.
-	/// </summary>
 	public virtual void DestroyParent()
 	{
 		Destroy(gameObject);

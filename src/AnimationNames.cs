@@ -1,6 +1,3 @@
-/// <summary>
-/// Names of the attack animation states of character animators.
-/// </summary>
 public static class AnimationNames
 {
 	public const string ATTACK0_ANIM = "Attack0";

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Marks the cell it sits on (its nearest parent cell) as one to keep out of: while it is active
-/// the combat grid lists that cell among the cells to avoid, so paths and the AI steer around it.
-/// </summary>
 public class AvoidCell : MonoBehaviour
 {
 	private Cell mRegisteredCell;

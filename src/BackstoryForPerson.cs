@@ -16,11 +16,6 @@ public class BackstoryForPerson
         Text = text;
     }
 
-    /// <summary>
-    /// Replaces [firstName], [lastName], [fullName] and the pronoun tags ([pronounSingular],
-    /// [pronounObjective], [pronounPossessive]; capitalised [PronounSingular] ... at a sentence
-    /// start) with the person's.
-    /// </summary>
     public static string GetDisplayText(StoryPerson person, string text)
     {
         return text

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// A backstory element ready for picking: its data with the enums parsed, plus the state the
-/// picker keeps on it (the growing ProbabilityOffset, the slice of the last draw and the house
-/// named by a DuringWar check).
-/// </summary>
 public class BackstoryObject
 {
     public string Id;

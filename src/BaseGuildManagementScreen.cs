@@ -9,9 +9,6 @@ public class BaseGuildManagementScreen : InputHandlerBase
 
     public bool MinimalMode { get; protected set; }
 
-    /// <summary>
-    /// The screen's tab row (roster, gear, abilities ...), with the screen's own tab selected.
-    /// </summary>
     [UnityEngine.SerializeField]
     protected TioTabs Tabs;
 
@@ -21,9 +18,6 @@ public class BaseGuildManagementScreen : InputHandlerBase
         MinimalMode = minimalMode;
     }
 
-    /// <summary>
-    /// Rebuilds the page from the current company state; each screen redraws its own content.
-    /// </summary>
     public virtual void RefreshPage()
     {
         UpdateHints();
@@ -37,9 +31,6 @@ public class BaseGuildManagementScreen : InputHandlerBase
         return true;
     }
 
-    /// <summary>
-    /// Closes the screen as its close button does.
-    /// </summary>
     public void CloseButtonCallback()
     {
         OnCloseButton();

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A unit with a character sprite (under "Render/character"). Its markings tint that sprite, and
-/// attacking or defending turns it to face the other unit.
-/// </summary>
 public abstract class BaseUnit : Unit
 {
 	private static readonly Color PlainTint = Color.white;

@@ -1,6 +1,3 @@
-/// <summary>
-/// The winner of a fought battle: the home team or the away team.
-/// </summary>
 public enum BattleResult
 {
 	HOME_TEAM_WIN,

@@ -72,9 +72,6 @@ public static class Boot
 	public const float Update10011BuildNumber = 1.10011f;
 	public const float Update10012BuildNumber = 1.10012f;
 
-	/// <summary>
-	/// Extra trace output: written only when extra logging is on, or when forced.
-	/// </summary>
 	public static void Log(string message, bool force = false)
 	{
 		if (EnableExtraLogging || force)

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The bounties on the company and the bounty-hunter events a dungeon may hold. Bounties run out
-/// after 120 days per severity step (LIGHT 120, SEVERE 480).
-/// </summary>
 public class BountiesManager
 {
 	public List<BountyAgainstPlayer> Bounties = new List<BountyAgainstPlayer>();
@@ -33,9 +29,6 @@ public class BountiesManager
 		Bounties.Add(bounty);
 	}
 
-	/// <summary>
-	/// Whether a bounty from the house or city with this id (or by this creator name) is running.
-	/// </summary>
 	public bool CheckIfBountyExists(string sourceId)
 	{
 		var name = sourceId;
@@ -52,20 +45,12 @@ public class BountiesManager
 		Bounties.Remove(bounty);
 	}
 
-	/// <summary>
-	/// Registers a scripted event that bounty hunters can bring into a dungeon.
-	/// </summary>
 	public void AddBountyEvent(string eventName)
 	{
 		if (!BountyEvents.Contains(eventName))
 			BountyEvents.Add(eventName);
 	}
 
-	/// <summary>
-	/// For each bounty valid in the current kingdom, hunters show up with a chance of 10, 20, 35
-	/// or 50 percent by severity; the first that shows brings a random bounty event. Null when
-	/// none does.
-	/// </summary>
 	public BountyDungeonEvent DoDungeonEventCheck()
 	{
 		if (BountyEvents.Count == 0) return null;
@@ -80,9 +65,6 @@ public class BountiesManager
 		return null;
 	}
 
-	/// <summary>
-	/// Expired bounties are dropped; one with a follow-up event shows it.
-	/// </summary>
 	public void AdvanceDay()
 	{
 		var today = WorldInfo.Instance.CurrentDaySinceStartOfTime;

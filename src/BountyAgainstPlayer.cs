@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// A price put on company members' heads, valid in the listed kingdoms until it expires. The bribe
-/// grows with severity and with each target; paying it off costs three bribes.
-/// </summary>
 public class BountyAgainstPlayer
 {
 	public List<string> TargetIds = new List<string>();
@@ -16,10 +12,6 @@ public class BountyAgainstPlayer
 	public int CreationDate;
 	public int ExpirationDate;
 
-	/// <summary>
-	/// 100, 250, 500 or 1000 coins by severity, plus a quarter more for every target past the
-	/// first.
-	/// </summary>
 	public int GetBribeAmount()
 	{
 		int[] bySeverity = { 100, 250, 500, 1000 };

@@ -1,6 +1,3 @@
-/// <summary>
-/// Who put a bounty on the company.
-/// </summary>
 public enum BountySource
 {
 	OTHER,

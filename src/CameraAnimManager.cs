@@ -1,16 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Moves the game camera: queued focus moves (pan to a point, hold there, then the next one),
-/// following a character, shakes and the zoom of CameraEffects. It moves the camera it sits on, else
-/// the main camera.
-/// </summary>
 public class CameraAnimManager : MonoBehaviour
 {
-	/// <summary>
-	/// Lets the camera follow characters; a console command turns it off.
-	/// </summary>
 	public static bool FOLLOW_ENABLE = true;
 
 	private static CameraAnimManager _instance;
@@ -27,9 +19,6 @@ public class CameraAnimManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The game camera: the one this manager sits on, else the main camera.
-	/// </summary>
 	public static Camera GetCamera()
 	{
 		if (Instance != null)
@@ -101,9 +90,6 @@ public class CameraAnimManager : MonoBehaviour
 		get { return Effects.IsZoomedIn || (Effects.IsZooming && Effects.CurrentZoom < 1f); }
 	}
 
-	/// <summary>
-	/// The transform that moves: the game camera's, or this object's while there is no camera.
-	/// </summary>
 	private Transform CameraTransform
 	{
 		get
@@ -129,9 +115,6 @@ public class CameraAnimManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Where the camera looks; setting it moves the camera in x and y and keeps its depth.
-	/// </summary>
 	public Vector3 CameraPosition
 	{
 		get { return CameraTransform.position - mShakeOffset; }
@@ -142,10 +125,6 @@ public class CameraAnimManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Pans to the point over moveTime seconds and holds there for holdTime seconds, after the
-	/// focus moves queued before it.
-	/// </summary>
 	public void AddCameraFocus(Vector3 position, float moveTime, float holdTime = 0f)
 	{
 		CameraFocus f = new CameraFocus();
@@ -156,10 +135,6 @@ public class CameraAnimManager : MonoBehaviour
 		mFocusQueue.Enqueue(f);
 	}
 
-	/// <summary>
-	/// Queues a step that moves nothing; once the moves before it are done, the camera follows the
-	/// given object (none for null).
-	/// </summary>
 	public void AddQueueEmptyFocus(Component followAfter)
 	{
 		CameraFocus f = new CameraFocus();
@@ -173,17 +148,11 @@ public class CameraAnimManager : MonoBehaviour
 		mFollow = target;
 	}
 
-	/// <summary>
-	/// Stops following the character the camera was on.
-	/// </summary>
 	public void ClearPlayer()
 	{
 		mFollow = null;
 	}
 
-	/// <summary>
-	/// Puts the camera on the point now, dropping the focus moves under way.
-	/// </summary>
 	public void ForceCameraPositionImmediately(Vector3 position)
 	{
 		mFocusQueue.Clear();
@@ -192,10 +161,6 @@ public class CameraAnimManager : MonoBehaviour
 		CameraPosition = position;
 	}
 
-	/// <summary>
-	/// Shakes the camera with the given strength (in world units), fading out over the duration.
-	/// Off when the player turned screen shake off.
-	/// </summary>
 	public void AddCameraShake(Vector3 position, float strength, float duration)
 	{
 		if (!GlobalPrefabs.Instance.SystemOptions.ScreenShake || duration <= 0f)

@@ -1,10 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Screen effects of the game camera: timed zooms towards a point (for critical hits, scripted
-/// scenes and scene entries), tilt-shift, the blur behind popups and bloom. Rendering is not part of
-/// this build, so tilt-shift, blur and bloom keep only their state; the zoom sets the zoom factor
-/// that CameraAnimManager applies to the camera (1 = normal view, smaller = closer).
+/// The zoom sets the zoom factor that CameraAnimManager applies to the camera (1 = normal view, smaller = closer).
 /// </summary>
 public class CameraEffects : MonoBehaviour
 {
@@ -19,9 +16,6 @@ public class CameraEffects : MonoBehaviour
 	public float CurrentZoom { get; private set; } = 1f;
 	public bool IsZooming { get; private set; }
 
-	/// <summary>
-	/// Zoomed in and not yet zoomed back out.
-	/// </summary>
 	public bool IsZoomedIn
 	{
 		get { return CurrentZoom < 1f; }
@@ -34,10 +28,6 @@ public class CameraEffects : MonoBehaviour
 	private Vector3 mFocusStart;
 	private Vector3 mFocus;
 
-	/// <summary>
-	/// Zooms to zoomAmount over time seconds, moving the camera onto focus on the way; a "slightly
-	/// faster" zoom takes three quarters of the time. A time of 0 zooms at once.
-	/// </summary>
 	public void ZoomIn(float time, TinyTween.ScaleFunc scaleFunc, Vector3 focus, bool slightlyFaster = false, float zoomAmount = DEFAULT_ZOOM_IN)
 	{
 		if (GlobalPrefabs.Instance.SystemOptions.ZoomEffects == false)
@@ -118,9 +108,6 @@ public class CameraEffects : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// A zoom (or its delay) is still running.
-	/// </summary>
 	public bool AreWeDoingEffect()
 	{
 		return mZoomTween != null;
@@ -142,10 +129,6 @@ public class CameraEffects : MonoBehaviour
 	{
 	}
 
-	/// <summary>
-	/// Blurs the scene for the given seconds, then calls back; with undoAfter the blur is taken
-	/// away again before the call.
-	/// </summary>
 	public void DoBlur(System.Action onDone, float duration, bool undoAfter)
 	{
 		DoBlur();

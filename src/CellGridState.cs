@@ -1,7 +1,3 @@
-/// <summary>
-/// Base of the states of the combat grid. The grid passes the pointer's cell events to its
-/// current state; the base only shows the plain hover highlight.
-/// </summary>
 public abstract class CellGridState
 {
 	protected CellGrid _cellGrid;
@@ -11,30 +7,18 @@ public abstract class CellGridState
 		_cellGrid = cellGrid;
 	}
 
-	/// <summary>
-	/// Called by the grid when this state becomes current.
-	/// </summary>
 	public virtual void OnStateEnter()
 	{
 	}
 
-	/// <summary>
-	/// Called by the grid when another state takes over.
-	/// </summary>
 	public virtual void OnStateExit()
 	{
 	}
 
-	/// <summary>
-	/// States that mark cells redraw their markings here.
-	/// </summary>
 	public virtual void RefreshCellStates()
 	{
 	}
 
-	/// <summary>
-	/// The pointer left the cell: its highlight goes.
-	/// </summary>
 	public virtual void OnCellDeselected(Cell cell)
 	{
 		if (cell != null)
@@ -43,9 +27,6 @@ public abstract class CellGridState
 		}
 	}
 
-	/// <summary>
-	/// The pointer entered the cell: it is highlighted.
-	/// </summary>
 	public virtual void OnCellSelected(Cell cell)
 	{
 		if (cell != null)

@@ -1,8 +1,3 @@
-/// <summary>
-/// The grid waits for the player's next choice (a skill from the bar, or the unit itself to move
-/// it). With a unit given, that unit's cell keeps its current-turn marker; a click on the unit, or
-/// on its cell, selects it for moving when it is that unit's turn.
-/// </summary>
 public class CellGridStateWaitingForInput : CellGridState
 {
 	private Unit _unit;

@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// The level badge of a character card.
-/// </summary>
 public class CharacterLevelObject : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI LevelText;

@@ -1,4 +1,1 @@
-/// <summary>
-/// Passive abilities some enemies carry.
-/// </summary>
 public enum CharacterPassiveEnum { Volatile, HealingSpores }

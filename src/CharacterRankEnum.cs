@@ -1,4 +1,1 @@
-/// <summary>
-/// Ranks in order of level.
-/// </summary>
 public enum CharacterRankEnum { Novice, Journeyman, Veteran, Adept, Master }

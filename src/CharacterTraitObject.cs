@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-/// <summary>
-/// One trait held by a character, with the day it runs out (-1: never). The static part knows
-/// every trait's display name, description, which traits are personality traits and which traits
-/// exclude each other.
-/// </summary>
 public class CharacterTraitObject
 {
     public CharacterTrait TraitEnum;
@@ -86,10 +81,6 @@ public class CharacterTraitObject
         { CharacterTrait.HeavyHanded, "Heavy-Handed" },
     };
 
-    /// <summary>
-    /// The trait's name split into words ("KeenEye" gives "Keen Eye"), unless it has a name of
-    /// its own.
-    /// </summary>
     public static string GetTraitDisplayName(CharacterTrait trait)
     {
         string name;

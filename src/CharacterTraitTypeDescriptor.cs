@@ -1,6 +1,3 @@
-/// <summary>
-/// The kinds of trait groups that backstories draw from; each good kind has an inverse bad kind.
-/// </summary>
 public enum CharacterTraitTypeDescriptor
 {
     None,

@@ -5,11 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Experimental.Rendering.Universal;
 
-/// <summary>
-/// A city's marker on the world map, tagged "City" and named after the city. Clicking it finds the
-/// way there and offers the trip; arriving opens the town. Its art follows the city's size and
-/// status, and its label shows the ruling house and any scourge countdown.
-/// </summary>
 public class CityStageObject : TravelDestinationObj
 {
 	public CityDetails Data;
@@ -84,9 +79,6 @@ public class CityStageObject : TravelDestinationObj
 			canvas.GetComponent<WorldMapCanvasUi>().ShowTravelPop(Data.CityNameDisplay, this);
 	}
 
-	/// <summary>
-	/// Arriving opens the town's hub.
-	/// </summary>
 	public override void AttemptToEnter()
 	{
 		var canvas = GameObject.FindGameObjectWithTag("WorldMapCanvas");
@@ -94,11 +86,6 @@ public class CityStageObject : TravelDestinationObj
 			canvas.GetComponent<WorldMapCanvasUi>().ShowTownHubScreenUi(UniqueId);
 	}
 
-	/// <summary>
-	/// Finds the walkable way from start to end with the realm's invisible marker; onFound runs
-	/// when the search completes, reading the marker's path. The other destinations are parked
-	/// meanwhile; their former parents are put in oldParents for the caller to restore.
-	/// </summary>
 	public static void FindPathBetweenTwoCities(CityStageObject start, CityStageObject end, EventManager.PathfindingComplete onFound, List<Transform> oldParents)
 	{
 		oldParents.Clear();
@@ -111,10 +98,6 @@ public class CityStageObject : TravelDestinationObj
 		marker.TrySearchPath();
 	}
 
-	/// <summary>
-	/// Shows the city's art for its state: "cityDestroyed" when razed, else "city" plus its size
-	/// (e.g. "cityLarge"), when that art is loaded.
-	/// </summary>
 	public void UpdateCityArt()
 	{
 		var sprite = GetComponent<SpriteRenderer>();
@@ -146,9 +129,6 @@ public class CityStageObject : TravelDestinationObj
 			StartCoroutine(_fadeLights(turnOn));
 	}
 
-	/// <summary>
-	/// Fades the city's light in or out over 1.5 seconds.
-	/// </summary>
 	private IEnumerator _fadeLights(bool vis)
 	{
 		Lights.SetActive(true);

@@ -1,6 +1,3 @@
-/// <summary>
-/// The role a class plays in a party.
-/// </summary>
 public enum ClassArchetype
 {
 	NONE,

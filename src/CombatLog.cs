@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The running account of a fight (hits, mitigation ...), written to the console.
-/// </summary>
 public class CombatLog
 {
 	private static CombatLog mInstance;

@@ -1,6 +1,3 @@
-/// <summary>
-/// Names of the animator states and triggers the enemies' skills play.
-/// </summary>
 public static class Constants
 {
 	public const string AnimAttack0 = "Attack0";

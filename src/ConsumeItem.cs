@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// On an item object in an inventory slot: a right click uses the item (consumes or equips it).
-/// Once a consumable's effect has been applied, one unit of the stack is used up.
-/// </summary>
 public class ConsumeItem : MonoBehaviour, IPointerDownHandler
 {
     public Item item;
@@ -22,9 +18,6 @@ public class ConsumeItem : MonoBehaviour, IPointerDownHandler
         }
     }
 
-    /// <summary>
-    /// Takes one unit from the party's inventory; the slot object goes when the stack is empty.
-    /// </summary>
     public void ItemEffectsActivated()
     {
         PartyManager.Instance.RemoveItemFromInventory(item);

@@ -39,9 +39,6 @@ public class ConversationManager : MonoBehaviour
     private Coroutine mRoutine;
     private DynamicDialogueUiPanel mBubble;
 
-    /// <summary>
-    /// Stops whatever dialogue is playing and plays this one, spoken first by the given character.
-    /// </summary>
     public void StartDynamicDialogue(DynamicDialogueObjectPrepared dialogue, BaseUnitStageObject speaker)
     {
         EndDialogue();
@@ -55,9 +52,6 @@ public class ConversationManager : MonoBehaviour
         mRoutine = StartCoroutine(PlayLines(dialogue, speaker));
     }
 
-    /// <summary>
-    /// Cuts the running dialogue short; listeners are told it finished.
-    /// </summary>
     public void EndDialogue()
     {
         if (!DialogueActive)
@@ -72,9 +66,6 @@ public class ConversationManager : MonoBehaviour
         Finish();
     }
 
-    /// <summary>
-    /// Plays the dialogue that the current dungeon room names, if it has one.
-    /// </summary>
     public void StartDialogueByID()
     {
         if (TioDungeons.Instance == null || TioDungeons.Instance.MapManager == null || TioDungeons.Instance.MapManager.CurrentTile == null)
@@ -89,9 +80,6 @@ public class ConversationManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Shows a short message on screen; the caller shuts it down.
-    /// </summary>
     public MessageDisplayedInScene ShowMessage(string text)
     {
         GameObject go = new GameObject("MessageDisplayedInScene");
@@ -185,7 +173,6 @@ public class ConversationManager : MonoBehaviour
         DialogueActive = false;
         CurrentDialogueObject = null;
         EventManager.Instance.TriggerDialogueFinished(finished);
-        // Anything queued meanwhile gets its turn.
         DynamicDialogueManager.Instance.PlayDialogue();
     }
 }

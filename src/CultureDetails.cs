@@ -1,6 +1,3 @@
-/// <summary>
-/// A culture a city's people belong to, keyed by name in DynamicDataManager.Cultures.
-/// </summary>
 public class CultureDetails
 {
 }

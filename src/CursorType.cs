@@ -1,6 +1,3 @@
-/// <summary>
-/// The mouse cursor shapes that TioInputManager.SetCursor can show.
-/// </summary>
 public enum CursorType
 {
 	HAND,

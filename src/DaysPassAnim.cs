@@ -2,11 +2,6 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Overlay that lets a number of days pass: the world is simulated one day per step while the
-/// date is shown. The object destroys itself when done, behind a loading screen when
-/// FadeOutToLoadingScreen is set.
-/// </summary>
 public class DaysPassAnim : MonoBehaviour
 {
 	[SerializeField] private TextMeshProUGUI DateText;

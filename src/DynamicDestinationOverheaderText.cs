@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Label over a point of interest added to the world map at run time.
-/// </summary>
 public class DynamicDestinationOverheaderText : OverheadText
 {
 	private string mLabel = "";

@@ -1,14 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Keeps every dynamic dialogue loaded from the data folder and decides which ones play.
-/// A dialogue is prepared when its catalyst event happens to a character (see
-/// EventManager.TriggerDynamicDialogueEvent). One without its own trigger (COUNT) is then ready at
-/// once; one with a trigger waits for that event, no sooner than its day delay after it was
-/// prepared and no later than its expiry. PlayDialogue plays the ready dialogue of highest
-/// priority through the ConversationManager.
-/// </summary>
 public class DynamicDialogueManager : MonoBehaviour
 {
     private static DynamicDialogueManager _instance;
@@ -66,10 +58,6 @@ public class DynamicDialogueManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The available dialogue with the given unique name whose catalyst or trigger is the given
-    /// event; NONE accepts any event. Null if there is none.
-    /// </summary>
     public DynamicDialogueObjectCatalyst GetDynamicDialogues(DialogueTriggerEnum trigger, string uniqueName)
     {
         if (string.IsNullOrEmpty(uniqueName))
@@ -87,9 +75,6 @@ public class DynamicDialogueManager : MonoBehaviour
         return null;
     }
 
-    /// <summary>
-    /// Plays the named dialogue now, whatever its triggers.
-    /// </summary>
     public void ForcePlayDialogue(string uniqueName)
     {
         DynamicDialogueObjectCatalyst dialogue = mDialogues.Find(d => d.UniqueName == uniqueName);
@@ -101,10 +86,6 @@ public class DynamicDialogueManager : MonoBehaviour
         ForceDialogueToPlayNow(new DynamicDialogueObjectPrepared(dialogue));
     }
 
-    /// <summary>
-    /// Puts the dialogue at the head of the queue and plays it, cutting short any dialogue that is
-    /// playing. With no speakers given, the first member of the party speaks.
-    /// </summary>
     public void ForceDialogueToPlayNow(DynamicDialogueObjectPrepared dialogue)
     {
         if (dialogue.RequiredPartyMembers.Count == 0)
@@ -121,9 +102,6 @@ public class DynamicDialogueManager : MonoBehaviour
         PlayNext(true);
     }
 
-    /// <summary>
-    /// Plays the ready dialogue of highest priority, unless one is already playing.
-    /// </summary>
     public void PlayDialogue()
     {
         PlayNext(false);
@@ -196,7 +174,6 @@ public class DynamicDialogueManager : MonoBehaviour
         }
         int today = WorldInfo.Instance.CurrentDaySinceStartOfTime;
 
-        // Dialogues prepared earlier that were waiting for this event.
         for (int i = mWaitingForTrigger.Count - 1; i >= 0; i--)
         {
             DynamicDialogueObjectPrepared waiting = mWaitingForTrigger[i];
@@ -207,7 +184,6 @@ public class DynamicDialogueManager : MonoBehaviour
             }
         }
 
-        // The one dialogue of highest priority that this event sets going; ties are drawn at random.
         List<DynamicDialogueObjectCatalyst> candidates = new List<DynamicDialogueObjectCatalyst>();
         foreach (DynamicDialogueObjectCatalyst d in mDialogues)
         {
@@ -289,11 +265,6 @@ public class DynamicDialogueManager : MonoBehaviour
         return true;
     }
 
-    /// <summary>
-    /// Fills in who speaks: the character the event happened to first (except for the
-    /// NON_TARGET makeups), then the whole rest of the party or one or two random other members,
-    /// as the makeup says. False if the party is too small for it.
-    /// </summary>
     private bool AddSpeakers(DynamicDialogueObjectPrepared prepared, BaseClass target)
     {
         List<BaseClass> others = new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false, true));

@@ -2,10 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// A speech bubble over a character. SetText shows a line for a number of seconds; CanProceed goes
-/// true when that time is up, when the bubble is clicked, or when the speaker is gone.
-/// </summary>
 public class DynamicDialogueUiPanel : MonoBehaviour, IPointerClickHandler
 {
     public TextMeshProUGUI Text;
@@ -21,10 +17,6 @@ public class DynamicDialogueUiPanel : MonoBehaviour, IPointerClickHandler
         get { return mTimeLeft <= 0f; }
     }
 
-    /// <summary>
-    /// Shows the text for the given number of seconds and plays the dialogue sound unless
-    /// DisableSound was called.
-    /// </summary>
     public void SetText(string text, float secondsToShow)
     {
         if (Text == null)
@@ -44,9 +36,6 @@ public class DynamicDialogueUiPanel : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    /// <summary>
-    /// Places the bubble over the speaker and keeps it there while the speaker moves.
-    /// </summary>
     public void ForceCharacterTalking(Transform speaker)
     {
         mSpeaker = speaker;
@@ -81,7 +70,6 @@ public class DynamicDialogueUiPanel : MonoBehaviour, IPointerClickHandler
         }
         if (mSpeaker == null)
         {
-            // The speaker left the scene, so there is no one to talk.
             mFollowSpeaker = false;
             mTimeLeft = 0f;
             return;

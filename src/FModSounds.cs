@@ -1,18 +1,10 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Front of the game's sound: music, ambience, one-shot effects and voice packs. This build has no
-/// sound device, so nothing is heard, but every call keeps its state: what music and ambience are
-/// playing, the previous music, volumes, pitch and the last one-shot played.
-/// </summary>
 public class FModSounds : MonoBehaviour
 {
 	private static FModSounds _instance;
 
-	/// <summary>
-	/// The one on the main systems object; made on first use when there is none.
-	/// </summary>
 	public static FModSounds Instance
 	{
 		get
@@ -45,9 +37,6 @@ public class FModSounds : MonoBehaviour
 	{
 	}
 
-	/// <summary>
-	/// Starts a piece of music. Asking for the one already playing leaves it running.
-	/// </summary>
 	public void PlayMusic(FModEvents music)
 	{
 		if (music == CurrentMusic || music == FModEvents.Count)
@@ -98,9 +87,6 @@ public class FModSounds : MonoBehaviour
 	{
 	}
 
-	/// <summary>
-	/// The region the company is in (the kingdom of its current city), or "" when it is unknown.
-	/// </summary>
 	private string GetCurrentRegion(out string cityId)
 	{
 		cityId = "";
@@ -145,10 +131,6 @@ public class FModSounds : MonoBehaviour
 		PlayMusic(FModEvents.CampaignMusic);
 	}
 
-	/// <summary>
-	/// One of the region's two battle tracks, picked at random; a dungeon battle track when the
-	/// region has none.
-	/// </summary>
 	public FModEvents GetRegionalSpecificBattleMusic()
 	{
 		string cityId;
@@ -166,10 +148,6 @@ public class FModSounds : MonoBehaviour
 		PlayMusic(GetRegionalSpecificBattleMusic());
 	}
 
-	/// <summary>
-	/// The voice lines of a voice pack. A pack without a line of its own keeps FModEvents.Count
-	/// there and stays silent.
-	/// </summary>
 	public CharacterVoicePack GetVoicePack(VoicePackName name)
 	{
 		CharacterVoicePack pack = new CharacterVoicePack();

@@ -2,10 +2,6 @@ using UnityEngine;
 
 namespace TMPro
 {
-	/// <summary>
-	/// The two font sizes of the game's body text: the large font for players who chose large text
-	/// in the options, the small one otherwise.
-	/// </summary>
 	public class FontContainer : MonoBehaviour
 	{
 		private static FontContainer _instance;
@@ -31,18 +27,11 @@ namespace TMPro
 		public TMP_FontAsset LargeFont;
 		public TMP_FontAsset SmallFont;
 
-		/// <summary>
-		/// The body font the options ask for.
-		/// </summary>
 		public TMP_FontAsset CurrentFont
 		{
 			get { return GlobalPrefabs.Instance.SystemOptions.UseLargeFonts == 1 ? LargeFont : SmallFont; }
 		}
 
-		/// <summary>
-		/// Puts every text of the loaded scenes that uses one of the two body fonts on the font the
-		/// options ask for, after a scene load or a change of the text size option.
-		/// </summary>
 		public void ForceUpdateFontAssets()
 		{
 			TMP_FontAsset font = CurrentFont;

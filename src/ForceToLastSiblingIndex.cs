@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Keeps its object last among its siblings, so it draws above them, every frame while
-/// PushToLastIndex is set, or once when OnlyDoItOnce is set too.
-/// </summary>
 public class ForceToLastSiblingIndex : MonoBehaviour
 {
 	public bool PushToLastIndex = false;

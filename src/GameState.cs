@@ -1,6 +1,3 @@
-/// <summary>
-/// What the player is doing at the moment; StateManager holds the current one.
-/// </summary>
 public enum GameState
 {
 	NONE,

@@ -7,12 +7,6 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Holds what every scene shares: the player's options, the data folder paths, the company flag art,
-/// the loading screen and the prefabs that code creates at run time (blood, outlines, UI blockers,
-/// the Global object that carries SystemsManager). Created with the first scene and kept across
-/// scene loads.
-/// </summary>
 public class GlobalPrefabs : MonoBehaviour
 {
 	public delegate void LoadingScreenVisibleCB();
@@ -52,18 +46,11 @@ public class GlobalPrefabs : MonoBehaviour
 
 	public GameOptionsJsonObject SystemOptions = new GameOptionsJsonObject();
 
-	/// <summary>
-	/// True once the options and the company flag art are loaded.
-	/// </summary>
 	public bool DoneLoading = false;
 
 	public bool PlayLoadingAnim = false;
 	public bool IsLoadingScreenVisible { get; private set; }
 
-	/// <summary>
-	/// Company sigils and flag backgrounds: by name, in load order, and grouped by their folder
-	/// (each folder one design, its files the colour variants).
-	/// </summary>
 	public Dictionary<string, DynamicArt> CompanySigil = new Dictionary<string, DynamicArt>();
 	public List<DynamicArt> CompanySigilList = new List<DynamicArt>();
 	public Dictionary<string, List<DynamicArt>> CompanySigilByFolder = new Dictionary<string, List<DynamicArt>>();
@@ -74,10 +61,6 @@ public class GlobalPrefabs : MonoBehaviour
 	[SerializeField]
 	private GameObject mGlobal;
 
-	/// <summary>
-	/// The prefab of the game's managers (tagged "Global", carrying SystemsManager): the one wired
-	/// here, else the one in the Global bundle.
-	/// </summary>
 	public GameObject Global
 	{
 		get
@@ -122,10 +105,6 @@ public class GlobalPrefabs : MonoBehaviour
 		get { return Application.persistentDataPath + "/" + OPTIONS_FILE_NAME; }
 	}
 
-	/// <summary>
-	/// Reads the player's options file, else the shipped defaults, else keeps the built-in
-	/// defaults. The options name the data folder to read.
-	/// </summary>
 	public void LoadGlobalOptionsFile()
 	{
 		string path = OptionsFilePath;
@@ -154,9 +133,6 @@ public class GlobalPrefabs : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Writes the current options to the player's options file.
-	/// </summary>
 	public void SaveGlobalOptionsFile()
 	{
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -236,9 +212,6 @@ public class GlobalPrefabs : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// A scene reports it is set up: the loading screen, if it is up, fades away.
-	/// </summary>
 	public void SceneInit(string sceneName)
 	{
 		if (IsLoadingScreenVisible)
@@ -286,10 +259,6 @@ public class GlobalPrefabs : MonoBehaviour
 		return blood;
 	}
 
-	/// <summary>
-	/// A full-screen layer on top of the UI canvas that catches every click, for popups to sit in.
-	/// Dimmed unless asked for a clear one. The caller destroys it with its popup.
-	/// </summary>
 	public Transform CreateUiBlocker(bool dim = true)
 	{
 		GameObject blocker = new GameObject("UiBlocker");
@@ -310,17 +279,11 @@ public class GlobalPrefabs : MonoBehaviour
 		return rt;
 	}
 
-	/// <summary>
-	/// An outline around the sprite of the object, as a child drawn with the same sprite.
-	/// </summary>
 	public GameObject CreateOutlineOnObject(Transform target)
 	{
 		return CreateSpriteOverlay(target, "Outline", false);
 	}
 
-	/// <summary>
-	/// A solid fill over the sprite of the object; its alpha is driven by the caller.
-	/// </summary>
 	public GameObject CreateFillOnObject(Transform target)
 	{
 		return CreateSpriteOverlay(target, "Fill", true);
@@ -343,9 +306,6 @@ public class GlobalPrefabs : MonoBehaviour
 		return overlay;
 	}
 
-	/// <summary>
-	/// Flashes a sprite white for a moment, as when it takes a hit.
-	/// </summary>
 	public void FlashDamage(SpriteRenderer sr)
 	{
 		StartCoroutine(_flashDamage(sr));

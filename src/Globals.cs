@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's shared text styles: the palette, as 0xRRGGBB values or colours, and rich-text
-/// colour tags built from it.
-/// </summary>
 public static class Globals
 {
 	public static class GlobalStyles

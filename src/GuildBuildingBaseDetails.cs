@@ -1,6 +1,3 @@
-/// <summary>
-/// What a guild hall building is and the level it has reached.
-/// </summary>
 public class GuildBuildingBaseDetails
 {
     public GuildBuildingsType mType;

@@ -1,7 +1,3 @@
-/// <summary>
-/// The company's council: at most one battlemaster, emissary and spymaster. Once set up, each
-/// member works their task every day and is paid at the end of each month.
-/// </summary>
 public class GuildCouncil
 {
     public GuildCouncilBattlemaster Battlemaster { get; private set; }

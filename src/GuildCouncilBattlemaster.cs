@@ -2,24 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// The battlemaster raises the company's xp rate, reveals traits of new recruits, finds extra
-/// recruits in cities, and teaches roster members new traits or drills bad ones out of them. Each
-/// pupil is checked every CHECK_INTERVAL days; a check succeeds with the battlemaster's skill as
-/// its chance.
-/// </summary>
 public class GuildCouncilBattlemaster : GuildCouncilMemberBase
 {
     public const int CHECK_INTERVAL = 7;
 
-    /// <summary>
-    /// Roster members learning a trait of a category, by character.
-    /// </summary>
     public Dictionary<BaseClass, CharacterTraitCategory> CharactersLearningTraits = new Dictionary<BaseClass, CharacterTraitCategory>();
 
-    /// <summary>
-    /// Roster members having a trait removed, by character.
-    /// </summary>
     public Dictionary<BaseClass, CharacterTrait> CharactersRemovingTraits = new Dictionary<BaseClass, CharacterTrait>();
 
     private Dictionary<BaseClass, int> NextCheckDay = new Dictionary<BaseClass, int>();
@@ -139,9 +127,6 @@ public class GuildCouncilBattlemaster : GuildCouncilMemberBase
         }
     }
 
-    /// <summary>
-    /// Pupils who are no longer on the roster are dropped.
-    /// </summary>
     public override void LoadData(ES2Reader reader)
     {
         base.LoadData(reader);

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The emissary raises the reputation gained with factions and the gold of quests, and can be sent
-/// to one city or house at a time to improve relations; after the days of the task the company's
-/// reputation with them rises.
-/// </summary>
 public class GuildCouncilEmissary : GuildCouncilMemberBase
 {
     public const int BASE_TASK_DAYS = 20;
@@ -33,9 +28,6 @@ public class GuildCouncilEmissary : GuildCouncilMemberBase
         Init(character, costLevel, DynamicDataManager.Instance.GetRandomEmissary(costLevel).Description);
     }
 
-    /// <summary>
-    /// A more skilled emissary needs fewer days; the worse the standing, the longer it takes.
-    /// </summary>
     private int GetDaysToWork(GuildReputation reputation)
     {
         float standing = 1f - reputation.ReputationPercent;

@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A member of the guild council: a person with a skill from 0 to 1 and a monthly cost, both set by
-/// the cost level they were hired at. Each role works one task at a time, checked once a day.
-/// </summary>
 public abstract class GuildCouncilMemberBase
 {
     public BaseClass Character;
@@ -23,10 +19,6 @@ public abstract class GuildCouncilMemberBase
         return Character.CharacterInfo.GetAge();
     }
 
-    /// <summary>
-    /// Gives a new member a person, a skill and a cost for the cost level (0 is the cheapest).
-    /// Without a character a new one is made.
-    /// </summary>
     protected void Init(BaseClass character, int costLevel, string description)
     {
         if (character == null)
@@ -43,14 +35,8 @@ public abstract class GuildCouncilMemberBase
 
     public abstract string GetStatsDescriptionTextForCouncilScreen();
 
-    /// <summary>
-    /// What the member is working on, or that they are free.
-    /// </summary>
     public abstract string GetCurrentTaskInfo();
 
-    /// <summary>
-    /// Called once a day; moves the member's task along.
-    /// </summary>
     public abstract void DailyUpdate(int today);
 
     public virtual void SaveData(ES2Writer writer)
@@ -74,9 +60,6 @@ public abstract class GuildCouncilMemberBase
         Description = reader.Read<string>();
     }
 
-    /// <summary>
-    /// The roster member with that id, or null when they have left.
-    /// </summary>
     protected static BaseClass FindRosterMember(string uniqueId)
     {
         foreach (BaseClass bc in GuildManager.Instance.GetRoster())

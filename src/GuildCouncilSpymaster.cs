@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The spymaster can infiltrate a house and spread rumours that set it against another; when the
-/// task's days are over, each house's opinion of the other takes a spymaster rumour.
-/// </summary>
 public class GuildCouncilSpymaster : GuildCouncilMemberBase
 {
     public const int BASE_TASK_DAYS = 30;
@@ -26,9 +22,6 @@ public class GuildCouncilSpymaster : GuildCouncilMemberBase
         return Mathf.Max(1, Mathf.CeilToInt(BASE_TASK_DAYS * (1f - Skill * 0.5f)));
     }
 
-    /// <summary>
-    /// Sends the spies into house a to turn it against house b.
-    /// </summary>
     public void SetHousesToDisrupt(SimRulingHouse a, SimRulingHouse b)
     {
         HouseInfiltratedA = a;

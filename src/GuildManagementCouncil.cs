@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The council tab of the company menu: a panel per council seat, and the faction and bounty
-/// pickers that the emissary's and spymaster's tasks open.
-/// </summary>
 public class GuildManagementCouncil : BaseGuildManagementScreen
 {
     [SerializeField] private GuildCouncilUiComponent BattlemasterUi;
@@ -28,10 +24,6 @@ public class GuildManagementCouncil : BaseGuildManagementScreen
         base.RefreshPage();
     }
 
-    /// <summary>
-    /// With one pick the emissary goes to that city or house; with two the spymaster sets the
-    /// earlier house against the later one.
-    /// </summary>
     public void FactionSelectedForTask(FactionRowItem current, FactionRowItem previous)
     {
         GuildCouncil council = GuildManager.Instance.GuildCouncil;

@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// One line of the recruit list: the character's name, and its class and level beneath.
-/// </summary>
 public class GuildMemberInfoTxt : MonoBehaviour
 {
 	[SerializeField]
@@ -11,9 +8,6 @@ public class GuildMemberInfoTxt : MonoBehaviour
 	[SerializeField]
 	public TextMeshProUGUI DetailsText;
 
-	/// <summary>
-	/// Shows the character; a company member's line also says so.
-	/// </summary>
 	public void SetCharacter(BaseClass character, bool isGuildMember)
 	{
 		NameText.SetText(character.CharacterInfo.FirstLastName);

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Closes a month: stamps the month's data with its date and has each council seat pick a
-/// suggestion for the status it sees. A suggestion is not picked again until its repeat delay has
-/// passed.
-/// </summary>
 public static class GuildMonthlyReport
 {
     public const int LOW_GOLD = 100;
@@ -41,9 +36,6 @@ public static class GuildMonthlyReport
         return data;
     }
 
-    /// <summary>
-    /// A random suggestion of that status that is available today, or "" when there is none.
-    /// </summary>
     private static string PickSuggestion(GuildReportStatus status)
     {
         List<CouncilSuggestion> suggestions;

@@ -56,9 +56,6 @@ public class GuildMonthlyReportData
         }
     }
 
-    /// <summary>
-    /// All gold received this month.
-    /// </summary>
     public int TotalGold
     {
         get { return TotalGoldIncome; }

@@ -1,7 +1,3 @@
-/// <summary>
-/// What a council member reports on in the monthly report; each status has its own list of
-/// suggestions in Guild/GuildCouncil/monthlyReportSuggestions.json.
-/// </summary>
 public enum GuildReportStatus
 {
     AdviserLowGold,

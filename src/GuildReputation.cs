@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The company's reputation with one city, house or faction: a value from -100 to 100, the
-/// standing it gives, and the day the company last helped them.
-/// </summary>
 public class GuildReputation
 {
     public const float MIN_REPUTATION = -100f;
@@ -34,9 +30,6 @@ public class GuildReputation
         }
     }
 
-    /// <summary>
-    /// 0 at -100, 0.5 at 0, 1 at 100, for the reputation meters.
-    /// </summary>
     public float ReputationPercent
     {
         get { return (Reputation - MIN_REPUTATION) / (MAX_REPUTATION - MIN_REPUTATION); }

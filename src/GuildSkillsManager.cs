@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Levels of the company's skills by id, kept in the save.
-/// </summary>
 public class GuildSkillsManager
 {
     private Dictionary<string, int> mSkillLevels = new Dictionary<string, int>();

@@ -1,6 +1,3 @@
-/// <summary>
-/// Hazards a combat tile can hold.
-/// </summary>
 public enum HazardsType
 {
 	Reinforcements,

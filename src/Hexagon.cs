@@ -184,9 +184,6 @@ public abstract class Hexagon : Cell
 		return GetNeighbours().FindAll(c => c.ValidHexInCombat && c.CanWeStandHere);
 	}
 
-	/// <summary>
-	/// The valid neighbours in the direction and the two directions beside it.
-	/// </summary>
 	public override List<Cell> GetValidCellNeighboursInArc(HexDirection dir)
 	{
 		List<Cell> arc = new List<Cell>();
@@ -206,10 +203,6 @@ public abstract class Hexagon : Cell
 		return arc;
 	}
 
-	/// <summary>
-	/// Living units on the neighbouring cells: good guys when onlyIncludePlayers is set, else the
-	/// others; both sides with includeFriendlies. The unit on ignoreCell is left out.
-	/// </summary>
 	public override List<Unit> GetNeighbourOpponents(bool onlyIncludePlayers = false, Cell ignoreCell = null, bool includeFriendlies = false)
 	{
 		List<Unit> units = new List<Unit>();
@@ -232,10 +225,6 @@ public abstract class Hexagon : Cell
 		return units;
 	}
 
-	/// <summary>
-	/// The free neighbour whose nearest opponent (of a side isGoodGuy) is farthest away; null when
-	/// no neighbour is free.
-	/// </summary>
 	public override Cell GetNeighbourFarthestFromEnemy(bool isGoodGuy)
 	{
 		List<Cell> opponentCells = new List<Cell>();
@@ -323,7 +312,6 @@ public abstract class Hexagon : Cell
 		return (HexDirection)best;
 	}
 
-	// Cube (x, z) to a flat picture of the row layout: x to the right, z downwards.
 	private static Vector2 Flat(int x, int z)
 	{
 		return new Vector2(x + z * 0.5f, -z * 0.8660254f);
@@ -388,11 +376,6 @@ public abstract class Hexagon : Cell
 		return false;
 	}
 
-	/// <summary>
-	/// The neighbours of a cell beside the line from the attacker: the two ahead of the side
-	/// first, then (unless only those away from the attacker are wanted) the two back towards it,
-	/// each pair in random order. Only cells in combat, and only free ones if asked.
-	/// </summary>
 	public static List<MyHexagon> GetHexToSidesRandomly(Cell attackerCell, Cell cell, bool onlyIfNotOccupied, bool onlyHexesAwayFromDestination)
 	{
 		List<MyHexagon> sides = new List<MyHexagon>();

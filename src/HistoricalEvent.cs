@@ -1,6 +1,3 @@
-/// <summary>
-/// One entry of the world's history: the city it happened in and how widely it matters.
-/// </summary>
 public class HistoricalEvent
 {
 	public string City = "";

@@ -1,6 +1,3 @@
-/// <summary>
-/// How widely a historical event is remembered.
-/// </summary>
 public enum HistoricalImportance
 {
 	LOCAL

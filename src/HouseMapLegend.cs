@@ -2,10 +2,6 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Legend shown with the faction regions: one line per faction, naming its liege house in the
-/// region colour the world map uses for it.
-/// </summary>
 public class HouseMapLegend : MonoBehaviour
 {
 	[SerializeField] private TextMeshProUGUI Text;

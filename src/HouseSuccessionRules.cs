@@ -1,6 +1,3 @@
-/// <summary>
-/// How a ruling house picks its next ruler.
-/// </summary>
 public enum HouseSuccessionRules
 {
 }

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// A city's economy: its resource stocks, what it produces and uses each day and how it trades
-/// and raids for what it lacks.
-/// </summary>
 public interface ICityResourceManager
 {
 	void SetCity(CityDetails city);

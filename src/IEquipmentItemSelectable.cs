@@ -1,9 +1,5 @@
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// A screen that lists gear in EquipScreenItemGraphic slots and answers hover, selection and
-/// repair of those items.
-/// </summary>
 public interface IEquipmentItemSelectable
 {
     void MouseOver(Item item);

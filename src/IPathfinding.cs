@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Base of the path finders: searches a weighted adjacency map (node -> neighbour -> step cost).
-/// </summary>
 public abstract class IPathfinding
 {
 	/// <summary>
@@ -11,9 +8,6 @@ public abstract class IPathfinding
 	/// </summary>
 	public abstract List<T> FindPath<T>(Dictionary<T, Dictionary<T, int>> edges, T originNode, T destinationNode) where T : IGraphNode;
 
-	/// <summary>
-	/// The neighbours of a node in the map; a node missing from the map has none.
-	/// </summary>
 	protected List<T> GetNeigbours<T>(Dictionary<T, Dictionary<T, int>> edges, T node) where T : IGraphNode
 	{
 		Dictionary<T, int> neighbours;

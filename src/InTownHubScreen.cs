@@ -4,10 +4,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// The hub shown inside a town: the tavern (recruits), the contracts on offer, the bounty board,
-/// the merchant and the infirmary. Entering turns in the active quests that end in this town.
-/// </summary>
 public class InTownHubScreen : InputHandlerBase
 {
     public Animator CityAnimator;
@@ -49,9 +45,6 @@ public class InTownHubScreen : InputHandlerBase
         UpdateNotifications();
     }
 
-    /// <summary>
-    /// Refreshes the counts of contracts and bounties on offer.
-    /// </summary>
     public void UpdateNotifications()
     {
         if (City == null)
@@ -60,9 +53,6 @@ public class InTownHubScreen : InputHandlerBase
         BountyNotification.SetText(City.BountyBoardNotices.Count.ToString());
     }
 
-    /// <summary>
-    /// A contract was taken: it leaves this town's boards.
-    /// </summary>
     public void RemoveQuest(Quest quest)
     {
         foreach (List<Quest> quests in City.QuestByLoc.Values)
@@ -72,9 +62,6 @@ public class InTownHubScreen : InputHandlerBase
         UpdateNotifications();
     }
 
-    /// <summary>
-    /// Back from a fight in town: the hub shows again.
-    /// </summary>
     public void CombatFinished()
     {
         gameObject.SetActive(true);
@@ -98,9 +85,6 @@ public class InTownHubScreen : InputHandlerBase
         OpenScreen(InfirmaryScreenPrefab);
     }
 
-    /// <summary>
-    /// Lists the contracts on offer; taking one removes it from this town.
-    /// </summary>
     public void OnContractsButtonClicked()
     {
         List<Quest> quests = City.GetAllQuests();
@@ -124,9 +108,6 @@ public class InTownHubScreen : InputHandlerBase
         pop.Show();
     }
 
-    /// <summary>
-    /// Shows the notices on the town's bounty board.
-    /// </summary>
     public void OnBountyButtonClicked()
     {
         string text = City.BountyBoardNotices.Count == 0 ? "The bounty board is empty."

@@ -1,6 +1,3 @@
-/// <summary>
-/// The hint the skill bar shows while a skill waits for its target.
-/// </summary>
 public enum InfoBarDetailEnum
 {
 	None,

@@ -4,20 +4,10 @@ using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// Holds the injury data (the effects, each body part's chain of injury tiers and the hit chances)
-/// and answers which injury a hit causes, how an injury worsens and which effects of a
-/// character's injuries apply. The data is read from the Injuries folder of the data folder when
-/// the manager is first used.
-/// </summary>
 public class InjuriesManager : MonoBehaviour
 {
     private static InjuriesManager _instance;
 
-    /// <summary>
-    /// The manager of the scene (made on its own object if the scene has none), with the injury
-    /// data read.
-    /// </summary>
     public static InjuriesManager Instance
     {
         get
@@ -40,32 +30,16 @@ public class InjuriesManager : MonoBehaviour
 
     private bool mLoaded;
 
-    /// <summary>
-    /// False stops new injuries from hits.
-    /// </summary>
     public bool InjuriesEnabled = true;
 
-    /// <summary>
-    /// Effects by their ID, the name the injury tiers list them under.
-    /// </summary>
     public Dictionary<string, InjuryEffectJsonObject> InjuryEffectsDictionary = new Dictionary<string, InjuryEffectJsonObject>();
 
-    /// <summary>
-    /// Each body part's tiers, sorted by tier.
-    /// </summary>
     private Dictionary<BodyPartLocationEnum, List<BodyPartInjuryTierJsonObject>> mTiers = new Dictionary<BodyPartLocationEnum, List<BodyPartInjuryTierJsonObject>>();
 
     private InjuryHitPercJson mHitPerc = new InjuryHitPercJson();
 
-    /// <summary>
-    /// The share (0 to 1) of injuries from hits that are lacerations.
-    /// </summary>
     public float LacerationChance => mHitPerc.LacerationChance;
 
-    /// <summary>
-    /// Reads InjuryEffects.json, BodyPartInjuries.json (both JSON arrays) and InjuryHitPerc.json
-    /// from the folder. A tier or effect whose type does not parse is logged and left out.
-    /// </summary>
     public void LoadData(string folder)
     {
         InjuryEffectsDictionary = new Dictionary<string, InjuryEffectJsonObject>();
@@ -114,11 +88,6 @@ public class InjuriesManager : MonoBehaviour
         mLoaded = true;
     }
 
-    /// <summary>
-    /// The effects of the character's injuries whose type is one of the given types, each with the
-    /// injury it comes from. A ChanceToWorsenInjuryInCombat effect that is asked for also rolls its
-    /// chance (AmountInt percent) and, on success, worsens its injury by one tier.
-    /// </summary>
     public List<InjuryEffectReasonObject> HandleLogic(IEnumerable<InjuryEffectEnum> types, BaseClass character)
     {
         List<InjuryEffectReasonObject> results = new List<InjuryEffectReasonObject>();
@@ -158,9 +127,6 @@ public class InjuriesManager : MonoBehaviour
         return results;
     }
 
-    /// <summary>
-    /// A region picked by the hit chances of the six regions.
-    /// </summary>
     public BodyPartCategoryEnum GetRandomCategory(BaseClass character)
     {
         float[] weights = { mHitPerc.Head, mHitPerc.MidSection, mHitPerc.LeftArm, mHitPerc.RightArm, mHitPerc.LeftLeg, mHitPerc.RightLeg };
@@ -168,10 +134,6 @@ public class InjuriesManager : MonoBehaviour
         return categories[PickWeighted(weights)];
     }
 
-    /// <summary>
-    /// A body part picked by region and then by the hit chances of the parts of that region. Only
-    /// parts with injury data take part; a region with none gives its laceration.
-    /// </summary>
     public BodyPartLocationEnum GetRandomLocation(BaseClass character)
     {
         BodyPartCategoryEnum category = GetRandomCategory(character);
@@ -214,9 +176,6 @@ public class InjuriesManager : MonoBehaviour
         return locations[index];
     }
 
-    /// <summary>
-    /// The index picked with chances in proportion to the weights, or -1 when all are zero.
-    /// </summary>
     private static int PickWeighted(float[] weights)
     {
         float total = 0f;
@@ -248,12 +207,6 @@ public class InjuriesManager : MonoBehaviour
         return -1;
     }
 
-    /// <summary>
-    /// The injury a part gets when it is hurt (again): the first tier for an unhurt part, else
-    /// the tier one step further along the part's chain (forced), or one or two steps (one step
-    /// three times in four). Past the end of its chain an injury moves on to the first tier of its
-    /// next injury, if it has one; otherwise it stays at its last tier.
-    /// </summary>
     public BodyPartInjuryTier GetNewInjury(BodyPartInjuryTier previous, BodyPartLocationEnum part, bool force1TierIncrement)
     {
         List<BodyPartInjuryTierJsonObject> chain;
@@ -277,10 +230,6 @@ public class InjuriesManager : MonoBehaviour
         return new BodyPartInjuryTier(new BodyPartInjuryTierJsonObject(chain[index]));
     }
 
-    /// <summary>
-    /// The data of the part's tier that lies offset tiers after the given tier, or null if the
-    /// chain has no such tier.
-    /// </summary>
     public BodyPartInjuryTierJsonObject GetInjuryByTierOffset(BodyPartLocationEnum part, int tier, int offset)
     {
         List<BodyPartInjuryTierJsonObject> chain;
@@ -291,9 +240,6 @@ public class InjuriesManager : MonoBehaviour
         return chain.Find(t => t.InjuryTier == tier + offset);
     }
 
-    /// <summary>
-    /// True when the injury is the last tier of its chain and leads to no further injury.
-    /// </summary>
     public bool IsThisAMaxTierInjury(BodyPartInjuryTier injury)
     {
         List<BodyPartInjuryTierJsonObject> chain;

@@ -1,10 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// One body region's injury marker on a character panel: shown only while the character has an
-/// injury there, with the region's icon (bandaged or not) and the injuries in its tooltip.
-/// </summary>
 public class InjuryIconUI : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI Icon;

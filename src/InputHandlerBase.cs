@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Base of every screen that takes input. A screen registers its actions with TioInputManager in
-/// OnEnable and keeps them in Inputs; they are released again on disable. A screen with solo focus
-/// is the only one that receives input until it lets go of the focus or is disabled. Hints lists
-/// the input prompts shown in the screen's hint bar.
-/// </summary>
 public class InputHandlerBase : MonoBehaviour
 {
 	public List<TioInputRegister> Inputs = new List<TioInputRegister>();
@@ -57,9 +51,6 @@ public class InputHandlerBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Gives every registration in Inputs back to the input manager and empties the list.
-	/// </summary>
 	protected void RemoveRegisteredInputs()
 	{
 		if (Inputs == null)
@@ -77,9 +68,6 @@ public class InputHandlerBase : MonoBehaviour
 		Inputs.Clear();
 	}
 
-	/// <summary>
-	/// Makes the Cancel action close this screen through OnCloseButton.
-	/// </summary>
 	protected void AddCloseOnCancel()
 	{
 		Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleCloseOnCancel, this));
@@ -107,10 +95,6 @@ public class InputHandlerBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Marks the item as the current selection of its scroll list (or of itself when it is in no
-	/// list). Screens override this to act on the choice.
-	/// </summary>
 	public virtual void SelectItem(GridListItem item)
 	{
 		if (item == null)
@@ -132,9 +116,6 @@ public class InputHandlerBase : MonoBehaviour
 		FModSounds.Instance.PlayOneShot(FModEvents.UiHover);
 	}
 
-	/// <summary>
-	/// Shows Hints in the screen's hint bar: the assigned one, else one among the children.
-	/// </summary>
 	public virtual void UpdateHints()
 	{
 		if (!NeedsHintBar)
@@ -160,9 +141,6 @@ public class InputHandlerBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Takes every hint for the input out of Hints and out of the hint bar.
-	/// </summary>
 	public void RemoveHint(string input)
 	{
 		if (Hints != null)

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A window of item slots laid out width by height under SlotContainer; each slot holds at most
-/// one item object (an ItemOnObject), a stack counting up in the item's itenCount. Equipping,
-/// unequipping and consuming are announced through the static events, and an equip goes ahead
-/// only when every CanWeEquipItem handler agrees.
-/// </summary>
 public class Inventory : MonoBehaviour
 {
     public delegate void ItemDelegate(Item item);
@@ -31,9 +25,6 @@ public class Inventory : MonoBehaviour
     public int height = 3;
     public int slotSize = 50;
 
-    /// <summary>
-    /// The items shown, in slot order; rebuilt from the slots by updateItemList.
-    /// </summary>
     public List<Item> ItemsInInventory = new List<Item>();
 
     private List<LootDetails> mLoot;
@@ -50,9 +41,6 @@ public class Inventory : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Makes the slot count match width times height.
-    /// </summary>
     private void updateSlotAmount()
     {
         getPrefabs();
@@ -74,9 +62,6 @@ public class Inventory : MonoBehaviour
         ReloadInventoryScreen();
     }
 
-    /// <summary>
-    /// Opens the window on the items of a loot container that are not looted yet.
-    /// </summary>
     public void openInventory(List<LootDetails> loot)
     {
         mLoot = loot;
@@ -106,9 +91,6 @@ public class Inventory : MonoBehaviour
         EventManager.Instance.TriggerInventoryClosed(this);
     }
 
-    /// <summary>
-    /// Rebuilds the slots and puts the items back into them.
-    /// </summary>
     public void ReloadInventoryScreen()
     {
         List<Item> items = new List<Item>(ItemsInInventory);
@@ -143,10 +125,6 @@ public class Inventory : MonoBehaviour
         addItemToInventory(item, -1, false, true);
     }
 
-    /// <summary>
-    /// Puts the item in slot slotToAddTo, or with -1 on the stack of the same item when stackable,
-    /// else in the first empty slot. A full window leaves the item out.
-    /// </summary>
     public virtual void addItemToInventory(Item item, int slotToAddTo, bool overrideSlot, bool stackable)
     {
         getPrefabs();
@@ -185,9 +163,6 @@ public class Inventory : MonoBehaviour
         updateItemList();
     }
 
-    /// <summary>
-    /// The slot holding a stack of the same item with room left, or -1.
-    /// </summary>
     public int getPositionOfItem(Item item)
     {
         for (int i = 0; i < SlotContainer.transform.childCount; i++)
@@ -202,9 +177,6 @@ public class Inventory : MonoBehaviour
         return -1;
     }
 
-    /// <summary>
-    /// Removes the slot object that shows this item.
-    /// </summary>
     public void deleteItemFromInventoryWithGameObject(Item item)
     {
         foreach (Transform slot in SlotContainer.transform)
@@ -220,9 +192,6 @@ public class Inventory : MonoBehaviour
         updateItemList();
     }
 
-    /// <summary>
-    /// Drops emptied stacks from the slots and rebuilds the item list.
-    /// </summary>
     public void UpdateInventoryItems()
     {
         foreach (Transform slot in SlotContainer.transform)
@@ -237,9 +206,6 @@ public class Inventory : MonoBehaviour
         updateItemList();
     }
 
-    /// <summary>
-    /// Sizes each item object to the slot.
-    /// </summary>
     protected void stackableSettings()
     {
         foreach (Transform slot in SlotContainer.transform)
@@ -267,9 +233,6 @@ public class Inventory : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Fades out the items that cannot be used right now; with no argument every item is usable.
-    /// </summary>
     public void SetItemsUsable(bool usable = true)
     {
         foreach (Transform slot in SlotContainer.transform)
@@ -281,10 +244,6 @@ public class Inventory : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Uses the item on a slot: a consumable is consumed, gear is equipped when every
-    /// CanWeEquipItem handler agrees.
-    /// </summary>
     public static void UseItem(ConsumeItem consumable)
     {
         Item item = consumable.item;

@@ -3,16 +3,8 @@ using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// Makes up names of people and places from the name lists in Names/names.json of the data folder
-/// (read by LoadNames, which DynamicDataManager calls when it wakes). A place name is a prefix
-/// joined to a suffix ("Raven" + "hollow").
-/// </summary>
 public class IronOathNameGenerator
 {
-    /// <summary>
-    /// The lists as names.json writes them.
-    /// </summary>
     public class NameLists
     {
         public List<string> HumanMaleFirstNames = new List<string>();
@@ -27,9 +19,6 @@ public class IronOathNameGenerator
 
     private NameLists mNames;
 
-    /// <summary>
-    /// Reads the name lists; a second call reads them again.
-    /// </summary>
     public void LoadNames()
     {
         mNames = JsonConvert.DeserializeObject<NameLists>(File.ReadAllText(GlobalPrefabs.Instance.DATA_FOLDER + "Names/names.json"));

@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// A row of an info panel: a label, its value and an optional tooltip on hover.
-/// </summary>
 public class LabelAndValueButton : MonoBehaviour
 {
 	[SerializeField]

@@ -3,10 +3,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// A shop with a cart: clicking stock puts one unit in the cart, clicking a cart entry takes it out,
-/// and Buy pays for everything in the cart. Without a cart view, a click buys at once.
-/// </summary>
 public class MerchantView : MonoBehaviour
 {
     [SerializeField] private Transform CartList;
@@ -17,9 +13,6 @@ public class MerchantView : MonoBehaviour
 
     public List<Item> Cart = new List<Item>();
 
-    /// <summary>
-    /// Buys one unit of the stock item for the company, if the company can pay for it.
-    /// </summary>
     public static bool StaticPurchaseItem(Item item)
     {
         int cost = item.GetCost(false, true);
@@ -39,9 +32,6 @@ public class MerchantView : MonoBehaviour
         get { return Cart.Sum(i => i.GetCost(false, true)); }
     }
 
-    /// <summary>
-    /// Adds one unit while the stock has units not yet in the cart.
-    /// </summary>
     public void AddToCart(Item item)
     {
         if (Cart.Count(i => i == item) >= item.itenCount)

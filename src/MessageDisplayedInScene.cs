@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// A short message shown on screen (see ConversationManager.ShowMessage) until it is shut down.
-/// </summary>
 public class MessageDisplayedInScene : MonoBehaviour
 {
     public TextMeshProUGUI Text;
@@ -17,9 +14,6 @@ public class MessageDisplayedInScene : MonoBehaviour
         Text.SetText(text);
     }
 
-    /// <summary>
-    /// Removes the message from the scene.
-    /// </summary>
     public void Shutdown()
     {
         Destroy(gameObject);

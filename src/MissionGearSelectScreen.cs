@@ -1,7 +1,3 @@
-/// <summary>
-/// The screen where gear and provisions are picked for a mission. While it is up, items gained go
-/// to the party's inventory instead of the company's.
-/// </summary>
 public class MissionGearSelectScreen : InputHandlerBase
 {
     public static bool IsUp;

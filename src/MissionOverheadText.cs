@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Label over a mission's dungeon on the world map: the quest's name instead of the node's.
-/// </summary>
 public class MissionOverheadText : OverheadText
 {
 	private CachedQuest mQuest;

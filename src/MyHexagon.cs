@@ -1,11 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The combat grid's hex. Besides the grid logic of Hexagon it holds the obstacle on it and shows
-/// its markings by tinting its sprite. The markings come in layers: the current-turn marker
-/// (cleared by MarkAsTurnover), the range and deployment overlays (set on and off), and one
-/// highlight mark (cleared by UnMark); HideAll clears every layer.
-/// </summary>
 public class MyHexagon : Hexagon
 {
 	public CombatGridObstacle Obstacle;
@@ -93,10 +87,6 @@ public class MyHexagon : Hexagon
 
 	public override void MarkAsCurrentTurn() { mTurn = TurnMark.Current; Refresh(); }
 
-	/// <summary>
-	/// Marks the cell of the character whose turn it is in its side's colour; with hideAll the
-	/// other markings of the cell are cleared first.
-	/// </summary>
 	public override void MarkAsCurrentTurn(bool isGoodGuy, bool hideAll = false)
 	{
 		if (hideAll)
@@ -121,9 +111,6 @@ public class MyHexagon : Hexagon
 		Refresh();
 	}
 
-	/// <summary>
-	/// A click on the cell goes to the state of the grid that holds it, as a press and a release.
-	/// </summary>
 	public override void OnClick()
 	{
 		CellGrid grid = GetComponentInParent<CellGrid>();
@@ -173,10 +160,6 @@ public class MyHexagon : Hexagon
 		Refresh();
 	}
 
-	/// <summary>
-	/// Tints the cell's sprite for the strongest marking: highlight, then turn marker, then
-	/// deployment, then range overlays; no marking leaves it clear.
-	/// </summary>
 	private void Refresh()
 	{
 		SpriteRenderer sprite = GetComponent<SpriteRenderer>();

@@ -1,7 +1,3 @@
-/// <summary>
-/// A notification for the notification feed: its kind, the day (since the start of time) it
-/// happened and the text shown.
-/// </summary>
 public class NotificationEvent
 {
     public NotificationType Type;

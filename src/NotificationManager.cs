@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The feed of world and company notifications, oldest first.
-/// </summary>
 public class NotificationManager : MonoBehaviour
 {
 	private static NotificationManager _instance;
 
-	/// <summary>
-	/// The one on the main systems object; made on first use when there is none.
-	/// </summary>
 	public static NotificationManager Instance
 	{
 		get
@@ -29,9 +23,6 @@ public class NotificationManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Older notifications drop off the feed past this many.
-	/// </summary>
 	public const int MAX_NOTIFICATIONS = 100;
 
 	public readonly List<NotificationEvent> Notifications = new List<NotificationEvent>();

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The healthbar over a combat obstacle, on the canvas. It follows the obstacle and shows its
-/// health as the width of the bar.
-/// </summary>
 public class ObstacleHealthbarOverlay : MonoBehaviour
 {
 	public RectTransform HpContainer;
@@ -17,9 +13,6 @@ public class ObstacleHealthbarOverlay : MonoBehaviour
 		UpdateHealth();
 	}
 
-	/// <summary>
-	/// The bar is the obstacle's share of its starting health, never below empty.
-	/// </summary>
 	public void UpdateHealth()
 	{
 		if (mObstacle == null || HpBar == null || HpContainer == null)

@@ -11,9 +11,6 @@ public class OpinionModifier
 	public int YearlyChange;
 	public string SpecialNotificationMessage = "";
 
-	/// <summary>
-	/// Takes its values from the data; null gives a blank modifier.
-	/// </summary>
 	public OpinionModifier(OpinionModifierData data)
 	{
 		if (data == null)

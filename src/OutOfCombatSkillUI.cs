@@ -2,10 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>
-/// A party member's skill that can be used outside combat, offered in the use-item panel. Clicking
-/// a usable skill selects it in the panel, which then applies it to the character picked next.
-/// </summary>
 public class OutOfCombatSkillUI : MonoBehaviour, IPointerClickHandler, IPointerExitHandler
 {
     [SerializeField] private GameObject SelectedFrame;
@@ -24,9 +20,6 @@ public class OutOfCombatSkillUI : MonoBehaviour, IPointerClickHandler, IPointerE
         }
     }
 
-    /// <summary>
-    /// Shows the skill unselected, greyed out when it has no uses left.
-    /// </summary>
     public void SetInactiveState()
     {
         mUsable = !(Skill is PlayerSkill) || (Skill as PlayerSkill).CanUseSkill;

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Recolours a character sprite from palette textures (skin, outfit, hair). Each row of a palette
-/// texture is one variant; the index picks the row, wrapped to the rows the texture has. The
-/// chosen rows are handed to the sprite's material, whose shader swaps the colours.
-/// </summary>
 public class PaletteSwap
 {
 	private readonly SpriteRenderer mSprite;
@@ -20,9 +15,6 @@ public class PaletteSwap
 		mHair = hairPalette;
 	}
 
-	/// <summary>
-	/// The number of outfit variants: one per row of the outfit palette, at least one.
-	/// </summary>
 	public int NumOutfitPalettes
 	{
 		get { return NumRows(mOutfit); }

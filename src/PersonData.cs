@@ -1,7 +1,3 @@
-/// <summary>
-/// A person of the simulated world. PopulationManager keeps every person by UniqueId; SaveData and
-/// LoadData write and read the fields in the same order.
-/// </summary>
 public class PersonData
 {
 	public string UniqueId = ShortGuid.NewGuid().Value;

@@ -1,15 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// On the "Systems" object: puts the current party on the stage. Each member gets a stage object
-/// made from its class prefab under the "Units" object, unless it has one already.
-/// </summary>
 public class PlayerControl : MonoBehaviour
 {
-	/// <summary>
-	/// Makes the stage objects of the current party members that have none.
-	/// </summary>
 	public void CreatePartyObjects()
 	{
 		GameObject units = GameObject.FindGameObjectWithTag("Units");
@@ -35,10 +28,6 @@ public class PlayerControl : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Puts the living party on the stage in a row from the position, one cell width apart in
-	/// party order, facing right; returns their stage objects.
-	/// </summary>
 	public List<BaseUnitStageObject> SpawnParty(bool enteringDungeon, Vector2 position)
 	{
 		CreatePartyObjects();

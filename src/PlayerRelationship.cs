@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// How one company member feels about another: an affection from -100 to 100 that shared events
-/// move, read as a status (enemies below -25, neutral below 25, friends below 60, great friends
-/// from 60). Them is found again by id after loading.
-/// </summary>
 public class PlayerRelationship
 {
     public const int MIN_AFFECTION = -100;
@@ -17,9 +12,6 @@ public class PlayerRelationship
 
     public int NumMissionsTogether;
 
-    /// <summary>
-    /// A new acquaintance starts a little either side of neutral.
-    /// </summary>
     public PlayerRelationship(BaseClass us, BaseClass them) : this(us, them, Random.Range(-10, 11))
     {
     }
@@ -71,9 +63,6 @@ public class PlayerRelationship
         }
     }
 
-    /// <summary>
-    /// How much an event involving them changes our affection.
-    /// </summary>
     public static int GetAffectionChange(RelationshipAlteringEvent relationshipEvent)
     {
         switch (relationshipEvent)
@@ -98,9 +87,6 @@ public class PlayerRelationship
         Affection = Mathf.Clamp(Affection + GetAffectionChange(relationshipEvent), MIN_AFFECTION, MAX_AFFECTION);
     }
 
-    /// <summary>
-    /// Console help: any affection at all.
-    /// </summary>
     public void DEBUG_RANDOMIZE_RELATIONSHIP()
     {
         Affection = Random.Range(MIN_AFFECTION, MAX_AFFECTION + 1);

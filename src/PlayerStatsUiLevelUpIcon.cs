@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// The level-up marker on a character's panel; clicking it opens the level-up screen for that
-/// character.
-/// </summary>
 public class PlayerStatsUiLevelUpIcon : MonoBehaviour, IPointerClickHandler
 {
     public BaseClass Character;

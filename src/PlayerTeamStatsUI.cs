@@ -2,10 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The column of character panels (PlayerStatsUI) of one side, stacked downwards one box apart in
-/// party order. The party's panels can be dragged to change the party order.
-/// </summary>
 public class PlayerTeamStatsUI : MonoBehaviour
 {
 	protected string mParentTransformLocation = "Canvas/CombatUIOther/PlayerTeamStats";
@@ -14,9 +10,6 @@ public class PlayerTeamStatsUI : MonoBehaviour
 	private readonly List<PlayerStatsUI> mPanels = new List<PlayerStatsUI>();
 	private Coroutine mSetPlayersRoutine;
 
-	/// <summary>
-	/// The height of one panel's slot.
-	/// </summary>
 	public virtual float PLAYER_STAT_BOX_SIZE
 	{
 		get { return 100f; }
@@ -31,9 +24,6 @@ public class PlayerTeamStatsUI : MonoBehaviour
 	{
 	}
 
-	/// <summary>
-	/// Replaces the panels with one per character, after the delay (in seconds).
-	/// </summary>
 	public void SetPlayers(IList<BaseClass> players, float delay)
 	{
 		DestroyAllPlayerStatsObject();
@@ -57,10 +47,6 @@ public class PlayerTeamStatsUI : MonoBehaviour
 		mSetPlayersRoutine = null;
 	}
 
-	/// <summary>
-	/// Adds a panel for the character at the bottom of the column; a character that has one
-	/// already is only refreshed.
-	/// </summary>
 	public void AddPlayer(BaseClass character)
 	{
 		if (character == null)
@@ -104,9 +90,6 @@ public class PlayerTeamStatsUI : MonoBehaviour
 		return mPanels.Find(p => p.mCharacter == character);
 	}
 
-	/// <summary>
-	/// Highlights the panel of the character whose turn it is; the others lose their highlight.
-	/// </summary>
 	public void SetCurrentPlayer(BaseClass character)
 	{
 		mPanels.RemoveAll(p => p == null);
@@ -144,11 +127,6 @@ public class PlayerTeamStatsUI : MonoBehaviour
 		mPanels.Clear();
 	}
 
-	/// <summary>
-	/// Moves the panel in slot oldIndex to slot newIndex, lays the column out again and, for the
-	/// party, takes the new order as the party order. The panel being dragged stays under the
-	/// pointer.
-	/// </summary>
 	public void MoveItemInList(int newIndex, int oldIndex)
 	{
 		mPanels.RemoveAll(p => p == null);

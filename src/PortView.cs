@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// The port panel of a city's hub screen: where ships sail from here and how many are for hire.
-/// </summary>
 public class PortView : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI Header;

@@ -6,12 +6,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-/// <summary>
-/// The realm simulation: kingdoms, cities, houses, wars and bounties, and the simulated day that
-/// moves them all on. Lives for the whole run beside DynamicDataManager; the world itself is built
-/// the first time the world map sets up, once the city, house, religion, event and opinion data
-/// are loaded. WorldFinishedLoading turns true when the map's cities are linked.
-/// </summary>
 public class RealmSimManager : MonoBehaviour
 {
 	private static RealmSimManager _instance;
@@ -52,9 +46,6 @@ public class RealmSimManager : MonoBehaviour
 		mCharacters.Remove(character.UNIQUE_ID.Guid);
 	}
 
-	/// <summary>
-	/// The character with this id, or null.
-	/// </summary>
 	public BaseClass FindCharacter(ShortGuid id)
 	{
 		return mCharacters.TryGetValue(id.Guid, out var character) ? character : null;
@@ -64,10 +55,6 @@ public class RealmSimManager : MonoBehaviour
 
 	#region Setting up the world
 
-	/// <summary>
-	/// Called by the world map as it wakes: builds the world on first use, links the map's city
-	/// objects and reports the world as loaded.
-	/// </summary>
 	public void SetupWorldMap()
 	{
 		WorldFinishedLoading = false;
@@ -104,10 +91,6 @@ public class RealmSimManager : MonoBehaviour
 		WorldFinishedLoading = true;
 	}
 
-	/// <summary>
-	/// Kingdoms and cities from cities.json, then the houses that rule them; each city then takes
-	/// its kingdom's faith and its citizens form their first opinion of their ruler.
-	/// </summary>
 	private void BuildWorld()
 	{
 		mWorldBuilt = true;
@@ -191,10 +174,6 @@ public class RealmSimManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Records the straight distance between the two cities' map objects in the first city's
-	/// tables, nearest first. Cities without a map object are not measured.
-	/// </summary>
 	public void GetDistanceBetweenCities(CityDetails from, CityDetails to)
 	{
 		if (from.stageObject == null || to.stageObject == null) return;
@@ -225,9 +204,6 @@ public class RealmSimManager : MonoBehaviour
 		return cities;
 	}
 
-	/// <summary>
-	/// The city with this id (any case), or null.
-	/// </summary>
 	public CityDetails GetCityDetails(string id)
 	{
 		if (id == null) return null;
@@ -240,9 +216,6 @@ public class RealmSimManager : MonoBehaviour
 		return mKingdoms.TryGetValue(idName.ToLowerInvariant(), out var kingdom) ? kingdom : null;
 	}
 
-	/// <summary>
-	/// The house with this id, or else with this name, ignoring case; null when there is none.
-	/// </summary>
 	public SimRulingHouse GetHouse(string house)
 	{
 		if (house == null) return null;
@@ -257,11 +230,6 @@ public class RealmSimManager : MonoBehaviour
 		return city.kingdom.IsVisible && city.CanTravelTo;
 	}
 
-	/// <summary>
-	/// The city whose map object is nearest the position, among cities with a listed status (an
-	/// empty list allows any) that, with onlyReachable, lie in a visible kingdom and may be
-	/// travelled to. Null when none qualifies.
-	/// </summary>
 	public CityDetails GetClosestCity(Vector3 position, List<CityStatus> statuses, bool onlyReachable)
 	{
 		CityDetails closest = null;
@@ -288,10 +256,6 @@ public class RealmSimManager : MonoBehaviour
 		return city;
 	}
 
-	/// <summary>
-	/// A random city, optionally only in visible kingdoms, only with normal status and never the
-	/// city the company is at. Falls back to any city when the filters leave none.
-	/// </summary>
 	public CityDetails GetRandomCity(bool onlyVisible, bool onlyNormal = false, bool excludeCurrentCity = false)
 	{
 		var current = excludeCurrentCity ? GuildManager.Instance.GetCurrentCity() : null;
@@ -301,19 +265,12 @@ public class RealmSimManager : MonoBehaviour
 		return cities[Random.Range(0, cities.Count)];
 	}
 
-	/// <summary>
-	/// A random visible city with fewer than num active regional events, else any visible city.
-	/// </summary>
 	public CityDetails GetRandomCityLessThanNumEvents(int num)
 	{
 		var cities = CitiesDictionary.Values.Where(c => c.kingdom.IsVisible && WorldInfo.Instance.GetActiveRegionalEvents(c.UniqueId).Count < num).ToList();
 		return cities.Count > 0 ? cities[Random.Range(0, cities.Count)] : GetRandomCity(true);
 	}
 
-	/// <summary>
-	/// The id of a birth city fitting an origin backstory: a city of the kingdom, or the city
-	/// itself, that the backstory id names; otherwise a random visible city.
-	/// </summary>
 	public string GetRandomOriginCity(string backstoryId)
 	{
 		var id = (backstoryId ?? "").ToLowerInvariant();
@@ -339,9 +296,6 @@ public class RealmSimManager : MonoBehaviour
 		return house != null && GetActiveWar(house) != null;
 	}
 
-	/// <summary>
-	/// The faction on the other side of the house's war, or null in peace.
-	/// </summary>
 	public SimFaction GetWarOpponent(SimRulingHouse house)
 	{
 		var war = GetActiveWar(house);
@@ -349,10 +303,6 @@ public class RealmSimManager : MonoBehaviour
 		return (war.AttackerSide.Contains(house) ? war.Defender : war.Attacker).Faction;
 	}
 
-	/// <summary>
-	/// When the realm allows a new war, the liege most hated by another liege (an opinion below
-	/// zero) is attacked by it.
-	/// </summary>
 	private void TryStartWar()
 	{
 		var houses = SimHouseDataManager.Instance;
@@ -393,10 +343,6 @@ public class RealmSimManager : MonoBehaviour
 
 	#region The simulated day
 
-	/// <summary>
-	/// One day passes: the date moves on, then every city, house, war, plot, the scourge and the
-	/// bounties take their daily step.
-	/// </summary>
 	public void SimulateDay()
 	{
 		WorldInfo.Instance.AdvanceDay();
@@ -435,9 +381,6 @@ public class RealmSimManager : MonoBehaviour
 		BountiesManager.AdvanceDay();
 	}
 
-	/// <summary>
-	/// The ruler dies and a child of the same line, 16 to 35 years old, takes the seat.
-	/// </summary>
 	private void SucceedRuler(SimRulingHouse house)
 	{
 		var old = house.PersonInCharge;
@@ -451,10 +394,6 @@ public class RealmSimManager : MonoBehaviour
 		AddLogText(old.FirstName + " " + old.LastName + " died; " + heir.FirstName + " now rules House " + house.HouseNameDisplay);
 	}
 
-	/// <summary>
-	/// Monthly, each house that is hostile or worse toward another house of a different faction
-	/// may (one in four) start a plot of a random loaded kind against it.
-	/// </summary>
 	private void StartPlots()
 	{
 		var plots = DynamicDataManager.Instance.SimPlots;
@@ -485,10 +424,6 @@ public class RealmSimManager : MonoBehaviour
 
 	#region Travel and quests
 
-	/// <summary>
-	/// The company sets off along the path already found to the destination, and days pass as it
-	/// travels.
-	/// </summary>
 	public void TravelToDestination(TravelDestinationObj destination)
 	{
 		var player = WorldInfo.Instance.PlayerMapIconTransform.GetComponent<AIPath2DWorldMapPlayer>();
@@ -499,9 +434,6 @@ public class RealmSimManager : MonoBehaviour
 		WorldInfo.Instance.StartSim(destination);
 	}
 
-	/// <summary>
-	/// Travel speed of the company's marker as a multiple of the normal speed.
-	/// </summary>
 	public void SetPlayerMovementSpeed(float multiplier)
 	{
 		WorldInfo.Instance.PlayerMapIconTransform.GetComponent<AIPath2DWorldMapPlayer>().maxSpeed = AIPath2DWorldMapPlayer.BaseSpeed * multiplier;
@@ -518,10 +450,6 @@ public class RealmSimManager : MonoBehaviour
 			RepopulateRepeatableQuestInHubs(city, clearFirst, scriptedOnly);
 	}
 
-	/// <summary>
-	/// Refills a city's quest boards: emptied first with clearFirst, then repeatable quests unless
-	/// scriptedOnly, then the scripted quests tied to the city.
-	/// </summary>
 	public void RepopulateRepeatableQuestInHubs(CityDetails city, bool clearFirst, bool scriptedOnly)
 	{
 		if (clearFirst)

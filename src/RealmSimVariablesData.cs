@@ -1,7 +1,3 @@
-/// <summary>
-/// Tuning values of the realm simulation: garrisons, raids, revolts, resource levels that change
-/// citizens' opinions, and recruits per city.
-/// </summary>
 public class RealmSimVariablesData
 {
 	public int MilitaryResourceStartingAmount = 10;

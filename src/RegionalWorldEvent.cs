@@ -1,7 +1,3 @@
-/// <summary>
-/// A world event running in one city's region. It lasts its kind's LengthOfEvent in days;
-/// AdvanceDay counts it down and IsActive turns false when it runs out.
-/// </summary>
 public class RegionalWorldEvent
 {
 	public WorldEventData EventData;

@@ -1,6 +1,3 @@
-/// <summary>
-/// A religion as read from WorldSim/religions.json.
-/// </summary>
 public class ReligionData
 {
 	public string Id = "";

@@ -5,10 +5,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// Loads the religions of the realm from WorldSim/religions.json and reports the ReligionLoaded
-/// segment to DynamicDataManager.
-/// </summary>
 public class ReligionDataManager : MonoBehaviour
 {
 	private static ReligionDataManager _instance;

@@ -1,6 +1,3 @@
-/// <summary>
-/// The faith a city or person follows and how devoted they are to it.
-/// </summary>
 public class ReligionDetails
 {
 	public string UniqueId = "";

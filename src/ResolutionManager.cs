@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The screen resolutions and frame caps the options screen offers, and switching between them.
-/// </summary>
 public class ResolutionManager : MonoBehaviour
 {
 	private static ResolutionManager _instance;
 
-	/// <summary>
-	/// The one on the main systems object; made on first use when there is none.
-	/// </summary>
 	public static ResolutionManager Instance
 	{
 		get
@@ -29,9 +23,6 @@ public class ResolutionManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The 16:9 sizes the game lays its screens out for, smallest first.
-	/// </summary>
 	private static readonly Vector2[] OfferedResolutions = new Vector2[]
 	{
 		new Vector2(1280, 720),
@@ -42,9 +33,6 @@ public class ResolutionManager : MonoBehaviour
 		new Vector2(3840, 2160)
 	};
 
-	/// <summary>
-	/// The resolution in use, as last set (the screen's size at start).
-	/// </summary>
 	public Vector2 CurrentRes;
 
 	public void Awake()
@@ -65,10 +53,6 @@ public class ResolutionManager : MonoBehaviour
 		return new List<int>(OptionsScreen.FpsOptions);
 	}
 
-	/// <summary>
-	/// Switches to the resolution at the index of GetSupportedResolutions; an index out of range
-	/// changes nothing.
-	/// </summary>
 	public void SetResolution(int index, bool fullScreen)
 	{
 		if (index < 0 || index >= OfferedResolutions.Length)

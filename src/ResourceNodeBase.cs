@@ -1,6 +1,3 @@
-/// <summary>
-/// A contested source of a resource near a city.
-/// </summary>
 public class ResourceNodeBase
 {
 }

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A city's stock of one resource, kept between 0 and ResourceMax. Changes are reported to the
-/// city once its citizens have an opinion of their ruler. RaidTarget, NextDayOfRaid and
-/// DaysRunningLow track a shortage that may end in a raid.
-/// </summary>
 public class ResourceTracker
 {
 	public ResourceId ResourceId;

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Camping in a dungeon: the pre-camping popup, the rest itself (which uses up one campsite), the
-/// incense the company has unlocked, and the camping events that may interrupt a rest. The risk of
-/// a campsite comes from the tiles around it: 20 for each neighbour neither visited nor scouted,
-/// 10 for each other neighbour; each lookout on watch cuts it by a quarter.
-/// </summary>
 public class RestingManager : MonoBehaviour
 {
     public const string CAMPSITE_ITEM_ID = "tio_campsite";
@@ -66,9 +60,6 @@ public class RestingManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Registers a camping event node of the dialogue with its trigger tags.
-    /// </summary>
     public void AddCampingEvent(string name, string tags)
     {
         if (!mCampingEvents.Contains(name))
@@ -83,9 +74,6 @@ public class RestingManager : MonoBehaviour
         Instantiate(Loader.Instance.LoadAsset(PRE_CAMPING_PREFAB), GameObject.FindGameObjectWithTag("Canvas").transform);
     }
 
-    /// <summary>
-    /// Risk of the current campsite, in percent.
-    /// </summary>
     public void GetCampingLocationSpotSecurity(out int risk)
     {
         risk = 0;
@@ -101,9 +89,6 @@ public class RestingManager : MonoBehaviour
         risk = Mathf.Min(100, risk);
     }
 
-    /// <summary>
-    /// Chance in percent that the rest is interrupted, after the lookouts of the open camp.
-    /// </summary>
     public float GetChanceOfAmbush()
     {
         GetCampingLocationSpotSecurity(out int risk);
@@ -116,9 +101,6 @@ public class RestingManager : MonoBehaviour
         return risk * (1f - 0.25f * lookouts);
     }
 
-    /// <summary>
-    /// Uses up one campsite and opens the camp.
-    /// </summary>
     public void StartRest()
     {
         Item campsite = PartyManager.Instance.GetItemFromInventory(CAMPSITE_ITEM_ID);
@@ -137,9 +119,6 @@ public class RestingManager : MonoBehaviour
         WereWeCamping = false;
     }
 
-    /// <summary>
-    /// Closes the camp if one is open; answers whether one was.
-    /// </summary>
     public bool CloseCampIfUp()
     {
         if (mCampingScreen == null)
@@ -151,9 +130,6 @@ public class RestingManager : MonoBehaviour
         return true;
     }
 
-    /// <summary>
-    /// Rolls the ambush chance; on a hit, plays a usable camping event carrying the tag.
-    /// </summary>
     public void PlayEvent(string tag)
     {
         if (Random.Range(0f, 100f) >= GetChanceOfAmbush())

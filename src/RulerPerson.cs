@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// A member of a ruling house: family, claims, faith and ruler stats on top of PersonData.
-/// </summary>
 public class RulerPerson : PersonData
 {
 	public string HouseId = "";
@@ -13,9 +10,6 @@ public class RulerPerson : PersonData
 	public bool IsReligionEnforced;
 	public RulerStats Stats = new RulerStats();
 
-	/// <summary>
-	/// The person follows the given faith; ReligionName follows it.
-	/// </summary>
 	public void SetReligion(ReligionDetails details)
 	{
 		Religion = details;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// Holds the ships ports can offer, read from WorldSim/seaTravel.json when it wakes.
-/// </summary>
 public class SeaTravelDataManager : MonoBehaviour
 {
 	private static SeaTravelDataManager _instance;

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>
-/// Shows a hover tooltip with an item's name and description while the pointer is over the
-/// object.
-/// </summary>
 public class ShowTooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
 	private Item mItem;

@@ -17,10 +17,6 @@ public class SimFaction
 		return cities;
 	}
 
-	/// <summary>
-	/// A vassal may rebel when it is hostile or worse toward its liege and its own army is at least
-	/// half the liege's. With rebel set it then leaves and leads a faction of its own.
-	/// </summary>
 	public bool CheckIfCanRebelAgainstLiege(SimRulingHouse house, bool rebel)
 	{
 		if (house == null || house == Liege || Liege == null)
@@ -42,20 +38,12 @@ public class SimFaction
 		return can;
 	}
 
-	/// <summary>
-	/// A random city of this faction other than exclude whose status is listed (an empty list
-	/// allows any); null when there is none.
-	/// </summary>
 	public CityDetails GetRandomCity(CityDetails exclude, List<CityStatus> statuses)
 	{
 		var cities = GetCitiesInFaction().Where(c => c != exclude && (statuses.Count == 0 || statuses.Contains(c.Status))).ToList();
 		return cities.Count == 0 ? null : cities[UnityEngine.Random.Range(0, cities.Count)];
 	}
 
-	/// <summary>
-	/// A random city of another faction that borders one of ours, with a listed status; null when
-	/// there is none.
-	/// </summary>
 	public CityDetails GetRandomCityInNeighboringFaction(List<CityStatus> statuses)
 	{
 		var ours = GetCitiesInFaction();

@@ -5,11 +5,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>
-/// Owns the ruling houses, the factions they form and the opinions houses hold of each other.
-/// Reads WorldSim/houses.json and reports the HouseDataLoaded segment; the houses themselves are
-/// built by BuildHouses once the world is set up.
-/// </summary>
 public class SimHouseDataManager : MonoBehaviour
 {
 	private static SimHouseDataManager _instance;
@@ -61,10 +56,6 @@ public class SimHouseDataManager : MonoBehaviour
 		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.HouseDataLoaded);
 	}
 
-	/// <summary>
-	/// Creates every house with its first ruler, groups active houses into factions under their
-	/// liege and starts an empty opinion of every house toward every other.
-	/// </summary>
 	public void BuildHouses()
 	{
 		Houses = new Dictionary<string, SimRulingHouse>();
@@ -110,9 +101,6 @@ public class SimHouseDataManager : MonoBehaviour
 		return house;
 	}
 
-	/// <summary>
-	/// A new ruler of the house with the house's faith, stats and traits.
-	/// </summary>
 	public RulerPerson CreateRuler(SimRulingHouse house, string firstName, string lastName, SexEnum sex, int age, ShortGuid father)
 	{
 		var ruler = PopulationManager.Instance.CreateNewMemberOfHouse(house, firstName, lastName, sex, father, ShortGuid.Empty, age);
@@ -134,11 +122,6 @@ public class SimHouseDataManager : MonoBehaviour
 		return Houses.Values.Where(h => h.IsActive).ToList();
 	}
 
-	/// <summary>
-	/// A house that holds no land takes over the city, or a new house named after the city when
-	/// none is free, and swears to the given faction (its own faction when null). The city leaves
-	/// its former ruler.
-	/// </summary>
 	public void SetNewHouseAsActive(CityDetails city, ReasonForNewHouse reason, SimFaction faction)
 	{
 		var former = city.Ruler;
@@ -183,10 +166,6 @@ public class SimHouseDataManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Yearly: every active house renews its war or peace opinion and its faith opinion of every
-	/// other active house.
-	/// </summary>
 	public void UpdateDiplomacyOpinions()
 	{
 		var houses = GetActiveHouses();

@@ -1,20 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// What Us thinks of Them: a list of opinion modifiers whose values add up to the reputation.
-/// Used between houses, for a city's citizens toward their ruler and for a city toward the other
-/// houses of its faction.
-/// </summary>
 public class SimHouseReputationData
 {
 	public SimRulingHouse Us;
 	public SimRulingHouse Them;
 	private List<OpinionModifier> Opinions = new List<OpinionModifier>();
 
-	/// <summary>
-	/// Sum of all current opinions, kept between -100 and 100.
-	/// </summary>
 	public int Rep
 	{
 		get
@@ -25,10 +17,6 @@ public class SimHouseReputationData
 		}
 	}
 
-	/// <summary>
-	/// Rep of -60 or less is ENEMIES, up to -20 HOSTILE, below 20 NEUTRAL, below 60 FRIENDS, else
-	/// GREAT_FRIENDS.
-	/// </summary>
 	public RelationshipStatus GetRelationshipStatus()
 	{
 		var rep = Rep;
@@ -44,9 +32,6 @@ public class SimHouseReputationData
 		return AddOpinionMod(data.Type);
 	}
 
-	/// <summary>
-	/// Stacks as the modifier's data says.
-	/// </summary>
 	public OpinionModifier AddOpinionMod(OpinionModifierEnum type)
 	{
 		var data = GetData(type);
@@ -58,11 +43,6 @@ public class SimHouseReputationData
 		return AddOpinionMod(type, allowDuplicate, false);
 	}
 
-	/// <summary>
-	/// With addToExisting an existing modifier of the type grows by the kind's value; without
-	/// allowDuplicate an existing one only has its expiry renewed. Otherwise a new modifier is
-	/// added, its value shifted by the trait adjustments that Them's ruler matches.
-	/// </summary>
 	public OpinionModifier AddOpinionMod(OpinionModifierEnum type, bool allowDuplicate, bool addToExisting)
 	{
 		var data = GetData(type);
@@ -126,10 +106,6 @@ public class SimHouseReputationData
 		Opinions.Clear();
 	}
 
-	/// <summary>
-	/// Daily: expired modifiers go, and each modifier changes by its yearly amount on every full
-	/// year since it was added.
-	/// </summary>
 	public void UpdateLogic()
 	{
 		var today = WorldInfo.Instance.CurrentDaySinceStartOfTime;

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A plot one house runs against another. When its time is up it succeeds or fails by its kind's
-/// chance; either way the target learns of it and thinks worse of the plotter, and the plot leaves
-/// DynamicDataManager.ActivePlots.
-/// </summary>
 public class SimPlot
 {
 	public SimPlotCategory Category;

@@ -1,7 +1,3 @@
-/// <summary>
-/// One kind of plot a house can hatch against another: how long it takes and how likely it is to
-/// succeed (percent).
-/// </summary>
 public class SimPlotData
 {
 	public SimPlotCategory Category;

@@ -1,6 +1,3 @@
-/// <summary>
-/// One kind of plot as read from WorldSim/simPlotData.json.
-/// </summary>
 public class SimPlotDataJsonObject
 {
 	public string Category = "";

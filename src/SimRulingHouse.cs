@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A noble house of the realm: its ruler, the cities it holds, the faction it belongs to and what
-/// the company's standing with it is.
-/// </summary>
 public class SimRulingHouse
 {
 	public string UNIQUE_ID = "";
@@ -22,9 +18,6 @@ public class SimRulingHouse
 
 	public bool IsFactionLeader => Faction != null && Faction.Liege == this;
 
-	/// <summary>
-	/// The house's seat; when the seat is lost, the first city it still holds.
-	/// </summary>
 	public CityDetails Seat
 	{
 		get
@@ -46,17 +39,11 @@ public class SimRulingHouse
 		return cities;
 	}
 
-	/// <summary>
-	/// Rulers of this line so far, counting the current one.
-	/// </summary>
 	public int GetNumGenerationsReigned()
 	{
 		return Generations;
 	}
 
-	/// <summary>
-	/// The current ruler dies and a successor of the same line takes over.
-	/// </summary>
 	public void Succeed(RulerPerson heir)
 	{
 		PersonInCharge = heir;
@@ -68,10 +55,6 @@ public class SimRulingHouse
 		return DynamicDataManager.Instance.HouseFlag.TryGetValue(Data.Flag, out var art) ? art.Art : null;
 	}
 
-	/// <summary>
-	/// The active house this one thinks least of; with otherFactionsOnly, houses of our own faction
-	/// are skipped unless no other house is left.
-	/// </summary>
 	public SimRulingHouse GetHouseWithLowestRep(bool otherFactionsOnly)
 	{
 		SimRulingHouse lowest = null;
@@ -90,9 +73,6 @@ public class SimRulingHouse
 		return lowest == null && otherFactionsOnly ? GetHouseWithLowestRep(false) : lowest;
 	}
 
-	/// <summary>
-	/// The active war with this house on one side and the other house on the other, else null.
-	/// </summary>
 	public WarObject GetAreWeAtWarWithHouse(SimRulingHouse other)
 	{
 		foreach (var war in RealmSimManager.Instance.ActiveWars)
@@ -104,17 +84,11 @@ public class SimRulingHouse
 		return null;
 	}
 
-	/// <summary>
-	/// Houses of one faction never fight each other.
-	/// </summary>
 	public bool CanWeGoToWarWithHouse(SimRulingHouse other)
 	{
 		return other != null && other != this && other.Faction != Faction;
 	}
 
-	/// <summary>
-	/// Garrison strength of our cities; with includeVassals a liege adds its vassals' as well.
-	/// </summary>
 	public float GetMilitaryStrength(bool includeVassals)
 	{
 		var strength = 0f;

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A plain city economy. Stocks scale with city size (small 1, medium 2, large 3): each basic
-/// resource holds up to 200 per size step and starts half full, wealth up to 5000 per step. The
-/// city's listed resources are produced daily, food and building goods are used daily, taxes bring
-/// wealth, and a resource that stays low for 30 days leads to a raid on a neighbour.
-/// </summary>
 public class SimplifiedResourceManager : ICityResourceManager
 {
 	private static readonly ResourceId[] Basics = { ResourceId.Grain, ResourceId.Wood, ResourceId.Stone, ResourceId.Iron };
@@ -38,9 +32,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 		return mResources[id];
 	}
 
-	/// <summary>
-	/// The resources the city is known for, from its Resources entry in cities.json.
-	/// </summary>
 	public List<ResourceId> GetPreferredResources()
 	{
 		var result = new List<ResourceId>();
@@ -52,9 +43,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 		return result;
 	}
 
-	/// <summary>
-	/// Raid plans are dropped and the citizens' opinion of the new ruler's stores is set afresh.
-	/// </summary>
 	public void OnRulerChange()
 	{
 		foreach (var r in mResources.Values)
@@ -73,9 +61,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 		}
 	}
 
-	/// <summary>
-	/// The basic resource with the emptiest stores, other than exclude.
-	/// </summary>
 	public ResourceTracker FindResourceWeNeedTheMost(ResourceId exclude)
 	{
 		ResourceTracker most = null;
@@ -89,19 +74,12 @@ public class SimplifiedResourceManager : ICityResourceManager
 		return most;
 	}
 
-	/// <summary>
-	/// Food at or above the medium level and at least 500 wealth.
-	/// </summary>
 	public bool DoWeHaveAGoodEconomy()
 	{
 		return mResources[ResourceId.Grain].ResourceCur >= RealmSimManager.Instance.Variables.Data.FoodResourceMediumValue &&
 		       mResources[ResourceId.Wealth].ResourceCur >= 500;
 	}
 
-	/// <summary>
-	/// Farms grow 3 food per size step, as much as the citizens eat; listed resources grow by 4
-	/// more per size step, and taxes bring 10 wealth per size step.
-	/// </summary>
 	public void AdvanceDay()
 	{
 		mResources[ResourceId.Grain].AddResource(3 * SizeMult);
@@ -111,10 +89,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 		mResources[ResourceId.Wealth].AddResource(10 * SizeMult);
 	}
 
-	/// <summary>
-	/// A basic resource below its low level starts a 30-day countdown; when it runs out the city
-	/// raids for it. A recovered resource clears the countdown.
-	/// </summary>
 	public void RaidCheckLogic()
 	{
 		foreach (var id in Basics)
@@ -148,10 +122,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 		}
 	}
 
-	/// <summary>
-	/// Citizens eat 3 food per size step and use 1 wood, stone and iron per step. A city short of
-	/// food buys from the nearest city it can trade with.
-	/// </summary>
 	public void UseDailyResources()
 	{
 		mResources[ResourceId.Grain].RemoveResource(3 * SizeMult);
@@ -165,10 +135,6 @@ public class SimplifiedResourceManager : ICityResourceManager
 					break;
 	}
 
-	/// <summary>
-	/// Sells the buyer up to 20 of a resource this city holds above its medium level, at 1 wealth
-	/// per unit times priceMult, as much as the buyer can pay for. Returns the amount sold.
-	/// </summary>
 	public float RequestTradeDeal(ResourceId resourceId, CityDetails city, float priceMult)
 	{
 		var ours = mResources[resourceId];

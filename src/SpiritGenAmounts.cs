@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// How much spirit (the party's morale, 0 to 100) each event gives or takes. Good events give,
-/// bad ones take; events not in the table change nothing.
-/// </summary>
 public class SpiritGenAmounts
 {
 	private static SpiritGenAmounts mInstance;

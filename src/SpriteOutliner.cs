@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Draws an outline (or, at full power, a solid fill) over a character's sprite in one colour. The
-/// colour's alpha can be driven each frame for pulses.
-/// </summary>
 public class SpriteOutliner : MonoBehaviour
 {
 	/// <summary>

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>
-/// Who a character is: name, sex, birth day and birthplace, and the pieces of their backstory.
-/// A year has WorldInfo.DAYS_IN_YEAR (120) days.
-/// </summary>
 public class StoryPerson
 {
     public string FirstName = "";
@@ -11,14 +7,8 @@ public class StoryPerson
     public SexEnum Sex;
     public RaceEnum Race;
 
-    /// <summary>
-    /// The day (counted from the start of time) the person was born.
-    /// </summary>
     public int DayBorn;
 
-    /// <summary>
-    /// The UniqueId of the city the person was born in.
-    /// </summary>
     public string PlaceOfBirth = "";
 
     public List<BackstoryForPerson> BackstoryElements = new List<BackstoryForPerson>();
@@ -36,9 +26,6 @@ public class StoryPerson
     public string PronounObjective => Sex == SexEnum.FEMALE ? "Her" : "Him";
     public string PronounPossessive => Sex == SexEnum.FEMALE ? "Her" : "His";
 
-    /// <summary>
-    /// The backstory as plain text, its pieces joined by spaces.
-    /// </summary>
     public string PlainTextOriginDescription
     {
         get
@@ -52,26 +39,17 @@ public class StoryPerson
         }
     }
 
-    /// <summary>
-    /// Age in whole years on today's date.
-    /// </summary>
     public int GetAge()
     {
         return (WorldInfo.Instance.CurrentDaySinceStartOfTime - DayBorn) / WorldInfo.DAYS_IN_YEAR;
     }
 
-    /// <summary>
-    /// True when today is a whole number of years after the birth day.
-    /// </summary>
     public bool IsTodayOurBirthday()
     {
         int days = WorldInfo.Instance.CurrentDaySinceStartOfTime - DayBorn;
         return days > 0 && days % WorldInfo.DAYS_IN_YEAR == 0;
     }
 
-    /// <summary>
-    /// Console help: moves the birth day back so the person is 60 years old today.
-    /// </summary>
     public void DEBUG_FORCE_TO_OLD_AGE()
     {
         DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 60 * WorldInfo.DAYS_IN_YEAR;
@@ -92,9 +70,6 @@ public class StoryPerson
         }
     }
 
-    /// <summary>
-    /// Reads in SaveData's order.
-    /// </summary>
     public void LoadData(ES2Reader reader)
     {
         FirstName = reader.Read<string>();

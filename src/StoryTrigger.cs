@@ -1,7 +1,3 @@
-/// <summary>
-/// One story event that happened in the world, with up to three properties (see
-/// DynamicDataManager.FireStoryTrigger).
-/// </summary>
 public class StoryTrigger
 {
     public StoryTriggerEnum TriggerId { get; private set; }

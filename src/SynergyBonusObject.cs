@@ -1,9 +1,5 @@
 using System;
 
-/// <summary>
-/// One synergy bonus of a quest. Bonuses come in four tiers; a bonus's value starts at its tier's
-/// strength (0.1 per tier).
-/// </summary>
 public class SynergyBonusObject
 {
     public static readonly SynergyBonuses[] Tier1 = { SynergyBonuses.AvoidTraps, SynergyBonuses.AffinityBonus, SynergyBonuses.MaxHpUp,

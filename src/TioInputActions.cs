@@ -33,9 +33,6 @@ namespace Game.Input
 			get { return this; }
 		}
 
-		/// <summary>
-		/// The action of that name, or null.
-		/// </summary>
 		public InputAction FindAction(string actionName)
 		{
 			InputAction action;

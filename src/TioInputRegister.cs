@@ -1,8 +1,3 @@
-/// <summary>
-/// One registration made through TioInputManager.RegisterInput: the action name, the handler it
-/// calls and the screen that owns it. The owner keeps it in its Inputs list and gives it back on
-/// disable.
-/// </summary>
 public class TioInputRegister
 {
 	public readonly string Action;

@@ -3,10 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A bar meter with a label (a level, a reputation standing ...) and an optional hover tooltip.
-/// The fill runs from 0 to 1 and can be animated from one value to another.
-/// </summary>
 public class TioMeter : MonoBehaviour
 {
 	[SerializeField]
@@ -26,9 +22,6 @@ public class TioMeter : MonoBehaviour
 		SetFill(percent);
 	}
 
-	/// <summary>
-	/// Fills from one value to the other over animTime seconds; isAnimating holds until it is done.
-	/// </summary>
 	public void SetFillPercent(string label, float fromPercent, float toPercent, float animTime, string tooltip)
 	{
 		StopAnim();

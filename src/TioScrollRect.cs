@@ -2,31 +2,16 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// A scroll list of GridListItem rows (or a grid of them, GridColumns wide) that can be driven by
-/// keys and controller as well as by the mouse: it keeps a highlighted item (the focus) and a
-/// selected one, moves the focus on move inputs, selects on Confirm and scrolls so the focus stays
-/// in view.
-/// </summary>
 public class TioScrollRect : ScrollRect
 {
-	/// <summary>
-	/// Items per row; 1 for a plain list.
-	/// </summary>
 	public int GridColumns = 1;
 
-	/// <summary>
-	/// Called whenever the focus moves to another item (or to none).
-	/// </summary>
 	public GridListItem.OnItemHighlighted FocusChangeCallback;
 
 	public GridListItem CurrentHighlight { get; private set; }
 	public GridListItem CurrentSelection { get; private set; }
 	Vector2 FocusPosition;
 
-	/// <summary>
-	/// The active items of the list, in their order.
-	/// </summary>
 	public List<GridListItem> GetItems()
 	{
 		List<GridListItem> items = new List<GridListItem>();
@@ -49,9 +34,6 @@ public class TioScrollRect : ScrollRect
 		return items;
 	}
 
-	/// <summary>
-	/// Moves and confirms the focus. Returns whether the list used the input.
-	/// </summary>
 	public bool HandleInput(string action, HandledInputObject inputValue)
 	{
 		switch (action)
@@ -92,10 +74,6 @@ public class TioScrollRect : ScrollRect
 		return false;
 	}
 
-	/// <summary>
-	/// Moves the focus by whole columns (x) and rows (y, positive going down the list), staying
-	/// inside the list. With no focus yet, the first item takes it.
-	/// </summary>
 	public void ChangeGridFocus(Vector2 direction)
 	{
 		List<GridListItem> items = GetItems();
@@ -121,9 +99,6 @@ public class TioScrollRect : ScrollRect
 		SetCurHighlight(items[next]);
 	}
 
-	/// <summary>
-	/// Moves the focus to the item (none for null), scrolling it into view.
-	/// </summary>
 	public void SetCurHighlight(GridListItem item)
 	{
 		if (CurrentHighlight == item)
@@ -149,10 +124,6 @@ public class TioScrollRect : ScrollRect
 		}
 	}
 
-	/// <summary>
-	/// Starts keyboard or controller use of the list: the focus goes to the selected item, or to
-	/// the first one.
-	/// </summary>
 	public void SetCurSelection()
 	{
 		List<GridListItem> items = GetItems();
@@ -164,9 +135,6 @@ public class TioScrollRect : ScrollRect
 		SetCurHighlight(CurrentSelection != null && items.Contains(CurrentSelection) ? CurrentSelection : items[0]);
 	}
 
-	/// <summary>
-	/// Marks the item as the selected one of the list.
-	/// </summary>
 	public void SetCurSelection(GridListItem item)
 	{
 		if (CurrentSelection != null && CurrentSelection != item)
@@ -180,9 +148,6 @@ public class TioScrollRect : ScrollRect
 		}
 	}
 
-	/// <summary>
-	/// Selects the focused item, as a click on it would.
-	/// </summary>
 	public void SelectItem()
 	{
 		// A focus put on a list being rebuilt can land on a row that has gone since (rows are destroyed at the end of
@@ -197,9 +162,6 @@ public class TioScrollRect : ScrollRect
 		}
 	}
 
-	/// <summary>
-	/// Where the focused item sits in the list (zero with no focus).
-	/// </summary>
 	public Vector2 GetFocusPosition()
 	{
 		if (CurrentHighlight == null || CurrentHighlight.RT == null)
@@ -209,9 +171,6 @@ public class TioScrollRect : ScrollRect
 		return CurrentHighlight.RT.localPosition;
 	}
 
-	/// <summary>
-	/// Puts the focus on the item nearest the position in the list.
-	/// </summary>
 	public void FocusBasedOnPosition(Vector2 position)
 	{
 		FocusPosition = position;
@@ -248,7 +207,6 @@ public class TioScrollRect : ScrollRect
 		{
 			return;
 		}
-		// The item is brought to the middle of the view where the content allows.
 		float fromTop = Mathf.Clamp(-position.y, 0f, contentHeight);
 		float offset = Mathf.Clamp(fromTop - viewHeight * 0.5f, 0f, scrollable);
 		verticalNormalizedPosition = 1f - offset / scrollable;

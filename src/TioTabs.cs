@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// A row of tabs of which one is selected; each tab has a graphic shown only while it is the
-/// selected one.
-/// </summary>
 public class TioTabs : MonoBehaviour
 {
 	[SerializeField]

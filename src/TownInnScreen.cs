@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The town inn: lists the city's potential recruits; picking one opens contract negotiations.
-/// </summary>
 public class TownInnScreen : InputHandlerBase
 {
     [SerializeField] private TioScrollRect RecruitList;
@@ -22,9 +19,6 @@ public class TownInnScreen : InputHandlerBase
         UpdateHints();
     }
 
-    /// <summary>
-    /// Rebuilds the recruit list from the current city's potential recruits.
-    /// </summary>
     public void BuildLists()
     {
         foreach (Transform item in RecruitList.content.transform)

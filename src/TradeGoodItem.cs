@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A resource sold between cities. A city that exports it sells it at its export price multiplier.
-/// </summary>
 public class TradeGoodItem : Item
 {
     public ResourceId TradeGood;

@@ -1,6 +1,3 @@
-/// <summary>
-/// The unit is marked as an enemy the selected unit can reach.
-/// </summary>
 public class UnitStateMarkedAsReachableEnemy : UnitState
 {
 	public UnitStateMarkedAsReachableEnemy(Unit unit) : base(unit)

@@ -1,6 +1,3 @@
-/// <summary>
-/// The unit is marked as the selected unit.
-/// </summary>
 public class UnitStateMarkedAsSelected : UnitState
 {
 	public UnitStateMarkedAsSelected(Unit unit) : base(unit)

@@ -1,6 +1,3 @@
-/// <summary>
-/// The unit is no marking.
-/// </summary>
 public class UnitStateNormal : UnitState
 {
 	public UnitStateNormal(Unit unit) : base(unit)

@@ -1,7 +1,3 @@
-/// <summary>
-/// A battle of a war, marked on the world map at the city it is fought over. Result stays ACTIVE
-/// until the battle is decided.
-/// </summary>
 public class WarBattleDestinationObj : TravelDestinationObj
 {
 	public SimRulingHouse AttackingHouseLeader;

@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// A war between two factions, led by Attacker and Defender. Warscore runs from -100 (defenders
-/// win) to 100 (attackers win): each day the stronger side gains, every 30 days a battle is fought
-/// over one of the defenders' cities, and a battle won by the attackers takes that city. The war
-/// ends at either bound or after two years.
-/// </summary>
 public class WarObject
 {
 	private const int DaysBetweenBattles = 30;
@@ -26,9 +20,6 @@ public class WarObject
 	public WarResult Result = WarResult.ACTIVE;
 	private bool mVisualsOn;
 
-	/// <summary>
-	/// An empty war for a save to be read into.
-	/// </summary>
 	public WarObject()
 	{
 	}
@@ -61,9 +52,6 @@ public class WarObject
 		return side.Where(h => h.IsActive).Sum(h => h.GetMilitaryStrength(false));
 	}
 
-	/// <summary>
-	/// Daily step of the war; returns true on the day it ends.
-	/// </summary>
 	public bool AdvanceDay()
 	{
 		if (IsOver) return false;
@@ -88,9 +76,6 @@ public class WarObject
 		return IsOver;
 	}
 
-	/// <summary>
-	/// The attackers march on the defenders' city nearest to one of theirs.
-	/// </summary>
 	private void StartBattle(int today)
 	{
 		var targets = Defender.Faction.GetCitiesInFaction().Where(c => c.stageObject != null).ToList();
@@ -109,9 +94,6 @@ public class WarObject
 		WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.Besieged, target);
 	}
 
-	/// <summary>
-	/// The stronger side wins; a won attack moves the city to the attacking leader's house.
-	/// </summary>
 	private void DecideBattle(WarBattleDestinationObj battle, float attack, float defend)
 	{
 		battle.IsDecided = true;
@@ -160,9 +142,6 @@ public class WarObject
 		EventManager.Instance.TriggerWarOver(this, result);
 	}
 
-	/// <summary>
-	/// Shows or hides the war's battle markers.
-	/// </summary>
 	public void ToggleWarVisuals(bool vis)
 	{
 		mVisualsOn = vis;

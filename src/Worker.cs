@@ -1,7 +1,3 @@
-/// <summary>
-/// A civilian of the guild hall: a job (NONE while idle), the building they work for, and a value
-/// and an ambition for each worker skill.
-/// </summary>
 public class Worker
 {
     public JobEnum CurrentJob = JobEnum.NONE;

@@ -19,7 +19,6 @@ public class ConsoleCommandsRepository
         commands[command] = callback;
     }
 
-    /// <summary>Runs a command and answers its output; an unknown command or a failing one answers why.</summary>
     public string ExecuteCommand(string command, string[] args)
     {
         ConsoleCommandCallback callback;
@@ -34,7 +33,6 @@ public class ConsoleCommandsRepository
         }
     }
 
-    /// <summary>Runs a typed line ("name arg1 arg2 ..."), logging the line and the answer.</summary>
     public string RunLine(string line)
     {
         string[] words = (line ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -53,7 +51,6 @@ public class ConsoleLog
     private static ConsoleLog instance;
     public static ConsoleLog Instance { get { return instance ?? (instance = new ConsoleLog()); } }
 
-    /// <summary>Every logged message, one a line.</summary>
     public string log = "";
 
     public void Log(string message)

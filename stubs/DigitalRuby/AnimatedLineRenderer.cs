@@ -13,14 +13,12 @@ namespace DigitalRuby.AnimatedLineRenderer
         private readonly List<Vector3> points = new List<Vector3>();
         private float elapsed;
 
-        /// <summary>Adds a point to draw to after the ones already queued.</summary>
         public void Enqueue(Vector3 pos)
         {
             if (points.Count == 0) points.Add(pos);
             else queue.Enqueue(pos);
         }
 
-        /// <summary>Clears the line and the queue.</summary>
         public void Reset()
         {
             queue.Clear();

@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class ES2
 {
-    /// <summary>The full path on disk for a path the game passes.</summary>
     public static string FullPath(string path)
     {
         return Path.IsPathRooted(path) ? path : Path.Combine(Application.persistentDataPath, path);
@@ -36,7 +35,6 @@ public class ES2
         }
     }
 
-    /// <summary>The names (without folder) of the files in a folder, sorted; none when it is missing.</summary>
     public static string[] GetFiles(string path)
     {
         string full = FullPath(path);
@@ -64,6 +62,5 @@ public class ES2Settings
     public ES2Settings(SaveLocation location) { }
 }
 
-/// <summary>Marks a field that is not saved.</summary>
 [System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Property | System.AttributeTargets.Class)]
 public class ES2NonSerializableAttribute : System.Attribute { }

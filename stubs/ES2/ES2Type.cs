@@ -15,7 +15,6 @@ public abstract class ES2Type
 
     private static Dictionary<Type, ES2Type> handlers;
 
-    /// <summary>The handler written for this type, or null.</summary>
     public static ES2Type For(Type t)
     {
         if (handlers == null)

@@ -7,7 +7,6 @@ using System.IO;
 
 public class ES2Writer : IDisposable
 {
-    /// <summary>The raw stream, for ES2Type handlers that write fields themselves.</summary>
     public BinaryWriter writer;
     private readonly MemoryStream stream = new MemoryStream();
     private readonly string path;
@@ -25,7 +24,6 @@ public class ES2Writer : IDisposable
     public void Write<T>(List<T> data) { ES2Codec.Write(this, typeof(List<T>), data); }
     public void Write<TKey, TValue>(Dictionary<TKey, TValue> data) { ES2Codec.Write(this, typeof(Dictionary<TKey, TValue>), data); }
 
-    /// <summary>Writes what was written so far to the file, replacing it.</summary>
     public void Save(bool checkForOverwrite = true)
     {
         writer.Flush();
@@ -40,7 +38,6 @@ public class ES2Writer : IDisposable
 
 public class ES2Reader : IDisposable
 {
-    /// <summary>The raw stream, for ES2Type handlers that read fields themselves.</summary>
     public BinaryReader reader;
 
     private ES2Reader(string path)

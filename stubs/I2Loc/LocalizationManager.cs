@@ -11,7 +11,6 @@ using UnityEngine;
 
 namespace I2.Loc
 {
-    /// <summary>The terms of one language.</summary>
     public class LanguageSourceData
     {
         public string Language;

@@ -14,7 +14,6 @@ namespace Lexic
 
         private System.Random rng;
 
-        /// <summary>A beginning, none or one middle and an ending, joined.</summary>
         public string GetNextRandomName()
         {
             if (rng == null) rng = new System.Random(Random.Range(0, int.MaxValue));

@@ -11,7 +11,6 @@ namespace PathCreation
 
     public enum EndOfPathInstruction { Loop, Reverse, Stop }
 
-    /// <summary>The anchor points of a path.</summary>
     public class BezierPath
     {
         internal readonly List<Vector3> anchors = new List<Vector3>();
@@ -31,7 +30,6 @@ namespace PathCreation
         }
     }
 
-    /// <summary>The path as points with the distance along it to each.</summary>
     public class VertexPath
     {
         private readonly Vector3[] localPoints;
@@ -97,7 +95,6 @@ namespace PathCreation
             return dir == Vector3.zero ? Quaternion.identity : Quaternion.LookRotation(dir);
         }
 
-        /// <summary>Distance along the path of the path point nearest to the given point.</summary>
         public float GetClosestDistanceAlongPath(Vector3 worldPoint)
         {
             if (localPoints.Length < 2) return 0;
@@ -123,7 +120,6 @@ namespace PathCreation
         private BezierPath mBezierPath;
         private VertexPath mVertexPath;
 
-        /// <summary>Told when the path is replaced.</summary>
         public event Action pathUpdated;
 
         public BezierPath bezierPath

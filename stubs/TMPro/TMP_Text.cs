@@ -63,7 +63,6 @@ namespace TMPro
 
         public void SetText(string sourceText) { text = sourceText; }
 
-        /// <summary>The text as shown: rich-text tags left out.</summary>
         public string ShownText { get { return StripTags(mText); } }
 
         public TMP_FontAsset font { get; set; }
@@ -85,7 +84,6 @@ namespace TMPro
         private float Advance { get { return fontSize * 0.5f; } }
         private float LineHeight { get { return fontSize * 1.2f + lineSpacing * fontSize / 100f; } }
 
-        /// <summary>Re-reads the text: rich-text tags are left out, links recorded, characters laid out.</summary>
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
             var info = new TMP_TextInfo();
@@ -162,7 +160,6 @@ namespace TMPro
 
         public Vector2 GetPreferredValues() { return new Vector2(preferredWidth, preferredHeight); }
 
-        /// <summary>Width of the longest line and height of all lines, wrapped at width when one is given.</summary>
         private Vector2 GetPreferredValues(string text, float width, float height)
         {
             string visible = StripTags(text ?? "");

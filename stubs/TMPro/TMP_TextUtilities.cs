@@ -18,7 +18,6 @@ namespace TMPro
             return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, position, camera);
         }
 
-        /// <summary>Index in textInfo.linkInfo of the link under the point, or -1.</summary>
         public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
         {
             RectTransform rt = text.rectTransform;

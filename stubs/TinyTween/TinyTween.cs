@@ -6,7 +6,6 @@ using UnityEngine;
 
 namespace TinyTween
 {
-    /// <summary>Maps progress 0..1 to eased progress.</summary>
     public delegate float ScaleFunc(float progress);
 
     public enum TweenState { Running, Stopped }
@@ -43,7 +42,6 @@ namespace TinyTween
 
         protected abstract T Lerp(T start, T end, float progress);
 
-        /// <summary>Starts (or restarts) from start towards end; no easing function means linear.</summary>
         public void Start(T start, T end, float duration, ScaleFunc scaleFunc = null)
         {
             if (duration < 0f) throw new ArgumentException("duration must not be negative", nameof(duration));
@@ -67,7 +65,6 @@ namespace TinyTween
             }
         }
 
-        /// <summary>Advances by elapsed seconds; at the end the value is the end value and the state Stopped.</summary>
         public void Update(float elapsedTime)
         {
             if (State != TweenState.Running) return;

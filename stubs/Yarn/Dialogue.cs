@@ -18,7 +18,6 @@ namespace Yarn
 
     public class Command { public string text; }
 
-    /// <summary>Where the runner reads and writes $variables.</summary>
     public interface VariableStorage
     {
         Value GetValue(string variableName);
@@ -59,7 +58,6 @@ namespace Yarn
             }
         }
 
-        /// <summary>Null until the first file is loaded.</summary>
         public Program program;
         public VariableStorage variableStorage;
         public Action<string> LogErrorMessage = s => Console.Error.WriteLine(s);
@@ -68,7 +66,6 @@ namespace Yarn
 
         public Dialogue(VariableStorage storage) { variableStorage = storage; }
 
-        /// <summary>Parses Yarn 1 text and adds its nodes (a node of the same title replaces the older one).</summary>
         public void LoadString(string text, string fileName)
         {
             List<Node> parsed = YarnParser.Parse(text, fileName);
@@ -76,10 +73,8 @@ namespace Yarn
             foreach (Node n in parsed) program.nodes[n.name] = n;
         }
 
-        /// <summary>True once the named node has been entered.</summary>
         public bool HasVisited(string nodeName) { return visited.Contains(nodeName); }
 
-        /// <summary>Ends every running Run at its next step.</summary>
         public void Stop() { stopCount++; }
 
         /// <summary>
@@ -176,7 +171,6 @@ namespace Yarn
             }
         }
 
-        /// <summary>Replaces each {$variable} in a line with the variable's text.</summary>
         internal string Interpolate(string text)
         {
             int start = text.IndexOf("{$", StringComparison.Ordinal);

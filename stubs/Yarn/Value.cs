@@ -78,7 +78,6 @@ namespace Yarn
             }
         }
 
-        /// <summary>The text held when the value is a string, else null.</summary>
         public string stringValue { get { return type == Type.String ? text : null; } }
 
         /// <summary>Yarn's loose equality: bools compare as bools, numbers as numbers, the rest as text.</summary>

@@ -65,7 +65,6 @@ namespace Yarn
             {
                 var node = new Node();
                 bool any = false;
-                // Header
                 for (; i < raw.Length; i++)
                 {
                     string h = raw[i].Trim();
@@ -112,7 +111,6 @@ namespace Yarn
         private static readonly Regex CommandRx = new Regex(@"<<(.*?)>>");
         private static readonly Regex LinkRx = new Regex(@"\[\[(.*?)\]\]");
 
-        /// <summary>Parses lines until one indented at or below parentIndent, or an elseif/else/endif (returned in stopAt).</summary>
         private static List<Statement> ParseBlock(List<SrcLine> lines, ref int pos, int parentIndent, string file, out string stopAt)
         {
             var block = new List<Statement>();

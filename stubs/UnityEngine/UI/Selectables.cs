@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 	{
 		bool isInteractable = true;
 		public bool interactable { get => isInteractable; set => isInteractable = value; }
-		/// <summary>Interactable here and in every CanvasGroup above.</summary>
 		public virtual bool IsInteractable()
 		{
 			if (!isInteractable) return false;
@@ -65,7 +64,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get => min; set { min = value; Set(val); } }
 		public float maxValue { get => max; set { max = value; Set(val); } }
-		/// <summary>The value, kept between the minimum and the maximum; a change is told to the listeners.</summary>
 		public float value { get => val; set => Set(value); }
 		void Set(float v)
 		{
@@ -111,7 +109,6 @@ namespace UnityEngine.UI
 		}
 		public int characterLimit { get; set; }
 		public bool isFocused { get; private set; }
-		/// <summary>The text, cut to the character limit; the text component shows it.</summary>
 		public string text
 		{
 			get => txt;

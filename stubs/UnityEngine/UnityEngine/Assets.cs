@@ -69,7 +69,6 @@ namespace UnityEngine
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public void Apply() { }
-		/// <summary>Copies the rectangle of the active render texture into this texture at (destX, destY).</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			var src = RenderTexture.active;
@@ -152,7 +151,6 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		/// <summary>Copies the source's pixels into the destination, scaled to its size (nearest pixel).</summary>
 		public static void Blit(Texture source, RenderTexture dest)
 		{
 			if (source == null || dest == null || source.width == 0 || source.height == 0) return;

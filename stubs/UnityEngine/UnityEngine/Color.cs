@@ -44,7 +44,6 @@ namespace UnityEngine
 
 	public static class ColorUtility
 	{
-		/// <summary>Reads "#RGB", "#RRGGBB", "#RRGGBBAA" or a colour name.</summary>
 		public static bool TryParseHtmlString(string htmlString, out Color color)
 		{
 			color = new Color(0, 0, 0, 1);

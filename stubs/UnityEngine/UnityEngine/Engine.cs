@@ -52,7 +52,6 @@ namespace UnityEngine
 			colliders.Insert(i, c);
 		}
 
-		/// <summary>What FindObjectsOfType&lt;Collider2D&gt;() returns: the live colliders on active objects.</summary>
 		internal static List<Collider2D> ActiveColliders()
 		{
 			colliders.RemoveAll(c => c.destroyed);

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float FrameStep { get; set; } = 1f / 30f;
 		public static Vector2 MousePosition { get; set; }
 
-		/// <summary>Registers the code that builds a scene's root objects; SceneManager.LoadScene(name) runs it.</summary>
 		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
 		/// <summary>Registers a builder for a prefab path (matched case-blind on the path's end); without one a
 		/// prefab is a blank object carrying the game component of the file's name.</summary>
@@ -35,8 +34,6 @@ namespace UnityEngine
 		{
 			Engine.clipEvents.Add((typeof(T), triggerOrState, frames, c => call((T)c)));
 		}
-		/// <summary>Runs one frame: Start, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines,
-		/// then due Destroy calls and scene loads.</summary>
 		public static void RunFrame() => Engine.RunFrame();
 		public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Engine.RunFrame(); }
 		public static bool QuitRequested => Engine.quit;
@@ -65,7 +62,6 @@ namespace UnityEngine
 			field.onEndEdit.Invoke(field.text);
 			return true;
 		}
-		/// <summary>Holds a key (or mouse/pad button) down for the next frame.</summary>
 		public static void PressKey(string name) => Input.Queue(name);
 
 		/// <summary>The text of every active text component that is not hidden (by a disabled canvas or a canvas

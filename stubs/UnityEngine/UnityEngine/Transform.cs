@@ -52,7 +52,6 @@ namespace UnityEngine
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.parentT) if (ReferenceEquals(t, p)) return true; return false; }
 
-		/// <summary>Finds a descendant by a name or a "a/b/c" path below this transform.</summary>
 		public Transform Find(string n)
 		{
 			Transform cur = this;

@@ -20,7 +20,6 @@ namespace Yarn.Unity
     {
         private Dialogue mDialogue;
 
-        /// <summary>The loaded dialogue; its program is empty when the data folder has no dialogue files.</summary>
         public Dialogue dialogue
         {
             get
@@ -58,7 +57,6 @@ namespace Yarn.Unity
             StartCoroutine(RunDialogue(startNode));
         }
 
-        /// <summary>Ends the running dialogue after its current step; DialogueComplete still runs.</summary>
         public void Stop()
         {
             dialogue.Stop();
@@ -116,7 +114,6 @@ namespace Yarn.Unity
             return words;
         }
 
-        /// <summary>Runs the [YarnCommand] method the command names. False when none takes it.</summary>
         public bool DispatchCommand(string text, out IEnumerator wait)
         {
             wait = null;
@@ -191,7 +188,6 @@ namespace Yarn.Unity
             return arrayForm;
         }
 
-        /// <summary>Reads and writes the variables through the VariableStorageBehaviour next to the runner.</summary>
         private class StorageOnObject : VariableStorage
         {
             private readonly DialogueRunner runner;

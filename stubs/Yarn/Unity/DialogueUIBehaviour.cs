@@ -7,24 +7,20 @@ using UnityEngine;
 
 namespace Yarn.Unity
 {
-    /// <summary>Shows what the DialogueRunner hands it; each method runs as a step of the dialogue.</summary>
     public abstract class DialogueUIBehaviour : MonoBehaviour
     {
         public virtual IEnumerator DialogueStarted() { yield break; }
         public abstract IEnumerator RunLine(Line line);
         /// <summary>Must call optionChooser with the chosen index before it ends.</summary>
         public abstract IEnumerator RunOptions(Options optionsCollection, OptionChooser optionChooser);
-        /// <summary>Gets the commands that no [YarnCommand] method took.</summary>
         public abstract IEnumerator RunCommand(Command command);
         public virtual IEnumerator DialogueComplete() { yield break; }
     }
 
-    /// <summary>The $variables of the dialogue, kept by a component next to the DialogueRunner.</summary>
     public abstract class VariableStorageBehaviour : MonoBehaviour, VariableStorage
     {
         public abstract Value GetValue(string variableName);
         public abstract void SetValue(string variableName, Value value);
-        /// <summary>Puts every variable back to its starting value.</summary>
         public abstract void ResetToDefaults();
     }
 
