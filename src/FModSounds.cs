@@ -1,18 +1,10 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Front of the game's sound: music, ambience, one-shot effects and voice packs. This build has no
-/// sound device, so nothing is heard, but every call keeps its state: what music and ambience are
-/// playing, the previous music, volumes, pitch and the last one-shot played.
-/// </summary>
 public class FModSounds : MonoBehaviour
 {
 	private static FModSounds _instance;
 
-	/// <summary>
-	/// The one on the main systems object; made on first use when there is none.
-	/// </summary>
 	public static FModSounds Instance
 	{
 		get
@@ -41,39 +33,10 @@ public class FModSounds : MonoBehaviour
 	/// </summary>
 	public FModEvents PrevMusicEvent = FModEvents.Count;
 
-	public FModEvents CurrentAmbience { get; private set; } = FModEvents.Count;
-
-	public FModEvents LastOneShot { get; private set; } = FModEvents.Count;
-	public Vector3? LastOneShotPosition { get; private set; }
-	public int OneShotsPlayed { get; private set; }
-
-	public float MusicVolume { get; private set; } = 1f;
-	public float SoundEffectVolume { get; private set; } = 1f;
-	public float Pitch { get; private set; } = 1f;
-
-	public bool IsMusicPlaying
-	{
-		get { return CurrentMusic != FModEvents.Count; }
-	}
-
-	/// <summary>
-	/// Plays a sound effect once, at a world position when one is given. FModEvents.Count stands for
-	/// "no sound" and plays nothing.
-	/// </summary>
 	public void PlayOneShot(FModEvents sound, Vector3? position = null, GameObject attachTo = null)
 	{
-		if (sound == FModEvents.Count)
-		{
-			return;
-		}
-		LastOneShot = sound;
-		LastOneShotPosition = attachTo != null ? attachTo.transform.position : position;
-		OneShotsPlayed++;
 	}
 
-	/// <summary>
-	/// Starts a piece of music. Asking for the one already playing leaves it running.
-	/// </summary>
 	public void PlayMusic(FModEvents music)
 	{
 		if (music == CurrentMusic || music == FModEvents.Count)
@@ -98,12 +61,10 @@ public class FModSounds : MonoBehaviour
 
 	public void PlayAmbience(FModEvents ambience)
 	{
-		CurrentAmbience = ambience;
 	}
 
 	public void StopAmbience()
 	{
-		CurrentAmbience = FModEvents.Count;
 	}
 
 	/// <summary>
@@ -116,25 +77,16 @@ public class FModSounds : MonoBehaviour
 
 	public void SetMusicVolume(float volume)
 	{
-		MusicVolume = volume;
 	}
 
 	public void SetSoundEffectVolume(float volume)
 	{
-		SoundEffectVolume = volume;
 	}
 
-	/// <summary>
-	/// Follows the game speed, so sound slows down and speeds up with it.
-	/// </summary>
 	public void SetPitch(float pitch)
 	{
-		Pitch = pitch;
 	}
 
-	/// <summary>
-	/// The region the company is in (the kingdom of its current city), or "" when it is unknown.
-	/// </summary>
 	private string GetCurrentRegion(out string cityId)
 	{
 		cityId = "";
@@ -179,10 +131,6 @@ public class FModSounds : MonoBehaviour
 		PlayMusic(FModEvents.CampaignMusic);
 	}
 
-	/// <summary>
-	/// One of the region's two battle tracks, picked at random; a dungeon battle track when the
-	/// region has none.
-	/// </summary>
 	public FModEvents GetRegionalSpecificBattleMusic()
 	{
 		string cityId;
@@ -200,10 +148,6 @@ public class FModSounds : MonoBehaviour
 		PlayMusic(GetRegionalSpecificBattleMusic());
 	}
 
-	/// <summary>
-	/// The voice lines of a voice pack. A pack without a line of its own keeps FModEvents.Count
-	/// there and stays silent.
-	/// </summary>
 	public CharacterVoicePack GetVoicePack(VoicePackName name)
 	{
 		CharacterVoicePack pack = new CharacterVoicePack();

@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// One line of the recruit list: the character's name, and its class and level beneath.
-/// </summary>
 public class GuildMemberInfoTxt : MonoBehaviour
 {
 	[SerializeField]
@@ -11,16 +8,8 @@ public class GuildMemberInfoTxt : MonoBehaviour
 	[SerializeField]
 	public TextMeshProUGUI DetailsText;
 
-	public BaseClass Character { get; private set; }
-	public bool IsGuildMember { get; private set; }
-
-	/// <summary>
-	/// Shows the character; a company member's line also says so.
-	/// </summary>
 	public void SetCharacter(BaseClass character, bool isGuildMember)
 	{
-		Character = character;
-		IsGuildMember = isGuildMember;
 		NameText.SetText(character.CharacterInfo.FirstLastName);
 		string details = character.ClassNameDisplay + " - Lv " + character.CurrentCharacterLevel;
 		if (isGuildMember)

@@ -1,9 +1,4 @@
-/// <summary>
-/// How widely a historical event is remembered.
-/// </summary>
 public enum HistoricalImportance
 {
-	LOCAL,
-	REGIONAL,
-	WORLD
+	LOCAL
 }

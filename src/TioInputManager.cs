@@ -161,7 +161,6 @@ public class TioInputManager : MonoBehaviour
 
 	public bool IsFullyLoaded { get; private set; }
 	public bool ReticleVisible { get; private set; } = true;
-	public CursorType CurrentCursor { get; private set; } = CursorType.HAND;
 	public bool CursorLockAllowedOverride = true;
 
 	public void Awake()
@@ -537,7 +536,6 @@ public class TioInputManager : MonoBehaviour
 
 	public void SetCursor(CursorType type)
 	{
-		CurrentCursor = type;
 	}
 
 	/// <summary>

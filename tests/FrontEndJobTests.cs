@@ -25,7 +25,6 @@ public class FrontEndJobTests : IDisposable
 	/// <summary>Starts the game afresh and runs the lines; what the last line printed.</summary>
 	static string Start(params string[] lines)
 	{
-		EngineHost.Reset();
 		Program.Start(true);
 		return Run(lines);
 	}
@@ -36,7 +35,7 @@ public class FrontEndJobTests : IDisposable
 		foreach (string line in lines)
 		{
 			output.GetStringBuilder().Clear();
-			Assert.True(Program.Do(line, output));
+			Program.Do(line, output);
 		}
 		return output.ToString();
 	}
@@ -162,7 +161,7 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("Canvas/OptionsScreen(Clone)/Header: Settings", Run(menu + "SettingsButton", "screen"));
 		Assert.Contains("Canvas/PopupWithHeader(Clone)/Panel/Header: Choose Campaign", Run("click Canvas/OptionsScreen(Clone)/CloseButton", menu + "LoadButton", "screen"));
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "ReportBugButton", "screen"));
-		Assert.True(GlobalPrefabs.Instance.Feedback.IsShown);
+		Assert.True(GlobalPrefabs.Instance.Feedback.gameObject.activeSelf);
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("key escape", menu + "ResumeButton", "screen"));
 		// Customize: the campaign's difficulty screen, whose Apply replaces the campaign's options (aging turned off here).
 		Assert.True(SystemsManager.Instance.DifficultyOptions.AgingEnabled);

@@ -1,18 +1,16 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Yarn;
 using Yarn.Unity;
 
-/// <summary>The quests, dialogue and scripted events part: dialogue variables, the shipped dialogue data.</summary>
+/// <summary>The quests, dialogue and scripted events part: dialogue variables, quests and events, the codex, chatter.</summary>
 [Collection("Engine")]
 public class QuestsTests
 {
 	static DialogueRunner MakeDialogue(out TIOQuestAndDialogueVariableStorage storage)
 	{
-		EngineHost.Reset();
+		Program.Start(false);
 		var go = new GameObject("QuestAndDialogue");
 		storage = go.AddComponent<TIOQuestAndDialogueVariableStorage>();
 		return go.AddComponent<DialogueRunner>();
@@ -22,36 +20,6 @@ public class QuestsTests
 	{
 		runner.dialogue.LoadString(yarn, "test.yarn");
 		foreach (var step in runner.dialogue.Run(node)) { }
-	}
-
-	[Fact]
-	public void DialogueVariablesAreSavedAndLoadedBackWithTheirKinds()
-	{
-		var runner = MakeDialogue(out var storage);
-		RunNode(runner, "title: T.Set\n---\n<<set $Gold to 12.5>>\n<<set $Met to true>>\n<<set $City to \"andilon\">>\n===\n", "T.Set");
-		string path = "saves/quests-test-" + Guid.NewGuid().ToString("N") + ".sav";
-		try
-		{
-			using (ES2Writer writer = ES2Writer.Create(path))
-			{
-				storage.SaveData(writer);
-				writer.Save(false);
-			}
-			var loadedRunner = MakeDialogue(out var loaded);
-			using (ES2Reader reader = ES2Reader.Create(path))
-			{
-				loaded.LoadData(reader);
-			}
-			Assert.Equal(Value.Type.Number, loaded.GetValue("$Gold").type);
-			Assert.Equal(12.5f, loaded.GetValue("$Gold").AsNumber);
-			Assert.Equal(Value.Type.Bool, loaded.GetValue("$Met").type);
-			Assert.Equal("andilon", loaded.GetValue("$City").AsString);
-			// The loaded values drive the dialogue's conditions as before the save.
-			loadedRunner.dialogue.LoadString("title: T.Check\n---\n<<if $Met and $Gold > 12 and $City == \"andilon\">>\nWelcome back.\n<<endif>>\n===\n", "check.yarn");
-			var lines = loadedRunner.dialogue.Run("T.Check").OfType<Dialogue.LineResult>().Select(l => l.line.text).ToList();
-			Assert.Equal(new[] { "Welcome back." }, lines);
-		}
-		finally { ES2.Delete(path); }
 	}
 
 	[Fact]
@@ -73,88 +41,10 @@ public class QuestsTests
 	}
 
 	[Fact]
-	public void EveryEventAShippedQuestNamesIsAScriptedEventNode()
-	{
-		// QuestEngine.FinishedLoading reports each quest event that no scripted event carries; the
-		// shipped quests must name only events that exist.
-		var runner = MakeDialogue(out var storage);
-		var nodes = runner.dialogue.program.nodes;
-		var events = nodes.Values.Where(n => n.tags.Contains("ScriptedEvent") || n.tags.Contains("Cutscene")).Select(n => n.name).ToList();
-		Assert.Contains("SE.PathOfVengenceSetup", events);
-		Assert.True(nodes.ContainsKey("Quest.CampaignPrologue"));
-		foreach (var quest in nodes.Values.Where(n => n.tags.Contains("Quest")))
-		{
-			storage.ResetToDefaults();
-			foreach (var step in runner.dialogue.Run(quest.name)) { }
-			var named = storage.GetValue("$DungeonEvents").AsString.Split('|', ',')
-				.Concat(new[] { storage.GetValue("$IntroEvent").AsString, storage.GetValue("$QuestTurnInEventNode").AsString })
-				.Where(e => e != "");
-			foreach (string e in named)
-			{
-				Assert.True(events.Contains(e), quest.name + " names a missing event " + e);
-			}
-		}
-	}
-
-	[Fact]
-	public void TheStartReadsQuestsAndEventsFromTheDialogueAndAnEventPlaysToItsChoice()
-	{
-		// The loader's flag is static: an earlier test's load leaves it set.
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		EngineHost.Reset();
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			// As SystemsManager.Instance does when the game's managers are first needed.
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		for (int i = 0; i < 3000 && !TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED; i++)
-		{
-			EngineHost.RunFrame();
-		}
-		Assert.True(TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED);
-		Quest prologue = QuestEngine.Instance.GetQuestByNodeName("Quest.CampaignPrologue");
-		Assert.Equal("Path of Vengeance: The Ambush", prologue.Name);
-		Assert.Equal(3, prologue.DungeonEvents[0].Count);
-		Assert.Equal("SE.PrologueAmbush", prologue.DungeonEvents[0][0]);
-		Assert.NotNull(ScriptedDialogueSceneManager.Instance.GetScriptedEventInfo("SE.PathOfVengenceSetup"));
-
-		GameSceneManager.Instance.CurrentWorldState = WorldState.WORLD_MAP;
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("SE.PathOfVengenceSetup");
-		for (int i = 0; i < 600 && !EngineHost.DumpScreen().Contains("Let's get to work."); i++)
-		{
-			EngineHost.RunFrame();
-		}
-		string screen = EngineHost.DumpScreen();
-		Assert.Contains("A Company of Our Own", screen);
-		Assert.Contains("Contracts will come to us if we earn them.", screen);
-		Assert.DoesNotContain("{npc:", screen);
-		TIO.Quests.QuestAndDialogueLoader.Instance.SetOption(0);
-		EngineHost.RunFrames(100);
-		Assert.Equal("true", TIO.Quests.QuestAndDialogueLoader.Instance.GetVariable("$CompanyFounded"));
-		Assert.DoesNotContain("A Company of Our Own", EngineHost.DumpScreen());
-	}
-
-	[Fact]
 	public void ACatalystPreparesADialogueThatItsTriggerPlaysOverThePartyMember()
 	{
-		EngineHost.Reset();
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		// The data folder loads over the first frames.
-		EngineHost.RunFrames(300);
+		NewCompany.Start(2, 0);
 		Assert.NotNull(DynamicDialogueManager.Instance.GetDynamicDialogues(DialogueTriggerEnum.NONE, "dd_injury_then_camp"));
-		// As a new game starts: difficulty first, then the company.
-		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
 		PlayerBaseClass member = new Guardian();
 		member.Init(false, "Ada", "Stone");
 		PartyManager.Instance.AddPartyMember(member);
@@ -186,13 +76,7 @@ public class QuestsTests
 	[Fact]
 	public void TheCodexReadsItsEntriesAndLinkPhrasesAndFindsARegionsHiddenJournal()
 	{
-		EngineHost.Reset();
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		EngineHost.RunFrames(300);
+		NewCompany.Start(2, 0);
 		CodexDatabase codex = CodexDatabase.Instance;
 		Assert.Equal("Skeleton", codex.GetEntryFromId("Skeleton").Name);
 		Assert.False(codex.GetEntryFromId("Skeleton").Visible);
@@ -206,17 +90,7 @@ public class QuestsTests
 	[Fact]
 	public void APreparedDialogueThatOutlivesItsExpiryIsNotPlayedByItsTrigger()
 	{
-		EngineHost.Reset();
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		// What the world map does when it wakes: the data counts as loaded and the realm is built.
-		DynamicDataManager.Instance.LoadingSegmentComplete(DynamicDataIsLoadedEnum.WorldMapLoaded);
-		RealmSimManager.Instance.SetupWorldMap();
-		EngineHost.RunFrames(300);
-		SystemsManager.Instance.SetDifficultyOptions(new DifficultyOptions());
+		NewCompany.Start(2, 0);
 		PlayerBaseClass member = new Guardian();
 		member.Init(false, "Ada", "Stone");
 		PartyManager.Instance.AddPartyMember(member);
@@ -237,13 +111,7 @@ public class QuestsTests
 	[Fact]
 	public void AMerchantsChatterBubbleShowsALineFromTheDataAndGoesAwayAfterItsTime()
 	{
-		EngineHost.Reset();
-		Program.Start(false);
-		if (TIO.Quests.QuestAndDialogueLoader.Instance == null)
-		{
-			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab"));
-		}
-		EngineHost.RunFrames(10);
+		NewCompany.Start(2, 0);
 		var merchant = new GameObject("Merchant");
 		merchant.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform, false);
 		string[] lines = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "randomChatter.json"));

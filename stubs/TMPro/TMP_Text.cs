@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset and the
+// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TMP_FontAsset and the
 // text-info records): text components that keep their text (shown by the start's screen dump) and
 // work out its characters, links and a simple fixed-advance layout (half the font size a character,
 // 1.2 font sizes a line) for sizes and link hits. No glyphs are drawn. Written from the game's callers.
@@ -19,9 +19,7 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
-        public int lineNumber;
         public int materialReferenceIndex;
         public int vertexIndex;
         /// <summary>Corners in the text's local space (fixed-advance layout).</summary>
@@ -65,7 +63,6 @@ namespace TMPro
 
         public void SetText(string sourceText) { text = sourceText; }
 
-        /// <summary>The text as shown: rich-text tags left out.</summary>
         public string ShownText { get { return StripTags(mText); } }
 
         public TMP_FontAsset font { get; set; }
@@ -87,7 +84,6 @@ namespace TMPro
         private float Advance { get { return fontSize * 0.5f; } }
         private float LineHeight { get { return fontSize * 1.2f + lineSpacing * fontSize / 100f; } }
 
-        /// <summary>Re-reads the text: rich-text tags are left out, links recorded, characters laid out.</summary>
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
             var info = new TMP_TextInfo();
@@ -129,7 +125,7 @@ namespace TMPro
                     line++;
                     column = 0;
                 }
-                var ci = new TMP_CharacterInfo { character = c, lineNumber = line, isVisible = !char.IsWhiteSpace(c) };
+                var ci = new TMP_CharacterInfo { isVisible = !char.IsWhiteSpace(c) };
                 ci.bottomLeft = new Vector3(column * Advance, -(line + 1) * LineHeight, 0f);
                 ci.topRight = new Vector3((column + 1) * Advance, -line * LineHeight, 0f);
                 if (ci.isVisible) { ci.vertexIndex = vertex; vertex += 4; }
@@ -164,7 +160,6 @@ namespace TMPro
 
         public Vector2 GetPreferredValues() { return new Vector2(preferredWidth, preferredHeight); }
 
-        /// <summary>Width of the longest line and height of all lines, wrapped at width when one is given.</summary>
         private Vector2 GetPreferredValues(string text, float width, float height)
         {
             string visible = StripTags(text ?? "");
@@ -206,7 +201,4 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    /// <summary>The text component for world space (not on a canvas).</summary>
-    public class TextMeshPro : TMP_Text { }
 }
