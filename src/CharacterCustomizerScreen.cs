@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// Lets the player rename a company member and page through the portrait parts their face type
-/// offers, layer by layer. Accept keeps the changes and refreshes the screen that opened it;
-/// Cancel puts everything back.
-/// </summary>
 public class CharacterCustomizerScreen : MonoBehaviour
 {
     public BaseGuildManagementScreen Screen;
@@ -31,9 +26,6 @@ public class CharacterCustomizerScreen : MonoBehaviour
         Portrait.SetCharacter(character);
     }
 
-    /// <summary>
-    /// The next part of the layer (a PortraitLayerEnum value), wrapping round.
-    /// </summary>
     public void NextOption(int layer)
     {
         StepOption((PortraitLayerEnum)layer, 1);
@@ -59,18 +51,12 @@ public class CharacterCustomizerScreen : MonoBehaviour
         Portrait.SetCharacter(mCharacter);
     }
 
-    /// <summary>
-    /// New default parts for the face type, as a new recruit would get.
-    /// </summary>
     public void OnRandomize()
     {
         mCharacter.ResetDefaultPortrait();
         Portrait.SetCharacter(mCharacter);
     }
 
-    /// <summary>
-    /// A blank name box keeps that part of the name.
-    /// </summary>
     public void OnAccept()
     {
         string firstName = FirstNameInput.GetDisplayText().Trim();

@@ -1,5 +1,5 @@
 /// <summary>
-/// A city's infirmary. A company member resting there names the city in RestingAtInfirmary.
+/// A company member resting here names the city in RestingAtInfirmary.
 /// </summary>
 public class CityInfirmaryDetails
 {
@@ -10,10 +10,6 @@ public class CityInfirmaryDetails
 		CityId = city.UniqueId;
 	}
 
-	/// <summary>
-	/// The character takes a bed: the company pays for the treatment, which heals the injuries day by day
-	/// until the character leaves healed.
-	/// </summary>
 	public void AddPatient(BaseClass character)
 	{
 		GuildManager.Instance.ModifyGold(-(int)character.CostToTreatInjuries(), GuildManager.GoldOriginType.InfirmaryCosts);
@@ -21,9 +17,6 @@ public class CityInfirmaryDetails
 		character.RestingAtInfirmary = CityId;
 	}
 
-	/// <summary>
-	/// The character leaves the infirmary.
-	/// </summary>
 	public void RemovePatient(BaseClass character)
 	{
 		character.RestingAtInfirmary = "";

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// A city's infirmary: injured company members on one list, those resting in this city's beds on
-/// the other. Picking a patient admits them: their treatment begins and its cost is paid. Picking a
-/// bed discharges its patient.
-/// </summary>
 public class InfirmaryScreen : InputHandlerBase
 {
     [SerializeField] private TioScrollRect PatientList;
@@ -50,9 +45,6 @@ public class InfirmaryScreen : InputHandlerBase
         }
     }
 
-    /// <summary>
-    /// Shows the hovered patient's injuries and the days they need.
-    /// </summary>
     public void HighlightPatient(BaseClass character)
     {
         PatientDetails.SetText(character.CharacterInfo.FirstLastName + "\n" + Utility.AilmentIcon + character.GetInjuryIconString(PatientDetails.GetComponent<LinkText>(), false)

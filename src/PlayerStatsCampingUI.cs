@@ -1,9 +1,6 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// A party member's portrait on the camping screen: name, portrait and health.
-/// </summary>
 public class PlayerStatsCampingUI : MonoBehaviour
 {
     public BaseClass mCharacter;

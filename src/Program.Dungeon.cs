@@ -9,7 +9,6 @@ using UnityEngine.UI;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterDungeon()
 	{
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/_Tiles/MapTileNormal.prefab", MapTile);
@@ -39,7 +38,6 @@ public static partial class Program
 		EngineHost.RegisterScene("Dungeon", DungeonScene);
 	}
 
-	/// <summary>The pop-up of a new time mod: its name, description, icon, the mask and frame it grows, and the confirm button.</summary>
 	static GameObject TimeModUnlock()
 	{
 		NewTimeModPop pop = Make<NewTimeModPop>(null, "TimeModUnlock");
@@ -53,8 +51,7 @@ public static partial class Program
 		return pop.gameObject;
 	}
 
-	/// <summary>A room: the theme over its layout; the layout holds the scene (the combat tile) and the layout's art with the
-	/// deployment spots. Root coordinates: the combat engine puts the hex grid at (-1071, -1717), so its cell (1, 2) is at
+	/// <summary>Root coordinates: the combat engine puts the hex grid at (-1071, -1717), so its cell (1, 2) is at
 	/// (-937, -1867); the combat area covers columns 1-7 and rows 2-9 of the grid.</summary>
 	static GameObject Room()
 	{
@@ -70,7 +67,6 @@ public static partial class Program
 		area.size = new Vector2(920, 580);
 		area.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		area.gameObject.AddComponent<CombatAreaCollider>();
-		// Where the party (PC0..) and an event's people (NPC0..) stand when the room opens, and the other side.
 		tile.SpawnLocation = Empty(tile.transform, "SpawnLocation").transform;
 		tile.SpawnLocationAlt = Empty(tile.transform, "SpawnLocationAlt").transform;
 		tile.SpawnLocationAlt.localPosition = new Vector3(-200, -2100, 0);
@@ -79,7 +75,6 @@ public static partial class Program
 			Empty(tile.SpawnLocation, "PC" + i).transform.localPosition = new Vector3(-870, -1950 - 100 * i, 0);
 			Empty(tile.SpawnLocation, "NPC" + i).transform.localPosition = new Vector3(-300, -1950 - 100 * i, 0);
 		}
-		// The deployment spots (Left, Standard, Ambushed): one set each, allies and villains on their side.
 		Transform deployment = Empty(Empty(theme.Layout.transform, "Layout").transform, "_DEPLOYMENT").transform;
 		foreach (string side in new[] { "Left", "Standard", "Ambushed" })
 		{
@@ -97,7 +92,6 @@ public static partial class Program
 		return theme.gameObject;
 	}
 
-	/// <summary>A tile of the dungeon map, with its icon flash and the sprites of the event icons it can show.</summary>
 	static GameObject MapTile()
 	{
 		TioDungeonTile tile = Make<TioDungeonTile>(null, "MapTileNormal");
@@ -112,7 +106,6 @@ public static partial class Program
 		return tile.gameObject;
 	}
 
-	/// <summary>A map tile's picture: its variants and the light that is none of them.</summary>
 	static GameObject TileImage()
 	{
 		GameObject tile = Empty(null, "Tile0");
@@ -123,7 +116,6 @@ public static partial class Program
 		return tile;
 	}
 
-	/// <summary>A path between two map tiles: the picture, the same-row path, the path across rows and its mirror.</summary>
 	static GameObject TilePath()
 	{
 		Animator path = Make<Animator>(null, "TilePath");
@@ -138,7 +130,7 @@ public static partial class Program
 	{
 		Camera();
 		Make<Camera>(null, "ReflectionCamera");
-		// What the combat engine looks up when it wakes: its screens, the lights, the floor and the grid.
+		// The combat engine looks these up when it wakes.
 		Canvas canvas = Make<Canvas>(null, "Canvas");
 		canvas.tag = "Canvas";
 		Make<CanvasGroup>(canvas.transform, "Fader").gameObject.AddComponent<Image>();
@@ -163,28 +155,24 @@ public static partial class Program
 		systems.AddComponent<CombatEngineTIO>().TurnOrderUI = turnOrder;
 		systems.AddComponent<DungeonTime>();
 		TioDungeons dungeons = systems.AddComponent<TioDungeons>();
-		// The party's figures on the map, and the four labels: key, coin, combats won, tiles explored.
 		dungeons.PartyFigures = Make<Animator>(systems.transform, "PartyFigures").transform;
 		dungeons.DungeonUi = Make<DungeonUi>(systems.transform, "DungeonUi");
 		foreach (string label in new[] { "UiText1", "UiText2", "UiText3", "UiText4" })
 		{
 			Make<TextMeshProUGUI>(dungeons.DungeonUi.transform, label).gameObject.AddComponent<UiElementWithTooltip>();
 		}
-		// The note of new codex entries that the map shows as it opens (its tooltip lists them); a click hides it.
 		Button codexNote = Make<Button>(canvas.transform, "NewCodexEntry");
 		codexNote.gameObject.AddComponent<UiElementWithTooltip>();
 		codexNote.onClick.AddListener(dungeons.OnNewCodexClicked);
 		dungeons.NewCodexEntry = codexNote.gameObject;
 		CombatSystems(systems, canvas.gameObject);
-		// The HUD: the character sheet, the party's inventory, the journal, the way out and the options.
 		SystemHud(canvas.transform, SystemHudItem.HUD_SHEET, SystemHudItem.HUD_INVENTORY, SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_EXIT_DUNGEON, SystemHudItem.HUD_OPTIONS);
 		UseItemPanel(canvas.transform);
 		Empty(canvas.transform, "UiBottom").tag = "UiBottom";
-		// The way out that a finished dungeon shows (its animation's button opens the summary).
 		dungeons.ExitDungeonUi = Make<ExitDungeonUi>(canvas.transform, "ExitDungeonUi");
 		SerializedField(dungeons.ExitDungeonUi, "Group", dungeons.ExitDungeonUi.gameObject.AddComponent<CanvasGroup>());
 		dungeons.ExitDungeonUi.ExitAnimPrefab = Prefab("Prefabs/UI/Dungeon/ExitDungeonAnim.prefab");
-		// The map's legend (`L`, or the hint bar's Legend): a row for each icon a tile shows, named as the tile's tooltip names it.
+		// The legend's rows are named as the tile's tooltip names each icon.
 		dungeons.Legend = Empty(canvas.transform, "Legend");
 		foreach (string icon in new[] { "Entrance", "Enemies Detected", "Boss Battle", "Loot", "Locked", "Shrine", "Trap Detected", "Hazard Detected",
 			"Event", "Reading", "Runes", "Fortified", "Goal", "Void Breach", "Unknown", "Unexplored" })
@@ -195,8 +183,6 @@ public static partial class Program
 		HintBar(systems, DungeonHint());
 	}
 
-	/// <summary>The hint that the dungeon's bar copies: its icons (the camp's is tinted as the pointer passes), the count
-	/// of scouts or camps left beside it, its tooltip; a click on its Camp or Legend entry acts.</summary>
 	static UiDungeonHintObject DungeonHint()
 	{
 		UiDungeonHintObject hint = Make<UiDungeonHintObject>(null, "UiDungeonHintObject");
@@ -205,7 +191,6 @@ public static partial class Program
 		return hint;
 	}
 
-	/// <summary>The way-out animation a finished dungeon shows: its button.</summary>
 	static GameObject ExitDungeonAnim()
 	{
 		GameObject anim = Empty(null, "ExitDungeonAnim");
@@ -213,8 +198,6 @@ public static partial class Program
 		return anim;
 	}
 
-	/// <summary>The expedition's summary: the party's cards, the loot, the refunds and the gear's wear (each list with the
-	/// row it copies), the banner, the counts and the continue button that leaves for the world map.</summary>
 	static GameObject ExpeditionSummary()
 	{
 		ExpeditionSummary summary = Make<ExpeditionSummary>(null, "ExpeditionSummary");
@@ -236,7 +219,6 @@ public static partial class Program
 		summary.PartyListScreen = Empty(go.transform, "PartyListScreen");
 		summary.ObjectiveListScreen = Empty(go.transform, "ObjectiveListScreen");
 		summary.ListItemPrefab = Prefab("Prefabs/UI/Inventory/InvItemGraphic.prefab");
-		// A party member's card: name, XP and its meter, portrait, fatigue, the fight's counts, loyalty, class, injuries.
 		ExpeditionSummaryRosterCard card = Make<ExpeditionSummaryRosterCard>(null, "RosterCard");
 		Placeholders(card.gameObject, "FrameHighlight", "Name", "ExtraInfo", "XpMeter", "Portrait", "HeadInjury", "TorsoInjury", "LegInjury", "ArmInjury", "BrokenGear");
 		foreach (string text in new[] { "FatigueLength", "KillsText", "DmgDealtText", "DmgTaken", "HealText", "LoyaltyChange", "ClassIcon" })
@@ -245,7 +227,6 @@ public static partial class Program
 			card.transform.Find(text).gameObject.AddComponent<UiElementWithTooltip>();
 		}
 		SerializedField(summary, "RosterCardPrefab", card.gameObject);
-		// A refund (or wear) row: the item and what it became, their counts, the coin and arrow, its backdrop and reveal.
 		RefundRowItem refund = Make<RefundRowItem>(null, "RefundRow");
 		refund.gameObject.AddComponent<Animator>();
 		Empty(Empty(refund.transform, "Container").transform, "BG");
@@ -262,9 +243,7 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The panel of provisions that `I` opens (the party's inventory keeps it): the list of consumables, whose first
-	/// row is the row it copies, the holder of the party's portraits (a click on one uses the held item), the skill slots,
-	/// the cost and warning texts and the backdrop.</summary>
+	/// <summary>The list's first row is the row it copies; the party's inventory keeps the panel.</summary>
 	static void UseItemPanel(Transform canvas)
 	{
 		UseItemUi panel = Make<UseItemUi>(canvas, "UseItemUi");
@@ -290,8 +269,7 @@ public static partial class Program
 		PlayerInventory.Instance.useItemUi = panel.gameObject;
 	}
 
-	/// <summary>The editor's click trigger of a unit's stats panel: a click goes to the panel's OnClick (with an item held
-	/// in the use-item panel, the item is used on that member).</summary>
+	/// <summary>The editor's click trigger of a unit's stats panel.</summary>
 	public class ClicksStatsPanel : MonoBehaviour, IPointerClickHandler
 	{
 		public void OnPointerClick(PointerEventData eventData)
@@ -300,8 +278,7 @@ public static partial class Program
 		}
 	}
 
-	/// <summary>The question before a camp: its texts, the camps left with the risk, the confirm and cancel buttons (the
-	/// confirm text sits in its button, which goes when no camp is left).</summary>
+	/// <summary>The confirm text sits in its button, which goes when no camp is left.</summary>
 	static GameObject PreCampingScreen()
 	{
 		PreCampingScreen screen = Make<PreCampingScreen>(null, "PreCampingScreen");
@@ -311,8 +288,6 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>The incense pop-up: its list, whose row is the prefab it copies (a click chooses that incense), the texts
-	/// of the chosen incense and the close button.</summary>
 	static GameObject IncensePop()
 	{
 		CampingIncenseSelectionPop pop = Make<CampingIncenseSelectionPop>(null, "CampingIncenseSelectionPop");
@@ -329,8 +304,6 @@ public static partial class Program
 		return pop.gameObject;
 	}
 
-	/// <summary>The camp: its texts, the two lookout slots, the incense button, the time pips, the party's portraits
-	/// and the begin button.</summary>
 	static GameObject CampingScreen()
 	{
 		CampingScreen screen = Make<CampingScreen>(null, "CampingScreen");
@@ -338,10 +311,8 @@ public static partial class Program
 		// The begin button's text is on the button itself: the code sets it through the button once the button is hidden.
 		screen.BeginCampButton = OnClick<CampingScreen>(go.transform, "BeginCampButton", s => s.OnBeginCampButton());
 		SerializedField(screen, "CampingButtonText", screen.BeginCampButton.gameObject.AddComponent<TextMeshProUGUI>());
-		// The incense button opens the incense pop-up.
 		SerializedField(screen, "IncenseTooltip", OnClick<CampingScreen>(go.transform, "IncenseButton", s => s.IncenseClick()).gameObject.AddComponent<UiElementWithTooltip>());
 		screen.IncensePopupPrefab = IncensePop();
-		// The two lookout slots, each a button that offers the living party.
 		TioScrollRect lookouts = Make<TioScrollRect>(go.transform, "LookoutList");
 		SerializedField(screen, "LookoutList", lookouts);
 		lookouts.content = (RectTransform)Empty(lookouts.transform, "Content").transform;

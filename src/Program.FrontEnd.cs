@@ -6,7 +6,6 @@ using UnityEngine;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterFrontEnd()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/Screens/DifficultyOptionsScreen.prefab", DifficultyOptionsScreen);
@@ -67,8 +66,6 @@ public static partial class Program
 
 	const string CreditsText = "Design, code, art and sound: the team.\n\nThank you for playing.";
 
-	/// <summary>The credits that the story plays at its end (and the console's playCredits): over the game, which
-	/// they hide until they are closed.</summary>
 	static GameObject CreditsScreen()
 	{
 		Credits credits = Make<Credits>(null, "Credits");
@@ -78,7 +75,6 @@ public static partial class Program
 		return credits.gameObject;
 	}
 
-	/// <summary>A panel with a header and a text: the credits, the roadmap.</summary>
 	static RectTransform TextPanel(Transform parent, string name, string header, string text)
 	{
 		RectTransform panel = Rect(parent, name);
@@ -87,9 +83,7 @@ public static partial class Program
 		return panel;
 	}
 
-	/// <summary>The new-company screen (and, in a game, the difficulty settings): its selectors with their arrows,
-	/// the name and title inputs, the toggles, the preset buttons and the buttons of its flow. The menu that opens
-	/// it sets its Menu.</summary>
+	/// <summary>Also the difficulty settings in a game; the menu that opens it sets its Menu.</summary>
 	static GameObject DifficultyOptionsScreen()
 	{
 		DifficultyOptionsScreen screen = Make<DifficultyOptionsScreen>(null, "DifficultyOptionsScreen");
@@ -105,7 +99,6 @@ public static partial class Program
 		timer.gameObject.AddComponent<UiElementWithTooltip>();
 		// The campaign expires by default (DifficultyOptions.CampaignTimerEnabled), as the toggle's tooltip says.
 		timer.isOn = true;
-		// Next: from the company page (once it has a name and a title) to the difficulty page, and from there the game.
 		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.OnNext());
 		OnClick<DifficultyOptionsScreen>(t, "BackButton", d => d.OnBack());
 		OnClick<DifficultyOptionsScreen>(t, "RandomButton", d => d.RandomFlag());
@@ -120,7 +113,6 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>An arrow selector: its label and text with their tooltips, and the left and right arrows held down to step.</summary>
 	static TextSelector Selector(Transform parent, string name)
 	{
 		TextSelector selector = Make<TextSelector>(parent, name);
@@ -136,8 +128,6 @@ public static partial class Program
 	const string OptionsScreenPath = "Prefabs/UI/Screens/OptionsScreen.prefab";
 	const string OptionsMenuPath = "Prefabs/UI/Screens/OptionsMenu.prefab";
 
-	/// <summary>The settings screen: its tabs with their selectors, the key bindings under the controls tab, Apply,
-	/// Reset and Close.</summary>
 	static GameObject OptionsScreen()
 	{
 		OptionsScreen screen = Make<OptionsScreen>(null, "OptionsScreen");
@@ -166,7 +156,6 @@ public static partial class Program
 				SerializedField(screen, tab[i], Selector(list, tab[i]));
 			}
 		}
-		// The key bindings: a row for each action the player rebinds.
 		EditControlsUi controls = Make<EditControlsUi>(t.Find("ControlsContentList"), "EditControls");
 		foreach (string action in new[] { "OpenMenu", "Confirm", "Cancel", "OpenCodex" })
 		{
@@ -178,7 +167,6 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>The pause menu: resume, save, load, settings, the difficulty (customize), report a bug and quit.</summary>
 	static GameObject OptionsMenu()
 	{
 		OptionsMenu menu = Make<OptionsMenu>(null, "OptionsMenu");
@@ -193,14 +181,13 @@ public static partial class Program
 		return menu.gameObject;
 	}
 
-	/// <summary>The scene that reads a save: the world map that the file's map state is read into, and the script.</summary>
+	/// <summary>The save's map state is read into the world map.</summary>
 	static void SaveLoadScene()
 	{
 		WorldMapScene();
 		new GameObject("SaveLoad").AddComponent<SaveLoadScene>();
 	}
 
-	/// <summary>The game over screen: the message, the prompt that fades in, and what returns to the menu on a key.</summary>
 	static void GameOverScene()
 	{
 		Camera();
@@ -211,8 +198,6 @@ public static partial class Program
 	}
 
 	// ---------- the pop-ups ----------
-	/// <summary>The generic pop-up (GenPop): a panel with a header, a text, the scrolling list its buttons go
-	/// under and the X button; a simple pop-up sizes itself to its text.</summary>
 	static GameObject Popup<T>(string name, bool simple) where T : GenPop
 	{
 		T pop = Make<T>(null, name);
@@ -228,7 +213,6 @@ public static partial class Program
 		return pop.gameObject;
 	}
 
-	/// <summary>A pop-up's list of buttons: a scroll list with its content laid out as a grid of one column.</summary>
 	static TioScrollRect PopupList(Transform parent, string name)
 	{
 		TioScrollRect list = Make<TioScrollRect>(parent, name);
@@ -244,7 +228,6 @@ public static partial class Program
 		return button.gameObject;
 	}
 
-	/// <summary>The save pop-up: a generic pop-up with the name input of a new save file, its OK and Close.</summary>
 	static GameObject SavePopup()
 	{
 		GameObject pop = Popup<SavePop>("PopupSaveLoad", false);
@@ -256,7 +239,6 @@ public static partial class Program
 		return pop;
 	}
 
-	/// <summary>A row of the save and load lists: the company's flag, the file's name, date and info, and its delete button.</summary>
 	static GameObject SaveLoadListItem()
 	{
 		SaveLoadListItem item = Make<SaveLoadListItem>(null, "SaveLoadListItem");
@@ -265,7 +247,6 @@ public static partial class Program
 	}
 
 	// ---------- typed helpers ----------
-	/// <summary>A plain object (a panel, a container) under a parent, or a root.</summary>
 	static RectTransform Rect(Transform parent, string name)
 	{
 		return (RectTransform)Empty(parent, name).transform;

@@ -10,7 +10,6 @@ using UnityEngine.UI;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterQuests()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab", ScriptedEventUi);
@@ -26,8 +25,6 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/QuestLog/QuestTitle.prefab", () => new GameObject("QuestTitle").AddComponent<QuestTitleUI>().gameObject);
 	}
 
-	/// <summary>A contract on a board: its name, rewards, details and description (blanks named after the fields), its
-	/// difficulty (a text with a tooltip) and the giver's images; a click takes it.</summary>
 	static GameObject QuestContractButton()
 	{
 		QuestContractButton button = new GameObject("QuestContractButton").AddComponent<QuestContractButton>();
@@ -35,8 +32,7 @@ public static partial class Program
 		return button.gameObject;
 	}
 
-	/// <summary>The quest log, tagged as its rows look it up: the categories' list, the quest's details with the
-	/// objective line it fills, the sort hint, the hint bar, and the destination, abandon and close buttons.</summary>
+	/// <summary>Tagged as its rows look it up.</summary>
 	static GameObject QuestLog()
 	{
 		GameObject root = new GameObject("QuestLog");
@@ -55,8 +51,6 @@ public static partial class Program
 		return root;
 	}
 
-	/// <summary>A category of the quest log: its header texts (the second with a tooltip), the arrows, and the list
-	/// its quest rows go under.</summary>
 	static GameObject QuestCategory()
 	{
 		QuestCategoryDropDown category = new GameObject("QuestCategoryDropDown").AddComponent<QuestCategoryDropDown>();
@@ -68,8 +62,6 @@ public static partial class Program
 		return category.gameObject;
 	}
 
-	/// <summary>The end of a contract: its texts (blanks named after the fields), the animator that plays its exit, and the
-	/// rewards list with the item line it fills.</summary>
 	static GameObject MissionCompleteScreen()
 	{
 		ContractCompletedUI screen = new GameObject("MissionCompleteScreen").AddComponent<ContractCompletedUI>();
@@ -81,8 +73,7 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>An event's option: its number and its text (a link text; the base's text is the same one), the trap
-	/// buttons with their tooltips, each calling its handler.</summary>
+	/// <summary>Its text is its link text too: the base's Text is the same one.</summary>
 	static GameObject EventTextChoice()
 	{
 		ScriptedEventTextChoice choice = new GameObject("ScriptedEventTextChoice").AddComponent<ScriptedEventTextChoice>();
@@ -107,8 +98,6 @@ public static partial class Program
 		OnClick(button, call);
 	}
 
-	/// <summary>The scripted event window: its text panel ("Content"), the scrolling list, the hint bar and the
-	/// line template it fills.</summary>
 	static GameObject ScriptedEventUi()
 	{
 		GameObject root = new GameObject("ScriptedEventUi");
@@ -130,8 +119,6 @@ public static partial class Program
 		return root;
 	}
 
-	/// <summary>The screen before a dungeon: the party pick and the merchant, both pointing back at the screen, and
-	/// the scrolling lists with their content.</summary>
 	static GameObject PrepareScreen()
 	{
 		PrepareForDungeonScreen screen = new GameObject("PrepareForDungeonScreen").AddComponent<PrepareForDungeonScreen>();
@@ -145,7 +132,6 @@ public static partial class Program
 		Make<TextMeshProUGUI>(select.transform.Find("TopHint"), "Text");
 		HintBar(select.gameObject);
 		Placeholders(select.gameObject, "QuestDescriptionText");
-		// The card templates: a roster line and a party seat.
 		PartySelectCompactListItem rosterCard = new GameObject("PartySelectCompactListItem").AddComponent<PartySelectCompactListItem>();
 		Make<TextMeshProUGUI>(rosterCard.transform, "ExtraInfo").gameObject.AddComponent<UiElementWithTooltip>();
 		Button jobButton = Make<Button>(rosterCard.transform, "JobButton");
@@ -166,8 +152,6 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>The provisions merchant: the store and provisions lists with the item line they fill, the coin carried
-	/// (with its tooltip) and its slider, its hint bar, pointing back at the prepare screen.</summary>
 	static void Merchant(PrepareForDungeonScreen screen)
 	{
 		WanderingMerchantScreen merchant = Make<WanderingMerchantScreen>(screen.transform, "MerchantScreen");

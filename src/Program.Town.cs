@@ -9,7 +9,6 @@ using UnityEngine.UI;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterTown()
 	{
 		EngineHost.RegisterPrefab("Prefabs/UI/City/TownHubScreen.prefab", TownHubScreen);
@@ -33,8 +32,7 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/UI/Tooltips/ItemDescriptionCondensedHover.prefab", ItemTooltip);
 	}
 
-	/// <summary>The town prefabs that the world map's canvas and the Global prefab's managers hold, and the map's
-	/// screen-space canvas that the character customizer opens on.</summary>
+	/// <summary>The character customizer opens on the map's screen-space canvas.</summary>
 	static void TownPrefabs(WorldMapCanvasUi mapUi)
 	{
 		SerializedField(mapUi, "TownHubScreenPrefab", Prefab("Prefabs/UI/City/TownHubScreen.prefab"));
@@ -48,8 +46,6 @@ public static partial class Program
 		SerializedField(viewer.GetComponent<GuildManager>(), "CharacterCustomizerPrefab", CharacterCustomizer());
 	}
 
-	/// <summary>The character customizer: the portrait, the two name inputs, the previous and next part of each
-	/// portrait layer, randomize, accept and cancel.</summary>
 	static CharacterCustomizerScreen CharacterCustomizer()
 	{
 		GameObject go = new GameObject("CharacterCustomizerScreen");
@@ -73,7 +69,6 @@ public static partial class Program
 		return screen;
 	}
 
-	/// <summary>The town's overview pop-up on the world map: its texts, rows, meters and buttons.</summary>
 	static GameObject TownHubScreen()
 	{
 		GameObject go = new GameObject("TownHubScreen");
@@ -98,7 +93,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The hub inside a town: a button for each of its screens and the way back out to the map.</summary>
 	static GameObject InTownHubScreen()
 	{
 		GameObject go = new GameObject("InTownHubScreen");
@@ -116,8 +110,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The inn: the list of the town's recruits and the recruit card it fills, whose details button opens the
-	/// talk with the recruit.</summary>
 	static GameObject TownInnScreen()
 	{
 		GameObject go = new GameObject("TownInnScreen");
@@ -135,8 +127,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The contract talk with a recruit or a member: the card (a click shows the recruit's page), the list of
-	/// offers and the choice it fills.</summary>
 	static GameObject ContractNegotiationsScreen()
 	{
 		GameObject go = new GameObject("ContractNegotiationsScreen");
@@ -150,7 +140,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The infirmary: the wounded and the beds, each row with its portrait, and the patient's details.</summary>
 	static GameObject InfirmaryScreen()
 	{
 		GameObject go = new GameObject("InfirmaryScreen");
@@ -173,8 +162,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The company screen of one member: the roster card and list, traits, attributes with their spend
-	/// buttons, abilities, equipped gear and storage, bio, contract, affinity and dismissal.</summary>
 	static GameObject GuildManagementDetails()
 	{
 		GameObject go = new GameObject("GuildManagementDetails");
@@ -237,8 +224,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>An ability's upgrade tree: its icon and tooltip, the twelve upgrades (title, description, lock), the
-	/// points, apply, undo, revert-all and close.</summary>
 	static GameObject AbilityUpgradesScreen()
 	{
 		GameObject go = new GameObject("GuildCharacterAbilityUpgradesScreen");
@@ -266,7 +251,7 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>An ability's icon: its equipped frame, whose first child marks the ability in use.</summary>
+	/// <summary>The equipped frame's first child marks the ability in use.</summary>
 	static AbilityIcon Icon(AbilityIcon icon)
 	{
 		icon.IsEquippedObject = Node(icon.gameObject, "IsEquippedObject");
@@ -274,8 +259,6 @@ public static partial class Program
 		return icon;
 	}
 
-	/// <summary>The job pop-up: the list of jobs with its row, the chosen job's texts, its cost and the assign and
-	/// close buttons.</summary>
 	static GameObject AssignJobPopup()
 	{
 		GameObject go = new GameObject("AssignJobPopup");
@@ -294,8 +277,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The codex: the search field, the category list with its expandable category and entry rows, and the
-	/// basic, enemy and journal pages with their texts and page buttons.</summary>
 	static GameObject Codex()
 	{
 		GameObject go = new GameObject("Codex");
@@ -326,7 +307,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>A letter or journal to read: its header, pages and page buttons, and the hint bar.</summary>
 	static GameObject ReadableScreen()
 	{
 		GameObject go = new GameObject("ReadableScreen");
@@ -338,8 +318,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The company's history: its numbers, the name input that renames it, the renown meter, the notes and
-	/// the members with their row templates.</summary>
 	static GameObject GuildHistoryScreen()
 	{
 		GameObject go = new GameObject("GuildHistoryNew");
@@ -360,8 +338,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The company's storage: the item list with its slot, the sort hint, the filter's name and dropdown, and
-	/// the repair screen.</summary>
 	static GameObject GuildStorageScreen()
 	{
 		GameObject go = new GameObject("GuildStorageScreen");
@@ -377,8 +353,8 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The company's standing with cities, houses and factions: three lists with scrollbars and the row they
-	/// fill (its background first, the name and kingdom texts third and fourth), and the close button.</summary>
+	/// <summary>The row's children stand in the order it reads them: its background first, the name and kingdom texts third
+	/// and fourth.</summary>
 	static GameObject GuildReputationScreen()
 	{
 		GameObject go = new GameObject("GuildReputationScreen");
@@ -401,8 +377,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The company's perks: the perk rows with their notches, the tiers' info rows (two texts), apply, undo
-	/// and the category tabs.</summary>
 	static GameObject GuildPerkUpgradesScreen()
 	{
 		GameObject go = new GameObject("GuildPerkUpgradesScreen");
@@ -437,7 +411,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The six pips of an attribute's points.</summary>
 	static GameObject[] Pips(GameObject parent, string name)
 	{
 		GameObject[] pips = new GameObject[6];
@@ -448,8 +421,6 @@ public static partial class Program
 		return pips;
 	}
 
-	/// <summary>The merchant: the store, the stash and the roster's gear side by side, the coin, the sort hint, the
-	/// filter tabs, repair-all and close.</summary>
 	static GameObject MerchantScreen()
 	{
 		GameObject go = new GameObject("MerchantScreen");
@@ -486,8 +457,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>An item's slot: its icon, count, broken mark (an image) and the repair button shown on hover; the
-	/// hover tooltip is the item description prefab.</summary>
 	static InvItemGraphic ItemSlot(GameObject go)
 	{
 		return ItemSlot<InvItemGraphic>(go);
@@ -503,9 +472,6 @@ public static partial class Program
 		return slot;
 	}
 
-	/// <summary>An item's tooltip: its texts (blanks named after the fields), the item's icon, the gear's two
-	/// enchantment slots (a child for each rarity) with the divider between them, the two repair materials, the repair
-	/// hints and the equipped header.</summary>
 	static GameObject ItemTooltip()
 	{
 		GameObject go = new GameObject("ItemDescriptionCondensedHover");
@@ -531,7 +497,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>The repair of one item: the item, its material and scrap with their pickers, apply and close.</summary>
 	static GameObject RepairItemScreen()
 	{
 		GameObject go = new GameObject("RepairItemScreen");
@@ -560,20 +525,17 @@ public static partial class Program
 		return AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(path);
 	}
 
-	/// <summary>A child object.</summary>
 	static GameObject Node(GameObject parent, string name)
 	{
 		return Empty(parent.transform, name);
 	}
 
-	/// <summary>A child object carrying a component.</summary>
 	static T Child<T>(GameObject parent, string name) where T : Component
 	{
 		return Make<T>(parent.transform, name);
 	}
 
-	/// <summary>A child named after a serialized field of the owner, carrying T, wired to that field (the texts,
-	/// images and buttons of the engine's own types inside it are filled by the engine as the editor's were).</summary>
+	/// <summary>The engine fills the texts, images and buttons of its own types inside it, as the editor's were.</summary>
 	static T Part<T>(Component owner, string field) where T : Component
 	{
 		T part = Child<T>(owner.gameObject, field);
@@ -581,14 +543,13 @@ public static partial class Program
 		return part;
 	}
 
-	/// <summary>A screen's hint bar with the hint it copies.</summary>
 	static void Hints(InputHandlerBase screen)
 	{
 		screen.HintBar = Child<HintBar>(screen.gameObject, "HintBar");
 		SerializedField(screen.HintBar, "HintPrefab", Hint(null, "UiHintObject").gameObject);
 	}
 
-	/// <summary>A hint: its layout and its text before the fallback (of the owner's field of that name, or a template).</summary>
+	/// <summary>Its text comes before its Fallback label: the hint reads the first text in its children.</summary>
 	static UiHintObject Hint(Component owner, string field)
 	{
 		UiHintObject hint = owner == null ? new GameObject(field).AddComponent<UiHintObject>() : Part<UiHintObject>(owner, field);
@@ -597,7 +558,6 @@ public static partial class Program
 		return hint;
 	}
 
-	/// <summary>A scrolling list of a serialized field, with the content its rows go under.</summary>
 	static TioScrollRect List(Component owner, string field)
 	{
 		TioScrollRect list = Part<TioScrollRect>(owner, field);
@@ -606,8 +566,7 @@ public static partial class Program
 		return list;
 	}
 
-	/// <summary>A roster card (or a card made from it): its texts with their tooltips (the availability's injury icons
-	/// link to theirs), meter, portrait, level-up icon and the job button that opens the job pop-up.</summary>
+	/// <summary>The availability's injury icons link to their tooltips.</summary>
 	static T RosterCard<T>(GameObject go) where T : GuildMemberRosterCard
 	{
 		T card = go.AddComponent<T>();

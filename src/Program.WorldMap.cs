@@ -6,7 +6,6 @@ using UnityEngine;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterWorldMap()
 	{
 		EngineHost.RegisterPrefab(WorldUiPath, WorldUi);
@@ -29,7 +28,7 @@ public static partial class Program
 		return pop;
 	}
 
-	/// <summary>A void breach's label: its frame fades with a canvas group.</summary>
+	/// <summary>Its frame fades with a canvas group.</summary>
 	static GameObject VoidBreachOverheadText()
 	{
 		VoidBreachOverheadText label = MapPart<VoidBreachOverheadText>(null, "VoidBreachOverheadText");
@@ -46,7 +45,6 @@ public static partial class Program
 	{
 		Camera();
 		Canvas canvas = MapPart<Canvas>(null, "Canvas", "Canvas");
-		// The map's hotkeys (G, H, R, O, U, I, J, escape) on the canvas, and the bar of HUD entries.
 		canvas.gameObject.AddComponent<WorldCanvasUi>();
 		WorldMapCanvasUi mapUi = MapPart<WorldMapCanvasUi>(canvas.transform, "MapUi", "WorldMapCanvas");
 		TownPrefabs(mapUi);
@@ -61,9 +59,7 @@ public static partial class Program
 		MapPart<TMPro.TextMeshProUGUI>(canvas.transform, "ResourcesTxt");
 		SystemHud(canvas.transform, SystemHudItem.HUD_GUILD, SystemHudItem.HUD_HISTORY, SystemHudItem.HUD_STORAGE, SystemHudItem.HUD_UPGRADES,
 			SystemHudItem.HUD_JOURNAL, SystemHudItem.HUD_REP, SystemHudItem.HUD_CODEX, SystemHudItem.HUD_OPTIONS);
-		// The map's places on a chain of path nodes: a marker for each city of the data, named by its name (the map takes
-		// the city's id from it in lower case), a road node between two cities (where events and encounters may come up),
-		// and the factions' holds; the A* graph runs over them.
+		// A city's marker is named by its name: the map takes the city's id from it in lower case.
 		GameObject nodes = MapNode(null, "PathNodes");
 		Newtonsoft.Json.Linq.JObject[] cityData = Array.ConvertAll(Array.FindAll(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "Cities", "cities.json")), l => l.Trim() != ""),
 			Newtonsoft.Json.Linq.JObject.Parse);
@@ -99,21 +95,21 @@ public static partial class Program
 		MapPart<AIPath2DWorldMapPlayer>(null, "AStarPathStart");
 		AIPath2DWorldMapPlayer icon = MapPart<AIPath2DWorldMapPlayer>(null, "PlayerMapIcon", "PlayerMapIcon");
 		icon.transform.position = OnMap(0, 0);
-		// The map under its root, which a dungeon hides and a path search across it shows; the weather over it.
+		// The map under its own root, which a dungeon hides and a path search across it shows.
 		WorldMap map = MapPart<WorldMap>(MapNode(null, "Map").transform, "WorldMap");
 		MapPart<WorldMapWeather>(null, "WorldMapWeather");
 		map.PathNodesParent = nodes.transform;
 		map.OffscreenIndicatorPrefab = Prefab(OffscreenIndicatorPath);
 		map.DynamicDestinationNodePrefab = Prefab(DynamicDestinationPath);
 		DungeonSites(map, nodes.transform, cities);
-		// Each city's region: its border and its fill in its house's colour, named after the city.
+		// A region finds its city by its name.
 		GameObject borders = MapNode(map.transform, "Borders");
 		SerializedField(map, "Borders", borders);
 		foreach (Newtonsoft.Json.Linq.JObject city in cityData)
 		{
 			MapPart<RegionBorder>(borders.transform, city.Value<string>("Name"));
 		}
-		// The void portals that the scourge opens around a city under siege: a group, a node for each city, its portals.
+		// The void portals that the scourge opens around a city under siege.
 		Transform portals = MapNode(MapNode(null, "VoidPortalRoot").transform, "VoidPortals").transform;
 		for (int i = 0; i < cities.Length; i++)
 		{
@@ -149,10 +145,8 @@ public static partial class Program
 		return new Vector3(600 + x, -1200 + y, 0);
 	}
 
-	/// <summary>The dungeon sites that contracts are given (the map's inactive dungeons, a site shown on the map moves
-	/// to its active ones): beside each city one in the open, named after its place (the quest's DungeonLocation), with
-	/// the city's kingdom as its region and the land's terrain; the first city has one more inside its walls. Each site
-	/// has a path node on it, which the map turns on (its DungeonTravelPaths) while a search heads for a site or a hold.</summary>
+	/// <summary>A site stands among the map's inactive dungeons until it is shown, named after its place (the quest's
+	/// DungeonLocation). Its path node is off: the map turns it on while a search heads for a site or a hold.</summary>
 	static void DungeonSites(WorldMap map, Transform pathNodes, string[] cities)
 	{
 		Transform inactive = MapNode(map.transform, "mInactiveDungeons").transform;
@@ -173,7 +167,6 @@ public static partial class Program
 		SerializedField(map, "DungeonTravelPaths", paths.ToArray());
 	}
 
-	/// <summary>A dungeon site, and its path node (off) under the path nodes.</summary>
 	static GameObject DungeonSite(Transform parent, Transform pathNodes, string location, string region, WorldMapTerrainType terrain, bool inCity, Vector3 position)
 	{
 		DungeonTravelDestinationObj site = MapPart<DungeonTravelDestinationObj>(parent, location);
@@ -189,7 +182,6 @@ public static partial class Program
 		return path;
 	}
 
-	/// <summary>A waypoint that an event puts on the map: the company may travel there.</summary>
 	static GameObject DynamicDestination()
 	{
 		DynamicTravelDestinationObj waypoint = MapPart<DynamicTravelDestinationObj>(null, "DynamicDestination");
@@ -197,8 +189,6 @@ public static partial class Program
 		return waypoint.gameObject;
 	}
 
-	/// <summary>The company advisor's message: its header, sub-header and text, up to three answers (each with its text
-	/// and the seal it shows under the pointer) and the X.</summary>
 	static GameObject AdvisorMessage()
 	{
 		AdvisorMessage message = MapPart<AdvisorMessage>(null, "AdvisorMessage");
@@ -220,7 +210,6 @@ public static partial class Program
 		return button;
 	}
 
-	/// <summary>The arrow at the screen's edge pointing at a site off screen: its glow and its arrow.</summary>
 	static GameObject OffscreenIndicator()
 	{
 		GameObject pointer = MapNode(null, "OffscreenIndicator");
@@ -229,9 +218,6 @@ public static partial class Program
 		return pointer;
 	}
 
-	/// <summary>The company's coin, renown, upgrade points, roster, place, destination and date, the warnings, the
-	/// regional events' icons, and the buttons to camp, stop, change the travel speed and show the borders; each
-	/// named after the field that holds it.</summary>
 	static GameObject WorldUi()
 	{
 		WorldInfoUi ui = MapPart<WorldInfoUi>(null, "WorldUi");
@@ -250,7 +236,6 @@ public static partial class Program
 		OnClick<WorldInfoUi>(ui.transform, "StopButtonTooltip", w => w.StopTravel()).gameObject.AddComponent<UiElementWithTooltip>();
 		OnClick<WorldInfoUi>(ui.transform, "RegionButtonTooltip", w => w.OnCountyBorder()).gameObject.AddComponent<UiElementWithTooltip>();
 		OnClick<WorldInfoUi>(ui.transform, "KingdomButtonTooltip", w => w.OnKingdomBorder()).gameObject.AddComponent<UiElementWithTooltip>();
-		// The travel speed: one button for each speed, the one of the company's speed shown.
 		MapPart<UiElementWithTooltip>(ui.transform, "SpeedButtonTooltip");
 		for (int i = 1; i <= 3; i++)
 		{
@@ -259,7 +244,6 @@ public static partial class Program
 		return ui.gameObject;
 	}
 
-	/// <summary>A regional event's icon beside the company's place.</summary>
 	static GameObject EventIcon()
 	{
 		GameObject icon = MapNode(null, "WorldEventIcon");
@@ -267,9 +251,8 @@ public static partial class Program
 		return icon;
 	}
 
-	/// <summary>The bar of HUD entries (SystemUi) on a scene's canvas: a button for each entry, with the selection it
-	/// shows under the pointer and its tooltip, named after the bar's field that holds it (the map's history entry sits
-	/// where the dungeon's inventory does), and the job-change notice.</summary>
+	/// <summary>Each entry is named after the bar's field that holds it; the map's history entry sits where the dungeon's
+	/// inventory does.</summary>
 	static SystemUi SystemHud(Transform canvas, params SystemHudItem[] ids)
 	{
 		SystemUi hud = MapPart<SystemUi>(canvas, "SystemUi");
@@ -304,7 +287,6 @@ public static partial class Program
 		}
 	}
 
-	/// <summary>An object under a parent (none: at the scene's root), tagged if a tag is given.</summary>
 	static GameObject MapNode(Transform parent, string name, string tag = null)
 	{
 		GameObject go = Empty(parent, name);
@@ -315,7 +297,6 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>An object under a parent carrying a component of the game or the engine.</summary>
 	static T MapPart<T>(Transform parent, string name, string tag = null) where T : Component
 	{
 		return MapNode(parent, name, tag).AddComponent<T>();

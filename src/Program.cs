@@ -1,14 +1,5 @@
-// The start. The engine has no Main: this plays the engine's part. It registers, in code, the root
-// objects of each scene the game loads and the prefabs the game builds its managers from (the engine's
-// scene and prefab files are not written), starts the boot scene, runs the frame loop, and reads typed
-// lines that drive the game as a player would:
-//   click PATH   clicks the object at that path      key NAME   presses a key for a frame
-//   key A+B      holds the keys together             click KEYS+PATH   clicks while the keys are held
-//   screen       prints the text the screen shows    wait [N]   runs N more frames
-//   type PATH TEXT   types the text into the input field at that path
-//   quit         ends the game                       any other line goes to the in-game console
-// The objects are built with the game's types (AddComponent<T>, plain field sets); a private serialized field that
-// the editor wired is set through SerializedField.
+// The start. The engine has no Main: this plays the engine's part. It builds in code the scenes and prefabs that the
+// engine's files held (not written), runs the frame loop and reads the typed lines that the README lists.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,8 +27,6 @@ public static partial class Program
 		return 0;
 	}
 
-	/// <summary>Registers the scenes and prefabs, loads the boot scene, loads the assets and runs frames until the
-	/// main menu stands (or the frame budget runs out).</summary>
 	public static void Start(bool debug)
 	{
 		EngineHost.Reset();
@@ -107,7 +96,6 @@ public static partial class Program
 	}
 
 	// ---------- the prefabs ----------
-	/// <summary>The systems that stay for the whole run: sound, input, pop-ups, fonts, the console.</summary>
 	static GameObject MainSystems()
 	{
 		GameObject root = new GameObject("MainSystems");
@@ -125,7 +113,7 @@ public static partial class Program
 		return root;
 	}
 
-	/// <summary>The game's managers, tagged Global; SystemsManager.Instance makes it when none stands.</summary>
+	/// <summary>SystemsManager.Instance makes this when none stands.</summary>
 	static GameObject Global()
 	{
 		GameObject root = new GameObject("Global");
@@ -195,8 +183,8 @@ public static partial class Program
 		Make<CanvasGroup>(loader.transform, "Fader").gameObject.AddComponent<UnityEngine.UI.Image>();
 	}
 
-	/// <summary>A screen's hint bar, with the hint it copies (a plain one unless one is given): a layout element with its text
-	/// on itself, where the hint finds it even while its bar is hidden (the dungeon fills its bar so).</summary>
+	/// <summary>The hint's text sits on the hint itself, where it is found even while its bar is hidden (the dungeon fills its
+	/// bar so).</summary>
 	static void HintBar(GameObject owner, UiHintObject hint = null)
 	{
 		hint = hint ?? Make<UiHintObject>(null, "UiHintObject");
@@ -205,7 +193,6 @@ public static partial class Program
 		SerializedField(Make<HintBar>(owner.transform, "HintBar"), "HintPrefab", hint.gameObject);
 	}
 
-	/// <summary>A scrolling list child, named after the field that holds it, with the content its items go under.</summary>
 	static void ScrollList(GameObject owner, string name)
 	{
 		TioScrollRect list = Make<TioScrollRect>(owner.transform, name);
@@ -213,13 +200,11 @@ public static partial class Program
 	}
 
 	// ---------- helpers ----------
-	/// <summary>The scene's main camera.</summary>
 	static void Camera()
 	{
 		Make<UnityEngine.Camera>(null, "Main Camera").tag = "MainCamera";
 	}
 
-	/// <summary>A plain object under a parent (or a root).</summary>
 	static GameObject Empty(Transform parent, string name)
 	{
 		GameObject go = new GameObject(name);
@@ -227,7 +212,7 @@ public static partial class Program
 		return go;
 	}
 
-	/// <summary>A child of the parent carrying the game's component T, named as the field that the editor wired to it.</summary>
+	/// <summary>Named as the field that the editor wired to it: the engine wires the field to the child of that name.</summary>
 	static T Make<T>(Transform parent, string name) where T : Component
 	{
 		GameObject go = new GameObject(name);
@@ -235,37 +220,31 @@ public static partial class Program
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>A button under a parent whose click, like the editor's persistent click listener, calls the handler with the
-	/// nearest T at or above the button, so that a clone of a prefab calls its own copy.</summary>
+	/// <summary>The handler gets the nearest T at or above the button, so that a clone of a prefab calls its own copy.</summary>
 	static UnityEngine.UI.Button OnClick<T>(Transform parent, string name, Action<T> handler) where T : Component
 	{
 		return OnClick(Make<UnityEngine.UI.Button>(parent, name), handler);
 	}
 
-	/// <summary>The editor's click listener on a button already made.</summary>
 	static UnityEngine.UI.Button OnClick<T>(UnityEngine.UI.Button button, Action<T> handler) where T : Component
 	{
 		Listener.Add(button.gameObject, handler, false);
 		return button;
 	}
 
-	/// <summary>An input field whose text, like the editor's listener, calls the handler on the nearest T above it: as it
-	/// changes, or when its editing ends.</summary>
 	static UnityEngine.UI.InputField Listen<T>(UnityEngine.UI.InputField field, Action<T> handler, bool onEndEdit = false) where T : Component
 	{
 		Listener.Add(field.gameObject, handler, onEndEdit);
 		return field;
 	}
 
-	/// <summary>A dropdown whose choice, like the editor's listener, calls the handler on the nearest T above it.</summary>
 	static TMPro.TMP_Dropdown Listen<T>(TMPro.TMP_Dropdown dropdown, Action<T> handler) where T : Component
 	{
 		Listener.Add(dropdown.gameObject, handler, false);
 		return dropdown;
 	}
 
-	/// <summary>Adds, as its object wakes, the listener that OnClick or Listen registered under its number to the object's
-	/// button, dropdown or input field (a clone copies this component, not the run-time listeners).</summary>
+	/// <summary>Adds its listener as its object wakes: a clone copies this component, not the run-time listeners.</summary>
 	public class Listener : MonoBehaviour
 	{
 		static readonly List<Action<Transform>> Handlers = new List<Action<Transform>>();
@@ -299,7 +278,6 @@ public static partial class Program
 		}
 	}
 
-	/// <summary>Sets a serialized field that the editor wired and the class (or a class it derives from) keeps private.</summary>
 	static void SerializedField(Component component, string field, object value)
 	{
 		Type type = component.GetType();
@@ -310,8 +288,8 @@ public static partial class Program
 		type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(component, value);
 	}
 
-	/// <summary>Children named after fields of the owner's components: objects the scene held there whose insides the
-	/// start does not build; the engine gives each the field's component, blank.</summary>
+	/// <summary>Objects the scene held whose insides the start does not build: the engine gives each the component of the
+	/// field it is named after, blank.</summary>
 	static void Placeholders(GameObject owner, params string[] fields)
 	{
 		foreach (string field in fields)
@@ -320,7 +298,7 @@ public static partial class Program
 		}
 	}
 
-	/// <summary>A map marker's lights: the fade reads the sprite of their first child.</summary>
+	/// <summary>The fade reads the sprite of the lights' first child.</summary>
 	static void Lights(GameObject marker)
 	{
 		Make<SpriteRenderer>(Make<UnityEngine.Experimental.Rendering.Universal.Light2D>(marker.transform, "Lights").transform, "Light");

@@ -4,14 +4,6 @@ using Game.Input;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
-/// <summary>
-/// Turns keyboard and mouse input into the game's named actions ("Confirm", "Move" ...) and hands
-/// them to the screens that registered for them. Each frame, every action that fired goes to its
-/// registrations newest first until a handler returns true. While a screen holds solo focus, only
-/// that screen's registrations receive input, but for a Cancel that it leaves to others. BlockInput
-/// stops all handling, and actions marked in ActionsUsedThisFrame (a click already spent on an
-/// object) are skipped for the frame.
-/// </summary>
 public class TioInputManager : MonoBehaviour
 {
 	public delegate bool InputHandler(string action, HandledInputObject inputValue);
@@ -20,9 +12,6 @@ public class TioInputManager : MonoBehaviour
 	public static bool BlockInput = false;
 	public static Action rebindComplete;
 
-	/// <summary>
-	/// The action set the hints look their actions up in; rebuilt whenever the bindings change.
-	/// </summary>
 	public static TioInputActions InputActions;
 
 	private static TioInputManager _instance;
@@ -46,8 +35,7 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Checks for the manager without creating one, for code that runs while objects are torn
-	/// down.
+	/// For code that runs while objects are torn down, where Instance would make a new manager.
 	/// </summary>
 	public static bool HasInstance
 	{
@@ -55,9 +43,9 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Default bindings: action name to control paths. A direction action lists up, down, left and
-	/// right in that order. The HUD's tooltips name the keys of its screens ([G] company, [O] codex,
-	/// [R] reputation, ...); actions whose key no text names take keys that are free.
+	/// A direction action lists up, down, left and right in that order. The HUD's tooltips name the
+	/// keys of its screens ([G] company, [O] codex, [R] reputation, ...); actions whose key no text
+	/// names take keys that are free.
 	/// </summary>
 	private static readonly Dictionary<string, string[]> DefaultBindings = new Dictionary<string, string[]>
 	{
@@ -128,8 +116,7 @@ public class TioInputManager : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Actions whose value is a direction rather than a press; they fire every frame they are
-	/// held.
+	/// They fire every frame they are held, not only on the press.
 	/// </summary>
 	private static readonly HashSet<string> VectorActions = new HashSet<string>
 	{
@@ -154,8 +141,7 @@ public class TioInputManager : MonoBehaviour
 	private int mFrameValuesFrame = -1;
 
 	/// <summary>
-	/// Actions already spent this frame by something else (an object click); they reach no
-	/// handler until the next frame.
+	/// Spent by an object click: they reach no handler until the next frame.
 	/// </summary>
 	public HashSet<string> ActionsUsedThisFrame = new HashSet<string>();
 
@@ -221,9 +207,6 @@ public class TioInputManager : MonoBehaviour
 		mSoloFocus.Remove(owner);
 	}
 
-	/// <summary>
-	/// The screen that has solo focus now, or null: the latest one still alive and enabled.
-	/// </summary>
 	public InputHandlerBase SoloFocusOwner
 	{
 		get
@@ -246,8 +229,7 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The action's value this frame, for code that polls instead of registering. Blocked input
-	/// and actions already used this frame read as not pressed.
+	/// For code that polls instead of registering.
 	/// </summary>
 	public HandledInputObject HandleInput(string action)
 	{
@@ -274,11 +256,6 @@ public class TioInputManager : MonoBehaviour
 		ActionsUsedThisFrame.Clear();
 	}
 
-	/// <summary>
-	/// Sends each action that fired this frame to its handlers, newest registration first, until
-	/// one reports it handled the input. With a solo-focus screen, only its registrations count (see
-	/// ReachesPastFocus).
-	/// </summary>
 	private void DispatchInputs()
 	{
 		InputHandlerBase focus = SoloFocusOwner;
@@ -333,8 +310,7 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Cancel, where the screen with solo focus takes none itself, goes on to the screens that share their input: the
-	/// company's screens leave it to the world map's canvas, which closes them.
+	/// The company's screens leave their Cancel to the world map's canvas, which closes them.
 	/// </summary>
 	private bool ReachesPastFocus(InputHandlerBase focus, TioInputRegister reg)
 	{
@@ -357,10 +333,6 @@ public class TioInputManager : MonoBehaviour
 		return value;
 	}
 
-	/// <summary>
-	/// Reads an action from the devices. A button counts on the frame it goes down (or while held,
-	/// when asked); a direction is built from its four (or two) controls while held.
-	/// </summary>
 	private HandledInputObject ReadAction(string action, bool held)
 	{
 		string[] paths;
@@ -460,10 +432,6 @@ public class TioInputManager : MonoBehaviour
 		return Enum.TryParse(name, true, out key);
 	}
 
-	/// <summary>
-	/// The text of the first binding of an action, as a player reads it ("1", "Enter", "Left
-	/// Button"), or "" when the action has none.
-	/// </summary>
 	private string GetBindingDisplay(string action)
 	{
 		string[] paths;
@@ -492,9 +460,6 @@ public class TioInputManager : MonoBehaviour
 		return sb.ToString();
 	}
 
-	/// <summary>
-	/// The key shown on a skill bar slot: the binding of the slot's shortcut action.
-	/// </summary>
 	public string GetShortCutKey(SkillUI skill)
 	{
 		if (skill == null || skill.AbilityIndex < 0 || skill.AbilityIndex >= ShortcutActions.Length)
@@ -505,9 +470,7 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The controller button icon of an action: the controller icon sprite named after the
-	/// action's gamepad control. Mouse and keyboard play shows no icon, so hints fall back to the
-	/// key text.
+	/// Mouse and keyboard play shows no icon, so hints fall back to the key text.
 	/// </summary>
 	public Sprite GetControllerIcon(InputAction action)
 	{
@@ -547,8 +510,7 @@ public class TioInputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resets the cursor after a scene load. Loading counts as finished once the bindings are in
-	/// place.
+	/// Loading counts as finished once the bindings are in place.
 	/// </summary>
 	public void InitCursor()
 	{
@@ -561,9 +523,6 @@ public class TioInputManager : MonoBehaviour
 		IsFullyLoaded = true;
 	}
 
-	/// <summary>
-	/// Puts every action back on its default binding and tells the prompts to redraw.
-	/// </summary>
 	public void ResetAllBindings()
 	{
 		ResetBindings();
