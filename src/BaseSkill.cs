@@ -1080,7 +1080,7 @@ public class BaseSkill
 		}
 		if (animationName.StartsWith("Channel"))
 		{
-			mLastUser.SetAnimBool(animationName);
+			mLastUser.SetAnimBool(animationName, true, true);
 		}
 		else
 		{

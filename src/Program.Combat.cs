@@ -105,6 +105,74 @@ public static partial class Program
 		EngineHost.RegisterPrefab("SkillUI.ObjectToShowHide", () => new GameObject("AbilityToolTip").AddComponent<ShowHideOnMouseOverObjBase>().gameObject);
 		EngineHost.RegisterPrefab("TurnOrderUI.SlotPrefab", () => TurnOrderSlot("TurnOrderSlot"));
 		EngineHost.RegisterPrefab("TurnOrderUI.RoundDividerPrefab", () => TurnOrderSlot("RoundDivider"));
+		// A banner's show and hide (the foe's skill name) fade it in and out.
+		EngineHost.RegisterClipEvent<CanvasGroup>("Show", 1, group => group.alpha = 1);
+		EngineHost.RegisterClipEvent<CanvasGroup>("Hide", 9, group => group.alpha = 0);
+		// A slot's drop-off ends by removing it.
+		EngineHost.RegisterClipEvent<AnimCallbackHelper>("DropOff", 10, slot => slot.DestroyParent());
+		// The arrows of a push, a pull or a swap on the grid.
+		foreach (string arrow in new[] { "PushPullArrowRightPrefab", "PushPullArrowUpRightPrefab", "PushPullArrowDownRightPrefab" })
+		{
+			EngineHost.RegisterPrefab("CellGrid." + arrow, () =>
+			{
+				GameObject prefab = new GameObject(arrow);
+				Transform shown = Empty(prefab.transform, "Arrow").transform;
+				Empty(shown, "Head");
+				Empty(shown, "CollisionWarning");
+				return prefab;
+			});
+		}
+		// The abilities' effect art, with the parts that the code turns off for a direction; its clip lands the skill's
+		// extra hit and then removes the art. The Safeguard glyph loops while its channel lasts; the Return to Cinder
+		// pentagram waits for its trigger.
+		const string Abilities = "Prefabs/Combat/CharacterAbilities/";
+		foreach (string art in new[] { "Stormcaller/Arclightning/arcLightning", "Guardian/BlindingStrike/BlindingStrike", "Guardian/CleansingLight/CleansingLight", "Valkyrie/GuardianAngelWings/GuardianAngelWings", "Pyrolancer/FloorExplosion/floorExplosion", "Stormcaller/Rainfall/rainfall", "Guardian/HolyBarrage/HolyBarrage", "Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect", "Stormcaller/Tempest/tempest" })
+		{
+			EngineHost.RegisterPrefab(Abilities + art + ".prefab", () => Art(Path.GetFileName(art), true));
+		}
+		EngineHost.RegisterPrefab(Abilities + "Stormcaller/Arclightning/arcLightningLine.prefab", () => Art("arcLightningLine", true, "Diagonal", "Straight"));
+		EngineHost.RegisterPrefab(Abilities + "Pyrolancer/Heatwave/Heatwave.prefab", () => Art("Heatwave", true, "side", "up", "down"));
+		EngineHost.RegisterPrefab(Abilities + "Guardian/Safeguard/SafeguardGlyph.prefab", () => Art("SafeguardGlyph", false));
+		EngineHost.RegisterPrefab(Abilities + "Pyrolancer/ReturnToCinder/ReturnToCinder.prefab", () => Make<Animator>(Empty(null, "ReturnToCinder").transform, "Pentagram").transform.parent.gameObject);
+		EngineHost.RegisterClipEvent<AbilityArtPrefabBase>("Effect", 10, art => art.OnAttackHit());
+		EngineHost.RegisterClipEvent<AbilityArtPrefabBase>("Effect", 20, art => art.OnAnimComplete());
+		// F1's debug screen: the enemy list, the buttons that spawn the chosen foe on each side of the fight, and its close.
+		EngineHost.RegisterPrefab("Prefabs/UI/Guild/DebugTestScreen.prefab", () =>
+		{
+			DebugTestScreen screen = new GameObject("DebugTestScreen").AddComponent<DebugTestScreen>();
+			OnClick<DebugTestScreen>(screen.transform, "SpawnLeftButton", debug => debug.OnSpawnEnemyLeft());
+			OnClick<DebugTestScreen>(screen.transform, "SpawnRightButton", debug => debug.OnSpawnEnemyRight());
+			OnClick<DebugTestScreen>(screen.transform, "SpawnTopButton", debug => debug.OnSpawnEnemyTop());
+			OnClick<DebugTestScreen>(screen.transform, "SpawnBottomButton", debug => debug.OnSpawnEnemyBottom());
+			OnClick<DebugTestScreen>(screen.transform, "CloseButton", debug => debug.OnClose());
+			return screen.gameObject;
+		});
+	}
+
+	/// <summary>An ability's effect art: the effect under the root, with its parts, carrying the art's callbacks and the
+	/// animator that plays its clip as it wakes (or, for art that loops until the code removes it, none).</summary>
+	static GameObject Art(string name, bool plays, params string[] parts)
+	{
+		GameObject art = new GameObject(name);
+		GameObject effect = Make<AbilityArtPrefabBase>(art.transform, "Effect").gameObject;
+		effect.AddComponent<Animator>();
+		if (plays)
+		{
+			effect.AddComponent<DefaultState>().State = "Effect";
+		}
+		foreach (string part in parts)
+		{
+			Empty(effect.transform, part);
+		}
+		return art;
+	}
+
+	/// <summary>Plays the state that its animator enters as it wakes (the stand-in's animators have no state machine to enter it).</summary>
+	public class DefaultState : MonoBehaviour
+	{
+		public string State;
+
+		void OnEnable() => GetComponent<Animator>().Play(State);
 	}
 
 	/// <summary>The dungeon's systems: the combat engine's UI root and the prefabs the dungeon holds for a fight.</summary>
@@ -115,6 +183,14 @@ public static partial class Program
 		combat.OverlayMaterial = new Material();
 		combat.PostCombatScreenPrefab = Loader.Instance.LoadAsset("CombatEngineTIO.PostCombatScreenPrefab");
 		SerializedField(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
+		// The banner with the name of the skill a foe uses: its animator shows and hides it.
+		ExtraCombatInfoUI info = Make<ExtraCombatInfoUI>(systems.transform, "ExtraCombatInfo");
+		CanvasGroup banner = Make<CanvasGroup>(info.transform, "Anim");
+		banner.alpha = 0;
+		SerializedField(info, "Anim", banner.gameObject.AddComponent<Animator>());
+		SerializedField(info, "Rect", banner.transform);
+		SerializedField(info, "Text", Make<TextMeshProUGUI>(banner.transform, "Text"));
+		SerializedField(combat, "ExtraCombatInfo", info);
 		// The units that deployment places on the grid stand under the Units object.
 		GameObject.Find("CellGrid").GetComponent<TioUnitDeploymentGenerator>().UnitsParent = GameObject.FindGameObjectWithTag("Units").transform;
 		TioDungeons dungeons = systems.GetComponent<TioDungeons>();
@@ -184,12 +260,15 @@ public static partial class Program
 		public void OnPointerExit(PointerEventData eventData) => GetComponent<PlayerStatsUI>().OnOff();
 	}
 
-	/// <summary>A slot of the turn order bar (or the divider between rounds): its group fades it, its portrait shows a
-	/// party member's face.</summary>
+	/// <summary>A slot of the turn order bar (or the divider between rounds): its group fades it, its animator plays its
+	/// intro and drop-off, its portrait shows a party member's face.</summary>
 	static GameObject TurnOrderSlot(string name)
 	{
 		GameObject slot = new GameObject(name);
-		slot.AddComponent<TurnOrderSlotUI>().CanvasGroup = slot.AddComponent<CanvasGroup>();
+		TurnOrderSlotUI ui = slot.AddComponent<TurnOrderSlotUI>();
+		ui.CanvasGroup = slot.AddComponent<CanvasGroup>();
+		SerializedField(ui, "Anim", slot.AddComponent<Animator>());
+		slot.AddComponent<AnimCallbackHelper>();
 		Make<TioPortraits>(slot.transform, "TioPortrait");
 		return slot;
 	}
@@ -219,8 +298,12 @@ public static partial class Program
 		T stage = unit.AddComponent<T>();
 		// A unit walks from cell to cell (at 0 it would jump, and its walk would never end).
 		stage.MovementSpeed = 300;
-		// The effect a unit throws (a scout's knife).
-		stage.EffectPrefabs = new[] { new GameObject("Effect") };
+		// The effects a unit's skills throw or leave (a scout's knife, a dash's trail, a pentagram whose animator plays its end).
+		stage.EffectPrefabs = new GameObject[4];
+		for (int i = 0; i < stage.EffectPrefabs.Length; i++)
+		{
+			stage.EffectPrefabs[i] = Make<Animator>(Empty(null, "Effect" + i).transform, "Effect").transform.parent.gameObject;
+		}
 		Transform render = Empty(unit.transform, "Render").transform;
 		GameObject character = Make<SpriteRenderer>(render, "character").gameObject;
 		character.AddComponent<Animator>();
@@ -267,13 +350,23 @@ public static partial class Program
 		}
 		// The layer the abilities' tooltips go on.
 		Empty(canvas.transform, "UiTooltip").tag = "UiTooltip";
-		SerializedField(skillbar.AddComponent<SkillbarUI>(), "Skills", skills);
+		SkillbarUI bar = skillbar.AddComponent<SkillbarUI>();
+		SerializedField(bar, "Skills", skills);
+		// The bar's prompt (pick a target ...): its text on its background, shown and hidden with it.
+		GameObject infoBar = Empty(skillbar.transform, "InfoBar");
+		SerializedField(bar, "InfoBarBG", Make<Image>(infoBar.transform, "InfoBarBG").transform);
+		SerializedField(bar, "InfoBarText", Make<TextMeshProUGUI>(infoBar.transform, "InfoBarText"));
 		// The one turn order bar, which the combat engine and the target panel point at.
 		TurnOrderUI turnOrder = Make<TurnOrderUI>(canvas.transform, "TurnOrder");
 		turnOrder.tag = "TurnOrder";
 		SerializedField(turnOrder, "SlotPrefab", Loader.Instance.LoadAsset("TurnOrderUI.SlotPrefab"));
 		SerializedField(turnOrder, "RoundDividerPrefab", Loader.Instance.LoadAsset("TurnOrderUI.RoundDividerPrefab"));
-		Make<TextMeshProUGUI>(turnOrder.transform, "Reinforcements").gameObject.AddComponent<UiElementWithTooltip>();
+		// The reinforcements' count, shown with its animator while foes are still to come.
+		Animator reinforcements = Make<Animator>(turnOrder.transform, "ReinforcementsAnimator");
+		SerializedField(turnOrder, "ReinforcementsAnimator", reinforcements);
+		TextMeshProUGUI count = Make<TextMeshProUGUI>(reinforcements.transform, "Reinforcements");
+		count.gameObject.AddComponent<UiElementWithTooltip>();
+		SerializedField(turnOrder, "Reinforcements", count);
 		GameObject target = Empty(canvas.transform, "TargetStats");
 		target.tag = "TargetStatsUI";
 		Make<TextMeshProUGUI>(target.transform, "HealthText");
@@ -296,7 +389,11 @@ public static partial class Program
 		// The hex grid: rows of 9 odd-row-shifted cells; Cells[19] (row 2, column 1) is the top-left corner of a tile's
 		// combat area.
 		GameObject grid = new GameObject("CellGrid");
-		grid.AddComponent<CellGrid>().PlayersParent = players.transform;
+		CellGrid cellGrid = grid.AddComponent<CellGrid>();
+		cellGrid.PlayersParent = players.transform;
+		cellGrid.PushPullArrowRightPrefab = Loader.Instance.LoadAsset("CellGrid.PushPullArrowRightPrefab");
+		cellGrid.PushPullArrowUpRightPrefab = Loader.Instance.LoadAsset("CellGrid.PushPullArrowUpRightPrefab");
+		cellGrid.PushPullArrowDownRightPrefab = Loader.Instance.LoadAsset("CellGrid.PushPullArrowDownRightPrefab");
 		grid.AddComponent<TioUnitDeploymentGenerator>().CellsParent = grid.transform;
 		for (int row = 0; row < 12; row++)
 		{

@@ -184,7 +184,7 @@ public static partial class Program
 		dungeons.ExitDungeonUi = Make<ExitDungeonUi>(canvas.transform, "ExitDungeonUi");
 		SerializedField(dungeons.ExitDungeonUi, "Group", dungeons.ExitDungeonUi.gameObject.AddComponent<CanvasGroup>());
 		dungeons.ExitDungeonUi.ExitAnimPrefab = Prefab("Prefabs/UI/Dungeon/ExitDungeonAnim.prefab");
-		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
+		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip");
 		HintBar(systems);
 	}
 

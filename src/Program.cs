@@ -162,12 +162,22 @@ public static partial class Program
 	/// exit hands the mod to the time meter and then closes.</summary>
 	static void ClipEvents()
 	{
+		Action<CharacterAnimationHandler> audio = h => h.OnPlayAudio(), hit = h => h.OnAttackHit(), end = h => h.OnAnimComplete(), misc = h => h.OnMiscCallbackForAbility();
 		foreach (string attack in new[] { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" })
 		{
-			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 2, h => h.OnPlayAudio());
-			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 10, h => h.OnAttackHit());
-			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(attack, 20, h => h.OnAnimComplete());
+			// The Outlaw Backstabber's Attack2 is his return after Vanish, played once his turn has passed: it lands nothing
+			// and ends no turn.
+			CharacterClip(attack, h => attack != "Attack2" || !(h.AssociatedSkill is AbilityBackstabberVanish), (2, audio), (10, hit), (20, end));
 		}
+		// A channel's bool leads into its clip. A foe's lands its skill (whose callback starts the channel) and ends the turn, as
+		// an attack does; a party member's sounds and ends the turn, the skill landing as the channel ends. The Pugilist's
+		// Channel1 is Fists of Fury's dash: the dash, the blow, then the finishing strike (whose Attack3 ends the turn).
+		foreach (string channel in new[] { "Channel0", "Channel1" })
+		{
+			CharacterClip(channel, h => !(h.AssociatedSkill is PlayerSkill), (2, audio), (10, hit), (20, end));
+			CharacterClip(channel, h => h.AssociatedSkill is PlayerSkill && !(h.AssociatedSkill is AbilityFistsOfFury), (2, audio), (20, end));
+		}
+		CharacterClip("Channel1", h => h.AssociatedSkill is AbilityFistsOfFury, (2, audio), (5, misc), (10, hit), (15, misc));
 		foreach (string death in new[] { "IsDead", "ViolentDeath" })
 		{
 			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 5, h => h.OnShowDeathIcon());
@@ -175,6 +185,21 @@ public static partial class Program
 		}
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 5, p => p.SendToTimeMeter());
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 15, p => p.OnExit());
+	}
+
+	/// <summary>A clip that the animators of some characters hold under that trigger or state: its events, each at its frame.</summary>
+	static void CharacterClip(string trigger, Func<CharacterAnimationHandler, bool> holds, params (int frame, Action<CharacterAnimationHandler> call)[] events)
+	{
+		foreach ((int frame, Action<CharacterAnimationHandler> call) in events)
+		{
+			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(trigger, frame, h =>
+			{
+				if (holds(h))
+				{
+					call(h);
+				}
+			});
+		}
 	}
 
 	// ---------- the scenes ----------

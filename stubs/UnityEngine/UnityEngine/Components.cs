@@ -91,8 +91,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>Keeps the parameters and the state played; there are no state machines, so a played state counts
-	/// as finished (normalized time 1). A trigger set or a state played starts the clip events that the start
-	/// registered under that name (EngineHost.RegisterClipEvent).</summary>
+	/// as finished (normalized time 1). A trigger set, a bool turned on or a state played starts the clip events that
+	/// the start registered under that name (EngineHost.RegisterClipEvent).</summary>
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -101,7 +101,7 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public void SetTrigger(string name) { parameters[name] = true; Engine.StartClip(this, name); }
 		public void ResetTrigger(string name) => parameters.Remove(name);
-		public void SetBool(string name, bool value) => parameters[name] = value;
+		public void SetBool(string name, bool value) { bool was = GetBool(name); parameters[name] = value; if (value && !was) Engine.StartClip(this, name); }
 		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public void Play(string stateName) { state = stateName; Engine.StartClip(this, stateName); }
