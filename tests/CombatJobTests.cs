@@ -304,4 +304,215 @@ public class CombatJobTests
 		CharacterStatObject hp = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP);
 		Assert.Contains("Canvas/TargetStats/HealthText: " + Utility.RoundToInt(hp.BaseValue) + "/" + Utility.RoundToInt(hp.GetMaxHP()), screen);
 	}
+
+	/// <summary>A recruit's abilities are rolled as it is made: the member of that class gets the ability, unlocked and on
+	/// its skill bar, as a roll would give it.</summary>
+	static T Rolled<T>(string ability) where T : PlayerBaseClass
+	{
+		T member = PartyManager.Instance.GetCurrentParty().OfType<T>().First();
+		PlayerSkill skill = member.GetPlayerSkills().First(s => s.IdName == ability);
+		skill.IsUnlocked = true;
+		member.SetAsActiveForCombatSkill(skill);
+		return member;
+	}
+
+	/// <summary>The skill bar's key of a member's ability.</summary>
+	static string Key(BaseClass member, string ability) => "key " + (((PlayerBaseClass)member).GetCombatActiveSkills(false).FindIndex(s => s.IdName == ability) + 1);
+
+	/// <summary>Guards (key 9) on the party's turns, waits on the foes', until the condition holds on a party member's turn.</summary>
+	static void GuardUntil(System.Func<BaseClass, bool> condition)
+	{
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int i = 0; i < 60; i++)
+		{
+			BaseClass current = combat.GetCurrentCharactersTurn();
+			bool partys = current.IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected;
+			if (partys && condition(current))
+			{
+				return;
+			}
+			Program.Do(partys ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		Assert.Fail("The condition never held on a party member's turn");
+	}
+
+	[Fact]
+	public void AChannelledSkillEndsItsTurnAndHealsAsTheChannelEnds()
+	{
+		NewCompany.Start(0, 600);
+		Pugilist pugilist = Rolled<Pugilist>("HealingTrance");
+		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		// His turn after another's skill (the fight then holds back a character's other animations while its turn lasts).
+		GuardUntil(current => current == pugilist && combat.AbilityIsAnimating);
+		int member = PartyManager.Instance.GetCurrentParty().IndexOf(pugilist);
+		Program.Do("setPartyHp " + member + " 50", TextWriter.Null);
+		Program.Do(Key(pugilist, "HealingTrance"), TextWriter.Null);
+		Program.Do(TypedLines.At(pugilist.StageObject.Cell), TextWriter.Null);
+		Assert.NotEqual(pugilist, combat.GetCurrentCharactersTurn());
+		Assert.True(pugilist.IsChanneling());
+		// Shields take the foes' blows while the channel lasts; as it ends, he heals.
+		Program.Do("giveDamageShield 500", TextWriter.Null);
+		for (int i = 0; i < 30 && pugilist.IsChanneling(); i++)
+		{
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		Assert.False(pugilist.IsChanneling());
+		Assert.True(pugilist.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 50);
+	}
+
+	[Fact]
+	public void ArcLightningAndBlindingStrikeHitThroughTheirEffectArt()
+	{
+		NewCompany.Start(0, 600);
+		List<(BaseClass member, string ability)> unused = new List<(BaseClass, string)> { (Rolled<Stormcaller>("ArcLightning"), "ArcLightning"), (Rolled<Guardian>("BlindingStrike"), "BlindingStrike") };
+		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		// On its caster's turn, a skill is used on a foe in its reach (the Guardian steps towards the foes until one is);
+		// the other members guard.
+		for (int i = 0; i < 60 && unused.Count > 0; i++)
+		{
+			BaseClass current = combat.GetCurrentCharactersTurn();
+			if (!current.IsGoodGuy || !(combat.CellGrid.CellGridState is CellGridStateUnitSelected))
+			{
+				Program.Do("wait 100", TextWriter.Null);
+				continue;
+			}
+			for (int m = 0; m < party.Count; m++)
+			{
+				if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
+				{
+					Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
+				}
+			}
+			(BaseClass member, string ability) use = unused.Find(u => u.member == current);
+			BaseSkill skill = current.GetSkills().FirstOrDefault(s => s.IdName == use.ability);
+			BaseClass foe = skill?.GetTargettableCells(current.StageObject.CharacterUnit).Select(c => c.Unit?.CharacterClass).FirstOrDefault(u => u != null && !u.IsGoodGuy);
+			if (foe != null)
+			{
+				float health = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
+				Program.Do(Key(current, use.ability), TextWriter.Null);
+				Program.Do(TypedLines.At(foe.StageObject.Cell), TextWriter.Null);
+				Assert.True(foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue < health, use.ability + " hit nobody");
+				unused.Remove(use);
+			}
+			else if (current is Guardian)
+			{
+				TypedLines.PlayATurn(current);
+			}
+			else
+			{
+				Program.Do("key 9", TextWriter.Null);
+			}
+		}
+		Assert.Empty(unused);
+	}
+
+	[Fact]
+	public void WalkingOntoAnAdjacentAllySwapsTheTwo()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		GuardUntil(current => party.Any(p => p != current && p.StageObject.Cell != null && p.StageObject.Cell.GetDistance(current.StageObject.Cell) == 1));
+		BaseClass mover = combat.GetCurrentCharactersTurn();
+		BaseClass ally = party.First(p => p != mover && p.StageObject.Cell != null && p.StageObject.Cell.GetDistance(mover.StageObject.Cell) == 1);
+		Cell from = mover.StageObject.Cell;
+		Cell to = ally.StageObject.Cell;
+		Program.Do(TypedLines.At(to), TextWriter.Null);
+		Assert.Equal(to, mover.StageObject.Cell);
+		Assert.Equal(from, ally.StageObject.Cell);
+	}
+
+	[Fact]
+	public void TheTurnOrderShowsOneSlotAnEntryAfterEachTurnAndNoneAfterTheFight()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int turns = 0; turns < 8; turns++)
+		{
+			GuardUntil(current => true);
+			Program.Do("wait 20", TextWriter.Null);
+			Assert.Equal(combat.GetTurnOrder().Count, combat.TurnOrderUI.GetComponentsInChildren<TurnOrderSlotUI>().Length);
+			Program.Do("key 9", TextWriter.Null);
+		}
+		TypedLines.WinTheFight();
+		string screen = TypedLines.Screen("key f");
+		Assert.DoesNotContain("Canvas/TurnOrder/", screen);
+		Assert.DoesNotContain("Reinforcements", screen);
+		Assert.DoesNotContain("ExtraCombatInfo", screen);
+	}
+
+	[Fact]
+	public void TheSkillBarsPromptGoesWithTheBar()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		// Euric's Return to Cinder, picked on the bar, asks for a place; cancelled (backspace), its prompt goes and the bar
+		// stays.
+		GuardUntil(current => current is Pyrolancer);
+		Assert.Contains("Canvas/CombatUI/Skillbar/InfoBar/InfoBarText: ", TypedLines.Screen(Key(CombatEngineTIO.Instance.GetCurrentCharactersTurn(), "ReturnToCinder")));
+		string screen = TypedLines.Screen("key backspace");
+		Assert.Contains("Canvas/CombatUI/Skillbar/Ability1", screen);
+		Assert.DoesNotContain("InfoBarText", screen);
+	}
+
+	[Fact]
+	public void AfterABackstabbersVanishHisNextTurnIsHisAndTheFightEnds()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		// As each of a Backstabber's turns begins, the skill he used in his last.
+		Dictionary<BaseClass, List<BaseSkill>> used = new Dictionary<BaseClass, List<BaseSkill>>();
+		EventManager.StartCombatTurn begins = character =>
+		{
+			if (character is OutlawBackstabber)
+			{
+				used.TryAdd(character, new List<BaseSkill>());
+				used[character].Add(character.SkillUsedLastRound);
+			}
+		};
+		EventManager.Instance.OnStartCombatTurnEvent += begins;
+		// The party guards (kept up by setPartyHp) until one of them has vanished (a roll on his turns with the party near)
+		// and his next turn has passed.
+		List<BaseSkill> his = null;
+		for (int i = 0; i < 150 && his == null; i++)
+		{
+			for (int m = 0; m < party.Count; m++)
+			{
+				if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
+				{
+					Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
+				}
+			}
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+			his = used.Values.FirstOrDefault(skills => skills.FindIndex(s => s is AbilityBackstabberVanish) is int vanish && vanish >= 0 && vanish < skills.Count - 1);
+		}
+		EventManager.Instance.OnStartCombatTurnEvent -= begins;
+		// In the turn after his Vanish he used a skill of his own (his return had ended it at once).
+		Assert.NotNull(his);
+		Assert.False(his[his.FindIndex(s => s is AbilityBackstabberVanish) + 1] is AbilityBackstabberVanish);
+		TypedLines.WinTheFight();
+	}
+
+	[Fact]
+	public void F1sDebugScreenSpawnsAFoeInTheFight()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		int reinforcements = int.Parse(Regex.Match(TypedLines.Screen(), "Reinforcements: +(\\d+)").Groups[1].Value);
+		Assert.Contains("Canvas/DebugTestScreen(Clone)/Header: Debug", TypedLines.Screen("key f1"));
+		// The list's foe (the first, a Skeleton) on the fight's left joins the reinforcements; the screen closes.
+		Assert.Contains("Reinforcements:  " + (reinforcements + 1), TypedLines.Screen("click Canvas/DebugTestScreen(Clone)/SpawnLeftButton"));
+		Assert.DoesNotContain("DebugTestScreen", TypedLines.Screen("click Canvas/DebugTestScreen(Clone)/CloseButton"));
+		GuardUntil(current => CombatEngineTIO.Instance.GetEnemies().Any(e => e is SkeletonEnemy && e.StageObject.Cell != null));
+		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: Skeleton", TypedLines.Screen());
+	}
 }
