@@ -94,14 +94,7 @@ public class CombatJobTests
 	}
 
 	/// <summary>The party guards (key 9) until the first foe stands on the grid: the foes come in from the first round's end.</summary>
-	static void GuardUntilTheFirstFoeIsOnTheGrid()
-	{
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		for (int i = 0; i < 10 && combat.GetEnemies()[0].StageObject.Cell == null; i++)
-		{
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy ? "key 9" : "wait 100", TextWriter.Null);
-		}
-	}
+	static void GuardUntilTheFirstFoeIsOnTheGrid() => GuardUntil(current => CombatEngineTIO.Instance.GetEnemies()[0].StageObject.Cell != null);
 
 	/// <summary>The rewards screen's XP lines, one for each survivor.</summary>
 	static int XpLines(string screen) => Regex.Matches(screen, "PostCombatScreen\\(Clone\\)/Layout2?/EndOfCombatPartyXPGet\\(Clone\\)#\\d/ExtraInfo: \\(\\d+\\) XP").Count;
@@ -316,6 +309,14 @@ public class CombatJobTests
 		return member;
 	}
 
+	/// <summary>The prologue's first fight, past its deployment (key F).</summary>
+	static CombatEngineTIO FightTheProloguesFirstFight()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("key f", TextWriter.Null);
+		return CombatEngineTIO.Instance;
+	}
+
 	/// <summary>The skill bar's key of a member's ability.</summary>
 	static string Key(BaseClass member, string ability) => "key " + (((PlayerBaseClass)member).GetCombatActiveSkills(false).FindIndex(s => s.IdName == ability) + 1);
 
@@ -339,9 +340,8 @@ public class CombatJobTests
 	[Fact]
 	public void AChannelledSkillEndsItsTurnAndHealsAsTheChannelEnds()
 	{
-		NewCompany.Start(0, 600);
+		EnterTheProloguesFirstFight();
 		Pugilist pugilist = Rolled<Pugilist>("HealingTrance");
-		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		// His turn after another's skill (the fight then holds back a character's other animations while its turn lasts).
@@ -365,12 +365,10 @@ public class CombatJobTests
 	[Fact]
 	public void ArcLightningAndBlindingStrikeHitThroughTheirEffectArt()
 	{
-		NewCompany.Start(0, 600);
+		EnterTheProloguesFirstFight();
 		List<(BaseClass member, string ability)> unused = new List<(BaseClass, string)> { (Rolled<Stormcaller>("ArcLightning"), "ArcLightning"), (Rolled<Guardian>("BlindingStrike"), "BlindingStrike") };
-		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		// On its caster's turn, a skill is used on a foe in its reach (the Guardian steps towards the foes until one is);
 		// the other members guard.
 		for (int i = 0; i < 60 && unused.Count > 0; i++)
@@ -381,13 +379,7 @@ public class CombatJobTests
 				Program.Do("wait 100", TextWriter.Null);
 				continue;
 			}
-			for (int m = 0; m < party.Count; m++)
-			{
-				if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
-				{
-					Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
-				}
-			}
+			TypedLines.KeepThePartyUp();
 			(BaseClass member, string ability) use = unused.Find(u => u.member == current);
 			BaseSkill skill = current.GetSkills().FirstOrDefault(s => s.IdName == use.ability);
 			BaseClass foe = skill?.GetTargettableCells(current.StageObject.CharacterUnit).Select(c => c.Unit?.CharacterClass).FirstOrDefault(u => u != null && !u.IsGoodGuy);
@@ -414,9 +406,7 @@ public class CombatJobTests
 	[Fact]
 	public void WalkingOntoAnAdjacentAllySwapsTheTwo()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight();
 		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		GuardUntil(current => party.Any(p => p != current && p.StageObject.Cell != null && p.StageObject.Cell.GetDistance(current.StageObject.Cell) == 1));
 		BaseClass mover = combat.GetCurrentCharactersTurn();
@@ -431,9 +421,7 @@ public class CombatJobTests
 	[Fact]
 	public void TheTurnOrderShowsOneSlotAnEntryAfterEachTurnAndNoneAfterTheFight()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight();
 		for (int turns = 0; turns < 8; turns++)
 		{
 			GuardUntil(current => true);
@@ -451,8 +439,7 @@ public class CombatJobTests
 	[Fact]
 	public void TheSkillBarsPromptGoesWithTheBar()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
+		FightTheProloguesFirstFight();
 		// Euric's Return to Cinder, picked on the bar, asks for a place; cancelled (backspace), its prompt goes and the bar
 		// stays.
 		GuardUntil(current => current is Pyrolancer);
@@ -465,10 +452,7 @@ public class CombatJobTests
 	[Fact]
 	public void AfterABackstabbersVanishHisNextTurnIsHisAndTheFightEnds()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		CombatEngineTIO combat = FightTheProloguesFirstFight();
 		// As each of a Backstabber's turns begins, the skill he used in his last.
 		Dictionary<BaseClass, List<BaseSkill>> used = new Dictionary<BaseClass, List<BaseSkill>>();
 		EventManager.StartCombatTurn begins = character =>
@@ -485,13 +469,7 @@ public class CombatJobTests
 		List<BaseSkill> his = null;
 		for (int i = 0; i < 150 && his == null; i++)
 		{
-			for (int m = 0; m < party.Count; m++)
-			{
-				if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
-				{
-					Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
-				}
-			}
+			TypedLines.KeepThePartyUp();
 			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
 			his = used.Values.FirstOrDefault(skills => skills.FindIndex(s => s is AbilityBackstabberVanish) is int vanish && vanish >= 0 && vanish < skills.Count - 1);
 		}
@@ -505,8 +483,7 @@ public class CombatJobTests
 	[Fact]
 	public void F1sDebugScreenSpawnsAFoeInTheFight()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("key f", TextWriter.Null);
+		FightTheProloguesFirstFight();
 		int reinforcements = int.Parse(Regex.Match(TypedLines.Screen(), "Reinforcements: +(\\d+)").Groups[1].Value);
 		Assert.Contains("Canvas/DebugTestScreen(Clone)/Header: Debug", TypedLines.Screen("key f1"));
 		// The list's foe (the first, a Skeleton) on the fight's left joins the reinforcements; the screen closes.

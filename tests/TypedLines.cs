@@ -70,19 +70,12 @@ static class TypedLines
 	{
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		for (int i = 0; i < 300 && combat.IsCombatActive; i++)
 		{
 			BaseClass current = combat.GetCurrentCharactersTurn();
 			if (current != null && current.IsGoodGuy && current.StageObject.Cell != null && combat.CellGrid.CellGridState is CellGridStateUnitSelected)
 			{
-				for (int m = 0; m < party.Count; m++)
-				{
-					if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
-					{
-						Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
-					}
-				}
+				KeepThePartyUp();
 				foreach (BaseEnemy foe in combat.GetEnemies().Where(e => e.IsAlive && e.StageObject.Cell != null && !e.HasDebuff(ResistType.STUN)))
 				{
 					Program.Do("stunEnemy", TextWriter.Null);
@@ -95,5 +88,18 @@ static class TypedLines
 			}
 		}
 		Assert.False(combat.IsCombatActive);
+	}
+
+	/// <summary>`setPartyHp` to the most on each living member under 60% of it.</summary>
+	public static void KeepThePartyUp()
+	{
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
+		for (int m = 0; m < party.Count; m++)
+		{
+			if (party[m].IsAlive && party[m].GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.6f)
+			{
+				Program.Do("setPartyHp " + m + " " + (int)party[m].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP), TextWriter.Null);
+			}
+		}
 	}
 }
