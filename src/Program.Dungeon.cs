@@ -179,7 +179,7 @@ public static partial class Program
 		{
 			Make<TextMeshProUGUI>(Make<Image>(dungeons.Legend.transform, "Row").transform, "Label").text = icon;
 		}
-		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip", "ExtraCombatInfo");
+		Placeholders(systems, "Weather", "WorldInfoUi", "Tooltip");
 		HintBar(systems, DungeonHint());
 	}
 
