@@ -78,6 +78,8 @@ public static partial class Program
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/ConditionEffects/PassTurn/PassTurn.prefab", () => Make<Animator>(Empty(null, "PassTurn").transform, "Effect").transform.parent.gameObject);
 		// The marker of reinforcements on their way.
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
+		// The crypt's falling rocks, dropped on the fight's cells as a round begins.
+		EngineHost.RegisterPrefab("Prefabs/Dungeons/Crypt/_SCENES/Props/hazards/fallingRocks.prefab", () => new GameObject("fallingRocks").AddComponent<FallingRocksTrapTile>().gameObject);
 		// Deployment: its hints; the start key (Confirm Action) ends it.
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/Combat/DeploymentUi.prefab", () =>
 		{

@@ -23,7 +23,7 @@ public class StoryPerson
 
     public List<BackstoryForPerson> BackstoryElements = new List<BackstoryForPerson>();
 
-    public string FirstLastName => FirstName + " " + LastName;
+    public string FirstLastName => LastName == "" ? FirstName : FirstName + " " + LastName;
 
     public int YearBorn => DayBorn / WorldInfo.DAYS_IN_YEAR;
 
