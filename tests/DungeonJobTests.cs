@@ -35,14 +35,17 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void TheFloorsEventsDoTheirPartAShrineBlessesATrapHurtsACacheAndALockedStrongboxOpenWithTheKey()
+	public void TheFloorsEventsDoTheirPartAShrineHealsATrapHurtsACacheAndALockedStrongboxOpenWithTheKey()
 	{
 		NewGameWithThePrologue();
 		string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
-		Program.Do("runEvent SE.DungeonWaysideShrine", TextWriter.Null);
+		BaseClass hurt = PartyManager.Instance.GetCurrentParty()[0];
+		Program.Do("setPartyHp 0 10", TextWriter.Null);
+		Program.Do("runEvent SE.DungeonMossyShrine", TextWriter.Null);
 		Program.Do(choice + "0/mText", TextWriter.Null);
 		Program.Do(choice + "0#2/mText", TextWriter.Null);
-		Assert.Equal("atkBuff", Assert.Single(PartyManager.Instance.ActiveShrineEffects));
+		Assert.Equal("restoreHp", Assert.Single(PartyManager.Instance.ActiveShrineEffects));
+		Assert.True(hurt.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
 
 		float hp = TypedLines.PartyHealth();
 		Program.Do("runEvent SE.DungeonTripwire", TextWriter.Null);
@@ -99,7 +102,19 @@ public class DungeonJobTests
 				Program.Do(Choice + "0/mText", TextWriter.Null);
 				break;
 		}
+		// An outcome's last line stays on screen with its choice to move on.
+		if (TypedLines.Screen().Contains("/mText: Move on."))
+		{
+			Program.Do("key 1", TextWriter.Null);
+		}
 		Assert.DoesNotContain("ScriptedEventUi", TypedLines.Screen());
+		// The side room, visited again, holds nothing more: its event is finished.
+		items = ItemsCarried();
+		int coin = PartyManager.Instance.CoinOnHand;
+		Assert.DoesNotContain("ScriptedEventUi", TypedLines.Screen(NextRoom, Tile + "1"));
+		Assert.Equal(items, ItemsCarried());
+		Assert.Equal(coin, PartyManager.Instance.CoinOnHand);
+		Assert.True(PartyManager.Instance.ActiveShrineEffects.Count < 2);
 		// Rubble blocks the way on from the first fight's room: time is spent to clear it, then the way on is open.
 		screen = TypedLines.Screen(NextRoom, Tile + "5");
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Fallen Rubble", screen);
@@ -148,12 +163,12 @@ public class DungeonJobTests
 
 	/// <summary>A new company buys the lavender incense (the Alchemy tab's third perk), takes the cellar contract, travels to
 	/// its dungeon site, picks its party on the prepare screen and enters with it.</summary>
-	static void EnterTheContractsDungeon()
+	internal static void EnterTheContractsDungeon()
 	{
 		NewCompany.Start(1, 0);
 		const string Perks = "click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/";
 		foreach (string line in new[] { "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", Perks + "AlchemyTab", Perks + "PerkScrollList/Content/PerkScreenItem(Clone)#3", Perks + "ApplyButton", Perks + "CloseButton",
-			"runEvent SE.ContractCellarRatsIntro", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity", "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600",
+			"runEvent SE.ContractCellarRatsIntro", "key 1", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity", "click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600",
 			"key return", "key return", "key return", "key f", "click Canvas/UiBottom/PrepareForDungeonScreen(Clone)/StartButton", "click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)#1", "wait 600" })
 		{
 			Program.Do(line, TextWriter.Null);
@@ -259,7 +274,7 @@ public class DungeonJobTests
 	}
 
 	/// <summary>A room the party walks to from the floor's entrance without a fight, a lock or another event on the way.</summary>
-	static bool InReach(TileObject room)
+	internal static bool InReach(TileObject room)
 	{
 		TileObject entrance = TioDungeons.Instance.MapManager.CurrentTile.TileObject;
 		var route = TioDungeons.Instance.MapManager.GetTilesToDestination(entrance, room, true);
@@ -287,12 +302,15 @@ public class DungeonJobTests
 		Program.Do("runEvent SE.DungeonArrowSlits", TextWriter.Null);
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/ToolsButton", TextWriter.Null);
 		Assert.Equal(hp, TypedLines.PartyHealth());
+		// Each outcome's last line stays on screen until its choice to move on.
+		Program.Do("key 1", TextWriter.Null);
 		string screen = TypedLines.Screen("click MapGrid/MapTileNormal(Clone)#" + (trap + 1));
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: ", screen);
 		Assert.Contains(" Disarm trap.", screen);
 		// The second choice walks into the floor's trap: it springs on the party.
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice1/mText", TextWriter.Null);
 		Assert.True(TypedLines.PartyHealth() < hp);
+		Program.Do("key 1", TextWriter.Null);
 		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
 		// The secret's stash is found when the party steps on it.
 		Program.Do("click MapGrid/MapTileNormal(Clone)#" + (secret + 1), TextWriter.Null);

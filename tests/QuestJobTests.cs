@@ -47,7 +47,7 @@ public class QuestJobTests
 	static void ToTheMerchantOfTheContractsDungeon()
 	{
 		NewCompanyOnTheMap();
-		foreach (string line in new[] { "runEvent SE.ContractCellarRatsIntro", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity",
+		foreach (string line in new[] { "runEvent SE.ContractCellarRatsIntro", "key 1", "key 1", "click WorldMap/mActiveDungeons/andilon_undercity",
 			"click Canvas/UiBottom/TravelConfirmPop(Clone)/Tsr/Content/PopupButton(Clone)", "wait 600", "key return", "key f" })
 		{
 			Program.Do(line, TextWriter.Null);
@@ -78,9 +78,13 @@ public class QuestJobTests
 		NewCompanyOnTheMap();
 		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
+		Program.Do("key 1", TextWriter.Null);
 		const string Log = "Canvas/UiBottom/QuestLog(Clone)/";
-		// The journal's HUD entry; the campaign's category (the first) folded away; the contract picked.
-		foreach (string line in new[] { "click Canvas/SystemUi/Journal", "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)", "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)/QuestRectContainer/QuestTitle(Clone)" })
+		// The journal's HUD entry: the campaign runs out with the campaign's years.
+		Assert.Matches(@"QuestLog\(Clone\)/LocationAndExpirationText: Campaign expires in +3\d{3} days", TypedLines.Screen("click Canvas/SystemUi/Journal",
+			"click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)#1/QuestRectContainer/QuestTitle(Clone)"));
+		// The campaign's category (the first) folded away; the contract picked.
+		foreach (string line in new[] { "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)", "click " + Log + "ContentTransform/QuestCategoryDropDown(Clone)/QuestRectContainer/QuestTitle(Clone)" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
@@ -124,6 +128,7 @@ public class QuestJobTests
 		}
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)/Name: Rats in the Cellar", screen);
+		Assert.Contains("QuestContractButton(Clone)/Description: Grain keeps vanishing from the crypt under Andilon, and the gravediggers will not go down. Expect Undead.", screen);
 		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));

@@ -115,6 +115,7 @@ public class TownJobTests
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
 		Assert.Matches(@"GuildReputationScreen\(Clone\)/CityRepList/Content/ReputationGridListItem\(Clone\)#\d+/Name: Andilon", screen);
 		Assert.Matches(@"GuildPerkUpgradesScreen\(Clone\)/PerkScrollList/Content/PerkScreenItem\(Clone\)(#\d+)?/Label:", screen);
+		Assert.Matches(@"GuildPerkUpgradesScreen\(Clone\)/NumperksAvailableText: .*Perk points available: [1-9]", screen);
 		// Renamed in the history screen, and an empty name refused.
 		Assert.Equal("The Grey Lanterns", GuildManager.Instance.GuildName);
 		int points = GuildManager.Instance.Upgrades.PerkPoints;

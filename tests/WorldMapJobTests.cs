@@ -121,6 +121,8 @@ public class WorldMapJobTests
 		int roster = GuildManager.Instance.GetRoster(false).Count;
 		Program.Do("runEvent SE.ContractCellarRatsIntro", TextWriter.Null);
 		Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText", TextWriter.Null);
+		// The reply's own choice closes the event.
+		Program.Do("key 1", TextWriter.Null);
 		Assert.Equal("andilon_undercity", GuildManager.Instance.GetActiveQuestByNodeName("Quest.ContractCellarRats").DungeonLocation);
 		Assert.Contains("WorldMap/mActiveDungeons/andilon_undercity", TypedLines.Screen());
 
