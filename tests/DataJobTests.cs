@@ -22,8 +22,7 @@ public class DataJobTests
 		string screen = TypedLines.Screen(Tile + "5");
 		if (screen.Contains("HeaderText: Fallen Rubble"))
 		{
-			Program.Do("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/SpendTimeButton", TextWriter.Null);
-			screen = TypedLines.Screen(Tile + "5");
+			screen = TypedLines.Screen("click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/SpendTimeButton", "key 1", Tile + "5");
 		}
 		Assert.Contains("EventTextListItem(Clone)/Text: Grain sacks lie torn open, a trail of husks leading deeper into the crypt.", screen);
 		Assert.Contains("ListContentTransform/TextChoice0/mText: Move on.", screen);

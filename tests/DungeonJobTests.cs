@@ -121,6 +121,7 @@ public class DungeonJobTests
 		int time = TioDungeons.Instance.MapManager.CurrentTime;
 		Program.Do(Choice + "0/SpendTimeButton", TextWriter.Null);
 		Assert.True(TioDungeons.Instance.MapManager.CurrentTime > time);
+		Program.Do("key 1", TextWriter.Null);
 		// The next room's scripted event is the ambush: its choice opens the next fight at its deployment.
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/HeaderText: Ambush on the Road", TypedLines.Screen(Tile + "5"));
 		screen = TypedLines.Screen(Choice + "0/mText");
