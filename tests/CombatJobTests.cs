@@ -339,8 +339,11 @@ public class CombatJobTests
 				float health = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
 				Program.Do(Key(current, use.ability), TextWriter.Null);
 				Program.Do(TypedLines.At(foe.StageObject.Cell), TextWriter.Null);
-				Assert.True(foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue < health, use.ability + " hit nobody");
-				unused.Remove(use);
+				// A blow may miss: the skill is used again on a later turn.
+				if (foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue < health)
+				{
+					unused.Remove(use);
+				}
 			}
 			else if (current is Guardian)
 			{
