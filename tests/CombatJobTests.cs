@@ -435,15 +435,16 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void F1sDebugScreenSpawnsAFoeInTheFight()
+	public void F1sDebugScreenSpawnsTheChosenFoeInTheFight()
 	{
 		FightTheProloguesFirstFight();
 		int reinforcements = int.Parse(Regex.Match(TypedLines.Screen(), "Reinforcements: +(\\d+)").Groups[1].Value);
 		Assert.Contains("Canvas/DebugTestScreen(Clone)/Header: Debug", TypedLines.Screen("key f1"));
-		// The list's foe (the first, a Skeleton) on the fight's left joins the reinforcements; the screen closes.
+		// The foe chosen in the list on the fight's left joins the reinforcements; the screen closes.
+		Assert.Contains("EnemyDropDown: SkeletonArcher", TypedLines.Screen("click Canvas/DebugTestScreen(Clone)/EnemyDropDown", "click Canvas/DebugTestScreen(Clone)/EnemyDropDown/Dropdown List/Item 1"));
 		Assert.Contains("Reinforcements:  " + (reinforcements + 1), TypedLines.Screen("click Canvas/DebugTestScreen(Clone)/SpawnLeftButton"));
 		Assert.DoesNotContain("DebugTestScreen", TypedLines.Screen("click Canvas/DebugTestScreen(Clone)/CloseButton"));
-		GuardUntil(current => CombatEngineTIO.Instance.GetEnemies().Any(e => e is SkeletonEnemy && e.StageObject.Cell != null));
-		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: Skeleton", TypedLines.Screen());
+		GuardUntil(current => CombatEngineTIO.Instance.GetEnemies().Any(e => e is SkeletonArcherEnemy && e.StageObject.Cell != null));
+		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: SkeletonArcher", TypedLines.Screen());
 	}
 }
