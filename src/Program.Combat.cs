@@ -9,10 +9,8 @@ using UnityEngine.UI;
 
 public static partial class Program
 {
-	/// <summary>Registers this part's scenes and prefabs.</summary>
 	static void RegisterCombat()
 	{
-		// The units: a player class's prefab, and one for each enemy the data holds.
 		foreach (string name in new[] { "Guardian", "Pyrolancer", "Stormcaller", "Pugilist", "Valkyrie", "Huntress", "Icebinder", "Balladeer" })
 		{
 			EngineHost.RegisterPrefab("Prefabs/CharacterClasses/" + name + "/" + name + ".prefab", () => UnitPrefab<BaseUnitStageObject>(name).gameObject);
@@ -27,8 +25,6 @@ public static partial class Program
 				return enemy.gameObject;
 			});
 		}
-		// The screens and markers as a fight opens: health overlays, the stats panels, their status texts (with the slashes
-		// and the smear under damage), the round text and the line-of-sight markers.
 		EngineHost.RegisterPrefab("Prefabs/UI/Combat/HealthOverlay.prefab", () =>
 		{
 			// Tagged: a unit finds its overlay by the tag, and takes conditions only while it has one.
@@ -61,9 +57,7 @@ public static partial class Program
 		{
 			EngineHost.RegisterPrefab("Prefabs/Combat/HexPrefabs/" + marker + ".prefab", () => new GameObject(marker).AddComponent<PartialLoSBlockedCell>().gameObject);
 		}
-		// A magic hit's impact, which shows the variant of its damage type.
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab", () => Make<MagicHitEffect>(Empty(null, "MagicImpact").transform, "Effect").transform.parent.gameObject);
-		// A condition's icon in a stats panel: its picture, value and rounds left, and the tooltip it shows.
 		EngineHost.RegisterPrefab("Prefabs/UI/Combat/BuffIcon.prefab", () =>
 		{
 			BuffDebuffMouseOverUI icon = new GameObject("BuffIcon").AddComponent<BuffDebuffMouseOverUI>();
@@ -74,13 +68,9 @@ public static partial class Program
 			icon.ObjectToShowHide = Loader.Instance.LoadAsset("SkillUI.ObjectToShowHide");
 			return icon.gameObject;
 		});
-		// The mark over a unit that waits (its animator plays the exit as the wait ends).
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/ConditionEffects/PassTurn/PassTurn.prefab", () => Make<Animator>(Empty(null, "PassTurn").transform, "Effect").transform.parent.gameObject);
-		// The marker of reinforcements on their way.
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
-		// The crypt's falling rocks, dropped on the fight's cells as a round begins.
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/Crypt/_SCENES/Props/hazards/fallingRocks.prefab", () => new GameObject("fallingRocks").AddComponent<FallingRocksTrapTile>().gameObject);
-		// Deployment: its hints; the start key (Confirm Action) ends it.
 		EngineHost.RegisterPrefab("Prefabs/UI/Dungeon/Combat/DeploymentUi.prefab", () =>
 		{
 			GameObject deployment = new GameObject("DeploymentUi");
@@ -88,11 +78,9 @@ public static partial class Program
 			HintBar(deployment);
 			return deployment;
 		});
-		// The end of the fight: XP for each survivor and the loot; its exit clip closes it.
 		EngineHost.RegisterPrefab("CombatEngineTIO.PostCombatScreenPrefab", PostCombatScreen);
 		EngineHost.RegisterClipEvent<PostCombatUI>("Exit", 15, screen => screen.OnExit());
-		// The prefabs that the dungeon's systems hold (registered under their fields' names): the off-screen pointers
-		// and the banners of an ambush and of the fight's start.
+		// Registered under the names of the dungeon systems' fields that hold them.
 		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerAllyPrefab", () => Pointer("CharacterPointerAlly"));
 		EngineHost.RegisterPrefab("TioDungeons.CharacterPointerEnemyPrefab", () => Pointer("CharacterPointerEnemy"));
 		EngineHost.RegisterPrefab("TioDungeons.AmbushAnimPrefab", () =>
@@ -107,12 +95,9 @@ public static partial class Program
 		EngineHost.RegisterPrefab("SkillUI.ObjectToShowHide", () => new GameObject("AbilityToolTip").AddComponent<ShowHideOnMouseOverObjBase>().gameObject);
 		EngineHost.RegisterPrefab("TurnOrderUI.SlotPrefab", () => TurnOrderSlot("TurnOrderSlot"));
 		EngineHost.RegisterPrefab("TurnOrderUI.RoundDividerPrefab", () => TurnOrderSlot("RoundDivider"));
-		// A banner's show and hide (the foe's skill name) fade it in and out.
 		EngineHost.RegisterClipEvent<CanvasGroup>("Show", 1, group => group.alpha = 1);
 		EngineHost.RegisterClipEvent<CanvasGroup>("Hide", 9, group => group.alpha = 0);
-		// A slot's drop-off ends by removing it.
 		EngineHost.RegisterClipEvent<AnimCallbackHelper>("DropOff", 10, slot => slot.DestroyParent());
-		// The arrows of a push, a pull or a swap on the grid.
 		foreach (string arrow in new[] { "PushPullArrowRightPrefab", "PushPullArrowUpRightPrefab", "PushPullArrowDownRightPrefab" })
 		{
 			EngineHost.RegisterPrefab("CellGrid." + arrow, () =>
@@ -124,9 +109,8 @@ public static partial class Program
 				return prefab;
 			});
 		}
-		// The abilities' effect art, with the parts that the code turns off for a direction; its clip lands the skill's
-		// extra hit and then removes the art. The Safeguard glyph loops while its channel lasts; the Return to Cinder
-		// pentagram waits for its trigger.
+		// The Safeguard glyph loops while its channel lasts and the Return to Cinder pentagram waits for its trigger: no
+		// clip plays as they wake.
 		const string Abilities = "Prefabs/Combat/CharacterAbilities/";
 		foreach (string art in new[] { "Stormcaller/Arclightning/arcLightning", "Guardian/BlindingStrike/BlindingStrike", "Guardian/CleansingLight/CleansingLight", "Valkyrie/GuardianAngelWings/GuardianAngelWings", "Pyrolancer/FloorExplosion/floorExplosion", "Stormcaller/Rainfall/rainfall", "Guardian/HolyBarrage/HolyBarrage", "Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect", "Stormcaller/Tempest/tempest" })
 		{
@@ -138,7 +122,6 @@ public static partial class Program
 		EngineHost.RegisterPrefab(Abilities + "Pyrolancer/ReturnToCinder/ReturnToCinder.prefab", () => Make<Animator>(Empty(null, "ReturnToCinder").transform, "Pentagram").transform.parent.gameObject);
 		EngineHost.RegisterClipEvent<AbilityArtPrefabBase>("Effect", 10, art => art.OnAttackHit());
 		EngineHost.RegisterClipEvent<AbilityArtPrefabBase>("Effect", 20, art => art.OnAnimComplete());
-		// F1's debug screen: the enemy list, the buttons that spawn the chosen foe on each side of the fight, and its close.
 		EngineHost.RegisterPrefab("Prefabs/UI/Guild/DebugTestScreen.prefab", () =>
 		{
 			DebugTestScreen screen = new GameObject("DebugTestScreen").AddComponent<DebugTestScreen>();
@@ -151,8 +134,7 @@ public static partial class Program
 		});
 	}
 
-	/// <summary>An ability's effect art: the effect under the root, with its parts, carrying the art's callbacks and the
-	/// animator that plays its clip as it wakes (or, for art that loops until the code removes it, none).</summary>
+	/// <summary>Art that loops until the code removes it plays no clip as it wakes.</summary>
 	static GameObject Art(string name, bool plays, params string[] parts)
 	{
 		GameObject art = new GameObject(name);
@@ -177,7 +159,6 @@ public static partial class Program
 		void OnEnable() => GetComponent<Animator>().Play(State);
 	}
 
-	/// <summary>The dungeon's systems: the combat engine's UI root and the prefabs the dungeon holds for a fight.</summary>
 	static void CombatSystems(GameObject systems, GameObject canvas)
 	{
 		CombatEngineTIO combat = systems.GetComponent<CombatEngineTIO>();
@@ -185,7 +166,6 @@ public static partial class Program
 		combat.OverlayMaterial = new Material();
 		combat.PostCombatScreenPrefab = Loader.Instance.LoadAsset("CombatEngineTIO.PostCombatScreenPrefab");
 		SerializedField(combat, "DeathBloodSpray", Loader.Instance.LoadAsset("CombatEngineTIO.DeathBloodSpray"));
-		// The banner with the name of the skill a foe uses: its animator shows and hides it.
 		ExtraCombatInfoUI info = Make<ExtraCombatInfoUI>(systems.transform, "ExtraCombatInfo");
 		CanvasGroup banner = Make<CanvasGroup>(info.transform, "Anim");
 		banner.alpha = 0;
@@ -202,8 +182,6 @@ public static partial class Program
 		dungeons.StartOfCombatAnimPrefab = Loader.Instance.LoadAsset("TioDungeons.StartOfCombatAnimPrefab");
 	}
 
-	/// <summary>The post-combat screen: its texts (blanks named after its fields), the animator that plays its exit, the
-	/// loot list with its item slot, a survivor's XP panel (meter, portrait, the stats link) and the hints.</summary>
 	static GameObject PostCombatScreen()
 	{
 		PostCombatUI screen = new GameObject("PostCombatScreen").AddComponent<PostCombatUI>();
@@ -223,9 +201,6 @@ public static partial class Program
 		return screen.gameObject;
 	}
 
-	/// <summary>A stats panel of one unit: the name, the injury icons, the level-up icon and the hover details, each
-	/// under the name of the field the panel holds it in; the pointer over it shows its unit's details and the target
-	/// panel (a foe's health).</summary>
 	static GameObject StatsPanel<T>(string name) where T : PlayerStatsUI
 	{
 		GameObject panel = new GameObject(name);
@@ -241,7 +216,6 @@ public static partial class Program
 		Make<Image>(panel.transform, "LevelUpIcon").gameObject.AddComponent<PlayerStatsUiLevelUpIcon>();
 		EnemyHoverDetailsUi details = Make<EnemyHoverDetailsUi>(panel.transform, "HoverStatsUi");
 		Transform hover = details.transform;
-		// A trait's line in the hover details.
 		details.ListItemPrefabTrait = Make<TextMeshProUGUI>(null, "TraitItem").gameObject;
 		details.ListItemPrefabTrait.AddComponent<TextWithTooltip>();
 		foreach (string stat in new[] { "Health", "Attack", "Accuracy", "Mending", "Defense", "Crit", "Evasion", "Movement", "Speed" })
@@ -262,8 +236,6 @@ public static partial class Program
 		public void OnPointerExit(PointerEventData eventData) => GetComponent<PlayerStatsUI>().OnOff();
 	}
 
-	/// <summary>A slot of the turn order bar (or the divider between rounds): its group fades it, its animator plays its
-	/// intro and drop-off, its portrait shows a party member's face.</summary>
 	static GameObject TurnOrderSlot(string name)
 	{
 		GameObject slot = new GameObject(name);
@@ -275,7 +247,7 @@ public static partial class Program
 		return slot;
 	}
 
-	/// <summary>A banner that shows its text (its first child) for two seconds and goes.</summary>
+	/// <summary>The banner reads its text from its first child.</summary>
 	static GameObject Banner(string name)
 	{
 		GameObject banner = new GameObject(name);
@@ -284,7 +256,6 @@ public static partial class Program
 		return banner;
 	}
 
-	/// <summary>An off-screen pointer at a unit, with the blinking arrow.</summary>
 	static GameObject Pointer(string name)
 	{
 		GameObject pointer = new GameObject(name);
@@ -292,15 +263,12 @@ public static partial class Program
 		return pointer;
 	}
 
-	/// <summary>A unit on the stage: its render with the animated character sprite (blood points and class parts under it), the feet,
-	/// the shadow, the centre and head, the light, the speech bubble and the mouse-over trigger.</summary>
 	static T UnitPrefab<T>(string name) where T : BaseUnitStageObject
 	{
 		GameObject unit = new GameObject(name);
 		T stage = unit.AddComponent<T>();
 		// A unit walks from cell to cell (at 0 it would jump, and its walk would never end).
 		stage.MovementSpeed = 300;
-		// The effects a unit's skills throw or leave (a scout's knife, a dash's trail, a pentagram whose animator plays its end).
 		stage.EffectPrefabs = new GameObject[4];
 		for (int i = 0; i < stage.EffectPrefabs.Length; i++)
 		{
@@ -330,12 +298,10 @@ public static partial class Program
 		return stage;
 	}
 
-	/// <summary>The Dungeon scene's fight: the combat screens, the players and the hex grid; the turn order bar that the combat engine points at.</summary>
 	static TurnOrderUI CombatScene(GameObject canvas)
 	{
-		// The world info fades out while the fight is on.
 		canvas.transform.Find("WorldInfo").gameObject.AddComponent<CanvasGroup>();
-		// The skill bar: its highlights and twelve ability slots, in place before it wakes.
+		// The skill bar's slots stand before it wakes.
 		GameObject combatUi = Make<CanvasGroup>(canvas.transform, "CombatUI").gameObject;
 		combatUi.tag = "CombatUI";
 		GameObject skillbar = Make<CanvasGroup>(combatUi.transform, "Skillbar").gameObject;
@@ -350,11 +316,10 @@ public static partial class Program
 			skills[i] = Make<Image>(skillbar.transform, "Ability" + i).gameObject.AddComponent<SkillUI>();
 			skills[i].ObjectToShowHide = tooltip;
 		}
-		// The layer the abilities' tooltips go on.
 		Empty(canvas.transform, "UiTooltip").tag = "UiTooltip";
 		SkillbarUI bar = skillbar.AddComponent<SkillbarUI>();
 		SerializedField(bar, "Skills", skills);
-		// The bar's prompt (pick a target ...): its text on its background, shown and hidden with it.
+		// The bar's prompt sits under it, so that it hides with the bar.
 		GameObject infoBar = Empty(skillbar.transform, "InfoBar");
 		SerializedField(bar, "InfoBarBG", Make<Image>(infoBar.transform, "InfoBarBG").transform);
 		SerializedField(bar, "InfoBarText", Make<TextMeshProUGUI>(infoBar.transform, "InfoBarText"));
@@ -363,7 +328,7 @@ public static partial class Program
 		turnOrder.tag = "TurnOrder";
 		SerializedField(turnOrder, "SlotPrefab", Loader.Instance.LoadAsset("TurnOrderUI.SlotPrefab"));
 		SerializedField(turnOrder, "RoundDividerPrefab", Loader.Instance.LoadAsset("TurnOrderUI.RoundDividerPrefab"));
-		// The reinforcements' count, shown with its animator while foes are still to come.
+		// The reinforcements' count hides with its animator once no foes are to come.
 		Animator reinforcements = Make<Animator>(turnOrder.transform, "ReinforcementsAnimator");
 		SerializedField(turnOrder, "ReinforcementsAnimator", reinforcements);
 		TextMeshProUGUI count = Make<TextMeshProUGUI>(reinforcements.transform, "Reinforcements");
@@ -384,7 +349,6 @@ public static partial class Program
 		ObjectiveTrackerUi tracker = Make<ObjectiveTrackerUi>(canvas.transform, "ObjectiveTracker");
 		tracker.tag = "ObjectiveTracker";
 		Placeholders(tracker.gameObject, "QuestTitle");
-		// The fight's players (the party, then the enemies' AI), outside the grid.
 		GameObject players = new GameObject("Players");
 		Make<Player>(players.transform, "Player").PlayerNumber = 0;
 		Make<TioAiFlow>(players.transform, "Enemies").PlayerNumber = 1;
@@ -414,9 +378,8 @@ public static partial class Program
 		return turnOrder;
 	}
 
-	/// <summary>The combat engine as the world map holds it, idle until a fight starts there: the Systems object with the
-	/// engines (the pause menu's save check and Customize, the console's debugCombat read them), the fight's screens and
-	/// grid that it looks up when it wakes, and the world info it fades during a fight.</summary>
+	/// <summary>The combat engine as the world map holds it, idle until a fight starts there: the pause menu's save check
+	/// and Customize and the console's debugCombat read it.</summary>
 	static void WorldMapCombat(Canvas canvas)
 	{
 		Empty(canvas.transform, "WorldInfo");

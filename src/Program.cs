@@ -153,9 +153,7 @@ public static partial class Program
 		return root;
 	}
 
-	/// <summary>What the engine's animation clips call, and when (frames after their trigger): a character's attack
-	/// sounds, lands and ends; its channel starts; its death shows the death icon and then lets the fight go on; the time
-	/// mod pop-up's exit hands the mod to the time meter and then closes.</summary>
+	/// <summary>What the engine's animation clips call, and when (frames after their trigger).</summary>
 	static void ClipEvents()
 	{
 		Action<CharacterAnimationHandler> audio = h => h.OnPlayAudio(), hit = h => h.OnAttackHit(), end = h => h.OnAnimComplete(), misc = h => h.OnMiscCallbackForAbility();
