@@ -1,6 +1,5 @@
 // Stand-in for the A* path-finding component (AstarPath): holds the graphs of the scene, scans them
 // and answers path requests at once. Written from the game's callers.
-using System;
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -17,15 +16,12 @@ public class AstarPath : MonoBehaviour
         active = this;
     }
 
-    /// <summary>Rebuilds every graph; progress goes to the optional listener.</summary>
-    public void Scan(Action<Progress> onProgress = null)
+    public void Scan()
     {
-        for (int i = 0; i < graphs.Count; i++)
+        foreach (NavGraph graph in graphs)
         {
-            if (onProgress != null) onProgress(new Progress((float)i / graphs.Count, "Scanning graph " + (i + 1) + " of " + graphs.Count));
-            graphs[i].Scan();
+            graph.Scan();
         }
-        if (onProgress != null) onProgress(new Progress(1f, "Done"));
     }
 
     /// <summary>The walkable node nearest the position over all graphs, or null.</summary>

@@ -10,9 +10,6 @@ namespace Pathfinding
     /// <summary>How far a scan is.</summary>
     public struct Progress
     {
-        public readonly float progress;
-        public readonly string description;
-        public Progress(float progress, string description) { this.progress = progress; this.description = description; }
     }
 
     public abstract class GraphNode
