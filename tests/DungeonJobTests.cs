@@ -250,7 +250,7 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void IOpensTheProvisionsAndAPotionHeldOverAHurtMemberHealsThem()
+	public void IOpensTheProvisionsAPotionHeldOverAHurtMemberHealsThemAndABandageBindsAnInjuredOne()
 	{
 		NewGameWithThePrologue();
 		BaseClass member = PartyManager.Instance.GetCurrentAliveParty(false, false)[0];
@@ -264,6 +264,16 @@ public class DungeonJobTests
 		Assert.Equal("Thumbnails", portrait.transform.parent.name);
 		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)" + TypedLines.Place(portrait), TextWriter.Null);
 		Assert.True(member.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue > 10);
+		// A bandage held over an injured member binds the wounds, and one is used up.
+		Program.Do("giveItem tio_bandage 2", TextWriter.Null);
+		Program.Do("applyInjury", TextWriter.Null);
+		BaseClass injured = PartyManager.Instance.GetCurrentAliveParty(true, true)[0];
+		Program.Do("key escape", TextWriter.Null);
+		Program.Do("key i", TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/ItemsScrollRect/Content/Item(Clone)#1", TextWriter.Null);
+		Program.Do("click Canvas/UseItemUi/Thumbnails/PlayerStats(Clone)" + TypedLines.Place(CombatEngineTIO.Instance.GetPlayerStatsUI(injured)), TextWriter.Null);
+		Assert.True(injured.IsBandaged);
+		Assert.Equal(1, PartyManager.Instance.GetItemFromInventory("tio_bandage").itenCount);
 	}
 
 	[Fact]
