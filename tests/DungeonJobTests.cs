@@ -25,7 +25,7 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void TheFloorsEventsDoTheirPartAShrineHealsATrapHurtsACacheAndALockedStrongboxOpenWithTheKey()
+	public void TheFloorsEventsDoTheirPartAShrineHealsATrapHurtsACacheAndALockOpenedWithToolsKeepsTheKeyThatTheLockedStrongboxUsesUp()
 	{
 		NewGameWithThePrologue();
 		string choice = "click Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice";
@@ -45,10 +45,18 @@ public class DungeonJobTests
 		Program.Do("runEvent SE.DungeonHiddenCache", TextWriter.Null);
 		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
 
+		// A lock opened with tools leaves the key; one opened with the key uses it up.
 		Program.Do("giveItem tio_DungeonKey", TextWriter.Null);
+		Program.Do("giveItem tio_tools", TextWriter.Null);
+		Program.Do("runEvent SE.Lock.DungeonIronChest", TextWriter.Null);
+		Program.Do(choice + "0/ToolsButton", TextWriter.Null);
+		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_tools"));
+		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_DungeonKey"));
+		Program.Do("key 1", TextWriter.Null);
 		Program.Do("runEvent SE.Lock.DungeonStrongbox", TextWriter.Null);
 		Program.Do(choice + "0/KeyButton", TextWriter.Null);
 		Assert.Equal("true", QuestAndDialogueLoader.Instance.GetVariable("$DungeonStrongboxOpened").ToLowerInvariant());
+		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_DungeonKey"));
 	}
 
 	/// <summary>The map's tiles in the level's order: the third is the entrance, the fourth the next room on the way.</summary>
