@@ -76,7 +76,8 @@ public class RealmSimManager : MonoBehaviour
 		var marker = GameObject.Find("AStarPathStart");
 		if (marker != null)
 			InvisibleDistanceMarker = marker.GetComponent<AIPath2DWorldMapPlayer>();
-		var portals = GameObject.Find("VoidPortalRoot");
+		// The map's root object, not a child of that name under another root.
+		var portals = GameObject.Find("/VoidPortalRoot");
 		VoidPortalRoot = portals != null ? portals.transform : new GameObject("VoidPortalRoot").transform;
 
 		if (!mWorldBuilt)
