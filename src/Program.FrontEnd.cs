@@ -88,28 +88,37 @@ public static partial class Program
 	{
 		DifficultyOptionsScreen screen = Make<DifficultyOptionsScreen>(null, "DifficultyOptionsScreen");
 		Transform t = screen.transform;
+		// Its two pages, which Next and Back switch: the company's flag, name and starting point, then the difficulty.
+		RectTransform company = Rect(t, "CompanyListTransform");
+		RectTransform difficulty = Rect(t, "DifficultyListTransform");
 		foreach (string selector in new[] { "SigilSelector", "SigilColorSelector", "BgSelector", "BgColorSelector", "SkipPrologueSelector", "IronmanSelector", "AgingSelector", "FileDirectorySelector" })
 		{
-			Selector(t, selector);
+			SerializedField(screen, selector, Selector(company, selector));
 		}
-		Make<TextInput>(t, "CompanyName");
-		Make<TextInput>(t, "Title");
+		SerializedField(screen, "CompanyName", Make<TextInput>(company, "CompanyName"));
+		SerializedField(screen, "Title", Make<TextInput>(company, "Title"));
 		Make<UnityEngine.UI.Toggle>(t, "RandomizeParty").gameObject.AddComponent<UiElementWithTooltip>();
-		UnityEngine.UI.Toggle timer = Make<UnityEngine.UI.Toggle>(t, "CampaignTimer");
+		UnityEngine.UI.Toggle timer = Make<UnityEngine.UI.Toggle>(difficulty, "CampaignTimer");
 		timer.gameObject.AddComponent<UiElementWithTooltip>();
 		// The campaign expires by default (DifficultyOptions.CampaignTimerEnabled), as the toggle's tooltip says.
 		timer.isOn = true;
+		SerializedField(screen, "CampaignTimer", timer);
+		foreach (string dropdown in new[] { "StartingCoin", "XpGainRate", "InjuryRecoverySpeed", "SalaryRates", "ReputationGainRate", "RenownGainRates", "EnemyHealth",
+			"EnemyAttackPower", "EncounterStrength", "TimeModFrequency" })
+		{
+			SerializedField(screen, dropdown, Make<TMPro.TMP_Dropdown>(difficulty, dropdown));
+		}
 		OnClick<DifficultyOptionsScreen>(t, "NewGameButton", d => d.OnNext());
 		OnClick<DifficultyOptionsScreen>(t, "BackButton", d => d.OnBack());
 		OnClick<DifficultyOptionsScreen>(t, "RandomButton", d => d.RandomFlag());
 		OnClick<DifficultyOptionsScreen>(t, "ApplyButton", d => d.ApplyChanges()).gameObject.SetActive(false);
 		OnClick<DifficultyOptionsScreen>(t, "CloseButton", d => d.OnClose());
-		OnClick<DifficultyOptionsScreen>(t, "AdventurerButton", d => d.OnEasyDifficulty());
-		OnClick<DifficultyOptionsScreen>(t, "MercenaryButton", d => d.OnSemiEasyDifficulty());
-		OnClick<DifficultyOptionsScreen>(t, "BattleHardenedButton", d => d.OnMediumDifficulty());
-		OnClick<DifficultyOptionsScreen>(t, "WarlordButton", d => d.OnHardDifficulty());
-		OnClick<DifficultyOptionsScreen>(t, "EmperorButton", d => d.OnSuperHardDifficulty());
-		OnClick<DifficultyOptionsScreen>(t, "CustomButton", d => d.OnCustomDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "AdventurerButton", d => d.OnEasyDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "MercenaryButton", d => d.OnSemiEasyDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "BattleHardenedButton", d => d.OnMediumDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "WarlordButton", d => d.OnHardDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "EmperorButton", d => d.OnSuperHardDifficulty());
+		OnClick<DifficultyOptionsScreen>(difficulty, "CustomButton", d => d.OnCustomDifficulty());
 		return screen.gameObject;
 	}
 

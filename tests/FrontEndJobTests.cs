@@ -71,11 +71,11 @@ public class FrontEndJobTests : IDisposable
 	public void ANewCompanyNeedsItsNameTakesItsSelectorsAndStartsAfterThePrologueWithItsEventsChoices()
 	{
 		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
-		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "AgingSelector/Right", "screen"));
+		Assert.Contains("AgingSelector/Text: Off", Start("click Mainmenu/NewBtn", screen + "CompanyListTransform/AgingSelector/Right", "screen"));
 		// Without a name the screen goes no further.
 		Assert.Contains("Canvas/Popup(Clone)/Panel/Header: Enter Company Name", Run(screen + "NewGameButton", "screen"));
-		Run("click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company");
-		string shown = Run(screen + "SkipPrologueSelector/Right", screen + "SkipPrologueSelector/Right", screen + "NewGameButton", screen + "NewGameButton",
+		Run("click Canvas/Popup(Clone)/Tsr/Content/PopupButton(Clone)", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyListTransform/CompanyName The Iron Company");
+		string shown = Run(screen + "CompanyListTransform/SkipPrologueSelector/Right", screen + "CompanyListTransform/SkipPrologueSelector/Right", screen + "NewGameButton", screen + "NewGameButton",
 			"key space", "key space", "wait 600", "screen");
 		Assert.Contains("Canvas/ScriptedEventUi(Clone)/ListContentTransform/TextChoice0/mText: Let's get to work.", shown);
 		Assert.Equal("The Iron Company", GuildManager.Instance.GuildName);
@@ -88,11 +88,18 @@ public class FrontEndJobTests : IDisposable
 	public void ACustomCampaignStartsWithTheCoinChosenInItsDropdown()
 	{
 		const string screen = "click Canvas/DifficultyOptionsScreen(Clone)/";
-		string list = Start("click Mainmenu/NewBtn", screen + "SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company",
-			screen + "NewGameButton", screen + "CustomButton", screen + "StartingCoin", "screen");
-		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/StartingCoin/Dropdown List/Item 5: 1700", list);
-		string chosen = Run(screen + "StartingCoin/Dropdown List/Item 5", "screen");
-		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/StartingCoin: 1700", chosen);
+		// Next shows the difficulty page alone; Back, the company page alone.
+		string difficulty = Start("click Mainmenu/NewBtn", screen + "CompanyListTransform/SkipPrologueSelector/Right",
+			"type Canvas/DifficultyOptionsScreen(Clone)/CompanyListTransform/CompanyName The Iron Company", screen + "NewGameButton", "screen");
+		Assert.Contains("DifficultyListTransform/CustomButton", difficulty);
+		Assert.DoesNotContain("CompanyListTransform", difficulty);
+		string company = Run(screen + "BackButton", "screen");
+		Assert.Contains("CompanyListTransform/SkipPrologueSelector/Text: Skip Tutorial Mission", company);
+		Assert.DoesNotContain("DifficultyListTransform", company);
+		string list = Run(screen + "NewGameButton", screen + "DifficultyListTransform/CustomButton", screen + "DifficultyListTransform/StartingCoin", "screen");
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/DifficultyListTransform/StartingCoin/Dropdown List/Item 5: 1700", list);
+		string chosen = Run(screen + "DifficultyListTransform/StartingCoin/Dropdown List/Item 5", "screen");
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/DifficultyListTransform/StartingCoin: 1700", chosen);
 		Assert.DoesNotContain("Dropdown List", chosen);
 		Assert.Contains("Canvas/WorldUi(Clone)/CompanyCoinsText: " + 1700.ToString("N0") + " ", Run(screen + "NewGameButton", "key space", "key space", "screen"));
 	}
@@ -143,6 +150,8 @@ public class FrontEndJobTests : IDisposable
 		Run("click Mainmenu/ContinueBtn", "wait 1000");
 		Assert.Equal("WorldMap", SceneManager.GetActiveScene().name);
 		Assert.Equal(saved, GuildManager.Instance.Gold);
+		// The map's void portals stay hidden, as on a new company.
+		Assert.DoesNotContain("voidportal", Run("screen"));
 		Run("key escape", "click Canvas/OptionsMenu(Clone)/QuitButton", "click Canvas/PopupWithHeader(Clone)/Tsr/Content/PopupButton(Clone)", "wait");
 		Assert.Contains("SaveLoadListItem(Clone)/Info: Battle-Hardened - 2 save files", Run("click Mainmenu/LoadBtn", "screen"));
 		// The campaign's files, newest first; deleting the new one (the simple pop-up puts its Cancel first) leaves the autosave.
@@ -163,11 +172,12 @@ public class FrontEndJobTests : IDisposable
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("click Canvas/PopupWithHeader(Clone)/CloseXButton", menu + "ReportBugButton", "screen"));
 		Assert.True(GlobalPrefabs.Instance.Feedback.gameObject.activeSelf);
 		Assert.DoesNotContain("OptionsMenu(Clone)", Run("key escape", menu + "ResumeButton", "screen"));
-		// Customize: the campaign's difficulty screen, whose Apply replaces the campaign's options (aging turned off here).
-		Assert.True(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
-		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/Header: Difficulty Settings", Run("key escape", menu + "CustomizeButton", "screen"));
-		Assert.DoesNotContain("DifficultyOptionsScreen", Run("click Canvas/DifficultyOptionsScreen(Clone)/AgingSelector/Right", "click Canvas/DifficultyOptionsScreen(Clone)/ApplyButton", "screen"));
-		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+		// Customize: the campaign's difficulty page alone, whose Apply replaces the campaign's options (Warlord chosen here).
+		string customize = Run("key escape", menu + "CustomizeButton", "screen");
+		Assert.Contains("Canvas/DifficultyOptionsScreen(Clone)/Header: Difficulty Settings", customize);
+		Assert.DoesNotContain("CompanyListTransform", customize);
+		Assert.DoesNotContain("DifficultyOptionsScreen", Run("click Canvas/DifficultyOptionsScreen(Clone)/DifficultyListTransform/WarlordButton", "click Canvas/DifficultyOptionsScreen(Clone)/ApplyButton", "screen"));
+		Assert.Equal(DifficultyPresetEnum.Warlord, SystemsManager.Instance.DifficultyOptions.DifficultyPreset);
 		// The combat engine the world map holds, idle.
 		Assert.Contains("Current Combat State : WAITING", Run("debugCombat"));
 	}

@@ -17,9 +17,9 @@ static class NewCompany
 		Assert.Contains(Screen + "Header: New Campaign", TypedLines.Screen("click Mainmenu/NewBtn"));
 		for (int i = 0; i < startingPoint; i++)
 		{
-			Program.Do("click " + Screen + "SkipPrologueSelector/Right", TextWriter.Null);
+			Program.Do("click " + Screen + "CompanyListTransform/SkipPrologueSelector/Right", TextWriter.Null);
 		}
-		foreach (string line in new[] { "type " + Screen + "CompanyName The Iron Company", "click " + Screen + "NewGameButton", "click " + Screen + "NewGameButton", "key space", "key space" })
+		foreach (string line in new[] { "type " + Screen + "CompanyListTransform/CompanyName The Iron Company", "click " + Screen + "NewGameButton", "click " + Screen + "NewGameButton", "key space", "key space" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}

@@ -17,7 +17,7 @@ public class StartTests
 		string screen = TypedLines.Screen();
 		Assert.Contains("Mainmenu/NewBtn", screen);
 
-		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
+		foreach (string line in new[] { "click Mainmenu/NewBtn", "click Canvas/DifficultyOptionsScreen(Clone)/CompanyListTransform/SkipPrologueSelector/Right", "type Canvas/DifficultyOptionsScreen(Clone)/CompanyListTransform/CompanyName The Iron Company", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "click Canvas/DifficultyOptionsScreen(Clone)/NewGameButton", "key space", "key space", "wait 1000" })
 		{
 			Program.Do(line, TextWriter.Null);
 		}
