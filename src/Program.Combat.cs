@@ -68,6 +68,7 @@ public static partial class Program
 			icon.ObjectToShowHide = Loader.Instance.LoadAsset("SkillUI.ObjectToShowHide");
 			return icon.gameObject;
 		});
+		EngineHost.RegisterPrefab("Prefabs/UI/Combat/Buffs/BuffIcon/BuffIcon.prefab", () => Make<Image>(null, "BuffIcon").gameObject.AddComponent<UiElementWithTooltip>().gameObject);
 		EngineHost.RegisterPrefab("Prefabs/Combat/SpriteEffects/ConditionEffects/PassTurn/PassTurn.prefab", () => Make<Animator>(Empty(null, "PassTurn").transform, "Effect").transform.parent.gameObject);
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/CommonProps/_Hazards/approachingEnemyWarning/approachingEnemyWarning.prefab", () => new GameObject("approachingEnemyWarning").AddComponent<ReinforcementTileHazard>().gameObject);
 		EngineHost.RegisterPrefab("Prefabs/Dungeons/Crypt/_SCENES/Props/hazards/fallingRocks.prefab", () => new GameObject("fallingRocks").AddComponent<FallingRocksTrapTile>().gameObject);

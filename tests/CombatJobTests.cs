@@ -230,23 +230,27 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void InAFightTheScreenShowsTheTurnOrderThePartysHealthAndAFoesHealthWhenItsPanelIsPointedAt()
+	public void InAFightTheScreenShowsTheTurnOrderThePartysHealthAndAFoesHealthAndImmunitiesWhenItsPanelIsPointedAt()
 	{
 		EnterTheProloguesFirstFight();
+		Program.Do("addEnemy Skeleton", TextWriter.Null);
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		GuardUntilTheFirstFoeIsOnTheGrid();
+		GuardUntil(current => combat.GetEnemies().Any(e => e is SkeletonEnemy && e.StageObject.Cell != null));
 		// The turn order bar's slots and each member's health in the party's panels.
 		string screen = TypedLines.Screen();
 		Assert.Contains("Canvas/TurnOrder/TurnOrderSlot(Clone)#2", screen);
 		Assert.Equal(PartyManager.Instance.GetCurrentParty().Count, Regex.Matches(screen, "PlayerTeamStats/PlayerStats\\(Clone\\)#\\d/HpText: \\d+ / \\d+").Count);
 		// The pointer over a foe's panel: the target panel shows its name and health.
-		BaseEnemy foe = combat.GetEnemies()[0];
+		BaseEnemy foe = combat.GetEnemies().First(e => e is SkeletonEnemy);
 		PlayerStatsUI panel = combat.GetPlayerStatsUI(foe);
 		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)" + TypedLines.Place(panel));
 		Assert.Matches("Canvas/TargetStats/CharacterName: [^\\n]*" + Regex.Escape(foe.CharacterInfo.FirstLastName.Trim()), screen);
 		CharacterStatObject hp = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP);
 		Assert.Contains("Canvas/TargetStats/HealthText: " + Utility.RoundToInt(hp.BaseValue) + "/" + Utility.RoundToInt(hp.GetMaxHP()), screen);
+		// Its details list its immunities' icons; the pointer on one names it.
+		screen = TypedLines.Screen("click Canvas/CombatUIOther/EnemyTeamStats/EnemyStats(Clone)" + TypedLines.Place(panel) + "/HoverStatsUi/Immunities/BuffIcon(Clone)");
+		Assert.Contains("Canvas/HoverText(Clone)/mText: " + Resist.GetNameFromEnum(foe.mImmunities[0]), screen);
 	}
 
 	/// <summary>A recruit's abilities are rolled as it is made: the member of that class gets the ability, unlocked and on
