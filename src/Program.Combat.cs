@@ -22,9 +22,22 @@ public static partial class Program
 			{
 				BaseEnemyStageObject enemy = UnitPrefab<BaseEnemyStageObject>(name);
 				enemy.EnemyId = Enum.Parse<EnemyIds>(name);
+				// The corrupting foes' first effect is the corrupted hex that they leave; the Dreadknight's second, his pull.
+				if (enemy.EnemyId == EnemyIds.Dreadknight || enemy.EnemyId == EnemyIds.Temptress || enemy.EnemyId == EnemyIds.Anguished)
+				{
+					enemy.EffectPrefabs[0] = EffectTile<CorruptedTile>("CorruptedTile").gameObject;
+				}
+				if (enemy.EnemyId == EnemyIds.Dreadknight)
+				{
+					PullOfTheVoidTile pull = EffectTile<PullOfTheVoidTile>("PullOfTheVoid");
+					pull.Obstacle = pull.gameObject.AddComponent<CombatGridObstacle>();
+					enemy.EffectPrefabs[1] = pull.gameObject;
+				}
 				return enemy.gameObject;
 			});
 		}
+		EngineHost.RegisterClipEvent<AnimCallbackHelper>("Exit", 10, tile => tile.DestroyParent());
+		EngineHost.RegisterPrefab("GlobalPrefabs.ObstacleHealthbar", () => new GameObject("ObstacleHealthbar").AddComponent<ObstacleHealthbarOverlay>().gameObject);
 		EngineHost.RegisterPrefab("Prefabs/UI/Combat/HealthOverlay.prefab", () =>
 		{
 			// Tagged: a unit finds its overlay by the tag, and takes conditions only while it has one.
@@ -133,6 +146,15 @@ public static partial class Program
 			OnClick<DebugTestScreen>(screen.transform, "CloseButton", debug => debug.OnClose());
 			return screen.gameObject;
 		});
+	}
+
+	/// <summary>A tile that expires plays its exit clip, whose end removes it.</summary>
+	static T EffectTile<T>(string name) where T : EffectedTile
+	{
+		T tile = new GameObject(name).AddComponent<T>();
+		tile.Anim = tile.gameObject.AddComponent<Animator>();
+		tile.gameObject.AddComponent<AnimCallbackHelper>();
+		return tile;
 	}
 
 	/// <summary>Art that loops until the code removes it plays no clip as it wakes.</summary>
@@ -301,6 +323,8 @@ public static partial class Program
 
 	static TurnOrderUI CombatScene(GameObject canvas)
 	{
+		// A targettable obstacle's health bar (the main systems' prefab field, set here with the grid it serves).
+		GlobalPrefabs.Instance.ObstacleHealthbar = Loader.Instance.LoadAsset("GlobalPrefabs.ObstacleHealthbar");
 		canvas.transform.Find("WorldInfo").gameObject.AddComponent<CanvasGroup>();
 		// The skill bar's slots stand before it wakes.
 		GameObject combatUi = Make<CanvasGroup>(canvas.transform, "CombatUI").gameObject;

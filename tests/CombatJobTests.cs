@@ -451,4 +451,26 @@ public class CombatJobTests
 		GuardUntil(current => CombatEngineTIO.Instance.GetEnemies().Any(e => e is SkeletonArcherEnemy && e.StageObject.Cell != null));
 		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: SkeletonArcher", TypedLines.Screen());
 	}
+
+	[Fact]
+	public void TheTemptressAndTheDreadknightLeaveTheirCorruptedHexesAndThePull()
+	{
+		EnterTheProloguesFirstFight();
+		Program.Do("addEnemy Dreadknight", TextWriter.Null);
+		Program.Do("addEnemy Temptress", TextWriter.Null);
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		// The tiles laid on each foe's turn.
+		HashSet<(System.Type, EffectedTileType)> laid = new HashSet<(System.Type, EffectedTileType)>();
+		EventManager.EffectTileAdded added = tile => laid.Add((combat.GetCurrentCharactersTurn().GetType(), tile.TileType));
+		EventManager.Instance.OnEffectTileAdded += added;
+		(System.Type, EffectedTileType)[] expected = { (typeof(Dreadknight), EffectedTileType.CorruptedTile), (typeof(Dreadknight), EffectedTileType.PullOfTheVoid), (typeof(Temptress), EffectedTileType.CorruptedTile) };
+		for (int i = 0; i < 150 && !laid.IsSupersetOf(expected); i++)
+		{
+			TypedLines.KeepThePartyUp();
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		EventManager.Instance.OnEffectTileAdded -= added;
+		Assert.Superset(new HashSet<(System.Type, EffectedTileType)>(expected), laid);
+	}
 }
