@@ -365,7 +365,8 @@ public static partial class Program
 		{
 			for (int col = 0; col < 9; col++)
 			{
-				MyHexagon cell = Make<MyHexagon>(grid.transform, "Hex" + col + "_" + row);
+				// The name is what the debug keys' ray-cast takes for a cell.
+				MyHexagon cell = Make<MyHexagon>(grid.transform, "Hexagon");
 				cell.OffsetCoord = new Vector2(col, row);
 				cell.HexGridType = HexGridType.odd_r;
 				cell.MovementCost = 1;

@@ -80,6 +80,15 @@ public static partial class Program
 			case "key":
 				EngineHost.PressKey(rest);
 				break;
+			case "drag":
+				// The left button goes down on the first object (the keys held with it) for a frame, and up on the second.
+				string[] ends = rest.Split(new[] { ' ' }, 2);
+				int keys = ends[0].LastIndexOf('+');
+				EngineHost.Point(ends[0].Substring(keys + 1));
+				EngineHost.PressKey(ends[0].Substring(0, keys + 1) + "leftButton");
+				EngineHost.RunFrame();
+				EngineHost.Point(ends[1]);
+				break;
 			case "type":
 				string[] field = rest.Split(new[] { ' ' }, 2);
 				EngineHost.Type(field[0], field.Length > 1 ? field[1] : "");

@@ -24,7 +24,7 @@ public class CombatJobTests
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		BaseClass member = PartyManager.Instance.GetCurrentParty()[0];
 		Cell free = combat.CellGrid.GetComponent<TioUnitDeploymentGenerator>().GetDeploymentHexList().First(c => !c.IsTaken);
-		Assert.Contains("/CellGrid/" + free.name, screen);
+		Assert.Contains("/" + TypedLines.Path(free) + ",", screen);
 		Program.Do(TypedLines.At(member.StageObject.Cell), TextWriter.Null);
 		Program.Do(TypedLines.At(free), TextWriter.Null);
 		Assert.Equal(free, member.StageObject.Cell);
@@ -432,6 +432,29 @@ public class CombatJobTests
 		Assert.NotNull(his);
 		Assert.False(his[his.FindIndex(s => s is AbilityBackstabberVanish) + 1] is AbilityBackstabberVanish);
 		TypedLines.WinTheFight();
+	}
+
+	[Fact]
+	public void TheDebugKeysAimedWithThePointerActOnTheCellClickedAndACtrlDragMovesAUnit()
+	{
+		CombatEngineTIO combat = FightTheProloguesFirstFight();
+		// A foe out of the reach of the member whose turn it is: a click on its cell only moves the pointer there.
+		BaseEnemy foe = null;
+		GuardUntil(current => (foe = combat.GetEnemies().FirstOrDefault(e => e.StageObject.Cell != null && e.StageObject.Cell.GetDistance(current.StageObject.Cell) > current.GetSkills()[0].Range)) != null);
+		Cell from = foe.StageObject.Cell;
+		Program.Do(TypedLines.At(from), TextWriter.Null);
+		Program.Do("key leftShift+x", TextWriter.Null);
+		Assert.Equal(100, foe.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue);
+		Program.Do("key leftShift+z", TextWriter.Null);
+		Assert.Equal(1, foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue);
+		bool right = foe.StageObject.IsFacingRight;
+		Program.Do("key end", TextWriter.Null);
+		Assert.NotEqual(right, foe.StageObject.IsFacingRight);
+		Cell to = from.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
+		Program.Do("drag leftCtrl+" + TypedLines.Path(from) + " " + TypedLines.Path(to), TextWriter.Null);
+		Assert.Equal(to, foe.StageObject.Cell);
+		Program.Do("key z", TextWriter.Null);
+		Assert.False(foe.IsAlive);
 	}
 
 	[Fact]

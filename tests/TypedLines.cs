@@ -18,7 +18,10 @@ static class TypedLines
 		return screen.ToString();
 	}
 
-	public static string At(Cell cell) => "click CellGrid/" + cell.name;
+	public static string At(Cell cell) => "click " + Path(cell);
+
+	/// <summary>A cell's path: its place among the grid's active cells, which all share one name.</summary>
+	public static string Path(Cell cell) => "CellGrid/Hexagon#" + (System.Array.IndexOf(cell.transform.parent.GetComponentsInChildren<Cell>(), cell) + 1);
 
 	/// <summary>A stats panel's place among its bar's panels, as a click names it (`PlayerStats(Clone)#2`).</summary>
 	public static string Place(PlayerStatsUI panel) => "#" + (System.Array.IndexOf(panel.transform.parent.GetComponentsInChildren<PlayerStatsUI>(), panel) + 1);

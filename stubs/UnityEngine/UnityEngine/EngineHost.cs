@@ -16,7 +16,20 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds of game time per frame (Time.deltaTime at time scale 1).</summary>
 		public static float FrameStep { get; set; } = 1f / 30f;
-		public static Vector2 MousePosition { get; set; }
+		/// <summary>The pointer's place on the screen: where it was set, or on the object of the world that Point moved it onto,
+		/// where the main camera shows it (it stays on the object as the camera moves).</summary>
+		public static Vector2 MousePosition
+		{
+			get
+			{
+				var cam = Camera.main;
+				if (pointed != null && cam != null) mouse = cam.WorldToScreenPoint(pointed.transform.position);
+				return mouse;
+			}
+			set { mouse = value; pointed = null; }
+		}
+		static Vector2 mouse;
+		static GameObject pointed;
 
 		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
 		/// <summary>Registers a builder for a prefab path (matched case-blind on the path's end); without one a
@@ -39,13 +52,27 @@ namespace UnityEngine
 		public static bool QuitRequested => Engine.quit;
 
 		/// <summary>Clicks the active object at the path ("Root/Child/Button", or a name; "Name#2" is the second active
-		/// sibling of that name, as the screen lists print it): the pointer enters it, then
+		/// sibling of that name, as the screen lists print it): the pointer moves onto it (Point) and enters it, then
 		/// pointer down, up and click go to the first object from there upwards that handles them. False if nothing took it.</summary>
 		public static bool Click(string path)
 		{
 			var go = Engine.FindByName(path);
 			if (go == null) { Debug.LogWarning("Click: no active object at '" + path + "'"); return false; }
+			Point(go);
 			return EventSystems.EventSystem.SendClick(go);
+		}
+		/// <summary>Moves the pointer onto the active object at the path where it is an object of the world (on no canvas), and
+		/// keeps it there, so that a ray-cast from the pointer finds its collider. False if nothing is there.</summary>
+		public static bool Point(string path)
+		{
+			var go = Engine.FindByName(path);
+			if (go == null) { Debug.LogWarning("Point: no active object at '" + path + "'"); return false; }
+			Point(go);
+			return true;
+		}
+		static void Point(GameObject go)
+		{
+			if (go.GetComponentInParent<Canvas>() == null) pointed = go;
 		}
 		/// <summary>Types text into the input field at the path (or under it), as a player does: the field takes the
 		/// focus, each character goes in (the field's onValueChanged sees every step), then editing ends (onEndEdit).
