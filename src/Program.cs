@@ -186,6 +186,9 @@ public static partial class Program
 			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 5, h => h.OnShowDeathIcon());
 			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 20, h => h.OnDeathAnimFinishedPlaying());
 		}
+		// An Anguished's End the Suffering (its Attack2) blows it up with its death animation turned off: that clip ends the
+		// wait on its death.
+		CharacterClip("Attack2", h => h.AssociatedSkill != null && h.AssociatedSkill.Caster is Anguished, (20, h => h.OnDeathAnimFinishedPlaying()));
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 5, p => p.SendToTimeMeter());
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 15, p => p.OnExit());
 	}

@@ -458,6 +458,30 @@ public class CombatJobTests
 	}
 
 	[Fact]
+	public void AnAnguishedThatBlowsItselfUpLetsTheFightGoOn()
+	{
+		CombatEngineTIO combat = FightTheProloguesFirstFight();
+		Program.Do("addEnemy Anguished", TextWriter.Null);
+		GuardUntil(current => combat.GetEnemies().OfType<Anguished>().Any(e => e.StageObject.Cell != null));
+		Anguished anguished = combat.GetEnemies().OfType<Anguished>().Single();
+		// Under a quarter of its health it channels End the Suffering, then blows itself up: on the party's turns, Shift+Z
+		// on its cell (clicked while out of the member's reach) sets its health to 1 until it channels (a foe may heal it).
+		GuardUntil(current =>
+		{
+			TypedLines.KeepThePartyUp();
+			Cell cell = anguished.StageObject.Cell;
+			if (cell != null && !anguished.IsChanneling() && anguished.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) > 0.25f && cell.GetDistance(current.StageObject.Cell) > current.GetSkills()[0].Range)
+			{
+				Program.Do(TypedLines.At(cell), TextWriter.Null);
+				Program.Do("key leftShift+z", TextWriter.Null);
+			}
+			return anguished.IsDead;
+		});
+		// It died by its blast (which turns its death animation off), and a party member's turn came after it.
+		Assert.False(anguished.AllowDeathAnim);
+	}
+
+	[Fact]
 	public void F1sDebugScreenSpawnsTheChosenFoeInTheFight()
 	{
 		FightTheProloguesFirstFight();
