@@ -80,6 +80,15 @@ public static partial class Program
 			case "key":
 				EngineHost.PressKey(rest);
 				break;
+			case "drag":
+				// The left button goes down on the first object (the keys held with it) for a frame, and up on the second.
+				string[] ends = rest.Split(new[] { ' ' }, 2);
+				int keys = ends[0].LastIndexOf('+');
+				EngineHost.Point(ends[0].Substring(keys + 1));
+				EngineHost.PressKey(ends[0].Substring(0, keys + 1) + "leftButton");
+				EngineHost.RunFrame();
+				EngineHost.Point(ends[1]);
+				break;
 			case "type":
 				string[] field = rest.Split(new[] { ' ' }, 2);
 				EngineHost.Type(field[0], field.Length > 1 ? field[1] : "");
@@ -177,6 +186,9 @@ public static partial class Program
 			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 5, h => h.OnShowDeathIcon());
 			EngineHost.RegisterClipEvent<CharacterAnimationHandler>(death, 20, h => h.OnDeathAnimFinishedPlaying());
 		}
+		// An Anguished's End the Suffering (its Attack2) blows it up with its death animation turned off: that clip ends the
+		// wait on its death.
+		CharacterClip("Attack2", h => h.AssociatedSkill != null && h.AssociatedSkill.Caster is Anguished, (20, h => h.OnDeathAnimFinishedPlaying()));
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 5, p => p.SendToTimeMeter());
 		EngineHost.RegisterClipEvent<NewTimeModPop>("Exit", 15, p => p.OnExit());
 	}
