@@ -410,7 +410,11 @@ public class CombatJobTests
 	[Fact]
 	public void AfterABackstabbersVanishHisNextTurnIsHisAndTheFightEnds()
 	{
-		CombatEngineTIO combat = FightTheProloguesFirstFight();
+		// The fight's foes are drawn at random: a Backstabber joins them (a Thug, his kind, never vanishes).
+		EnterTheProloguesFirstFight();
+		Program.Do("addEnemy OutlawBackstabber", TextWriter.Null);
+		Program.Do("key f", TextWriter.Null);
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
 		// As each of a Backstabber's turns begins, the skill he used in his last.
 		Dictionary<BaseClass, List<BaseSkill>> used = new Dictionary<BaseClass, List<BaseSkill>>();
 		EventManager.StartCombatTurn begins = character =>
