@@ -303,12 +303,12 @@ public class CombatJobTests
 		GuardUntil(current => current == pugilist && combat.AbilityIsAnimating);
 		int member = PartyManager.Instance.GetCurrentParty().IndexOf(pugilist);
 		Program.Do("setPartyHp " + member + " 50", TextWriter.Null);
+		// Shields take the foes' blows from the cast on, while the channel lasts; as it ends, he heals.
+		Program.Do("giveDamageShield 500", TextWriter.Null);
 		Program.Do(Key(pugilist, "HealingTrance"), TextWriter.Null);
 		Program.Do(TypedLines.At(pugilist.StageObject.Cell), TextWriter.Null);
 		Assert.NotEqual(pugilist, combat.GetCurrentCharactersTurn());
 		Assert.True(pugilist.IsChanneling());
-		// Shields take the foes' blows while the channel lasts; as it ends, he heals.
-		Program.Do("giveDamageShield 500", TextWriter.Null);
 		for (int i = 0; i < 30 && pugilist.IsChanneling(); i++)
 		{
 			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
