@@ -129,21 +129,23 @@ public class CombatJobTests
 		Assert.All(combat.GetEnemies(), e => Assert.True(e.AreWeImmune(ResistType.STUN)));
 		Program.Do("giveShieldsToEnemies", TextWriter.Null);
 		Assert.All(combat.GetEnemies(), e => Assert.Equal(500, e.GetDamageShieldAmount()));
-		// The first foe is set off the fight's cells.
-		Program.Do("setEnemyBrokenState", TextWriter.Null);
-		Assert.False(first.StageObject.Cell.ValidHexInCombat);
-		// New foes: one joins the reinforcements for the next round, a Warlord stands on the grid at once.
+		// New foes: one joins the reinforcements for the next round, a Warlord stands on the grid at once (on a random cell,
+		// else beside it: so before a foe stands on the off-fight cell that has none beside it).
 		int reinforcements = int.Parse(Regex.Match(TypedLines.Screen(), "Reinforcements: +(\\d+)").Groups[1].Value);
 		Assert.Contains("Reinforcements:  " + (reinforcements + 1), TypedLines.Screen("addEnemy OutlawThug"));
 		Assert.Matches("EnemyStats\\(Clone\\)#\\d/CharacterName: Warlord", TypedLines.Screen("addWarlord"));
 		Assert.NotNull(combat.GetEnemies().Last().StageObject.Cell);
-		// The party guards (kept up by setPartyHp) until, on a member's turn with every foe on the grid, a member open to
-		// the conditions below (no Iron Will, no wounds; no immunity from the buff, a trait or gear) stands next to a foe
-		// open to them and not frozen, and still does a moment later (a forced act is done): the commands take the first
-		// foe next to each member.
+		// The first foe is set off the fight's cells.
+		Program.Do("setEnemyBrokenState", TextWriter.Null);
+		Assert.False(first.StageObject.Cell.ValidHexInCombat);
+		// The party guards (kept up by setPartyHp, from before the Warlord's first blows) until, on a member's turn with every
+		// foe on the grid, a member open to the conditions below (no Iron Will, no wounds, no Pugilist's Mind Over Matter yet
+		// to shrug the first off; no immunity from the buff, a trait or gear) stands next to a foe open to them and not
+		// frozen, and still does a moment later (a forced act is done): the commands take the first foe next to each member.
 		BaseClass member = null;
 		BaseClass foe = null;
 		BaseClass seen = null;
+		TypedLines.KeepThePartyUp();
 		for (int i = 0; i < 40 && foe == null; i++)
 		{
 			Program.Do(seen == null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
@@ -154,7 +156,7 @@ public class CombatJobTests
 					Program.Do("setPartyHp " + m + " 100", TextWriter.Null);
 				}
 			}
-			member = party.FirstOrDefault(p => p.StageObject.Cell != null && !p.HasTrait(CharacterTrait.IronWill) && !p.HasDebuff(ResistType.GRIEVOUSWOUNDS) && Open(p, ResistType.TAUNT, ResistType.CHARM, ResistType.FEAR, ResistType.RESTRAIN, ResistType.GRIEVOUSWOUNDS) && p.StageObject.Cell.GetNeighbourOpponents().Count > 0);
+			member = party.FirstOrDefault(p => p.StageObject.Cell != null && !p.HasTrait(CharacterTrait.IronWill) && !p.HasDebuff(ResistType.GRIEVOUSWOUNDS) && !(p is Pugilist { CanGetDebuffed: false }) && Open(p, ResistType.TAUNT, ResistType.CHARM, ResistType.FEAR, ResistType.RESTRAIN, ResistType.GRIEVOUSWOUNDS) && p.StageObject.Cell.GetNeighbourOpponents().Count > 0);
 			BaseClass next = member?.StageObject.Cell.GetNeighbourOpponents()[0].CharacterClass;
 			bool ready = next != null && combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected && combat.GetEnemies().All(e => e.StageObject.Cell != null) && !next.HasDebuff(ResistType.FREEZE) && Open(next, ResistType.TAUNT, ResistType.CHARM);
 			foe = ready && seen == next ? next : null;
