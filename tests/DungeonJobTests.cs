@@ -44,13 +44,13 @@ public class DungeonJobTests
 
 		Program.Do("runEvent SE.DungeonHiddenCache", TextWriter.Null);
 		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_bandage"));
+		Program.Do("key 1", TextWriter.Null);
 
 		// A lock opened with tools leaves the key; one opened with the key uses it up.
 		Program.Do("giveItem tio_DungeonKey", TextWriter.Null);
 		Program.Do("giveItem tio_tools", TextWriter.Null);
 		Program.Do("runEvent SE.Lock.DungeonIronChest", TextWriter.Null);
-		Program.Do(choice + "0/ToolsButton", TextWriter.Null);
-		Assert.Null(PartyManager.Instance.GetItemFromInventory("tio_tools"));
+		Assert.Contains("The lid creaks open.", TypedLines.Screen(choice + "0/ToolsButton"));
 		Assert.NotNull(PartyManager.Instance.GetItemFromInventory("tio_DungeonKey"));
 		Program.Do("key 1", TextWriter.Null);
 		Program.Do("runEvent SE.Lock.DungeonStrongbox", TextWriter.Null);
