@@ -92,12 +92,9 @@ public class CombatJobTests
 	[Fact]
 	public void TheConsolesFightCommandsActInARunningFight()
 	{
-		EnterTheProloguesFirstFight();
 		// The dungeon draws two mods at random (Burden refuses provisions, Lingering Effects lengthens conditions): the
 		// console sets two that touch neither.
-		Program.Do("setDungeonMods XP Bounty", TextWriter.Null);
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight("setDungeonMods XP Bounty");
 		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
 		string screen = TypedLines.Screen("setPartyHp 0 50");
 		Assert.Matches("PlayerStats\\(Clone\\)#\\d/HpText: 50 / ", screen);
@@ -234,10 +231,7 @@ public class CombatJobTests
 	[Fact]
 	public void InAFightTheScreenShowsTheTurnOrderThePartysHealthAndAFoesHealthAndImmunitiesWhenItsPanelIsPointedAt()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("addEnemy Skeleton", TextWriter.Null);
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy Skeleton");
 		GuardUntil(current => combat.GetEnemies().Any(e => e is SkeletonEnemy && e.StageObject.Cell != null));
 		// The turn order bar's slots and each member's health in the party's panels.
 		string screen = TypedLines.Screen();
@@ -267,9 +261,14 @@ public class CombatJobTests
 	}
 
 	/// <summary>The prologue's first fight, past its deployment (key F).</summary>
-	static CombatEngineTIO FightTheProloguesFirstFight()
+	/// <summary>The prologue's first fight, started by F after the lines typed at its deployment.</summary>
+	static CombatEngineTIO FightTheProloguesFirstFight(params string[] lines)
 	{
 		EnterTheProloguesFirstFight();
+		foreach (string line in lines)
+		{
+			Program.Do(line, TextWriter.Null);
+		}
 		Program.Do("key f", TextWriter.Null);
 		return CombatEngineTIO.Instance;
 	}
@@ -413,10 +412,7 @@ public class CombatJobTests
 	public void AfterABackstabbersVanishHisNextTurnIsHisAndTheFightEnds()
 	{
 		// The fight's foes are drawn at random: a Backstabber joins them (a Thug, his kind, never vanishes).
-		EnterTheProloguesFirstFight();
-		Program.Do("addEnemy OutlawBackstabber", TextWriter.Null);
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy OutlawBackstabber");
 		// As each of a Backstabber's turns begins, the skill he used in his last.
 		Dictionary<BaseClass, List<BaseSkill>> used = new Dictionary<BaseClass, List<BaseSkill>>();
 		EventManager.StartCombatTurn begins = character =>
@@ -508,11 +504,7 @@ public class CombatJobTests
 	[Fact]
 	public void TheTemptressAndTheDreadknightLeaveTheirCorruptedHexesAndThePull()
 	{
-		EnterTheProloguesFirstFight();
-		Program.Do("addEnemy Dreadknight", TextWriter.Null);
-		Program.Do("addEnemy Temptress", TextWriter.Null);
-		Program.Do("key f", TextWriter.Null);
-		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy Dreadknight", "addEnemy Temptress");
 		// The tiles laid on each foe's turn.
 		HashSet<(System.Type, EffectedTileType)> laid = new HashSet<(System.Type, EffectedTileType)>();
 		EventManager.EffectTileAdded added = tile => laid.Add((combat.GetCurrentCharactersTurn().GetType(), tile.TileType));
