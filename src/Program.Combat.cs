@@ -323,8 +323,6 @@ public static partial class Program
 
 	static TurnOrderUI CombatScene(GameObject canvas)
 	{
-		// A targettable obstacle's health bar (the main systems' prefab field, set here with the grid it serves).
-		GlobalPrefabs.Instance.ObstacleHealthbar = Loader.Instance.LoadAsset("GlobalPrefabs.ObstacleHealthbar");
 		canvas.transform.Find("WorldInfo").gameObject.AddComponent<CanvasGroup>();
 		// The skill bar's slots stand before it wakes.
 		GameObject combatUi = Make<CanvasGroup>(canvas.transform, "CombatUI").gameObject;

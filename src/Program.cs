@@ -118,7 +118,9 @@ public static partial class Program
 		ConsoleInitializer console = Make<ConsoleInitializer>(root.transform, "Console");
 		Empty(console.transform, "Input");
 		Empty(Empty(console.transform, "GUI").transform, "ConsoleGUI");
-		SerializedField(prefabs, "mGlobal", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global")).LoadAsset<GameObject>(GlobalPrefab));
+		AssetBundle global = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "global"));
+		SerializedField(prefabs, "mGlobal", global.LoadAsset<GameObject>(GlobalPrefab));
+		prefabs.ObstacleHealthbar = global.LoadAsset<GameObject>("GlobalPrefabs.ObstacleHealthbar");
 		return root;
 	}
 
