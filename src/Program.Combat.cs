@@ -27,6 +27,11 @@ public static partial class Program
 				{
 					enemy.EffectPrefabs[0] = EffectTile<CorruptedTile>("CorruptedTile").gameObject;
 				}
+				// The shooters' sprites carry the helper that their Quickdraw clip calls to loose its arrow.
+				if (enemy.EnemyId == EnemyIds.OutlawMarksman || enemy.EnemyId == EnemyIds.SkeletonArcher || enemy.EnemyId == EnemyIds.Warlord)
+				{
+					enemy.GetComponentInChildren<CharacterAnimationHandler>().gameObject.AddComponent<ShootArrowAnimHelper>();
+				}
 				if (enemy.EnemyId == EnemyIds.Dreadknight)
 				{
 					PullOfTheVoidTile pull = EffectTile<PullOfTheVoidTile>("PullOfTheVoid");

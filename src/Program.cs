@@ -168,12 +168,15 @@ public static partial class Program
 	static void ClipEvents()
 	{
 		Action<CharacterAnimationHandler> audio = h => h.OnPlayAudio(), hit = h => h.OnAttackHit(), end = h => h.OnAnimComplete(), misc = h => h.OnMiscCallbackForAbility();
+		Func<CharacterAnimationHandler, bool> shot = h => h.AssociatedSkill is AbilityArrowShot && h.GetComponent<ShootArrowAnimHelper>() != null;
 		foreach (string attack in new[] { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" })
 		{
 			// The Outlaw Backstabber's Attack2 is his return after Vanish, played once his turn has passed: it lands nothing
 			// and ends no turn.
-			CharacterClip(attack, h => attack != "Attack2" || !(h.AssociatedSkill is AbilityBackstabberVanish), (2, audio), (10, hit), (20, end));
+			CharacterClip(attack, h => (attack != "Attack2" || !(h.AssociatedSkill is AbilityBackstabberVanish)) && !shot(h), (2, audio), (10, hit), (20, end));
 		}
+		// A shooter's Quickdraw (its Attack0) looses the arrow at the hit frame; the arrow's landing deals the one hit.
+		CharacterClip("Attack0", shot, (2, audio), (10, h => h.GetComponent<ShootArrowAnimHelper>().TriggerShootArrowAtTargetAnim()), (20, end));
 		// A channel's bool leads into its clip. A foe's lands its skill (whose callback starts the channel) and ends the turn, as
 		// an attack does; a party member's sounds and ends the turn, the skill landing as the channel ends. The Pugilist's
 		// Channel1 is Fists of Fury's dash: the dash, the blow, then the finishing strike (whose Attack3 ends the turn).

@@ -518,4 +518,41 @@ public class CombatJobTests
 		EventManager.Instance.OnEffectTileAdded -= added;
 		Assert.Superset(new HashSet<(System.Type, EffectedTileType)>(expected), laid);
 	}
+
+	[Fact]
+	public void EachShotOfAMarksmanASkeletonArcherAndAWarlordLandsOnceByItsArrow()
+	{
+		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy OutlawMarksman", "addEnemy SkeletonArcher", "addEnemy Warlord");
+		// Each arrow shot's hits since its shooter's turn began, and the shooters that have landed one.
+		Dictionary<BaseSkill, int> hits = new Dictionary<BaseSkill, int>();
+		HashSet<System.Type> shooters = new HashSet<System.Type>();
+		int most = 0;
+		EventManager.StartCombatTurn begins = character =>
+		{
+			foreach (BaseSkill skill in character.GetSkills())
+			{
+				hits.Remove(skill);
+			}
+		};
+		EventManager.BaseClassTakeDamage hit = (target, attack, amount) =>
+		{
+			if (attack is AbilityArrowShot)
+			{
+				most = System.Math.Max(most, hits[attack] = hits.GetValueOrDefault(attack) + 1);
+				shooters.Add(attack.Caster.GetType());
+			}
+		};
+		EventManager.Instance.OnStartCombatTurnEvent += begins;
+		EventManager.Instance.OnBaseClassTakeDamageEvent += hit;
+		for (int i = 0; i < 150 && shooters.Count < 3; i++)
+		{
+			TypedLines.KeepThePartyUp();
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+		}
+		Program.Do("wait 100", TextWriter.Null);
+		EventManager.Instance.OnStartCombatTurnEvent -= begins;
+		EventManager.Instance.OnBaseClassTakeDamageEvent -= hit;
+		Assert.Equal(new[] { typeof(OutlawMarksman), typeof(SkeletonArcherEnemy), typeof(Warlord) }.ToHashSet(), shooters);
+		Assert.Equal(1, most);
+	}
 }
