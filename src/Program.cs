@@ -168,7 +168,7 @@ public static partial class Program
 	static void ClipEvents()
 	{
 		Action<CharacterAnimationHandler> audio = h => h.OnPlayAudio(), hit = h => h.OnAttackHit(), end = h => h.OnAnimComplete(), misc = h => h.OnMiscCallbackForAbility();
-		Func<CharacterAnimationHandler, bool> shot = h => h.AssociatedSkill is AbilityArrowShot && h.GetComponent<ShootArrowAnimHelper>() != null;
+		Func<CharacterAnimationHandler, bool> shot = h => h.AssociatedSkill is AbilityArrowShot;
 		foreach (string attack in new[] { "Attack0", "Attack1", "Attack2", "Attack3", "Attack4", "Attack5", "Attack6" })
 		{
 			// The Outlaw Backstabber's Attack2 is his return after Vanish, played once his turn has passed: it lands nothing
