@@ -260,7 +260,6 @@ public class CombatJobTests
 		return member;
 	}
 
-	/// <summary>The prologue's first fight, past its deployment (key F).</summary>
 	/// <summary>The prologue's first fight, started by F after the lines typed at its deployment.</summary>
 	static CombatEngineTIO FightTheProloguesFirstFight(params string[] lines)
 	{
@@ -275,6 +274,18 @@ public class CombatJobTests
 
 	/// <summary>The skill bar's key of a member's ability.</summary>
 	static string Key(BaseClass member, string ability) => "key " + (((PlayerBaseClass)member).GetCombatActiveSkills(false).FindIndex(s => s.IdName == ability) + 1);
+
+	/// <summary>Guards (key 9) on the party's turns and waits on the foes', the party kept up by setPartyHp before each line, until
+	/// the condition holds (at most 150 lines).</summary>
+	static void GuardKeepingThePartyUpUntil(System.Func<bool> done)
+	{
+		CombatEngineTIO combat = CombatEngineTIO.Instance;
+		for (int i = 0; i < 150 && !done(); i++)
+		{
+			TypedLines.KeepThePartyUp();
+			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
+		}
+	}
 
 	/// <summary>Guards (key 9) on the party's turns, waits on the foes', until the condition holds on a party member's turn.</summary>
 	static void GuardUntil(System.Func<BaseClass, bool> condition)
@@ -412,7 +423,7 @@ public class CombatJobTests
 	public void AfterABackstabbersVanishHisNextTurnIsHisAndTheFightEnds()
 	{
 		// The fight's foes are drawn at random: a Backstabber joins them (a Thug, his kind, never vanishes).
-		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy OutlawBackstabber");
+		FightTheProloguesFirstFight("addEnemy OutlawBackstabber");
 		// As each of a Backstabber's turns begins, the skill he used in his last.
 		Dictionary<BaseClass, List<BaseSkill>> used = new Dictionary<BaseClass, List<BaseSkill>>();
 		EventManager.StartCombatTurn begins = character =>
@@ -427,12 +438,7 @@ public class CombatJobTests
 		// The party guards (kept up by setPartyHp) until one of them has vanished (a roll on his turns with the party near)
 		// and his next turn has passed.
 		List<BaseSkill> his = null;
-		for (int i = 0; i < 150 && his == null; i++)
-		{
-			TypedLines.KeepThePartyUp();
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
-			his = used.Values.FirstOrDefault(skills => skills.FindIndex(s => s is AbilityBackstabberVanish) is int vanish && vanish >= 0 && vanish < skills.Count - 1);
-		}
+		GuardKeepingThePartyUpUntil(() => (his = used.Values.FirstOrDefault(skills => skills.FindIndex(s => s is AbilityBackstabberVanish) is int vanish && vanish >= 0 && vanish < skills.Count - 1)) != null);
 		EventManager.Instance.OnStartCombatTurnEvent -= begins;
 		// In the turn after his Vanish he used a skill of his own (his return had ended it at once).
 		Assert.NotNull(his);
@@ -510,11 +516,7 @@ public class CombatJobTests
 		EventManager.EffectTileAdded added = tile => laid.Add((combat.GetCurrentCharactersTurn().GetType(), tile.TileType));
 		EventManager.Instance.OnEffectTileAdded += added;
 		(System.Type, EffectedTileType)[] expected = { (typeof(Dreadknight), EffectedTileType.CorruptedTile), (typeof(Dreadknight), EffectedTileType.PullOfTheVoid), (typeof(Temptress), EffectedTileType.CorruptedTile) };
-		for (int i = 0; i < 150 && !laid.IsSupersetOf(expected); i++)
-		{
-			TypedLines.KeepThePartyUp();
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
-		}
+		GuardKeepingThePartyUpUntil(() => laid.IsSupersetOf(expected));
 		EventManager.Instance.OnEffectTileAdded -= added;
 		Assert.Superset(new HashSet<(System.Type, EffectedTileType)>(expected), laid);
 	}
@@ -522,7 +524,7 @@ public class CombatJobTests
 	[Fact]
 	public void EachShotOfAMarksmanASkeletonArcherAndAWarlordLandsOnceByItsArrow()
 	{
-		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy OutlawMarksman", "addEnemy SkeletonArcher", "addEnemy Warlord");
+		FightTheProloguesFirstFight("addEnemy OutlawMarksman", "addEnemy SkeletonArcher", "addEnemy Warlord");
 		// Each arrow shot's hits since its shooter's turn began, and the shooters that have landed one.
 		Dictionary<BaseSkill, int> hits = new Dictionary<BaseSkill, int>();
 		HashSet<System.Type> shooters = new HashSet<System.Type>();
@@ -544,11 +546,7 @@ public class CombatJobTests
 		};
 		EventManager.Instance.OnStartCombatTurnEvent += begins;
 		EventManager.Instance.OnBaseClassTakeDamageEvent += hit;
-		for (int i = 0; i < 150 && shooters.Count < 3; i++)
-		{
-			TypedLines.KeepThePartyUp();
-			Program.Do(combat.GetCurrentCharactersTurn().IsGoodGuy && combat.CellGrid.CellGridState is CellGridStateUnitSelected ? "key 9" : "wait 100", TextWriter.Null);
-		}
+		GuardKeepingThePartyUpUntil(() => shooters.Count == 3);
 		Program.Do("wait 100", TextWriter.Null);
 		EventManager.Instance.OnStartCombatTurnEvent -= begins;
 		EventManager.Instance.OnBaseClassTakeDamageEvent -= hit;
