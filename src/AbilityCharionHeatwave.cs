@@ -47,6 +47,7 @@ public class AbilityCharionHeatwave : BaseSkill
 
         // Subscribed per cast. The handler removes itself only when the user enters
         // heatwaveDestination, so if the move never reaches that cell the handler stays attached.
+        EventManager.Instance.OnEnterCombatCellEvent -= Instance_OnEnterCombatCellEvent;
         EventManager.Instance.OnEnterCombatCellEvent += Instance_OnEnterCombatCellEvent;
         user.StageObject.MoveToNewLocationGradually(heatwaveDestination, 0.65f, false, true, 0.7f);
     }
