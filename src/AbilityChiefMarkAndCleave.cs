@@ -49,7 +49,8 @@ public class AbilityChiefMarkAndCleave : BaseSkill
         base.MiscCallback();
         // The mark is added from the callback whatever the result of the hit, even on a block or
         // dodge.
-        mLastTarget.CharacterClass.AddDebuff(new DebuffMarked(mLastTarget.CharacterClass, mLastUser, 3));
+        if (mLastTarget != null)
+            mLastTarget.CharacterClass.AddDebuff(new DebuffMarked(mLastTarget.CharacterClass, mLastUser, 3));
     }
 
     public override void DoSkill(BaseClass user, Cell cell, bool costsSpirit, float attackStrength)
