@@ -105,9 +105,9 @@ public class AbilityCyclone : PlayerSkill
         int total = cells.Count;
         for (int i = 0, length = total; i < length; i++)
         {
-            // The wait grows with path length: a 5-cell path waits 0.3 s before each cell, 1.5 s
-            // in total.
-            yield return new WaitForSeconds(total * 0.06f);
+            // The flight's tween time is spread evenly over the path, so every cell is handled
+            // before the caster lands and swaps.
+            yield return new WaitForSeconds(0.8f / total);
             if (this.CheckForUpgrade(2, 0))
             {
                 cells[i].ApplyPuddleToCell();
@@ -131,15 +131,15 @@ public class AbilityCyclone : PlayerSkill
                         if (this.CheckForUpgrade(0, 1))
                         {
                             bool isCrit = false;
+                            float unitDmgAmount = dmgAmount;
                             if (this._CheckForCrit(this.mLastUser, u.CharacterClass, 0f))
                             {
                                 isCrit = true;
-                                // dmgAmount is overwritten rather than copied, so after one crit
-                                // each later unit starts from the already-crit value and can be
-                                // multiplied again.
-                                dmgAmount = this.GetCritDamageAmount(dmgAmount);
+                                // The crit value is kept per unit, so the shared base damage
+                                // stays the same for later units.
+                                unitDmgAmount = this.GetCritDamageAmount(dmgAmount);
                             }
-                            u.CharacterClass.TakeDamage(this, null, this.mDamageType, dmgAmount, this.mLastUser, isCrit, false, true,
+                            u.CharacterClass.TakeDamage(this, null, this.mDamageType, unitDmgAmount, this.mLastUser, isCrit, false, true,
                                 false, false, true, false);
 
                             // Static charge is added only if it is not already present, so
@@ -269,7 +269,7 @@ public class AbilityCyclone : PlayerSkill
         {
             // The swapped enemy is placed on the caster's starting cell, recorded in DoSkill.
             u.Cell = this.playerCellAtStartOfAttack;
-            u.Cell.SetOccupiedObject(this.playerCellAtStartOfAttack);
+            u.Cell.SetOccupiedObject(u.CharacterClass.StageObject);
             u.transform.position = this.playerCellAtStartOfAttack.transform.position;
         }
         this.OnAttackAnimComplete();
