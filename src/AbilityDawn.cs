@@ -110,7 +110,7 @@ public class AbilityDawn : PlayerSkill
 
         // A second target is added only when it differs from the main target, so a single unit is
         // never healed twice.
-        if (CheckForUpgrade(3,0) && FirstCell != mLastCellTargetted)
+        if (CheckForUpgrade(3,0) && FirstCell != null && FirstCell != mLastCellTargetted)
         {
             cells.Add(FirstCell as Cell);
         }
