@@ -149,7 +149,7 @@ public class AbilityFrostBurst : PlayerSkill
 
         if (CheckForUpgrade(3, 1))
         {
-            targettedCells.AddRange(mLastCellTargetted.GetValidCellNeighbours());
+            targettedCells.AddRange(mLastCellTargetted.GetValidCellNeighbours().Where(n => n != FirstCell));
         }
 
         float damageModifier = 1;
@@ -182,11 +182,11 @@ public class AbilityFrostBurst : PlayerSkill
                     }
                     cell.Unit.CharacterClass.TakeDamage(this, null, mDamageType, damageAmount, mLastUser, isCrit, false, true, false, false, true, false);
                 }
-                if (CheckForUpgrade(1, 2) && cell != null && cell.Unit != null)
+                if (CheckForUpgrade(1, 2) && cell != null && cell.Unit != null && !cell.Unit.CharacterClass.IsGoodGuy)
                 {
                     cell.Unit.CharacterClass.AddDebuff(new DebuffSunderedArmor(cell.Unit.CharacterClass, null, 1, 10f));
                 }
-                if (CheckForUpgrade(2, 0) && cell.Unit != null)
+                if (CheckForUpgrade(2, 0) && cell.Unit != null && !cell.Unit.CharacterClass.IsGoodGuy)
                 {
                     cell.Unit.CharacterClass.AddDebuff(new DebuffGreviousWounds(cell.Unit.CharacterClass, 3));
                 }
