@@ -166,6 +166,7 @@ public class AbilityJudgement : PlayerSkill
 		base.DoSkill(user, cell, costsSpirit, attackStrength);
 		SystemsManager.Instance.DelaySkillCall(this, "DoAnimation", 0.1f);
 		Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(cell);
+		target = null;
 		if(unitOfCell != null)
 		{
 			target = unitOfCell.CharacterClass;
