@@ -140,6 +140,11 @@ public class AbilityLullaby : PlayerSkill
 
     public override void DoSkill(BaseClass user, Cell cell, bool costsSpirit, float attackStrength)
     {
+        if (!CheckForUpgrade(2,3))
+        {
+            AnimationIsBool = true;
+            mResourceSkillAnimation = "Channel0";
+        }
         base.DoSkill(user, cell, costsSpirit, attackStrength);
         mLastUser.StageObject.AbilityEffects0.SetActive(true);
         mLastUser.StageObject.AbilityEffects1.SetActive(false);
@@ -153,9 +158,6 @@ public class AbilityLullaby : PlayerSkill
         {
             AnimationIsBool = true;
             mResourceSkillAnimation = "Channel0";
-            // DoSkill of the base class runs a second time here, after the channel animation
-            // values are set.
-            base.DoSkill(user, cell, costsSpirit, attackStrength);
             IsCurrentlyChanneling = true;
             CombatEngineTIO.Instance.StartChanneling(user, LengthOfChannel);
             SystemsManager.Instance.StartChildCoroutine(_delayStart());
