@@ -81,13 +81,9 @@ public class AbilityRainfall : PlayerSkill
     // Token: 0x0600235D RID: 9053 RVA: 0x000EF867 File Offset: 0x000EDA67
     private void RemoveListeners()
     {
-        // Listeners are removed only after at least one tick. That relies on DoSkill having
-        // handled a cast that never ticked.
-        if (this.CurTimesUsed != 0)
-        {
-            EventManager.Instance.RemoveEndOfTurnCombatListener(new EventManager.EndOfCombatTurn(this.EndOfTurn));
-            EventManager.Instance.OnCombatEnd -= this.OnCombatEnd;
-        }
+        // Both listeners are removed whether or not the cast has ticked yet.
+        EventManager.Instance.RemoveEndOfTurnCombatListener(new EventManager.EndOfCombatTurn(this.EndOfTurn));
+        EventManager.Instance.OnCombatEnd -= this.OnCombatEnd;
     }
 
     // Token: 0x0600235E RID: 9054 RVA: 0x000EF89B File Offset: 0x000EDA9B
@@ -259,13 +255,10 @@ public class AbilityRainfall : PlayerSkill
                 this.TotalUses = 1;
             }
         }
-        // Recasting during an active rainfall drops the previous listener and restarts the count
+        // Recasting during an active rainfall drops the previous listeners and restarts the count
         // at zero.
-        if (this.CurTimesUsed != 0)
-        {
-            EventManager.Instance.RemoveEndOfTurnCombatListener(new EventManager.EndOfCombatTurn(this.EndOfTurn));
-            this.CurTimesUsed = 0;
-        }
+        this.RemoveListeners();
+        this.CurTimesUsed = 0;
         SystemsManager.Instance.DelaySkillCall(this, "DoAnimation", 0.1f);
     }
 
