@@ -94,7 +94,7 @@ public class AbilityRapidFire : PlayerSkill
 			}
 			if (CheckForUpgrade(2, 1))
 			{
-				mLastTarget.CharacterClass.AddDebuff(new DebuffMarked(mLastTarget.CharacterClass, null));
+				unit.CharacterClass.AddDebuff(new DebuffMarked(unit.CharacterClass, null));
 			}
 			bool isCrit = false;
 			if (_CheckForCrit(mLastUser, unit.CharacterClass, BonusCritChance))
