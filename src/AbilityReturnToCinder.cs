@@ -103,9 +103,11 @@ public class AbilityReturnToCinder : PlayerSkill
 		if (CheckForUpgrade(3, 1))
         {
             // The turn and combat-end handlers are subscribed only by the first pending explosion,
-            // so they are never added twice.
+            // and are unhooked first so they are never added twice.
             if(PotentailCinderExplosion.Count == 0)
             {
+                EventManager.Instance.OnStartCombatTurnEvent -= Instance_OnStartCombatTurnEvent;
+                EventManager.Instance.OnCombatEnd -= Instance_OnCombatEnd;
                 EventManager.Instance.OnStartCombatTurnEvent += Instance_OnStartCombatTurnEvent;
                 EventManager.Instance.OnCombatEnd += Instance_OnCombatEnd;
             }
