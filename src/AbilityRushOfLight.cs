@@ -187,7 +187,7 @@ public class AbilityRushOfLight : PlayerSkill
 						num4 *= 1f - (k * 0.15f);
 					}
 					float num5 = EstimatePotentialDamageFromAttack(list[k], castingCell, num4, baseClass.StageObject.Cell);
-					num4 += num5;
+					num3 += num5;
 					if(!CheckForUpgrade(3, 1))
 					{
 						list[k].Unit.CharacterClass.UpdateDamagePreview(num5);
