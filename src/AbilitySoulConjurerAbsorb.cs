@@ -26,14 +26,18 @@ public class AbilitySoulConjurerAbsorb : BaseSkill
 
     protected override void DealDamage(float attackStrength)
     {
-        // The hit effect is parented to mLastTarget, so this assumes the base setup set a target
-        // before damage runs.
-        GameObject sphere = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacter().position, Quaternion.identity, mLastTarget.CharacterClass.StageObject.transform);
-        sphere.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
+        // The hit effect is parented to the unit on the targeted cell, and is skipped when the
+        // cell holds no unit.
+        var hitUnit = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted);
+        if (hitUnit != null)
+        {
+            GameObject sphere = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect.prefab"), hitUnit.CharacterClass.StageObject.GetCenterOfCharacter().position, Quaternion.identity, hitUnit.CharacterClass.StageObject.transform);
+            sphere.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
 
-        // The effect is mirrored when the user stands to the right of the target cell.
-        float flip = mLastUser.StageObject.CharacterUnit.Cell.transform.position.x > mLastCellTargetted.transform.position.x ? -1 : 1;
-        sphere.transform.localScale = new Vector3(flip, 1, 1);
+            // The effect is mirrored when the user stands to the right of the target cell.
+            float flip = mLastUser.StageObject.CharacterUnit.Cell.transform.position.x > mLastCellTargetted.transform.position.x ? -1 : 1;
+            sphere.transform.localScale = new Vector3(flip, 1, 1);
+        }
 
         if (CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted) != null)
         {
