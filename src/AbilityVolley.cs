@@ -252,9 +252,9 @@ public class AbilityVolley : PlayerSkill
 				bool fromNonresistableTerrainEffects = CheckForUpgrade(0, 1) && unit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) < 20f;
 				unit.CharacterClass.TakeDamage(this, null, base.mDamageType, num * 1f, mLastUser, bypassAllMitigation, false, true, fromNonresistableTerrainEffects);
 			}
-			else if ((mLastCellTargetted as MyHexagon).Obstacle != null)
+			else if ((list[index] as MyHexagon).Obstacle != null)
 			{
-				(mLastCellTargetted as MyHexagon).Obstacle.TakeDamage(1f, null);
+				(list[index] as MyHexagon).Obstacle.TakeDamage(1f, null);
 			}
 			else
 			{
