@@ -64,10 +64,9 @@ public class AttributeListItem : SimpleListItem
         if (float.TryParse(value.Replace("%", ""), out var fractionalNum))
         {
             // Rounds to the nearest half, e.g. "12.74%" parses to 12.74, doubles to 25.48, rounds
-            // to 25 and halves to 12.5; the "%" is dropped from value here and re-added from
-            // percentageSign.
+            // to 25 and halves to 12.5; any "%" is kept on value so percentageSign still finds it.
             double roundedToNearestHalf = System.Math.Round(fractionalNum * 2.0, MidpointRounding.AwayFromZero) / 2.0;
-            value = roundedToNearestHalf.ToString();
+            value = roundedToNearestHalf.ToString() + (value.Contains("%") ? "%" : "");
         }
 
         Stat = subStat;
