@@ -399,9 +399,9 @@ public partial class BaseClass
 		// the old one.
 		mInjuries[part] = InjuriesManager.Instance.GetNewInjury(previousInjury, part, force1TierIncrement);
 		previousInjury = mInjuries[part];
-		// Any list entry with the same name is removed before the add, so mInjuryList holds at
-		// most one copy of each named injury.
-		mInjuryList.RemoveAll((BodyPartInjuryTier inj) => inj.Name == mInjuries[part].Name);
+		// Any list entry for this part or with the same name is removed before the add, so
+		// mInjuryList holds at most one copy of each named injury.
+		mInjuryList.RemoveAll((BodyPartInjuryTier inj) => inj.TypeEnum == part || inj.Name == mInjuries[part].Name);
 		if (mInjuries[part] != null)
 		{
 			mInjuryList.Add(mInjuries[part]);
@@ -661,10 +661,9 @@ public partial class BaseClass
 		var images = new List<XmlPortraitContent>();
 		if (defaultId.Length != 0)
 		{
-			// When default ids are given, candidates are drawn from the Apparel layer whatever the
-			// requested layer is. Passing a non-empty list therefore yields Apparel entries even
-			// for Face.
-			foreach (var image in data.Images[PortraitLayerEnum.Apparel].Values)
+			// When default ids are given, candidates are the requested layer's entries with
+			// those ids.
+			foreach (var image in data.Images[layer].Values)
 			{
 				if (defaultId.Contains(image.Id))
 				{
