@@ -212,10 +212,15 @@ public partial class BaseClass
             }
             if (debuffs) {
                 for (int i = 0; i < this.mDebuffs.Count; i++) {
-                    // RemoveDebuff returning true means the list shrank, so the index steps back.
+                    // Whenever the debuff has left the list, whether RemoveDebuff or its own Shutdown
+                    // took it out, the list shrank, so the index steps back.
                     // If removal fails, the loop moves on so it cannot spin forever.
-                    if (this.mDebuffs[i].Type != ResistType.FLANKED && this.mDebuffs[i].Type != ResistType.DOWNED && this.mDebuffs[i].CanBeCleansed && this.RemoveDebuff(this.mDebuffs[i])) {
-                        i--;
+                    if (this.mDebuffs[i].Type != ResistType.FLANKED && this.mDebuffs[i].Type != ResistType.DOWNED && this.mDebuffs[i].CanBeCleansed) {
+                        DebuffBase cleansed = this.mDebuffs[i];
+                        this.RemoveDebuff(cleansed);
+                        if (!this.mDebuffs.Contains(cleansed)) {
+                            i--;
+                        }
                     }
                 }
             }
