@@ -497,7 +497,7 @@ public partial class BaseClass {
 			// Range(0, 100) yields 0..99 and the comparison is inclusive, so an AmountInt of 99 or
 			// more always passes the roll.
 			if (UnityEngine.Random.Range(0, 100) <= disableMovementChance[i].InjuryEffect.AmountInt) {
-				cantMove = false;
+				cantMove = true;
 				break;
 			}
 		}
