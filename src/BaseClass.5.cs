@@ -265,23 +265,23 @@ public partial class BaseClass
             }
             if (obj.attacker.HasTrait(CharacterTrait.FrostBane) && obj.damageType == ResistType.FROST)
             {
-                dmgAmount *= .75f;
+                dmgAmount *= 1.25f;
             }
             if (obj.attacker.HasTrait(CharacterTrait.HolyBane) && obj.damageType == ResistType.NECROTIC)
             {
-                dmgAmount *= .75f;
+                dmgAmount *= 1.25f;
             }
             if (obj.attacker.HasTrait(CharacterTrait.LightningBane) && obj.damageType == ResistType.LIGHTNING)
             {
-                dmgAmount *= .75f;
+                dmgAmount *= 1.25f;
             }
             if (obj.attacker.HasTrait(CharacterTrait.PiercingBane) && obj.damageType == ResistType.PIERCING)
             {
-                dmgAmount *= .75f;
+                dmgAmount *= 1.25f;
             }
             if (obj.attacker.HasTrait(CharacterTrait.CrushingBane) && obj.damageType == ResistType.CRUSHING)
             {
-                dmgAmount *= .75f;
+                dmgAmount *= 1.25f;
             }
         }
 
@@ -706,7 +706,7 @@ public partial class BaseClass
                     }
                 }
 
-                ModifyHP(-((int) (numTaken * mult)), true);
+                ModifyHP(-((int) numTaken), true);
             }
 
             float maxHP = GetSubStat(CharacterSubStats.HP).GetMaxHP();
