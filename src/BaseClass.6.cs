@@ -441,7 +441,7 @@ public partial class BaseClass
                             List<BaseClass> adjacentAllies = PartyManager.Instance.GetAdjacentAllies(bc);
                             foreach (BaseClass adj in adjacentAllies)
                             {
-                                adj.AlterRelationship(adj.uniqueId, RelationshipAlteringEvent.WITNESSED_CANNIBAL);
+                                adj.AlterRelationship(bc.uniqueId, RelationshipAlteringEvent.WITNESSED_CANNIBAL);
                             }
                         }
                     }
