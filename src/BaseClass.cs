@@ -611,7 +611,7 @@ public partial class BaseClass
 
         int xpNeededToLevel = this.GetXpNeededToLevel();
         int num2 = this.XP + XpOffset - num;
-        return (float)num2 / (float)(xpNeededToLevel + num2);
+        return (float)num2 / (float)(xpNeededToLevel + num2 - XpOffset);
     }
 
     /// <summary>
