@@ -229,8 +229,8 @@ public class BaseEnemy : BaseClass
             num1 = DynamicDataManager.Instance.MiscConfigData.VeteranAtkMod;
             break;
         }
-        // The boss table has no below-1 guard, so a boss at difficulty 0 would index -1.
-        if (this.IsBoss)
+        // The boss table is skipped below difficulty 1, like the normal-mob fallback.
+        if (this.IsBoss && PartyManager.Instance.CurrentDungeonDifficulty >= 1)
           num1 *= DynamicDataManager.Instance.MiscConfigData.BossStatScaling[PartyManager.Instance.CurrentDungeonDifficulty - 1];
         if (this.IsNormalMobTurnedBoss)
           num1 *= 1.35f;
