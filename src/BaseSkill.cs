@@ -761,17 +761,17 @@ public class BaseSkill
 				if (!CheckForBlockOrDodge(unitOfCell.CharacterClass))
 				{
 					bool flag = false;
+					float num2 = num;
 					if (_CheckForCrit(mLastUser, unitOfCell.CharacterClass))
 					{
 						flag = true;
-						// The crit multiplier is applied to num itself, so once one target crits,
-						// every later target in the list gets the increased damage as a base, and
-						// a second crit compounds it.
-						num = GetCritDamageAmount(num);
+						// The crit multiplier is applied to this target's damage only, so other
+						// targets in the list keep the base damage.
+						num2 = GetCritDamageAmount(num);
 					}
 					// Each hit is delayed by delay times its index in the list, so empty cells
 					// still push later hits back.
-					SystemsManager.Instance.StartChildCoroutine(_doAttackWithDelay(unitOfCell, num, flag, delay * i));
+					SystemsManager.Instance.StartChildCoroutine(_doAttackWithDelay(unitOfCell, num2, flag, delay * i));
 					list.Add(unitOfCell.CharacterClass);
 				}
 			}
