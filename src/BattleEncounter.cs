@@ -23,12 +23,38 @@ public class BattleEncounter
 
     public void ShuffleEnemies()
     {
-        Utility.Shuffle(enemyIds);
+        if (variants.Count != enemyIds.Count)
+        {
+            Utility.Shuffle(enemyIds);
+            return;
+        }
+        List<int> order = new List<int>();
+        for (int i = 0; i < enemyIds.Count; i++)
+        {
+            order.Add(i);
+        }
+        Utility.Shuffle(order);
+        List<EnemyIds> oldIds = new List<EnemyIds>(enemyIds);
+        List<EnemyVariantType> oldVariants = new List<EnemyVariantType>(variants);
+        for (int i = 0; i < order.Count; i++)
+        {
+            enemyIds[i] = oldIds[order[i]];
+            variants[i] = oldVariants[order[i]];
+        }
     }
 
     public void RemoveEnemyId(EnemyIds id)
     {
-        enemyIds.Remove(id);
+        int index = enemyIds.IndexOf(id);
+        if (index < 0)
+        {
+            return;
+        }
+        enemyIds.RemoveAt(index);
+        if (index < variants.Count)
+        {
+            variants.RemoveAt(index);
+        }
     }
 
     public void SetEnemies(CombatGroupEnemyData _groupData, List<EnemyVariantType> _variants)
