@@ -188,6 +188,9 @@ public class BountyHunterEnemy : BaseEnemy {
 				tempCell = tempCell.GetCelInDirection(dir);
 			}
 		}
+		if (tempCell != null && tempCell.Unit != null && !cellsInBetween.Contains(tempCell.Unit)) {
+			cellsInBetween.Add(tempCell.Unit);
+		}
 		SystemsManager.Instance.StartChildCoroutine(doPursueAttacks(s, cellsInBetween));
 		SystemsManager.Instance.StartChildCoroutine(doPursue(s, caster, target, tempCell, cellsInBetween));
 
