@@ -55,13 +55,13 @@ public class BuffHone : BuffBase
                 statMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.CRIT_CHANCE, new StatMod(roundsToLast, 15, 0f, null));
             }
         }
-        // This replaces the dmgMod reference, so the bleed or sleep mod added earlier is no longer
-        // tracked and Shutdown cannot remove it.
+        // This is kept in dmgMod2, so the bleed or sleep mod in dmgMod stays tracked and Shutdown
+        // removes both.
         if (hone.CheckForUpgrade(2, 2))
         {
             mDescription += LocalizationManager.GetTranslation("tio_BuffHoneAddWeakenOnCrit");
-            dmgMod = new OnDamageMod(character, character, roundsToLast, true, OnDamageModTypes.WEAKEN_FOR_X_ROUNDS, 2, "");
-            character.AddDamageMod(dmgMod);
+            dmgMod2 = new OnDamageMod(character, character, roundsToLast, true, OnDamageModTypes.WEAKEN_FOR_X_ROUNDS, 2, "");
+            character.AddDamageMod(dmgMod2);
         }
 
         if (hone.CheckForUpgrade(2, 3))
