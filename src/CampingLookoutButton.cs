@@ -77,9 +77,8 @@ public class CampingLookoutButton :
       () => {
         foreach (var cc in PartyManager.Instance.GetCurrentAliveParty(false, true))
         {
-          // Unlike the other handlers there is no null check, so a member without a stats panel
-          // throws here.
-          CombatEngineTIO.Instance.GetPlayerStatsUI(cc).OnOff(false);
+          // Like the other handlers, a member without a stats panel is skipped.
+          CombatEngineTIO.Instance.GetPlayerStatsUI(cc)?.OnOff(false);
         }
       });
 
