@@ -563,7 +563,7 @@ public class CellGrid : MonoBehaviour
 		float num = 99999f;
 		// Unless both sides are allowed, neighbours of end on the same side as start are skipped.
 		// Among the rest, the nearest to start wins. This returns null if none qualify.
-		HexDirection hexDirectionSideOfCell = Cell.GetHexDirectionSideOfCell(end, start);
+		HexDirection hexDirectionSideOfCell = Cell.GetHexDirectionSideOfCell(start, end);
 		List<Cell> validCellNeighbours = end.GetValidCellNeighbours();
 		foreach (Cell item in validCellNeighbours)
 		{
