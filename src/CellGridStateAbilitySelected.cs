@@ -168,6 +168,7 @@ class CellGridStateAbilitySelected : CellGridState
         if (PushToDirection != HexDirection.TOTAL_DIRECTIONS)
         {
             CombatEngineTIO.Instance.ClearPushPullObjects();
+            PushToDirection = HexDirection.TOTAL_DIRECTIONS;
         }
         CurHoverCell = null;
         
