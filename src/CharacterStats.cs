@@ -652,6 +652,12 @@ public class CoreStatObject : CharacterStatObject
                                 total -= results[i].InjuryEffect.Amount;
                             }
                             break;
+                        case InjuryEffectEnum.CoreStatPercReduction:
+                            if (StatEnum.ToString() == results[i].InjuryEffect.Attribute)
+                            {
+                                total -= mCoreStatValue * results[i].InjuryEffect.Amount;
+                            }
+                            break;
                         case InjuryEffectEnum.CoreStatReductionAfterRoundsOfCombat:
                             if (StatEnum.ToString() == results[i].InjuryEffect.Attribute)
                             {
