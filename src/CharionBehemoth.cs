@@ -235,6 +235,12 @@ public class CharionBehemoth : BaseEnemy
     {
         List<AiCombatDesire> desires = new List<AiCombatDesire>();
 
+        if (ForceVolatile)
+        {
+            desires.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, GetSkillById("CharionBehemothVolatile"), 1f));
+            return desires;
+        }
+
         // About half the time after Blaze or Heatwave it only asks to Vent; GetSkillById can then
         // return nothing on variants without Vent.
         if (UnityEngine.Random.Range(0,100) < 50 && SkillUsedLastRound != null && (SkillUsedLastRound.IdName == "Blaze" || SkillUsedLastRound.IdName == "CharionBehemothHeatWave"))
