@@ -122,6 +122,10 @@ public class CinematicDialogueUiPanel : ScriptedSceneUiPanel
 				SpeakerNameRight.SetText(name);
 				NameBackgroundRight.sizeDelta = new Vector2(SpeakerNameRight.preferredWidth + 60, NameBackgroundRight.sizeDelta.y);
 				Portrait = PortraitRight;
+				if (portraitImage != null)
+				{
+					PortraitRight.sprite = portraitImage;
+				}
 			}
 		}
 		else
