@@ -661,9 +661,8 @@ public class CityDetails
     {
         if (stageObject != null) stageObject.OnRulingHouseUpdated();
 
-        // If Them is already set and differs from the current ruler, the handover is skipped
-        // entirely, so Them is never overwritten here.
-        if (ReputationWithRulers != null && ReputationWithRulers.Them != null && Ruler.UNIQUE_ID != ReputationWithRulers.Them.UNIQUE_ID)
+        // If Them is already set and matches the current ruler, there is no handover to apply.
+        if (ReputationWithRulers != null && ReputationWithRulers.Them != null && Ruler.UNIQUE_ID == ReputationWithRulers.Them.UNIQUE_ID)
             return;
         
         if (ReputationWithRulers == null)
@@ -1063,14 +1062,14 @@ public class CityDetails
     {
         if (city == null) return false;
 
-        if (!city.DistanceBetweenCitiesDictionary.ContainsKey(city.UniqueId))
+        if (!DistanceBetweenCitiesDictionary.ContainsKey(city.UniqueId))
         {
             return false;
         }
         
         var curDistance = DistanceBetweenCitiesDictionary[city.UniqueId].Distance;
 
-        if (city.DistanceBetweenCitiesDictionary[city.UniqueId].Distance > city.MaxTradeDistance)
+        if (curDistance > city.MaxTradeDistance)
             return false;
 
         return true;
@@ -1390,7 +1389,7 @@ public class CityDetails
                     NumDaysRevolting = 1;
                     WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.CivilianUnrest, this, false);
                 }
-                else
+                else if (Status == CityStatus.NORMAL)
                 {
                     NumDaysRevolting++;
                     if (NumDaysRevolting == 60)
@@ -1430,9 +1429,8 @@ public class CityDetails
                 // are lost. E.g. roll 20 with no trait removes three, roll 20 plus 15 removes two.
                 var chance = Random.Range(0, 100);
                 if (Ruler.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Militant)) chance += 15;
-                // This first removal has no count check, so the list must hold at least one unit
-                // here.
-                if (chance <= 75) MilitaryUnits.RemoveAt(0);
+                // Each removal checks the count, so an empty garrison loses nothing here.
+                if (chance <= 75 && MilitaryUnits.Count > 0) MilitaryUnits.RemoveAt(0);
                 if (chance <= 50 && MilitaryUnits.Count > 0) MilitaryUnits.RemoveAt(0);
                 if (chance <= 30 && MilitaryUnits.Count > 0) MilitaryUnits.RemoveAt(0);
                 if (chance <= 10 && MilitaryUnits.Count > 0) MilitaryUnits.RemoveAt(0);
