@@ -69,6 +69,8 @@ public class CityNpcBase : NpcBase
 				transform.position = new Vector3(newNpcPos.x, newNpcPos.y, transform.position.z);
 				yield return null;
 			}
+
+			yield return null;
 		}
 
 		GetComponentInChildren<Animator>().SetFloat("Speed", 0);
