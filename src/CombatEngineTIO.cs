@@ -1294,18 +1294,17 @@ public class CombatEngineTIO : InputHandlerBase
 
 			obj.character = characters[i];
 			obj.speedPool = (float)speed;
-			// The Hesitant and ReadyForAction overrides change only the local speed variable.
-			// speedPool was already copied from the stat above, so these overrides do not reach
-			// the sort.
+			// The Hesitant and ReadyForAction overrides replace the speedPool copied from the stat
+			// above, so they decide the sort in the first round.
 			if (mNumRounds == 0) 
 			{
 				if (characters[i].HasTrait(CharacterTrait.Hesitant))
 				{
-					speed = 0.0f; // Put last in the first round!
+					obj.speedPool = 0.0f; // Put last in the first round!
 				}
 				else if (characters[i].HasTrait(CharacterTrait.ReadyForAction))
 				{
-					speed = 9999f; // Put first in the first round!
+					obj.speedPool = 9999f; // Put first in the first round!
 				}
 			}
 
@@ -1494,7 +1493,7 @@ public class CombatEngineTIO : InputHandlerBase
 				{
 					mTurnOrder.RemoveRange(0, orderIndex);	
 				}
-				HazardObjects.RemoveAt(0);
+				HazardObjects.Remove(objs[0] as TurnOrderHazard);
 				TurnOrderUI.ForceNextUpdateToRefresh = true;
 			}
 
@@ -2449,7 +2448,12 @@ public class CombatEngineTIO : InputHandlerBase
 		for (int e = 0; e < mEnemies.Count; e++)
 		{
 			var bc = mEnemies[e];
-			while (bc == null || bc.StageObject == null || bc.StageObject.CharacterClass == null)
+			if (bc == null)
+			{
+				mEnemies.RemoveAt(e--);
+				continue;
+			}
+			while (bc.StageObject == null || bc.StageObject.CharacterClass == null)
 			{
 				yield return null;
 			}
