@@ -66,6 +66,7 @@ public class CombatGridObstacle : TioStageObject
             Hex.SetOccupiedObject(null);
             Hex.Obstacle = null;
             Hex.ForceUntargettable = false;
+            Hex.gameObject.SetActive(true);
         }
         Hex = h;
         if (Hex != null)
@@ -216,7 +217,7 @@ public class CombatGridObstacle : TioStageObject
         EventManager.Instance.OnMouseExitCombatCell -= Instance_OnMouseExitCombatCell;
 
         // Disabling mid-combat takes the obstacle out of the engine's list and releases its hex.
-        if (enabled && CombatEngineTIO.Instance != null)
+        if (CombatEngineTIO.Instance != null)
         {
             CombatEngineTIO.Instance.CombatObstacles.Remove(this);
             OnCombatEnd(EndOfCombatReason.VICTORY);
