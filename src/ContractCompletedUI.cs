@@ -147,6 +147,7 @@ public class ContractCompletedUI : InputHandlerBase
         }
         else if(CachedQuest.PrimaryFactionAssociated != "")
         {
+            DynamicDataManager.Instance.WorldFactions[CachedQuest.PrimaryFactionAssociated].ReputationWithGuild.ModifyReputation(fameChange);
             ReputationText.SetText("<sprite name=\"reputation\">" + CachedQuest.PrimaryFactionAssociated + (CachedQuest.ReputationGainedOnQuest >= 0 ? " <sprite name=\"increase\">" : "<sprite name=\"decrease\">") + CachedQuest.ReputationGainedOnQuest);
         }
 
