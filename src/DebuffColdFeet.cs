@@ -5,13 +5,12 @@ public class DebuffColdFeet : DebuffBase
 	private int roundsFreeze = 2;
 
 	/// <summary>
-	/// The base gets a one-round duration, so the roundsTolast argument is never used and
-	/// roundsFreeze takes that one round.
+	/// The base gets a one-round duration, and roundsFreeze takes the roundsTolast argument.
 	/// </summary>
 	public DebuffColdFeet(BaseClass character, int roundsTolast, bool t3DeepFreeze)
 		: base(character, null, 1, ResistType.NONE)
 	{
-		roundsFreeze = mRoundsToLast;
+		roundsFreeze = roundsTolast;
 		mResourceIcon = "genericDebuff";
 		mName = "Cold Feet";
 		mDescription = "If not cleansed by their next turn, they will be Frozen for " + mRoundsToLast + " rounds.";
