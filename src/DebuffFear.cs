@@ -61,9 +61,9 @@ public class DebuffFear : DebuffBase
 			List<Cell> cells = CombatEngineTIO.Instance.CellGrid.Cells;
 			List<Cell> array = cells;
 			List<Cell> list = Character.StageObject.FindPath(array, cellsInRange[i]);
-			// Only cells whose path is at most 3 steps long count, so a wall detour cannot make
+			// Only cells with a non-empty path at most 3 steps long count, so a wall detour cannot make
 			// the unit walk further.
-			if (list.Count <= 3)
+			if (list.Count > 0 && list.Count <= 3)
 			{
 				num = i;
 				num2 = distance;
