@@ -26,9 +26,9 @@ public class DebuffWaver : DebuffBase
 
     private void Instance_OnCharacterDiedEvent(BaseClass character, Cell cell)
     {
-        // Only a living character raises the count, and at most by one per death, and only when an
+        // A death raises the count only while the holder lives, and at most by one per death, and only when an
         // Outlaw stands next to the cell.
-        if (character.IsAlive && Character.IsAlive)
+        if (Character.IsAlive)
         {
             List<Unit> enemies = cell.GetNeighbourOpponents(false);
             foreach (Unit enemy in enemies)
