@@ -999,13 +999,17 @@ public class DifficultyOptionsScreen : InputHandlerBase
 
         // The directory list is read again here. The index only points at the right folder while
         // this list comes back in the same order as the one built in Awake.
-        DifficultyOptions.DataFolder = strippedDirectories[FileDirectorySelector.GetIndex()];
+        DifficultyOptions.DataFolder = isInGameVariant ? SystemsManager.Instance.DifficultyOptions.DataFolder : strippedDirectories[FileDirectorySelector.GetIndex()];
         // The selected folder also becomes the working directory used by GlobalPrefabs.
         GlobalPrefabs.Instance.WorkingDirectory = DifficultyOptions.DataFolder;
         
         if(isInGameVariant)
         {
-            DifficultyOptions.CampaignTimerEnabled = CampaignTimer.isOn;
+            DifficultyOptions.CampaignTimerEnabled = CampaignTimer.isOn && SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled;
+            DifficultyOptions.IronManMode = SystemsManager.Instance.DifficultyOptions.IronManMode;
+            DifficultyOptions.AgingEnabled = SystemsManager.Instance.DifficultyOptions.AgingEnabled;
+            DifficultyOptions.AllowMultipleSaveFiles = SystemsManager.Instance.DifficultyOptions.AllowMultipleSaveFiles;
+            DifficultyOptions.IsEasingEnabled = SystemsManager.Instance.DifficultyOptions.IsEasingEnabled;
             // The campaign's settings object is replaced completely with the newly built one.
             SystemsManager.Instance.DifficultyOptions = DifficultyOptions;
             OnClose();
