@@ -492,9 +492,8 @@ public class DungeonTime : MonoBehaviour
 
             TimeModPopupShowing = true;
 
-            // The mod granted here is chosen by how many mods are already active, so its position
-            // in the quest's list follows ActiveTimeMods.Count.
-            var timeModToGive = ActiveTimeMods.Count < PartyManager.Instance.CurrentCachedQuest.TimeMods.Count ? PartyManager.Instance.CurrentCachedQuest.TimeMods[ActiveTimeMods.Count] : TimePartyModEnum.Unknown;
+            // The mod granted here is the one the caller passes in by index.
+            var timeModToGive = (TimePartyModEnum)index;
 
             var timeModCached = DynamicDataManager.Instance.GetTimeModCached(timeModToGive);
 
@@ -567,7 +566,8 @@ public class DungeonTime : MonoBehaviour
                 {
                     // Only the first active match is removed. Duplicates of the same mod stay
                     // active.
-                    ActiveTimeMods[i].RT.GetComponentInChildren<Animator>().SetTrigger("Exit");
+                    if (ActiveTimeMods[i].RT != null)
+                        ActiveTimeMods[i].RT.GetComponentInChildren<Animator>().SetTrigger("Exit");
                     ActiveTimeMods[i].Active = false;
                     break;
                 }
