@@ -782,9 +782,9 @@ internal class DynamicDataManager : MonoBehaviour {
 
                 foreach (var file in folderFiles) {
                     string fileName = Path.GetFileNameWithoutExtension(file);
-                    // The path is rebuilt from the root folder, the subfolder and the file name,
-                    // so images in deeper subfolders are read from the layer folder itself.
-                    var list = System.IO.File.ReadAllBytes(targetDirectory + "/" + folderType + "/" + fileName + ".png");
+                    // The image is read from the path the search returned, so images in deeper
+                    // subfolders are read from where they are.
+                    var list = System.IO.File.ReadAllBytes(file);
                     Texture2D spriteTexture = new Texture2D(2, 2);
                     spriteTexture.LoadImage(list);
                     spriteTexture.name = fileName;
