@@ -410,6 +410,8 @@ public class Equipment : Item
             for (int k = 0; k < Enchantments[i].Effects.Count; k++)
             {
                 GearEnchantmentEffect effect = EnchantmentManager.Instance.GetEnchantmentEffect(Enchantments[i].Effects[k]);
+                if (effect == null)
+                    continue;
                 EnchantmentEffect enc = effect.EffectType;
                 // Immunities granted by enchantments are checked before the item's own Immunities
                 // list.
@@ -476,7 +478,7 @@ public class Equipment : Item
             returnItem.Enchantments.Add(addThis);
         }
 
-        NamedVariant = new GearNamedVariant();
+        returnItem.NamedVariant = new GearNamedVariant();
         // Each copy gets a new generated id.
         returnItem.generatedUniqueId = ShortGuid.NewGuid();
 
