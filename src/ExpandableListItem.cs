@@ -212,9 +212,8 @@ public class ExpandableListItem : MonoBehaviour, UnityEngine.EventSystems.IPoint
         if (transform.parent != null && transform.parent.parent != null &&
             transform.parent.parent.TryGetComponent<ExpandableListItem>(out parentItem))
         {
-            // The parent is resized from 54 plus the heights of its subcategories; its entries are
-            // not added.
-            float offset = 54f;
+            // The parent is resized from 54 plus the heights of its subcategories and its entries.
+            float offset = 54f + parentItem.mEntries.Count * SIZE;
             for (int i = 0; i < parentItem.mContentList.Count; i++)
             {
                 offset += (parentItem.mContentList[i].transform as RectTransform).sizeDelta.y;
