@@ -62,7 +62,7 @@ public class ExpeditionSummary : InputHandlerBase
         Quest = QuestEngine.Instance.CurrentlyActiveQuest;
 
         Inputs.Add(TioInputManager.Instance.RegisterInput("MoveVert", HandleInput, this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Move", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("MoveHoriz", HandleInput, this));
         HasSoloFocus = true;
         TioInputManager.Instance.SetReticleVisible(true);
         Roster = GuildManager.Instance.GetRoster();
@@ -339,9 +339,10 @@ public class ExpeditionSummary : InputHandlerBase
     IEnumerator _doAnimations()
     {
         yield return new WaitForSeconds(.25f);
-        for (int i = 0; i < RefundList.content.transform.childCount; i++)
+        for (int i = 0; i < Mathf.Max(RefundList.content.transform.childCount, ConsumablesToRefund.Count); i++)
         {
-            RefundList.content.transform.GetChild(i).GetComponent<RefundRowItem>().Reveal();
+            if (i < RefundList.content.transform.childCount)
+                RefundList.content.transform.GetChild(i).GetComponent<RefundRowItem>().Reveal();
 
             if (i < ConsumablesToRefund.Count)
             {
