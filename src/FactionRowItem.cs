@@ -45,9 +45,8 @@ public class FactionRowItem : GridListItem
     public void SetFaction(WorldFactionDetails faction)
     {
         Faction = faction;
-        // The status text here comes from House, not from the faction, so House must already be
-        // set when this is called.
-        Meter.SetFillPercent(House.GuildReputation.GetStatusString(), faction.ReputationWithGuild.ReputationPercent, "");
+        // The status text and the fill both come from the faction's reputation with the guild.
+        Meter.SetFillPercent(faction.ReputationWithGuild.GetStatusString(), faction.ReputationWithGuild.ReputationPercent, "");
         transform.GetChild(2).GetComponent<TMPro.TextMeshProUGUI>().SetText(faction.DisplayName);
     }
 
