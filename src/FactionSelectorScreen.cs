@@ -87,6 +87,7 @@ public class FactionSelectorScreen : InputHandlerBase
         {
             CurSelection = null;
             setGuildTask = false;
+            return;
         }
 
         // The previous pick is taken after the clear above, so after a deselect the next pick has
