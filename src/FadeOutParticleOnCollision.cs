@@ -28,7 +28,7 @@ public class FadeOutParticleOnCollision : MonoBehaviour {
             ParticleSystem.Particle p = enter[i];
             // Particle is a struct copy; the changes only take effect because it is written back
             // into the list and then pushed with SetTriggerParticles.
-            p.remainingLifetime = 1;
+            p.remainingLifetime = Mathf.Min(p.remainingLifetime, 1);
             p.velocity = Vector3.zero;
             p.angularVelocity = 0;
             p.angularVelocity3D = Vector3.zero;
