@@ -190,6 +190,9 @@ public class GenPop : InputHandlerBase
             {
                 Destroy(tr.gameObject);
             }
+            mChoices.Clear();
+            CancelButton = null;
+            CurChoice = -1;
 
             if (DoBlurring && CameraAnimManager.Instance != null)
             {
