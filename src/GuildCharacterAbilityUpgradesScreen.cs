@@ -383,6 +383,7 @@ public class GuildCharacterAbilityUpgradesScreen : InputHandlerBase, AbilityIcon
         Inputs.Add(TioInputManager.Instance.RegisterInput("Confirm", HandleInput, this));
         Inputs.Add(TioInputManager.Instance.RegisterInput("Confirm Action", HandleInput, this));
         Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("ScoutDungeon", HandleInput, this));
         Inputs.Add(TioInputManager.Instance.RegisterInput("PrevCharacter", HandleInput, this));
         Inputs.Add(TioInputManager.Instance.RegisterInput("NextCharacter", HandleInput, this));
         HasSoloFocus = true;
