@@ -80,12 +80,16 @@ public class GuildCouncilBountyScreen : InputHandlerBase
     }
 
     /// <summary>
-    /// The popup names GetPayoffAmount, which is not the amount the row displays. CanPayOff is not
-    /// checked before paying.
+    /// The popup names GetPayoffAmount, which is not the amount the row displays. Rows that cannot be
+    /// paid off, or are still under investigation, open no popup.
     /// </summary>
     public void SelectCallback(GridListItem item, PointerEventData eventData)
     {
         GuildCouncilBountRowItem row = item as GuildCouncilBountRowItem;
+        if (!row.CanPayOff || WorldInfo.Instance.CurrentDaySinceStartOfTime - row.Bounty.CreationDate < 30)
+        {
+            return;
+        }
         GenPop genPop = PopupManager.Instance.SpawnSimpleGenPop("PLACEHOLDER",$"PLACEHOLDER : {row.Bounty.BountyDescription}" +
             $"\n\nDo you want to bribe {row.Bounty.BountyCreator} to remove the bounty for {row.Bounty.GetPayoffAmount()}");
         genPop.AddButton(I2.Loc.ScriptLocalization.tio_Confirm, delegate
