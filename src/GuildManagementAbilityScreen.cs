@@ -22,8 +22,8 @@ public class GuildManagementAbilityScreen : BaseGuildManagementScreen, AbilityIc
     [SerializeField] TextMeshProUGUI Passive;
     [SerializeField] GameObject ChangeCharacterContainer;
     /// <summary>
-    /// Roster can be null (SetCharacter accepts it); the prev/next handlers dereference it without
-    /// checking.
+    /// Roster can be null (SetCharacter accepts it); the prev/next handlers check for it before
+    /// use.
     /// </summary>
     bool FocusingOnLeft = true;
     IList<BaseClass> Roster;
@@ -73,7 +73,7 @@ public class GuildManagementAbilityScreen : BaseGuildManagementScreen, AbilityIc
     /// </summary>
     public void OnPrevCharacter()
     {
-        if (Roster.Count > 1)
+        if (Roster != null && Roster.Count > 1)
         {
             int index = Roster.IndexOf(CurrentCharacter) - 1;
             SetCharacter(Roster, index < 0 ? Roster[Roster.Count - 1] : Roster[index]);
@@ -86,7 +86,7 @@ public class GuildManagementAbilityScreen : BaseGuildManagementScreen, AbilityIc
     /// </summary>
     public void OnNextCharacter()
     {
-        if (Roster.Count > 1)
+        if (Roster != null && Roster.Count > 1)
         {
             int index = Roster.IndexOf(CurrentCharacter) + 1;
             SetCharacter(Roster, index >= Roster.Count ? Roster[0] : Roster[index]);
@@ -444,11 +444,15 @@ public class GuildManagementAbilityScreen : BaseGuildManagementScreen, AbilityIc
 
     /// <summary>
     /// Rebuilds the screen by closing it and opening a fresh ability screen; if closing is blocked
-    /// by the active count, the old screen stays alongside the new one.
+    /// by the active count, the old screen stays and no new one is opened.
     /// </summary>
     public override void RefreshPage()
     {
         OnCloseButton();
+        if (CurrentCharacter.GetPlayerSkillsCurrentlyActivated().Count != CurrentCharacter.NumActiveAbilitiesRequired)
+        {
+            return;
+        }
         GuildManager.Instance.GoToAbilityScreen(transform.parent, CurrentCharacter, Roster, IsRestrictiveMode,MinimalMode);
     }
 
