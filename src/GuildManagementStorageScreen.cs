@@ -515,6 +515,7 @@ public class GuildManagementStorageScreen
 	protected override void OnDisable()
 	{
 		DestroyLists();
+		Filter = StorageFilter.Other;
 		base.OnDisable();
 	}
 
