@@ -124,6 +124,14 @@ public class GuildManagementUi : MonoBehaviour
 		{
 			index = 3;
 		}
+		else if (CurrentScreen is GuildPerkUpgradeScreen)
+		{
+			index = 4;
+		}
+		else if (CurScreen == GuildScreenEnum.Reputation)
+		{
+			index = 2;
+		}
 		else if (CurrentScreen is GuildHistoryScreen)
 		{
 			index = 5;
@@ -234,8 +242,9 @@ public class GuildManagementUi : MonoBehaviour
 			&& !CurrentScreen.CanWeChangeScreens()
 		)
 		{
-			if (CurScreen == GuildScreenEnum.Upgrades)
+			if (CurrentScreen is GuildPerkUpgradeScreen)
 			{
+				CurScreen = GuildScreenEnum.Upgrades;
 				GenPop pop = PopupManager.Instance.SpawnSimpleGenPop(
 					"Confirm Upgrades",
 					"Are you sure you want to apply your upgrades and change screens?"
@@ -293,6 +302,19 @@ public class GuildManagementUi : MonoBehaviour
 							+ 4f
 					);
 					break;
+				case GuildScreenEnum.Reputation:
+					CurrentScreen = Object.Instantiate(
+						GuildReputationScreenPrefab,
+						Views
+					)
+						.GetComponent<BaseGuildManagementScreen>();
+					CurrentSelection.anchoredPosition = new Vector2(
+						507f,
+						ReputationButton.GetComponent<RectTransform>()
+							.anchoredPosition.y
+							+ 4f
+					);
+					break;
 				case GuildScreenEnum.Upgrades:
 					CurrentScreen = Object.Instantiate(
 						GuildPerkUpgradeScreenPrefab,
@@ -320,8 +342,7 @@ public class GuildManagementUi : MonoBehaviour
 					);
 					break;
 			}
-			// Reputation has no case here, so choosing it clears the view and leaves it empty
-			// while still recording the tab.
+			// Records the chosen tab.
 			CurScreen = screen;
 		}
 	}
