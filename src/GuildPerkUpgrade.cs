@@ -123,11 +123,11 @@ public class GuildPerkData
     }
 
     /// <summary>
-    /// Refunds exactly one point whatever the tier cost, and throws if no tier is unlocked.
+    /// Refunds the cost of the current tier, and throws if no tier is unlocked.
     /// </summary>
     public void RemoveCurrentTier()
     {
-        GuildManager.Instance.Upgrades.PerkPoints++;
+        GuildManager.Instance.Upgrades.PerkPoints += CurUpgrade.Cost;
         CurUpgrade.IsUnlocked = false; 
         WorldInfo.Instance.RefreshUiInfo();
     }
