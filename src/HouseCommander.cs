@@ -41,7 +41,7 @@ public class HouseCommander : ShieldWallSoldier {
     /// rank it above others.
     /// </summary>
     public override float ConsiderTargetViabilityFromCell(BaseSkill skill, Cell cell, BaseClass target) {
-        if (skill.IdName == "") {
+        if (skill.IdName == "HoldTheLine") {
             // Counts units within 2 cells that are not good guys, the caster included when it
             // stands in range. Example: three such units give 1.2, two give 0.8, fewer give 0.
             var list = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(cell, 2);
