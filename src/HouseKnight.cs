@@ -90,7 +90,9 @@ public class HouseKnight : ShieldWallSoldier {
         yield return new WaitForSeconds(0.1f);
         // Knockback and a 2-round Disabled debuff apply only when ApplyDmgToTarget returns a
         // non-null result.
+        bool knockedBack = false;
         if(s.ApplyDmgToTarget(1.0f, target.StageObject, false) != null) {
+            knockedBack = true;
             target.StageObject.KnockbackCharacter(caster.StageObject.Cell, 1, 0, false);
             target.AddDebuff(new DebuffDisabled(target, null, 2));
         }
@@ -99,7 +101,8 @@ public class HouseKnight : ShieldWallSoldier {
         yield return new WaitForSeconds(0.1f);
         caster.SetTriggerAnim("PlayExtraAnim0", true);
 
-        caster.StageObject.MoveToNewLocationGradually(myNewHex, 0.2f, false, true);
+        if(knockedBack)
+            caster.StageObject.MoveToNewLocationGradually(myNewHex, 0.2f, false, true);
     }
 
     public override float ConsiderTargetViabilityFromCell(BaseSkill skill, Cell cell, BaseClass target) {
