@@ -230,11 +230,11 @@ public class HouseSkirmisher : ShieldWallSoldier
 
         Vector3 vectorToTarget = targetCenter - effect.transform.position;
         // This is the Z angle in degrees of the caster-to-target vector. For example, a target
-        // straight above gives 90, and 270 after the 180 offset below.
+        // straight above gives 90; the 180 offset below is added only to the mirrored sprite.
         float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * 180f / (float)Math.PI;
 
         Quaternion q = Quaternion.LookRotation(Vector3.forward);
-        q *= Quaternion.Euler(0, 0, angle + 180);
+        q *= Quaternion.Euler(0, 0, angle + (scaleModifier < 0 ? 180 : 0));
 
         effect.transform.localRotation = q;
 
