@@ -21,6 +21,7 @@ public class InvItemGraphic : GridListItem, IPointerEnterHandler, IPointerExitHa
     private ItemDescriptionEnchantmentHover TooltipEnchantment;
     public GameObject TooltipPrefab;
     public GameObject EnchantmentTooltipPrefab;
+    private GameObject DefaultTooltipPrefab;
     public GameObject RecommendIcon;
 
     [SerializeField] GameObject RarityCommon;
@@ -210,10 +211,16 @@ public class InvItemGraphic : GridListItem, IPointerEnterHandler, IPointerExitHa
             SetRepairable ();
         }
 
-        // This swaps the prefab for good, so a later non-enchantment item in this slot still gets
-        // the enchantment tooltip.
+        // Enchantment items swap to the enchantment prefab; a later non-enchantment item in this
+        // slot gets the original prefab back.
         if (it is EnchantmentEquipmentItem)
+        {
+            if (DefaultTooltipPrefab == null)
+                DefaultTooltipPrefab = TooltipPrefab;
             TooltipPrefab = EnchantmentTooltipPrefab;
+        }
+        else if (DefaultTooltipPrefab != null)
+            TooltipPrefab = DefaultTooltipPrefab;
 
 
         if (RarityCommon != null)
@@ -344,7 +351,7 @@ public class InvItemGraphic : GridListItem, IPointerEnterHandler, IPointerExitHa
 
                 // Keeps the tooltip's lower edge from passing the bottom when anchoredPosition y
                 // grows more negative downward.
-                if (RT.anchoredPosition.y + height <= -Utility.ScreenHeight)
+                if (RT.anchoredPosition.y - height <= -Utility.ScreenHeight)
                 {
                     RT.anchoredPosition = new Vector2 (RT.anchoredPosition.x, -Utility.ScreenHeight + height);
                 }
@@ -373,7 +380,7 @@ public class InvItemGraphic : GridListItem, IPointerEnterHandler, IPointerExitHa
 
                         height = TooltipCompareTo.ContentRT.sizeDelta.y;
 
-                        if (RT_2.anchoredPosition.y + height <= -Utility.ScreenHeight)
+                        if (RT_2.anchoredPosition.y - height <= -Utility.ScreenHeight)
                         {
                             RT_2.anchoredPosition = new Vector2 (RT_2.anchoredPosition.x, -Utility.ScreenHeight + height);
                         }
