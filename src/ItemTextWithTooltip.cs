@@ -103,7 +103,7 @@ public class ItemTextWithTooltip : ScriptedEventTextBase, IPointerEnterHandler, 
                     RT.anchoredPosition -= new Vector2(410, 0);
 
 
-                if (RT.anchoredPosition.y + height <= -Utility.ScreenHeight)
+                if (RT.anchoredPosition.y - height <= -Utility.ScreenHeight)
                 {
                     RT.anchoredPosition = new Vector2(RT.anchoredPosition.x, -Utility.ScreenHeight + height);
                 }
@@ -130,7 +130,7 @@ public class ItemTextWithTooltip : ScriptedEventTextBase, IPointerEnterHandler, 
 
                         height = TooltipCompareTo.ContentRT.sizeDelta.y;
 
-                        if (RT_2.anchoredPosition.y + height <= -Utility.ScreenHeight)
+                        if (RT_2.anchoredPosition.y - height <= -Utility.ScreenHeight)
                         {
                             RT_2.anchoredPosition = new Vector2(RT_2.anchoredPosition.x, -Utility.ScreenHeight + height);
                         }
