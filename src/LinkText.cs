@@ -18,10 +18,6 @@ public class LinkText : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
 	{
 		Camera camera = CameraAnimManager.GetCamera();
 		Vector3 cursorPosition = TioInputManager.Instance.CursorPosition;
-		// Converts to world position for relevant worlds
-		if(GameSceneManager.Instance.CurrentWorldState != WorldState.STATE_GUILD){
-			TMP_TextUtilities.ScreenPointToWorldPointInRectangle(this.Text.rectTransform, cursorPosition, camera, out cursorPosition);
-		}
 		int num = TMP_TextUtilities.FindIntersectingLink(this.Text, cursorPosition, camera);
 		if (this.ClickCallback != null) {
 			// Reports only whether the click landed on a link, not which one.
