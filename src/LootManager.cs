@@ -836,7 +836,7 @@ public class LootManager
                 {
                     priceBoostFromPopularity = 1;
                 }
-                finalItem.PriceMultiplier = exportPriceMultiplier;
+                finalItem.PriceMultiplier = priceMultiplierByResource.ContainsKey(ru) ? priceMultiplierByResource[ru] : 1.0f;
                 finalItem.itenCount = itemCountToGive + priceBoostFromPopularity;
                 retVal.Add(finalItem);
             }
@@ -854,7 +854,7 @@ public class LootManager
                         continue;
                     }
 
-                    finalItem.PriceMultiplier = exportPriceMultiplier;
+                    finalItem.PriceMultiplier = priceMultiplierByResource.ContainsKey(ru) ? priceMultiplierByResource[ru] : 1.0f;
                     retVal.Add(finalItem);
                 }
             }            
