@@ -159,7 +159,7 @@ public class NecromancerBoss : SoulFragmentUser
                 {
                     soulsAbsorbed++;
                     // Every adjacent unit is counted and damaged, whichever side it is on.
-                    unit.CharacterClass.TakeDamage(s, null, ResistType.NECROTIC, s.GetDamageAmount(unit.CharacterClass, 1.5f), this);
+                    unit.CharacterClass.TakeDamage(s, null, ResistType.NECROTIC, s.GetDamageAmount(caster, 1.5f), this);
                 }
             }
         }
