@@ -19,10 +19,10 @@ public class NecromancerBossEncounter : BossEncounter
         NPCs[0].transform.position = cell.transform.position;
         NPCs[0].GetComponent<BaseUnitStageObject>().SetFacing(false);
 
-        // Queries the same position as the first NPC, so both NPCs end up on the same cell, and
-        // that cell's occupant is the first NPC.
-        Cell cell2 = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position);
-        cell2.SetOccupiedObject(NPCs[0].GetComponent<BaseUnitStageObject>());
+        // Queries the position one cell to the left of the first NPC, so each NPC gets its own cell,
+        // and that cell's occupant is the second NPC.
+        Cell cell2 = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position + new Vector3(-CellGrid.WIDTH_OF_CELL, 0, 0));
+        cell2.SetOccupiedObject(NPCs[1].GetComponent<BaseUnitStageObject>());
 
         NpcCells.Add(cell2);
         NPCs[1].GetComponent<BaseUnitStageObject>().Cell = cell2;
