@@ -407,8 +407,8 @@ public class NewMissionPartySelectScreen : InputHandlerBase
     }
     private void SetScoutingReport(string enemyCategoryGroup)
     {
-        // An empty group hides the whole report. A null group gets past this check.
-        if(enemyCategoryGroup== "")
+        // A null or empty group hides the whole report.
+        if(string.IsNullOrEmpty(enemyCategoryGroup))
         {
             ScoutingReport.SetActive(false);
             return;
@@ -464,6 +464,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
                         tex.filterMode = FilterMode.Point;
                         Sprite sprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), Vector2.zero);
                         allyImages[count].GetComponent<UiElementWithTooltip>().SetTooltip( sRep[i].Name);
+                        allyImages[count].gameObject.SetActive(true);
                         allyImages[count++].overrideSprite = sprite;
                         // Filling the last slot stops the loop, so extra entries are ignored.
                         if (count >= allyImages.Length)
