@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using TinyTween;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -33,7 +34,7 @@ public class NewTimeModPop : InputHandlerBase
         {
             if (inputValue.AsBool)
             {
-                ConfirmButton.OnPointerClick(null);
+                ConfirmButton.OnPointerClick(new PointerEventData(EventSystem.current));
                 return true;
             }
         }
