@@ -218,7 +218,7 @@ public class OptionsScreen :InputHandlerBase {
         GlobalPrefabs.Instance.SystemOptions.PixelArt = PixelRatioSelector.GetIndex();
         // Enabled is index 0 and maps to vSyncCount 1; Disabled maps to 0.
         GlobalPrefabs.Instance.SystemOptions.VSync = VsynkSelector.GetIndex() == 0 ? 1 : 0;
-        GlobalPrefabs.Instance.SystemOptions.RequireWindowFocus = RunInBackgroundSelector.GetIndex();
+        GlobalPrefabs.Instance.SystemOptions.RequireWindowFocus = RunInBackgroundSelector.GetIndex() == 1 ? 0 : 1;
         GlobalPrefabs.Instance.SystemOptions.VFX= VfxSelector.GetIndex();
         // These three lists are Off/On, so index 1 means true, unlike the Enabled/Disabled lists
         // where 0 is true.
@@ -235,7 +235,7 @@ public class OptionsScreen :InputHandlerBase {
 
         // Take a second to apply these changes now that things have been refreshed.
         QualitySettings.vSyncCount = GlobalPrefabs.Instance.SystemOptions.VSync;
-        // The RunInBackground list is Off/On, but index 0 sets runInBackground to true.
+        // The RunInBackground list is Off/On; On stores RequireWindowFocus 0, which sets runInBackground to true.
         Application.runInBackground = GlobalPrefabs.Instance.SystemOptions.RequireWindowFocus==0;
         Application.targetFrameRate = GlobalPrefabs.Instance.SystemOptions.FPS;
 
@@ -450,7 +450,7 @@ public class OptionsScreen :InputHandlerBase {
 
         RunInBackgroundSelector.SetLabel(LocalizationManager.GetTranslation("tio_RunInbackgroundLabel"));
         RunInBackgroundSelector.SetTextList(Options);
-        RunInBackgroundSelector.SetIndex(GlobalPrefabs.Instance.SystemOptions.RequireWindowFocus);
+        RunInBackgroundSelector.SetIndex(GlobalPrefabs.Instance.SystemOptions.RequireWindowFocus == 0 ? 1 : 0);
 
         // Hidden, but still saved in OnApply with whatever index it holds.
         PixelRatioSelector.gameObject.SetActive(false);
@@ -502,7 +502,7 @@ public class OptionsScreen :InputHandlerBase {
                 // Index 2 is the "125%" entry in the camera speed lists.
                 CameraSpeedWorldSelector.SetIndex(2);
                 CameraSpeedBattleSelector.SetIndex(2);
-                RunInBackgroundSelector.SetIndex(1);
+                RunInBackgroundSelector.SetIndex(0);
                 // Controls
             }
             else if (ControlsContentList.gameObject.activeInHierarchy)
