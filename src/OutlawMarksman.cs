@@ -267,7 +267,7 @@ public class OutlawMarksman : BaseEnemy
 			// The flight time is split evenly across the cells. For example, 4 cells at 0.5
 			// seconds puts a hit check every 0.125 seconds. If the path has no cells, Count is 0
 			// and the threshold becomes infinite or NaN, so no hit fires.
-			if (tween.CurrentTime >= (float)(curTarget + 1) * (tween.Duration / (float)targets.Count))
+			while (curTarget < targets.Count && (tween.State != TinyTween.TweenState.Running || tween.CurrentTime >= (float)(curTarget + 1) * (tween.Duration / (float)targets.Count)))
 			{
 				if (targets[curTarget] != null)
 				{
