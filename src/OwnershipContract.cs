@@ -12,6 +12,8 @@ public class OwnershipContract
     public BaseClass Character;
     public int PaymentsReceived;
 
+    private string _loadedCharacterId = string.Empty;
+
     public int ProcessPayment(int coin)
     {
         // Example: 95 coin at a 0.1 cut gives 9.5, which floors to 9. A negative coin rounds away
@@ -27,7 +29,10 @@ public class OwnershipContract
     public void SaveData(ES2Writer writer)
     {
         // The order here (id string, cut, payments) must match LoadData.
-        writer.Write(Character.UNIQUE_ID.Value);
+        if (Character != null)
+            writer.Write(Character.UNIQUE_ID.Value);
+        else
+            writer.Write(_loadedCharacterId);
         writer.Write(CutOfProfits);
         writer.Write(PaymentsReceived);
     }
@@ -36,7 +41,8 @@ public class OwnershipContract
     public void LoadData(ES2Reader reader)
     {
         // Character is null when no guild character has the saved id.
-        Character = GuildManager.Instance.GetCharacterById(new ShortGuid(reader.Read<string>()));
+        _loadedCharacterId = reader.Read<string>();
+        Character = GuildManager.Instance.GetCharacterById(new ShortGuid(_loadedCharacterId));
         CutOfProfits = reader.Read<float>();
         PaymentsReceived = reader.Read<int>();
         // Good-guy characters whose SpecialId contains "mainChar0" always load with a zero cut,
