@@ -304,7 +304,8 @@ public class PlayerBaseClass : BaseClass {
         combatActiveSkills.Shuffle<BaseSkill>();
         for (int j = 0; j < combatActiveSkills.Count; j++) {
           PlayerSkill playerSkill = combatActiveSkills[j] as PlayerSkill;
-          if (playerSkill.UpgradeData.CurrentUsesRemaining <
+          if (playerSkill.IsUnlocked &&
+              playerSkill.UpgradeData.CurrentUsesRemaining <
               playerSkill.UpgradeData.MaxUses) {
             playerSkill.UpgradeData.CurrentUsesRemaining++;
             break;
