@@ -263,7 +263,7 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
             // The heal gap is capped by the current blood fill height, so the preview never
             // reaches past the drawn bar.
             float valToUse = Mathf.Min(BAR_WIDTH - BAR_WIDTH * hpPercent, BloodFill.rectTransform.sizeDelta.y);
-            HealFill.rectTransform.sizeDelta = new Vector2(IconSize, Mathf.Min(IconSize, IconSize - valToUse * IconSize));
+            HealFill.rectTransform.sizeDelta = new Vector2(IconSize, Mathf.Min(IconSize, IconSize - valToUse * IconSize / BAR_WIDTH));
         }
     }
 
@@ -625,6 +625,9 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IEventSystemHandl
         EventManager.Instance.OnCharacterLevelUp -= Instance_OnCharacterLevelUp;
         EventManager.Instance.OnCharacterFinishedLevelingUp -= Instance_OnCharacterFinishedLevelingUp;
         EventManager.Instance.OnStartCombatTurnEvent -= Instance_OnStartCombatTurnEvent;
+        EventManager.Instance.OnGearEquipmentChange -= Instance_OnGearEquipmentChange;
+        EventManager.Instance.OnGearEquipmentRemoved -= Instance_OnGearEquipmentChange;
+        EventManager.Instance.OnGearHit0Durability -= Instance_OnGearEquipmentChange;
     }
 
     private void UpdateExtraText()
