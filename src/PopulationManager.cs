@@ -445,7 +445,12 @@ public class PopulationManager : MonoBehaviour {
         _TraitsByCategory[RulerTraitCategory.Other] = new List<RulerTraits>();
 
         for (int i = 0; i < result.Count; i++) {
-            RulerTraits item = JsonConvert.DeserializeObject<RulerTraits>(result[i]);
+            RulerTraits item = null;
+            try {
+                item = JsonConvert.DeserializeObject<RulerTraits>(result[i]);
+            } catch (Exception e) {
+                Debug.Log("Couldnt parse a trait so things probably won't work correctly. " + e.Message);
+            }
 
             if (item != null) {
                 try {
