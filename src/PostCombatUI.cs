@@ -112,8 +112,8 @@ public class PostCombatUI : InputHandlerBase
 			FModSounds.Instance.PlayOneShot(FModEvents.ClosePopup, null);
 			bool flag = true;
 			bool flag2 = false;
-			// The scan stops at the first slot that holds an item. The key warning only appears
-			// when that first filled slot is the dungeon key.
+			// The scan checks every slot and stops early once the dungeon key is found. The key
+			// warning appears when any filled slot holds the dungeon key.
 			foreach (Transform transform in this.ScrollRect.content.transform)
 			{
 				if (transform.GetComponent<InvItemGraphic>().item != null)
@@ -123,7 +123,10 @@ public class PostCombatUI : InputHandlerBase
 						flag2 = true;
 					}
 					flag = false;
-					break;
+					if (flag2)
+					{
+						break;
+					}
 				}
 			}
 			// When nothing is left, the screen exits without a prompt.
@@ -325,9 +328,8 @@ public class PostCombatUI : InputHandlerBase
 					{
 						this.Encounter.Rewards.Add(array[0]);
 						list.Add(array[0]);
-						// num counts the drops rolled here. Rewards at an index below num skip the
-						// later loot roll, which assumes they were appended right after any
-						// rewards already present.
+						// num counts the drops rolled here. These are the last num rewards, and
+						// they skip the later loot roll.
 						num++;
 					}
 				}
@@ -480,7 +482,7 @@ public class PostCombatUI : InputHandlerBase
 					{
 						// Rolled drops always pass (roll 0). Rewards that were already present
 						// must beat the item's ChanceToLootFromSpecialEnemy, scaled to 0–100.
-						float num5 = (j < num) ? 0f : UnityEngine.Random.Range(0f, 100f);
+						float num5 = (j >= this.Encounter.Rewards.Count - num) ? 0f : UnityEngine.Random.Range(0f, 100f);
 						Debug.Log("Rolling for loot " + num5 + ". Needs to be lower than " + copyOfItem.ChanceToLootFromSpecialEnemy * 100f);
 						if (num5 <= copyOfItem.ChanceToLootFromSpecialEnemy * 100f)
 						{
