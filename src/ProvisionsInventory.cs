@@ -39,8 +39,8 @@ public class ProvisionsInventory : Inventory
     }
 
     /// <summary>
-    /// A slot of -1 without overrideSlot means "first empty slot"; if every slot is filled pos
-    /// stays -1 and GetChild below throws.
+    /// A slot of -1 without overrideSlot means "first empty slot"; if every slot is filled
+    /// nothing is added.
     /// </summary>
     public override void addItemToInventory(Item item, int slotToAddTo, bool overrideSlot, bool stackable)
     {
@@ -55,6 +55,10 @@ public class ProvisionsInventory : Inventory
                     pos = i;
                     break;
                 }
+            }
+            if (pos == -1)
+            {
+                return;
             }
         }
         // An occupied slot is treated as a stack of the same item and only its count is raised.
