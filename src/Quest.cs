@@ -860,8 +860,7 @@ public class Quest
 
 
         // Placeholders are replaced in order: Description, then the objective text, then Name.
-        // [otherHouse] in Name is first filled by the kingdom name when there is one, so the house
-        // replacement below only applies when the kingdom is null.
+        // [otherHouse] in Name is filled by the negatively associated house when there is one.
         string creatureGroupName = CombatEncounterManager.Instance.GetCombatGroupnameDescriptor(createdQuest.EnemyCategoryGroup);
 
         if(createdQuest.CityAssociatedWithQuest != null)
@@ -892,7 +891,7 @@ public class Quest
 
         if (createdQuest.KingdomAssociatedWithQuest != null)
         {
-            createdQuest.Name = createdQuest.Name.Replace("[otherHouse]", createdQuest.KingdomAssociatedWithQuest.Name);
+            createdQuest.Name = createdQuest.Name.Replace("[questKingdom]", createdQuest.KingdomAssociatedWithQuest.Name);
 
             createdQuest.Description = createdQuest.Description.Replace("[questKingdom]", createdQuest.KingdomAssociatedWithQuest.Name);
             createdQuest.Objectives[0].ShortDescription = createdQuest.Objectives[0].ShortDescription.Replace("[questKingdom]", createdQuest.KingdomAssociatedWithQuest.Name);
