@@ -67,7 +67,7 @@ public class QuestCategoryDropDown : MonoBehaviour, IPointerClickHandler
         switch (sortingMethod)
         {
             case QuestSorting.Newest:
-                // Reorders only the list; the on-screen sibling order is unchanged.
+                // Reorders the list; the sibling order is applied after the switch.
                 mQuestTitles = mQuestTitles.OrderByDescending(q => q.CurrentQuest.DayQuestReceived).ToList();
                 break;
             case QuestSorting.Oldest:
@@ -81,6 +81,11 @@ public class QuestCategoryDropDown : MonoBehaviour, IPointerClickHandler
                 // quest.
                 mQuestTitles = mQuestTitles.OrderBy(q => Vector3.Distance(q.transform.position, GuildManager.Instance.GuildWorldMapLocation)).ToList();
                 break;
+        }
+
+        for (int i = 0; i < mQuestTitles.Count; i++)
+        {
+            mQuestTitles[i].transform.SetSiblingIndex(i);
         }
     }
 
