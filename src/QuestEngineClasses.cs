@@ -794,13 +794,14 @@ public class CachedQuest
 
         reader.Read<bool>();
         int num = reader.Read<int>();
+        SynergyBonuses.Clear();
         for (int i = 0; i < num; i++)
         {
-            // Each saved bonus is read to keep the stream aligned, but the objects built here are
-            // not added to SynergyBonuses, so the bonuses rolled in the constructor remain.
+            // Each saved bonus replaces the bonuses rolled in the constructor.
             var bonus = reader.Read<SynergyBonuses>();
             SynergyBonusObject s = new SynergyBonusObject(bonus);
             s.value = reader.Read<float>();
+            SynergyBonuses.Add(s);
         }
 
         Vars =  reader.ReadDictionary<string, string>();
