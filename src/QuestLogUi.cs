@@ -158,7 +158,8 @@ public class QuestLogUi : InputHandlerBase
     /// </summary>
     private void SetSortingMethod(QuestSorting sort)
     {
-        mCategories[0].SortBy(sort);
+        if (mCategories.Count > 0)
+            mCategories[0].SortBy(sort);
     }
 
     bool mVisible = false;
@@ -206,26 +207,29 @@ public class QuestLogUi : InputHandlerBase
             GenPop p = PopupManager.Instance.SpawnSimpleGenPop("Abandon Quest", "Are you sure you want to abandon this quest?", true);
             p.AddButton(I2.Loc.ScriptLocalization.tio_yes, () =>
             {
-                TIO.Quests.QuestAndDialogueLoader.Instance.FailQuest(mCurSelectedQuest.Quest.NodeName);
+                if (mCurSelectedQuest != null)
+                {
+                    TIO.Quests.QuestAndDialogueLoader.Instance.FailQuest(mCurSelectedQuest.Quest.NodeName);
+
+                    // Destination nodes for this quest are handled once the player picks yes.
+                    // The index steps back after each DestroyNode so the next node is not
+                    // skipped if the list shrinks.
+                    for (int i = 0; i < WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count; ++i)
+                    {
+                        DynamicTravelDestinationObj node = WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes[i];
+                        if (node.QuestNodeName == mCurSelectedQuest.Quest.NodeName)
+                        {
+                            node.DestroyNode();
+                            --i;
+                            continue;
+                        }
+                    }
+                }
                 OnOpen();
                 p.Shutdown();
             });
             p.AddCancelButton();
             p.Show();
-
-            // Destination nodes for this quest are handled as soon as the popup is shown, before
-            // the player answers. The index steps back after each DestroyNode so the next node is
-            // not skipped if the list shrinks.
-            for (int i = 0; i < WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes.Count; ++i)
-            {
-                DynamicTravelDestinationObj node = WorldInfo.Instance.WorldMap.DynamicTravelDestinationNodes[i];
-                if (node.QuestNodeName == mCurSelectedQuest.Quest.NodeName)
-                {
-                    node.DestroyNode();
-                    --i;
-                    continue;
-                }
-            }
         }
     }
 
