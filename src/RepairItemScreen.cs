@@ -146,6 +146,7 @@ public class RepairItemScreen : InputHandlerBase
 			if (GuildManager.Instance.Gold >= costOfRepair)
 			{
 				RepairCost.SetText("Repair Cost: " + Utility.CoinAbbrev + costOfRepair);
+				RepairButton.interactable = true;
 				return;
 			}
 			RepairCost.SetText("Repair Cost: <color=red>" + Utility.CoinAbbrev + costOfRepair + "</color>");
@@ -228,8 +229,8 @@ public class RepairItemScreen : InputHandlerBase
 		{
 			int val = (int)Mathf.Ceil((float)MatSelector.GetIndex() * refillPerMat);
 			float num = StartingDurabilityDmg - (float)val;
-			// If refillPerScrap is 0, this division yields infinity or NaN.
-			int num2 = (int)Mathf.Max(0f, Mathf.Ceil(num / refillPerScrap));
+			// If refillPerScrap is 0, scrap restores nothing, so none is needed.
+			int num2 = ((refillPerScrap == 0f) ? 0 : ((int)Mathf.Max(0f, Mathf.Ceil(num / refillPerScrap))));
 			if (StartingAmountScrapCount - num2 > 0)
 			{
 				PlaceholderScrapItem.itenCount = StartingAmountScrapCount - num2;
@@ -286,7 +287,7 @@ public class RepairItemScreen : InputHandlerBase
 		float num = EquipmentItemCopyToEdit.Durability.Durability - EquipmentItemCopyToEdit.Durability.CurrentDurability;
 		if (!updateScrap)
 		{
-			float num2 = ((num == 0f) ? 0f : Mathf.Ceil(num / refillPerMat));
+			float num2 = ((num == 0f || refillPerMat == 0f) ? 0f : Mathf.Ceil(num / refillPerMat));
 			System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
 			int index = MatSelector.GetIndex();
 			// The total is what is still needed plus what is already picked. Example: index 1 and
@@ -314,7 +315,7 @@ public class RepairItemScreen : InputHandlerBase
 		}
 		else
 		{
-			float num5 = ((num == 0f) ? 0f : Mathf.Ceil(num / refillPerScrap));
+			float num5 = ((num == 0f || refillPerScrap == 0f) ? 0f : Mathf.Ceil(num / refillPerScrap));
 			System.Collections.Generic.List<string> list2 = new System.Collections.Generic.List<string>();
 			int num6 = ((overrideIndex == -1) ? ScrapSelector.GetIndex() : overrideIndex);
 			int num7 = (int)num5 + num6;
