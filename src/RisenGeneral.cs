@@ -88,6 +88,10 @@ public class RisenGeneral : BaseEnemy
         // takes 1.3x and is disabled for one round.
         for (int i = 0; i < 2; i++)
         {
+            if (cell == null)
+            {
+                break;
+            }
             float multiplier = 1f;
             if (cell.Unit != null && cell.Unit.CharacterClass.HasDebuff(ResistType.FEAR))
             {
@@ -167,6 +171,10 @@ public class RisenGeneral : BaseEnemy
             Cell cell2 = cell.GetCelInDirection(hexDirection);
             for (int i = 0; i < 2; i++)
             {
+                if (cell2 == null)
+                {
+                    break;
+                }
                 // Any ally in the line vetoes Scorn; each player in the two cells adds 1.
                 if (cell2.Unit != null)
                 {
