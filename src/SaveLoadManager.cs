@@ -289,6 +289,8 @@ public class SaveLoadManager
             // The write order here must match _loadData exactly, because the reader consumes
             // values in sequence. The party and dungeon blocks are present only in Outpost, and
             // load checks the same state after GameSceneManager has restored it.
+            try
+            {
             using (ES2Writer writer = ES2Writer.Create(FILE_LOCATION + "/" + SaveHeaderFile.fileName))
             {
                 SaveHeader(writer, SaveHeaderFile.fileName, (SaveHeaderFile.customDisplayName == "") ? SaveHeaderFile.guildName : SaveHeaderFile.customDisplayName);
@@ -321,6 +323,11 @@ public class SaveLoadManager
 
                 writer.Save(false);
                 savedFileSuccess = true;
+            }
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Saving " + SaveHeaderFile.fileName + " failed. " + e.Message);
             }
 
             if (!savedFileSuccess)
