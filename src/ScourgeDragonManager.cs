@@ -34,9 +34,8 @@ public class ScourgeDragonManager
 			{
 				return ScourgeWorldState.ScourgeActive;
 			}
-			// The post-scourge window lasts 120 days after LastScourgeDate. Nothing in this class
-			// assigns LastScourgeDate except loading, so this branch depends on a stored nonzero
-			// value.
+			// The post-scourge window lasts 120 days after LastScourgeDate. LastScourgeDate is set
+			// when a scourge ends, so this branch depends on a nonzero value.
 			if (this.LastScourgeDate != 0 && this.LastScourgeDate + 120 >= currentDaySinceStartOfTime && WorldInfo.Instance.CurrentDaySinceStartOfTime > this.DaysLeftUntilHordeAttack)
 			{
 				return ScourgeWorldState.PostScourge;
@@ -606,6 +605,7 @@ public class ScourgeDragonManager
 			this.LastCityAttacked[0].stageObject.SetVoidBreachCountdownText(false, "", 1);
 		}
 		this.ScourgeActive = false;
+		this.LastScourgeDate = WorldInfo.Instance.CurrentDaySinceStartOfTime;
 		WorldInfo.Instance.WorldMap.EndScourge();
 		if (simEnd)
 		{
