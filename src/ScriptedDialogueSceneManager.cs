@@ -502,7 +502,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             Cell cell = baseUnitStageObject.Cell;
             if (cell != null)
             {
-                cell.SetOccupiedObject(baseUnitStageObject);
+                cell.SetOccupiedObject(null);
             }
             Destroy(Instance.NpcCharactersForCurrentEvent[index].gameObject);
         }
@@ -1977,6 +1977,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
 
                             case ScriptedEventRequirementType.EnemyOfLocalCivilians:
                                 {
+                                    check = true;
                                     if (GuildManager.Instance.GetCurrentCity().CitizenReputationOfGuild.Status > ReputationStatus.ENEMIES)
                                     {
                                         check = false;
@@ -1985,6 +1986,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                                 break;
                             case ScriptedEventRequirementType.EnemyOfLocalHouse:
                                 {
+                                    check = true;
                                     if (GuildManager.Instance.GetCurrentCity().Ruler.GuildReputation.Status > ReputationStatus.ENEMIES)
                                     {
                                         check = false;
