@@ -86,7 +86,7 @@ public class ScriptedEventObject
         QuestToCheckFor = checkForActiveQuest;
         CompletedQuestToCheckFor = checkForCompletedQuest;
         TriggerMetaData = triggerMetaData;
-        ReactionsEnabled = true;
+        ReactionsEnabled = reactionsEnabled;
         RandomChanceToTrigger = randomChanceToTrigger;
         IsEnabled = isEnabled;
         RequiredLoc = requiredLoc;
@@ -246,6 +246,7 @@ public class ScriptedEventObject
         AssociatedQuestName = dialogueObj.AssociatedQuestName;
         RequiredLoc = dialogueObj.RequiredLoc;
         RequiredRegionalActivity = new List<WorldEventsMissionsGeneratedEnum>(dialogueObj.RequiredRegionalActivity);
+        OnlyNeed1RegionalEvent = dialogueObj.OnlyNeed1RegionalEvent;
         RequiredTileset = new List<TileSetType>(dialogueObj.RequiredTileset);
         EventIcon = dialogueObj.EventIcon;
         GroupName = dialogueObj.GroupName;
