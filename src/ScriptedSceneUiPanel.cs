@@ -572,10 +572,14 @@ public class ScriptedSceneUiPanel : InputHandlerBase
             Color color;
             if (ColorUtility.TryParseHtmlString("#" + text.Substring(curColorStart + 7, 6), out color))
             {
-                // If the six characters do not parse as a color, the marker stays in the text and
-                // this loop finds it again on the next pass and never ends.
                 text = text.Remove(curColorStart, 14);
                 text = text.Insert(curColorStart, "<color=#" + ColorUtility.ToHtmlStringRGB(color) + ">");
+            }
+            else
+            {
+                // If the six characters do not parse as a color, only the "*color:" part of the
+                // marker is removed and the six characters stay in the text.
+                text = text.Remove(curColorStart, 7);
             }
             // This replaces every closing marker in the text, not only the one that matches.
             text = text.Replace("*color*", "</color>");
@@ -816,7 +820,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
                             trackPartyMember = true;
                             string character = (string)QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
                             int i2 = 0;
-                            foreach (var partyMember in ScriptedEventObject.CharactersInvolved)
+                            foreach (var partyMember in PartyManager.Instance.GetCurrentAliveParty(false, true))
                             {
                                 if (partyMember.UNIQUE_ID.Value == character)
                                 {
@@ -834,9 +838,8 @@ public class ScriptedSceneUiPanel : InputHandlerBase
 
                     if (int.TryParse(memberlessValue, out memberIndex))
                     {
-                        // Indices found through $CharacterWithJob come from CharactersInvolved,
-                        // but are read here from the alive party. The two lists have to line up
-                        // for the right character to speak.
+                        // Indices found through $CharacterWithJob come from the alive party and
+                        // are read here from the alive party as well.
                         IList<BaseClass> partyMembers = (ScriptedEventObject.CharactersInvolved.Count == 0 || trackPartyMember) ? 
                             PartyManager.Instance.GetCurrentAliveParty(false, true) : ScriptedEventObject.CharactersInvolved;
 
