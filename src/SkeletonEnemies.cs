@@ -117,6 +117,8 @@ public class SkeletonEnemy : BaseEnemy
 
     public void OnShieldBash(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
+        if (target == null)
+            return;
         if (s.ApplyDmgToTarget(0.5f, target.StageObject.Cell) != null)
         {
             target.AddDebuff(new DebuffDisabled(target, null, 2));
