@@ -163,7 +163,7 @@ public class SkillUI : ShowHideOnMouseOver, IPointerClickHandler, IEventSystemHa
 
 	public virtual void OnMouseOverEvent()
 	{
-		if (CombatEngineTIO.Instance.IsCurrentTurnAlly && (!this.mSkill.IsPlayerSkill || (this.mSkill as PlayerSkill).IsUnlocked) && CombatEngineTIO.Instance.CurrentCombatState != CombatState.WAITING)
+		if (CombatEngineTIO.Instance.IsCurrentTurnAlly && this.mSkill != null && (!this.mSkill.IsPlayerSkill || (this.mSkill as PlayerSkill).IsUnlocked) && CombatEngineTIO.Instance.CurrentCombatState != CombatState.WAITING)
 		{
 			base.OnPointerEnter(null);
 			// The tooltip object from the base hover is placed at a fixed offset from the button.
@@ -214,7 +214,7 @@ public class SkillUI : ShowHideOnMouseOver, IPointerClickHandler, IEventSystemHa
 	public override void OnPointerEnter(PointerEventData eventData)
 	{
 		this.IsMouseOver = true;
-		if (this.mActive && SystemsManager.Instance.StateManager.CurrentGameState == GameState.Combat && CombatEngineTIO.Instance.GetCurrentCharactersTurn().IsGoodGuy && (!this.mSkill.IsPlayerSkill || (this.mSkill as PlayerSkill).IsUnlocked))
+		if (this.mActive && this.mSkill != null && SystemsManager.Instance.StateManager.CurrentGameState == GameState.Combat && CombatEngineTIO.Instance.GetCurrentCharactersTurn().IsGoodGuy && (!this.mSkill.IsPlayerSkill || (this.mSkill as PlayerSkill).IsUnlocked))
 		{
 			this.OnMouseOverEvent();
 		}
