@@ -24,6 +24,8 @@ public class SkillbarUI : SkillbarBase
 
     private int CurIndex;
 
+    private Coroutine FadeRoutine;
+
     [SerializeField]
     private GameObject InfoBar;
     [SerializeField]
@@ -73,14 +75,16 @@ public class SkillbarUI : SkillbarBase
         if (character.IsGoodGuy)
         {
             SetupInputs(true);
-            // Each call starts a new coroutine without stopping the last one, so fade-in and
-            // fade-out can run together.
-            StartCoroutine(Fader(false));
+            // Each call stops the previous fade before starting a new one, so fade-in and
+            // fade-out never run together.
+            if (FadeRoutine != null) StopCoroutine(FadeRoutine);
+            FadeRoutine = StartCoroutine(Fader(false));
         }
         else
         {
             SetupInputs(false);
-            StartCoroutine(Fader(true));
+            if (FadeRoutine != null) StopCoroutine(FadeRoutine);
+            FadeRoutine = StartCoroutine(Fader(true));
         }
     }
 
@@ -369,9 +373,9 @@ public class SkillbarUI : SkillbarBase
                 {
                     TioInputManager.Instance.SetReticleVisible(true);
                     SkillUI next = null;
-                    // From the lower row, Up maps 0-3 to 5-8 and 4 to 10. From -1 nothing matches,
-                    // so it looks up "Ability-1", which does not exist.
-                    if (CurIndex < 5)
+                    // From the lower row, Up maps 0-3 to 5-8 and 4 to 10. From -1 Up does
+                    // nothing.
+                    if (CurIndex >= 0 && CurIndex < 5)
                     {
                         HideHighlight();
                         switch (CurIndex)
