@@ -42,6 +42,7 @@ public class SpectralBladeTileTrap : EffectedTile
     }
 
     private ShortGuid sg = ShortGuid.Empty;
+    private bool holdsAttackingFlag;
 
     private System.Collections.IEnumerator _doAttack()
     {
@@ -54,6 +55,7 @@ public class SpectralBladeTileTrap : EffectedTile
         if(CombatEngineTIO.Instance.IsCombatActive)
         {
             SpectralBladesAttacking = true;
+            holdsAttackingFlag = true;
             //Start attack
             FModSounds.Instance.PlayOneShot(FModEvents.LargeRocksFallingQuick);
             Anim.SetTrigger("Exit");
@@ -78,6 +80,7 @@ public class SpectralBladeTileTrap : EffectedTile
         }
 
         SpectralBladesAttacking = false;
+        holdsAttackingFlag = false;
         Destroy(gameObject);
     }
 
@@ -85,6 +88,12 @@ public class SpectralBladeTileTrap : EffectedTile
     {
         base.OnDisable();
         EventManager.Instance.RemoveEndOfTurnCombatListener(_endOfTurn);
+
+        if(holdsAttackingFlag)
+        {
+            SpectralBladesAttacking = false;
+            holdsAttackingFlag = false;
+        }
 
         // During shutdown the combat engine may already be gone, so the block is only removed
         // while the game is running.
