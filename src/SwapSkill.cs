@@ -44,6 +44,7 @@ public class SwapSkill : PlayerSkill
             mLastUser.AlterRelationship(mLastTarget.CharacterClass.UNIQUE_ID, RelationshipAlteringEvent.SAVED_SOMEONE_FROM_BLEEDOUT);
             mLastTarget.CharacterClass.HealSelf(1, true, true);
 
+            CombatEngineTIO.Instance.OnAttackAnimComplete();
             return;
         }
 
