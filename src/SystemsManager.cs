@@ -716,7 +716,7 @@ public class SystemsManager : MonoBehaviour
 
 		// Restarts the elapsed-time count from the moment of loading, so time spent before the
 		// load is not added to the loaded PlayTime.
-		UpdatePlaytime();
+		TimeAtLastPlayTime = Time.realtimeSinceStartup;
 	}
 	#endregion
 }
