@@ -557,7 +557,10 @@ namespace TIO.Quests
                 {
                     PrepareForDungeonScreen.QuestNodeName = extras[i];
 
-                    uiPanel.AssociatedQuest = GuildManager.Instance.GetActiveQuestByNodeName(PrepareForDungeonScreen.QuestNodeName);
+                    if (uiPanel != null)
+                    {
+                        uiPanel.AssociatedQuest = GuildManager.Instance.GetActiveQuestByNodeName(PrepareForDungeonScreen.QuestNodeName);
+                    }
                 }
                 if (uiPanel != null)
                 {
@@ -573,9 +576,8 @@ namespace TIO.Quests
 
 
 
-                // This is assigned on every pass, so only the last extraData entry decides whether
-                // to skip to the dungeon.
-                skipToDungeon = extras[i] == "skipToDungeon";
+                // Any extraData entry equal to the skip flag turns on skipping to the dungeon.
+                skipToDungeon = skipToDungeon || extras[i] == "skipToDungeon";
                 if(extras[i].Contains("Tileset:"))
                 {
                     ForceTilesetType = Utility.GetEnumFromString<TileSetType>(extras[i].Split(':')[1]);
