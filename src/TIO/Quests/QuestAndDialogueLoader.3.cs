@@ -272,7 +272,7 @@ namespace TIO.Quests
              true, newTraits, EnemyVariantType.Normal);
         }
 
-        [YarnCommand("SetEncounterReinforcementLocation ")]
+        [YarnCommand("SetEncounterReinforcementLocation")]
         public void SetReinforcementLocations(string locations)
         {
             CombatEngineTIO.Instance.CurrentCombatEncounter.ForcedReinforcementLocation = locations;
