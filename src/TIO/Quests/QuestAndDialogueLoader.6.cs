@@ -72,7 +72,7 @@ namespace TIO.Quests
                         // With 10 nodes: 2 gives index 5 (middle), 1.35 gives about 7 (near the
                         // end). Each event after the first measures from what remains, because the
                         // consumed prefix is removed.
-                        int indexToTakeFrom = Utility.RoundToInt(nodesToPutEventsTo.Count / valueToAdd);
+                        int indexToTakeFrom = Mathf.Min(Utility.RoundToInt(nodesToPutEventsTo.Count / valueToAdd), nodesToPutEventsTo.Count - 1);
                         // Index 0 means the path is too short for the divisor to reach past its
                         // first node. For example, 1 node / 2 rounds to 0.
                         if (indexToTakeFrom == 0)
@@ -93,7 +93,7 @@ namespace TIO.Quests
                                 // from the first node, so it does not sit on top of the path
                                 // start.
                                 WorldInfo.Instance.WorldMap.CreateDestination(nodesToPutEventsTo[0].transform.position + new Vector3(150, 150, 0), cachedEventsForCommand[i], idForCommand + i.ToString(), isOneOffUnavailable, metaDataForCommand); //autocreate a node with the next event in the list
-                                nodesToPutEventsTo.RemoveRange(2, indexToTakeFrom);
+                                nodesToPutEventsTo.RemoveRange(0, indexToTakeFrom);
                             }
                         }
                         else
