@@ -130,7 +130,7 @@ namespace TIO.Quests
             // The pool leaves out this shrine's own type, types already active on the party,
             // inactive entries and any type containing "Dymos", so the same blessing can't be
             // offered twice.
-            pool.RemoveAll(d => d.Type == typeOfShrine);
+            pool.RemoveAll(d => d.Type == typeOfShrine || d.IsActive == false || d.Type.Contains("Dymos"));
             for (var i = 0; i < PartyManager.Instance.ActiveShrineEffects.Count; i++)
             {
                 pool.RemoveAll(d => d.Type == PartyManager.Instance.ActiveShrineEffects[i]||
@@ -470,9 +470,9 @@ namespace TIO.Quests
             {
                 if (cd.kingdom.IsVisible)
                 {
-                    // The comparison uses the city's ReputationWithRulers, but the value stored as
-                    // highest is the ruler's guild reputation.
-                    if (cd.ReputationWithRulers.Rep >highestrep)
+                    // The comparison and the value stored as highest both use the ruler's guild
+                    // reputation.
+                    if (cd.Ruler.GuildReputation.Reputation >highestrep)
                     {
                         highestrep = cd.Ruler.GuildReputation.Reputation;
                         houseid = cd.Ruler.UniqueHouseId;
