@@ -447,8 +447,8 @@ namespace TIO.Quests
                         // or the guild on the world map. If no character matches, or the game is
                         // in any other state, the line's text is not shown.
                         var endIndex = line.text.IndexOf("]");
-                        var startString = line.text.Substring(1, endIndex);
-                        line.text = line.text.Remove(0, endIndex);
+                        var startString = line.text.Substring(1, endIndex - 1);
+                        line.text = line.text.Remove(0, endIndex + 1);
                         if (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
                         {
                             if (!PartyManager.Instance.ParseTraitsAndFindCharacter(startString, -1))
