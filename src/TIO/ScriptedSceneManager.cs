@@ -292,7 +292,7 @@ namespace TIO
                     if (GameSceneManager.Instance.CurrentWorldState != WorldState.WORLD_MAP)
                     {
                         string text = ScriptedDialogueSceneManager.Instance.GetReaction(TraitTags, bc);
-                        if (text != "")
+                        if (text != "" && CombatEngineTIO.Instance.GetPlayerStatsUI(bc) != null)
                         {
                             GameObject go = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"),
                                 Vector3.zero, Quaternion.identity);
@@ -463,7 +463,7 @@ namespace TIO
 
                         // Bubbles are only made for a disarm character's line. Trait reaction text
                         // is cached but never shown as a box here.
-                        if (text != "" && DisarmCharacter != null)
+                        if (text != "" && DisarmCharacter != null && ptsui.GetPlayerStatsUI(party[i]) != null)
                         {
                             // Create box with dialogue and then put on that box before exiting this block, needs to be here for now until stat reactions are figured out
                             GameObject go = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"),
