@@ -216,11 +216,11 @@ public class TargetStatsUI : MonoBehaviour
             TargetInfo.SetActive(true);
             DefenseText.SetText("<sprite name=\"defense\"> Defense " + target.GetSubStat(CharacterEnums.CharacterSubStats.DEF).CalculatedValue.ToString("0.#") + "%" +  grievousWoundsText);
             
-            if(mCharacter != null)
+            if(caster != null)
             {
-                // An enchantment of this type on the shown unit's gear forces 100% and skips the
+                // An enchantment of this type on the caster's gear forces 100% and skips the
                 // calculation.
-                if(mCharacter.Gear.AddEnchantmentBonusOfType(EnchantmentEffect.NeverMissBasicAttack) > 0)
+                if(caster.Gear.AddEnchantmentBonusOfType(EnchantmentEffect.NeverMissBasicAttack) > 0)
                 {
                     ChanceToHitText.SetText("<sprite name=\"chanceToHit\"> Hit Chance 100%");
                     return;
