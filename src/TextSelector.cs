@@ -102,7 +102,8 @@ public class TextSelector : MonoBehaviour
     if (this.TextList.Count == 0)
     {
       this.Text.SetText("---");
-      this.TextTooltip.SetTooltip("");
+      if ((Object) this.TextTooltip != (Object) null)
+        this.TextTooltip.SetTooltip("");
       this.SetEnabled(false);
     }
     else
