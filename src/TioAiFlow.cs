@@ -433,9 +433,10 @@ public class TioAiFlow : Player
                             {
                                 var path = enemy.StageObject.CharacterUnit.FindPath(allCells, neighbours[i]);
                                 var numSteps = path.Count;
-                                // A path of length zero is rejected here, so a neighbour can only
-                                // be reached by actually moving there.
-                                if (numSteps == 0 || numSteps > enemy.MovementPoints)
+                                // A path of length zero is rejected here unless the neighbour is
+                                // the enemy's own cell, which needs no movement.
+                                if ((numSteps == 0 && neighbours[i] != enemy.StageObject.Cell) ||
+                                    numSteps > enemy.MovementPoints)
                                 {
                                     neighbours.RemoveAt(i--);
                                 }
