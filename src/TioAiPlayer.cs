@@ -414,7 +414,7 @@ public class TioAiPlayer : Player
                             for(int i = 0; i < validCellsNearIt.Count; i++)
                             {
                                 int numStepsAway = enemy.StageObject.CharacterUnit.FindPath(allCells, validCellsNearIt[i]).Count;
-                                if(movPoints < numStepsAway)
+                                if(numStepsAway == 0 || movPoints < numStepsAway)
                                 {
                                     validCellsNearIt.RemoveAt(i--);
                                 }
