@@ -39,10 +39,11 @@ public class TioDungeonSecrets
 			return;
 		}
 		tile.EventIcon.ShowIcon(tile.TileObject, forcedIconShow: true);
-		// Can return null when the type has no event for the current tileset, which would fail on
-		// the next line.
+		// Can return null when the type has no event for the current tileset, in which case no
+		// event name is assigned.
 		SecretEvent secretEvent = QuestAndDialogueLoader.Instance.SecretManager.GetSecretEvent(SecretType, TioDungeons.Instance.GetCurrentTileSettingsDetails().Type);
-		tile.TileObject.scriptedEventName = secretEvent.ScriptedEventName;
+		if (secretEvent != null)
+			tile.TileObject.scriptedEventName = secretEvent.ScriptedEventName;
 	}
 
 	/// <summary>
