@@ -334,8 +334,8 @@ public abstract class Unit : TioStageObject {
 
 	public virtual void Move( Cell destinationCell, List<Cell> path, bool allowAoO, bool forceGridStateToWaiting = true) {
 		CombatEngineTIO.Instance.ClearLineOfSightObjects(false);
-		// One movement point is spent per path cell, whatever each cell's MovementCost is.
-		this.MovPointsRemaining -= path.Count;
+		// Movement points spent equal the summed MovementCost of the path cells.
+		this.MovPointsRemaining -= path.Sum(c => c.MovementCost);
 
 		if (forceGridStateToWaiting) {
 			CombatEngineTIO.Instance.CellGrid.CellGridState = new CellGridStateWaitingForInput(CombatEngineTIO.Instance.CellGrid, this);
