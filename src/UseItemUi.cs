@@ -505,8 +505,11 @@ public class UseItemUi : InputHandlerBase, IEquipmentItemSelectable
         {
             foreach (var character in PartyManager.Instance.GetCurrentAliveParty(false, true))
             {
-                // Clears every outline without the null checks used when setting them.
-                character.StageObject.ShowOutline(false);
+                // Clears every outline, skipping members without a stage object.
+                if (character != null && character.StageObject != null)
+                {
+                    character.StageObject.ShowOutline(false);
+                }
             }
         }
     }
