@@ -100,7 +100,7 @@ public class UseLegendaryItemSkill : BaseSkill
             {
                 child.gameObject.SetActive(true);
                 child.GetComponent<EquipScreenItemGraphic>().SetItem(equipments[childIndex]);
-                child.GetComponent<EquipScreenItemGraphic>().SelectedCallback += _OnSelectItem;
+                child.GetComponent<EquipScreenItemGraphic>().SelectedCallback = _OnSelectItem;
                 child.GetComponent<UiElementWithTooltip>().SetTooltip(equipments[childIndex].ItemNameWithColors + "\n\n" + equipments[childIndex].itemDesc);
             }
             else
