@@ -269,7 +269,7 @@ public static class Utility
             case InjuryLocationCategory.leg:
                 return LegInjuryIcon;
             case InjuryLocationCategory.torso:
-                return ArmInjuryIcon;
+                return TorsoInjuryIcon;
         }
         return "";
     }
@@ -953,6 +953,10 @@ public static class Utility
                                 text = text.Remove(indexOfString, textToFindCompiled[x].Length);
                                 text = text.Insert(indexOfString, character.Name);
                             }
+                            else
+                            {
+                                exitLoop = true;
+                            }
                             break;
 
                         case 3: //FNameA
@@ -1253,6 +1257,10 @@ public static class Utility
                                 EventNpcData character = ScriptedDialogueSceneManager.Instance.GetGlobalNpc(mainCharacters[indexNumber]);
                                 text = text.Remove(indexOfString, textToFindCompiled[x].Length);
                                 text = text.Insert(indexOfString, character.Name);
+                            }
+                            else
+                            {
+                                exitLoop = true;
                             }
                             break;
 
