@@ -34,7 +34,10 @@ public class WanderingMerchant
     private void GuaranteeItemExists(string id) {
         Item item = Items.Find(d => d.uniqueID == id);
         if (item == null) {
-            Items.RemoveAt(UnityEngine.Random.Range(0, Items.Count));
+            List<Item> candidates = Items.Where(d => !GuaranteedIds.Contains(d.uniqueID)).ToList();
+            if (candidates.Count > 0) {
+                Items.Remove(candidates[UnityEngine.Random.Range(0, candidates.Count)]);
+            }
             GuaranteedItems.Add(DynamicDataManager.Instance.LootManager.GetCopyOfItem(id));
         }
     }
@@ -45,4 +48,5 @@ public class WanderingMerchant
 
     List<Item> Items = new List<Item>();
     List<Item> GuaranteedItems = new List<Item>();
+    private static readonly string[] GuaranteedIds = { "tio_bandage", "tio_smallHealthPotion", "tio_tools", "tio_Idol" };
 }
