@@ -402,11 +402,12 @@ public class Warlord : BaseEnemy
 		// The arrow start is mirrored to the side the unit faces: 200 units sideways and 700 up
 		// from the target hex.
 		float scaleX = (!StageObject.IsFacingRight) ? (-1) : 1;
-		for (int i = 0; i < targetsOfShootingStar.Count; i++)
+		List<HexTileAttackWarning> volley = new List<HexTileAttackWarning>(targetsOfShootingStar);
+		for (int i = 0; i < volley.Count; i++)
 		{
-			Vector3 startPosition = targetsOfShootingStar[i].Hex.transform.position + new Vector3(-200f * scaleX, 700f, 0f);
-			Unit unit = targetsOfShootingStar[i].Hex.Unit;
-			Vector3 position = (unit == null) ? targetsOfShootingStar[i].Hex.transform.position : unit.CharacterClass.StageObject.GetCenterOfCharacterWorldPos();
+			Vector3 startPosition = volley[i].Hex.transform.position + new Vector3(-200f * scaleX, 700f, 0f);
+			Unit unit = volley[i].Hex.Unit;
+			Vector3 position = (unit == null) ? volley[i].Hex.transform.position : unit.CharacterClass.StageObject.GetCenterOfCharacterWorldPos();
 			FModSounds.Instance.PlayOneShot(FModEvents.ArrowReleased);
 			TriggerShootArrowAtTargetAnim(startPosition, position);
 			yield return new WaitForSeconds(0.025f);
