@@ -80,7 +80,7 @@ public class WorldInfo : MonoBehaviour {
   }
 
   public int GetCurrentAgeFromBirthday( int daysSinceStart ) {
-    return Mathf.FloorToInt( ( ( CurrentDaySinceStartOfTime - ( CurrentDaySinceStartOfTime - daysSinceStart ) ) / (float)DAYS_IN_YEAR ) );
+    return Mathf.FloorToInt( ( ( CurrentDaySinceStartOfTime - daysSinceStart ) / (float)DAYS_IN_YEAR ) );
   }
 
   public void DebugResetYear() {
