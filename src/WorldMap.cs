@@ -866,7 +866,6 @@ public class WorldMap : InputHandlerBase
                             {
                                 // just to error proof it in case something goes wrong
                                 obj = possibleDungeons[0].gameObject;
-                                break;
                             }
                         }
 
