@@ -251,7 +251,9 @@ public class SpectralReaper : WraithEnemyType
 		{
 			if (playerCells.Count >= 3 || allCellsInRange.Count <= 0)
 				break;
-			playerCells.Add(allCellsInRange[UnityEngine.Random.Range(0, allCellsInRange.Count)]);
+			var pick = UnityEngine.Random.Range(0, allCellsInRange.Count);
+			playerCells.Add(allCellsInRange[pick]);
+			allCellsInRange.RemoveAt(pick);
 		}
 		
 		Utility.Shuffle(playerCells);
