@@ -82,14 +82,15 @@ public class AbilityTakeFlight : PlayerSkill
                         {
                             hits++;
                             bool isCrit = false;
+                            float hitAmount = dmgAmount;
                             if (_CheckForCrit(mLastUser, maybeTargetUnit.CharacterClass))
                             {
                                 isCrit = true;
-                                // dmgAmount is overwritten, so a crit raises the base for every
-                                // later unit in the path. Each further crit multiplies it again.
-                                dmgAmount = GetCritDamageAmount(dmgAmount);
+                                // A crit scales only this unit's damage; later units start from
+                                // the base value.
+                                hitAmount = GetCritDamageAmount(dmgAmount);
                             }
-                            maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, dmgAmount, mLastUser, isCrit, ignoresDefense: CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
+                            maybeTargetUnit.CharacterClass.TakeDamage(this, null, mDamageType, hitAmount, mLastUser, isCrit, ignoresDefense: CheckForUpgrade(0, 1) && maybeTargetUnit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) <= 20);
                             FModSounds.Instance.PlayOneShot(FModEvents.ValkyrieTakeFlightHitLanded);
                             if (CheckForUpgrade(2, 1))
                             {
