@@ -76,17 +76,12 @@ public class OutlawChief : BaseEnemy
 	}
 
 	/// <summary>
-	/// Returns early when the dying character is no longer alive, so this has effect only if
-	/// callers run it before base._OnDeath. Each adjacent Outlaw without the debuff gains a waver
-	/// debuff with a duration of 99. A unit that already wavers is skipped, so stacks never build
-	/// up.
+	/// Callers run it from their death handler, before base._OnDeath. Each adjacent Outlaw
+	/// without the debuff gains a waver debuff with a duration of 99. A unit that already wavers
+	/// is skipped, so stacks never build up.
 	/// </summary>
 	public static void DoWaverCheck(BaseClass character)
 	{
-		if (!character.IsAlive)
-		{
-			return;
-		}
 		// Applies by class name, so every subclass with "Outlaw" in its ClassName is affected.
 		// BlackSkull and Woodsman variants are not.
 		foreach (Unit item in character.StageObject.Cell.GetNeighbourOpponents(false, null))
