@@ -170,7 +170,7 @@ public class AbilityRainfall : PlayerSkill
                         {
                             // Upgrade (3,1) damages every unit in the area, allies included, at
                             // half strength and with the poison type.
-                            unit.CharacterClass.TakeDamage(this, null, ResistType.POISON, GetDamageAmount(unit.CharacterClass, mDamageStrength * 0.5f), this.mLastUser,
+                            unit.CharacterClass.TakeDamage(this, null, ResistType.POISON, GetDamageAmount(mLastUser, mDamageStrength * 0.5f), this.mLastUser,
                                 false, false, true, false, false, true, false);
                             unit.CharacterClass.AddDebuff(new DebuffSunderedArmor(unit.CharacterClass, null, 1, 10f));
                         }

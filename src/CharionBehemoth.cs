@@ -155,7 +155,7 @@ public class CharionBehemoth : BaseEnemy
             Unit u = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(cell);
             if (u != null)
             {
-                u.CharacterClass.TakeDamage(s, null, ResistType.FIRE, s.GetDamageAmount(u.CharacterClass, 1f), this, false, false, true, false, false, true, false);
+                u.CharacterClass.TakeDamage(s, null, ResistType.FIRE, s.GetDamageAmount(caster, 1f), this, false, false, true, false, false, true, false);
             }
         }
     }
