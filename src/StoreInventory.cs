@@ -45,8 +45,8 @@ public class StoreInventory : Inventory
     }
 
     /// <summary>
-    /// Same slot rule as ProvisionsInventory: -1 without overrideSlot picks the first empty slot,
-    /// and a full store leaves pos at -1 and throws.
+    /// Same slot rule as ProvisionsInventory: -1 without overrideSlot picks the first empty slot;
+    /// if every slot is filled nothing is added.
     /// </summary>
     public override void addItemToInventory(Item item, int slotToAddTo, bool overrideSlot, bool stackable)
     {
@@ -61,6 +61,10 @@ public class StoreInventory : Inventory
                     pos = i;
                     break;
                 }
+            }
+            if (pos == -1)
+            {
+                return;
             }
         }
         // An occupied slot is taken as a stack of the same item and only its count rises.
