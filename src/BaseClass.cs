@@ -900,7 +900,7 @@ public partial class BaseClass
         for (int i = 0; i < combatActiveSkills.Count; i++)
         {
             PlayerSkill playerSkill = combatActiveSkills[i] as PlayerSkill;
-            if (playerSkill.UpgradeData.CurrentUsesRemaining < playerSkill.UpgradeData.MaxUses)
+            if (playerSkill.IsUnlocked && playerSkill.UpgradeData.CurrentUsesRemaining < playerSkill.UpgradeData.MaxUses)
             {
                 this.AddStatusText(playerSkill.Name + " +1 Charge");
                 playerSkill.UpgradeData.GiveNumUses(1);

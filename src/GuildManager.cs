@@ -3051,7 +3051,7 @@ public class GuildManager : MonoBehaviour
                         if (baseSkills[i] is PlayerSkill)
                         {
                             PlayerSkill skill = baseSkills[i] as PlayerSkill;
-                            if (skill.UpgradeData.CurrentUsesRemaining < skill.UpgradeData.MaxUses)
+                            if (skill.IsUnlocked && skill.UpgradeData.CurrentUsesRemaining < skill.UpgradeData.MaxUses)
                             {
                                 didWeUse = true;
                                 skill.UpgradeData.GiveNumUses(1);
