@@ -111,6 +111,8 @@ public class HouseSkirmisher : ShieldWallSoldier
         // Repel alternates on each use. The first use deals full damage to the unit. The next
         // deals 0.3x on the cell and knocks the target back one cell, but only if damage landed.
         // The toggle lives on the instance, so the pattern carries across targets.
+        if (target == null)
+            return;
         if (!firstHit)
         {
             if (s.ApplyDmgToTarget(0.3f, target.StageObject.Cell) != null)

@@ -82,6 +82,8 @@ public class RisenGeneral : BaseEnemy
 
     public void OnScorn(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
+        if (target == null)
+            return;
         HexDirection hexDirection = Hexagon.GetHexDirection(caster.StageObject.Cell, target.StageObject.Cell);
         Cell cell = caster.StageObject.Cell.GetCelInDirection(hexDirection);
         // Scorn strikes the two cells in a straight line toward the target; a feared unit there

@@ -52,6 +52,8 @@ public class VanguardSoldier : BaseEnemy
     /// </summary>
     public void OnRepel(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
+        if (target == null)
+            return;
         if (!firstHit)
         {
             if (s.ApplyDmgToTarget(0.3f, target.StageObject.Cell) != null)
