@@ -86,8 +86,8 @@ public class VanguardSoldier : BaseEnemy
         float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 
         var q = Quaternion.LookRotation(Vector3.forward);
-        // The extra 180 degrees flips the sprite to face the flight direction.
-        q *= Quaternion.Euler(0f, 0f, angle + 180f);
+        // The extra 180 degrees turns the mirrored sprite back to face the flight direction.
+        q *= Quaternion.Euler(0f, 0f, angle + (scale < 0 ? 180f : 0f));
         effect.transform.localRotation = q;
 
         TinyTween.Vector2Tween tween = new TinyTween.Vector2Tween();
