@@ -67,7 +67,7 @@ public class TurnOrderUI : MonoBehaviour
         // Walks the slots counting turns forward; the front unit appearing again, a round divider
         // or a reinforcement slot do not use up a turn of the channel, so each one pushes the
         // target one slot further. Example: turns 2 with a divider at index 1 lands the preview on
-        // index 3.
+        // index 4.
         for(int i = 0; i < TurnOrderObjectList.Count && previewPosition <= turns; i++, previewPosition++)
         {
             
