@@ -82,6 +82,9 @@ public class FrontEndJobTests : IDisposable
 		Assert.True(SystemsManager.Instance.DifficultyOptions.SkipPrologue);
 		Assert.True(SystemsManager.Instance.DifficultyOptions.CampaignTimerEnabled);
 		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
+		// The pause menu's Customize, applied, keeps the campaign's Aging Off.
+		Run("key escape", "click Canvas/OptionsMenu(Clone)/CustomizeButton", screen + "ApplyButton");
+		Assert.False(SystemsManager.Instance.DifficultyOptions.AgingEnabled);
 	}
 
 	[Fact]
@@ -113,6 +116,10 @@ public class FrontEndJobTests : IDisposable
 		Assert.Contains("\"MUSIC\": 40.0", File.ReadAllText(Path.Combine(Folder, "GameOptions.json")));
 		Assert.Contains("MusicVolume/Text: 40", Start("click Mainmenu/SettingsBtn", options + "AudioTab", "screen"));
 		Assert.Contains("ControlsContentList/EditControls/OpenMenu/ActionLabel: OpenMenu", Run(options + "ControlsTab", "screen"));
+		// Run In Background: Off by default (the window's focus required); On, applied, stops requiring it.
+		Assert.Contains("OtherContentList/RunInBackgroundSelector/Text: Off", Run(options + "OtherTab", "screen"));
+		Run(options + "OtherContentList/RunInBackgroundSelector/Right", options + "ApplyButton");
+		Assert.Contains("\"RequireWindowFocus\": 0", File.ReadAllText(Path.Combine(Folder, "GameOptions.json")));
 	}
 
 	[Fact]

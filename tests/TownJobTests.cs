@@ -187,6 +187,7 @@ public class TownJobTests
 			"type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput The Grey Lanterns", "type Canvas/UiBottom/GuildHistoryNew(Clone)/GuildNameInput", "key escape", "click Canvas/SystemUi/Storage", "screen", "click Canvas/SystemUi/Storage",
 			"key r", "screen", "key escape", "givePerkPoint 1", "click Canvas/SystemUi/GuildUpgrades", "screen");
 		Assert.Contains("GuildManagementDetails(Clone)/RosterCard/Name: " + PartyManager.Instance.GetCurrentAliveParty()[0].CharacterInfo.FirstLastName, screen);
+		Assert.Matches(@"GuildManagementDetails\(Clone\)/AttributesScrollRect/Content/Def/Value: [\d.]+%", screen);
 		Assert.Contains("GuildHistoryNew(Clone)/MemberScrollRect/Content/GuildHistoryMembeItem(Clone)#1/Name:", screen);
 		Assert.Contains("GuildStorageScreen(Clone)/FilterName:", screen);
 		Assert.Matches(@"GuildReputationScreen\(Clone\)/CityRepList/Content/ReputationGridListItem\(Clone\)#\d+/Name: Andilon", screen);
@@ -197,6 +198,17 @@ public class TownJobTests
 		int points = GuildManager.Instance.Upgrades.PerkPoints;
 		Program.Do("click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/PerkScrollList/Content/PerkScreenItem(Clone)", TextWriter.Null);
 		Assert.Equal(points - 1, GuildManager.Instance.Upgrades.PerkPoints);
+		// Undo gives back each perk's cost: the lavender incense's 1 and the myrrh's 2 (the Alchemy tab's third and second).
+		const string perks = "click Canvas/UiBottom/GuildPerkUpgradesScreen(Clone)/";
+		Program.Do(perks + "ApplyButton", TextWriter.Null);
+		Program.Do("givePerkPoint 3", TextWriter.Null);
+		points = GuildManager.Instance.Upgrades.PerkPoints;
+		Program.Do(perks + "AlchemyTab", TextWriter.Null);
+		Program.Do(perks + "PerkScrollList/Content/PerkScreenItem(Clone)#3", TextWriter.Null);
+		Program.Do(perks + "PerkScrollList/Content/PerkScreenItem(Clone)#2", TextWriter.Null);
+		Assert.Equal(points - 3, GuildManager.Instance.Upgrades.PerkPoints);
+		Program.Do(perks + "UndoButton", TextWriter.Null);
+		Assert.Equal(points, GuildManager.Instance.Upgrades.PerkPoints);
 	}
 
 	[Fact]
