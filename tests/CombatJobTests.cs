@@ -407,6 +407,19 @@ public class CombatJobTests
 	}
 
 	[Fact]
+	public void ReadyForActionPutsTheSlowestMemberFirstInTheFirstRound()
+	{
+		NewCompany.Start(0, 600);
+		IList<BaseClass> party = PartyManager.Instance.GetCurrentAliveParty();
+		BaseClass slowest = party.OrderBy(p => p.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPD)).First();
+		// The trait is given before the fight, whose turn order is drawn as it opens.
+		Program.Do("addTrait ReadyForAction " + party.IndexOf(slowest), TextWriter.Null);
+		Program.Do("click MapGrid/MapTileNormal(Clone)#4", TextWriter.Null);
+		Program.Do("key f", TextWriter.Null);
+		Assert.Equal(slowest, CombatEngineTIO.Instance.GetCurrentCharactersTurn());
+	}
+
+	[Fact]
 	public void TheSkillBarsPromptGoesWithTheBar()
 	{
 		FightTheProloguesFirstFight();
@@ -467,6 +480,21 @@ public class CombatJobTests
 		Assert.Equal(to, foe.StageObject.Cell);
 		Program.Do("key z", TextWriter.Null);
 		Assert.False(foe.IsAlive);
+	}
+
+	[Fact]
+	public void AnOutlawChiefsDeathMakesTheOutlawsNextToHimWaver()
+	{
+		CombatEngineTIO combat = FightTheProloguesFirstFight("addEnemy OutlawChief", "addEnemy OutlawThug");
+		GuardUntil(current => combat.GetEnemies().OfType<OutlawChief>().Any(e => e.StageObject.Cell != null) && combat.GetEnemies().OfType<OutlawThug>().Any(e => e.StageObject.Cell != null));
+		OutlawChief chief = combat.GetEnemies().OfType<OutlawChief>().Single();
+		OutlawThug thug = combat.GetEnemies().OfType<OutlawThug>().First(e => e.StageObject.Cell != null);
+		// The chief is moved (a Ctrl drag) next to the Thug, where the pointer stays, and Z kills him.
+		Cell beside = thug.StageObject.Cell.GetNeighbours(combat.CellGrid.Cells).Find(c => !c.IsTaken && c.ValidHexInCombat);
+		Program.Do("drag leftCtrl+" + TypedLines.Path(chief.StageObject.Cell) + " " + TypedLines.Path(beside), TextWriter.Null);
+		Program.Do("key z", TextWriter.Null);
+		Assert.False(chief.IsAlive);
+		Assert.True(thug.HasDebuff("debuffWaver"));
 	}
 
 	[Fact]

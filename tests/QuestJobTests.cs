@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -132,6 +133,17 @@ public class QuestJobTests
 		Program.Do("click Canvas/Popup(Clone)/Tsr/Content/QuestContractButton(Clone)", TextWriter.Null);
 		Program.Do("key 1", TextWriter.Null);
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.ContractCellarRats"));
+	}
+
+	[Fact]
+	public void ADialoguesTagOfAMainCharacterTheGameDoesNotKnowIsLeftInItsText()
+	{
+		NewCompanyOnTheMap();
+		// [FNameC0] and [FNameC1] name the company's main characters; another digit names none (the game froze on it).
+		const string Text = "Ask [FNameC2] about the road.";
+		Task<string> replaced = Task.Run(() => Utility.ReplaceTagsInStringForDialogue(Text));
+		Assert.True(replaced.Wait(5000));
+		Assert.Equal(Text, replaced.Result);
 	}
 
 	[Fact]
