@@ -61,18 +61,18 @@ public class AbilityColdFeet : PlayerSkill
 		RemoveListeners();
 		EventManager.Instance.OnEnterCombatCellEvent += OnCellEntered;
 		EventManager.Instance.OnCombatEnd += OnCombatOver;
-		List<Cell> list = new List<Cell>();
-		list.Add(mLastCellTargetted);
+		List<Cell> trapCells = new List<Cell>();
+		trapCells.Add(mLastCellTargetted);
 		if (FirstCell != null)
 		{
-			list.Add(FirstCell);
+			trapCells.Add(FirstCell);
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < trapCells.Count; i++)
 		{
 			// mTargettedCell and mPentagram must stay in the same order, because OnCellEntered
 			// removes both entries at the same index.
-			mTargettedCell.Add(list[i]);
-			EventManager.Instance.TriggerSpellOnTile(list[i], this);
+			mTargettedCell.Add(trapCells[i]);
+			EventManager.Instance.TriggerSpellOnTile(trapCells[i], this);
 		}
 		SystemsManager.Instance.DelaySkillCall(this, "DoAnimation", 0.1f);
 	}
@@ -107,15 +107,15 @@ public class AbilityColdFeet : PlayerSkill
 
 	protected override void DealDamage(float attackStrength)
 	{
-		List<Cell> list = new List<Cell>();
-		list.Add(mLastCellTargetted);
+		List<Cell> trapCells = new List<Cell>();
+		trapCells.Add(mLastCellTargetted);
 		if (FirstCell != null)
 		{
-			list.Add(FirstCell);
+			trapCells.Add(FirstCell);
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < trapCells.Count; i++)
 		{
-			mPentagram.Add(UnityEngine.Object.Instantiate(mLastUser.StageObject.EffectPrefabs[2], list[i].transform.position, Quaternion.identity, list[i].transform));
+			mPentagram.Add(UnityEngine.Object.Instantiate(mLastUser.StageObject.EffectPrefabs[2], trapCells[i].transform.position, Quaternion.identity, trapCells[i].transform));
 		}
 	}
 
@@ -134,13 +134,13 @@ public class AbilityColdFeet : PlayerSkill
 				continue;
 			}
 			FModSounds.Instance.PlayOneShot(FModEvents.IcebinderIceHit);
-			int num = 1;
+			int rounds = 1;
 			if (CheckForUpgrade(1, 1))
 			{
-				num++;
+				rounds++;
 			}
 			obj.AddDebuff(new DebuffRestrain(obj, null, 1));
-			obj.AddDebuff(new DebuffColdFeet(obj, num, CheckForUpgrade(3, 1)));
+			obj.AddDebuff(new DebuffColdFeet(obj, rounds, CheckForUpgrade(3, 1)));
 			mLastTarget = obj.StageObject.CharacterUnit;
 			// The unit is moved onto the trap cell and its old cell is freed, stopping the
 			// movement at the trap.
@@ -159,14 +159,14 @@ public class AbilityColdFeet : PlayerSkill
 			FModSounds.Instance.PlayOneShot(FModEvents.Count);
 			if (characterUnit != null)
 			{
-				float num2 = GetDamageAmount(mLastUser, mDamageStrength);
+				float damage = GetDamageAmount(mLastUser, mDamageStrength);
 				bool bypassAllMitigation = false;
 				if (_CheckForCrit(mLastUser, mLastTarget.CharacterClass))
 				{
 					bypassAllMitigation = true;
-					num2 = GetCritDamageAmount(num2);
+					damage = GetCritDamageAmount(damage);
 				}
-				characterUnit.CharacterClass.TakeDamage(this, null, mDamageType, num2, mLastUser, bypassAllMitigation);
+				characterUnit.CharacterClass.TakeDamage(this, null, mDamageType, damage, mLastUser, bypassAllMitigation);
 				// Upgrade 2,0 refunds one use for a kill, but only once per combat.
 				if (!characterUnit.CharacterClass.IsAlive && CheckForUpgrade(2, 0) && OncePerCombatRechargeAvailable)
 				{

@@ -139,11 +139,11 @@ public class AbilityFrostBurst : PlayerSkill
 
         // The first one or two entries are the picked cells; anything after them is splash.
         List<Cell> targettedCells = new List<Cell>();
-        int initialStrength = 1;
+        int pickedCellCount = 1;
         targettedCells.Add(mLastCellTargetted);
         if (FirstCell != null)
         {
-            initialStrength++;
+            pickedCellCount++;
             targettedCells.Add(FirstCell);
         }
 
@@ -156,9 +156,9 @@ public class AbilityFrostBurst : PlayerSkill
         int cellCount = 0;
         foreach (var cell in targettedCells)
         {
-            // Example: with a first cell, initialStrength is 2, so the two picked cells take full
+            // Example: with a first cell, pickedCellCount is 2, so the two picked cells take full
             // damage and each neighbour from (3,1) takes half.
-            if (cellCount >= initialStrength)
+            if (cellCount >= pickedCellCount)
             {
                 damageModifier = 0.5f;
             }

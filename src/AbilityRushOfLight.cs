@@ -41,10 +41,10 @@ public class AbilityRushOfLight : PlayerSkill
 	public override void AdditionalDamageCallback()
 	{
 		// Without upgrade (0,1), damage falls 15% per cell already struck: 100, 85, 70.
-		float num = base.GetDamageAmount(mLastUser, mDamageStrength);
+		float damage = base.GetDamageAmount(mLastUser, mDamageStrength);
 		if(!CheckForUpgrade(0, 1))
 		{
-			num *= 1f - mCurCell * 0.15f;
+			damage *= 1f - mCurCell * 0.15f;
 		}
 		// The line is rebuilt on every callback, so mCurCell indexes the same ordering that
 		// DoAttacks used to spawn prefabs.
@@ -78,15 +78,15 @@ public class AbilityRushOfLight : PlayerSkill
 					if(base._CheckForCrit(mLastUser, unitOfCell.CharacterClass, 0f))
 					{
 						crit = true;
-						// The crit is applied to num itself, so it is computed fresh on each call
+						// The crit is applied to damage itself, so it is computed fresh on each call
 						// and does not carry over between cells.
-						num = base.GetCritDamageAmount(num);
+						damage = base.GetCritDamageAmount(damage);
 					}
 					if(CheckForUpgrade(2, 1))
 					{
 						unitOfCell.CharacterClass.AddDebuff(new DebuffRestrain(unitOfCell.CharacterClass, null, 2));
 					}
-					unitOfCell.CharacterClass.TakeDamage(this, null, mDamageType, num, mLastUser, crit, false, true, false, false, true, false);
+					unitOfCell.CharacterClass.TakeDamage(this, null, mDamageType, damage, mLastUser, crit, false, true, false, false, true, false);
 				}
 				else
 				{
@@ -135,35 +135,35 @@ public class AbilityRushOfLight : PlayerSkill
 	protected override List<Cell> GetTargettedCells(Cell targetCell, Cell castingCell, bool showDamagePreview = false)
 	{
 		// The line is 2 cells, or 3 with upgrade (0,0).
-		int num = (!CheckForUpgrade(0, 0)) ?  2 : 3;
+		int lineLength = (!CheckForUpgrade(0, 0)) ?  2 : 3;
 		HexDirection hexDirection = Hexagon.GetHexDirection(castingCell, targetCell);
-		List<Cell> list = new List<Cell>();
+		List<Cell> lineCells = new List<Cell>();
 		if(CheckForUpgrade(3, 1))
 		{
-			for(int i = 0; i < num; i++)
+			for(int i = 0; i < lineLength; i++)
 			{
-				list.Add(targetCell);
+				lineCells.Add(targetCell);
 			}
 		}
 		else
 		{
 			// Walk far enough to cover the furthest reachable target. Cells before the target cell
-			// are dropped, and so are any beyond num cells from it.
-			list.AddRange(GetCellsInDirectionFromStart(castingCell, hexDirection, num + (Range - 1), false));
-			int num2 = 0;
-			for(int j = 0; j < list.Count; j++)
+			// are dropped, and so are any beyond lineLength cells from it.
+			lineCells.AddRange(GetCellsInDirectionFromStart(castingCell, hexDirection, lineLength + (Range - 1), false));
+			int cellsFromTarget = 0;
+			for(int j = 0; j < lineCells.Count; j++)
 			{
-				if(list[j] == targetCell || num2 > 0)
+				if(lineCells[j] == targetCell || cellsFromTarget > 0)
 				{
-					num2++;
-					if(num2 > num)
+					cellsFromTarget++;
+					if(cellsFromTarget > lineLength)
 					{
-						list.RemoveAt(j--);
+						lineCells.RemoveAt(j--);
 					}
 				}
 				else
 				{
-					list.RemoveAt(j--);
+					lineCells.RemoveAt(j--);
 				}
 			}
 		}
@@ -171,36 +171,36 @@ public class AbilityRushOfLight : PlayerSkill
 		// The preview uses the same 15% falloff per index as the real damage.
 		if(showDamagePreview)
 		{
-			float num3 = 0f;
-			BaseClass baseClass = null;
-			for(int k = 0; k < list.Count; k++)
+			float totalDamage = 0f;
+			BaseClass firstTarget = null;
+			for(int k = 0; k < lineCells.Count; k++)
 			{
-				if(list[k].Unit != null)
+				if(lineCells[k].Unit != null)
 				{
-					if(baseClass == null)
+					if(firstTarget == null)
 					{
-						baseClass = list[k].Unit.CharacterClass;
+						firstTarget = lineCells[k].Unit.CharacterClass;
 					}
-					float num4 = 1f;
+					float strength = 1f;
 					if(!CheckForUpgrade(0, 1))
 					{
-						num4 *= 1f - (k * 0.15f);
+						strength *= 1f - (k * 0.15f);
 					}
-					float num5 = EstimatePotentialDamageFromAttack(list[k], castingCell, num4, baseClass.StageObject.Cell);
-					num3 += num5;
+					float estimatedDamage = EstimatePotentialDamageFromAttack(lineCells[k], castingCell, strength, firstTarget.StageObject.Cell);
+					totalDamage += estimatedDamage;
 					if(!CheckForUpgrade(3, 1))
 					{
-						list[k].Unit.CharacterClass.UpdateDamagePreview(num5);
+						lineCells[k].Unit.CharacterClass.UpdateDamagePreview(estimatedDamage);
 					}
 				}
 			}
-			if(CheckForUpgrade(3, 1) && baseClass != null)
+			if(CheckForUpgrade(3, 1) && firstTarget != null)
 			{
-				baseClass.UpdateDamagePreview(num3);
+				firstTarget.UpdateDamagePreview(totalDamage);
 			}
 		}	
 
-		return list;
+		return lineCells;
 	}
 
 	public override List<Cell> GetTargettableCells(Unit unit)
