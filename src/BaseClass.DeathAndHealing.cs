@@ -815,11 +815,11 @@ public partial class BaseClass
         }
         hpAmount = Utility.RoundToInt(hpAmount + mendingAmount);
 
-        float val = this.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
+        float hpBefore = this.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
         float perc = this.GetSubStat(CharacterEnums.CharacterSubStats.HP).Percent;
         // Crossing from 0 or below to above 0 revives a knocked-down character: spirit is granted
         // and the pose is cleared.
-        if (val <= 0 && val + hpAmount > 0)
+        if (hpBefore <= 0 && hpBefore + hpAmount > 0)
         {
             CombatEngineTIO.Instance.GenerateSpirit(this, SpiritChangeAction.REGAIN_CONSCIOUSNESS);
             SetAnimBool("IsKnockedDown", false, true);
@@ -881,17 +881,17 @@ public partial class BaseClass
             // Cost for one injury is the tier cost plus 0.75 per day, times 1.15 on Warlord, times
             // the location multiplier. For example, a tier 1 head injury with 10 days costs (50 +
             // 7.5) × 1.15 = 66.125 on normal difficulty.
-            float cost = 1f;
+            float locationMultiplier = 1f;
             float bpCost = 0f;
 
-            InjuryLocationCategory bc = mInjuryList[i].InjuryCategory;
-            if (bc == InjuryLocationCategory.thorax_abdomen)
+            InjuryLocationCategory category = mInjuryList[i].InjuryCategory;
+            if (category == InjuryLocationCategory.thorax_abdomen)
             {
-                cost = 1.1f;
+                locationMultiplier = 1.1f;
             }
-            else if (bc == InjuryLocationCategory.head)
+            else if (category == InjuryLocationCategory.head)
             {
-                cost = 1.15f;
+                locationMultiplier = 1.15f;
             }
 
             switch (mInjuryList[i].InjuryTier)
@@ -927,7 +927,7 @@ public partial class BaseClass
             {
                 bpCost *= 1.15f;
             }
-            bpCost *= cost;
+            bpCost *= locationMultiplier;
 
             totalCost += bpCost;
         }
