@@ -76,22 +76,22 @@ public class DebuffCharm : DebuffBase
 	public override bool ProcessNextTurn(BaseClass character)
 	{
 		bool result = base.ProcessNextTurn(character);
-		BaseClass baseClass = null;
+		BaseClass target = null;
 		// 9999 acts as "no target found yet"; ties keep the first unit found.
-		int num = 9999;
+		int closestDistance = 9999;
 		if (character.IsGoodGuy)
 		{
-			foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty())
+			foreach (BaseClass ally in PartyManager.Instance.GetCurrentAliveParty())
 			{
-				if (item == character)
+				if (ally == character)
 				{
 					continue;
 				}
-				int distance = item.StageObject.Cell.GetDistance(character.StageObject.Cell);
-				if (distance < num)
+				int distance = ally.StageObject.Cell.GetDistance(character.StageObject.Cell);
+				if (distance < closestDistance)
 				{
-					num = distance;
-					baseClass = item;
+					closestDistance = distance;
+					target = ally;
 				}
 			}
 		}
@@ -104,22 +104,22 @@ public class DebuffCharm : DebuffBase
 					continue;
 				}
 				int distance = enemy.StageObject.Cell.GetDistance(character.StageObject.Cell);
-				if (distance < num)
+				if (distance < closestDistance)
 				{
-					num = distance;
-					baseClass = enemy;
+					closestDistance = distance;
+					target = enemy;
 				}
 			}
 		}
 		// A knocked-down or stunned character, or a dead target, skips the forced attack, and true
 		// is returned instead of the base result.
-		if (character.IsKnockedDown || (baseClass != null && !baseClass.IsAlive) || character.HasDebuff(ResistType.STUN))
+		if (character.IsKnockedDown || (target != null && !target.IsAlive) || character.HasDebuff(ResistType.STUN))
 		{
 			return true;
 		}
-		if (baseClass != null)
+		if (target != null)
 		{
-			CombatEngineTIO.Instance.ForceAbilityUseOnTarget(character.GetDefaultAttack(), baseClass);
+			CombatEngineTIO.Instance.ForceAbilityUseOnTarget(character.GetDefaultAttack(), target);
 		}
 		return result;
 	}

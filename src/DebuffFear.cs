@@ -43,8 +43,8 @@ public class DebuffFear : DebuffBase
 	{
 		List<Cell> cellsInRange = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(Character.StageObject.Cell, 3);
 		Utility.Shuffle(cellsInRange);
-		int num = -1;
-		int num2 = 0;
+		int chosenIndex = -1;
+		int chosenDistance = 0;
 		for (int i = 0; i < cellsInRange.Count; i++)
 		{
 			if (!cellsInRange[i].CanWeStandHere)
@@ -54,33 +54,31 @@ public class DebuffFear : DebuffBase
 			int distance = cellsInRange[i].GetDistance(Character.StageObject.Cell);
 			// Skips nearer cells. An equal-distance cell replaces the current pick only when the
 			// roll is above 50.
-			if (distance <= num2 && (distance != num2 || Random.Range(0, 100) <= 50))
+			if (distance <= chosenDistance && (distance != chosenDistance || Random.Range(0, 100) <= 50))
 			{
 				continue;
 			}
-			List<Cell> cells = CombatEngineTIO.Instance.CellGrid.Cells;
-			List<Cell> array = cells;
-			List<Cell> list = Character.StageObject.FindPath(array, cellsInRange[i]);
+			List<Cell> path = Character.StageObject.FindPath(CombatEngineTIO.Instance.CellGrid.Cells, cellsInRange[i]);
 			// Only cells with a non-empty path at most 3 steps long count, so a wall detour cannot make
 			// the unit walk further.
-			if (list.Count > 0 && list.Count <= 3)
+			if (path.Count > 0 && path.Count <= 3)
 			{
-				num = i;
-				num2 = distance;
+				chosenIndex = i;
+				chosenDistance = distance;
 			}
 		}
 		// A restrained unit never moves, though the cell choice is still made.
-		if (num != -1 && !Character.HasDebuff(ResistType.RESTRAIN))
+		if (chosenIndex != -1 && !Character.HasDebuff(ResistType.RESTRAIN))
 		{
-			HexChosenToRunTo = cellsInRange[num];
-			List<Cell> list2 = Character.StageObject.FindPath(CombatEngineTIO.Instance.CellGrid.Cells, cellsInRange[num]);
-			if (list2.Count > 0)
+			HexChosenToRunTo = cellsInRange[chosenIndex];
+			List<Cell> path = Character.StageObject.FindPath(CombatEngineTIO.Instance.CellGrid.Cells, cellsInRange[chosenIndex]);
+			if (path.Count > 0)
 			{
 				// Holds the end of the round until the forced move finishes; the block is released
 				// in the finish handler.
 				block = CombatEngineTIO.Instance.AddEndOfRoundBlock("FearBlock", -1f);
 				Character.StageObject.UnitFinishedMoving += StageObject_UnitFinishedMoving;
-				Character.StageObject.Move(cellsInRange[num], list2, false, true);
+				Character.StageObject.Move(cellsInRange[chosenIndex], path, false, true);
 			}
 		}
 	}
