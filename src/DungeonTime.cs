@@ -592,7 +592,7 @@ public class DungeonTime : MonoBehaviour
 
         var destination = IconsContainer;
         // Each icon already in the container shifts the landing point 72 units to the left.
-        float a = -(IconsContainer.childCount * 72);
+        float landingShift = -(IconsContainer.childCount * 72);
 
         if (destination != null)
         {
@@ -603,7 +603,7 @@ public class DungeonTime : MonoBehaviour
             newMod.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip(DynamicDataManager.Instance.GetTimeMod(mod.ModEnum).Name + "\n\n" + mod.PlainText);
 
             TinyTween.Vector3Tween modPos = new TinyTween.Vector3Tween();
-            modPos.Start(newMod.transform.localPosition, Vector3.zero + new Vector3(a - 144 - 34, 40), 0.8f, TinyTween.ScaleFuncs.CubicEaseInOut);
+            modPos.Start(newMod.transform.localPosition, Vector3.zero + new Vector3(landingShift - 144 - 34, 40), 0.8f, TinyTween.ScaleFuncs.CubicEaseInOut);
             while (modPos.State == TinyTween.TweenState.Running)
             {
                 modPos.Update(Time.deltaTime);

@@ -94,7 +94,7 @@ public class GuildManagementUi : MonoBehaviour
 		// Clamped to 6, which is Count; SetScreen ignores it, so pressing next on History leaves
 		// the view unchanged but the stored screen at Count.
 		CurScreen = (GuildScreenEnum)Mathf.Min(
-			6,
+			(int)GuildScreenEnum.Count,
 			(int)(CurScreen + 1)
 		);
 		SetScreen();
@@ -162,7 +162,7 @@ public class GuildManagementUi : MonoBehaviour
 		ClearTabsFromFocus();
 		// Only a real index change reloads the screen, so refocusing the current tab keeps its
 		// state.
-		bool flag = CurFocusIndex != index;
+		bool tabChanged = CurFocusIndex != index;
 		CurFocusIndex = index;
 		switch (index)
 		{
@@ -192,7 +192,7 @@ public class GuildManagementUi : MonoBehaviour
 				break;
 		}
 		AreTabsInFocus = true;
-		if (flag)
+		if (tabChanged)
 		{
 			SetScreen();
 		}

@@ -43,15 +43,15 @@ public class JobListItem : GridListItem
 	{
 		Job = j;
 		Name.SetText(Job.Name);
-		int num = 0;
-		foreach (BaseClass item in GuildManager.Instance.GetRoster())
+		int holders = 0;
+		foreach (BaseClass member in GuildManager.Instance.GetRoster())
 		{
-			if (item.Job == Job.JobEnum)
+			if (member.Job == Job.JobEnum)
 			{
-				num++;
+				holders++;
 			}
 		}
-		Number.SetText(num + " " + Utility.RosterIcon);
+		Number.SetText(holders + " " + Utility.RosterIcon);
 	}
 
 	/// <summary>
