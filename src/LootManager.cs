@@ -432,17 +432,17 @@ public class LootManager
     {
         // Throws if the chosen armor type has no lootable item of this rarity, because the final
         // pick indexes an empty list.
-        List<ArmorEquipment> list = new List<ArmorEquipment>();
+        List<ArmorEquipment> matches = new List<ArmorEquipment>();
         // The exclusive upper bound of 3 limits the pick to the first three armor type values.
         ArmorTypeEnum armor = (ArmorTypeEnum)(UnityEngine.Random.Range(0, 3));
         foreach (ArmorEquipment i in Armor[armor])
         {
             if (i.rarity == tier && i.lootable)
             {
-                list.Add(i);
+                matches.Add(i);
             }
         }
-        return list[UnityEngine.Random.Range(0, list.Count)];
+        return matches[UnityEngine.Random.Range(0, matches.Count)];
     }
 
     /// <summary>
@@ -452,17 +452,17 @@ public class LootManager
     /// <returns></returns>
     public OffhandEquipment GetRandomOffhandByTier(RarityTier tier)
     {
-        List<OffhandEquipment> list = new List<OffhandEquipment>();
+        List<OffhandEquipment> matches = new List<OffhandEquipment>();
         // Range(0, 1) always returns 0, so only the first offhand type is ever used.
-        OffhandTypeEnum armor = (OffhandTypeEnum)(UnityEngine.Random.Range(0, 1));
-        foreach (OffhandEquipment i in Offhand[armor])
+        OffhandTypeEnum offhand = (OffhandTypeEnum)(UnityEngine.Random.Range(0, 1));
+        foreach (OffhandEquipment i in Offhand[offhand])
         {
             if (i.rarity == tier && i.lootable)
             {
-                list.Add(i);
+                matches.Add(i);
             }
         }
-        return list[UnityEngine.Random.Range(0, list.Count)];
+        return matches[UnityEngine.Random.Range(0, matches.Count)];
     }
 
     /// <summary>
@@ -472,7 +472,7 @@ public class LootManager
     /// <returns></returns>
     public WeaponEquipment GetRandomWeaponByTier(RarityTier tier)
     {
-        List<WeaponEquipment> list = new List<WeaponEquipment>();
+        List<WeaponEquipment> matches = new List<WeaponEquipment>();
         List<WeaponTypeEnum> weapons = new List<WeaponTypeEnum>();
         // Only weapon types that have at least one lootable item can be chosen. Rarity is checked
         // afterwards, so the chosen type can still have nothing at this tier.
@@ -488,17 +488,17 @@ public class LootManager
         {
             if (i.rarity == tier && i.lootable)
             {
-                list.Add(i);
+                matches.Add(i);
             }
         }
         // Unlike the armor and offhand versions, this returns null instead of throwing, so callers
         // that read uniqueID on the result will throw a NullReferenceException there.
-        if (list.Count == 0)
+        if (matches.Count == 0)
         {
             Debug.LogError("Couldn't find  any weapons of type " + weapon + " (param tier = " + tier + ")");
             return null;
         }
-        return list[UnityEngine.Random.Range(0, list.Count)];
+        return matches[UnityEngine.Random.Range(0, matches.Count)];
     }
 
     /// <summary>

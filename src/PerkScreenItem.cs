@@ -47,22 +47,22 @@ public class PerkScreenItem : GridListItem, IPointerEnterHandler, IEventSystemHa
 		}
 		// Old notches are destroyed first so that calling this again after a purchase does not
 		// duplicate them.
-		foreach (Transform item in NotchParent)
+		foreach (Transform notch in NotchParent)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(notch.gameObject);
 		}
 		Notches = new List<GameObject>();
-		int num = 0;
-		// Inactive upgrades get no notch, so notch indexes (num) can differ from upgrade indexes
+		int notchIndex = 0;
+		// Inactive upgrades get no notch, so notch indexes (notchIndex) can differ from upgrade indexes
 		// (i); the "Activated" check uses i.
 		for (int i = 0; i < perk.Upgrades.Count; i++)
 		{
 			if (perk.Upgrades[i].Active)
 			{
 				Notches.Add(Object.Instantiate(PerkNotchPrefab, NotchParent));
-				Notches[num].SetActive(true);
-				Notches[num].transform.Find("Activated").gameObject.SetActive(perk.CurUpgradeNum >= i);
-				num++;
+				Notches[notchIndex].SetActive(true);
+				Notches[notchIndex].transform.Find("Activated").gameObject.SetActive(perk.CurUpgradeNum >= i);
+				notchIndex++;
 			}
 		}
 	}
