@@ -51,27 +51,27 @@ public class PlayerBaseClass : BaseClass {
 
   public int NumAbilitiesUnlocked {
     get {
-      int num = 0;
-      foreach (BaseSkill mSkill in this.mSkills) {
-        if (mSkill.IsPlayerSkill && (mSkill as PlayerSkill).IsUnlocked) {
-          num++;
+      int unlocked = 0;
+      foreach (BaseSkill skill in this.mSkills) {
+        if (skill.IsPlayerSkill && (skill as PlayerSkill).IsUnlocked) {
+          unlocked++;
         }
       }
-      return num;
+      return unlocked;
     }
   }
 
   public int NumActiveAbilitiesRequired {
     get {
-      int num = 0;
-      foreach (BaseSkill mSkill in this.mSkills) {
-        if (mSkill.IsPlayerSkill && (mSkill as PlayerSkill).IsUnlocked) {
-          num++;
+      int unlocked = 0;
+      foreach (BaseSkill skill in this.mSkills) {
+        if (skill.IsPlayerSkill && (skill as PlayerSkill).IsUnlocked) {
+          unlocked++;
         }
       }
       // Capped at MAX_ACTIVE_SKILLS, so a hero with 5 unlocked abilities is required to equip only
       // 4.
-      return Mathf.Min(PlayerBaseClass.MAX_ACTIVE_SKILLS, num);
+      return Mathf.Min(PlayerBaseClass.MAX_ACTIVE_SKILLS, unlocked);
     }
   }
 
@@ -82,40 +82,40 @@ public class PlayerBaseClass : BaseClass {
   // Generates a skill list based on which skills the player has equipped.
   // If they have less equipped than they should, then it auto-equips them.
   public List<BaseSkill> GetCombatActiveSkills(bool onlyPlayerSkills) {
-    int num = 0;
-    List<BaseSkill> list = new List<BaseSkill>();
-    int num2 = 0;
-    foreach (BaseSkill mSkill in this.mSkills) {
-      if (mSkill.IsPlayerSkill) {
-        PlayerSkill playerSkill = mSkill as PlayerSkill;
+    int equipped = 0;
+    List<BaseSkill> activeSkills = new List<BaseSkill>();
+    int unlocked = 0;
+    foreach (BaseSkill skill in this.mSkills) {
+      if (skill.IsPlayerSkill) {
+        PlayerSkill playerSkill = skill as PlayerSkill;
         if (playerSkill.IsUnlocked) {
-          num2++;
+          unlocked++;
         }
         if (playerSkill.IsBeingUsedForCombat && playerSkill.IsUnlocked) {
-          num++;
-          list.Add(mSkill);
+          equipped++;
+          activeSkills.Add(skill);
         }
       } else if (!onlyPlayerSkills) {
-        list.Add(mSkill);
+        activeSkills.Add(skill);
       }
     }
     // Offset for inserting padded skills: with non-player skills included, index 0 is taken by the
     // weapon attack added first in the constructor, so inserts land after it.
-    int num3 = (!onlyPlayerSkills) ? 1 : 0;
+    int insertOffset = (!onlyPlayerSkills) ? 1 : 0;
     // When all 6 abilities are unlocked but fewer than 4 are equipped, extra abilities are marked
     // as equipped until 4 are; this changes the skills' saved state, not just the returned list.
-    if (num2 == 6 && num < 4) {
-      while (num < 4) {
+    if (unlocked == 6 && equipped < MAX_ACTIVE_SKILLS) {
+      while (equipped < MAX_ACTIVE_SKILLS) {
         Debug.LogWarning("WOHH! Somehow we dont have enough abilities equipped. Lets force them to have enough");
         for (int i = 0; i < this.mSkills.Count; i++) {
           // The loop only ends if a non-equipped player skill remains; with fewer than 4 player
           // skills in total it never exits.
-          if (!list.Contains(this.mSkills[i]) &&
+          if (!activeSkills.Contains(this.mSkills[i]) &&
               this.mSkills[i].IsPlayerSkill &&
               !(this.mSkills[i] as PlayerSkill).IsBeingUsedForCombat) {
             (this.mSkills[i] as PlayerSkill).IsBeingUsedForCombat = true;
-            list.Insert(num + num3, this.mSkills[i]);
-            num++;
+            activeSkills.Insert(equipped + insertOffset, this.mSkills[i]);
+            equipped++;
             break;
           }
         }
@@ -125,32 +125,32 @@ public class PlayerBaseClass : BaseClass {
       // them, so the combat bar always shows 4 slots. The same skill can be picked on every pass
       // because the search always takes the first locked one, and with no locked skills this loop
       // never ends.
-      while (num < 4) {
+      while (equipped < MAX_ACTIVE_SKILLS) {
         for (int j = 0; j < this.mSkills.Count; j++) {
           if (this.mSkills[j].IsPlayerSkill &&
               !(this.mSkills[j] as PlayerSkill).IsUnlocked) {
-            list.Insert(num + num3, this.mSkills[j]);
-            num++;
+            activeSkills.Insert(equipped + insertOffset, this.mSkills[j]);
+            equipped++;
             break;
           }
         }
       }
     }
-    return list;
+    return activeSkills;
   }
 
   public List<PlayerSkill> GetPlayerSkillsCurrentlyActivated() {
-    List<PlayerSkill> list = new List<PlayerSkill>();
+    List<PlayerSkill> activated = new List<PlayerSkill>();
     using (List<BaseSkill>.Enumerator enumerator = this.mSkills.GetEnumerator()) {
       while (enumerator.MoveNext()) {
         BaseSkill baseSkill = enumerator.Current;
         if (baseSkill is PlayerSkill &&
             (baseSkill as PlayerSkill).IsBeingUsedForCombat) {
-          list.Add(baseSkill as PlayerSkill);
+          activated.Add(baseSkill as PlayerSkill);
         }
       }
     }
-    return list;
+    return activated;
   }
 
   public int TotalUpgradeAttPointsSpent() {
@@ -159,16 +159,16 @@ public class PlayerBaseClass : BaseClass {
   }
 
   public List<TioCharacterStatObject> GetStarredStats() {
-    List<TioCharacterStatObject> list =
+    List<TioCharacterStatObject> starred =
         new List<TioCharacterStatObject>();
     for (int i = 0; i < this.mTioStatObjects.Count; i++) {
       // A stat counts as starred when it needs fewer than 6 upgrade points to reach its next
       // level.
       if (this.mTioStatObjects[i].UpgradePointsToNextLevel < 6) {
-        list.Add(this.mTioStatObjects[i]);
+        starred.Add(this.mTioStatObjects[i]);
       }
     }
-    return list;
+    return starred;
   }
 
   public override void OnTakeDamageFinished(bool didWeTakeDmg, BaseClass bc, BaseSkill skill) {
@@ -213,63 +213,62 @@ public class PlayerBaseClass : BaseClass {
           }
         }
       }
-      List<PlayerSkill> playerSkills2 = this.GetPlayerSkills();
+      List<PlayerSkill> upgradableSkills = this.GetPlayerSkills();
       // Skills above rank 6 are never upgraded here; once 4 or more skills are above rank 1,
       // rank-1 skills are dropped too.
-      playerSkills2.RemoveAll((PlayerSkill d) => d.UpgradeData.RankNumber > 6);
-      if (playerSkills2.FindAll((PlayerSkill d) => d.UpgradeData.RankNumber > 1).Count >= 4) {
-        playerSkills2.RemoveAll((PlayerSkill d) => d.UpgradeData.RankNumber == 1);
+      upgradableSkills.RemoveAll((PlayerSkill d) => d.UpgradeData.RankNumber > 6);
+      if (upgradableSkills.FindAll((PlayerSkill d) => d.UpgradeData.RankNumber > 1).Count >= 4) {
+        upgradableSkills.RemoveAll((PlayerSkill d) => d.UpgradeData.RankNumber == 1);
       }
-      int num2 = 0;
+      int passes = 0;
       // Capped at 100 passes because a pass can find nothing to unlock and spend no point.
-      while (this.AbilityUpgradePoints > 0 && num2++ < 100) {
-        List<PlayerSkill> list = new List<PlayerSkill>(playerSkills2);
-        list.RemoveAll((PlayerSkill d) => d.IsUnlocked == false);
-        PlayerSkill playerSkill = list[UnityEngine.Random.Range(0, list.Count)];
+      while (this.AbilityUpgradePoints > 0 && passes++ < 100) {
+        List<PlayerSkill> unlockedSkills = new List<PlayerSkill>(upgradableSkills);
+        unlockedSkills.RemoveAll((PlayerSkill d) => d.IsUnlocked == false);
+        PlayerSkill playerSkill = unlockedSkills[UnityEngine.Random.Range(0, unlockedSkills.Count)];
         // About a 30% chance to prefer a skill above rank 1, when one exists.
         if (UnityEngine.Random.Range(0, 100) >= 70) {
-          List<PlayerSkill> list2 = new List<PlayerSkill>();
-          foreach (PlayerSkill current in list) {
-            if (current.UpgradeData.RankNumber > 1) {
-              list2.Add(current);
+          List<PlayerSkill> rankedSkills = new List<PlayerSkill>();
+          foreach (PlayerSkill candidate in unlockedSkills) {
+            if (candidate.UpgradeData.RankNumber > 1) {
+              rankedSkills.Add(candidate);
             }
           }
-          if (list2.Count > 0) {
-            playerSkill = list2[UnityEngine.Random.Range(0, list2.Count)];
+          if (rankedSkills.Count > 0) {
+            playerSkill = rankedSkills[UnityEngine.Random.Range(0, rankedSkills.Count)];
           }
         }
-        List<AbilityUpgradeTierObject> list3 = new List<AbilityUpgradeTierObject>();
-        list3 = playerSkill.UpgradeData.AllUpgrades.Values.Where(
+        List<AbilityUpgradeTierObject> upgradeChoices = playerSkill.UpgradeData.AllUpgrades.Values.Where(
             (AbilityUpgradeTierObject d) => {
               return playerSkill.CanWeUpgrade(this, d);
             }).ToList<AbilityUpgradeTierObject>();
         // Only tiers 0 and 1 can be picked.
-        list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier >= 2);
+        upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier >= 2);
         // For skills above rank 1, about 91% of the time the choice follows one branch: if upgrade
         // (0,0) is unlocked, the matching other indices are removed, otherwise the (0,0) path is
         // removed.
         if (playerSkill.UpgradeData.RankNumber > 1 &&
             UnityEngine.Random.Range(0, 100) <= 90) {
           if (playerSkill.UpgradeData.GetUpgrade(0, 0).IsUnlocked) {
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 0 && d.Index == 1);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 2);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 3);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 2);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 3);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 3 && d.Index == 1);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 0 && d.Index == 1);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 2);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 3);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 2);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 3);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 3 && d.Index == 1);
           } else {
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 0 && d.Index == 0);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 0);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 1);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 0);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 1);
-            list3.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 3 && d.Index == 0);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 0 && d.Index == 0);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 0);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 1 && d.Index == 1);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 0);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 2 && d.Index == 1);
+            upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.Tier == 3 && d.Index == 0);
           }
         }
 
-        list3.RemoveAll((AbilityUpgradeTierObject d) => d.IsUnlocked);
-        if (list3.Count > 0) {
-          list3[UnityEngine.Random.Range(0, list3.Count)].IsUnlocked = true;
+        upgradeChoices.RemoveAll((AbilityUpgradeTierObject d) => d.IsUnlocked);
+        if (upgradeChoices.Count > 0) {
+          upgradeChoices[UnityEngine.Random.Range(0, upgradeChoices.Count)].IsUnlocked = true;
           this.AbilityUpgradePoints--;
         }
       }
@@ -277,16 +276,16 @@ public class PlayerBaseClass : BaseClass {
   }
 
   public List<PlayerSkill> GetPlayerSkills() {
-    List<PlayerSkill> list = new List<PlayerSkill>();
+    List<PlayerSkill> playerSkills = new List<PlayerSkill>();
     using (List<BaseSkill>.Enumerator enumerator = this.mSkills.GetEnumerator()) {
       while (enumerator.MoveNext()) {
         BaseSkill current = enumerator.Current;
         if (current is PlayerSkill) {
-          list.Add(current as PlayerSkill);
+          playerSkills.Add(current as PlayerSkill);
         }
       }
     }
-    return list;
+    return playerSkills;
   }
 
   public void SetAsActiveForCombatSkill(PlayerSkill skill) {
@@ -297,8 +296,8 @@ public class PlayerBaseClass : BaseClass {
   /// Each charge goes to a random equipped ability that is below its max uses; if all are full,
   /// that charge is lost.
   /// </summary>
-  public void RecoverRandomAbilityCharge(int num) {
-    for (int i = 0; i < num; i++) {
+  public void RecoverRandomAbilityCharge(int charges) {
+    for (int i = 0; i < charges; i++) {
       List<BaseSkill> combatActiveSkills = this.GetCombatActiveSkills(true);
       if (combatActiveSkills.Count > 0) {
         combatActiveSkills.Shuffle<BaseSkill>();
@@ -328,14 +327,14 @@ public class PlayerBaseClass : BaseClass {
     // The "AllLocked" entry skips all unlocking, so the hero starts with no abilities.
     if (!this.RequiredSkillsAtCreation.Contains("AllLocked")) {
       List<PlayerSkill> playerSkills = this.GetPlayerSkills();
-      List<PlayerSkill> list = new List<PlayerSkill>();
-      int num = 0;
+      List<PlayerSkill> unlockedSkills = new List<PlayerSkill>();
+      int unlockedCount = 0;
       for (int i = 0; i < playerSkills.Count; i++) {
         PlayerSkill playerSkill = playerSkills[i];
         if (this.RequiredSkillsAtCreation.Contains(playerSkill.IdName)) {
-          list.Add(playerSkill);
+          unlockedSkills.Add(playerSkill);
           playerSkill.IsUnlocked = true;
-          num++;
+          unlockedCount++;
           // i is decremented after the removal so the next skill, which shifts into index i, is
           // still checked.
           playerSkills.RemoveAt(i--);
@@ -343,16 +342,16 @@ public class PlayerBaseClass : BaseClass {
       }
       // Tops up with random abilities until at least 3 are unlocked; throws if fewer than 3 player
       // skills exist.
-      while (num < 3) {
+      while (unlockedCount < 3) {
         int index = UnityEngine.Random.Range(0, playerSkills.Count);
         playerSkills[index].IsUnlocked = true;
-        list.Add(playerSkills[index]);
+        unlockedSkills.Add(playerSkills[index]);
         playerSkills.RemoveAt(index);
-        num++;
+        unlockedCount++;
       }
-      list.Shuffle<PlayerSkill>();
-      for (int j = 0; j < list.Count && j < 6; j++) {
-        this.SetAsActiveForCombatSkill(list[j]);
+      unlockedSkills.Shuffle<PlayerSkill>();
+      for (int j = 0; j < unlockedSkills.Count && j < 6; j++) {
+        this.SetAsActiveForCombatSkill(unlockedSkills[j]);
       }
     }
   }
