@@ -266,9 +266,9 @@ public class RealmSimManager : MonoBehaviour
 		return cities[Random.Range(0, cities.Count)];
 	}
 
-	public CityDetails GetRandomCityLessThanNumEvents(int num)
+	public CityDetails GetRandomCityLessThanNumEvents(int eventLimit)
 	{
-		var cities = CitiesDictionary.Values.Where(c => c.kingdom.IsVisible && WorldInfo.Instance.GetActiveRegionalEvents(c.UniqueId).Count < num).ToList();
+		var cities = CitiesDictionary.Values.Where(c => c.kingdom.IsVisible && WorldInfo.Instance.GetActiveRegionalEvents(c.UniqueId).Count < eventLimit).ToList();
 		return cities.Count > 0 ? cities[Random.Range(0, cities.Count)] : GetRandomCity(true);
 	}
 
@@ -514,14 +514,14 @@ public class RealmSimManager : MonoBehaviour
 		if (!mWorldBuilt)
 			BuildWorld();
 		SimHouseDataManager.Instance.LoadData(reader);
-		var num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		var count = reader.Read<int>();
+		for (var i = 0; i < count; i++)
 		{
 			var id = reader.Read<string>();
 			CitiesDictionary[id].LoadData(reader);
 		}
-		num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		count = reader.Read<int>();
+		for (var i = 0; i < count; i++)
 		{
 			var kingdom = GetKingdom(reader.Read<string>());
 			kingdom.IsVisible = reader.Read<bool>();
@@ -536,8 +536,8 @@ public class RealmSimManager : MonoBehaviour
 	{
 		var houses = SimHouseDataManager.Instance.Houses;
 		var wars = new List<WarObject>();
-		var num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		var warCount = reader.Read<int>();
+		for (var i = 0; i < warCount; i++)
 		{
 			var attacker = houses[reader.Read<string>()];
 			var defender = houses[reader.Read<string>()];
