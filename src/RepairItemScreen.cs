@@ -88,18 +88,17 @@ public class RepairItemScreen : InputHandlerBase
 			EquipmentItem = item as Equipment;
 			if (EquipmentItem is ArmorEquipment)
 			{
-				ArmorEquipment obj = EquipmentItem as ArmorEquipment;
-				EquippedItemType.SetText(EquipmentItem.ItemRarityWithColors + " " + obj.GetArmorTypeDisplay());
+				ArmorEquipment armor = EquipmentItem as ArmorEquipment;
+				EquippedItemType.SetText(EquipmentItem.ItemRarityWithColors + " " + armor.GetArmorTypeDisplay());
 			}
 			else if (EquipmentItem is WeaponEquipment)
 			{
-				WeaponEquipment weaponEquipment = EquipmentItem as WeaponEquipment;
-				weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK).ToString();
-				EquippedItemType.SetText(EquipmentItem.ItemRarityWithColors + " " + weaponEquipment.GetWeaponTypeDisplay());
+				WeaponEquipment weapon = EquipmentItem as WeaponEquipment;
+				weapon.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK).ToString();
+				EquippedItemType.SetText(EquipmentItem.ItemRarityWithColors + " " + weapon.GetWeaponTypeDisplay());
 			}
 			else if (EquipmentItem is OffhandEquipment)
 			{
-				_ = EquipmentItem;
 				EquippedItemType.SetText("");
 			}
 			EquippedItemName.SetText(EquipmentItem.ItemNameWithColors);
@@ -154,30 +153,30 @@ public class RepairItemScreen : InputHandlerBase
 		}
 		else
 		{
-			Item item = GuildManager.Instance.GetItemFromGuildInventory(EquipmentItem.RepairMat);
-			bool flag = true;
-			// A missing material becomes a count-0 copy so the icon still shows; the flag disables
+			Item mat = GuildManager.Instance.GetItemFromGuildInventory(EquipmentItem.RepairMat);
+			bool hasMat = true;
+			// A missing material becomes a count-0 copy so the icon still shows; hasMat disables
 			// its selector.
-			if (item == null)
+			if (mat == null)
 			{
-				flag = false;
-				item = DynamicDataManager.Instance.LootManager.GetCopyOfItem(EquipmentItem.RepairMat);
-				item.itenCount = 0;
+				hasMat = false;
+				mat = DynamicDataManager.Instance.LootManager.GetCopyOfItem(EquipmentItem.RepairMat);
+				mat.itenCount = 0;
 			}
-			Item item2 = GuildManager.Instance.GetItemFromGuildInventory("tioScrap");
-			bool flag2 = true;
-			if (item2 == null)
+			Item scrap = GuildManager.Instance.GetItemFromGuildInventory("tioScrap");
+			bool hasScrap = true;
+			if (scrap == null)
 			{
-				flag2 = false;
-				item2 = DynamicDataManager.Instance.LootManager.GetCopyOfItem("tioScrap");
-				item2.itenCount = 0;
+				hasScrap = false;
+				scrap = DynamicDataManager.Instance.LootManager.GetCopyOfItem("tioScrap");
+				scrap.itenCount = 0;
 			}
-			PlaceholderMatItem = item.getCopy();
-			PlaceholderScrapItem = item2.getCopy();
-			RepairMat.AlwaysShowAmount = flag;
-			ScrapItem.AlwaysShowAmount = flag2;
-			MatSelector.SetEnabled(flag && PlaceholderMatItem.itenCount > 0);
-			ScrapSelector.SetEnabled(flag2 && PlaceholderScrapItem.itenCount > 0);
+			PlaceholderMatItem = mat.getCopy();
+			PlaceholderScrapItem = scrap.getCopy();
+			RepairMat.AlwaysShowAmount = hasMat;
+			ScrapItem.AlwaysShowAmount = hasScrap;
+			MatSelector.SetEnabled(hasMat && PlaceholderMatItem.itenCount > 0);
+			ScrapSelector.SetEnabled(hasScrap && PlaceholderScrapItem.itenCount > 0);
 			RepairMat.HideCost();
 			ScrapItem.HideCost();
 			float repairMatCount = EquipmentItem.RepairMatCount;
@@ -192,18 +191,18 @@ public class RepairItemScreen : InputHandlerBase
 			StartingAmountScrapCount = PlaceholderScrapItem.itenCount;
 			UpdateToggles(updateScrap: false);
 			UpdateToggles(updateScrap: true);
-			if (flag)
+			if (hasMat)
 			{
 				MatSelector.SetIndex(0);
 				OnModifyMatAmount(0);
 			}
-			if (flag2)
+			if (hasScrap)
 			{
 				ScrapSelector.SetIndex(0);
 				OnModifyScrapAmount(0);
 			}
-			RepairMat.SetAsEnabledState(flag);
-			ScrapItem.SetAsEnabledState(flag2);
+			RepairMat.SetAsEnabledState(hasMat);
+			ScrapItem.SetAsEnabledState(hasScrap);
 			RepairMat.SetItem(PlaceholderMatItem);
 			ScrapItem.SetItem(PlaceholderScrapItem);
 		}
@@ -227,20 +226,20 @@ public class RepairItemScreen : InputHandlerBase
 		// ceil(13/10) = 2.
 		if (EquipmentItemCopyToEdit.Durability.DurabilityDmgTracker == 0f)
 		{
-			int val = (int)Mathf.Ceil((float)MatSelector.GetIndex() * refillPerMat);
-			float num = StartingDurabilityDmg - (float)val;
+			int matRestored = (int)Mathf.Ceil(MatSelector.GetIndex() * refillPerMat);
+			float damageLeft = StartingDurabilityDmg - matRestored;
 			// If refillPerScrap is 0, scrap restores nothing, so none is needed.
-			int num2 = ((refillPerScrap == 0f) ? 0 : ((int)Mathf.Max(0f, Mathf.Ceil(num / refillPerScrap))));
-			if (StartingAmountScrapCount - num2 > 0)
+			int scrapNeeded = ((refillPerScrap == 0f) ? 0 : ((int)Mathf.Max(0f, Mathf.Ceil(damageLeft / refillPerScrap))));
+			if (StartingAmountScrapCount - scrapNeeded > 0)
 			{
-				PlaceholderScrapItem.itenCount = StartingAmountScrapCount - num2;
+				PlaceholderScrapItem.itenCount = StartingAmountScrapCount - scrapNeeded;
 			}
 			else
 			{
 				PlaceholderScrapItem.itenCount = 0;
 			}
 			ScrapItem.SetItem(PlaceholderScrapItem);
-			UpdateToggles(updateScrap: true, num2);
+			UpdateToggles(updateScrap: true, scrapNeeded);
 		}
 	}
 
@@ -265,11 +264,11 @@ public class RepairItemScreen : InputHandlerBase
 	/// </summary>
 	private void UpdateDurabilityDisplay()
 	{
-		int val = (int)Mathf.Ceil((float)MatSelector.GetIndex() * refillPerMat);
-		int val2 = (int)Mathf.Ceil((float)ScrapSelector.GetIndex() * refillPerScrap);
-		EquipmentItemCopyToEdit.Durability.DurabilityDmgTracker = Mathf.Max(0f, StartingDurabilityDmg - (float)val - (float)val2);
+		int matRestored = (int)Mathf.Ceil(MatSelector.GetIndex() * refillPerMat);
+		int scrapRestored = (int)Mathf.Ceil(ScrapSelector.GetIndex() * refillPerScrap);
+		EquipmentItemCopyToEdit.Durability.DurabilityDmgTracker = Mathf.Max(0f, StartingDurabilityDmg - matRestored - scrapRestored);
 		EquippedDurability.SetText("<sprite name=\"durabilityIcon\">  " + (int)(EquipmentItemCopyToEdit.Durability.Durability - StartingDurabilityDmg) + " " + Utility.MultiArrowsIcon + " " + EquipmentItemCopyToEdit.Durability.DurabilityDisplay);
-		RepairButton.interactable = val > 0 || val2 > 0;
+		RepairButton.interactable = matRestored > 0 || scrapRestored > 0;
 	}
 
 	/// <summary>
@@ -284,27 +283,27 @@ public class RepairItemScreen : InputHandlerBase
 		}
 		_updateToggles = false;
 		// Damage still left on the preview copy is used to size the selector's options.
-		float num = EquipmentItemCopyToEdit.Durability.Durability - EquipmentItemCopyToEdit.Durability.CurrentDurability;
+		float damageLeft = EquipmentItemCopyToEdit.Durability.Durability - EquipmentItemCopyToEdit.Durability.CurrentDurability;
 		if (!updateScrap)
 		{
-			float num2 = ((num == 0f || refillPerMat == 0f) ? 0f : Mathf.Ceil(num / refillPerMat));
-			System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+			float needed = ((damageLeft == 0f || refillPerMat == 0f) ? 0f : Mathf.Ceil(damageLeft / refillPerMat));
+			System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();
 			int index = MatSelector.GetIndex();
 			// The total is what is still needed plus what is already picked. Example: index 1 and
 			// 2 more needed gives a total of 3, with options capped by the stock held.
-			int num3 = (int)num2 + index;
-			int num4 = Mathf.Min(num3, PlaceholderMatItem.itenCount + index);
-			for (int i = 0; i < num4 + 1; i++)
+			int total = (int)needed + index;
+			int maxOption = Mathf.Min(total, PlaceholderMatItem.itenCount + index);
+			for (int i = 0; i < maxOption + 1; i++)
 			{
-				list.Add(i + "/" + num3 + " " + PlaceholderMatItem.DisplayName);
+				options.Add(i + "/" + total + " " + PlaceholderMatItem.DisplayName);
 			}
 			MatSelector.Wrap = false;
-			MatSelector.SetTextList(list, OnModifyMatAmount, OnModifyMatAmount);
+			MatSelector.SetTextList(options, OnModifyMatAmount, OnModifyMatAmount);
 			MatSelector.SetIndex(index);
-			int index2 = MatSelector.GetIndex();
-			if (StartingAmountMatCount - index2 > 0)
+			int newIndex = MatSelector.GetIndex();
+			if (StartingAmountMatCount - newIndex > 0)
 			{
-				PlaceholderMatItem.itenCount = StartingAmountMatCount - index2;
+				PlaceholderMatItem.itenCount = StartingAmountMatCount - newIndex;
 			}
 			else
 			{
@@ -315,22 +314,22 @@ public class RepairItemScreen : InputHandlerBase
 		}
 		else
 		{
-			float num5 = ((num == 0f || refillPerScrap == 0f) ? 0f : Mathf.Ceil(num / refillPerScrap));
-			System.Collections.Generic.List<string> list2 = new System.Collections.Generic.List<string>();
-			int num6 = ((overrideIndex == -1) ? ScrapSelector.GetIndex() : overrideIndex);
-			int num7 = (int)num5 + num6;
-			int num8 = Mathf.Min(num7, PlaceholderScrapItem.itenCount + num6);
-			for (int j = 0; j < num8 + 1; j++)
+			float needed = ((damageLeft == 0f || refillPerScrap == 0f) ? 0f : Mathf.Ceil(damageLeft / refillPerScrap));
+			System.Collections.Generic.List<string> options = new System.Collections.Generic.List<string>();
+			int index = ((overrideIndex == -1) ? ScrapSelector.GetIndex() : overrideIndex);
+			int total = (int)needed + index;
+			int maxOption = Mathf.Min(total, PlaceholderScrapItem.itenCount + index);
+			for (int j = 0; j < maxOption + 1; j++)
 			{
-				list2.Add(j + "/" + num7 + " " + PlaceholderScrapItem.DisplayName);
+				options.Add(j + "/" + total + " " + PlaceholderScrapItem.DisplayName);
 			}
 			ScrapSelector.Wrap = false;
-			ScrapSelector.SetTextList(list2, OnModifyScrapAmount, OnModifyScrapAmount);
-			ScrapSelector.SetIndex(num6);
-			int index3 = ScrapSelector.GetIndex();
-			if (StartingAmountScrapCount - index3 > 0)
+			ScrapSelector.SetTextList(options, OnModifyScrapAmount, OnModifyScrapAmount);
+			ScrapSelector.SetIndex(index);
+			int newIndex = ScrapSelector.GetIndex();
+			if (StartingAmountScrapCount - newIndex > 0)
 			{
-				PlaceholderScrapItem.itenCount = StartingAmountScrapCount - index3;
+				PlaceholderScrapItem.itenCount = StartingAmountScrapCount - newIndex;
 			}
 			else
 			{
@@ -361,22 +360,22 @@ public class RepairItemScreen : InputHandlerBase
 		}
 		else
 		{
-			Item itemFromGuildInventory = GuildManager.Instance.GetItemFromGuildInventory(PlaceholderMatItem.uniqueID);
-			if (itemFromGuildInventory != null)
+			Item matInInventory = GuildManager.Instance.GetItemFromGuildInventory(PlaceholderMatItem.uniqueID);
+			if (matInInventory != null)
 			{
-				int num = itemFromGuildInventory.itenCount - PlaceholderMatItem.itenCount;
-				for (int i = 0; i < num; i++)
+				int matsUsed = matInInventory.itenCount - PlaceholderMatItem.itenCount;
+				for (int i = 0; i < matsUsed; i++)
 				{
-					GuildManager.Instance.RemoveItemFromGuildInventory(itemFromGuildInventory.uniqueID);
+					GuildManager.Instance.RemoveItemFromGuildInventory(matInInventory.uniqueID);
 				}
 			}
-			Item itemFromGuildInventory2 = GuildManager.Instance.GetItemFromGuildInventory(PlaceholderScrapItem.uniqueID);
-			if (itemFromGuildInventory2 != null)
+			Item scrapInInventory = GuildManager.Instance.GetItemFromGuildInventory(PlaceholderScrapItem.uniqueID);
+			if (scrapInInventory != null)
 			{
-				int num2 = itemFromGuildInventory2.itenCount - PlaceholderScrapItem.itenCount;
-				for (int j = 0; j < num2; j++)
+				int scrapUsed = scrapInInventory.itenCount - PlaceholderScrapItem.itenCount;
+				for (int j = 0; j < scrapUsed; j++)
 				{
-					GuildManager.Instance.RemoveItemFromGuildInventory(itemFromGuildInventory2.uniqueID);
+					GuildManager.Instance.RemoveItemFromGuildInventory(scrapInInventory.uniqueID);
 				}
 			}
 			EquipmentItem.Durability.DurabilityDmgTracker = EquipmentItemCopyToEdit.Durability.DurabilityDmgTracker;
