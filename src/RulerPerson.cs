@@ -43,8 +43,8 @@ public class RulerPerson : PersonData
 		base.LoadData(reader);
 		HouseId = reader.Read<string>();
 		Claims = new List<SimClaimToLand>();
-		var num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		var claimCount = reader.Read<int>();
+		for (var i = 0; i < claimCount; i++)
 			Claims.Add(new SimClaimToLand { ClaimedArea = reader.Read<string>() });
 		Family = new FamilyData();
 		Family.LoadData(reader);

@@ -224,12 +224,12 @@ public class SimHouseDataManager : MonoBehaviour
 		NextDayOfEconomicWarAllowed = reader.Read<int>();
 		NextDayOfReligiousWarAllowed = reader.Read<int>();
 		NextDayOfResourceRaidAllowed = reader.Read<int>();
-		var num = reader.Read<int>();
+		var houseCount = reader.Read<int>();
 		HouseData = new List<SimHouseData>();
 		Houses = new Dictionary<string, SimRulingHouse>();
 		HouseRep = new Dictionary<string, Dictionary<string, SimHouseReputationData>>();
 		var lieges = new Dictionary<SimRulingHouse, string>();
-		for (var i = 0; i < num; i++)
+		for (var i = 0; i < houseCount; i++)
 		{
 			var data = JsonConvert.DeserializeObject<SimHouseData>(reader.Read<string>());
 			HouseData.Add(data);
@@ -260,7 +260,7 @@ public class SimHouseDataManager : MonoBehaviour
 				liege.Faction.AllHouses.Add(pair.Key);
 			}
 		// Every pair was saved; the count is known from the houses.
-		for (var i = 0; i < num * (num - 1); i++)
+		for (var i = 0; i < houseCount * (houseCount - 1); i++)
 		{
 			var rep = new SimHouseReputationData();
 			rep.LoadData(reader);
