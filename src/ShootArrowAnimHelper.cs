@@ -21,18 +21,18 @@ internal class ShootArrowAnimHelper : MonoBehaviour
         if (CombatEngineTIO.Instance.IsCombatActive)
         {
             // This component is two levels below the unit's stage object.
-            BaseUnitStageObject component = base.transform.parent.parent.gameObject.GetComponent<BaseUnitStageObject>();
-            mArrow = Object.Instantiate((GameObject)Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
-            mArrow.transform.position = component.GetCenterOfCharacter().position + new Vector3(0f, 0f, 0f);
+            BaseUnitStageObject stageObject = base.transform.parent.parent.gameObject.GetComponent<BaseUnitStageObject>();
+            mArrow = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
+            mArrow.transform.position = stageObject.GetCenterOfCharacter().position + new Vector3(0f, 0f, 0f);
             mArrow.transform.localScale = new Vector3(-1f, 1f, 1f);
-            mArrowAbility = component.CharacterClass.GetSkills().FirstOrDefault((BaseSkill s) => s.IdName == "Quickdraw") as AbilityArrowShot;
+            mArrowAbility = stageObject.CharacterClass.GetSkills().FirstOrDefault((BaseSkill s) => s.IdName == "Quickdraw") as AbilityArrowShot;
             mFireToPosition = mArrowAbility.FireAtPosition;
-            Vector3 vector = mFireToPosition - mArrow.transform.position;
+            Vector3 toTarget = mFireToPosition - mArrow.transform.position;
             // Degrees from radians; the extra 180 matches the sprite flip to -1 on x.
-            float num = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-            Quaternion quaternion = Quaternion.LookRotation(Vector3.forward);
-            quaternion *= Quaternion.Euler(0f, 0f, num + 180f);
-            mArrow.transform.localRotation = quaternion;
+            float angle = Mathf.Atan2(toTarget.y, toTarget.x) * 57.29578f;
+            Quaternion rotation = Quaternion.LookRotation(Vector3.forward);
+            rotation *= Quaternion.Euler(0f, 0f, angle + 180f);
+            mArrow.transform.localRotation = rotation;
             StartCoroutine(DoArrowAnim());
         }
         else
@@ -52,9 +52,9 @@ internal class ShootArrowAnimHelper : MonoBehaviour
     private IEnumerator DoArrowAnim()
     {
         Vector3Tween tween = new Vector3Tween();
-        float num = Vector3.Distance(mArrowAbility.FireAtPosition, mArrow.transform.position);
+        float distance = Vector3.Distance(mArrowAbility.FireAtPosition, mArrow.transform.position);
         // Duration grows with distance at 1500 units per second: 750 units gives 0.5 s.
-        tween.Start(mArrow.transform.position, mArrowAbility.FireAtPosition, num / 1500f, ScaleFuncs.Linear);
+        tween.Start(mArrow.transform.position, mArrowAbility.FireAtPosition, distance / 1500f, ScaleFuncs.Linear);
         while (tween.State == TweenState.Running)
         {
             tween.Update(Time.deltaTime);

@@ -103,55 +103,55 @@ internal class SnowPitTile : EffectedTile
                 return;
             }
             Cell cell = OurCell;
-            System.Collections.Generic.List<Cell> list = new System.Collections.Generic.List<Cell>();
+            System.Collections.Generic.List<Cell> excludedCells = new System.Collections.Generic.List<Cell>();
             // Every living party member and enemy counts, since anyone on the cell falls.
-            System.Collections.Generic.List<BaseClass> list2 = new System.Collections.Generic.List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
-            System.Collections.Generic.List<Cell> list3;
+            System.Collections.Generic.List<BaseClass> livingUnits = new System.Collections.Generic.List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
+            System.Collections.Generic.List<Cell> landingCells;
             foreach (BaseEnemy enemy in CombatEngineTIO.Instance.GetEnemies())
             {
                 if (enemy.IsAlive)
                 {
-                    list2.Add(enemy);
+                    livingUnits.Add(enemy);
                 }
             }
-            if (list2.Count > 0)
+            if (livingUnits.Count > 0)
             {
                 CombatEngineTIO.Instance.RemoveEndOfRoundBlock(guid);
                 // Holds the end of the round until the fall callback clears this block.
                 guid = CombatEngineTIO.Instance.AddEndOfRoundBlock("wait for this to happen before we move on");
             }
-            list3 = new System.Collections.Generic.List<Cell>(CombatEngineTIO.Instance.CellGrid.Cells);
-            bool characterIsDead = false;
-            foreach (BaseClass item in list2)
+            landingCells = new System.Collections.Generic.List<Cell>(CombatEngineTIO.Instance.CellGrid.Cells);
+            bool anyoneFell = false;
+            foreach (BaseClass unit in livingUnits)
             {
                 // Only the entering character and any unit on this cell fall.
-                if (!(item == character) && !(item.StageObject.Cell == OurCell))
+                if (!(unit == character) && !(unit.StageObject.Cell == OurCell))
                 {
                     continue;
                 }
-                characterIsDead = true;
-                if (CombatEngineTIO.Instance.GetCurrentCharactersTurn() == item)
+                anyoneFell = true;
+                if (CombatEngineTIO.Instance.GetCurrentCharactersTurn() == unit)
                 {
-                    item.EndCurrentTurnAsap = true;
+                    unit.EndCurrentTurnAsap = true;
                 }
                 cell = OurCell;
                 // A random offset picks a nearby landing cell.
                 Vector3 direction = new Vector3(UnityEngine.Random.Range(-15, 15), UnityEngine.Random.Range(-15, 15), 0f);
-                list3.Remove(OurCell);
-                foreach (Cell item2 in list)
+                landingCells.Remove(OurCell);
+                foreach (Cell excluded in excludedCells)
                 {
-                    list3.Remove(item2);
+                    landingCells.Remove(excluded);
                 }
-                MyHexagon closestCellToPosition = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(cell.transform.position + direction, true, list3) as MyHexagon;
+                MyHexagon closestCellToPosition = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(cell.transform.position + direction, true, landingCells) as MyHexagon;
                 // Each landing cell is taken out of the pool so two fallers never land on the same
                 // cell.
-                list3.Remove(closestCellToPosition);
-                item.StageObject.transform.position = new Vector3(OurCell.transform.position.x, OurCell.transform.position.y, OurCell.transform.position.z);
+                landingCells.Remove(closestCellToPosition);
+                unit.StageObject.transform.position = new Vector3(OurCell.transform.position.x, OurCell.transform.position.y, OurCell.transform.position.z);
                 // The unit is moved onto this cell before falling so the fall starts from here.
-                item.StageObject.Cell.SetOccupiedObject(null);
-                item.StageObject.Cell = OurCell;
-                OurCell.SetOccupiedObject(item.StageObject);
-                StartCoroutine(item.StageObject.FallDownHole(OurCell, closestCellToPosition.transform.position, delegate
+                unit.StageObject.Cell.SetOccupiedObject(null);
+                unit.StageObject.Cell = OurCell;
+                OurCell.SetOccupiedObject(unit.StageObject);
+                StartCoroutine(unit.StageObject.FallDownHole(OurCell, closestCellToPosition.transform.position, delegate
                 {
                     Debug.Log("Fell down hole callback done!");
                     CombatEngineTIO.Instance.RemoveEndOfRoundBlock(guid);
@@ -159,7 +159,7 @@ internal class SnowPitTile : EffectedTile
                     Obstacle.SetActive(value: true);
                 }, 0.4f, closestCellToPosition));
             }
-            if (!characterIsDead)
+            if (!anyoneFell)
             {
                 CombatEngineTIO.Instance.RemoveEndOfRoundBlock(guid);
                 guid = ShortGuid.Empty;

@@ -94,19 +94,19 @@ public class StatusText : MonoBehaviour
 
     public float GetTextWidth()
     {
-        float t = 0;
+        float width = 0;
         // Works with either a legacy Text or a TextMeshProUGUI child. If neither is present, the
         // else branch throws.
         Text tField = transform.Find("Text").GetComponent<Text>();
         if (tField != null)
         {
-            t = tField.preferredWidth;
+            width = tField.preferredWidth;
         }
         else
         {
-            t = transform.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().preferredWidth;
+            width = transform.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().preferredWidth;
         }
-        return t;
+        return width;
     }
     public void SetText(string s)
     {
