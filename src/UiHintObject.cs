@@ -120,40 +120,40 @@ public class UiHintObject :
 
     // Takes the first TextMeshPro in children, which may be the Fallback label if it is active and
     // comes first.
-    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>();
-    componentInChildren.SetText(text);
+    TextMeshProUGUI label = this.GetComponentInChildren<TextMeshProUGUI>();
+    label.SetText(text);
     // Forcing a mesh update makes preferredWidth current before UpdateTextPosition reads it.
-    componentInChildren.ForceMeshUpdate();
+    label.ForceMeshUpdate();
     this.UpdateTextPosition(alignment);
   }
 
   protected virtual void UpdateTextPosition(TextAlignment alignment)
   {
-    TextMeshProUGUI componentInChildren = this.GetComponentInChildren<TextMeshProUGUI>();
+    TextMeshProUGUI label = this.GetComponentInChildren<TextMeshProUGUI>();
     Image image = this.Image;
     switch (alignment)
     {
       case TextAlignment.Left:
         // Left: text starts 6 units right of the icon, e.g. icon 32 wide places text at x = 38.
-        componentInChildren.GetComponent<RectTransform>().anchoredPosition = new Vector2(Mathf.Round(image.preferredWidth + 6f), 0.0f);
+        label.GetComponent<RectTransform>().anchoredPosition = new Vector2(Mathf.Round(image.preferredWidth + 6f), 0.0f);
         // Layout width covers the text plus its offset plus 10 units, e.g. 100 + 38 + 10 = 148.
-        this.GetComponent<LayoutElement>().preferredWidth = Mathf.Round(componentInChildren.preferredWidth + componentInChildren.GetComponent<RectTransform>().anchoredPosition.x + 10f);
+        this.GetComponent<LayoutElement>().preferredWidth = Mathf.Round(label.preferredWidth + label.GetComponent<RectTransform>().anchoredPosition.x + 10f);
         break;
       case TextAlignment.Right:
-        RectTransform component1 = image.GetComponent<RectTransform>();
+        RectTransform rightIconRect = image.GetComponent<RectTransform>();
         // Right: the text is anchored at 0 and the icon sits left of it with a 15-unit gap.
-        component1.anchoredPosition = new Vector2(Mathf.Round((-componentInChildren.preferredWidth - 15f - component1.sizeDelta.x)), 0.0f);
-        componentInChildren.alignment = TextAlignmentOptions.Right;
-        componentInChildren.rectTransform.pivot = new Vector2(1f, 1f);
-        componentInChildren.rectTransform.anchoredPosition = new Vector2(0.0f, 0.0f);
+        rightIconRect.anchoredPosition = new Vector2(Mathf.Round((-label.preferredWidth - 15f - rightIconRect.sizeDelta.x)), 0.0f);
+        label.alignment = TextAlignmentOptions.Right;
+        label.rectTransform.pivot = new Vector2(1f, 1f);
+        label.rectTransform.anchoredPosition = new Vector2(0.0f, 0.0f);
         break;
       case TextAlignment.Center:
-        RectTransform component2 = image.GetComponent<RectTransform>();
+        RectTransform centerIconRect = image.GetComponent<RectTransform>();
         // Center: the icon goes left of the text's half-width with a 5-unit gap.
-        component2.anchoredPosition = new Vector2(Mathf.Round((-componentInChildren.preferredWidth * 0.5f - 5f - component2.sizeDelta.x)), 0.0f);
-        componentInChildren.alignment = TextAlignmentOptions.Center;
-        componentInChildren.rectTransform.pivot = new Vector2(0.5f, 1f);
-        componentInChildren.rectTransform.anchoredPosition = new Vector2(0.0f, 0.0f);
+        centerIconRect.anchoredPosition = new Vector2(Mathf.Round((-label.preferredWidth * 0.5f - 5f - centerIconRect.sizeDelta.x)), 0.0f);
+        label.alignment = TextAlignmentOptions.Center;
+        label.rectTransform.pivot = new Vector2(0.5f, 1f);
+        label.rectTransform.anchoredPosition = new Vector2(0.0f, 0.0f);
         break;
     }
   }

@@ -112,13 +112,13 @@ namespace TIO.Quests
             int injuryTierNumber = 0;
             if (int.TryParse(injuryTier, out injuryTierNumber))
             {
-                foreach(BaseClass baseClass in GuildManager.Instance.GetRoster(true))
+                foreach(BaseClass member in GuildManager.Instance.GetRoster(true))
                 {
-                    foreach(BodyPartInjuryTier tier in baseClass.GetInjuries())
+                    foreach(BodyPartInjuryTier tier in member.GetInjuries())
                     {
                         if (tier.InjuryTier >= injuryTierNumber)
                         {
-                            CachedInjuredCharacter = baseClass;
+                            CachedInjuredCharacter = member;
                             return;
                         }
                     }
@@ -157,10 +157,10 @@ namespace TIO.Quests
         [YarnCommand("ClearPartyInjuries")]
         public void ClearPartyInjuries()
         {
-            foreach(BaseClass baseClass in PartyManager.Instance.GetCurrentAliveParty(false, true))
+            foreach(BaseClass member in PartyManager.Instance.GetCurrentAliveParty(false, true))
             {
-                baseClass.RemoveAllInjuries();
-                CombatEngineTIO.Instance.UpdatePlayerStatsUI(baseClass);
+                member.RemoveAllInjuries();
+                CombatEngineTIO.Instance.UpdatePlayerStatsUI(member);
             }
         }
 
@@ -171,12 +171,12 @@ namespace TIO.Quests
         [YarnCommand("SetEncounterPointPercent")]
         public void SetEncounterPointPercent(string value)
         {
-            float num = 0;
-            if (float.TryParse(value, out num))
+            float percentage = 0;
+            if (float.TryParse(value, out percentage))
             {
                 if (NpcEventManager.Instance.CurrentEvent != null)
                 {
-                    NpcEventManager.Instance.CurrentEvent.EncounterPointPercentage = num;
+                    NpcEventManager.Instance.CurrentEvent.EncounterPointPercentage = percentage;
                 }
             }
         }
@@ -184,12 +184,12 @@ namespace TIO.Quests
         [YarnCommand("SetEncounterMaxUnitsAtStart")]
         public void SetEncounterMaxUnitsAtStart(string value)
         {
-            int num = 0;
-            if (int.TryParse(value, out num))
+            int maxUnits = 0;
+            if (int.TryParse(value, out maxUnits))
             {
                 if (NpcEventManager.Instance.CurrentEvent != null)
                 {
-                    NpcEventManager.Instance.CurrentEvent.UpFrontOverride = num;
+                    NpcEventManager.Instance.CurrentEvent.UpFrontOverride = maxUnits;
                 }
             }
         }
@@ -212,12 +212,12 @@ namespace TIO.Quests
         [YarnCommand("SetExtraEncounterPoints")]
         public void ExtraEncounterPoints(string value)
         {
-            int num = 0;
-            if (int.TryParse(value, out num))
+            int extraPoints = 0;
+            if (int.TryParse(value, out extraPoints))
             {
                 if (NpcEventManager.Instance.CurrentEvent != null)
                 {
-                    NpcEventManager.Instance.CurrentEvent.ExtraEncounterPoints = num;
+                    NpcEventManager.Instance.CurrentEvent.ExtraEncounterPoints = extraPoints;
                 }
             }
         }
