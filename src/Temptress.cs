@@ -52,47 +52,47 @@ public class Temptress : EmpowerDemonEnemy
       this.RemoveFromTurnOrderOnDeath = false;
       this.MainDamageType = ResistType.PIERCING;
       this.VoicePack = FModSounds.Instance.GetVoicePack(VoicePackName.FEMALE0);
-      WeaponAttack weaponAttack1 = new WeaponAttack("CorruptingTouch", (BaseClass) this);
-      weaponAttack1.InitWeaponAttack(ResistType.SLASHING, "Corrupting Touch", "", 1f, 0.0f, FModEvents.TemptressCorruptingTouch, "", 3, "Attack0", new WeaponAttack.OnHitCallback(this.OnTouch), (WeaponAttack.OnHitCallback) null);
-      weaponAttack1.OnHitLandedSound = FModEvents.SliceBodyImpact;
-      weaponAttack1.CurrentSkillTypeClassification = SkillTypeClassification.RANGE_DMG;
-      this.mSkills.Add((BaseSkill) weaponAttack1);
-      SimpleSkillWithCallback simpleSkillWithCallback1 = new SimpleSkillWithCallback("AllureChannel", this);
+      WeaponAttack corruptingTouch = new WeaponAttack("CorruptingTouch", this);
+      corruptingTouch.InitWeaponAttack(ResistType.SLASHING, "Corrupting Touch", "", 1f, 0.0f, FModEvents.TemptressCorruptingTouch, "", 3, "Attack0", new WeaponAttack.OnHitCallback(this.OnTouch), null);
+      corruptingTouch.OnHitLandedSound = FModEvents.SliceBodyImpact;
+      corruptingTouch.CurrentSkillTypeClassification = SkillTypeClassification.RANGE_DMG;
+      this.mSkills.Add(corruptingTouch);
+      SimpleSkillWithCallback allureChannelSkill = new SimpleSkillWithCallback("AllureChannel", this);
       // Channel skills use a bool animation flag that stays on until the matching release skill
       // clears "Channel0".
-      simpleSkillWithCallback1.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.AllureChannel), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback1.AnimationIsBool = true;
-      simpleSkillWithCallback1.CooldownRounds = 3;
-      simpleSkillWithCallback1.ChannelTurnLength = 5;
-      simpleSkillWithCallback1.CanWeCrit = false;
-      simpleSkillWithCallback1.ShowTargettingOnCell = simpleSkillWithCallback1.PanToTargetOnUse = false;
-      simpleSkillWithCallback1.PreventMovement = true;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback1);
-      SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("AlluringDarkness", this);
-      simpleSkillWithCallback2.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressAlluringDarkness, "", 3, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnAlluringDarkness), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback2.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
-      simpleSkillWithCallback2.ShowTargettingOnCell = simpleSkillWithCallback2.PanToTargetOnUse = false;
-      simpleSkillWithCallback2.CanWeCrit = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback2);
-      SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("channelling", this);
-      simpleSkillWithCallback3.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateChannel), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback3.AnimationIsBool = true;
-      simpleSkillWithCallback3.CooldownRounds = 3;
-      simpleSkillWithCallback3.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
-      simpleSkillWithCallback3.ChannelTurnLength = 6;
-      simpleSkillWithCallback3.CanWeCrit = false;
-      simpleSkillWithCallback3.ShowTargettingOnCell = simpleSkillWithCallback3.PanToTargetOnUse = false;
-      simpleSkillWithCallback3.PreventMovement = true;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback3);
-      SimpleSkillWithCallback simpleSkillWithCallback4 = new SimpleSkillWithCallback("charm", this);
+      allureChannelSkill.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.AllureChannel), SkillTypeClassification.SPELL_DEBUFF, null, 0.0f);
+      allureChannelSkill.AnimationIsBool = true;
+      allureChannelSkill.CooldownRounds = 3;
+      allureChannelSkill.ChannelTurnLength = 5;
+      allureChannelSkill.CanWeCrit = false;
+      allureChannelSkill.ShowTargettingOnCell = allureChannelSkill.PanToTargetOnUse = false;
+      allureChannelSkill.PreventMovement = true;
+      this.mSkills.Add(allureChannelSkill);
+      SimpleSkillWithCallback alluringDarknessSkill = new SimpleSkillWithCallback("AlluringDarkness", this);
+      alluringDarknessSkill.InitWeaponAttack(ResistType.NONE, "Alluring Darkness", "", 0.0f, FModEvents.TemptressAlluringDarkness, "", 3, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnAlluringDarkness), SkillTypeClassification.SPELL_DEBUFF, null, 0.0f);
+      alluringDarknessSkill.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
+      alluringDarknessSkill.ShowTargettingOnCell = alluringDarknessSkill.PanToTargetOnUse = false;
+      alluringDarknessSkill.CanWeCrit = false;
+      this.mSkills.Add(alluringDarknessSkill);
+      SimpleSkillWithCallback subjugateChannelSkill = new SimpleSkillWithCallback("channelling", this);
+      subjugateChannelSkill.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugateLoop, "", 3, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateChannel), SkillTypeClassification.SPELL_DEBUFF, null, 0.0f);
+      subjugateChannelSkill.AnimationIsBool = true;
+      subjugateChannelSkill.CooldownRounds = 3;
+      subjugateChannelSkill.AiTargetTestCallback = new BaseSkill.AiTargetTestCallbackDelegate(this.TestIfCanSubjugate);
+      subjugateChannelSkill.ChannelTurnLength = 6;
+      subjugateChannelSkill.CanWeCrit = false;
+      subjugateChannelSkill.ShowTargettingOnCell = subjugateChannelSkill.PanToTargetOnUse = false;
+      subjugateChannelSkill.PreventMovement = true;
+      this.mSkills.Add(subjugateChannelSkill);
+      SimpleSkillWithCallback subjugateSkill = new SimpleSkillWithCallback("charm", this);
       // Range 99 lets the release reach whichever unit was picked, wherever it stands once the
       // channel ends.
-      simpleSkillWithCallback4.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugate, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateActivate), SkillTypeClassification.SPELL_DEBUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback4.CanWeCrit = false;
-      simpleSkillWithCallback4.PreventMovement = true;
-      simpleSkillWithCallback4.VoiceTrack = this.VoicePack.OnDealDamage1;
-      simpleSkillWithCallback4.ShowTargettingOnCell = simpleSkillWithCallback4.PanToTargetOnUse = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback4);
+      subjugateSkill.InitWeaponAttack(ResistType.NONE, "Subjugate", "", 0.0f, FModEvents.TemptressSubjugate, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.SubjugateActivate), SkillTypeClassification.SPELL_DEBUFF, null, 0.0f);
+      subjugateSkill.CanWeCrit = false;
+      subjugateSkill.PreventMovement = true;
+      subjugateSkill.VoiceTrack = this.VoicePack.OnDealDamage1;
+      subjugateSkill.ShowTargettingOnCell = subjugateSkill.PanToTargetOnUse = false;
+      this.mSkills.Add(subjugateSkill);
       this.ClassName = this.VariantOfSameTypeName;
       this.ClassDescription = "<elementdark></elementdark>Demon";
       this.PreferredCol = CombatPositionCol.FRONT;
@@ -128,7 +128,7 @@ public class Temptress : EmpowerDemonEnemy
         return false;
       // CorruptedTile objects are children of a cell, so this checks the target's cell for a tile
       // laid by the touch attack or Alluring Darkness.
-      return (UnityEngine.Object) unit.StageObject.Cell.GetComponentInChildren<CorruptedTile>() != (UnityEngine.Object) null;
+      return unit.StageObject.Cell.GetComponentInChildren<CorruptedTile>() != null;
     }
 
     public void SubjugateChannel(
@@ -146,7 +146,7 @@ public class Temptress : EmpowerDemonEnemy
     {
       // Charm lasts 2 rounds; the channel animation is turned off here because it was started as a
       // bool and does not end by itself.
-      target.AddDebuff((DebuffBase) new DebuffCharm(target, caster, 2, 1f));
+      target.AddDebuff(new DebuffCharm(target, caster, 2, 1f));
       this.IsCharging = false;
       this.SetAnimBool("Channel0", false, true);
     }
@@ -157,7 +157,7 @@ public class Temptress : EmpowerDemonEnemy
     /// </summary>
     public float OnTouch(BaseClass target, bool didWeCrit, float damageDealt)
     {
-      UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, ((Component) target.StageObject.Cell).transform).GetComponent<CorruptedTile>().OurCell = target.StageObject.Cell;
+      UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0], target.StageObject.Cell.transform.position, Quaternion.identity, target.StageObject.Cell.transform).GetComponent<CorruptedTile>().OurCell = target.StageObject.Cell;
       return 0.0f;
     }
 
@@ -186,8 +186,8 @@ public class Temptress : EmpowerDemonEnemy
       // The target is pulled next to the caster, put to sleep for 2 rounds, and the landing cell
       // is corrupted.
       target.StageObject.MoveToNewLocationGradually(this.alluringDarknessCell, 0.0f, false, false, 0.0f, 0);
-      target.AddDebuff((DebuffBase) new DebuffSleep(target, (BaseClass) null, 2, "", 1f));
-      UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0], ((Component) this.alluringDarknessCell).transform.position, Quaternion.identity, ((Component) this.alluringDarknessCell).transform).GetComponent<CorruptedTile>().OurCell = this.alluringDarknessCell;
+      target.AddDebuff(new DebuffSleep(target, null, 2, "", 1f));
+      UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0], this.alluringDarknessCell.transform.position, Quaternion.identity, this.alluringDarknessCell.transform).GetComponent<CorruptedTile>().OurCell = this.alluringDarknessCell;
     }
 
     /// <summary>
@@ -199,8 +199,8 @@ public class Temptress : EmpowerDemonEnemy
       if (skillType == SkillTypeClassification.SPELL_DEBUFF)
       {
         if (this.IsCharging)
-          return this.mSkills.First<BaseSkill>((Func<BaseSkill, bool>) (d => d.IdName == "charm"));
-        return this.mSkills.First<BaseSkill>((Func<BaseSkill, bool>) (d => d.IdName == "channelling"));
+          return this.mSkills.First<BaseSkill>(d => d.IdName == "charm");
+        return this.mSkills.First<BaseSkill>(d => d.IdName == "channelling");
       }
       return base.GetSkillToUseByType(skillType);
     }
@@ -213,7 +213,7 @@ public class Temptress : EmpowerDemonEnemy
       // Subjugate scores only targets already on a CorruptedTile: 1 if so, 0 if not.
       if (skill.IdName == "channelling")
       {
-        if ((UnityEngine.Object) target.StageObject.Cell.GetComponentInChildren<CorruptedTile>() != (UnityEngine.Object) null)
+        if (target.StageObject.Cell.GetComponentInChildren<CorruptedTile>() != null)
           return 1f;
         return 0.0f;
       }
@@ -221,7 +221,7 @@ public class Temptress : EmpowerDemonEnemy
         return 1f;
       // Alluring Darkness needs a free neighbour of the candidate cell to pull the target into.
       this.alluringDarknessCell = cell.GetNeighbourFarthestFromEnemy(false);
-      if ((UnityEngine.Object) this.alluringDarknessCell != (UnityEngine.Object) null && !this.alluringDarknessCell.IsTaken)
+      if (this.alluringDarknessCell != null && !this.alluringDarknessCell.IsTaken)
         return 1f;
       return 0.0f;
     }
