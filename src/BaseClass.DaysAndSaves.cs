@@ -492,13 +492,13 @@ public partial class BaseClass
         {
             CurrentOutfitPaletteIndex = UnityEngine.Random.Range(0, StageObject.PaletteSwapper.NumOutfitPalettes);
             PortraitDataObject p = DynamicDataManager.Instance.PortraitCustomizationImages[PortraitFaceTypeId];
-            if(p.Images[PortraitLayerEnum.Face].TryGetValue( PortraitCustomizations[PortraitLayerEnum.Face], out XmlPortraitContent layer ))
+            if(p.Images[PortraitLayerEnum.Face].TryGetValue( PortraitCustomizations[PortraitLayerEnum.Face], out XmlPortraitContent faceLayer ))
             {
-                CurrentSkinPaletteIndex = layer.Palette;
+                CurrentSkinPaletteIndex = faceLayer.Palette;
             }
-            if (p.Images[PortraitLayerEnum.Hair].TryGetValue(PortraitCustomizations[PortraitLayerEnum.Hair], out XmlPortraitContent layer2))
+            if (p.Images[PortraitLayerEnum.Hair].TryGetValue(PortraitCustomizations[PortraitLayerEnum.Hair], out XmlPortraitContent hairLayer))
             {
-                CurrentHairPaletteIndex = layer2.Palette;
+                CurrentHairPaletteIndex = hairLayer.Palette;
             }
         }
     }
@@ -654,8 +654,8 @@ public partial class BaseClass
         // Gear needs its owner set back after loading, because the owner is not part of the saved
         // data.
         Gear.Character = this;
-        int mRelationshipCount = reader.Read<int>();
-        for (int i = 0; i < mRelationshipCount; ++i)
+        int relationshipCount = reader.Read<int>();
+        for (int i = 0; i < relationshipCount; ++i)
         {
             // Each relationship reports its own key while loading, and a repeated guid overwrites
             // the earlier entry.

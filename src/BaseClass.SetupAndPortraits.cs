@@ -158,11 +158,11 @@ public partial class BaseClass
 		CurrentBleedOutPips = TotalBleedOutPips;
 		// One stat object is built per sub-stat, and the loop index is cast to CharacterSubStats.
 		// The enum values 0 to 13 must line up with the SubStatName tables.
-		for (int i = 0; i < 14; i++)
+		for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
 		{
 			mSubStats.Add(new SubStatObject(0f, LocalizationManager.GetTranslation(CharacterStatObject.SubStatName[i]), LocalizationManager.GetTranslation(CharacterStatObject.SubStatNameShort[i]), this, (CharacterEnums.CharacterSubStats)i));
 		}
-		for (int j = 0; j < 14; j++)
+		for (int j = 0; j < (int)CharacterEnums.CharacterSubStats.COUNT; j++)
 		{
 			mTioStatObjects.Add(new TioCharacterStatObject(0f, LocalizationManager.GetTranslation(CharacterStatObject.SubStatName[j]), LocalizationManager.GetTranslation(CharacterStatObject.SubStatNameShort[j]), this, (CharacterEnums.CharacterSubStats)j));
 		}
@@ -232,8 +232,8 @@ public partial class BaseClass
 		// the caller. A later Remove then finds nothing to remove.
 		if (!CombatEngineTIO.Instance.OverrideDisableStatMods)
 		{
-			// The bound 14 must match the number of stat objects built in the constructor.
-			for (int i = 0; i < 14; i++)
+			// The bound COUNT (14) must match the number of stat objects built in the constructor.
+			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
 			{
 				if (mTioStatObjects[i].StatEnum == stat)
 				{
@@ -249,7 +249,7 @@ public partial class BaseClass
 	{
 		if (mod != null)
 		{
-			for (int i = 0; i < 14; i++)
+			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
 			{
 				if (mTioStatObjects[i].StatEnum == stat)
 				{
@@ -393,12 +393,12 @@ public partial class BaseClass
 
 	public void ApplyInjuryToBodyPart(BodyPartLocationEnum part, bool force1TierIncrement)
 	{
-		BodyPartInjuryTier previousInjury = (mInjuries.ContainsKey(part) ? mInjuries[part] : null);
+		BodyPartInjuryTier injury = (mInjuries.ContainsKey(part) ? mInjuries[part] : null);
 		// GetNewInjury receives the current tier for this part, or null if the part is unhurt, and
-		// returns the part's next injury. From here on, previousInjury holds that new injury, not
+		// returns the part's next injury. From here on, injury holds that new injury, not
 		// the old one.
-		mInjuries[part] = InjuriesManager.Instance.GetNewInjury(previousInjury, part, force1TierIncrement);
-		previousInjury = mInjuries[part];
+		mInjuries[part] = InjuriesManager.Instance.GetNewInjury(injury, part, force1TierIncrement);
+		injury = mInjuries[part];
 		// Any list entry for this part or with the same name is removed before the add, so
 		// mInjuryList holds at most one copy of each named injury.
 		mInjuryList.RemoveAll((BodyPartInjuryTier inj) => inj.TypeEnum == part || inj.Name == mInjuries[part].Name);
@@ -406,17 +406,17 @@ public partial class BaseClass
 		{
 			mInjuryList.Add(mInjuries[part]);
 		}
-		if (previousInjury != null)
+		if (injury != null)
 		{
-			for (int j = 0; j < previousInjury.InjuryEffects.Count; j++)
+			for (int j = 0; j < injury.InjuryEffects.Count; j++)
 			{
-				InjuryEffectJsonObject value2;
-				if (!InjuriesManager.Instance.InjuryEffectsDictionary.TryGetValue(previousInjury.InjuryEffects[j], out value2))
+				InjuryEffectJsonObject foundEffect;
+				if (!InjuriesManager.Instance.InjuryEffectsDictionary.TryGetValue(injury.InjuryEffects[j], out foundEffect))
 				{
-					Debug.Log(previousInjury.InjuryEffects[j] + " not found");
+					Debug.Log(injury.InjuryEffects[j] + " not found");
 					continue;
 				}
-				InjuryEffectJsonObject injuryEffectJsonObject = InjuriesManager.Instance.InjuryEffectsDictionary[previousInjury.InjuryEffects[j]];
+				InjuryEffectJsonObject injuryEffectJsonObject = InjuriesManager.Instance.InjuryEffectsDictionary[injury.InjuryEffects[j]];
 				switch (injuryEffectJsonObject.TypeEnum)
 				{
 				// A "Dead" effect kills unless an equipped BreakAndHealOnDeath item triggers
@@ -427,7 +427,7 @@ public partial class BaseClass
 					{
 						break;
 					}
-					GenPop genPop = PopupManager.Instance.SpawnSimpleGenPop("Death", CharacterInfo.FirstLastName + " has succumbed to " + CharacterInfo.pronounPossessive + " injuries.\n\n" + previousInjury.InjuryLabel + "\n" + previousInjury.Description, true);
+					GenPop genPop = PopupManager.Instance.SpawnSimpleGenPop("Death", CharacterInfo.FirstLastName + " has succumbed to " + CharacterInfo.pronounPossessive + " injuries.\n\n" + injury.InjuryLabel + "\n" + injury.Description, true);
 					genPop.AddOkButton();
 					genPop.Show(true);
 					_OnDeath();
@@ -447,7 +447,7 @@ public partial class BaseClass
 			}
 			// InjuryPoints grows by the tier plus 1, so a tier-0 injury still costs 1 point and a
 			// tier-2 injury costs 3.
-			InjuryPoints += previousInjury.InjuryTier + 1;
+			InjuryPoints += injury.InjuryTier + 1;
 		}
 		if (AreWeInADungeon())
 		{
@@ -456,7 +456,7 @@ public partial class BaseClass
 			SystemsManager.Instance.StartChildCoroutine(_showInjuryIconsAndText(mInjuries[part]));
 			CombatEngineTIO.Instance.UpdatePlayerStatsUI(this);
 			// This line dereferences the new injury and will throw if GetNewInjury returned null.
-			QuestAndDialogueLoader.Instance.InsertTextIntoScriptedEvent(CharacterInfo.FirstLastName + " has been injured! (" + previousInjury.InjuryLabel + ")");
+			QuestAndDialogueLoader.Instance.InsertTextIntoScriptedEvent(CharacterInfo.FirstLastName + " has been injured! (" + injury.InjuryLabel + ")");
 		}
 	}
 
@@ -508,27 +508,27 @@ public partial class BaseClass
 	{
 		if (File.Exists(this.PortraitObject + ".png"))
 		{
-			byte[] array = File.ReadAllBytes(this.PortraitObject + ".png");
+			byte[] pngBytes = File.ReadAllBytes(this.PortraitObject + ".png");
 			// The 2x2 size is only a placeholder, because LoadImage resizes the texture to the
 			// PNG's real dimensions. Point filtering keeps the pixel art crisp.
-			Texture2D texture2D = new Texture2D(2, 2);
-			texture2D.LoadImage(array);
+			Texture2D portraitTexture = new Texture2D(2, 2);
+			portraitTexture.LoadImage(pngBytes);
 
-			if (texture2D != null)
+			if (portraitTexture != null)
 			{
-				texture2D.filterMode = FilterMode.Point;
-				this.mPortraitImage = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), Vector2.zero);
+				portraitTexture.filterMode = FilterMode.Point;
+				this.mPortraitImage = Sprite.Create(portraitTexture, new Rect(0f, 0f, portraitTexture.width, portraitTexture.height), Vector2.zero);
 			}
 		}
 		if (File.Exists(this.TurnOrderPotrait + ".png"))
 		{
-			byte[] array = File.ReadAllBytes(this.TurnOrderPotrait + ".png");
-			Texture2D texture2D2 = new Texture2D(2, 2);
-			texture2D2.LoadImage(array);
-			if (texture2D2 != null)
+			byte[] pngBytes = File.ReadAllBytes(this.TurnOrderPotrait + ".png");
+			Texture2D turnOrderTexture = new Texture2D(2, 2);
+			turnOrderTexture.LoadImage(pngBytes);
+			if (turnOrderTexture != null)
 			{
-				texture2D2.filterMode = FilterMode.Point;
-				this.mPortraitTurnImage = Sprite.Create(texture2D2, new Rect(0f, 0f, texture2D2.width, texture2D2.height), Vector2.zero);
+				turnOrderTexture.filterMode = FilterMode.Point;
+				this.mPortraitTurnImage = Sprite.Create(turnOrderTexture, new Rect(0f, 0f, turnOrderTexture.width, turnOrderTexture.height), Vector2.zero);
 			}
 		}
 		// The portrait files can load before the game data is ready. SetDefaultPortrait needs
@@ -605,51 +605,51 @@ public partial class BaseClass
 
 	private void _EnterOldAge()
 	{
-		var data2 = DynamicDataManager.Instance.PortraitCustomizationImages[PortraitFaceTypeId];
-		XmlPortraitContent xmlPortraitContent;
+		var faceData = DynamicDataManager.Instance.PortraitCustomizationImages[PortraitFaceTypeId];
+		XmlPortraitContent facialHair;
 		// Hair image names are split on '_'. The part before the first underscore is used to find
 		// the OldAge variant of the same style. The lookup reads the Hair id directly, so that id
 		// must exist for this face.
-		string[] array = data2.Images[PortraitLayerEnum.Hair][this.PortraitCustomizations[PortraitLayerEnum.Hair]].Img.Split(new char[]
+		string[] nameParts = faceData.Images[PortraitLayerEnum.Hair][this.PortraitCustomizations[PortraitLayerEnum.Hair]].Img.Split(new char[]
 		{
 			'_'
 		});
-		if (array.Length > 1)
+		if (nameParts.Length > 1)
 		{
 			// First throws if no entry matches. It is not null-safe, so the null check below only
 			// catches an entry whose Value is null.
-			XmlPortraitContent xmlPortraitContent2 = data2.Images[PortraitLayerEnum.Hair].First(delegate (KeyValuePair<string, XmlPortraitContent> d)
+			XmlPortraitContent oldAgeHair = faceData.Images[PortraitLayerEnum.Hair].First(delegate (KeyValuePair<string, XmlPortraitContent> d)
 			{
-				if (d.Value.Img.Contains(array[0]))
+				if (d.Value.Img.Contains(nameParts[0]))
 				{
 					return d.Value.OldAge;
 				}
 				return false;
 			}).Value;
-			if (xmlPortraitContent2 != null)
+			if (oldAgeHair != null)
 			{
-				this.PortraitCustomizations[PortraitLayerEnum.Hair] = xmlPortraitContent2.Id;
+				this.PortraitCustomizations[PortraitLayerEnum.Hair] = oldAgeHair.Id;
 			}
 		}
-		if (data2.Images[PortraitLayerEnum.FacialHair].TryGetValue(this.PortraitCustomizations[PortraitLayerEnum.FacialHair], out xmlPortraitContent))
+		if (faceData.Images[PortraitLayerEnum.FacialHair].TryGetValue(this.PortraitCustomizations[PortraitLayerEnum.FacialHair], out facialHair))
 		{
-			array = xmlPortraitContent.Img.Split(new char[]
+			nameParts = facialHair.Img.Split(new char[]
 			{
 				'_'
 			});
-			if (array.Length > 1)
+			if (nameParts.Length > 1)
 			{
-				XmlPortraitContent xmlPortraitContent3 = data2.Images[PortraitLayerEnum.FacialHair].First(delegate (KeyValuePair<string, XmlPortraitContent> d)
+				XmlPortraitContent oldAgeFacialHair = faceData.Images[PortraitLayerEnum.FacialHair].First(delegate (KeyValuePair<string, XmlPortraitContent> d)
 				{
-					if (d.Value.Img.Contains(array[0]))
+					if (d.Value.Img.Contains(nameParts[0]))
 					{
 						return d.Value.OldAge;
 					}
 					return false;
 				}).Value;
-				if (xmlPortraitContent3 != null)
+				if (oldAgeFacialHair != null)
 				{
-					this.PortraitCustomizations[PortraitLayerEnum.FacialHair] = xmlPortraitContent3.Id;
+					this.PortraitCustomizations[PortraitLayerEnum.FacialHair] = oldAgeFacialHair.Id;
 				}
 			}
 		}
@@ -794,28 +794,28 @@ public partial class BaseClass
 		maxValue += this.ChanceForHairColorBlonde;
 		// Weighted pick over the five chances. With the non-dark face weights, 70+30+0+100+65
 		// gives 265, so a roll of 120 lands past black (70) and red (100) and returns "brown".
-		float num = UnityEngine.Random.Range(0f, maxValue);
-		float num2 = 0f;
-		if (num < this.ChanceForHairColorBlack)
+		float roll = UnityEngine.Random.Range(0f, maxValue);
+		float runningTotal = 0f;
+		if (roll < this.ChanceForHairColorBlack)
 		{
 			return "black";
 		}
-		num2 += this.ChanceForHairColorBlack;
-		if (num < num2 + this.ChanceForHairColorRed)
+		runningTotal += this.ChanceForHairColorBlack;
+		if (roll < runningTotal + this.ChanceForHairColorRed)
 		{
 			return "red";
 		}
-		num2 += this.ChanceForHairColorRed;
-		if (num < num2 + this.ChanceForHairColorGrey)
+		runningTotal += this.ChanceForHairColorRed;
+		if (roll < runningTotal + this.ChanceForHairColorGrey)
 		{
 			return "grey";
 		}
-		num2 += this.ChanceForHairColorGrey;
+		runningTotal += this.ChanceForHairColorGrey;
 		// Every branch here returns, so this running total is never read again after it is
 		// updated.
-		if (num < num2 + this.ChanceForHairColorBrown)
+		if (roll < runningTotal + this.ChanceForHairColorBrown)
 		{
-			num2 += this.ChanceForHairColorBrown;
+			runningTotal += this.ChanceForHairColorBrown;
 			return "brown";
 		}
 		return "blonde";
@@ -867,10 +867,10 @@ public partial class BaseClass
 			// Skills are indexed by IdName, so a later skill with the same IdName replaces the
 			// earlier one in SkillsByName. PostInit runs only after every default skill has been
 			// added.
-			foreach (BaseSkill mSkill in mSkills)
+			foreach (BaseSkill skill in mSkills)
 			{
-				SkillsByName[mSkill.IdName] = mSkill;
-				mSkill.PostInit();
+				SkillsByName[skill.IdName] = skill;
+				skill.PostInit();
 			}
 			_RecalculateResists();
 			RerollStarredStats();
