@@ -237,9 +237,9 @@ public class BaseSkill
 	{
 		get
 		{
-			string text = GetTooltipDamage();
-			string text2 = GetToolTipHealAmount();
-			return mDescription.Replace("[dmg]", text).Replace("[heal]", text2);
+			string damageText = GetTooltipDamage();
+			string healText = GetToolTipHealAmount();
+			return mDescription.Replace("[dmg]", damageText).Replace("[heal]", healText);
 		}
 	}
 
@@ -251,10 +251,10 @@ public class BaseSkill
 		{
 			return null;
 		}
-		DynamicArt value;
-		if (DynamicDataManager.Instance.AbilityArt.TryGetValue(mResourceSkillIcon, out value))
+		DynamicArt art;
+		if (DynamicDataManager.Instance.AbilityArt.TryGetValue(mResourceSkillIcon, out art))
 		{
-			return value.Art;
+			return art.Art;
 		}
 		return null;
 	}
@@ -355,24 +355,24 @@ public class BaseSkill
 
 	public virtual void PostInit()
 	{
-		CharacterAbilityConfig value;
-		if (DynamicDataManager.Instance.CharacterAbilityConfig.TryGetValue(IdName, out value))
+		CharacterAbilityConfig config;
+		if (DynamicDataManager.Instance.CharacterAbilityConfig.TryGetValue(IdName, out config))
 		{
 			// Only texts with a "tio_" prefix are treated as localization keys. Any other text
 			// keeps the current value.
-			if (value.AbilityName.Length >= 4 && value.AbilityName.Substring(0, 4).ToLowerInvariant() == "tio_")
+			if (config.AbilityName.Length >= 4 && config.AbilityName.Substring(0, 4).ToLowerInvariant() == "tio_")
 			{
-				Name = I2.Loc.LocalizationManager.GetTranslation(value.AbilityName);
+				Name = I2.Loc.LocalizationManager.GetTranslation(config.AbilityName);
 			}
-			if (value.Description.Length >= 4 && value.Description.Substring(0, 4).ToLowerInvariant() == "tio_")
+			if (config.Description.Length >= 4 && config.Description.Substring(0, 4).ToLowerInvariant() == "tio_")
 			{
-				Description = I2.Loc.LocalizationManager.GetTranslation(value.Description);
+				Description = I2.Loc.LocalizationManager.GetTranslation(config.Description);
 			}
-			mDamageType = value.DmgType;
-			mDamageStrength = value.DmgValue;
-			mBaseHealValue = value.BaseValue;
-			mResourceSkillIcon = value.UniqueId;
-			mRange = value.Range;
+			mDamageType = config.DmgType;
+			mDamageStrength = config.DmgValue;
+			mBaseHealValue = config.BaseValue;
+			mResourceSkillIcon = config.UniqueId;
+			mRange = config.Range;
 		}
 		else if (this is PlayerSkill)
 		{
@@ -433,21 +433,21 @@ public class BaseSkill
 		{
 			return false;
 		}
-		float num = bonusCritChance;
+		float bonusChance = bonusCritChance;
 		if (target != null)
 		{
-			List<InjuryEffectReasonObject> list = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[1] { InjuryEffectEnum.IncreasedChanceToBeCrit }, target);
-			foreach (InjuryEffectReasonObject item in list)
+			List<InjuryEffectReasonObject> critInjuries = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[1] { InjuryEffectEnum.IncreasedChanceToBeCrit }, target);
+			foreach (InjuryEffectReasonObject item in critInjuries)
 			{
 				// Injury amounts are fractions and are scaled to percent here. For example, 0.1
 				// adds 10 to the chance.
-				num += item.InjuryEffect.Amount * 100f;
+				bonusChance += item.InjuryEffect.Amount * 100f;
 			}
 			if (user != null && user.HasTrait(CharacterTrait.Executioner) && target.GetCurStatPercent(CharacterSubStats.HP) < 0.25f)
 			{
 				// Executioner adds a flat 100 against targets below a quarter of their HP, which
 				// makes the roll certain unless other modifiers are negative.
-				num += 100f;
+				bonusChance += 100f;
 			}
 		}
 		// The forced crit is spent here, before the trait checks and the random roll, so it is
@@ -466,7 +466,7 @@ public class BaseSkill
 			// Rolls 0..99 against the summed chance, so a total of 100 or more always crits and 0
 			// or less never does. Example: 10 from the user, 0 from the skill, 15 from injuries
 			// gives a 25% chance.
-			return UnityEngine.Random.Range(0, 100) < user.ChanceToCrit() + BonusCritChanceForSkill() + num;
+			return UnityEngine.Random.Range(0, 100) < user.ChanceToCrit() + BonusCritChanceForSkill() + bonusChance;
 		}
 		return false;
 	}
@@ -481,8 +481,8 @@ public class BaseSkill
 		// With pre-rolling on, the result was already decided in DoSkill and stored in
 		// mDidWeCritThisAction. Otherwise the crit is rolled fresh on every call, so each target
 		// of a multi-hit attack gets its own roll.
-		bool flag = (CanWePreRollCrit ? mDidWeCritThisAction : _DoCritCalculationLogic(user, target, bonusCritChance));
-		if (flag)
+		bool isCrit = (CanWePreRollCrit ? mDidWeCritThisAction : _DoCritCalculationLogic(user, target, bonusCritChance));
+		if (isCrit)
 		{
 			EventManager.Instance.TriggerJustGotACritEvent(target, this);
 			target.AddStatusText("", StatusEffectType.CRIT);
@@ -490,29 +490,29 @@ public class BaseSkill
 			CombatEngineTIO.Instance.GenerateSpirit(target, SpiritChangeAction.RECEIVED_CRITICAL_HIT);
 			UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CritImpact/CritImpact.prefab"), target.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 		}
-		return flag;
+		return isCrit;
 	}
 
 	private void _ShowLine(Vector3 pos)
 	{
-		GameObject gameObject = null;
+		GameObject lineEffect = null;
 		// Height gaps of more than 20 units pick the down or up line. The effect is flipped when
 		// the caster stands to the right of the target.
 		if (mLastTarget.Cell.transform.position.y - mLastUser.StageObject.Cell.transform.position.y < -20f)
 		{
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineDownImpact/LineDownImpact.prefab"), pos, Quaternion.identity);
+			lineEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineDownImpact/LineDownImpact.prefab"), pos, Quaternion.identity);
 		}
 		else if (mLastTarget.Cell.transform.position.y - mLastUser.StageObject.Cell.transform.position.y > 20f)
 		{
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineUpImpact/LineUpImpact.prefab"), pos, Quaternion.identity);
+			lineEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineUpImpact/LineUpImpact.prefab"), pos, Quaternion.identity);
 		}
 		else
 		{
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineImpact/LineImpact.prefab"), pos, Quaternion.identity);
+			lineEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/LineImpact/LineImpact.prefab"), pos, Quaternion.identity);
 		}
 		if (Caster.StageObject.transform.position.x > mLastTarget.transform.position.x)
 		{
-			gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+			lineEffect.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
 	}
 
@@ -522,20 +522,20 @@ public class BaseSkill
 		{
 			return;
 		}
-		GameObject gameObject = null;
+		GameObject impactEffect = null;
 		switch (type)
 		{
 		case ResistType.PIERCING:
 			_ShowLine(mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos());
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/PierceImpact/PierceImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+			impactEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/PierceImpact/PierceImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 			break;
 		case ResistType.CRUSHING:
 			_ShowLine(mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos());
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CrushingImpact/CrushingImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+			impactEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CrushingImpact/CrushingImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 			break;
 		case ResistType.SLASHING:
 			_ShowLine(mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos());
-			gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/SlashImpact/SlashImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+			impactEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/SlashImpact/SlashImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 			break;
 		case ResistType.HOLY:
 		case ResistType.DARK:
@@ -560,30 +560,30 @@ public class BaseSkill
 			// Magic damage types show an impact only when the skill is classified as melee damage.
 			if (CurrentSkillTypeClassification == SkillTypeClassification.MELEE_DMG)
 			{
-				gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
-				gameObject.GetComponentInChildren<MagicHitEffect>().SetType(type);
+				impactEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/MagicImpact/MagicImpact.prefab"), mLastTarget.CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+				impactEffect.GetComponentInChildren<MagicHitEffect>().SetType(type);
 			}
 			break;
 		}
-		if (gameObject != null && Caster.StageObject.transform.position.x > mLastTarget.transform.position.x)
+		if (impactEffect != null && Caster.StageObject.transform.position.x > mLastTarget.transform.position.x)
 		{
-			gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+			impactEffect.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
 	}
 
 	protected virtual void CastEffectOnTarget(Vector3 destination)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpellEffects/LightningPillarSingle.prefab"), destination + new Vector3(-8f, 20f, 5f), Quaternion.identity);
+		GameObject pillar = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpellEffects/LightningPillarSingle.prefab"), destination + new Vector3(-8f, 20f, 5f), Quaternion.identity);
 		Quaternion quaternion = Quaternion.LookRotation(Vector3.forward);
 		quaternion *= Quaternion.Euler(270f, 0f, 0f);
-		obj.transform.rotation = quaternion;
+		pillar.transform.rotation = quaternion;
 	}
 
 	protected void FireProjectile(Vector3 spawnPos, Vector3 destination)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpellEffects/LightningProjectile.prefab"), spawnPos + new Vector3(0f, 0f, 5f), Quaternion.identity);
-		obj.transform.LookAt(destination + new Vector3(0f, 0f, 5f));
-		obj.GetComponent<Rigidbody>().AddForce(obj.transform.forward * 30000f);
+		GameObject projectile = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpellEffects/LightningProjectile.prefab"), spawnPos + new Vector3(0f, 0f, 5f), Quaternion.identity);
+		projectile.transform.LookAt(destination + new Vector3(0f, 0f, 5f));
+		projectile.GetComponent<Rigidbody>().AddForce(projectile.transform.forward * 30000f);
 	}
 
 	public virtual float GetHealAmount(BaseClass user, float value)
@@ -618,24 +618,24 @@ public class BaseSkill
 		float bonusDamageFromDebuffs = GetBonusDamageFromDebuffs();
 		// ATK scales the skill's strength, and debuff bonuses are added flat before wind surge and
 		// injuries. For example, ATK 10, strength 1.2 and one matching debuff gives 12 + 30 = 42.
-		float num = user.GetCurrentSubStat(CharacterSubStats.ATK) * dmg + bonusDamageFromDebuffs;
-		num += GetWindSurgeBonus(num);
-		List<InjuryEffectReasonObject> list = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[2]
+		float damage = user.GetCurrentSubStat(CharacterSubStats.ATK) * dmg + bonusDamageFromDebuffs;
+		damage += GetWindSurgeBonus(damage);
+		List<InjuryEffectReasonObject> reductions = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[2]
 		{
 			InjuryEffectEnum.MeleeAttackReduction,
 			InjuryEffectEnum.SpellsDealLessDamage
 		}, user);
-		float num2 = 1f;
-		foreach (InjuryEffectReasonObject item in list)
+		float multiplier = 1f;
+		foreach (InjuryEffectReasonObject item in reductions)
 		{
 			if ((item.InjuryEffect.TypeEnum == InjuryEffectEnum.MeleeAttackReduction && CurrentSkillTypeClassification == SkillTypeClassification.MELEE_DMG) || (item.InjuryEffect.TypeEnum == InjuryEffectEnum.SpellsDealLessDamage && CurrentSkillTypeClassification == SkillTypeClassification.SPELL_DMG) || (item.InjuryEffect.TypeEnum == InjuryEffectEnum.SpellsDealLessDamage && CurrentSkillTypeClassification == SkillTypeClassification.SPELL_MELEE_DMG))
 			{
-				num2 -= item.InjuryEffect.Amount;
+				multiplier -= item.InjuryEffect.Amount;
 			}
 		}
 		// Injury reductions add together, and the multiplier is clamped at 0 so damage never turns
 		// negative.
-		return num * Mathf.Max(0f, num2);
+		return damage * Mathf.Max(0f, multiplier);
 	}
 
 	public virtual string GetToolTipHealAmount()
@@ -659,7 +659,7 @@ public class BaseSkill
 
 	private float GetBonusDamageFromDebuffs()
 	{
-		float num = 0f;
+		float bonus = 0f;
 		if (mLastTarget != null)
 		{
 			for (int i = 0; i < BonusDamageIfDebuffExists.Count; i++)
@@ -668,11 +668,11 @@ public class BaseSkill
 				{
 					// Each listed debuff name that the last target carries adds a flat 30. A name
 					// listed twice counts twice.
-					num += 30f;
+					bonus += 30f;
 				}
 			}
 		}
-		return num;
+		return bonus;
 	}
 
 	public virtual bool CheckForValidTargets(BaseClass user)
@@ -687,55 +687,55 @@ public class BaseSkill
 
 	public List<Cell> GetNeighborCellsInArc(Cell targetCell)
 	{
-		Cell cell = mLastUser.StageObject.Cell;
-		List<Cell> list = new List<Cell>();
+		Cell casterCell = mLastUser.StageObject.Cell;
+		List<Cell> arcCells = new List<Cell>();
 		// The arc picks the caster's right (3) or left (0) neighbour by which side the target is
 		// on, and adds the two diagonals on that side.
-		if (targetCell.transform.position.x > cell.transform.position.x)
+		if (targetCell.transform.position.x > casterCell.transform.position.x)
 		{
-			targetCell = cell.GetCelInDirection(3);
+			targetCell = casterCell.GetCelInDirection(3);
 		}
 		else
 		{
-			targetCell = cell.GetCelInDirection(0);
+			targetCell = casterCell.GetCelInDirection(0);
 		}
 		if (targetCell != null)
 		{
-			switch (Hexagon.GetHexDirection(cell, targetCell))
+			switch (Hexagon.GetHexDirection(casterCell, targetCell))
 			{
 			case HexDirection.RIGHT:
 			{
-				list.Add(targetCell);
-				Cell celInDirection4 = cell.GetCelInDirection(2);
-				if (celInDirection4 != null)
+				arcCells.Add(targetCell);
+				Cell diagonal = casterCell.GetCelInDirection(2);
+				if (diagonal != null)
 				{
-					list.Add(celInDirection4);
+					arcCells.Add(diagonal);
 				}
-				celInDirection4 = cell.GetCelInDirection(4);
-				if (celInDirection4 != null)
+				diagonal = casterCell.GetCelInDirection(4);
+				if (diagonal != null)
 				{
-					list.Add(celInDirection4);
+					arcCells.Add(diagonal);
 				}
 				break;
 			}
 			case HexDirection.LEFT:
 			{
-				list.Add(targetCell);
-				Cell celInDirection3 = cell.GetCelInDirection(1);
-				if (celInDirection3 != null)
+				arcCells.Add(targetCell);
+				Cell diagonal = casterCell.GetCelInDirection(1);
+				if (diagonal != null)
 				{
-					list.Add(celInDirection3);
+					arcCells.Add(diagonal);
 				}
-				celInDirection3 = cell.GetCelInDirection(5);
-				if (celInDirection3 != null)
+				diagonal = casterCell.GetCelInDirection(5);
+				if (diagonal != null)
 				{
-					list.Add(celInDirection3);
+					arcCells.Add(diagonal);
 				}
 				break;
 			}
 			}
 		}
-		return list;
+		return arcCells;
 	}
 
 	private IEnumerator _doAttackWithDelay(Unit unit, float dmgAmount, bool crit, float delay)
@@ -747,8 +747,8 @@ public class BaseSkill
 	public List<BaseClass> DoAttackAdjacentCells(float attackStrength, float delay = 0f)
 	{
 		List<Cell> targettedCells = GetTargettedCells(mLastCellTargetted, mLastUser.StageObject.CharacterUnit.Cell);
-		float num = GetDamageAmount(mLastUser, mDamageStrength * attackStrength);
-		List<BaseClass> list = new List<BaseClass>();
+		float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength * attackStrength);
+		List<BaseClass> hitCharacters = new List<BaseClass>();
 		for (int i = 0; i < targettedCells.Count; i++)
 		{
 			if (!targettedCells[i].IsTaken)
@@ -760,19 +760,19 @@ public class BaseSkill
 			{
 				if (!CheckForBlockOrDodge(unitOfCell.CharacterClass))
 				{
-					bool flag = false;
-					float num2 = num;
+					bool isCrit = false;
+					float unitDmgAmount = dmgAmount;
 					if (_CheckForCrit(mLastUser, unitOfCell.CharacterClass))
 					{
-						flag = true;
+						isCrit = true;
 						// The crit multiplier is applied to this target's damage only, so other
 						// targets in the list keep the base damage.
-						num2 = GetCritDamageAmount(num);
+						unitDmgAmount = GetCritDamageAmount(dmgAmount);
 					}
 					// Each hit is delayed by delay times its index in the list, so empty cells
 					// still push later hits back.
-					SystemsManager.Instance.StartChildCoroutine(_doAttackWithDelay(unitOfCell, num2, flag, delay * i));
-					list.Add(unitOfCell.CharacterClass);
+					SystemsManager.Instance.StartChildCoroutine(_doAttackWithDelay(unitOfCell, unitDmgAmount, isCrit, delay * i));
+					hitCharacters.Add(unitOfCell.CharacterClass);
 				}
 			}
 			else
@@ -780,7 +780,7 @@ public class BaseSkill
 				DealDamageToObstacles(targettedCells[i] as MyHexagon);
 			}
 		}
-		return list;
+		return hitCharacters;
 	}
 
 	protected virtual void OnDamageAdditional(BaseClass target, float dmgAmount, bool didWeCrit)
@@ -859,8 +859,8 @@ public class BaseSkill
 		mDidWeCritThisAction = true;
 		// Zoom time grows with the horizontal distance between the camera and the target. At a
 		// distance of 0 it is 0.3 s, and at 138 units it is 0.6 s.
-		float num = (Mathf.Abs(Camera.main.transform.position.x - cell.transform.position.x) + 138f) / 138f * 0.3f;
-		CameraAnimManager.Instance.Effects.ZoomIn(num, TinyTween.ScaleFuncs.SineEaseInOut, mLastTarget.CharacterClass.StageObject.GetCameraFocusPosition(), slightlyFaster: true);
+		float zoomTime = (Mathf.Abs(Camera.main.transform.position.x - cell.transform.position.x) + 138f) / 138f * 0.3f;
+		CameraAnimManager.Instance.Effects.ZoomIn(zoomTime, TinyTween.ScaleFuncs.SineEaseInOut, mLastTarget.CharacterClass.StageObject.GetCameraFocusPosition(), slightlyFaster: true);
 		CameraAnimManager.Instance.Effects.TiltShiftOn(CameraEffects.TiltShiftType.Combat);
 		SystemsManager.Instance.StartCoroutine(_playCritPreRollEffect());
 	}
@@ -870,10 +870,10 @@ public class BaseSkill
 		// While this is set the attack animation stays on hold. The hold lasts 1 s with zoom
 		// effects on and 0.2 s with them off.
 		AnimationPaused = true;
-		GameObject gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CritActivate/CritActivate.prefab"), Caster.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+		GameObject critEffect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CritActivate/CritActivate.prefab"), Caster.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 		if (!Caster.StageObject.IsFacingRight)
 		{
-			gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+			critEffect.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
 		FModSounds.Instance.PlayOneShot(FModEvents.CritActivation);
 		if (GlobalPrefabs.Instance.SystemOptions.ZoomEffects)
@@ -944,8 +944,8 @@ public class BaseSkill
 		// Resets to full damage before each check. It is set to 0 only on a real block or dodge,
 		// and injury effects may raise it again.
 		NextDamageReducedByPercent = 1f;
-		bool flag = DidWeBlockOrDodge(mLastUser, character);
-		if (!flag)
+		bool blockedOrDodged = DidWeBlockOrDodge(mLastUser, character);
+		if (!blockedOrDodged)
 		{
 			mLastUser.BonusAcc = 0f;
 			PlayHitLandedSound();
@@ -974,22 +974,22 @@ public class BaseSkill
 			CombatEngineTIO.Instance.GenerateSpirit(mLastUser, SpiritChangeAction.MISS_ATTACK);
 			character.AddStatusText("Blocked");
 		}
-		else if (IsDodgeOrBlockable && flag)
+		else if (IsDodgeOrBlockable && blockedOrDodged)
 		{
 			FModSounds.Instance.PlayOneShot(character.BlockDodgeSoundEffect);
 			character.StageObject.SetFacing(!mLastUser.StageObject.IsFacingRight);
 			if (character.EvasionType == EvasionType.BLOCK)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(GlobalPrefabs.Instance.BlockEffect, character.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+				GameObject blockEffect = UnityEngine.Object.Instantiate(GlobalPrefabs.Instance.BlockEffect, character.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 				if (!character.StageObject.IsFacingRight)
 				{
-					gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+					blockEffect.transform.localScale = new Vector3(-1f, 1f, 1f);
 				}
 			}
 			character.DoBlockAnimation();
 			CombatEngineTIO.Instance.GenerateSpirit(character, SpiritChangeAction.DODGE_ATTACK);
 			CombatEngineTIO.Instance.GenerateSpirit(mLastUser, SpiritChangeAction.MISS_ATTACK);
-			flag = true;
+			blockedOrDodged = true;
 			NextDamageReducedByPercent = 0f;
 			// Each TakeDamageFromBlock injury lets part of the damage through (capped at 100%) and
 			// turns the block into a hit, so the hit effect and LastAttackHit still apply.
@@ -997,10 +997,10 @@ public class BaseSkill
 			{
 				NextDamageReducedByPercent += item.InjuryEffect.Amount;
 				NextDamageReducedByPercent = Mathf.Min(1f, NextDamageReducedByPercent);
-				flag = false;
+				blockedOrDodged = false;
 			}
 		}
-		if (!flag)
+		if (!blockedOrDodged)
 		{
 			LastAttackHit = true;
 			ShowHitEffect(mDamageType);
@@ -1015,7 +1015,7 @@ public class BaseSkill
 		}
 		// Reset so the next target in the same action can play its own hit-landed sound.
 		PlayedHitLandedYet = false;
-		return flag;
+		return blockedOrDodged;
 	}
 
 	public virtual float CalculateChanceToHit(BaseClass caster, BaseClass target)
@@ -1025,15 +1025,15 @@ public class BaseSkill
 			return 100f;
 		}
 		float blockOrDodgeValue = target.GetBlockOrDodgeValue();
-		float num = caster.GetCurrentSubStat(CharacterSubStats.ACCURACY);
-		num += GuildManager.Instance.Upgrades.GetAdjacentAllyAccBonus(target);
-		num += caster.BonusAcc;
+		float accuracy = caster.GetCurrentSubStat(CharacterSubStats.ACCURACY);
+		accuracy += GuildManager.Instance.Upgrades.GetAdjacentAllyAccBonus(target);
+		accuracy += caster.BonusAcc;
 		// The result is capped at 100 but has no lower bound, so a negative chance makes every
 		// roll above it count as an evade. Flanked, staggered or non-evading targets always return
 		// 100.
-		float num2 = Mathf.Min(100f, num - blockOrDodgeValue);
-		Debug.Log("Chance To Hit : " + num2);
-		return num2;
+		float chanceToHit = Mathf.Min(100f, accuracy - blockOrDodgeValue);
+		Debug.Log("Chance To Hit : " + chanceToHit);
+		return chanceToHit;
 	}
 
 	private bool DidWeBlockOrDodge(BaseClass caster, BaseClass target)
@@ -1048,13 +1048,12 @@ public class BaseSkill
 		// The roll is 0..99 and the attack is evaded when it exceeds the chance to hit. Good guys
 		// take 10 off their roll, so with a 70% chance to hit a roll of 75 becomes 65 and still
 		// hits.
-		float num = UnityEngine.Random.Range(0, 100);
-		float num2 = 0f;
-		num2 = CalculateChanceToHit(caster, target);
-		Debug.Log("Chance To Block/Dodge : we rolled : " + num + ", needed to roll above " + num2);
+		float roll = UnityEngine.Random.Range(0, 100);
+		float chanceToHit = CalculateChanceToHit(caster, target);
+		Debug.Log("Chance To Block/Dodge : we rolled : " + roll + ", needed to roll above " + chanceToHit);
 		if (caster.IsGoodGuy)
 		{
-			num -= 10f;
+			roll -= 10f;
 		}
 		// This is checked after the roll, so a forced dodge always wins and is used up on the
 		// first attack that gets this far.
@@ -1063,7 +1062,7 @@ public class BaseSkill
 			target.ForceDodgeNextAttack = false;
 			return true;
 		}
-		return num > num2;
+		return roll > chanceToHit;
 	}
 
 	public virtual void DoAnimation()
@@ -1110,10 +1109,10 @@ public class BaseSkill
 			// Good guys use a base multiplier of 1.5 (2 with the pendant), plus bonus percent. For
 			// example, 100 damage with a bonus of 20 gives 170. Other units multiply straight by
 			// the bonus value, so a bonus of 0 gives 0 damage.
-			float num = (mLastUser.CheckForHyldrsPendant() ? 2f : 1.5f);
-			return amount * (num + (float)mLastUser.GetBonusCritDamage() * 0.01f);
+			float baseMultiplier = (mLastUser.CheckForHyldrsPendant() ? 2f : 1.5f);
+			return amount * (baseMultiplier + mLastUser.GetBonusCritDamage() * 0.01f);
 		}
-		return amount * (float)mLastUser.GetBonusCritDamage();
+		return amount * mLastUser.GetBonusCritDamage();
 	}
 
 	public virtual void DoDebuffs()
@@ -1132,7 +1131,7 @@ public class BaseSkill
 			return;
 		}
 		List<Cell> targettedCells = GetTargettedCells(targetCell, caster.Cell, showDamagePreview: true);
-		List<BaseClass> list = new List<BaseClass>();
+		List<BaseClass> affectedCharacters = new List<BaseClass>();
 		for (int i = 0; i < targettedCells.Count; i++)
 		{
 			if (CanHighlightCells)
@@ -1155,7 +1154,7 @@ public class BaseSkill
 			{
 				continue;
 			}
-			list.Add(unitOfCell.CharacterClass);
+			affectedCharacters.Add(unitOfCell.CharacterClass);
 			if (!ForUseOnAlly && !unitOfCell.CharacterClass.IsGoodGuy)
 			{
 				unitOfCell.CharacterClass.StageObject.ShowOutline(true, Color.red);
@@ -1191,7 +1190,7 @@ public class BaseSkill
 				targetCell.MarkAsAttackableTarget();
 			}
 		}
-		CombatEngineTIO.Instance.UpdateTargetDetailsUI(caster.CharacterClass, list, this);
+		CombatEngineTIO.Instance.UpdateTargetDetailsUI(caster.CharacterClass, affectedCharacters, this);
 	}
 
 	public virtual List<Cell> GetTargettableCells(Unit unit)
@@ -1210,17 +1209,17 @@ public class BaseSkill
 
 	protected virtual List<Cell> GetTargettedCells(Cell targetCell, Cell castingCell, bool showDamagePreview = false)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> result = new List<Cell>();
 		if (targetCell != null)
 		{
-			list.Add(targetCell);
+			result.Add(targetCell);
 			if (showDamagePreview && targetCell.Unit != null && HasAttackPower)
 			{
 				float potentialDamage = EstimatePotentialDamageFromAttack(targetCell, castingCell);
 				targetCell.Unit.CharacterClass.UpdateDamagePreview(potentialDamage);
 			}
 		}
-		return list;
+		return result;
 	}
 
 	public void ShowDamagePreview(Cell targetCell)
@@ -1230,93 +1229,93 @@ public class BaseSkill
 
 	protected virtual float EstimatePotentialDamageFromAttack(Cell targetCell, Cell castingCell, float power = 1f, Cell losCell = null)
 	{
-		float num = 0f;
+		float damage = 0f;
 		if (targetCell.Unit != null)
 		{
-			BaseClass baseClass = mLastUser;
-			num = GetDamageAmount(baseClass, mDamageStrength) * power;
+			BaseClass user = mLastUser;
+			damage = GetDamageAmount(user, mDamageStrength) * power;
 			// Estimate only. It follows the usual order: range, flanking, block reduction,
 			// adjacency, resist/vulnerable/immune, marked, wet, boosters, cover, friendly fire,
 			// then flat reduction and DEF.
-			num = baseClass.AugmentDamageEstimationBasedOnRange(this, num, targetCell.GetDistance(castingCell));
+			damage = user.AugmentDamageEstimationBasedOnRange(this, damage, targetCell.GetDistance(castingCell));
 			if (targetCell.Unit.IsFlanked)
 			{
 				if (targetCell.Unit.CharacterClass.HasTrait(CharacterTrait.Claustrophobic))
 				{
-					num *= DebuffFlanked.PercentChangeIncreased;
+					damage *= DebuffFlanked.PercentChangeIncreased;
 				}
 				else
 				{
-					num *= DebuffFlanked.PercentChange;
+					damage *= DebuffFlanked.PercentChange;
 				}
 			}
-			num *= NextDamageReducedByPercent;
+			damage *= NextDamageReducedByPercent;
 			// Ranged and spell damage is halved when the caster stands next to the target, unless
 			// the caster is channeling or wears the Amulet of Stillness.
-			if (baseClass != null && baseClass.StageObject != null && !baseClass.IsChanneling() && (CurrentSkillTypeClassification == SkillTypeClassification.RANGE_DMG || CurrentSkillTypeClassification == SkillTypeClassification.SPELL_DMG) && targetCell.GetValidCellNeighboursWithUnits().Contains(baseClass.StageObject.Cell) && (baseClass == null || !baseClass.CheckForAmuletOfStillness()))
+			if (user != null && user.StageObject != null && !user.IsChanneling() && (CurrentSkillTypeClassification == SkillTypeClassification.RANGE_DMG || CurrentSkillTypeClassification == SkillTypeClassification.SPELL_DMG) && targetCell.GetValidCellNeighboursWithUnits().Contains(user.StageObject.Cell) && (user == null || !user.CheckForAmuletOfStillness()))
 			{
-				num *= 0.5f;
+				damage *= 0.5f;
 			}
 			if (targetCell.Unit.CharacterClass.AreWeResistant(DamageType))
 			{
-				num *= 0.75f;
+				damage *= 0.75f;
 			}
 			if (targetCell.Unit.CharacterClass.AreWeVulnerable(DamageType))
 			{
-				num *= GetVulnerableDamageIncrease();
+				damage *= GetVulnerableDamageIncrease();
 			}
 			if (targetCell.Unit.CharacterClass.AreWeImmune(DamageType))
 			{
 				// Immunity zeroes the base damage, but booster damage is added after this and can
 				// still be nonzero.
-				num = 0f;
+				damage = 0f;
 			}
 			if (targetCell.Unit.CharacterClass.HasDebuff(ResistType.MARKED))
 			{
-				num *= 1.2f;
+				damage *= 1.2f;
 			}
 			if (targetCell.Unit.CharacterClass.HasDebuff(ResistType.WET) && DamageType == ResistType.LIGHTNING)
 			{
-				num *= 1.5f;
+				damage *= 1.5f;
 			}
-			if (baseClass != null)
+			if (user != null)
 			{
-				float num2 = 0f;
-				foreach (DamageBooster currentDamageBooster in baseClass.CurrentDamageBoosters)
+				float boosterDamage = 0f;
+				foreach (DamageBooster currentDamageBooster in user.CurrentDamageBoosters)
 				{
 					// Boosters take a share of the damage computed so far and are checked against
 					// the target's resistances to the booster's own type.
-					float num3 = num * currentDamageBooster.DmgBoostPercent;
+					float boost = damage * currentDamageBooster.DmgBoostPercent;
 					if (targetCell.Unit.CharacterClass.AreWeResistant(currentDamageBooster.DmgType))
 					{
-						num3 *= 0.75f;
+						boost *= 0.75f;
 					}
 					if (targetCell.Unit.CharacterClass.AreWeVulnerable(currentDamageBooster.DmgType))
 					{
-						num3 *= GetVulnerableDamageIncrease();
+						boost *= GetVulnerableDamageIncrease();
 					}
-					num2 += num3;
+					boosterDamage += boost;
 				}
-				num += num2;
+				damage += boosterDamage;
 			}
 			losCell = ((losCell == null) ? targetCell : losCell);
 			if (CombatEngineTIO.Instance.IsPartiallyBlockedCell(losCell))
 			{
-				num *= 0.5f;
+				damage *= 0.5f;
 			}
-			if (baseClass != null && baseClass.IsGoodGuy && targetCell.Unit.CharacterClass.IsGoodGuy && baseClass.HasTrait(CharacterTrait.DamageControl))
+			if (user != null && user.IsGoodGuy && targetCell.Unit.CharacterClass.IsGoodGuy && user.HasTrait(CharacterTrait.DamageControl))
 			{
-				num *= 0.5f;
+				damage *= 0.5f;
 			}
-			num = targetCell.Unit.CharacterClass.DamageReductionCalculation(num);
+			damage = targetCell.Unit.CharacterClass.DamageReductionCalculation(damage);
 			// DEF is treated as a percent. For example, 40 DEF turns 100 into 60.
-			num -= num * ((float)targetCell.Unit.CharacterClass.GetCurrentSubStat(CharacterSubStats.DEF) / 100f);
+			damage -= damage * (targetCell.Unit.CharacterClass.GetCurrentSubStat(CharacterSubStats.DEF) / 100f);
 			if (targetCell.Unit.CharacterClass.HasBuff("VoidShroud"))
 			{
-				num = 0f;
+				damage = 0f;
 			}
 		}
-		return num;
+		return damage;
 	}
 
 	public static float GetVulnerableDamageIncrease()
@@ -1330,29 +1329,29 @@ public class BaseSkill
 		return 1.25f;
 	}
 
-	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int num, bool removeInvalidCellsBaseOnSkill = false)
+	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int count, bool removeInvalidCellsBaseOnSkill = false)
 	{
-		return GetCellsInDirectionFromStart(origin, direction, num, removeInvalidCellsBaseOnSkill, needsLineOfSight: false);
+		return GetCellsInDirectionFromStart(origin, direction, count, removeInvalidCellsBaseOnSkill, needsLineOfSight: false);
 	}
 
-	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int num, bool removeInvalidCellsBaseOnSkill, bool needsLineOfSight)
+	protected virtual List<Cell> GetCellsInDirectionFromStart(Cell origin, HexDirection direction, int count, bool removeInvalidCellsBaseOnSkill, bool needsLineOfSight)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> cells = new List<Cell>();
 		Cell cell = origin;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			cell = cell.GetCelInDirection((int)direction);
 			if (cell == null || (removeInvalidCellsBaseOnSkill && (cell as MyHexagon).Obstacle != null))
 			{
 				break;
 			}
-			list.Add(cell);
+			cells.Add(cell);
 		}
 		if (removeInvalidCellsBaseOnSkill)
 		{
-			list = RemoveInvalidCellsBaseOnSkill(list);
+			cells = RemoveInvalidCellsBaseOnSkill(cells);
 		}
-		return list;
+		return cells;
 	}
 
 	protected virtual List<Cell> RemoveInvalidCellsBaseOnSkill(List<Cell> targets)
@@ -1394,9 +1393,9 @@ public class BaseSkill
 			{
 				for (int j = 0; j < targets.Count; j++)
 				{
-					Unit unitOfCell2 = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(targets[j]);
+					Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(targets[j]);
 					// This only removes same-side units that are frozen and not charmed.
-					if (unitOfCell2 != null && unitOfCell2.CharacterClass.IsGoodGuy == mLastUser.IsGoodGuy && !unitOfCell2.CharacterClass.HasDebuff(ResistType.CHARM) && unitOfCell2.CharacterClass.HasDebuff(ResistType.FREEZE))
+					if (unitOfCell != null && unitOfCell.CharacterClass.IsGoodGuy == mLastUser.IsGoodGuy && !unitOfCell.CharacterClass.HasDebuff(ResistType.CHARM) && unitOfCell.CharacterClass.HasDebuff(ResistType.FREEZE))
 					{
 						targets.RemoveAt(j--);
 					}
@@ -1424,12 +1423,12 @@ public class BaseSkill
 
 	protected bool AreTargetsNew(List<Cell> cells)
 	{
-		bool flag = false;
+		bool changed = false;
 		// Compares by order and identity. If anything differs, the old cells go back to plain
 		// attackable and the new list is kept by reference.
 		if (mLastFrameTargets.Count != cells.Count)
 		{
-			flag = true;
+			changed = true;
 		}
 		else
 		{
@@ -1437,12 +1436,12 @@ public class BaseSkill
 			{
 				if (mLastFrameTargets[i] != cells[i])
 				{
-					flag = true;
+					changed = true;
 					break;
 				}
 			}
 		}
-		if (flag)
+		if (changed)
 		{
 			for (int j = 0; j < mLastFrameTargets.Count; j++)
 			{
@@ -1450,7 +1449,7 @@ public class BaseSkill
 			}
 			mLastFrameTargets = cells;
 		}
-		return flag;
+		return changed;
 	}
 
 	public virtual void OnCellMouseExit(Unit caster, Cell targetCell)
@@ -1536,18 +1535,18 @@ public class BaseSkill
 
 	protected virtual List<Cell> GetLeftAndRightCells(Unit unit)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> cells = new List<Cell>();
 		Cell celInDirection = unit.Cell.GetCelInDirection(3);
 		if (celInDirection != null)
 		{
-			list.Add(celInDirection);
+			cells.Add(celInDirection);
 		}
 		celInDirection = unit.Cell.GetCelInDirection(0);
 		if (celInDirection != null)
 		{
-			list.Add(celInDirection);
+			cells.Add(celInDirection);
 		}
-		return list;
+		return cells;
 	}
 
 	protected List<Cell> GetAdjacentlyTargettableCells(Unit unit, int rangeFromStart)
@@ -1557,7 +1556,7 @@ public class BaseSkill
 
 	protected List<Cell> GetAdjacentlyTargettableCells(Unit unit, int rangeFromStart, bool requireLoS, bool onlyTargetEmptyCells = false, bool anyValid = false)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> cells = new List<Cell>();
 		for (int i = 0; i < 6; i++)
 		{
 			Cell cell = unit.Cell;
@@ -1568,7 +1567,7 @@ public class BaseSkill
 				// runs off the grid.
 				if ((anyValid && CellGrid.IsAttackableCell(cell, true, true)) || (((onlyTargetEmptyCells && CellGrid.IsValidEmptyCell(cell)) || CellGrid.IsAttackableCell(cell)) && (!requireLoS || !cell.CheckIfBlocksLineOfSight())))
 				{
-					list.Add(cell);
+					cells.Add(cell);
 				}
 				else if (cell == null)
 				{
@@ -1576,7 +1575,7 @@ public class BaseSkill
 				}
 			}
 		}
-		return list;
+		return cells;
 	}
 
 	public virtual void InterruptCasting()
