@@ -7,10 +7,10 @@ public class CharacterPassiveDetails
   public int VarNum = 0;
   public int VarNum2 = 5;
 
-  public CharacterPassiveDetails(CharacterPassiveEnum type, int num1, int num2)
+  public CharacterPassiveDetails(CharacterPassiveEnum type, int varNum, int varNum2)
   {
     Passive = type;
-    VarNum = num1;
-    VarNum2 = num2;
+    VarNum = varNum;
+    VarNum2 = varNum2;
   }
 }

@@ -226,12 +226,12 @@ public class CombatGridObstacle : TioStageObject
         DestroyHpOverlay();
     }
 
-    public void TakeDamage(float num, BaseClass attacker = null)
+    public void TakeDamage(float damage, BaseClass attacker = null)
     {
-        TakeDamage(num, true, attacker);
+        TakeDamage(damage, true, attacker);
     }
 
-    public virtual void TakeDamage(float num, bool playSoundOnDestruction, BaseClass attacker = null)
+    public virtual void TakeDamage(float damage, bool playSoundOnDestruction, BaseClass attacker = null)
     {
         if (IsTargettable)
         {
@@ -240,7 +240,7 @@ public class CombatGridObstacle : TioStageObject
             if (!RequireTargetingBeAdjacent || ((attacker != null) && attacker.StageObject.Cell.GetValidCellNeighbours().Contains(Hex)))
             {
                 FModSounds.Instance.PlayOneShot(FModEvents.StabGround);
-                Health -= num;
+                Health -= damage;
 
                 if (Health <= 0)
                 {

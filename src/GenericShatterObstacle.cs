@@ -10,14 +10,14 @@ public class GenericShatterObstacle : CombatGridObstacle
     [SerializeField]
     private Animator Anim;
 
-    public override void TakeDamage(float num, bool playSoundOnDestruction, BaseClass bc = null)
+    public override void TakeDamage(float damage, bool playSoundOnDestruction, BaseClass bc = null)
     {
         if (IsTargettable)
         {
             // After breaking, further hits only refresh the health overlay.
             if (!broken)
             {
-                Health -= num;
+                Health -= damage;
                 if (Health <= 0f)
                 {
                     broken = true;
