@@ -242,25 +242,25 @@ public class CampingScreen : InputHandlerBase
             IncenseTimeText.SetText(LocalizationManager.GetTranslation("tio_CampingUnspentTime", diff.ToString(), true));
         }
 
-        string text = "";
-        string text2 = "";
+        string primaryEffects = "";
+        string secondaryEffects = "";
         foreach (CampingIncense item in IncenseSelected)
         {
-            text += item.GetPrimaryEffectDescription() + "\n";
-            text2 += item.GetSecondaryEffectDescription() + "\n";
+            primaryEffects += item.GetPrimaryEffectDescription() + "\n";
+            secondaryEffects += item.GetSecondaryEffectDescription() + "\n";
         }
 
         // An empty list shows "---" instead of a blank panel.
-        if (text=="")
+        if (primaryEffects=="")
         {
-            text = "---";
+            primaryEffects = "---";
         }
-        if (text2 == "")
+        if (secondaryEffects == "")
         {
-            text2 = "---";
+            secondaryEffects = "---";
         }
-        EffectsOfIncenseText.SetText(text);
-        SecondaryEffectsOfIncenseText.SetText(text2);
+        EffectsOfIncenseText.SetText(primaryEffects);
+        SecondaryEffectsOfIncenseText.SetText(secondaryEffects);
 
         UpdateTimePips();
         UpdateDetailsText();
@@ -300,11 +300,11 @@ public class CampingScreen : InputHandlerBase
         {
             IncenseAnimHighlight.SetActive(true);
             IncenseAnimDefault.SetActive(false);
-            var obj = Instantiate(IncensePopupPrefab, Vector3.zero, Quaternion.identity, GameObject.FindGameObjectWithTag("UiBottom").transform);
-            obj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-            obj.GetComponent<CampingIncenseSelectionPop>().Screen = this;
-            obj.GetComponent<CampingIncenseSelectionPop>().BuildLists();
-            CampingIncenseSelectionPop = obj;
+            var incensePop = Instantiate(IncensePopupPrefab, Vector3.zero, Quaternion.identity, GameObject.FindGameObjectWithTag("UiBottom").transform);
+            incensePop.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+            incensePop.GetComponent<CampingIncenseSelectionPop>().Screen = this;
+            incensePop.GetComponent<CampingIncenseSelectionPop>().BuildLists();
+            CampingIncenseSelectionPop = incensePop;
 
         }
 
@@ -674,17 +674,17 @@ public class CampingScreen : InputHandlerBase
                 }
             case IncenseEffectEnum.DivideSpiritUpEvenly:
                 {
-                    float value3 = 0;
-                    float amount = 0;
+                    float totalSpirit = 0;
+                    float memberCount = 0;
                     foreach (BaseClass c in party)
                     {
                         PlayerBaseClass pbc = c as PlayerBaseClass;
-                        value3 += pbc.GetSpirit();
-                        amount++;
+                        totalSpirit += pbc.GetSpirit();
+                        memberCount++;
                     }
                     // Averages spirit across the members still in the list; if lookouts empty the
                     // list for a secondary effect this divides by zero and yields NaN.
-                    float newSpirit = value3 / amount;
+                    float newSpirit = totalSpirit / memberCount;
                     foreach (BaseClass c in party)
                     {
                         (c as PlayerBaseClass).GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue = Utility.RoundToInt(newSpirit);

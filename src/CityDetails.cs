@@ -504,12 +504,12 @@ public class CityDetails
 
     public float GetTotalValueModifierFromRegionalEventEffect(WorldEventEffectsEnum effect)
     {
-        var list = WorldInfo.Instance.GetActiveRegionalEvents(UniqueId);
+        var activeEvents = WorldInfo.Instance.GetActiveRegionalEvents(UniqueId);
         var amount = 0f;
-        for (var i = 0; i < list.Count; ++i)
-        for (var j = 0; j < list[i].EventData.Effects.Count; j++)
-            if (list[i].EventData.Effects[j].EffectId == effect)
-                amount += list[i].EventData.Effects[j].Value;
+        for (var i = 0; i < activeEvents.Count; ++i)
+        for (var j = 0; j < activeEvents[i].EventData.Effects.Count; j++)
+            if (activeEvents[i].EventData.Effects[j].EffectId == effect)
+                amount += activeEvents[i].EventData.Effects[j].Value;
         return amount;
     }
 
@@ -843,18 +843,18 @@ public class CityDetails
     /// weight, then the rest are drawn by weight. Demo mode adds two fixed recruits and sets the
     /// draw count to 3; the prologue always draws 4.
     /// </summary>
-    public void AddPotentialRecruits(int num)
+    public void AddPotentialRecruits(int recruitCount)
     {
         var vec = new List<PlayerBaseClass>();
         if (Boot.DEMO_MODE)
         {
             vec.Add(new Huntress());
             vec.Add(new Valkyrie());
-            num = 3;
+            recruitCount = 3;
         }
         
         if (GuildManager.Instance.AreWeInPrologue)
-            num = 4;
+            recruitCount = 4;
 
         var tank_included = false;
         // Each class starts at weight 100; listed classes get +50 and each random pick costs that
@@ -862,9 +862,9 @@ public class CityDetails
         int[] npc_types = { 100, 100, 100, 100, 100, 100, 100, 100 };
         foreach (var cls in DynamicDataManager.Instance.CityData[UniqueId].CommonClassToRecruit)
         {
-            if (num > 0)
+            if (recruitCount > 0)
             {
-                num--;
+                recruitCount--;
                 switch (cls.ToLowerInvariant())
                 {
                     case "guardian":
@@ -904,7 +904,7 @@ public class CityDetails
             }
         }
 
-        for (var i = 0; i < num; ++i)
+        for (var i = 0; i < recruitCount; ++i)
         {
             // Cumulative weight walk: idx below the running sum picks that class. The last class
             // takes any remainder without a check.
@@ -1039,9 +1039,9 @@ public class CityDetails
     {
         var units = new List<MilitaryUnit>();
         // A fraction above 1 would ask for more units than exist and GetRange throws.
-        var num = (int) (percentOfUnits * MilitaryUnits.Count);
-        units.AddRange(MilitaryUnits.GetRange(0, num));
-        MilitaryUnits.RemoveRange(0, num);
+        var unitsToTake = (int) (percentOfUnits * MilitaryUnits.Count);
+        units.AddRange(MilitaryUnits.GetRange(0, unitsToTake));
+        MilitaryUnits.RemoveRange(0, unitsToTake);
         return units;
     }
 
@@ -1142,7 +1142,7 @@ public class CityDetails
     /// </summary>
     private void UpdateMilitaryStrength()
     {
-        var list = WorldInfo.Instance.GetActiveRegionalEvents(UniqueId);
+        var activeEvents = WorldInfo.Instance.GetActiveRegionalEvents(UniqueId);
         var atwar = RealmSimManager.Instance.GetIsInActiveWar(Ruler);
         var amt = 0;
         if (Ruler != null)
@@ -1165,8 +1165,8 @@ public class CityDetails
                 amt += 1;
         }
 
-        foreach (var world in list)
-            switch (world.EventData.EventId)
+        foreach (var activeEvent in activeEvents)
+            switch (activeEvent.EventData.EventId)
             {
                 case RegionalWorldEventEnum.HouseTensions:
                 case RegionalWorldEventEnum.ResourceDispute:
@@ -1298,9 +1298,9 @@ public class CityDetails
                         WorldInfo.Instance.CurrentDaySinceStartOfTime + 240;
                     // Strength is army plus ten per point of warfare and scheming. E.g. army 50,
                     // warfare 3, scheming 2 gives 100; ties go to the defender.
-                    var str = atkr.GetMilitaryStrength(false) +
+                    var attackStrength = atkr.GetMilitaryStrength(false) +
                                  (atkr.PersonInCharge.Stats.Warfare + atkr.PersonInCharge.Stats.Scheming) * 10f;
-                    var def = defndrRlr.GetMilitaryStrength(false) +
+                    var defenseStrength = defndrRlr.GetMilitaryStrength(false) +
                                  (defndrRlr.PersonInCharge.Stats.Warfare + defndrRlr.PersonInCharge.Stats.Scheming) *
                                  10f;
                     SimHouseDataManager.Instance.HouseRep[defndrRlr.UNIQUE_ID][atkr.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.RaidedMyLands, false);
@@ -1315,7 +1315,7 @@ public class CityDetails
                     {
                         SimHouseDataManager.Instance.HouseRep[house.UNIQUE_ID][atkr.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.Raider, true);
                     }
-                    if (str > def)
+                    if (attackStrength > defenseStrength)
                     {
                         Debug.Log("Raid was a success Raider " + atkrCity.CityNameDisplay + " | Defender " + defCity.CityNameDisplay);
                         var rTrk = atkrCity.GetResource(r.ResourceId);
@@ -1650,11 +1650,11 @@ public class CityDetails
 
     public void PrintDetails()
     {
-        var str = CityNameDisplay;
-        if (kingdom.Capital == this) str += "[C]";
+        var cityName = CityNameDisplay;
+        if (kingdom.Capital == this) cityName += "[C]";
         var rulingStr = Ruler.IsFactionLeader ? Ruler.HouseNameDisplay + "[L:None]" : Ruler.HouseNameDisplay + "[L:" + Ruler.Faction.Liege.HouseNameDisplay + "]";
         var ss =
-            str + " (" + kingdom.Name + ") " + rulingStr + " : $ = " + CityResources.GetResource(ResourceId.Wealth).ResourceCur + " | Food = " + CityResources.GetResource(ResourceId.Grain).ResourceCur + "/" + CityResources.GetResource(ResourceId.Grain).ResourceMax;
+            cityName + " (" + kingdom.Name + ") " + rulingStr + " : $ = " + CityResources.GetResource(ResourceId.Wealth).ResourceCur + " | Food = " + CityResources.GetResource(ResourceId.Grain).ResourceCur + "/" + CityResources.GetResource(ResourceId.Grain).ResourceMax;
         RealmSimManager.Instance.AddLogText(ss);
     }
 
@@ -1839,9 +1839,9 @@ public class CityDetails
         if (!ReligionDataManager.Instance.ReligionsDictionary.TryGetValue(MajorReligion.UniqueId,
             out var val))
             SetDefaultReligion();
-        var num = reader.Read<int>();
+        var count = reader.Read<int>();
         BountyBoardNotices = new List<BountyQuest>();
-        for (var i = 0; i < num; ++i)
+        for (var i = 0; i < count; ++i)
         {
             var bqNodeName = reader.Read<string>();
             var bq = QuestEngine.Instance.GetBountyByNodeName(bqNodeName);
@@ -1854,8 +1854,8 @@ public class CityDetails
         QuestByLoc = new Dictionary<QuestGiverLoc, List<Quest>>();
         for (var loc = QuestGiverLoc.None; loc < QuestGiverLoc.Total; ++loc)
             QuestByLoc[loc] = new List<Quest>();
-        num = reader.Read<int>();
-        for (var i = 0; i < num; i++)
+        count = reader.Read<int>();
+        for (var i = 0; i < count; i++)
         {
             var loc = reader.Read<QuestGiverLoc>();
             QuestByLoc[loc] = new List<Quest>();
@@ -1877,8 +1877,8 @@ public class CityDetails
             CachedQuestByLoc = new Dictionary<QuestGiverLoc, List<CachedQuest>>();
             for (var loc = QuestGiverLoc.None; loc < QuestGiverLoc.Total; ++loc)
                 CachedQuestByLoc[loc] = new List<CachedQuest>();
-            num = reader.Read<int>();
-            for (var i = 0; i < num; i++)
+            count = reader.Read<int>();
+            for (var i = 0; i < count; i++)
             {
                 var loc = reader.Read<QuestGiverLoc>();
                 CachedQuestByLoc[loc] = new List<CachedQuest>();
@@ -1897,8 +1897,8 @@ public class CityDetails
         ReputationWithRulers = new SimHouseReputationData();
         ReputationWithRulers.LoadData(reader);
 
-        num = reader.Read<int>();
-        for (var i = 0; i < num; ++i)
+        count = reader.Read<int>();
+        for (var i = 0; i < count; ++i)
         {
             var rep = new SimHouseReputationData();
             rep.LoadData(reader);
