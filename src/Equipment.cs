@@ -70,9 +70,9 @@ public class Equipment : Item
             }
         }
 
-        public void SetBaseDurability(Equipment e, float num)
+        public void SetBaseDurability(Equipment e, float baseDurability)
         {
-            BaseDurability = num;
+            BaseDurability = baseDurability;
             EquipmentAssociated = e;
         }
 
@@ -344,15 +344,13 @@ public class Equipment : Item
     {
         float baseCost = base.GetCost(showSellPrice, checkWorldEvents);
 
-        // The cast is always valid, since this is an Equipment instance.
+        // The check is always true, since this is an Equipment instance.
         if (this != null)
         {
-            Equipment f = (Equipment)this;
-
             // Sale value scales with remaining durability, e.g. half durability gives half price.
             // A negative percent leaves the price unchanged.
-            if (f.Durability.DurabilityPercent >= 0)
-                baseCost *= f.Durability.DurabilityPercent;
+            if (Durability.DurabilityPercent >= 0)
+                baseCost *= Durability.DurabilityPercent;
         }
 
         return Utility.RoundToInt(baseCost);
@@ -426,7 +424,7 @@ public class Equipment : Item
 
     public float GetBonusSubStat(CharacterEnums.CharacterSubStats subStat)
     {
-        float num = 0;
+        float bonus = 0;
         for(int l = 0; l < Enchantments.Count; l++)
         {
             for(int k = 0; k < Enchantments[l].Effects.Count; k++)
@@ -444,17 +442,17 @@ public class Equipment : Item
                 {
                     case EnchantmentEffect.SubStatIncrease:
                         if (effect.RelatedSubStat == subStat)
-                            num += effect.ValueA;
+                            bonus += effect.ValueA;
                         break;
                     // WeaponPower enchantments count toward ATK.
                     case EnchantmentEffect.WeaponPower:
                         if (subStat == CharacterEnums.CharacterSubStats.ATK)
-                            num += effect.ValueA;
+                            bonus += effect.ValueA;
                         break;
                 }
             }
         }
-        return num;
+        return bonus;
     }
 
     public void RepairItem()

@@ -17,15 +17,15 @@ public class GearNamedVariant
 	/// </summary>
 	public float GetBonus(CharacterSubStats subStat)
 	{
-		float num = 0f;
+		float bonus = 0f;
 		for (int i = 0; i < StatsToModify.Count; i++)
 		{
 			if (StatsToModify[i].Stat == subStat)
 			{
-				num += Mathf.Round(StatsToModify[i].Modifier);
+				bonus += Mathf.Round(StatsToModify[i].Modifier);
 			}
 		}
-		return num;
+		return bonus;
 	}
 
 	/// <summary>
@@ -46,13 +46,13 @@ public class GearNamedVariant
 	public void LoadData(ES2Reader reader)
 	{
 		StatsToModify = new List<GearStatModifiers>();
-		int num = reader.Read<int>();
-		for (int i = 0; i < num; i++)
+		int count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
-			GearStatModifiers gearStatModifiers = new GearStatModifiers();
-			gearStatModifiers.Modifier = reader.Read<float>();
-			gearStatModifiers.Stat = reader.Read<CharacterSubStats>();
-			StatsToModify.Add(gearStatModifiers);
+			GearStatModifiers modifier = new GearStatModifiers();
+			modifier.Modifier = reader.Read<float>();
+			modifier.Stat = reader.Read<CharacterSubStats>();
+			StatsToModify.Add(modifier);
 		}
 		Enabled = reader.Read<bool>();
 		// Older saves have no display name, so it stays an empty string.
