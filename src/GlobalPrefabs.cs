@@ -149,10 +149,10 @@ public class GlobalPrefabs : MonoBehaviour
 		LoadFlagArtFolder(BASE_FOLDER + "UI/CompanyFlagBackgrounds", CompanyFlagBG, CompanyFlagBGList, CompanyFlagBGByFolder);
 	}
 
-	private static void LoadFlagArtFolder(string root, Dictionary<string, DynamicArt> byName, List<DynamicArt> list, Dictionary<string, List<DynamicArt>> byFolder)
+	private static void LoadFlagArtFolder(string root, Dictionary<string, DynamicArt> byName, List<DynamicArt> all, Dictionary<string, List<DynamicArt>> byFolder)
 	{
 		byName.Clear();
-		list.Clear();
+		all.Clear();
 		byFolder.Clear();
 		if (!Directory.Exists(root))
 		{
@@ -171,7 +171,7 @@ public class GlobalPrefabs : MonoBehaviour
 				art.Art = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
 				art.Name = Path.GetFileNameWithoutExtension(file);
 				byName[art.Name] = art;
-				list.Add(art);
+				all.Add(art);
 				variants.Add(art);
 			}
 			if (variants.Count > 0)

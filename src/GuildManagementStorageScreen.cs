@@ -236,27 +236,27 @@ public class GuildManagementStorageScreen
 		{
 			return;
 		}
-		bool flag = true;
+		bool discardFreely = true;
 		// Finds the first active contract that lists this item's unique id as must-not-sell; only
 		// that one contract produces a popup.
-		foreach (CachedQuest item2 in GuildManager.Instance.GetAllActiveQuests())
+		foreach (CachedQuest activeQuest in GuildManager.Instance.GetAllActiveQuests())
 		{
-			bool flag2 = false;
-			foreach (string mustNotSellitem in item2.MustNotSellitems)
+			bool foundContract = false;
+			foreach (string mustNotSellitem in activeQuest.MustNotSellitems)
 			{
 				if (item.generatedUniqueId.Value == mustNotSellitem)
 				{
-					flag2 = true;
+					foundContract = true;
 					// Contracts whose node name contains "campaign" block the discard outright;
 					// any other contract only warns and offers to discard and abandon it.
-					if (item2.Quest.NodeName.ToLowerInvariant().Contains("campaign"))
+					if (activeQuest.Quest.NodeName.ToLowerInvariant().Contains("campaign"))
 					{
 						GenPop genPop = PopupManager.Instance.SpawnSimpleGenPop(
 							"Cannot Sell Item",
 							"This item ("
 							+ item.DisplayName
 							+ ") is required for an important contract. ("
-							+ ScriptedSceneUiPanel.ParseText(item2.Name, item2)
+							+ ScriptedSceneUiPanel.ParseText(activeQuest.Name, activeQuest)
 							+ ") You cannot discard this item."
 						);
 						genPop.AddOkButton();
@@ -269,7 +269,7 @@ public class GuildManagementStorageScreen
 							"This item ("
 							+ item.DisplayName
 							+ ") is required for a contract. ("
-							+ ScriptedSceneUiPanel.ParseText(item2.Name, item2)
+							+ ScriptedSceneUiPanel.ParseText(activeQuest.Name, activeQuest)
 							+ ") If you discard the item, the contract will be abandoned."
 						);
 						p.AddButton(
@@ -283,68 +283,68 @@ public class GuildManagementStorageScreen
 						p.AddCancelButton();
 						p.Show();
 					}
-					flag = false;
+					discardFreely = false;
 					break;
 				}
 			}
-			if (flag2)
+			if (foundContract)
 			{
 				break;
 			}
 		}
-		// flag is false when a contract popup was shown, so the plain discard confirmation must
+		// discardFreely is false when a contract popup was shown, so the plain discard confirmation must
 		// not be shown as well.
-		if (!flag)
+		if (!discardFreely)
 		{
 			return;
 		}
-		GenPop p2 = PopupManager.Instance.SpawnSimpleGenPop(
+		GenPop confirmPop = PopupManager.Instance.SpawnSimpleGenPop(
 			"Discard Item?",
 			"Do you want to discard this item?\n\n"
 			+ item.itemName
 			+ "\n"
 			+ item.itemDesc
 		);
-		p2.AddButton(
+		confirmPop.AddButton(
 			"Discard",
 			delegate
 			{
 				GuildManager.Instance.RemoveItemFromGuildInventory(item);
 				BuildLists();
-				p2.Shutdown();
+				confirmPop.Shutdown();
 			}
 		);
-		p2.AddCancelButton();
-		p2.Show();
+		confirmPop.AddCancelButton();
+		confirmPop.Show();
 	}
 
 	private void _discardAndCheckQuest(Item item)
 	{
 		// Stays empty when no active contract holds the item, in which case nothing is failed and
 		// the item is just removed.
-		string text = "";
-		foreach (CachedQuest item2 in GuildManager.Instance.GetAllActiveQuests())
+		string questNodeName = "";
+		foreach (CachedQuest activeQuest in GuildManager.Instance.GetAllActiveQuests())
 		{
-			bool flag = false;
-			foreach (string mustNotSellitem in item2.MustNotSellitems)
+			bool found = false;
+			foreach (string mustNotSellitem in activeQuest.MustNotSellitems)
 			{
 				if (item.generatedUniqueId.Value == mustNotSellitem)
 				{
-					text = item2.Quest.NodeName;
-					flag = true;
+					questNodeName = activeQuest.Quest.NodeName;
+					found = true;
 					break;
 				}
 			}
-			if (flag)
+			if (found)
 			{
 				break;
 			}
 		}
-		if (text != "")
+		if (questNodeName != "")
 		{
 			// The contract is failed before the item is removed, while the item id still matches
 			// the contract's must-not-sell list.
-			QuestAndDialogueLoader.Instance.FailQuest(text);
+			QuestAndDialogueLoader.Instance.FailQuest(questNodeName);
 		}
 		GuildManager.Instance.RemoveItemFromGuildInventory(item);
 		BuildLists();
@@ -381,46 +381,46 @@ public class GuildManagementStorageScreen
 				Filter = StorageFilter.Other;
 				break;
 		}
-		// num counts the items that passed the filter; it is used both for padding and for the
+		// slotCount counts the items that passed the filter; it is used both for padding and for the
 		// over-capacity test.
-		int num = 0;
+		int slotCount = 0;
 		List<Item> sortedList = new List<Item>();
-		foreach (Item guildInventoryItemsNotEquipped in GuildManager.Instance.GuildInventoryItemsNotEquipped)
+		foreach (Item storedItem in GuildManager.Instance.GuildInventoryItemsNotEquipped)
 		{
 			switch (Filter)
 			{
 				case StorageFilter.Weapons:
-					if (guildInventoryItemsNotEquipped.itemType != ItemType.Weapon)
+					if (storedItem.itemType != ItemType.Weapon)
 					{
 						continue;
 					}
 					break;
 				case StorageFilter.Armor:
-					if (guildInventoryItemsNotEquipped.itemType != ItemType.Armor)
+					if (storedItem.itemType != ItemType.Armor)
 					{
 						continue;
 					}
 					break;
 				case StorageFilter.Accessories:
-					if (guildInventoryItemsNotEquipped.itemType != ItemType.Accessory)
+					if (storedItem.itemType != ItemType.Accessory)
 					{
 						continue;
 					}
 					break;
 				case StorageFilter.Consumables:
-					if (!guildInventoryItemsNotEquipped.IsConsumable)
+					if (!storedItem.IsConsumable)
 					{
 						continue;
 					}
 					break;
 				case StorageFilter.Offhand:
-					if (guildInventoryItemsNotEquipped.itemType != ItemType.OffHand)
+					if (storedItem.itemType != ItemType.OffHand)
 					{
 						continue;
 					}
 					break;
 				case StorageFilter.Enchantment:
-					if (guildInventoryItemsNotEquipped.itemType != ItemType.Enchantment)
+					if (storedItem.itemType != ItemType.Enchantment)
 					{
 						continue;
 					}
@@ -429,19 +429,19 @@ public class GuildManagementStorageScreen
 				// enchantment.
 				case StorageFilter.Other:
 					if (
-						guildInventoryItemsNotEquipped.itemType == ItemType.Armor
-						|| guildInventoryItemsNotEquipped.itemType == ItemType.OffHand
-						|| guildInventoryItemsNotEquipped.itemType == ItemType.Weapon
-						|| guildInventoryItemsNotEquipped.IsConsumable
-						|| guildInventoryItemsNotEquipped.itemType == ItemType.Enchantment
+						storedItem.itemType == ItemType.Armor
+						|| storedItem.itemType == ItemType.OffHand
+						|| storedItem.itemType == ItemType.Weapon
+						|| storedItem.IsConsumable
+						|| storedItem.itemType == ItemType.Enchantment
 					)
 					{
 						continue;
 					}
 					break;
 			}
-			sortedList.Add(guildInventoryItemsNotEquipped);
-			num++;
+			sortedList.Add(storedItem);
+			slotCount++;
 		}
 		switch (Sort)
 		{
@@ -459,25 +459,25 @@ public class GuildManagementStorageScreen
 		}
 		foreach (Item item in sortedList)
 		{
-			EquipScreenItemGraphic component = UnityEngine.Object.Instantiate(
+			EquipScreenItemGraphic slot = UnityEngine.Object.Instantiate(
 				ListItemPrefab,
 				ItemsScrollRect.content
 			)
 				.GetComponent<EquipScreenItemGraphic>();
-			component.Screen = this;
-			component.SetItem(item);
+			slot.Screen = this;
+			slot.SetItem(item);
 		}
 		// Empty slots pad the list to at least 32 entries, e.g. 20 matching items gives 12 empty
 		// slots; 32 or more items adds none.
-		int num2 = num;
-		while (num++ < 32)
+		int filteredCount = slotCount;
+		while (slotCount++ < 32)
 		{
-			EquipScreenItemGraphic component2 = UnityEngine.Object.Instantiate(
+			EquipScreenItemGraphic emptySlot = UnityEngine.Object.Instantiate(
 					ListItemPrefab,
 					ItemsScrollRect.content
 				)
 				.GetComponent<EquipScreenItemGraphic>();
-			component2.Screen = this;
+			emptySlot.Screen = this;
 		}
 		int count = GuildManager.Instance.GuildInventoryItemsNotEquipped.Count;
 		// A stash size of 99 shows no count or capacity at all.
@@ -488,7 +488,7 @@ public class GuildManagementStorageScreen
 		}
 		// The red warning compares the filtered count to capacity, while the text shows the total
 		// unfiltered count, e.g. 12 filtered items in a 10-slot stash shows "(total/10)" in red.
-		if (num2 > stashSize)
+		if (filteredCount > stashSize)
 		{
 			FilterName.SetText(
 				Filter.ToString()
@@ -523,8 +523,8 @@ public class GuildManagementStorageScreen
 	{
 		// The scroll rect gets the input first; the actions below only run if it did not consume
 		// it.
-		bool flag = ItemsScrollRect.HandleInput(action, inputValue);
-		if (!flag)
+		bool handled = ItemsScrollRect.HandleInput(action, inputValue);
+		if (!handled)
 		{
 			switch (action)
 			{
@@ -533,15 +533,15 @@ public class GuildManagementStorageScreen
 					{
 						// Repairs the item under the first hover panel that is not showing the
 						// equipped header.
-						ItemDescriptionCondensedHover[] array = UnityEngine.Object.FindObjectsOfType<ItemDescriptionCondensedHover>();
-						for (int i = 0; i < array.Length; i++)
+						ItemDescriptionCondensedHover[] hovers = UnityEngine.Object.FindObjectsOfType<ItemDescriptionCondensedHover>();
+						for (int i = 0; i < hovers.Length; i++)
 						{
 							if (
-								array[i] != null
-								&& !array[i].EquippedHeader.activeInHierarchy
+								hovers[i] != null
+								&& !hovers[i].EquippedHeader.activeInHierarchy
 							)
 							{
-								RepairItem(array[i].GetItem(), RepairPrefab);
+								RepairItem(hovers[i].GetItem(), RepairPrefab);
 								break;
 							}
 						}
@@ -612,12 +612,12 @@ public class GuildManagementStorageScreen
 					if (inputValue.AsBool)
 					{
 						ItemsScrollRect.SelectItem();
-						flag = true;
+						handled = true;
 					}
 					break;
 			}
 		}
-		return flag;
+		return handled;
 	}
 
 	public void MouseExit(Item item) { }

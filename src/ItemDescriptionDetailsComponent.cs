@@ -90,16 +90,16 @@ public class ItemDescriptionDetailsComponent : MonoBehaviour
 		Character = character;
 		// Stays null unless a worn item of the same kind is found; it is then passed to
 		// GetFormattedDetailsText for the comparison.
-		Equipment equipment = null;
+		Equipment wornEquipment = null;
 		if (item != null && item is Equipment)
 		{
-			Equipment equipment2 = item as Equipment;
+			Equipment gearItem = item as Equipment;
 			EnchantmentSlots.gameObject.SetActive(true);
-			EnchantmentSlots.SetGear(equipment2);
-			if (equipment2 is ArmorEquipment)
+			EnchantmentSlots.SetGear(gearItem);
+			if (gearItem is ArmorEquipment)
 			{
-				ArmorEquipment armorEquipment = equipment2 as ArmorEquipment;
-				string text = armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF).ToString();
+				ArmorEquipment armorEquipment = gearItem as ArmorEquipment;
+				string defText = armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF).ToString();
 				if (character != null)
 				{
 					Item equippedItem = character.GetEquippedItem(ItemType.Armor);
@@ -107,93 +107,93 @@ public class ItemDescriptionDetailsComponent : MonoBehaviour
 					{
 						// Cast without a null check; if the armor slot holds something other than
 						// ArmorEquipment the next line throws.
-						ArmorEquipment armorEquipment2 = equippedItem as ArmorEquipment;
+						ArmorEquipment wornArmor = equippedItem as ArmorEquipment;
 						// Higher DEF than the worn piece shows in the better-gear colour, lower in
 						// red, equal stays plain.
-						if (armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF) > armorEquipment2.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF))
+						if (armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF) > wornArmor.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF))
 						{
-							text = "<color=#" + Utility.BetterGearColor + ">" + text + "</color>";
+							defText = "<color=#" + Utility.BetterGearColor + ">" + defText + "</color>";
 						}
-						else if (armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF) < armorEquipment2.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF))
+						else if (armorEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF) < wornArmor.GetSubStatModifier(CharacterEnums.CharacterSubStats.DEF))
 						{
-							text = "<color=#cc0000>" + text + "</color>";
+							defText = "<color=#cc0000>" + defText + "</color>";
 						}
-						equipment = armorEquipment2;
+						wornEquipment = wornArmor;
 					}
 				}
 				ItemIconDef.SetActive(true);
-				EquippedValueText.SetText(text);
-				EquippedItemType.SetText(equipment2.ItemRarityWithColors + " " + armorEquipment.GetArmorTypeDisplay());
+				EquippedValueText.SetText(defText);
+				EquippedItemType.SetText(gearItem.ItemRarityWithColors + " " + armorEquipment.GetArmorTypeDisplay());
 			}
-			else if (equipment2 is WeaponEquipment)
+			else if (gearItem is WeaponEquipment)
 			{
-				WeaponEquipment weaponEquipment = equipment2 as WeaponEquipment;
-				string text2 = weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK).ToString();
+				WeaponEquipment weaponEquipment = gearItem as WeaponEquipment;
+				string atkText = weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK).ToString();
 				if (character != null)
 				{
-					WeaponEquipment weaponEquipment2 = character.GetEquippedItem(ItemType.Weapon) as WeaponEquipment;
-					if (weaponEquipment2 != null)
+					WeaponEquipment wornWeapon = character.GetEquippedItem(ItemType.Weapon) as WeaponEquipment;
+					if (wornWeapon != null)
 					{
-						if (weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK) > weaponEquipment2.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK))
+						if (weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK) > wornWeapon.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK))
 						{
-							text2 = "<color=#" + Utility.BetterGearColor + ">" + text2 + "</color>";
+							atkText = "<color=#" + Utility.BetterGearColor + ">" + atkText + "</color>";
 						}
-						else if (weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK) < weaponEquipment2.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK))
+						else if (weaponEquipment.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK) < wornWeapon.GetSubStatModifier(CharacterEnums.CharacterSubStats.ATK))
 						{
-							text2 = "<color=#cc0000>" + text2 + "</color>";
+							atkText = "<color=#cc0000>" + atkText + "</color>";
 						}
-						equipment = weaponEquipment2;
+						wornEquipment = wornWeapon;
 					}
 				}
 				ItemIconAtk.SetActive(true);
-				EquippedValueText.SetText(text2);
-				EquippedItemType.SetText(equipment2.ItemRarityWithColors + " " + weaponEquipment.GetWeaponTypeDisplay());
+				EquippedValueText.SetText(atkText);
+				EquippedItemType.SetText(gearItem.ItemRarityWithColors + " " + weaponEquipment.GetWeaponTypeDisplay());
 			}
-			else if (equipment2 is OffhandEquipment)
+			else if (gearItem is OffhandEquipment)
 			{
 				ItemIconDef.SetActive(true);
-				OffhandEquipment offhandEquipment = equipment2 as OffhandEquipment;
-				string text3 = offhandEquipment.Def.ToString();
+				OffhandEquipment offhandEquipment = gearItem as OffhandEquipment;
+				string defText = offhandEquipment.Def.ToString();
 				if (character != null)
 				{
-					OffhandEquipment offhandEquipment2 = character.GetEquippedItem(ItemType.OffHand) as OffhandEquipment;
-					if (offhandEquipment2 != null)
+					OffhandEquipment wornOffhand = character.GetEquippedItem(ItemType.OffHand) as OffhandEquipment;
+					if (wornOffhand != null)
 					{
-						if (offhandEquipment.Def > offhandEquipment2.Def)
+						if (offhandEquipment.Def > wornOffhand.Def)
 						{
-							text3 = "<color=#" + Utility.BetterGearColor + ">" + text3 + "</color>";
+							defText = "<color=#" + Utility.BetterGearColor + ">" + defText + "</color>";
 						}
-						else if (offhandEquipment.Def < offhandEquipment2.Def)
+						else if (offhandEquipment.Def < wornOffhand.Def)
 						{
-							text3 = "<color=#cc0000>" + text3 + "</color>";
+							defText = "<color=#cc0000>" + defText + "</color>";
 						}
-						equipment = offhandEquipment2;
+						wornEquipment = wornOffhand;
 					}
 				}
 				// Offhand gear has no type line, so any text from a previous item is cleared.
 				EquippedItemType.SetText("");
-				EquippedValueText.SetText(text3);
+				EquippedValueText.SetText(defText);
 			}
 			// Slot 0 gets the item's repair material with RepairMatCount, slot 1 gets "tioScrap"
 			// with RepairScrapCount; any further slots are hidden.
-			if (equipment2.RepairMat != "")
+			if (gearItem.RepairMat != "")
 			{
-				List<string> list = new List<string>();
-				list.Add(equipment2.RepairMat);
-				list.Add("tioScrap");
+				List<string> repairMaterialIds = new List<string>();
+				repairMaterialIds.Add(gearItem.RepairMat);
+				repairMaterialIds.Add("tioScrap");
 				// Any exception while filling the slots is swallowed, so slots set before the
 				// failure stay shown and the rest keep their previous state.
 				try
 				{
 					for (int i = 0; i < RepairMats.Length; i++)
 					{
-						if (i < list.Count)
+						if (i < repairMaterialIds.Count)
 						{
 							RepairMats[i].gameObject.SetActive(value: true);
 							// A copy is taken so setting itenCount for display does not change the
 							// loot template.
-							Item copyOfItem = DynamicDataManager.Instance.LootManager.GetCopyOfItem(list[i]);
-							copyOfItem.itenCount = ((i == 0) ? equipment2.RepairMatCount : equipment2.RepairScrapCount);
+							Item copyOfItem = DynamicDataManager.Instance.LootManager.GetCopyOfItem(repairMaterialIds[i]);
+							copyOfItem.itenCount = ((i == 0) ? gearItem.RepairMatCount : gearItem.RepairScrapCount);
 							RepairMats[i].AlwaysShowAmount = true;
 							RepairMats[i].SetItem(copyOfItem);
 							RepairMats[i].HideCost();
@@ -215,20 +215,20 @@ public class ItemDescriptionDetailsComponent : MonoBehaviour
 					RepairMats[j].gameObject.SetActive(value: false);
 				}
 			}
-			EquippedItemName.SetText(equipment2.ItemNameWithColors);
-			if (equipment2.NamedVariant.Enabled)
+			EquippedItemName.SetText(gearItem.ItemNameWithColors);
+			if (gearItem.NamedVariant.Enabled)
 			{
 				// Auto-sizing is only ever turned on here, never off, so it stays on for later
 				// items shown in this panel.
 				EquippedItemName.enableAutoSizing = true;
 			}
-			EquippedRarityTier.SetText(equipment2.ItemRarityWithColors.ToString());
-			EquippedDurability.SetText("<sprite name=\"durabilityIcon\">  " + equipment2.Durability.DurabilityDisplay);
-			EquippedItemDetails.SetText(equipment2.GetFormattedDetailsText(equipment));
-			// Repair is offered only for breakable gear and only when the world state is not 0;
+			EquippedRarityTier.SetText(gearItem.ItemRarityWithColors.ToString());
+			EquippedDurability.SetText("<sprite name=\"durabilityIcon\">  " + gearItem.Durability.DurabilityDisplay);
+			EquippedItemDetails.SetText(gearItem.GetFormattedDetailsText(wornEquipment));
+			// Repair is offered only for breakable gear and only outside the dungeon (world state 0);
 			// the material list shows whenever the item can break.
-			RepairButton.SetActive(equipment2.Durability.CanBreak && GameSceneManager.Instance.CurrentWorldState != 0);
-			RepairContainer.SetActive(equipment2.Durability.CanBreak);
+			RepairButton.SetActive(gearItem.Durability.CanBreak && GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON);
+			RepairContainer.SetActive(gearItem.Durability.CanBreak);
 		}
 		else
 		{
