@@ -55,31 +55,31 @@ using UnityEngine;
       this.CanBleed = true;
       this.RemoveFromTurnOrderOnDeath = false;
       this.MainDamageType = ResistType.HOLY;
-      SimpleSkillWithCallback simpleSkillWithCallback1 = new SimpleSkillWithCallback("Inspire", this);
-      simpleSkillWithCallback1.InitWeaponAttack(ResistType.HOLY, "Inspire", "", 0.0f, FModEvents.BannermanAdvance, "", 1, "Attack0", new SimpleSkillWithCallback.OnHitCallback(this.OnInspire), SkillTypeClassification.SPELL_BUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback1.CanTargetSelf = false;
-      simpleSkillWithCallback1.CanWeCrit = false;
-      simpleSkillWithCallback1.CooldownRounds = 1;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback1);
-      SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("Protection", this);
-      simpleSkillWithCallback2.InitWeaponAttack(ResistType.HOLY, "Protection", "", 0.0f, FModEvents.BannermanInspire, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnProtection), SkillTypeClassification.SPELL_BUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback2.CooldownRounds = 1;
-      simpleSkillWithCallback2.CanTargetSelf = false;
-      simpleSkillWithCallback2.CanWeCrit = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback2);
-      SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("EnemySighted", this);
-      simpleSkillWithCallback3.InitWeaponAttack(ResistType.HOLY, "Enemy Sighted", "", 0.0f, FModEvents.BannermanInspire, "", 1, "Attack0", new SimpleSkillWithCallback.OnHitCallback(this.OnSighted), SkillTypeClassification.SPELL_BUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback3.CooldownRounds = 1;
-      simpleSkillWithCallback3.CanTargetSelf = false;
-      simpleSkillWithCallback3.ShowTargettingOnCell = false;
-      simpleSkillWithCallback3.CanWeCrit = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback3);
-      SimpleSkillWithCallback simpleSkillWithCallback4 = new SimpleSkillWithCallback("RequestAid", this);
-      simpleSkillWithCallback4.InitWeaponAttack(ResistType.DARK, "Request Aid", "", 0.0f, FModEvents.BannermanRequestAid, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnRequestAid), SkillTypeClassification.SPELL_BUFF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback4.CanWeCrit = false;
-      simpleSkillWithCallback4.CooldownRounds = 5;
-      simpleSkillWithCallback4.ShowTargettingOnCell = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback4);
+      SimpleSkillWithCallback inspire = new SimpleSkillWithCallback("Inspire", this);
+      inspire.InitWeaponAttack(ResistType.HOLY, "Inspire", "", 0.0f, FModEvents.BannermanAdvance, "", 1, "Attack0", new SimpleSkillWithCallback.OnHitCallback(this.OnInspire), SkillTypeClassification.SPELL_BUFF, null, 0.0f);
+      inspire.CanTargetSelf = false;
+      inspire.CanWeCrit = false;
+      inspire.CooldownRounds = 1;
+      this.mSkills.Add(inspire);
+      SimpleSkillWithCallback protection = new SimpleSkillWithCallback("Protection", this);
+      protection.InitWeaponAttack(ResistType.HOLY, "Protection", "", 0.0f, FModEvents.BannermanInspire, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnProtection), SkillTypeClassification.SPELL_BUFF, null, 0.0f);
+      protection.CooldownRounds = 1;
+      protection.CanTargetSelf = false;
+      protection.CanWeCrit = false;
+      this.mSkills.Add(protection);
+      SimpleSkillWithCallback enemySighted = new SimpleSkillWithCallback("EnemySighted", this);
+      enemySighted.InitWeaponAttack(ResistType.HOLY, "Enemy Sighted", "", 0.0f, FModEvents.BannermanInspire, "", 1, "Attack0", new SimpleSkillWithCallback.OnHitCallback(this.OnSighted), SkillTypeClassification.SPELL_BUFF, null, 0.0f);
+      enemySighted.CooldownRounds = 1;
+      enemySighted.CanTargetSelf = false;
+      enemySighted.ShowTargettingOnCell = false;
+      enemySighted.CanWeCrit = false;
+      this.mSkills.Add(enemySighted);
+      SimpleSkillWithCallback requestAid = new SimpleSkillWithCallback("RequestAid", this);
+      requestAid.InitWeaponAttack(ResistType.DARK, "Request Aid", "", 0.0f, FModEvents.BannermanRequestAid, "", 99, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnRequestAid), SkillTypeClassification.SPELL_BUFF, null, 0.0f);
+      requestAid.CanWeCrit = false;
+      requestAid.CooldownRounds = 5;
+      requestAid.ShowTargettingOnCell = false;
+      this.mSkills.Add(requestAid);
       this.ClassName = this.VariantOfSameTypeName;
       this.ClassDescription = "<elementdark></elementdark>Warrior";
       this.PreferredCol = CombatPositionCol.FRONT;
@@ -92,7 +92,7 @@ using UnityEngine;
       BaseClass caster,
       BaseClass target)
     {
-      target.AddBuff((BuffBase) new BuffAttack(target, (BaseClass) null, 2, 1.5f));
+      target.AddBuff(new BuffAttack(target, null, 2, 1.5f));
     }
 
     public void OnProtection(
@@ -101,7 +101,7 @@ using UnityEngine;
       BaseClass target)
     {
       // 240 overshield for variant 0 and 360 for any other variant, for 3 rounds.
-      target.ApplyOvershield(3, 240f * ((int) this.Variant == 0 ? 1f : 1.5f), (BaseClass) this, false);
+      target.ApplyOvershield(3, 240f * ((int) this.Variant == 0 ? 1f : 1.5f), this, false);
     }
 
     public void OnSighted(
@@ -112,8 +112,8 @@ using UnityEngine;
       // Marks every good-guy unit within 3 cells of the caster for 3 rounds.
       foreach (Cell cell in CombatEngineTIO.Instance.CellGrid.GetCellsInRange(caster.StageObject.Cell, 3))
       {
-        if ((Object) cell != (Object) null && (Object) cell.Unit != (Object) null && cell.Unit.CharacterClass.IsGoodGuy)
-          cell.Unit.CharacterClass.AddDebuff((DebuffBase) new DebuffMarked(cell.Unit.CharacterClass, (BaseClass) null, 3));
+        if (cell != null && cell.Unit != null && cell.Unit.CharacterClass.IsGoodGuy)
+          cell.Unit.CharacterClass.AddDebuff(new DebuffMarked(cell.Unit.CharacterClass, null, 3));
       }
     }
 
@@ -160,7 +160,7 @@ using UnityEngine;
     public override List<AiCombatDesire> DoCombatAi()
     {
       List<AiCombatDesire> aiCombatDesireList = new List<AiCombatDesire>();
-      bool flag = true;
+      bool canSummon = true;
       if (this.VariantOfSameTypeName == "HouseHornblower")
       {
         // Once an enemy has fallen, another Hornblower with RoundsUntilSummon above 0 blocks this
@@ -171,14 +171,14 @@ using UnityEngine;
           {
             if (enemy != this && enemy is HouseHornblower && (enemy as HouseHornblower).RoundsUntilSummon > 0)
             {
-              flag = false;
+              canSummon = false;
               break;
             }
           }
         }
         aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.BuffUnit, this.GetSkillById("EnemySighted"), 1f));
         // Random value above 75, so RequestAid is offered on about 24% of turns when not blocked.
-        if (flag && Random.Range(0, 100) > 75)
+        if (canSummon && Random.Range(0, 100) > 75)
           aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.BuffUnit, this.GetSkillById("RequestAid"), 1f));
       }
       else
