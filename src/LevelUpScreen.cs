@@ -147,7 +147,7 @@ public class LevelUpScreen : InputHandlerBase, AbilityIconHelper
     }
     public void NextAbility(PlayerSkill curSkill)
     {
-        PlayerSkill TheSkill = null;
+        PlayerSkill nextSkill = null;
         // This assumes exactly six icons, with the last one wrapping to the first. If
         // CurSkillSelected matches no icon, which happens before any tree has been opened, nothing
         // is selected.
@@ -157,23 +157,23 @@ public class LevelUpScreen : InputHandlerBase, AbilityIconHelper
             {
                 if (i == 5)
                 {
-                    TheSkill = Icons[0].CurSkill;
+                    nextSkill = Icons[0].CurSkill;
                 }
                 else
                 {
-                    TheSkill = Icons[i + 1].CurSkill;
+                    nextSkill = Icons[i + 1].CurSkill;
                 }
             }
         }
-        if (TheSkill != null)
+        if (nextSkill != null)
         {
-            OnAbilitySelected(TheSkill);
+            OnAbilitySelected(nextSkill);
         }
 
     }
     public  void PrevAbility(PlayerSkill curSkill)
     {
-        PlayerSkill TheSkill = null;
+        PlayerSkill previousSkill = null;
         // This mirrors NextAbility: index 0 wraps to icon 5.
         for (int i = 0; i < 6; i++)
         {
@@ -181,17 +181,17 @@ public class LevelUpScreen : InputHandlerBase, AbilityIconHelper
             {
                 if (i == 0)
                 {
-                    TheSkill = Icons[5].CurSkill;
+                    previousSkill = Icons[5].CurSkill;
                 }
                 else
                 {
-                    TheSkill = Icons[i - 1].CurSkill;
+                    previousSkill = Icons[i - 1].CurSkill;
                 }
             }
         }
-        if (TheSkill != null)
+        if (previousSkill != null)
         {
-            OnAbilitySelected(TheSkill);
+            OnAbilitySelected(previousSkill);
         }
 
     }
@@ -312,28 +312,28 @@ public class LevelUpScreen : InputHandlerBase, AbilityIconHelper
             Icons[i].SetSkill(skills[i], false, canLearnAbility);
         }
 
-        var maxHp = CurrentCharacter.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP);
-        var maxSpirit = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT);
-        var maxAtk = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.ATK);
-        var maxCritChance = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.CRIT_CHANCE);
-        var maxCritDamage = Utility.RoundToInt(CurrentCharacter.GetBonusCritDamage());
-        var maxAcc = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.ACCURACY);
-        var maxDef = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF);
-        var maxEva = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.EVA);
-        var maxSpd = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPD);
-        var maxMov = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MOV);
-        var maxPer = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.PER);
-        HPItem.SetBonusAmount(maxHp - curHp);
-        AtkItem.SetBonusAmount(maxAtk - curAtk );
-        PerceptionItem.SetBonusAmount(maxPer - curPer);
-        CritChanceItem.SetBonusAmount((maxCritChance - curCritChance).ToString("0.#") + "%");
-        SpiritItem.SetBonusAmount(maxSpirit - curSpirit);
-        CritDamageItem.SetBonusAmount((maxCritDamage - curCritDamage).ToString("0.#") + "%");
-        AccItem.SetBonusAmount((maxAcc - curAcc).ToString("0.#") + "%");
-        DefItem.SetBonusAmount((maxDef - curDef).ToString("0.#") + "%");
-        EvaItem.SetBonusAmount((maxEva - curEva).ToString("0.#") + "%");
-        SpdItem.SetBonusAmount(maxSpd - curSpd);
-        MovItem.SetBonusAmount(maxMov - curMov);
+        var newHp = CurrentCharacter.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP);
+        var newSpirit = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT);
+        var newAtk = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.ATK);
+        var newCritChance = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.CRIT_CHANCE);
+        var newCritDamage = Utility.RoundToInt(CurrentCharacter.GetBonusCritDamage());
+        var newAcc = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.ACCURACY);
+        var newDef = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF);
+        var newEva = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.EVA);
+        var newSpd = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPD);
+        var newMov = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MOV);
+        var newPer = CurrentCharacter.GetCurrentSubStat(CharacterEnums.CharacterSubStats.PER);
+        HPItem.SetBonusAmount(newHp - curHp);
+        AtkItem.SetBonusAmount(newAtk - curAtk );
+        PerceptionItem.SetBonusAmount(newPer - curPer);
+        CritChanceItem.SetBonusAmount((newCritChance - curCritChance).ToString("0.#") + "%");
+        SpiritItem.SetBonusAmount(newSpirit - curSpirit);
+        CritDamageItem.SetBonusAmount((newCritDamage - curCritDamage).ToString("0.#") + "%");
+        AccItem.SetBonusAmount((newAcc - curAcc).ToString("0.#") + "%");
+        DefItem.SetBonusAmount((newDef - curDef).ToString("0.#") + "%");
+        EvaItem.SetBonusAmount((newEva - curEva).ToString("0.#") + "%");
+        SpdItem.SetBonusAmount(newSpd - curSpd);
+        MovItem.SetBonusAmount(newMov - curMov);
     }
 
     public int RemainingPoints()
