@@ -36,16 +36,16 @@ public class RecruitCompactListItem : GridListItem
 		Character = character;
 		Name.SetText(character.CharacterInfo.FirstLastName);
 		ExtraInfo.SetText(Character.ClassNameDisplay + " - Age " + Character.CharacterInfo.GetAge());
-		if (ExtraInfo.TryGetComponent<UiElementWithTooltip>(out var component))
+		if (ExtraInfo.TryGetComponent<UiElementWithTooltip>(out var tooltip))
 		{
-			component.SetTooltip(Character.ClassDescription);
+			tooltip.SetTooltip(Character.ClassDescription);
 		}
 		Level.SetLevel(Character.CurrentCharacterLevel);
 		Portrait.SetCharacter(character);
 		// The base salary is scaled by the guild's salary multiplier and rounded, e.g. 200 × 1.1 =
 		// 220.
-		int num = Utility.RoundToInt((float)CharacterContract.CalculateBaseSalary(Character) * GuildManager.Instance.Upgrades.GetSalaryCosts());
-		Cost.SetText(num + Utility.CoinAbbrev, num + Utility.CoinAbbrev + " per year");
+		int salary = Utility.RoundToInt((float)CharacterContract.CalculateBaseSalary(Character) * GuildManager.Instance.Upgrades.GetSalaryCosts());
+		Cost.SetText(salary + Utility.CoinAbbrev, salary + Utility.CoinAbbrev + " per year");
 	}
 
 	public override void OnPointerEnter(PointerEventData eventData)

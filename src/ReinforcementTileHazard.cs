@@ -16,12 +16,12 @@ public class ReinforcementTileHazard : HazardTileBase
         {
             if (SpawnDetails.SpawnInWarningObject != null)
             {
-                CombatGridObstacle componentInChildren = SpawnDetails.SpawnInWarningObject.GetComponentInChildren<CombatGridObstacle>();
-                if (componentInChildren != null)
+                CombatGridObstacle warningObstacle = SpawnDetails.SpawnInWarningObject.GetComponentInChildren<CombatGridObstacle>();
+                if (warningObstacle != null)
                 {
                     // Frees the warning object's hex before destroying it, so the grid does not
                     // keep a reference to a destroyed obstacle.
-                    componentInChildren.SetHex(null);
+                    warningObstacle.SetHex(null);
                 }
                 UnityEngine.Object.Destroy(SpawnDetails.SpawnInWarningObject);
             }
@@ -30,59 +30,59 @@ public class ReinforcementTileHazard : HazardTileBase
             // skipped.
             if (PartyManager.Instance.GetCurrentAliveParty().Count > 0)
             {
-                BaseClass baseClass = CombatEngineTIO.Instance.AddEnemyToCurrentEncounter(SpawnDetails.id, SpawnDetails.CellToSpawnIn, true, new List<CharacterTrait>(), SpawnDetails.VariantType);
+                BaseClass spawnedCharacter = CombatEngineTIO.Instance.AddEnemyToCurrentEncounter(SpawnDetails.id, SpawnDetails.CellToSpawnIn, true, new List<CharacterTrait>(), SpawnDetails.VariantType);
                 // Faces toward the first living party member, going by which side of the spawn
                 // cell they are on.
-                baseClass.StageObject.SetFacing(PartyManager.Instance.GetCurrentAliveParty()[0].StageObject.transform.position.x > SpawnDetails.CellToSpawnIn.transform.position.x);
+                spawnedCharacter.StageObject.SetFacing(PartyManager.Instance.GetCurrentAliveParty()[0].StageObject.transform.position.x > SpawnDetails.CellToSpawnIn.transform.position.x);
                 if (SpawnDetails.NPC != null)
                 {
-                    baseClass.CharacterInfo.FirstName = SpawnDetails.NPC.Name;
+                    spawnedCharacter.CharacterInfo.FirstName = SpawnDetails.NPC.Name;
                 }
                 // Marked as having acted, so the new enemy does not take a turn in the round it
                 // appears.
-                CombatEngineTIO.Instance.ActedThisRound.Add(baseClass);
-                BaseEnemy baseEnemy = baseClass as BaseEnemy;
-                baseEnemy.PointWorthFinal = SpawnDetails.PointWorthFinal;
+                CombatEngineTIO.Instance.ActedThisRound.Add(spawnedCharacter);
+                BaseEnemy spawnedEnemy = spawnedCharacter as BaseEnemy;
+                spawnedEnemy.PointWorthFinal = SpawnDetails.PointWorthFinal;
                 for (int i = 0; i < SpawnDetails.ForcedTraits.Count; i++)
                 {
-                    baseClass.AddTrait(SpawnDetails.ForcedTraits[i]);
+                    spawnedCharacter.AddTrait(SpawnDetails.ForcedTraits[i]);
                 }
                 // Starts at full HP once any trait changes to max HP are applied.
-                baseClass.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = baseClass.GetSubStat(CharacterEnums.CharacterSubStats.HP).GetMaxHP();
+                spawnedCharacter.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = spawnedCharacter.GetSubStat(CharacterEnums.CharacterSubStats.HP).GetMaxHP();
                 // Random traits go only to bosses without forced traits; elites get 4, or 2 on
                 // Easy, plus one immunity.
-                if (SpawnDetails.ForcedTraits.Count == 0 && DynamicDataManager.Instance.CharacterConfig[baseClass.ClassName].IsBoss)
+                if (SpawnDetails.ForcedTraits.Count == 0 && DynamicDataManager.Instance.CharacterConfig[spawnedCharacter.ClassName].IsBoss)
                 {
                     if (SpawnDetails.VariantType == EnemyVariantType.Elite)
                     {
-                        baseEnemy.Variant = EnemyVariantType.Elite;
-                        baseEnemy.GiveRandomTraits((SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer) ? 2 : 4);
-                        baseEnemy.GiveImmunityTrait(1);
+                        spawnedEnemy.Variant = EnemyVariantType.Elite;
+                        spawnedEnemy.GiveRandomTraits((SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer) ? 2 : 4);
+                        spawnedEnemy.GiveImmunityTrait(1);
                     }
                     else
                     {
                         if (SystemsManager.Instance.DifficultyOptions.DifficultyPreset == DifficultyPresetEnum.Adventurer)
                         {
-                            baseEnemy.GiveRandomTraits(1);
+                            spawnedEnemy.GiveRandomTraits(1);
                         }
                         else
                         {
                             int dungeonDifficulty = TioDungeons.Instance.DungeonDifficulty;
                             // Outside Easy: dungeon difficulty 1 gives 1 trait, 2 gives 2, any
                             // other value gives 3.
-                            int num = 3;
+                            int traitCount = 3;
                             switch (dungeonDifficulty)
                             {
                                 case 1:
-                                    num = 1;
+                                    traitCount = 1;
                                     break;
                                 case 2:
-                                    num = 2;
+                                    traitCount = 2;
                                     break;
                             }
-                            baseEnemy.GiveRandomTraits(num);
+                            spawnedEnemy.GiveRandomTraits(traitCount);
                         }
-                        baseEnemy.GiveImmunityTrait(1);
+                        spawnedEnemy.GiveImmunityTrait(1);
                     }
                 }
             }

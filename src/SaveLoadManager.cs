@@ -201,11 +201,11 @@ public class SaveLoadManager
                         var result = System.Text.RegularExpressions.Regex.Match(campaigns[j].fileName.Replace(SAVE_FILE_EXTENSION, ""), @"\d+$", System.Text.RegularExpressions.RegexOptions.RightToLeft);
                         if (result.Success)
                         {
-                            if (int.TryParse(result.Value, out int num))
+                            if (int.TryParse(result.Value, out int slotNumber))
                             {
-                                if (num > highestNum)
+                                if (slotNumber > highestNum)
                                 {
-                                    highestNum = num;
+                                    highestNum = slotNumber;
                                 }
                             }
                         }
@@ -411,7 +411,7 @@ public class SaveLoadManager
     {
         IsCurrentlyLoadingFile = true;
 
-        float time = Environment.TickCount;
+        float startTicks = Environment.TickCount;
 
         if (ES2.Exists(fileToLoad))
         {         
@@ -477,8 +477,8 @@ public class SaveLoadManager
 
         IsCurrentlyLoadingFile = false;
 
-        float time2 = Environment.TickCount;
-        Debug.Log("time to load = " + (time2 - time) / 1000f + " seconds");
+        float endTicks = Environment.TickCount;
+        Debug.Log("time to load = " + (endTicks - startTicks) / 1000f + " seconds");
         FILE_TO_LOAD = ""; // check for previous saves needs to reset when we either load or not
         // Resetting this keeps an autosave from firing within 30 seconds of a load.
         mLastAutoSaveTime = Time.time;
