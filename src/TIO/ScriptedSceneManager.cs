@@ -21,19 +21,19 @@ namespace TIO
         {
             IsAnimating = false;
             // Look up to five parents for the scroll rect that holds this text
-            var transform = this.transform.parent;
+            var ancestor = this.transform.parent;
             // The search walks at most five parents and stops early at the root. If no
             // TioScrollRect is found, TioSR is left null.
-            if (transform != null)
+            if (ancestor != null)
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    TioSR = transform.GetComponent<TioScrollRect>();
-                    if (TioSR != null || transform.parent == null)
+                    TioSR = ancestor.GetComponent<TioScrollRect>();
+                    if (TioSR != null || ancestor.parent == null)
                     {
                         break;
                     }
-                    transform = transform.parent;
+                    ancestor = ancestor.parent;
                 }
             }
 
@@ -681,8 +681,8 @@ namespace TIO
                         // $Opened. A name that itself holds an underscore is cut short at that
                         // underscore.
                         string varName = optionsList[j].Split('_')[1];
-                        string val2 = QuestAndDialogueLoader.Instance.GetVariable("$" + varName).ToLowerInvariant();
-                        if (val2 == "true")
+                        string varValue = QuestAndDialogueLoader.Instance.GetVariable("$" + varName).ToLowerInvariant();
+                        if (varValue == "true")
                         {
                             SetAsDisabled();
                         }

@@ -659,9 +659,9 @@ namespace TIO.Quests
             currentYarnNodeType = YarnNodeType.NONE;
         }
         
-        public void PlayScriptedEvent(ScriptedEventObject obj, CachedQuest questAssociated)
+        public void PlayScriptedEvent(ScriptedEventObject scriptedEvent, CachedQuest questAssociated)
         {
-            Debug.Log("PlayScriptedEvent " + obj.EventNameId);
+            Debug.Log("PlayScriptedEvent " + scriptedEvent.EventNameId);
             // Must be set before StartDialogue so RunLine sends lines to the scripted event panel.
             currentYarnNodeType = YarnNodeType.EVENT;
             //create new dialogue panel
@@ -671,16 +671,16 @@ namespace TIO.Quests
             // An active-quest check takes precedence over a completed-quest check. On the
             // continent, the party's running quest is used when neither is given. A
             // questAssociated passed in overrides all of these.
-            var questName = obj.QuestToCheckFor != "" ? obj.QuestToCheckFor : obj.CompletedQuestToCheckFor;
+            var questName = scriptedEvent.QuestToCheckFor != "" ? scriptedEvent.QuestToCheckFor : scriptedEvent.CompletedQuestToCheckFor;
             if (questName == "" && GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP)
             {
                 //if we've not been given a quest to check for then use whatever the global contains
                 questName = PartyManager.Instance.CurrentlActiveQuestBeingRun;
             }
-            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().AssociatedQuest = questAssociated != null ? questAssociated : GuildManager.Instance.GetActiveOrFinishedQuestByNodeName(questName != "" ? questName : obj.QuestToCheckFor);
-            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().SetHeader(obj.EventTitle);
-            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().ShowReactions = obj.ReactionsEnabled;
-            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().ScriptedEventObject = obj;
+            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().AssociatedQuest = questAssociated != null ? questAssociated : GuildManager.Instance.GetActiveOrFinishedQuestByNodeName(questName != "" ? questName : scriptedEvent.QuestToCheckFor);
+            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().SetHeader(scriptedEvent.EventTitle);
+            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().ShowReactions = scriptedEvent.ReactionsEnabled;
+            newDialogueContainer.GetComponent<ScriptedSceneUiPanel>().ScriptedEventObject = scriptedEvent;
             // The new panel is built before the old one is destroyed. dialogueContainer then
             // points at the new panel before dialogue starts.
             if (dialogueContainer != null)
@@ -690,9 +690,9 @@ namespace TIO.Quests
             }
             ConversationManager.Instance.EndDialogue();
             dialogueContainer = newDialogueContainer;
-            Dialogue.StartDialogue(obj.EventNameId);
+            Dialogue.StartDialogue(scriptedEvent.EventNameId);
             // Usage is counted when the event starts, not when it completes.
-            obj.IncrementUsage();
+            scriptedEvent.IncrementUsage();
         }
 
         public void InsertItemIntoScriptedEvent(Item item, int amount)
