@@ -90,7 +90,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 			// ordering.
 			if (value != null)
 			{
-				((Component)this).transform.position = new Vector3(((Component)this).transform.position.x, ((Component)this).transform.position.y, ((Component)this).transform.position.y / 2f);
+				transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.y / 2f);
 			}
 		}
 	}
@@ -118,36 +118,36 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		// Always uses the first tile prefab of the current tileset; the image is parented without
 		// keeping world position.
 		Image = Object.Instantiate(currentTileSettingsDetails.TilePrefabs[0]).GetComponent<TioTileImage>();
-		((Component)Image).transform.SetParent(ImageHolder, false);
+		Image.transform.SetParent(ImageHolder, false);
 		Highlight.SetActive(false);
 		ScoutIcon.SetActive(false);
 		FogCollision.SetActive(false);
-		((Component)FogParticles).gameObject.SetActive(false);
+		FogParticles.gameObject.SetActive(false);
 		ScoutingIcon.SetActive(false);
 		ScoutingHighlightIcon.SetActive(false);
 		SpriteRenderer[] fogMats = FogMats;
 		foreach (SpriteRenderer spriteRenderer in fogMats)
 		{
-			Material material = ((Renderer)spriteRenderer).material;
+			Material material = spriteRenderer.material;
 			// Wave magnitude falls between 4.5 and 6.25, with a random sign, so each fog sprite
 			// ripples differently.
-			float num = 6.25f - Random.Range(0f, 1.75f);
+			float waveY = 6.25f - Random.Range(0f, 1.75f);
 			if (Random.Range(0f, 1f) > 0.5f)
 			{
-				num *= -1f;
+				waveY *= -1f;
 			}
-			float num2 = ((!(Random.Range(0f, 1f) > 0.5f)) ? (-1) : 1);
-			material.SetFloat("DistortionUV_WaveY_1", num);
+			float waveDirection = ((!(Random.Range(0f, 1f) > 0.5f)) ? (-1) : 1);
+			material.SetFloat("DistortionUV_WaveY_1", waveY);
 			// Speed falls between 0.08 and 0.16 in magnitude, with a random direction.
-			material.SetFloat("DistortionUV_Speed_1", num2 * (0.16f - Random.Range(0f, 0.08f)));
+			material.SetFloat("DistortionUV_Speed_1", waveDirection * (0.16f - Random.Range(0f, 0.08f)));
 		}
 		// One shared offset per tile moves the whole fog cluster; each piece then gets its own
 		// jitter of up to 60 units.
-		Vector3 vector = new Vector3(Random.Range(-20, 20), Random.Range(-20, 20), 0f);
-		foreach (Transform item in ((Component)FogContainer).transform)
+		Vector3 clusterOffset = new Vector3(Random.Range(-20, 20), Random.Range(-20, 20), 0f);
+		foreach (Transform fogPiece in FogContainer.transform)
 		{
-			item.localPosition += vector + new Vector3(Random.Range(-60, 60), Random.Range(-60, 60));
-			((Component)item).GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, Random.Range(0.3f, 0.7f));
+			fogPiece.localPosition += clusterOffset + new Vector3(Random.Range(-60, 60), Random.Range(-60, 60));
+			fogPiece.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, Random.Range(0.3f, 0.7f));
 		}
 	}
 
@@ -159,9 +159,9 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 
 	public IEnumerator _flashIcon()
 	{
-		((Component)IconFlash).gameObject.SetActive(true);
+		IconFlash.gameObject.SetActive(true);
 		Vector2Tween tween = new Vector2Tween();
-		SpriteRenderer sprite = ((Component)IconFlash).GetComponent<SpriteRenderer>();
+		SpriteRenderer sprite = IconFlash.GetComponent<SpriteRenderer>();
 		tween.Start(new Vector2(0f, 0f), new Vector2(0.25f, 0.25f), 0.5f, ScaleFuncs.SineEaseOut);
 		while (tween.State == TweenState.Running)
 		{
@@ -196,7 +196,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 			sprite.color = new Color(1f, 1f, 1f, alpha);
 			yield return null;
 		}
-		((Component)IconFlash).gameObject.SetActive(false);
+		IconFlash.gameObject.SetActive(false);
 	}
 
 	public void ScoutCheck()
@@ -206,22 +206,22 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		if (!TileObject.hasPartyVisitedHere)
 		{
 			TileEventIcon iconForEvent = ScriptedDialogueSceneManager.Instance.GetIconForEvent(TileObject.scriptedEventName);
-			bool flag = false;
+			bool needsPerceptionRoll = false;
 			switch (iconForEvent)
 			{
 			case TileEventIcon.Hazard:
 			case TileEventIcon.Secret:
-				flag = true;
+				needsPerceptionRoll = true;
 				break;
 			}
 			// Hazards and secrets show only on a perception roll; every other event icon is always
 			// revealed.
-			if (flag)
+			if (needsPerceptionRoll)
 			{
-				float num = PartyManager.Instance.GetPartyPerceptionChanceToDetect() + GuildManager.Instance.Upgrades.GetScoutingPerceptionBonus();
+				float detectChance = PartyManager.Instance.GetPartyPerceptionChanceToDetect() + GuildManager.Instance.Upgrades.GetScoutingPerceptionBonus();
 				// Range(0,100) gives 0 to 99, so a chance of 100 or more always succeeds and a
 				// chance below 0 never does.
-				if ((float)Random.Range(0, 100) <= num)
+				if (Random.Range(0, 100) <= detectChance)
 				{
 					EventIcon.ShowIcon(TileObject, forcedIconShow: true);
 				}
@@ -253,7 +253,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 			IsVisible = true;
 			AnimController.SetBool("Show", true);
 			Image.FadeIn();
-			((Component)FogParticles).gameObject.SetActive(true);
+			FogParticles.gameObject.SetActive(true);
 			if (TileObject.hasPartyVisitedHere)
 			{
 				EventIcon.ShowVisitedIcon();
@@ -277,10 +277,10 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 	{
 		ScoutingHighlightIcon.SetActive(false);
 		int scoutingDistance = GuildManager.Instance.Upgrades.GetScoutingDistance();
-		int num = TioDungeons.Instance.MapManager.TileDistance(TioDungeons.Instance.MapManager.CurrentTile, this);
+		int tileDistance = TioDungeons.Instance.MapManager.TileDistance(TioDungeons.Instance.MapManager.CurrentTile, this);
 		// A tile can be scouted only if it is not the current tile, is non-empty, unvisited,
 		// unscouted, within scouting distance, and its event name does not parse as an integer.
-		if (this != TioDungeons.Instance.MapManager.CurrentTile && !TileObject.IsEmpty && !TileObject.hasPartyVisitedHere && !TileObject.wasScouted && num <= scoutingDistance && !int.TryParse(TileObject.scriptedEventName, out var _))
+		if (this != TioDungeons.Instance.MapManager.CurrentTile && !TileObject.IsEmpty && !TileObject.hasPartyVisitedHere && !TileObject.wasScouted && tileDistance <= scoutingDistance && !int.TryParse(TileObject.scriptedEventName, out var _))
 		{
 			ScoutingIcon.SetActive(true);
 			return true;
@@ -301,7 +301,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		{
 			ScoutIcon.SetActive(false);
 		}
-		((MonoBehaviour)this).StartCoroutine(_PositionEventIcon(isCurrent ? new Vector2(0f, 155f) : new Vector2(0f, 95f)));
+		StartCoroutine(_PositionEventIcon(isCurrent ? new Vector2(0f, 155f) : new Vector2(0f, 95f)));
 		if (isCurrent)
 		{
 			if (!TileObject.hasPartyVisitedHere)
@@ -330,11 +330,11 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		// Waiting for the frame to end means the start position is read after this frame's other
 		// changes.
 		yield return new WaitForEndOfFrame();
-		EventTween.Start(((Component)EventIcon).transform.localPosition, endPos, 0.35f, ScaleFuncs.SineEaseInOut);
+		EventTween.Start(EventIcon.transform.localPosition, endPos, 0.35f, ScaleFuncs.SineEaseInOut);
 		while (EventTween.State == TweenState.Running)
 		{
 			EventTween.Update(Time.deltaTime);
-			((Component)EventIcon).transform.localPosition = EventTween.CurrentValue;
+			EventIcon.transform.localPosition = EventTween.CurrentValue;
 			yield return null;
 		}
 	}
@@ -365,9 +365,9 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		if (TopFogVisible)
 		{
 			TopFogVisible = false;
-			foreach (Transform item in ((Component)FogContainer).transform)
+			foreach (Transform fogPiece in FogContainer.transform)
 			{
-				((MonoBehaviour)this).StartCoroutine(_clearFog(item));
+				StartCoroutine(_clearFog(fogPiece));
 			}
 			ParticleSystem.MainModule main = FogParticles.main;
 			// Speeds up the remaining particles and stops new emission, so the existing fog drains
@@ -415,7 +415,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 
 	private IEnumerator _fadeOutFog(Transform t)
 	{
-		SpriteRenderer renderer = ((Component)t).GetComponent<SpriteRenderer>();
+		SpriteRenderer renderer = t.GetComponent<SpriteRenderer>();
 		FloatTween tween = new FloatTween();
 		tween.Start(renderer.color.a, 0f, 0.5f, ScaleFuncs.Linear);
 		while (tween.State == TweenState.Running)
@@ -430,7 +430,7 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 	{
 		Highlight.SetActive(false);
 		TioDungeons.Instance.SetPartyFiguresPosition(this);
-		((MonoBehaviour)this).StartCoroutine(_PositionEventIcon(new Vector2(0f, 155f)));
+		StartCoroutine(_PositionEventIcon(new Vector2(0f, 155f)));
 		RemoveHints();
 	}
 
@@ -448,21 +448,21 @@ public class TioDungeonTile : MonoBehaviour, IPointerClickHandler, IEventSystemH
 		TioInputManager.Instance.SetCursor(CursorType.MOVE);
 		TioDungeons.Instance.SetHighlightedTile(this);
 		System.Collections.Generic.List<TilePathObject> neighborPaths = TioDungeons.Instance.MapManager.GetNeighborPaths(TileObject);
-		foreach (TilePathObject item in neighborPaths)
+		foreach (TilePathObject neighborPath in neighborPaths)
 		{
 			// Picks the end of the path that is not this tile.
-			TileObject tileObject = (((object)item.TileA != (object)TileObject) ? item.TileA : item.TileB);
-			if (TileObject.x > tileObject.x && TileObject.y == tileObject.y)
+			TileObject otherTile = ((neighborPath.TileA != TileObject) ? neighborPath.TileA : neighborPath.TileB);
+			if (TileObject.x > otherTile.x && TileObject.y == otherTile.y)
 			{
 				HighlightPathLeft.SetActive(true);
 				continue;
 			}
-			if (TileObject.x < tileObject.x && TileObject.y == tileObject.y)
+			if (TileObject.x < otherTile.x && TileObject.y == otherTile.y)
 			{
 				HighlightPathRight.SetActive(true);
 				continue;
 			}
-			if (TileObject.x == tileObject.x && TileObject.y < tileObject.y)
+			if (TileObject.x == otherTile.x && TileObject.y < otherTile.y)
 			{
 				HighlightPathDown.SetActive(true);
 				continue;
