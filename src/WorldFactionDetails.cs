@@ -47,18 +47,18 @@ public class WorldFactionDetails
 		{
 			List<WorldEventsMissionsGeneratedEnum> eventRelatedMissionsToRegion = GuildManager.Instance.GetEventRelatedMissionsToRegion(null);
 			List<Quest> questByLoc = QuestEngine.Instance.GetQuestByLoc(QuestGiverLoc.Vanguard, null, true, Kingdom.Capital.UniqueId, new List<WorldEventsMissionsGeneratedEnum> { WorldEventsMissionsGeneratedEnum.Vanguard });
-			foreach (Quest item in questByLoc)
+			foreach (Quest quest in questByLoc)
 			{
-				if (!Quests.Contains(item))
+				if (!Quests.Contains(quest))
 				{
-					Quests.Add(item);
+					Quests.Add(quest);
 				}
 			}
 			// Fewer than three regional events would leave most repeatable quests without their
 			// required activity, so five generic mission types are added to widen the pool.
 			if (eventRelatedMissionsToRegion.Count < 3)
 			{
-				List<WorldEventsMissionsGeneratedEnum> list = new List<WorldEventsMissionsGeneratedEnum>
+				List<WorldEventsMissionsGeneratedEnum> genericMissions = new List<WorldEventsMissionsGeneratedEnum>
 				{
 					WorldEventsMissionsGeneratedEnum.TransportGoods,
 					WorldEventsMissionsGeneratedEnum.TransportPeople,
@@ -66,12 +66,12 @@ public class WorldFactionDetails
 					WorldEventsMissionsGeneratedEnum.FindPerson,
 					WorldEventsMissionsGeneratedEnum.RetrieveStolenGoods
 				};
-				Utility.Shuffle(list);
-				eventRelatedMissionsToRegion.AddRange(list);
+				Utility.Shuffle(genericMissions);
+				eventRelatedMissionsToRegion.AddRange(genericMissions);
 			}
 			Utility.Shuffle(eventRelatedMissionsToRegion);
 			IList<CachedQuest> allActiveQuests = GuildManager.Instance.GetAllActiveQuests();
-			int num = 0;
+			int duplicateDraws = 0;
 			// Two repeatable quests are wanted; stepping i back makes a duplicate draw retry
 			// instead of using up a slot.
 			for (int i = 0; i < 2; i++)
@@ -83,23 +83,23 @@ public class WorldFactionDetails
 				}
 				if (allActiveQuests.FirstOrDefault((CachedQuest q) => q.Quest.NodeName == repeatableQuestByType.NodeName) != null)
 				{
-					num++;
+					duplicateDraws++;
 					// Retries run only while at most five duplicates in a row have been drawn, so
 					// a pool made only of active quests cannot loop forever.
-					if (num <= 5)
+					if (duplicateDraws <= 5)
 					{
 						i--;
 					}
 					continue;
 				}
-				bool flag = true;
-				foreach (WorldEventsMissionsGeneratedEnum item2 in repeatableQuestByType.RequiredRegionalActivity)
+				bool activityMet = true;
+				foreach (WorldEventsMissionsGeneratedEnum requiredActivity in repeatableQuestByType.RequiredRegionalActivity)
 				{
 					// If OnlyNeed1RegionalEvent is set, one matching activity is enough; otherwise
 					// every required activity must be present.
-					if (!eventRelatedMissionsToRegion.Contains(item2))
+					if (!eventRelatedMissionsToRegion.Contains(requiredActivity))
 					{
-						flag = false;
+						activityMet = false;
 						if (repeatableQuestByType.OnlyNeed1RegionalEvent)
 						{
 							continue;
@@ -108,13 +108,13 @@ public class WorldFactionDetails
 					}
 					if (repeatableQuestByType.OnlyNeed1RegionalEvent)
 					{
-						flag = true;
+						activityMet = true;
 						break;
 					}
 				}
 				// The run of duplicates ends here, so the next slot gets its own five retries.
-				num = 0;
-				if (flag)
+				duplicateDraws = 0;
+				if (activityMet)
 				{
 					Quests.Add(repeatableQuestByType);
 				}

@@ -406,9 +406,9 @@ public class WorldInfo : MonoBehaviour {
       AssignEventToRandomRegion();
     }
 
-    foreach( var list in ActiveRegionalWorldEvents.Values ) {
-      for( int i = 0; i < list.Count; i++ ) {
-        var evt = list[i];
+    foreach( var regionEvents in ActiveRegionalWorldEvents.Values ) {
+      for( int i = 0; i < regionEvents.Count; i++ ) {
+        var evt = regionEvents[i];
         evt.AdvanceDay();
 
         if( !evt.IsActive ) {
@@ -424,7 +424,7 @@ public class WorldInfo : MonoBehaviour {
           PastRegionalWorldEvents[evt.LocationId].Add( evt );
           // The index steps back after removal so the element that shifted into slot i is not
           // skipped.
-          list.RemoveAt( i-- );
+          regionEvents.RemoveAt( i-- );
           evt.Location.stageObject.RefreshOverheadTextAndGraphics();
         }
       }
@@ -825,8 +825,8 @@ public class WorldInfo : MonoBehaviour {
       writer.Write( pair.Key );
       writer.Write( pair.Value.Count );
 
-      foreach( var obj in pair.Value ) {
-        obj.SaveData( writer );
+      foreach( var regionalEvent in pair.Value ) {
+        regionalEvent.SaveData( writer );
       }
     }
 
@@ -835,8 +835,8 @@ public class WorldInfo : MonoBehaviour {
       writer.Write( pair.Key );
       writer.Write( pair.Value.Count );
 
-      foreach( var obj in pair.Value ) {
-        obj.SaveData( writer );
+      foreach( var regionalEvent in pair.Value ) {
+        regionalEvent.SaveData( writer );
       }
     }
 
