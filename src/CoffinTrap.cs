@@ -44,12 +44,12 @@ public class CoffinTrap : CombatGridObstacle
         }
     }
 
-    public override void TakeDamage(float num, bool playSoundOnDestruction, BaseClass bc = null)
+    public override void TakeDamage(float damage, bool playSoundOnDestruction, BaseClass bc = null)
     {
         if (IsTargettable && !broken)
         {
             broken = true;
-            Health -= num;
+            Health -= damage;
             if (Health <= 0)
             {
                 FModSounds.Instance.PlayOneShot(DestructionSound);
