@@ -62,65 +62,65 @@ public class AbilityArcticArmor : PlayerSkill
 	{
 		// The tooltip shows the base shield, scaled by 1,2, plus MENDING percent of the base: for
 		// example base 20 with MENDING 50 gives 20 + 10 = 30.
-		float num = mBaseHealValue * ((float)Caster.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING) * 0.01f);
-		return Mathf.Round((float)Mathf.RoundToInt(mBaseHealValue * (CheckForUpgrade(1, 2) ? (1f + SkillUpgradeData.POTENCY_UPGRADE_MEDIUM) : 1f)) + num).ToString();
+		float mendingBonus = mBaseHealValue * (Caster.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING) * 0.01f);
+		return Mathf.Round((float)Mathf.RoundToInt(mBaseHealValue * (CheckForUpgrade(1, 2) ? (1f + SkillUpgradeData.POTENCY_UPGRADE_MEDIUM) : 1f)) + mendingBonus).ToString();
 	}
 
 	protected override void DealDamage(float attackStrength)
 	{
 		// Shield duration starts at 3 turns, and each of upgrades 0,1 and 1,1 adds one, up to 5.
-		int num = 3;
+		int duration = 3;
 		if (CheckForUpgrade(0, 1))
 		{
-			num++;
+			duration++;
 		}
 		if (CheckForUpgrade(1, 1))
 		{
-			num++;
+			duration++;
 		}
-		List<Cell> list = new List<Cell>();
-		list.Add(mLastCellTargetted);
+		List<Cell> targetCells = new List<Cell>();
+		targetCells.Add(mLastCellTargetted);
 		if (FirstCell != null)
 		{
-			list.Add(FirstCell);
+			targetCells.Add(FirstCell);
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < targetCells.Count; i++)
 		{
-			int num2 = 0;
+			int iceConsumed = 0;
 			if (CheckForUpgrade(2, 0))
 			{
 				// Upgrade 2,0 takes in the ice on neighbouring cells, ending each effect; every
 				// cell consumed adds 5 defence, so 3 cells give 15.
-				foreach (Cell validCellNeighbour in list[i].GetValidCellNeighbours())
+				foreach (Cell validCellNeighbour in targetCells[i].GetValidCellNeighbours())
 				{
 					IceTerrainCellEffect iceTerrainCellEffect = IceTerrainCellEffect.IceCells.Find((IceTerrainCellEffect d) => d.OurCell == validCellNeighbour);
 					if (iceTerrainCellEffect != null)
 					{
-						num2++;
+						iceConsumed++;
 						iceTerrainCellEffect.Shutdown();
 					}
 				}
 			}
-			float num3 = mBaseHealValue * (CheckForUpgrade(1, 2) ? (1f + SkillUpgradeData.POTENCY_UPGRADE_MEDIUM) : 1f);
-			// The code expects a unit on every targeted cell, as it reads list[i].Unit without a
+			float shieldAmount = mBaseHealValue * (CheckForUpgrade(1, 2) ? (1f + SkillUpgradeData.POTENCY_UPGRADE_MEDIUM) : 1f);
+			// The code expects a unit on every targeted cell, as it reads targetCells[i].Unit without a
 			// null check.
-			list[i].Unit.CharacterClass.ApplyOvershield(num, num3, mLastUser);
+			targetCells[i].Unit.CharacterClass.ApplyOvershield(duration, shieldAmount, mLastUser);
 			if (CheckForUpgrade(3, 0))
 			{
-				list[i].Unit.CharacterClass.HealSelf(Utility.RoundToInt(num3 * 0.25f));
+				targetCells[i].Unit.CharacterClass.HealSelf(Utility.RoundToInt(shieldAmount * 0.25f));
 			}
-			list[i].Unit.CharacterClass.AddBuff(new BuffArcticShield(list[i].Unit.CharacterClass, null, num, CheckForUpgrade(2, 2), CheckForUpgrade(2, 3)));
+			targetCells[i].Unit.CharacterClass.AddBuff(new BuffArcticShield(targetCells[i].Unit.CharacterClass, null, duration, CheckForUpgrade(2, 2), CheckForUpgrade(2, 3)));
 			if (CheckForUpgrade(2, 1))
 			{
 				// Added once per target, so the caster gets this buff twice when two allies are
 				// shielded.
-				mLastUser.AddBuff(new BuffConditionalImmunity(mLastUser, num));
+				mLastUser.AddBuff(new BuffConditionalImmunity(mLastUser, duration));
 			}
-			if (num2 > 0)
+			if (iceConsumed > 0)
 			{
-				list[i].Unit.CharacterClass.AddBuff(new BuffDefense(list[i].Unit.CharacterClass, null, num, 0f, 5 * num2));
+				targetCells[i].Unit.CharacterClass.AddBuff(new BuffDefense(targetCells[i].Unit.CharacterClass, null, duration, 0f, 5 * iceConsumed));
 			}
-			UnityEngine.Object.Instantiate(mLastUser.StageObject.EffectPrefabs[1], list[i].Unit.GetHeadOfCharacterWorldPos(), Quaternion.identity);
+			UnityEngine.Object.Instantiate(mLastUser.StageObject.EffectPrefabs[1], targetCells[i].Unit.GetHeadOfCharacterWorldPos(), Quaternion.identity);
 		}
 	}
 

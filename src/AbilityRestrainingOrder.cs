@@ -47,10 +47,10 @@ public class AbilityRestrainingOrder : PlayerSkill
 		base.DealDamage(attackStrength);
 		// The net is mirrored on x so that it faces away from the user: -1 when the target is to
 		// the left.
-		float num = ((mLastCellTargetted.transform.position.x < mLastUser.StageObject.Cell.transform.position.x) ? (-1f) : 1f);
-		GameObject gameObject = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/NetProjectile.prefab"), Vector3.zero, Quaternion.identity);
-		gameObject.transform.SetParent(mLastCellTargetted.Unit.CharacterClass.StageObject.GetCenterOfCharacter(), worldPositionStays: false);
-		gameObject.transform.localScale = new Vector3(num, 1f, 1f);
+		float facing = ((mLastCellTargetted.transform.position.x < mLastUser.StageObject.Cell.transform.position.x) ? (-1f) : 1f);
+		GameObject netProjectile = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/NetProjectile.prefab"), Vector3.zero, Quaternion.identity);
+		netProjectile.transform.SetParent(mLastCellTargetted.Unit.CharacterClass.StageObject.GetCenterOfCharacter(), worldPositionStays: false);
+		netProjectile.transform.localScale = new Vector3(facing, 1f, 1f);
 		// Upgrade (2,0) makes every restrain and blind from this skill last 3 instead of 2.
 		mLastCellTargetted.Unit.CharacterClass.AddDebuff(new DebuffRestrain(mLastCellTargetted.Unit.CharacterClass, null, CheckForUpgrade(2, 0) ? 3 : 2));
 		if (CheckForUpgrade(2, 3))
@@ -77,11 +77,11 @@ public class AbilityRestrainingOrder : PlayerSkill
 		if (CheckForUpgrade(3, 1))
 		{
 			List<Unit> neighbourOpponents = mLastCellTargetted.GetNeighbourOpponents();
-			foreach (Unit item in neighbourOpponents)
+			foreach (Unit opponent in neighbourOpponents)
 			{
 				// The primary target is not among its own neighbours, so it is not restrained a
 				// second time here.
-				item.CharacterClass.AddDebuff(new DebuffRestrain(item.CharacterClass, null, CheckForUpgrade(2, 0) ? 3 : 2));
+				opponent.CharacterClass.AddDebuff(new DebuffRestrain(opponent.CharacterClass, null, CheckForUpgrade(2, 0) ? 3 : 2));
 			}
 		}
 	}
@@ -122,16 +122,16 @@ public class AbilityRestrainingOrder : PlayerSkill
 
 	protected override List<Cell> GetTargettedCells(Cell targetCell, Cell castingCell, bool showDamagePreview = false)
 	{
-		List<Cell> list = new List<Cell> { targetCell };
+		List<Cell> targettedCells = new List<Cell> { targetCell };
 		// The ghost hex shows the landing cell. It is recomputed on every preview.
 		SpecialGhostHex = castingCell.GetCellBehind(targetCell) as MyHexagon;
-		list.Add(SpecialGhostHex);
-		if (showDamagePreview && (bool)targetCell.Unit && CheckForUpgrade(1, 2))
+		targettedCells.Add(SpecialGhostHex);
+		if (showDamagePreview && targetCell.Unit && CheckForUpgrade(1, 2))
 		{
-			float num = EstimatePotentialDamageFromAttack(targetCell, castingCell, 1f);
-			targetCell.Unit.CharacterClass.UpdateDamagePreview(num);
+			float damagePreview = EstimatePotentialDamageFromAttack(targetCell, castingCell, 1f);
+			targetCell.Unit.CharacterClass.UpdateDamagePreview(damagePreview);
 		}
-		return list;
+		return targettedCells;
 	}
 
 	public override void OnPlayAudio()
@@ -141,7 +141,7 @@ public class AbilityRestrainingOrder : PlayerSkill
 
 	public override List<Cell> GetTargettableCells(Unit unit)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> targettableCells = new List<Cell>();
 		foreach (BaseEnemy enemy in CombatEngineTIO.Instance.GetEnemies())
 		{
 			int distance = enemy.StageObject.Cell.GetDistance(mLastUser.StageObject.Cell);
@@ -156,11 +156,11 @@ public class AbilityRestrainingOrder : PlayerSkill
 				// The target is only valid if there is a real, free cell behind it to land in.
 				if (cellBehind != null && cellBehind.ValidHexInCombat && !cellBehind.IsTaken)
 				{
-					list.Add(enemy.StageObject.Cell);
+					targettableCells.Add(enemy.StageObject.Cell);
 				}
 			}
 		}
-		return list;
+		return targettableCells;
 	}
 
 	public override void DoSkill(BaseClass user, Cell cell, bool costsSpirit = false, float attackStrength = 1f)

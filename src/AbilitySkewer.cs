@@ -77,11 +77,11 @@ public class AbilitySkewer : PlayerSkill
         // and hit shifts which cells are struck.
         List<Cell> targettedCells = GetTargettedCells(mLastCellTargetted, mLastUser.StageObject.CharacterUnit.Cell);
         float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength * attackStrength);
-        bool hasBlockedOrDodged = false;
+        bool anyHitLanded = false;
 
         // This is counted once before the loop, so the swap, knockback and push branches use the
         // count from before any unit moves. Example: two units in line gives 2 even after a swap.
-        int targetsHit = targettedCells.FindAll(d => d.Unit != null).Count;
+        int unitsInLine = targettedCells.FindAll(d => d.Unit != null).Count;
         bool shouldSkipPush = false;
         // Cell 0 is the one adjacent to the user and cell 1 is the far one. The swap and knockback
         // branches depend on that order.
@@ -93,11 +93,11 @@ public class AbilitySkewer : PlayerSkill
                 mLastTarget = maybeTargetUnit;
                 if (maybeTargetUnit != null)
                 {
-                    // The body runs only when CheckForBlockOrDodge returns false. Despite its
-                    // name, the flag set here counts as a landed hit and gates the hit sound.
+                    // The body runs only when CheckForBlockOrDodge returns false. The flag set
+                    // here records a landed hit and gates the hit sound.
                     if (!CheckForBlockOrDodge(maybeTargetUnit.CharacterClass))
                     {
-                        hasBlockedOrDodged = true;
+                        anyHitLanded = true;
 
                         float targetDmgAmount = dmgAmount;
                         bool isCrit = false;
@@ -133,7 +133,7 @@ public class AbilitySkewer : PlayerSkill
                             // occupied. After the swap, cells[0] and cells[1] hold the exchanged
                             // units, so both get Staggered. That lasts 1 turn, or 2 with upgrade
                             // (2,0).
-                            if (i == 0 && targetsHit == 2)
+                            if (i == 0 && unitsInLine == 2)
                             {
                                 // Setting shouldSkipPush keeps the far unit, now in cell 0, from
                                 // being pushed or pulled again when i reaches 1.
@@ -146,7 +146,7 @@ public class AbilitySkewer : PlayerSkill
                         }
                         else if (CheckForUpgrade(3, 1))
                         {
-                            if (i == 0 && targetsHit == 2)
+                            if (i == 0 && unitsInLine == 2)
                             {
                                 // The far unit is knocked back first. The near unit is knocked
                                 // back 0.1s later by _delaySwap, so the far unit has already
@@ -165,7 +165,7 @@ public class AbilitySkewer : PlayerSkill
                             // pulled, and only when it is the sole unit in the line.
                             if (i == 0)
                             {
-                                if (CheckForUpgrade(0, 0) && targetsHit == 1)
+                                if (CheckForUpgrade(0, 0) && unitsInLine == 1)
                                 {
                                     maybeTargetUnit.IsBeingDisplaced = true;
                                     maybeTargetUnit.KnockbackCharacter(mLastUser.StageObject.Cell, 1, (CheckForUpgrade(2, 0) ? 1 : 0));
@@ -173,7 +173,7 @@ public class AbilitySkewer : PlayerSkill
                             }
                             else
                             {
-                                if (targetsHit == 1)
+                                if (unitsInLine == 1)
                                     maybeTargetUnit.PullCharacter(mLastUser.StageObject.Cell, 1, 0.5f, (CheckForUpgrade(2, 0) ? 1 : 0));
                             }
                         }
@@ -187,7 +187,7 @@ public class AbilitySkewer : PlayerSkill
             }
         }
 
-        if (hasBlockedOrDodged)
+        if (anyHitLanded)
             FModSounds.Instance.PlayOneShot(FModEvents.ValkyrieAttackHit, mLastUser.StageObject.transform.position);
     }
 
@@ -211,20 +211,20 @@ public class AbilitySkewer : PlayerSkill
         if (showDamagePreview)
         {
             float dmgStrength = 1.0f;
-            BaseClass mClass = null;
+            BaseClass firstUnitClass = null;
             for (int i = 0; i < validCells.Count; i++)
             {
                 if(validCells[i].Unit != null)
                 {
                     // Every preview uses the first unit found in the line as the reference cell,
                     // not each unit's own cell.
-                    if (mClass == null)
+                    if (firstUnitClass == null)
                     {
-                        mClass = validCells[i].Unit.CharacterClass;
+                        firstUnitClass = validCells[i].Unit.CharacterClass;
                     }
-                    if (mClass != null)
+                    if (firstUnitClass != null)
                     {
-                        float damagePreview = EstimatePotentialDamageFromAttack(validCells[i], castingCell, dmgStrength, mClass.StageObject.Cell);
+                        float damagePreview = EstimatePotentialDamageFromAttack(validCells[i], castingCell, dmgStrength, firstUnitClass.StageObject.Cell);
                         validCells[i].Unit.CharacterClass.UpdateDamagePreview(damagePreview);
                     }
                 }
