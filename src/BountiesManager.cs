@@ -88,8 +88,8 @@ public class BountiesManager
 	public void LoadData(ES2Reader reader)
 	{
 		Bounties = new List<BountyAgainstPlayer>();
-		var num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		var bountyCount = reader.Read<int>();
+		for (var i = 0; i < bountyCount; i++)
 		{
 			var b = new BountyAgainstPlayer();
 			b.LoadData(reader);

@@ -40,15 +40,15 @@ public class BuffBattleInstinct : BuffBase
     /// The buff and every mod must grow by the same amount, or the mods expire on their own. For
     /// example, 3 rounds + 2 gives 5 for all.
     /// </summary>
-    public void ExtendLength(int num)
+    public void ExtendLength(int extraRounds)
     {
-        mRoundsToLast += num;
+        mRoundsToLast += extraRounds;
 
-        mod.RoundsToLast += num;
-        mod2.RoundsToLast += num;
-        mod3.RoundsToLast += num;
-        if (mod4 != null) { mod4.RoundsToLast += num; }
-        if (mod5 != null) { mod5.RoundsToLast += num; }
+        mod.RoundsToLast += extraRounds;
+        mod2.RoundsToLast += extraRounds;
+        mod3.RoundsToLast += extraRounds;
+        if (mod4 != null) { mod4.RoundsToLast += extraRounds; }
+        if (mod5 != null) { mod5.RoundsToLast += extraRounds; }
     }
 
 	/// <summary>
