@@ -82,19 +82,19 @@ public class HouseGrenadier : ShieldWallSoldier {
         else {
 
             //try to find a cell not taken or empty around targeted cell
-            var besti = 0;
+            var mostOpponents = 0;
 
             // Picks the free neighbour of the targeted cell that has no effect tile and has the
             // most opponents next to it. A cell needs at least one opponent next to it to be
-            // chosen, because besti starts at 0.
+            // chosen, because mostOpponents starts at 0.
             foreach (var c in s.LastCellTargeted.GetValidCellNeighboursNotOccupied()) {
                 if(c.IsTaken == false && CombatEngineTIO.Instance.EffectedTiles.Find(f=>f.OurCell == c) == null) {
 
-                    var vv = c.GetNeighbourOpponents(true, StageObject.Cell).Count;
+                    var adjacentOpponents = c.GetNeighbourOpponents(true, StageObject.Cell).Count;
 
-                    if(vv > besti) {
+                    if(adjacentOpponents > mostOpponents) {
                         cellToAttack = c;
-                        besti = vv;
+                        mostOpponents = adjacentOpponents;
                     }
                 }
             }
@@ -115,7 +115,7 @@ public class HouseGrenadier : ShieldWallSoldier {
         var heightOfArc = throwPosition + (cellToAttack.transform.position - throwPosition) * 0.5f + new Vector3(0, 250, 0);
 
         // Mirrors the sprite on X so the grenade faces the direction it is thrown.
-        var xx = cellToAttack.transform.position.x < caster.StageObject.transform.position.x ? -1 : 1;
+        var facing = cellToAttack.transform.position.x < caster.StageObject.transform.position.x ? -1 : 1;
 
         GameObject GrenadeObject;
         if (explode) {
@@ -126,7 +126,7 @@ public class HouseGrenadier : ShieldWallSoldier {
         }
 
         GrenadeObject.transform.position = throwPosition;
-        GrenadeObject.transform.localScale = new Vector3(xx, 1, 1);
+        GrenadeObject.transform.localScale = new Vector3(facing, 1, 1);
 
         rotateBomb = true;
         SystemsManager.Instance.StartChildCoroutine(rotateGrenade(GrenadeObject));
@@ -201,27 +201,27 @@ public class HouseGrenadier : ShieldWallSoldier {
         if(skill.IdName == "Subdue") {
 
             //try to find a cell not taken or empty around targeted cell
-            var besti = 0f;
+            var mostOpponents = 0f;
             Cell cellToAttack = null;
             // Same cell choice as the throw, but measured from the target's cell. Score is 0.6 per
             // adjacent opponent; two opponents give 1.2.
             foreach(var c in target.StageObject.Cell.GetValidCellNeighboursNotOccupied()) {
                 if(c.IsTaken == false && CombatEngineTIO.Instance.EffectedTiles.Find(f=>f.OurCell == c) == null) {
 
-                    var vv = c.GetNeighbourOpponents(true, StageObject.Cell).Count;
+                    var adjacentOpponents = c.GetNeighbourOpponents(true, StageObject.Cell).Count;
 
-                    if(vv > besti) {
+                    if(adjacentOpponents > mostOpponents) {
                         cellToAttack = c;
-                        besti = vv;
+                        mostOpponents = adjacentOpponents;
                     }
                 }
             }
 
-            if(cellToAttack == null || besti == 0)
+            if(cellToAttack == null || mostOpponents == 0)
                 return 0f;
 
 
-            return besti * 0.6f;
+            return mostOpponents * 0.6f;
         }
 
         return 1;

@@ -29,7 +29,7 @@ public class HouseSkirmisher : ShieldWallSoldier
         RemoveFromTurnOrderOnDeath = false;
         MainDamageType = ResistType.CRUSHING;
 
-        SimpleSkillWithCallback slash = null;
+        SimpleSkillWithCallback repel = null;
 
         // The property is virtual, so this check sees a subclass override even inside this
         // constructor. A "HousePikeman" override gets a Thrust with a defence-dependent callback
@@ -62,12 +62,12 @@ public class HouseSkirmisher : ShieldWallSoldier
 
         // Every variant gets Repel. Its 2-round cooldown paces the alternating hit and knockback
         // in OnRepel.
-        slash = new SimpleSkillWithCallback("Repel", this);
-        slash.InitWeaponAttack(ResistType.CRUSHING, "Repel", "", 0, FModEvents.SwordImpale, "", 1, "Attack1", OnRepel, SkillTypeClassification.MELEE_DMG);
-        (slash as SimpleSkillWithCallback).CooldownRounds = 2;
-        (slash as SimpleSkillWithCallback).PanToTargetOnUse = false;
-        (slash as SimpleSkillWithCallback).ShowTargettingOnCell = false;
-        mSkills.Add(slash);
+        repel = new SimpleSkillWithCallback("Repel", this);
+        repel.InitWeaponAttack(ResistType.CRUSHING, "Repel", "", 0, FModEvents.SwordImpale, "", 1, "Attack1", OnRepel, SkillTypeClassification.MELEE_DMG);
+        repel.CooldownRounds = 2;
+        repel.PanToTargetOnUse = false;
+        repel.ShowTargettingOnCell = false;
+        mSkills.Add(repel);
 
         ChargeSkill = new SimpleSkillWithCallback("Channel", this);
         ChargeSkill.InitWeaponAttack(ResistType.NONE, "Spearwall", "", 0, FModEvents.Count, "", 3, "Channel0", ChannelCallback, SkillTypeClassification.BUFF_SELF);
@@ -159,21 +159,21 @@ public class HouseSkirmisher : ShieldWallSoldier
         IsCharging = false;
         SetAnimBool("Channel0", false);
     }
-    private void Instance_OnEnterCombatCellEvent(Cell cell, BaseClass obj)
+    private void Instance_OnEnterCombatCellEvent(Cell cell, BaseClass enteringCharacter)
     {
         try
         {
             // Only a hero entering a neighbouring cell triggers the wall. Unsubscribing first
             // makes the strike fire at most once per channel.
-            if (obj.IsGoodGuy &&  StageObject != null && StageObject.Cell != null && StageObject.Cell.GetNeighbours().Contains(cell))
+            if (enteringCharacter.IsGoodGuy &&  StageObject != null && StageObject.Cell != null && StageObject.Cell.GetNeighbours().Contains(cell))
             {
                 EventManager.Instance.OnEnterCombatCellEvent -= Instance_OnEnterCombatCellEvent;
-                SystemsManager.Instance.StartChildCoroutine(_doWallDmg(obj));
+                SystemsManager.Instance.StartChildCoroutine(_doWallDmg(enteringCharacter));
                 IsCharging = false;
                 SetAnimBool("Channel0", false);
                 SetTriggerAnim("Attack3");
                 // The hero cannot undo the move that provoked the strike.
-                obj.CanUndoMovement = false;
+                enteringCharacter.CanUndoMovement = false;
             }
         }
         catch(Exception ex)
@@ -321,25 +321,25 @@ public class HouseSkirmisher : ShieldWallSoldier
 
     public override List<AiCombatDesire> DoCombatAi()
     {
-        List<AiCombatDesire> l = new List<AiCombatDesire>();
+        List<AiCombatDesire> desires = new List<AiCombatDesire>();
         // While channelling, the only desire is ending the channel.
         if (IsCharging)
         {
-            l.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("ChargeEnd"), 1));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("ChargeEnd"), 1));
         }
         else
         {
             // Only the skirmisher variants throw javelins. The pikeman uses Thrust instead.
             if (VariantOfSameTypeName == "HouseSkirmisher" || VariantOfSameTypeName == "RebelSkirmisher")
             {
-                l.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Javelin"), 1));
+                desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Javelin"), 1));
             }
-            l.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Repel"), 1));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Repel"), 1));
             if (VariantOfSameTypeName == "HousePikeman")
             {
-                l.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Thrust"), 1));
+                desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Thrust"), 1));
             }
         }
-        return l;
+        return desires;
     }
 }

@@ -11,22 +11,22 @@ public class NecromancerBossEncounter : BossEncounter
 
         Vector3 position = new Vector3(x, y, 0);
 
-        Cell cell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position);
-        cell.SetOccupiedObject(NPCs[0].GetComponent<BaseUnitStageObject>());
+        Cell firstNpcCell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position);
+        firstNpcCell.SetOccupiedObject(NPCs[0].GetComponent<BaseUnitStageObject>());
 
-        NpcCells.Add(cell);
-        NPCs[0].GetComponent<BaseUnitStageObject>().Cell = cell;
-        NPCs[0].transform.position = cell.transform.position;
+        NpcCells.Add(firstNpcCell);
+        NPCs[0].GetComponent<BaseUnitStageObject>().Cell = firstNpcCell;
+        NPCs[0].transform.position = firstNpcCell.transform.position;
         NPCs[0].GetComponent<BaseUnitStageObject>().SetFacing(false);
 
         // Queries the position one cell to the left of the first NPC, so each NPC gets its own cell,
         // and that cell's occupant is the second NPC.
-        Cell cell2 = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position + new Vector3(-CellGrid.WIDTH_OF_CELL, 0, 0));
-        cell2.SetOccupiedObject(NPCs[1].GetComponent<BaseUnitStageObject>());
+        Cell secondNpcCell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position + new Vector3(-CellGrid.WIDTH_OF_CELL, 0, 0));
+        secondNpcCell.SetOccupiedObject(NPCs[1].GetComponent<BaseUnitStageObject>());
 
-        NpcCells.Add(cell2);
-        NPCs[1].GetComponent<BaseUnitStageObject>().Cell = cell2;
-        NPCs[1].transform.position = cell2.transform.position;
+        NpcCells.Add(secondNpcCell);
+        NPCs[1].GetComponent<BaseUnitStageObject>().Cell = secondNpcCell;
+        NPCs[1].transform.position = secondNpcCell.transform.position;
         NPCs[1].GetComponent<BaseUnitStageObject>().SetFacing(false);
     }
 }

@@ -11,9 +11,9 @@ public class SoulFragmentUser : BaseEnemy
 	/// <summary>
 	/// The status icon is removed and recreated so it shows the new total.
 	/// </summary>
-	public void GainFragment(int num)
+	public void GainFragment(int amount)
 	{
-		NumFragments += num;
+		NumFragments += amount;
 		if (soulFragment != null)
 		{
 			CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.RemoveBuffDebuff(soulFragment.BufforDebuffObj);
@@ -23,9 +23,9 @@ public class SoulFragmentUser : BaseEnemy
 		soulFragment = CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.AddBuff(buffSoulFragment);
 	}
 
-	public void UseFragment(int num)
+	public void UseFragment(int amount)
 	{
-		NumFragments -= num;
+		NumFragments -= amount;
 		// The count never goes below zero; at zero the icon is removed.
 		NumFragments = Mathf.Max(0, NumFragments);
 		if (soulFragment != null)
