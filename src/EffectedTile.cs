@@ -31,10 +31,10 @@ public class EffectedTile : MonoBehaviour
 			}
             // Only one tile may sit on a cell, so any tile already there is shut down before this
             // one registers.
-            EffectedTile effectedTile = CombatEngineTIO.Instance.EffectedTiles.Find((EffectedTile d) => d.OurCell == value);
-            if (effectedTile != null)
+            EffectedTile existingTile = CombatEngineTIO.Instance.EffectedTiles.Find((EffectedTile d) => d.OurCell == value);
+            if (existingTile != null)
 			{
-				effectedTile.Shutdown();
+				existingTile.Shutdown();
 			}
 			CombatEngineTIO.Instance.AddEffectedTile(this);
 			this._ourCell = value;
@@ -102,18 +102,18 @@ public class EffectedTile : MonoBehaviour
 	{
 	}
 
-	private void Instance_OnExitCombatCellEvent(Cell cell, BaseClass obj)
+	private void Instance_OnExitCombatCellEvent(Cell cell, BaseClass exitingCharacter)
 	{
 		if (cell == this.OurCell && this.OnExitCell != null)
 		{
-			this.OnExitCell(obj);
+			this.OnExitCell(exitingCharacter);
 		}
 	}
 
-	protected virtual void Instance_OnEffectTileAdded(EffectedTile cell)
+	protected virtual void Instance_OnEffectTileAdded(EffectedTile addedTile)
 	{
 		// The older tile yields when another tile announces itself on the same cell.
-		if (!this.ShuttingDown && cell != null && cell.OurCell != null && cell != this && cell.OurCell == this.OurCell)
+		if (!this.ShuttingDown && addedTile != null && addedTile.OurCell != null && addedTile != this && addedTile.OurCell == this.OurCell)
 		{
 			this.Shutdown();
 		}
@@ -124,8 +124,8 @@ public class EffectedTile : MonoBehaviour
 		// The null check on CellHoverToolTip stops repeated hover events from stacking tooltips.
 		if (cell == this.OurCell && this.TooltipName != "" && this.CellHoverToolTip == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Combat/SkillBar/CellHoverToolTip.prefab"), GameObject.FindGameObjectWithTag("UiTooltip").transform.Find("HoverTooltips"));
-			this.CellHoverToolTip = gameObject.GetComponent<CellHoverToolTip>();
+			GameObject tooltipObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Combat/SkillBar/CellHoverToolTip.prefab"), GameObject.FindGameObjectWithTag("UiTooltip").transform.Find("HoverTooltips"));
+			this.CellHoverToolTip = tooltipObject.GetComponent<CellHoverToolTip>();
 			this.CellHoverToolTip.Hex = (cell as MyHexagon);
 			this.CellHoverToolTip.SetText(this.TooltipName, this.TooltipDesc);
 		}
