@@ -42,36 +42,36 @@ public class OffhandEquipment : Equipment
 	/// </summary>
 	public override Item getCopy()
 	{
-		OffhandEquipment offhandEquipment = (OffhandEquipment)MemberwiseClone();
-		offhandEquipment.Enchantments = new List<EnchantmentItemEffectsData>();
+		OffhandEquipment copy = (OffhandEquipment)MemberwiseClone();
+		copy.Enchantments = new List<EnchantmentItemEffectsData>();
 		for (int i = 0; i < Enchantments.Count; i++)
 		{
-			EnchantmentItemEffectsData enchantmentItemEffectsData = new EnchantmentItemEffectsData();
+			EnchantmentItemEffectsData enchantmentCopy = new EnchantmentItemEffectsData();
 			// Copying the effects list keeps enchanting one copy from changing the other.
-			enchantmentItemEffectsData.Effects = new List<string>(Enchantments[i].Effects);
-			enchantmentItemEffectsData.EnchantmentScrollId = Enchantments[i].EnchantmentScrollId;
-			enchantmentItemEffectsData.RequiredEquipmentType = Enchantments[i].RequiredEquipmentType;
-			enchantmentItemEffectsData.SlotsUsed = Enchantments[i].SlotsUsed;
-			offhandEquipment.Enchantments.Add(enchantmentItemEffectsData);
+			enchantmentCopy.Effects = new List<string>(Enchantments[i].Effects);
+			enchantmentCopy.EnchantmentScrollId = Enchantments[i].EnchantmentScrollId;
+			enchantmentCopy.RequiredEquipmentType = Enchantments[i].RequiredEquipmentType;
+			enchantmentCopy.SlotsUsed = Enchantments[i].SlotsUsed;
+			copy.Enchantments.Add(enchantmentCopy);
 		}
 		// Each copy gets its own generated id, so a copy never matches its source by that id.
-		offhandEquipment.generatedUniqueId = ShortGuid.NewGuid();
-		offhandEquipment.Durability = new DurabilityOnItem();
+		copy.generatedUniqueId = ShortGuid.NewGuid();
+		copy.Durability = new DurabilityOnItem();
 		// Durability is rebuilt from the base value only, so a copy starts from base durability.
-		offhandEquipment.Durability.SetBaseDurability(offhandEquipment, Durability.GetBaseDurability());
+		copy.Durability.SetBaseDurability(copy, Durability.GetBaseDurability());
 		// Only the stat modifiers are carried over; Enabled and DisplayName on the new variant
 		// keep their defaults.
-		offhandEquipment.NamedVariant = new GearNamedVariant();
-		foreach (GearStatModifiers item in NamedVariant.StatsToModify)
+		copy.NamedVariant = new GearNamedVariant();
+		foreach (GearStatModifiers modifier in NamedVariant.StatsToModify)
 		{
-			GearStatModifiers gearStatModifiers = new GearStatModifiers();
-			gearStatModifiers.Stat = item.Stat;
-			gearStatModifiers.Modifier = item.Modifier;
-			gearStatModifiers.HighRange = item.HighRange;
-			gearStatModifiers.LowRange = item.LowRange;
-			offhandEquipment.NamedVariant.StatsToModify.Add(gearStatModifiers);
+			GearStatModifiers modifierCopy = new GearStatModifiers();
+			modifierCopy.Stat = modifier.Stat;
+			modifierCopy.Modifier = modifier.Modifier;
+			modifierCopy.HighRange = modifier.HighRange;
+			modifierCopy.LowRange = modifier.LowRange;
+			copy.NamedVariant.StatsToModify.Add(modifierCopy);
 		}
-		return offhandEquipment;
+		return copy;
 	}
 
 	/// <summary>
@@ -96,11 +96,11 @@ public class OffhandEquipment : Equipment
 		float def = Def;
 		// The cast assumes any non-null comparison item is an OffhandEquipment; other gear types
 		// yield null here.
-		float num = ((comparisonItem == null) ? 0f : (comparisonItem as OffhandEquipment).Def);
+		float comparisonDef = ((comparisonItem == null) ? 0f : (comparisonItem as OffhandEquipment).Def);
 		// Lower and header colours share one value, so only a strictly higher defence stands out;
 		// equal or no comparison uses the header colour.
-		string text = ((comparisonItem == null || num == def) ? headerColorStr : ((def > num) ? higherColorStr : lowerColorStr));
-		return Utility.DefIcon + " <color=#" + text + ">" + def + "</color>" + GetExtraTooltipBreakdown(def, CharacterSubStats.DEF);
+		string defColorStr = ((comparisonItem == null || comparisonDef == def) ? headerColorStr : ((def > comparisonDef) ? higherColorStr : lowerColorStr));
+		return Utility.DefIcon + " <color=#" + defColorStr + ">" + def + "</color>" + GetExtraTooltipBreakdown(def, CharacterSubStats.DEF);
 	}
 
 	/// <summary>
@@ -113,62 +113,62 @@ public class OffhandEquipment : Equipment
 		string headerColorStr = "A09683";
 		string lowerColorStr = "A09683";
 		string higherColorStr = Utility.BetterGearColor;
-		OffhandEquipment offhandEquipment = null;
+		OffhandEquipment comparisonOffhand = null;
 		if (comparison is OffhandEquipment)
 		{
-			offhandEquipment = comparison as OffhandEquipment;
+			comparisonOffhand = comparison as OffhandEquipment;
 		}
 		if (NamedVariant != null)
 		{
-			float bonus = NamedVariant.GetBonus(CharacterSubStats.ATK);
-			float num = ((offhandEquipment == null) ? 0f : offhandEquipment.NamedVariant.GetBonus(CharacterSubStats.ATK));
+			float atkBonus = NamedVariant.GetBonus(CharacterSubStats.ATK);
+			float comparisonBonus = ((comparisonOffhand == null) ? 0f : comparisonOffhand.NamedVariant.GetBonus(CharacterSubStats.ATK));
 			// A line appears when either item has the bonus, so a stat the compared item has and
 			// this one lacks still shows as 0%.
-			if (bonus != 0f || num != 0f)
+			if (atkBonus != 0f || comparisonBonus != 0f)
 			{
 				// With no off-hand to compare, the header colour is used even for a non-zero
 				// bonus.
-				string text2 = ((offhandEquipment != null && num != bonus) ? ((bonus > num) ? higherColorStr : lowerColorStr) : headerColorStr);
-				text = text + Utility.BulletPointIcon + " <color=#" + text2 + ">" + ((bonus > 0f) ? "+" : "") + bonus + "%</color>" + GetExtraTooltipBreakdown(bonus, CharacterSubStats.ATK) + " Power\n";
+				string atkColorStr = ((comparisonOffhand != null && comparisonBonus != atkBonus) ? ((atkBonus > comparisonBonus) ? higherColorStr : lowerColorStr) : headerColorStr);
+				text = text + Utility.BulletPointIcon + " <color=#" + atkColorStr + ">" + ((atkBonus > 0f) ? "+" : "") + atkBonus + "%</color>" + GetExtraTooltipBreakdown(atkBonus, CharacterSubStats.ATK) + " Power\n";
 			}
-			float bonus2 = NamedVariant.GetBonus(CharacterSubStats.CRIT_CHANCE);
-			num = ((offhandEquipment == null) ? 0f : offhandEquipment.NamedVariant.GetBonus(CharacterSubStats.CRIT_CHANCE));
-			if (bonus2 != 0f || num != 0f)
+			float critBonus = NamedVariant.GetBonus(CharacterSubStats.CRIT_CHANCE);
+			comparisonBonus = ((comparisonOffhand == null) ? 0f : comparisonOffhand.NamedVariant.GetBonus(CharacterSubStats.CRIT_CHANCE));
+			if (critBonus != 0f || comparisonBonus != 0f)
 			{
-				string text3 = ((offhandEquipment != null && num != bonus2) ? ((bonus2 > num) ? higherColorStr : lowerColorStr) : headerColorStr);
-				text = text + Utility.BulletPointIcon + " <color=#" + text3 + ">" + ((bonus2 > 0f) ? "+" : "") + bonus2 + "%</color>" + GetExtraTooltipBreakdown(bonus2, CharacterSubStats.CRIT_CHANCE) + " Critical Chance\n";
+				string critColorStr = ((comparisonOffhand != null && comparisonBonus != critBonus) ? ((critBonus > comparisonBonus) ? higherColorStr : lowerColorStr) : headerColorStr);
+				text = text + Utility.BulletPointIcon + " <color=#" + critColorStr + ">" + ((critBonus > 0f) ? "+" : "") + critBonus + "%</color>" + GetExtraTooltipBreakdown(critBonus, CharacterSubStats.CRIT_CHANCE) + " Critical Chance\n";
 			}
-			float bonus3 = NamedVariant.GetBonus(CharacterSubStats.ACCURACY);
-			num = ((offhandEquipment == null) ? 0f : offhandEquipment.NamedVariant.GetBonus(CharacterSubStats.ACCURACY));
-			if (bonus3 != 0f || num != 0f)
+			float accuracyBonus = NamedVariant.GetBonus(CharacterSubStats.ACCURACY);
+			comparisonBonus = ((comparisonOffhand == null) ? 0f : comparisonOffhand.NamedVariant.GetBonus(CharacterSubStats.ACCURACY));
+			if (accuracyBonus != 0f || comparisonBonus != 0f)
 			{
-				string text4 = ((offhandEquipment != null && num != bonus3) ? ((bonus3 > num) ? higherColorStr : lowerColorStr) : headerColorStr);
-				text = text + Utility.BulletPointIcon + " <color=#" + text4 + ">" + ((bonus3 > 0f) ? "+" : "") + bonus3 + "%</color>" + GetExtraTooltipBreakdown(bonus3, CharacterSubStats.ACCURACY) + " Accuracy\n";
+				string accuracyColorStr = ((comparisonOffhand != null && comparisonBonus != accuracyBonus) ? ((accuracyBonus > comparisonBonus) ? higherColorStr : lowerColorStr) : headerColorStr);
+				text = text + Utility.BulletPointIcon + " <color=#" + accuracyColorStr + ">" + ((accuracyBonus > 0f) ? "+" : "") + accuracyBonus + "%</color>" + GetExtraTooltipBreakdown(accuracyBonus, CharacterSubStats.ACCURACY) + " Accuracy\n";
 			}
-			float bonus4 = NamedVariant.GetBonus(CharacterSubStats.MENDING);
-			num = ((offhandEquipment == null) ? 0f : offhandEquipment.NamedVariant.GetBonus(CharacterSubStats.MENDING));
-			if (bonus4 != 0f || num != 0f)
+			float mendingBonus = NamedVariant.GetBonus(CharacterSubStats.MENDING);
+			comparisonBonus = ((comparisonOffhand == null) ? 0f : comparisonOffhand.NamedVariant.GetBonus(CharacterSubStats.MENDING));
+			if (mendingBonus != 0f || comparisonBonus != 0f)
 			{
-				string text5 = ((offhandEquipment != null && num != bonus4) ? ((bonus4 > num) ? higherColorStr : lowerColorStr) : headerColorStr);
-				text = text + Utility.BulletPointIcon + " <color=#" + text5 + ">" + ((bonus4 > 0f) ? "+" : "") + bonus4 + "%</color>" + GetExtraTooltipBreakdown(bonus4, CharacterSubStats.MENDING) + " Mending\n";
+				string mendingColorStr = ((comparisonOffhand != null && comparisonBonus != mendingBonus) ? ((mendingBonus > comparisonBonus) ? higherColorStr : lowerColorStr) : headerColorStr);
+				text = text + Utility.BulletPointIcon + " <color=#" + mendingColorStr + ">" + ((mendingBonus > 0f) ? "+" : "") + mendingBonus + "%</color>" + GetExtraTooltipBreakdown(mendingBonus, CharacterSubStats.MENDING) + " Mending\n";
 			}
 		}
 		// Unlike the variant bonuses, these lines show only when this item's own value is
 		// non-zero.
 		if (EvasionMod != 0f)
 		{
-			string text6 = ((offhandEquipment == null || offhandEquipment.EvasionMod == EvasionMod) ? headerColorStr : ((EvasionMod > offhandEquipment.EvasionMod) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text6 + ">" + ((EvasionMod > 0f) ? "+" : "") + EvasionMod + "%</color>" + GetExtraTooltipBreakdown(EvasionMod, CharacterSubStats.EVA) + " Evasion\n";
+			string evasionColorStr = ((comparisonOffhand == null || comparisonOffhand.EvasionMod == EvasionMod) ? headerColorStr : ((EvasionMod > comparisonOffhand.EvasionMod) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + evasionColorStr + ">" + ((EvasionMod > 0f) ? "+" : "") + EvasionMod + "%</color>" + GetExtraTooltipBreakdown(EvasionMod, CharacterSubStats.EVA) + " Evasion\n";
 		}
 		if (MoveMod != 0f)
 		{
-			string text7 = ((offhandEquipment == null || offhandEquipment.MoveMod == MoveMod) ? headerColorStr : ((MoveMod > offhandEquipment.MoveMod) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text7 + ">" + ((MoveMod > 0f) ? "+" : "") + MoveMod + "</color>" + GetExtraTooltipBreakdown(MoveMod, CharacterSubStats.MOV) + " Movement\n";
+			string moveColorStr = ((comparisonOffhand == null || comparisonOffhand.MoveMod == MoveMod) ? headerColorStr : ((MoveMod > comparisonOffhand.MoveMod) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + moveColorStr + ">" + ((MoveMod > 0f) ? "+" : "") + MoveMod + "</color>" + GetExtraTooltipBreakdown(MoveMod, CharacterSubStats.MOV) + " Movement\n";
 		}
 		if (Speed != 0f)
 		{
-			string text8 = ((offhandEquipment == null || offhandEquipment.Speed == Speed) ? headerColorStr : ((Speed > offhandEquipment.Speed) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text8 + ">" + ((Speed > 0f) ? "+" : "") + Speed + "</color>" + GetExtraTooltipBreakdown(Speed, CharacterSubStats.SPD) + " Speed\n";
+			string speedColorStr = ((comparisonOffhand == null || comparisonOffhand.Speed == Speed) ? headerColorStr : ((Speed > comparisonOffhand.Speed) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + speedColorStr + ">" + ((Speed > 0f) ? "+" : "") + Speed + "</color>" + GetExtraTooltipBreakdown(Speed, CharacterSubStats.SPD) + " Speed\n";
 		}
 		if (Resists.Count > 0)
 		{

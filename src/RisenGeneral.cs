@@ -50,18 +50,18 @@ public class RisenGeneral : BaseEnemy
         CanBleed = false;
         RemoveFromTurnOrderOnDeath = false;
         MainDamageType = ResistType.CRUSHING;
-        WeaponAttack weaponAttack = new WeaponAttack("slice", this);
-        weaponAttack.InitWeaponAttack(ResistType.SLASHING, "Slice", "I dunno", 1f, 1f, FModEvents.HeavySwing, "", 1, "Attack0", SliceCallback);
-        weaponAttack.AddBonusDamageIfDebuffExists(Resist.GetNameFromEnum(ResistType.FEAR));
-        weaponAttack.OnHitLandedSound = FModEvents.ClawHit;
-        mSkills.Add(weaponAttack);
-        AttackOfOpportunitySkill = weaponAttack;
+        WeaponAttack slice = new WeaponAttack("slice", this);
+        slice.InitWeaponAttack(ResistType.SLASHING, "Slice", "I dunno", 1f, 1f, FModEvents.HeavySwing, "", 1, "Attack0", SliceCallback);
+        slice.AddBonusDamageIfDebuffExists(Resist.GetNameFromEnum(ResistType.FEAR));
+        slice.OnHitLandedSound = FModEvents.ClawHit;
+        mSkills.Add(slice);
+        AttackOfOpportunitySkill = slice;
         mSkills.Add(new AbilityRisenGeneralTerror(this));
-        SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("Scorn", this);
-        simpleSkillWithCallback.CooldownRounds = 2;
-        simpleSkillWithCallback.InitWeaponAttack(ResistType.PIERCING, "Scorn", "", 0f, FModEvents.Crushing, "", 2, "Attack1", OnScorn, SkillTypeClassification.MELEE_DMG);
-        simpleSkillWithCallback.OnHitLandedSound = FModEvents.ClawHit;
-        mSkills.Add(simpleSkillWithCallback);
+        SimpleSkillWithCallback scorn = new SimpleSkillWithCallback("Scorn", this);
+        scorn.CooldownRounds = 2;
+        scorn.InitWeaponAttack(ResistType.PIERCING, "Scorn", "", 0f, FModEvents.Crushing, "", 2, "Attack1", OnScorn, SkillTypeClassification.MELEE_DMG);
+        scorn.OnHitLandedSound = FModEvents.ClawHit;
+        mSkills.Add(scorn);
         ClassName = VariantOfSameTypeName;
         ClassDescription = "<elementdark>Dark</elementdark> Undead";
         PreferredCol = CombatPositionCol.FRONT;
@@ -99,10 +99,10 @@ public class RisenGeneral : BaseEnemy
             {
                 multiplier = 1.3f;
             }
-            BaseClass baseClass = s.ApplyDmgToTarget(multiplier, cell);
-            if (baseClass != null && baseClass.HasDebuff(ResistType.FEAR))
+            BaseClass hitTarget = s.ApplyDmgToTarget(multiplier, cell);
+            if (hitTarget != null && hitTarget.HasDebuff(ResistType.FEAR))
             {
-                baseClass.AddDebuff(new DebuffDisabled(baseClass, null, 1));
+                hitTarget.AddDebuff(new DebuffDisabled(hitTarget, null, 1));
             }
             cell = cell.GetCelInDirection(hexDirection);
         }
@@ -122,7 +122,7 @@ public class RisenGeneral : BaseEnemy
                 SetAnimBool("IsKnockedDown", false);
                 GetAnimator().Play("Awakening");
                 // Revives at half of max HP, rounded down; for 15 max HP that gives 7.
-                GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = Mathf.FloorToInt((float)GetSubStat(CharacterEnums.CharacterSubStats.HP).MaxStat * 0.5f);
+                GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = Mathf.FloorToInt(GetSubStat(CharacterEnums.CharacterSubStats.HP).MaxStat * 0.5f);
             }
             else if (mResInTurns == 1)
             {
@@ -169,26 +169,26 @@ public class RisenGeneral : BaseEnemy
         if (skill.IdName == "Scorn")
         {
             HexDirection hexDirection = Hexagon.GetHexDirection(cell, target.StageObject.Cell);
-            float num = 0f;
-            Cell cell2 = cell.GetCelInDirection(hexDirection);
+            float playersInLine = 0f;
+            Cell lineCell = cell.GetCelInDirection(hexDirection);
             for (int i = 0; i < 2; i++)
             {
-                if (cell2 == null)
+                if (lineCell == null)
                 {
                     break;
                 }
                 // Any ally in the line vetoes Scorn; each player in the two cells adds 1.
-                if (cell2.Unit != null)
+                if (lineCell.Unit != null)
                 {
-                    if (!cell2.Unit.CharacterClass.IsGoodGuy)
+                    if (!lineCell.Unit.CharacterClass.IsGoodGuy)
                     {
                         return 0f;
                     }
-                    num += 1f;
+                    playersInLine += 1f;
                 }
-                cell2 = cell2.GetCelInDirection(hexDirection);
+                lineCell = lineCell.GetCelInDirection(hexDirection);
             }
-            return num;
+            return playersInLine;
         }
         // Terror is not used on a knocked down target.
         if (skill.IdName == "Terror" && target.IsKnockedDown)
@@ -200,20 +200,20 @@ public class RisenGeneral : BaseEnemy
 
     public override List<AiCombatDesire> DoCombatAi()
     {
-        List<AiCombatDesire> list = new List<AiCombatDesire>();
+        List<AiCombatDesire> desires = new List<AiCombatDesire>();
         if (VariantOfSameTypeName == "RisenGeneral")
         {
             // The general tries Terror on about 30% of turns.
             if (UnityEngine.Random.Range(0, 100) < 30)
             {
-                list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Terror")));
+                desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Terror")));
             }
         }
         else
         {
-            list.Add(new AiCombatDesire(AiCombatDesireType.SpellAttack, GetSkillById("Scorn")));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.SpellAttack, GetSkillById("Scorn")));
         }
-        list.Add(new AiCombatDesire(AiCombatDesireType.SpellAttack, GetSkillById("slice")));
-        return list;
+        desires.Add(new AiCombatDesire(AiCombatDesireType.SpellAttack, GetSkillById("slice")));
+        return desires;
     }
 }
