@@ -92,19 +92,19 @@ public class WorldFactionStageObject : TravelDestinationObj
 				}
 				return;
 			}
-			string text = "";
+			string message = "";
 			// Both branches name only the first allowed destination, so the message shows one city
 			// even when several are allowed.
 			if (WorldInfo.Instance.WorldMap.DestinationsAllowedTravel.Count == 1)
 			{
-				text = "Before we head anywhere else, we should tend to our business in " + RealmSimManager.Instance.GetCityDetails(WorldInfo.Instance.WorldMap.DestinationsAllowedTravel[0].ToLowerInvariant()).CityNameDisplay + " first.";
+				message = "Before we head anywhere else, we should tend to our business in " + RealmSimManager.Instance.GetCityDetails(WorldInfo.Instance.WorldMap.DestinationsAllowedTravel[0].ToLowerInvariant()).CityNameDisplay + " first.";
 			}
 			else
 			{
-				text = "Before we head anywhere else, we should tend to our business in " + RealmSimManager.Instance.GetCityDetails(WorldInfo.Instance.WorldMap.DestinationsAllowedTravel[0].ToLowerInvariant()).CityNameDisplay + " first.";
+				message = "Before we head anywhere else, we should tend to our business in " + RealmSimManager.Instance.GetCityDetails(WorldInfo.Instance.WorldMap.DestinationsAllowedTravel[0].ToLowerInvariant()).CityNameDisplay + " first.";
 			}
 			FModSounds.Instance.PlayOneShot(FModEvents.ClickButton);
-			QuestAndDialogueLoader.Instance.ShowAdvisorMessage("Important Message", "", text, "That's a good idea.");
+			QuestAndDialogueLoader.Instance.ShowAdvisorMessage("Important Message", "", message, "That's a good idea.");
 		}
 	}
 
@@ -146,20 +146,19 @@ public class WorldFactionStageObject : TravelDestinationObj
 				EventManager.Instance.OnPathfindingComplete += TravelBySeaGo;
 			}
 			Vector3 position = transform.position;
-			TravelDestinationObj[] array = Object.FindObjectsOfType<TravelDestinationObj>();
+			TravelDestinationObj[] destinations = Object.FindObjectsOfType<TravelDestinationObj>();
 			// oldParent is indexed in the same order as FindObjectsOfType returns here; the
 			// restore handlers rely on that order staying the same.
 			oldParent = new List<Transform>();
 			Transform disabledNodes = GameObject.Find("DisabledNodes").transform;
-			TravelDestinationObj[] array2 = array;
-			foreach (TravelDestinationObj travelDestinationObj in array2)
+			foreach (TravelDestinationObj destination in destinations)
 			{
-				oldParent.Add(travelDestinationObj.transform.parent);
-				if (travelDestinationObj != this)
+				oldParent.Add(destination.transform.parent);
+				if (destination != this)
 				{
 					// Other destinations are moved under DisabledNodes so the rescan ignores them
 					// and the path can end only at this one.
-					travelDestinationObj.transform.SetParent(disabledNodes, true);
+					destination.transform.SetParent(disabledNodes, true);
 				}
 			}
 			if (travelingByLand)
@@ -198,22 +197,22 @@ public class WorldFactionStageObject : TravelDestinationObj
 
 	public void ShowFactionUI()
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag("WorldMapCanvas");
-		if (gameObject != null)
+		GameObject worldMapCanvas = GameObject.FindGameObjectWithTag("WorldMapCanvas");
+		if (worldMapCanvas != null)
 		{
-			gameObject.GetComponent<WorldMapCanvasUi>().ShowFactionHubScreenUi(Data.UniqueId);
+			worldMapCanvas.GetComponent<WorldMapCanvasUi>().ShowFactionHubScreenUi(Data.UniqueId);
 		}
 	}
 
 	private void TravelBySeaGo()
 	{
-		TravelDestinationObj[] array = Object.FindObjectsOfType<TravelDestinationObj>();
-		for (int i = 0; i < array.Length; i++)
+		TravelDestinationObj[] destinations = Object.FindObjectsOfType<TravelDestinationObj>();
+		for (int i = 0; i < destinations.Length; i++)
 		{
-			if (array[i] != this)
+			if (destinations[i] != this)
 			{
 				// Reparenting with worldPositionStays keeps each marker where it was on the map.
-				array[i].transform.SetParent(oldParent[i], true);
+				destinations[i].transform.SetParent(oldParent[i], true);
 			}
 		}
 		GameObject.Find("_SEA").transform.SetParent(Map.PathNodesParent.transform, true);
@@ -223,12 +222,12 @@ public class WorldFactionStageObject : TravelDestinationObj
 
 	private void ShowPop()
 	{
-		TravelDestinationObj[] array = Object.FindObjectsOfType<TravelDestinationObj>();
-		for (int i = 0; i < array.Length; i++)
+		TravelDestinationObj[] destinations = Object.FindObjectsOfType<TravelDestinationObj>();
+		for (int i = 0; i < destinations.Length; i++)
 		{
-			if (array[i] != this)
+			if (destinations[i] != this)
 			{
-				array[i].transform.SetParent(oldParent[i], true);
+				destinations[i].transform.SetParent(oldParent[i], true);
 			}
 		}
 		GameObject.Find("_SEA").transform.SetParent(Map.PathNodesParent, true);
@@ -243,8 +242,8 @@ public class WorldFactionStageObject : TravelDestinationObj
 			{
 				continue;
 			}
-			TravelPathNode component = pathNode.gameObject.GetComponent<TravelPathNode>();
-			if (component != null && component.IsNodeOnWater)
+			TravelPathNode travelNode = pathNode.gameObject.GetComponent<TravelPathNode>();
+			if (travelNode != null && travelNode.IsNodeOnWater)
 			{
 				PointNode waterNode = currentNodePath[j] as PointNode;
 				// The first water node on the route picks the nearest city, which shows the land
@@ -253,7 +252,7 @@ public class WorldFactionStageObject : TravelDestinationObj
 				break;
 			}
 		}
-		bool flag = true;
+		bool offerTravel = true;
 		if (currentNodePath.Count > 0 && cityDetails != null)
 		{
 			PointNode lastNode = currentNodePath[currentNodePath.Count - 1] as PointNode;
@@ -261,16 +260,16 @@ public class WorldFactionStageObject : TravelDestinationObj
 			// offered.
 			if (lastNode.gameObject != null && lastNode.gameObject.GetComponent<TravelDestinationObj>() != this)
 			{
-				flag = false;
+				offerTravel = false;
 			}
 		}
-		if (flag)
+		if (offerTravel)
 		{
 			RealmSimManager.Instance.SetPlayerMovementSpeed(1f);
-			GameObject gameObject = GameObject.FindGameObjectWithTag("WorldMapCanvas");
-			if (gameObject != null)
+			GameObject worldMapCanvas = GameObject.FindGameObjectWithTag("WorldMapCanvas");
+			if (worldMapCanvas != null)
 			{
-				gameObject.GetComponent<WorldMapCanvasUi>().ShowTravelPop(Data.DisplayName, this);
+				worldMapCanvas.GetComponent<WorldMapCanvasUi>().ShowTravelPop(Data.DisplayName, this);
 				return;
 			}
 			Debug.LogError("Critical error, can't find UI elements");
