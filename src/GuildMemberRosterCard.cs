@@ -65,21 +65,21 @@ public class GuildMemberRosterCard : GridListItem
 
 	public void UpdateClassAndJob()
 	{
-		string text = "Job Unassigned";
+		string jobName = "Job Unassigned";
 		if (Character.Job != CharacterJobEnum.None)
 		{
-			text = DynamicDataManager.Instance.CharacterJobs[Character.Job].Name;
+			jobName = DynamicDataManager.Instance.CharacterJobs[Character.Job].Name;
 		}
-		string text2 = "";
+		string jobTooltip = "";
 		// The city warning comes first whenever jobs cannot be trained, whether or not a job is
 		// assigned.
-		text2 = ((Character.Job == CharacterJobEnum.None) ? (GuildManager.Instance.CanWeTrainInJobs() ? "Click to select an available job" : "<color=red>Must be in a city to change jobs</color>") : ((!GuildManager.Instance.CanWeTrainInJobs()) ? ("<color=red>Must be in a city to change jobs</color>\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].Name + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[0] + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[1]) : (DynamicDataManager.Instance.CharacterJobs[Character.Job].Name + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[0] + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[1])));
-		ExtraInfo.GetComponent<UiElementWithTooltip>().SetTooltip(text2);
+		jobTooltip = ((Character.Job == CharacterJobEnum.None) ? (GuildManager.Instance.CanWeTrainInJobs() ? "Click to select an available job" : "<color=red>Must be in a city to change jobs</color>") : ((!GuildManager.Instance.CanWeTrainInJobs()) ? ("<color=red>Must be in a city to change jobs</color>\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].Name + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[0] + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[1]) : (DynamicDataManager.Instance.CharacterJobs[Character.Job].Name + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[0] + "\n\n" + DynamicDataManager.Instance.CharacterJobs[Character.Job].BonusDescriptions[1])));
+		ExtraInfo.GetComponent<UiElementWithTooltip>().SetTooltip(jobTooltip);
 		if (JobButton != null)
 		{
-			JobButton.GetComponent<UiElementWithTooltip>().SetTooltip(text2);
+			JobButton.GetComponent<UiElementWithTooltip>().SetTooltip(jobTooltip);
 		}
-		ExtraInfo.SetText(Character.ClassIcon + " - " + text);
+		ExtraInfo.SetText(Character.ClassIcon + " - " + jobName);
 		if (JobButton != null)
 		{
 			// Places the job button 10 units to the right of the rendered job text, so it follows
@@ -113,10 +113,10 @@ public class GuildMemberRosterCard : GridListItem
 
 	public void OnChangeJob()
 	{
-		AssignJobPopup component = UnityEngine.Object.Instantiate(AssignJobPrefab, GameObject.FindGameObjectWithTag("UiBottom").transform).GetComponent<AssignJobPopup>();
-		component.RosterCard = this;
+		AssignJobPopup jobPopup = UnityEngine.Object.Instantiate(AssignJobPrefab, GameObject.FindGameObjectWithTag("UiBottom").transform).GetComponent<AssignJobPopup>();
+		jobPopup.RosterCard = this;
 		// The popup keeps a reference to this card to refresh it after a job change.
-		component.SetCurrentJob(Character.Job, Character);
+		jobPopup.SetCurrentJob(Character.Job, Character);
 	}
 
 	private void OnDisable()
@@ -135,11 +135,11 @@ public class GuildMemberRosterCard : GridListItem
 
 	public virtual void SetCharacter(BaseClass character, InputHandlerBase screen)
 	{
-		bool flag = false;
+		bool minimalMode = false;
 		// MinimalMode suppresses the pay and loyalty tooltips further down.
 		if (screen is BaseGuildManagementScreen)
 		{
-			flag = (screen as BaseGuildManagementScreen).MinimalMode;
+			minimalMode = (screen as BaseGuildManagementScreen).MinimalMode;
 		}
 		else if (screen is ContractNegotiationsScreen)
 		{
@@ -183,13 +183,13 @@ public class GuildMemberRosterCard : GridListItem
 		Portrait.SetCharacter(character);
 		if (Available != null)
 		{
-			string text = Utility.CalendarIcon;
+			string availabilityText = Utility.CalendarIcon;
 			int totalInjuryRecoveryTime = character.GetTotalInjuryRecoveryTime(InjuryStatus.IS_BEING_TREATED);
 			// An injury needing treatment with no treatment time underway is shown as critical,
 			// ahead of all other states.
 			if (Character.HasInjuryThatRequiresTreatment() && totalInjuryRecoveryTime <= 0)
 			{
-				text += "<color=red>CRITICAL</color> ";
+				availabilityText += "<color=red>CRITICAL</color> ";
 				// Each branch adds a new tooltip component, so calling SetCharacter again on the
 				// same card stacks them.
 				Available.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip("Requires immediate treatment at an infirmary in town");
@@ -198,12 +198,12 @@ public class GuildMemberRosterCard : GridListItem
 			{
 				if (character.AreWeRested())
 				{
-					text += I2.Loc.LocalizationManager.GetTranslation("tio_RestedState");
+					availabilityText += I2.Loc.LocalizationManager.GetTranslation("tio_RestedState");
 					Available.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip("Ready for Duty. Well-Rested buff +25% XP and +5% Power");
 				}
 				else
 				{
-					text += "Available ";
+					availabilityText += "Available ";
 					if (character.GetInjuries().Count > 0)
 					{
 						Available.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip("Needs to heal from " + character.CharacterInfo.pronounPossessive + " injuries at an infirmary");
@@ -216,11 +216,11 @@ public class GuildMemberRosterCard : GridListItem
 			}
 			else if (totalInjuryRecoveryTime > 0)
 			{
-				text = text + "Infirmary " + Globals.GlobalStyles.ColoredTextWithTags(totalInjuryRecoveryTime + " days", Color.red);
+				availabilityText = availabilityText + "Infirmary " + Globals.GlobalStyles.ColoredTextWithTags(totalInjuryRecoveryTime + " days", Color.red);
 			}
 			else if (character.FatigueDays > 0)
 			{
-				text = text + "Fatigued " + Globals.GlobalStyles.ColoredTextWithTags(I2.Loc.LocalizationManager.GetTranslation("tio_DaysX", character.FatigueDays.ToString()), Color.yellow);
+				availabilityText = availabilityText + "Fatigued " + Globals.GlobalStyles.ColoredTextWithTags(I2.Loc.LocalizationManager.GetTranslation("tio_DaysX", character.FatigueDays.ToString()), Color.yellow);
 				Available.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip(character.GetFatiguedDebuffText());
 			}
 			int count = Character.GetInjuryCategories().Count;
@@ -229,9 +229,9 @@ public class GuildMemberRosterCard : GridListItem
 			Available.rectTransform.anchoredPosition = new Vector2(116f, -100f);
 			if (count > 0)
 			{
-				text += character.GetInjuryIconString(Available.GetComponent<LinkText>());
+				availabilityText += character.GetInjuryIconString(Available.GetComponent<LinkText>());
 			}
-			Available.SetText(text);
+			Available.SetText(availabilityText);
 		}
 		if (CostAndLoyalty != null)
 		{
@@ -246,7 +246,7 @@ public class GuildMemberRosterCard : GridListItem
 					if (ownershipContract.CutOfProfits > 0f)
 					{
 						CostAndLoyalty.SetText("Age " + Character.CharacterInfo.GetAge() + "  " + ownershipContract.CutOfProfits * 100f + "% " + Utility.CoinAbbrev + "  " + Character.Loyalty + " " + Utility.LoyaltyIcon);
-						if (!flag)
+						if (!minimalMode)
 						{
 							CostAndLoyalty.GetComponent<UiElementWithTooltip>().SetTooltip("Cut of profits and loyalty for " + character.CharacterInfo.FirstLastName + ".\nJoined " + I2.Loc.LocalizationManager.GetTranslation("tio_DaysX", (WorldInfo.Instance.CurrentDaySinceStartOfTime - character.Contract.HireDate).ToString()).ToLowerInvariant() + " ago.");
 						}
@@ -254,7 +254,7 @@ public class GuildMemberRosterCard : GridListItem
 					else
 					{
 						CostAndLoyalty.SetText("Age " + Character.CharacterInfo.GetAge() + "  " + Character.Loyalty + " " + Utility.LoyaltyIcon);
-						if (!flag)
+						if (!minimalMode)
 						{
 							CostAndLoyalty.GetComponent<UiElementWithTooltip>().SetTooltip("Loyalty for " + character.CharacterInfo.FirstLastName + ".\nJoined " + I2.Loc.LocalizationManager.GetTranslation("tio_DaysX", (WorldInfo.Instance.CurrentDaySinceStartOfTime - character.Contract.HireDate).ToString()).ToLowerInvariant() + " ago.");
 						}
@@ -263,7 +263,7 @@ public class GuildMemberRosterCard : GridListItem
 				else
 				{
 					CostAndLoyalty.SetText("Age " + Character.CharacterInfo.GetAge() + "  " + Character.Contract.YearlySalaryDisplay + "  " + Character.Loyalty + " " + Utility.LoyaltyIcon);
-					if (!flag)
+					if (!minimalMode)
 					{
 						CostAndLoyalty.GetComponent<UiElementWithTooltip>().SetTooltip("Yearly salary and loyalty for " + character.CharacterInfo.FirstLastName + ".\nJoined " + I2.Loc.LocalizationManager.GetTranslation("tio_DaysX", (WorldInfo.Instance.CurrentDaySinceStartOfTime - character.Contract.HireDate).ToString()).ToLowerInvariant() + " ago.");
 					}

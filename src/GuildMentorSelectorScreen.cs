@@ -102,24 +102,24 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 	{
 		SelectedCharacter = character;
 		Level.SetLevel(character.CurrentCharacterLevel);
-		string text = "";
+		string statusText = "";
 		// Dead characters show as "Deceased" even if they would also count as unavailable, because
 		// the alive check runs first.
 		if (!character.IsAlive)
 		{
-			text = "Deceased, ";
+			statusText = "Deceased, ";
 		}
 		else if (!character.IsAvailableForDuty())
 		{
-			text = "Unavailable, ";
+			statusText = "Unavailable, ";
 		}
 		else
 		{
-            text = "Active, ";
+            statusText = "Active, ";
         }
 		CharacterNameText.SetText(character.CharacterInfo.FirstLastName);
 		ClassText.SetText(character.RankLabel + " " + character.ClassNameDisplay);
-		AgeInfoText.SetText(text + "Age " + character.CharacterInfo.GetAge());
+		AgeInfoText.SetText(statusText + "Age " + character.CharacterInfo.GetAge());
 		LoyaltyText.SetText(character.Loyalty + " <sprite name=\"loyalty\">");
 		Portrait.SetCharacter(character);
 	}
@@ -140,9 +140,9 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 
 	private void DestroyLists()
 	{
-		foreach (Transform item in ScrollRect.content)
+		foreach (Transform row in ScrollRect.content)
 		{
-			UnityEngine.Object.Destroy(item.gameObject);
+			UnityEngine.Object.Destroy(row.gameObject);
 		}
 	}
 
@@ -159,12 +159,12 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 			// Assumes HasMentor means ActiveMentorshipsStudent holds an entry under this
 			// character's id; otherwise the lookup throws.
 			SetCharacter(GuildManager.Instance.ActiveMentorshipsStudent[CurrentCharacter.UNIQUE_ID].Mentor);
-			RectTransform component = DescriptionFrame.GetComponent<RectTransform>();
+			RectTransform descriptionRect = DescriptionFrame.GetComponent<RectTransform>();
 			// Hides the frame and widens the panel to 720 at x 40, since there is no list beside
 			// it in this mode.
 			DescriptionFrame.enabled = false;
-			component.anchoredPosition = new Vector2(40f, component.anchoredPosition.y);
-			component.sizeDelta = new Vector2(720f, component.sizeDelta.y);
+			descriptionRect.anchoredPosition = new Vector2(40f, descriptionRect.anchoredPosition.y);
+			descriptionRect.sizeDelta = new Vector2(720f, descriptionRect.sizeDelta.y);
 			Header.SetText(ScriptLocalization.tio_CurrentMentor);
 			Inputs.Add(TioInputManager.Instance.RegisterInput("Sort", HandleInput, this));
 			Hints.Add(new HintObject("Sort", "End Mentorship"));
@@ -182,18 +182,18 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 			Inputs.Add(TioInputManager.Instance.RegisterInput("Confirm", HandleInput, this));
 			Hints.Add(new HintObject("Confirm", "Select"));
 			Hints.Add(new HintObject("Move", "Navigate"));
-			int num = 0;
-			// Skips the character being mentored so no one can be their own mentor; num counts
+			int rowsAdded = 0;
+			// Skips the character being mentored so no one can be their own mentor; rowsAdded counts
 			// only added rows so the background stripes alternate without gaps.
-			foreach (BaseClass item in (IEnumerable<BaseClass>)Roster)
+			foreach (BaseClass candidate in Roster)
 			{
-				if (item.AvailableToBeMentor && item != CurrentCharacter)
+				if (candidate.AvailableToBeMentor && candidate != CurrentCharacter)
 				{
-					GuildMentorMemberListItem component2 = UnityEngine.Object.Instantiate(ListItemPrefab, ScrollRect.content).GetComponent<GuildMentorMemberListItem>();
-					component2.Screen = this;
-					component2.SetCharacter(item);
-					component2.SetBGVisibility(num % 2 == 0);
-					num++;
+					GuildMentorMemberListItem listItem = UnityEngine.Object.Instantiate(ListItemPrefab, ScrollRect.content).GetComponent<GuildMentorMemberListItem>();
+					listItem.Screen = this;
+					listItem.SetCharacter(candidate);
+					listItem.SetBGVisibility(rowsAdded % 2 == 0);
+					rowsAdded++;
 				}
 			}
 			ScrollRect.SetCurSelection();
@@ -243,8 +243,8 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 	/// </summary>
 	private bool HandleInput(string action, HandledInputObject inputValue)
 	{
-		bool flag = ScrollRect.HandleInput(action, inputValue);
-		if (!flag)
+		bool handled = ScrollRect.HandleInput(action, inputValue);
+		if (!handled)
 		{
 			switch (action)
 			{
@@ -252,7 +252,7 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 					if (inputValue.AsBool)
 					{
 						OnEndMentorshipButton();
-						flag = true;
+						handled = true;
 					}
 					break;
 				case "Confirm":
@@ -262,16 +262,16 @@ public class GuildMentorSelectorScreen : InputHandlerBase
 						// set it, it is passed as null.
 						GuildManager.Instance.AddMentorship(SelectedCharacter, CurrentCharacter);
 						UnityEngine.Object.Destroy(base.gameObject);
-						flag = true;
+						handled = true;
 					}
 					break;
 				// Vertical moves the list did not consume are still marked handled so they do not
 				// pass on to other handlers.
 				case "MoveVert":
-					flag = true;
+					handled = true;
 					break;
 			}
 		}
-		return flag;
+		return handled;
 	}
 }
