@@ -390,10 +390,10 @@ public class TioAiFlow : Player
 
                 for (var i = 0; i < _cellGrid.CellsToAvoid.Count; i++)
                 {
-                    var x = _cellGrid.CellsToAvoid[i];
-                    if (x != null)
-                        if (x.OccupyingObject is CombatGridObstacle)
-                            if ((x.OccupyingObject as CombatGridObstacle).gameObject
+                    var avoidedCell = _cellGrid.CellsToAvoid[i];
+                    if (avoidedCell != null)
+                        if (avoidedCell.OccupyingObject is CombatGridObstacle)
+                            if ((avoidedCell.OccupyingObject as CombatGridObstacle).gameObject
                                 .TryGetComponent<CombatGridObstacle>(out CombatGridObstacle obs))
                                 if (obs.IsTargettable)
                                     aggroObstacles.Add(obs);
@@ -961,19 +961,19 @@ public class TioAiFlow : Player
     private void DoAiLineOfSightCheck(MyHexagon c1, MyHexagon c2, int numChecked, BaseEnemy enemy)
     {
         hasLineOfSight = AI_LINE_OF_SIGHT.CLEAR;
-        var r = CombatEngineTIO.Instance._DoLineOfSightCellToCellCalculations(c1, c2, ObstructionTypeEnum.FULL);
+        var obstructionScore = CombatEngineTIO.Instance._DoLineOfSightCellToCellCalculations(c1, c2, ObstructionTypeEnum.FULL);
 
-        if (r >= 14)
+        if (obstructionScore >= 14)
         {
             hasLineOfSight = AI_LINE_OF_SIGHT.BLOCKED;
         }
-        else if (r >= 8)
+        else if (obstructionScore >= 8)
         {
             hasLineOfSight = AI_LINE_OF_SIGHT.PARTIAL;
         }
 
         // A guarding opponent blocks sight from a score of 12, lower than the normal 14 threshold.
-        if (r >= 12 && c2.Unit != null && c2.Unit.CharacterClass.IsGoodGuy != enemy.IsGoodGuy && c2.Unit.CharacterClass.HasBuff("guardingBuff"))
+        if (obstructionScore >= 12 && c2.Unit != null && c2.Unit.CharacterClass.IsGoodGuy != enemy.IsGoodGuy && c2.Unit.CharacterClass.HasBuff("guardingBuff"))
             hasLineOfSight = AI_LINE_OF_SIGHT.BLOCKED;
 
         // Clear sight is still rechecked by raycast. Any obstructing hex more than one step from
@@ -999,8 +999,8 @@ public class TioAiFlow : Player
                     {
                         if (blockingHexes[i].GetDistance((Cell) c2) == 1)
                         {
-                            r = CombatEngineTIO.Instance._DoLineOfSightCellToCellCalculations(c2, c1, ObstructionTypeEnum.PARTIAL);
-                            if (r >= 12)
+                            obstructionScore = CombatEngineTIO.Instance._DoLineOfSightCellToCellCalculations(c2, c1, ObstructionTypeEnum.PARTIAL);
+                            if (obstructionScore >= 12)
                             {
                                 hasLineOfSight = AI_LINE_OF_SIGHT.PARTIAL;
                                 return;
