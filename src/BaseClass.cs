@@ -247,17 +247,17 @@ public partial class BaseClass
     {
         get
         {
-            List<InjuryEffectReasonObject> list = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[] { InjuryEffectEnum.MaxBleedOutReduced }, this);
-            int num = 0;
-            if (list.Count > 0)
+            List<InjuryEffectReasonObject> bleedOutReductions = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[] { InjuryEffectEnum.MaxBleedOutReduced }, this);
+            int reduction = 0;
+            if (bleedOutReductions.Count > 0)
             {
-                num += (int)list.Sum((InjuryEffectReasonObject d) => d.InjuryEffect.Amount);
+                reduction += (int)bleedOutReductions.Sum((InjuryEffectReasonObject d) => d.InjuryEffect.Amount);
             }
 
             // Injuries with the MaxBleedOut reduction effect subtract their summed amounts, but
             // the result never drops below 1. For example, a base of 3 with reductions of 2 and 2
             // still gives 1, so a knocked-down character always keeps at least one pip.
-            return Mathf.Max(1, this.mTotalBleedOut - num);
+            return Mathf.Max(1, this.mTotalBleedOut - reduction);
         }
         set
         {
@@ -343,11 +343,11 @@ public partial class BaseClass
             {
                 // Attacking is blocked by any attack-disabling buff or debuff, and it is always
                 // blocked at zero base HP.
-                DebuffBase item2 = this.CurrentDebuffs.Find((DebuffBase d) => d.AttackDisabled);
-                BuffBase item1 = this.CurrentBuffs.Find((BuffBase d) => d.AttackDisabled);
-                if (item2 == null)
+                DebuffBase attackDisablingDebuff = this.CurrentDebuffs.Find((DebuffBase d) => d.AttackDisabled);
+                BuffBase attackDisablingBuff = this.CurrentBuffs.Find((BuffBase d) => d.AttackDisabled);
+                if (attackDisablingDebuff == null)
                 {
-                    return item1 == null;
+                    return attackDisablingBuff == null;
                 }
             }
 
@@ -363,11 +363,11 @@ public partial class BaseClass
             {
                 // This matches CanAttack, except that a taunt does not block the attack, so a
                 // taunted unit can still strike its taunter.
-                DebuffBase debuffBase = this.CurrentDebuffs.Find((DebuffBase d) => d.AttackDisabled && !(d.Type == ResistType.TAUNT));
-                BuffBase item = this.CurrentBuffs.Find((BuffBase d) => d.AttackDisabled);
-                if (debuffBase == null)
+                DebuffBase attackDisablingDebuff = this.CurrentDebuffs.Find((DebuffBase d) => d.AttackDisabled && !(d.Type == ResistType.TAUNT));
+                BuffBase attackDisablingBuff = this.CurrentBuffs.Find((BuffBase d) => d.AttackDisabled);
+                if (attackDisablingDebuff == null)
                 {
-                    return item == null;
+                    return attackDisablingBuff == null;
                 }
             }
 
@@ -428,23 +428,23 @@ public partial class BaseClass
     {
         get
         {
-            float num = this.mLoyalty;
+            float loyalty = this.mLoyalty;
             if (this.HasTrait(CharacterTrait.Dutiful))
             {
-                num += 25f;
+                loyalty += 25f;
             }
 
             if (this.HasTrait(CharacterTrait.Disloyal))
             {
-                num -= 25f;
+                loyalty -= 25f;
             }
 
             // Tenure adds one loyalty point per full 120 days in the guild. The division happens
             // before the float conversion, so for example 250 days adds 2, not 2.08. Traits add or
             // subtract 25 points, and the total is rounded at the end.
-            float num2 = (WorldInfo.Instance.CurrentDaySinceStartOfTime - this.DayJoinedGuild) / 120;
-            num += num2;
-            return Mathf.Round(num);
+            float tenureBonus = (WorldInfo.Instance.CurrentDaySinceStartOfTime - this.DayJoinedGuild) / 120;
+            loyalty += tenureBonus;
+            return Mathf.Round(loyalty);
         }
     }
 
@@ -566,13 +566,13 @@ public partial class BaseClass
     /// </summary>
     public string GetXpTooltip()
     {
-        int num = 0;
+        int xpForReachedLevels = 0;
         for (int i = 1; i <= this.mCurrentLevel; i++)
         {
-            num += GuildManager.GetXpForLevel(i);
+            xpForReachedLevels += GuildManager.GetXpForLevel(i);
         }
 
-        return string.Concat(this.XP - num, " / ", GuildManager.GetXpForLevel(this.mCurrentLevel + 1));
+        return string.Concat(this.XP - xpForReachedLevels, " / ", GuildManager.GetXpForLevel(this.mCurrentLevel + 1));
     }
 
     /// <summary>
@@ -581,14 +581,14 @@ public partial class BaseClass
     /// </summary>
     public int GetXpNeededToLevel()
     {
-        int num = GuildManager.GetXpForLevel(this.mCurrentLevel + 1);
-        int num2 = 0;
+        int nextLevelCost = GuildManager.GetXpForLevel(this.mCurrentLevel + 1);
+        int xpForReachedLevels = 0;
         for (int i = 1; i <= this.mCurrentLevel; i++)
         {
-            num2 += GuildManager.GetXpForLevel(i);
+            xpForReachedLevels += GuildManager.GetXpForLevel(i);
         }
 
-        return num - (this.XP - num2);
+        return nextLevelCost - (this.XP - xpForReachedLevels);
     }
 
     public float GetXpToLevelPercent()
@@ -603,15 +603,15 @@ public partial class BaseClass
     /// </summary>
     public float GetXpToLevelPercent(int XpOffset)
     {
-        int num = 0;
+        int xpForReachedLevels = 0;
         for (int i = 1; i <= this.mCurrentLevel; i++)
         {
-            num += GuildManager.GetXpForLevel(i);
+            xpForReachedLevels += GuildManager.GetXpForLevel(i);
         }
 
         int xpNeededToLevel = this.GetXpNeededToLevel();
-        int num2 = this.XP + XpOffset - num;
-        return (float)num2 / (float)(xpNeededToLevel + num2 - XpOffset);
+        int progress = this.XP + XpOffset - xpForReachedLevels;
+        return (float)progress / (float)(xpNeededToLevel + progress - XpOffset);
     }
 
     /// <summary>
@@ -634,16 +634,16 @@ public partial class BaseClass
     {
         get
         {
-            int num = 0;
+            int aliveSummons = 0;
             foreach (BaseClass summon in this.mSummonedAllies)
             {
                 if (summon.IsAlive)
                 {
-                    num++;
+                    aliveSummons++;
                 }
             }
 
-            return num < this.NumAllowedSummons;
+            return aliveSummons < this.NumAllowedSummons;
         }
     }
 
@@ -661,7 +661,7 @@ public partial class BaseClass
     /// </summary>
     public List<TempResist> AddConditionTempImmunity(int length)
     {
-        List<TempResist> list = new List<TempResist>();
+        List<TempResist> immunities = new List<TempResist>();
         ResistType[] conditions = new ResistType[]
         {
             ResistType.KNOCKBACK,
@@ -685,10 +685,10 @@ public partial class BaseClass
         };
         for (int i = 0; i < conditions.Length; i++)
         {
-            list.Add(this.AddTempImmunity(conditions[i], 999));
+            immunities.Add(this.AddTempImmunity(conditions[i], 999));
         }
 
-        return list;
+        return immunities;
     }
 
     public TempResist AddTempImmunity(ResistType r, int length = 999)
@@ -916,50 +916,50 @@ public partial class BaseClass
     /// </summary>
     public int AddXp(int xp, bool triggerLevelUp = true)
     {
-        float num = (float)xp * GuildManager.Instance.GetXpRate();
-        num *= 1f + this.Gear.AddEnchantmentBonusOfType(EnchantmentEffect.XpBonus);
+        float scaledXp = (float)xp * GuildManager.Instance.GetXpRate();
+        scaledXp *= 1f + this.Gear.AddEnchantmentBonusOfType(EnchantmentEffect.XpBonus);
         // The guild upgrade bonus is floored at 1, so it can raise XP but never lower it.
-        num *= Mathf.Max(1f, GuildManager.Instance.Upgrades.GetXpIncrease());
-        GuildMentorObject guildMentorObject;
+        scaledXp *= Mathf.Max(1f, GuildManager.Instance.Upgrades.GetXpIncrease());
+        GuildMentorObject mentorship;
         // A mentor loses 10% only when the student is in the current alive party. A student always
         // gains 10% and gains a further 25% when the mentor is in that party; for example, 100 XP
         // becomes 137.5. If a character somehow held both roles, only the mentor branch would
         // apply.
-        if (GuildManager.Instance.ActiveMentorshipsTeacher.TryGetValue(this.UNIQUE_ID, out guildMentorObject))
+        if (GuildManager.Instance.ActiveMentorshipsTeacher.TryGetValue(this.UNIQUE_ID, out mentorship))
         {
-            if (PartyManager.Instance.GetCurrentAliveParty(true, true).Contains(guildMentorObject.Student))
+            if (PartyManager.Instance.GetCurrentAliveParty(true, true).Contains(mentorship.Student))
             {
-                num *= 0.9f;
+                scaledXp *= 0.9f;
             }
         }
-        else if (GuildManager.Instance.ActiveMentorshipsStudent.TryGetValue(this.UNIQUE_ID, out guildMentorObject))
+        else if (GuildManager.Instance.ActiveMentorshipsStudent.TryGetValue(this.UNIQUE_ID, out mentorship))
         {
-            if (PartyManager.Instance.GetCurrentAliveParty(true, true).Contains(guildMentorObject.Mentor))
+            if (PartyManager.Instance.GetCurrentAliveParty(true, true).Contains(mentorship.Mentor))
             {
-                num *= 1.25f;
+                scaledXp *= 1.25f;
             }
 
-            num *= 1.1f;
+            scaledXp *= 1.1f;
         }
 
         if (this.HasTrait(CharacterTrait.Dullard))
         {
             // This is the only step that rounds partway through the chain, so later multipliers
             // apply to a whole number.
-            num = Utility.RoundToInt(num * 0.9f);
+            scaledXp = Utility.RoundToInt(scaledXp * 0.9f);
         }
 
         if (this.AreWeRested(false))
         {
-            num *= 1.25f;
+            scaledXp *= 1.25f;
         }
 
         if (this.FatigueDays > 0)
         {
-            num *= 0.75f;
+            scaledXp *= 0.75f;
         }
 
-        this.mXP += Utility.RoundToInt(num);
+        this.mXP += Utility.RoundToInt(scaledXp);
         Debug.Log(this.CharacterInfo.FirstLastName + " Current XP = " + this.XP);
         if (triggerLevelUp)
         {
@@ -971,7 +971,7 @@ public partial class BaseClass
             }
         }
 
-        return (int)num;
+        return (int)scaledXp;
     }
 
     public LevelUpDetailsPackage GetCurrentLevelUpDetailsPackage()
@@ -985,7 +985,7 @@ public partial class BaseClass
     /// </summary>
     public void RerollStarredStats()
     {
-        List<CharacterEnums.CharacterSubStats> list = new List<CharacterEnums.CharacterSubStats>
+        List<CharacterEnums.CharacterSubStats> statsToReroll = new List<CharacterEnums.CharacterSubStats>
         {
             CharacterEnums.CharacterSubStats.ACCURACY,
             CharacterEnums.CharacterSubStats.ATK,
@@ -995,10 +995,10 @@ public partial class BaseClass
             CharacterEnums.CharacterSubStats.SPD,
             CharacterEnums.CharacterSubStats.MENDING
         };
-        list.Shuffle<CharacterEnums.CharacterSubStats>();
-        for (int i = 0; i < list.Count; i++)
+        statsToReroll.Shuffle<CharacterEnums.CharacterSubStats>();
+        for (int i = 0; i < statsToReroll.Count; i++)
         {
-            CharacterStatObject subStat = this.GetSubStat(list[i]);
+            CharacterStatObject subStat = this.GetSubStat(statsToReroll[i]);
             subStat.UpgradePointsToNextLevel = ((i >= 3) ? 6 : 5);
             if (subStat.UpgradePointsSpent >= subStat.UpgradePointsToNextLevel)
             {
@@ -1040,11 +1040,11 @@ public partial class BaseClass
         if (statId == CharacterEnums.CharacterSubStats.HP)
         {
             // HP is measured against GetMaxHP and every other stat against MaxStat.
-            return (float)this.mTioStatObjects[(int)statId].BaseValue / (float)this.mTioStatObjects[(int)statId].GetMaxHP();
+            return this.mTioStatObjects[(int)statId].BaseValue / this.mTioStatObjects[(int)statId].GetMaxHP();
         }
         else
         {
-            return (float)this.mTioStatObjects[(int)statId].BaseValue / (float)this.mTioStatObjects[(int)statId].MaxStat;
+            return this.mTioStatObjects[(int)statId].BaseValue / this.mTioStatObjects[(int)statId].MaxStat;
         }
     }
 
@@ -1147,16 +1147,16 @@ public partial class BaseClass
 
     public IList<InjuryLocationCategory> GetInjuryCategories()
     {
-        List<InjuryLocationCategory> list = new List<InjuryLocationCategory>();
+        List<InjuryLocationCategory> categories = new List<InjuryLocationCategory>();
         foreach (BodyPartInjuryTier bodyPartInjuryTier in this.mInjuryList)
         {
-            if (!list.Contains(bodyPartInjuryTier.InjuryCategory))
+            if (!categories.Contains(bodyPartInjuryTier.InjuryCategory))
             {
-                list.Add(bodyPartInjuryTier.InjuryCategory);
+                categories.Add(bodyPartInjuryTier.InjuryCategory);
             }
         }
 
-        return list;
+        return categories;
     }
 
     public IList<BodyPartInjuryTier> GetInjuries()
@@ -1172,14 +1172,14 @@ public partial class BaseClass
     /// <returns>String of linkText sprites</returns>
     public string GetInjuryIconString(LinkText toolTipContainer, bool showRecoveryTime = false)
     {
-        string text = "";
+        string icons = "";
 
         // Clear it so we start with a fresh list
         toolTipContainer.OverrideLinkedText = new List<string>();
         toolTipContainer.SetTooltipWidth(450);
 
         // Each body-part category gets at most one icon, however many injuries it has. The
-        // text.Contains check stops duplicates, so icons and tooltip texts line up one to one.
+        // icons.Contains check stops duplicates, so icons and tooltip texts line up one to one.
         // When the unit is bandaged, the check looks for the unbandaged icon, so it only works if
         // that icon string is contained in the bandaged one.
         foreach (BodyPartInjuryTier injury in this.GetInjuries())
@@ -1187,92 +1187,92 @@ public partial class BaseClass
             switch (injury.InjuryCategory)
             {
                 case InjuryLocationCategory.arm:
-                    if (!text.Contains(Utility.ArmInjuryIcon))
+                    if (!icons.Contains(Utility.ArmInjuryIcon))
                     {
 
                         if (this.IsBandaged)
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.ArmInjuryBandagedIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.ArmInjuryBandagedIcon);
                         }
                         else
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.ArmInjuryIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.ArmInjuryIcon);
                         }
 
-                        string name;
-                        string text2;
-                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out name, out text2);
+                        string tooltipName;
+                        string tooltipText;
+                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out tooltipName, out tooltipText);
 
-                        toolTipContainer.OverrideLinkedText.Add(text2);
+                        toolTipContainer.OverrideLinkedText.Add(tooltipText);
                     }
                     break;
 
                 case InjuryLocationCategory.head:
-                    if (!text.Contains(Utility.HeadInjuryIcon))
+                    if (!icons.Contains(Utility.HeadInjuryIcon))
                     {
 
                         if (this.IsBandaged)
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.HeadInjuryBandagedIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.HeadInjuryBandagedIcon);
                         }
                         else
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.HeadInjuryIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.HeadInjuryIcon);
                         }
 
-                        string name;
-                        string text2;
-                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out name, out text2);
+                        string tooltipName;
+                        string tooltipText;
+                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out tooltipName, out tooltipText);
 
-                        toolTipContainer.OverrideLinkedText.Add(text2);
+                        toolTipContainer.OverrideLinkedText.Add(tooltipText);
                     }
                     break;
 
                 case InjuryLocationCategory.leg:
-                    if (!text.Contains(Utility.LegInjuryIcon))
+                    if (!icons.Contains(Utility.LegInjuryIcon))
                     {
 
                         if (this.IsBandaged)
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.LegInjuryBandagedIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.LegInjuryBandagedIcon);
                         }
                         else
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.LegInjuryIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.LegInjuryIcon);
                         }
 
-                        string name;
-                        string text2;
-                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out name, out text2);
+                        string tooltipName;
+                        string tooltipText;
+                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out tooltipName, out tooltipText);
 
-                        toolTipContainer.OverrideLinkedText.Add(text2);
+                        toolTipContainer.OverrideLinkedText.Add(tooltipText);
                     }
                     break;
 
                 case InjuryLocationCategory.torso:
-                    if (!text.Contains(Utility.TorsoInjuryIcon))
+                    if (!icons.Contains(Utility.TorsoInjuryIcon))
                     {
 
                         if (this.IsBandaged)
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.TorsoInjuryBandagedIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.TorsoInjuryBandagedIcon);
                         }
                         else
                         {
-                            text += Utility.AddLinkTextTagsToText(Utility.TorsoInjuryIcon);
+                            icons += Utility.AddLinkTextTagsToText(Utility.TorsoInjuryIcon);
                         }
 
-                        string name;
-                        string text2;
-                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out name, out text2);
+                        string tooltipName;
+                        string tooltipText;
+                        Utility.GetInjuryTooltipText(this, injury.InjuryCategory, showRecoveryTime, out tooltipName, out tooltipText);
 
-                        toolTipContainer.OverrideLinkedText.Add(text2);
+                        toolTipContainer.OverrideLinkedText.Add(tooltipText);
                     }
                     break;
             }
         }
 
-        return text;
+        return icons;
     }
 
     /// <summary>
