@@ -108,10 +108,10 @@ class CellGridStateUnitSelected : CellGridState
 					return;
 				}
 
-				bool isReachable1 = _pathsInRange.Contains(cell);
-				bool isReachable2 = _pathsInRangeSprint.Contains(cell);
+				bool inMoveRange = _pathsInRange.Contains(cell);
+				bool inSprintRange = _pathsInRangeSprint.Contains(cell);
 
-				if (!isReachable1 && !isReachable2)
+				if (!inMoveRange && !inSprintRange)
 				{
 					// Not allowed to go to this spot as it's already taken
 					_cellGrid.CellGridState = new CellGridStateWaitingForInput(_cellGrid, _unit);
@@ -130,7 +130,7 @@ class CellGridStateUnitSelected : CellGridState
 
 					// A target outside walk range means sprinting. A sprint can't be undone and
 					// ends the turn in FinishedMovingCallback.
-					if (isReachable1 == false)
+					if (inMoveRange == false)
 					{
 						didWeSprint = true;
 						_unit.CharacterClass.CanUndoMovement = false;
@@ -310,7 +310,7 @@ class CellGridStateUnitSelected : CellGridState
 		
 		// With MovingEndsTurn, walk-range cells are painted as sprint cells, since any move ends
 		// the turn.
-		var movementAffectedByInjuryList = InjuriesManager.Instance.HandleLogic(
+		var movingEndsTurn = InjuriesManager.Instance.HandleLogic(
 			new InjuryEffectEnum []{ InjuryEffectEnum.MovingEndsTurn }, _unit.CharacterClass).Find(
 			d => d.InjuryEffect.TypeEnum == InjuryEffectEnum.MovingEndsTurn) != null;
 		
@@ -318,26 +318,26 @@ class CellGridStateUnitSelected : CellGridState
 		{
 			mPath = new List<Cell>();
 			
-			foreach (var cell1 in _pathsInRange)
+			foreach (var reachableCell in _pathsInRange)
 			{
-				if (movementAffectedByInjuryList)
+				if (movingEndsTurn)
 				{
-					cell1.MarkAsReachableWithSprint();
+					reachableCell.MarkAsReachableWithSprint();
 				}
 				else
 				{
-					cell1.MarkAsReachable();
+					reachableCell.MarkAsReachable();
 				}
 			}
 			
-			foreach (var cell1 in _pathsInRangeSprint)
+			foreach (var reachableCell in _pathsInRangeSprint)
 			{
-				cell1.MarkAsReachableWithSprint();
+				reachableCell.MarkAsReachableWithSprint();
 			}
 
-			foreach (var cell1 in mCurrentTargetPath.Where(cell1 => cell1.IsTaken))
+			foreach (var pathCell in mCurrentTargetPath.Where(pathCell => pathCell.IsTaken))
 			{
-				cell1.MarkAsObstructed();
+				pathCell.MarkAsObstructed();
 			}
 			
 			if (AttackableCells.Contains(cell))
@@ -457,7 +457,7 @@ class CellGridStateUnitSelected : CellGridState
 				path = _unit.FindPath(_cellGrid.Cells, cell);
 			}
 
-			List<Cell> path2 = new List<Cell>();
+			List<Cell> detourPath = new List<Cell>();
 
 			// Show the path where someone who just starts moving will have to avoid the Attacks of Opportunity
 			if (path.Count > 0)
@@ -480,7 +480,7 @@ class CellGridStateUnitSelected : CellGridState
 						}
                        
 						// See if the Pathfinding will find something new      
-						path2 = _unit.FindPath(_cellGrid.Cells, cell);
+						detourPath = _unit.FindPath(_cellGrid.Cells, cell);
 
                        
 						// Re-add all the tiles with AoO's because otherwise it could accidentally not have them for other paths...
@@ -493,14 +493,14 @@ class CellGridStateUnitSelected : CellGridState
 						}
                        
 						// Keep track of how many AoO's we would get with the longer path, if it's longer
-						if (path.Count == path2.Count)
+						if (path.Count == detourPath.Count)
 						{
-							List<Cell> path3 = CheckForAttackOfOpportunity(path2, CombatEngineTIO.Instance.GetEnemies());
+							List<Cell> detourAooLocations = CheckForAttackOfOpportunity(detourPath, CombatEngineTIO.Instance.GetEnemies());
                        
-							if (path3.Count < aooLocations.Count)
+							if (detourAooLocations.Count < aooLocations.Count)
 							{
-								path = path2;
-								aooLocations = path3;
+								path = detourPath;
+								aooLocations = detourAooLocations;
 							}
 						}
 					}
@@ -513,9 +513,9 @@ class CellGridStateUnitSelected : CellGridState
 						// single search, then restored in the same way as above.
 						if (cellsToAvoid.Count > 0)
 						{
-							foreach (var cell1 in cellsToAvoid)
+							foreach (var avoidedCell in cellsToAvoid)
 							{
-								cell1.ValidHexInCombat = false;
+								avoidedCell.ValidHexInCombat = false;
 							}
 
 							// Disable the AoO tiles
@@ -525,7 +525,7 @@ class CellGridStateUnitSelected : CellGridState
 							}
 
 							// See if the Pathfinding will find something new      
-							path2 = _unit.FindPath(_cellGrid.Cells, cell);
+							detourPath = _unit.FindPath(_cellGrid.Cells, cell);
 							
 							// Re-add all the tiles with AoO's and the hexes to avoid so other paths still have them
 							for (int i = 0; i < aooLocations.Count; i++)
@@ -533,9 +533,9 @@ class CellGridStateUnitSelected : CellGridState
 								aooLocations[i].ValidHexInCombat = true;
 							}
 							
-							foreach (var cell1 in cellsToAvoid)
+							foreach (var avoidedCell in cellsToAvoid)
 							{
-								cell1.ValidHexInCombat = true;
+								avoidedCell.ValidHexInCombat = true;
 							}
 							
 							// Sometimes there is no path because of how we disable those cells... so we get the max distance we could sprint and see if it's within that
@@ -543,16 +543,16 @@ class CellGridStateUnitSelected : CellGridState
 								Utility.RoundToInt(_unit.CharacterClass.GetSubStat(CharacterEnums.CharacterSubStats.SPRINT).CalculatedValue) +
 								Utility.RoundToInt(_unit.CharacterClass.MovementPoints);
 
-							if(path2.Count > 0 && path2.Count <= max)
+							if(detourPath.Count > 0 && detourPath.Count <= max)
 							{
 								// Check if that path has any AoO's
-								List<Cell> path3 = CheckForAttackOfOpportunity(path2, CombatEngineTIO.Instance.GetEnemies());
+								List<Cell> detourAooLocations = CheckForAttackOfOpportunity(detourPath, CombatEngineTIO.Instance.GetEnemies());
 								// Here a route with an equal number of AoO cells is also accepted,
 								// so cells to avoid win a tie.
-								if (path3.Count <= aooLocations.Count)
+								if (detourAooLocations.Count <= aooLocations.Count)
 								{
-									path = path2;
-									aooLocations = path3;
+									path = detourPath;
+									aooLocations = detourAooLocations;
 								}
 							}
 						}
@@ -573,11 +573,11 @@ class CellGridStateUnitSelected : CellGridState
 			// Show movement arrows
 			if (path.Count > 0)
 			{
-				var movementAffectedByInjuryList2 = InjuriesManager.Instance.HandleLogic(
+				var movingEndsTurn = InjuriesManager.Instance.HandleLogic(
 					new InjuryEffectEnum []{ InjuryEffectEnum.MovingEndsTurn }, _unit.CharacterClass).Find(
 					d => d.InjuryEffect.TypeEnum == InjuryEffectEnum.MovingEndsTurn) != null;
 			
-				if (_pathsInRange.Contains(path[0]) && !movementAffectedByInjuryList2)
+				if (_pathsInRange.Contains(path[0]) && !movingEndsTurn)
 				{
 					path[0].MarkMoveTarget();
 				}
