@@ -454,9 +454,9 @@ public class CombatEngineTIO : InputHandlerBase
 		mCurrentCombatEncounter.mEnemies.Add(enemy);
 		mEnemies.Add(enemy);
 		
-		GameObject obj = Instantiate(Loader.Instance.LoadAsset(enemy.ResourceObject, BundleEnum.Enemies), cellToSpawnIn.transform.position, Quaternion.identity);
-		obj.transform.parent = GameObject.FindGameObjectWithTag("Units").transform;
-		enemy.SetStageObject(obj.GetComponent<BaseUnitStageObject>());
+		GameObject enemyObject = Instantiate(Loader.Instance.LoadAsset(enemy.ResourceObject, BundleEnum.Enemies), cellToSpawnIn.transform.position, Quaternion.identity);
+		enemyObject.transform.parent = GameObject.FindGameObjectWithTag("Units").transform;
+		enemy.SetStageObject(enemyObject.GetComponent<BaseUnitStageObject>());
 
 		enemy.StartNewCombatEncounter();
 		
@@ -600,9 +600,9 @@ public class CombatEngineTIO : InputHandlerBase
 			int iterator = i;
 			var soAsset = Loader.Instance.LoadAsset(mEnemies[i].ResourceObject, BundleEnum.Enemies); 
 			// The enemy is spawned off-screen, and the grid places it once PostInit runs.
-			GameObject obj = Instantiate(soAsset, new Vector3(-9999, -9999, 0), Quaternion.identity);
-			obj.transform.parent = GameObject.FindGameObjectWithTag("Units").transform;
-			mEnemies[iterator].SetStageObject(obj.GetComponent<BaseUnitStageObject>());
+			GameObject enemyObject = Instantiate(soAsset, new Vector3(-9999, -9999, 0), Quaternion.identity);
+			enemyObject.transform.parent = GameObject.FindGameObjectWithTag("Units").transform;
+			mEnemies[iterator].SetStageObject(enemyObject.GetComponent<BaseUnitStageObject>());
 
 			mEnemies[iterator].StartNewCombatEncounter();
 		}
@@ -1293,7 +1293,7 @@ public class CombatEngineTIO : InputHandlerBase
 			float speed = characters[i].GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPD);
 
 			obj.character = characters[i];
-			obj.speedPool = (float)speed;
+			obj.speedPool = speed;
 			// The Hesitant and ReadyForAction overrides replace the speedPool copied from the stat
 			// above, so they decide the sort in the first round.
 			if (mNumRounds == 0) 
@@ -1313,11 +1313,11 @@ public class CombatEngineTIO : InputHandlerBase
 				// Adding one hundredth of a secondary stat breaks ties. For example, SPD 10 with
 				// EVA 35 gives a pool of 10.35, which sorts ahead of SPD 10 with EVA 20, which
 				// gives 10.2.
-				obj.speedPool += (float)obj.character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.EVA) * 0.01f; // Add evasion to break ties
+				obj.speedPool += obj.character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.EVA) * 0.01f; // Add evasion to break ties
 			}
 			else
 			{
-				obj.speedPool += (float)obj.character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MOV) * 0.01f; // Add movement to break ties
+				obj.speedPool += obj.character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MOV) * 0.01f; // Add movement to break ties
 			}
 			objs.Add(obj);
 		}
@@ -1803,14 +1803,14 @@ public class CombatEngineTIO : InputHandlerBase
 							    !skill.Caster.HasHarlandsSpyglass()
 								)
 							{
-								GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/HexPrefabs/PartialLineOfSight.prefab"), targetCharacterStageObject.GetCenterOfCharacter().position, Quaternion.identity);
-								obj.GetComponent<PartialLoSBlockedCell>().Cell = targetCharacterStageObject.Cell;
-								PartialLineOfSightObjects.Add(obj.GetComponent<PartialLoSBlockedCell>());
+								GameObject partialLosMarker = Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/HexPrefabs/PartialLineOfSight.prefab"), targetCharacterStageObject.GetCenterOfCharacter().position, Quaternion.identity);
+								partialLosMarker.GetComponent<PartialLoSBlockedCell>().Cell = targetCharacterStageObject.Cell;
+								PartialLineOfSightObjects.Add(partialLosMarker.GetComponent<PartialLoSBlockedCell>());
 							}
 							break;
 						case NoLos:
-							GameObject obj2 = Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/HexPrefabs/NoLineOfSight.prefab"), targetCharacterStageObject.GetCenterOfCharacter().position, Quaternion.identity);
-							LineOfSightObjects.Add(obj2);
+							GameObject noLosMarker = Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/HexPrefabs/NoLineOfSight.prefab"), targetCharacterStageObject.GetCenterOfCharacter().position, Quaternion.identity);
+							LineOfSightObjects.Add(noLosMarker);
 							
 							added.Add(targetCharacterStageObject.Cell);
 							break;
@@ -2165,7 +2165,7 @@ public class CombatEngineTIO : InputHandlerBase
 	
 	public List<BaseClass> GetEnemiesAsBaseClass()
 	{
-		var list = new List<BaseClass>();
+		var enemies = new List<BaseClass>();
 		for (int i = 0; i < mEnemies.Count; i++)
 		{
 			if (mEnemies[i] == null)
@@ -2176,10 +2176,10 @@ public class CombatEngineTIO : InputHandlerBase
 				continue;
 			}
 			
-			list.Add(mEnemies[i]);
+			enemies.Add(mEnemies[i]);
 		}
 		
-		return list;
+		return enemies;
 	}
 
 	public BaseEnemy GetEnemyByStageObject(GameObject g)
@@ -2196,16 +2196,16 @@ public class CombatEngineTIO : InputHandlerBase
 
 	public List<BaseClass> GetCharacters()
 	{
-		List<BaseClass> list = new List<BaseClass>();
+		List<BaseClass> characters = new List<BaseClass>();
 		foreach (BaseClass bc in mEnemies)
 		{
-			list.Add(bc);
+			characters.Add(bc);
 		}
 		foreach (BaseClass bc in PartyManager.Instance.GetCurrentParty())
 		{
-			list.Add(bc);
+			characters.Add(bc);
 		}
-		return list;
+		return characters;
 	}
 
 	public void AddVoidPortal()
