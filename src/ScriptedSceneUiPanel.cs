@@ -189,24 +189,24 @@ public class ScriptedSceneUiPanel : InputHandlerBase
 
         // An empty string is sent when the dragon is defeated or the strength is not a whole
         // number from 1 to 5, so the Yarn script must handle "" as well as the five named levels.
-        var str = "";
+        var scourgeStrength = "";
         if (RealmSimManager.Instance.ScourgeDragonManager.WorldState != ScourgeWorldState.PostScourge)
         {
             float power = RealmSimManager.Instance.ScourgeDragonManager.GetScourgeStrengthForYarn();
-            // Exact float equality: a strength of 2.5 matches none of the branches and leaves str
+            // Exact float equality: a strength of 2.5 matches none of the branches and leaves scourgeStrength
             // empty.
             if(5f.Equals(power))
-                str = "veryHigh";
+                scourgeStrength = "veryHigh";
             else if(4f.Equals(power))
-                str = "high";
+                scourgeStrength = "high";
             else if(3f.Equals(power))
-                str = "moderate";
+                scourgeStrength = "moderate";
             else if(2f.Equals(power))
-                str = "low";
+                scourgeStrength = "low";
             else if(1f.Equals(power))
-                str = "veryLow";
+                scourgeStrength = "veryLow";
         }
-        QuestAndDialogueLoader.Instance.SetVariable("$scourgeCityStrength", new Yarn.Value(str));
+        QuestAndDialogueLoader.Instance.SetVariable("$scourgeCityStrength", new Yarn.Value(scourgeStrength));
     }
 
     /// <summary>
@@ -813,26 +813,26 @@ public class ScriptedSceneUiPanel : InputHandlerBase
                             traitUsedInLine = QuestAndDialogueLoader.Instance.GetVariable("$CharacterTraitSearched").ToString();
                             traitUsedInLine = CharacterTraitObject.GetTraitDisplayName(Utility.GetEnumFromString<CharacterTrait>(traitUsedInLine));
 
-                            memberlessValue = (string)QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
+                            memberlessValue = QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
                         }
                         else if (memberlessValue.StartsWith("$CharacterWithJob"))
                         {
                             trackPartyMember = true;
-                            string character = (string)QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
-                            int i2 = 0;
+                            string characterId = QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
+                            int partyPosition = 0;
                             foreach (var partyMember in PartyManager.Instance.GetCurrentAliveParty(false, true))
                             {
-                                if (partyMember.UNIQUE_ID.Value == character)
+                                if (partyMember.UNIQUE_ID.Value == characterId)
                                 {
-                                    memberlessValue = i2.ToString();
+                                    memberlessValue = partyPosition.ToString();
                                     break;
                                 }
-                                i2++;
+                                partyPosition++;
                             }
                         }
                         else
                         {
-                            memberlessValue = (string)QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
+                            memberlessValue = QuestAndDialogueLoader.Instance.GetVariable(memberlessValue);
                         }
                     }
 
