@@ -176,13 +176,13 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		DestroyTraitList();
 		foreach (CharacterTraitObject trait in CurrentCharacter.GetTraits())
 		{
-			SimpleListItem component = Object.Instantiate(ListItemPrefabTrait, TraitsScrollRect.content).GetComponent<SimpleListItem>();
-			Utility.RectSetBottom(component.transform as RectTransform, 0f);
-			Utility.RectSetTop(component.transform as RectTransform, 0f);
-			Utility.RectSetLeft(component.transform as RectTransform, 0f);
-			Utility.RectSetRight(component.transform as RectTransform, 0f);
-			component.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip(trait.Description);
-			component.SetText(trait.DisplayName);
+			SimpleListItem traitItem = Object.Instantiate(ListItemPrefabTrait, TraitsScrollRect.content).GetComponent<SimpleListItem>();
+			Utility.RectSetBottom(traitItem.transform as RectTransform, 0f);
+			Utility.RectSetTop(traitItem.transform as RectTransform, 0f);
+			Utility.RectSetLeft(traitItem.transform as RectTransform, 0f);
+			Utility.RectSetRight(traitItem.transform as RectTransform, 0f);
+			traitItem.gameObject.AddComponent<UiElementWithTooltip>().SetTooltip(trait.Description);
+			traitItem.SetText(trait.DisplayName);
 		}
 		for (int i = 0; i < AttributesScrollRect.content.childCount; i++)
 		{
@@ -206,53 +206,53 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 	{
 		// Only stats from HP up to, but not including, BEGIN_DEPRECATED are counted, both here and
 		// in the confirm handler below.
-		int num = 0;
+		int pointsSpent = 0;
 		for (CharacterEnums.CharacterSubStats characterSubStats = CharacterEnums.CharacterSubStats.HP; characterSubStats < CharacterEnums.CharacterSubStats.BEGIN_DEPRECATED; characterSubStats++)
 		{
 			CharacterStatObject subStat = CurrentCharacter.GetSubStat(characterSubStats);
-			num += subStat.UpgradeTotalPointsSpent;
+			pointsSpent += subStat.UpgradeTotalPointsSpent;
 		}
 		// If nothing has been spent, the player gets an explanation and no cost popup is shown.
-		if (num == 0)
+		if (pointsSpent == 0)
 		{
-			GenPop obj = PopupManager.Instance.SpawnGenPop("Unable to Refund Attribute Points", "You have not currently spent any Attribute points.");
-			obj.AddOkButton();
-			obj.Show();
+			GenPop noPointsPop = PopupManager.Instance.SpawnGenPop("Unable to Refund Attribute Points", "You have not currently spent any Attribute points.");
+			noPointsPop.AddOkButton();
+			noPointsPop.Show();
 			return;
 		}
 		// Retraining costs 5 coin per spent point, scaled by the guild upgrade multiplier and
 		// rounded. For example, 12 points at a 0.75 multiplier gives 60 * 0.75 = 45.
-		int num2 = Mathf.RoundToInt((float)(num * 5) * GuildManager.Instance.Upgrades.GetRetrainingCostMultiplier());
-		if (GuildManager.Instance.Gold >= num2)
+		int refundCost = Mathf.RoundToInt((float)(pointsSpent * 5) * GuildManager.Instance.Upgrades.GetRetrainingCostMultiplier());
+		if (GuildManager.Instance.Gold >= refundCost)
 		{
-			GenPop pop = PopupManager.Instance.SpawnGenPop("Refund Attributes", "Are you sure you want to refund all spent Attribute points? It will cost " + num2 + Utility.CoinAbbrev + " and you will receive " + num + " Attribute points.");
+			GenPop pop = PopupManager.Instance.SpawnGenPop("Refund Attributes", "Are you sure you want to refund all spent Attribute points? It will cost " + refundCost + Utility.CoinAbbrev + " and you will receive " + pointsSpent + " Attribute points.");
 			pop.AddButton("Yes, refund the points.", delegate
 			{
 				// The count is taken again from ResetPoints when the player confirms, so the
 				// points returned are what each stat actually released, not the earlier preview
 				// total.
-				num = 0;
-				for (CharacterEnums.CharacterSubStats characterSubStats2 = CharacterEnums.CharacterSubStats.HP; characterSubStats2 < CharacterEnums.CharacterSubStats.BEGIN_DEPRECATED; characterSubStats2++)
+				pointsSpent = 0;
+				for (CharacterEnums.CharacterSubStats resetStatId = CharacterEnums.CharacterSubStats.HP; resetStatId < CharacterEnums.CharacterSubStats.BEGIN_DEPRECATED; resetStatId++)
 				{
-					CharacterStatObject subStat2 = CurrentCharacter.GetSubStat(characterSubStats2);
-					num += subStat2.ResetPoints();
+					CharacterStatObject resetStat = CurrentCharacter.GetSubStat(resetStatId);
+					pointsSpent += resetStat.ResetPoints();
 				}
-				CurrentCharacter.AttributePointsAvailable += num;
+				CurrentCharacter.AttributePointsAvailable += pointsSpent;
 				SetupAbilities();
 				SetupAttributes();
 				pop.Shutdown();
 				// Gold is charged only after the points are returned and the panels redrawn. The
 				// notification is turned off for this charge.
-				GuildManager.Instance.ModifyGold(-num2, GuildManager.GoldOriginType.MiscExpenses, sendNotification: false);
+				GuildManager.Instance.ModifyGold(-refundCost, GuildManager.GoldOriginType.MiscExpenses, sendNotification: false);
 			});
 			pop.AddCancelButton();
 			pop.Show();
 		}
 		else
 		{
-			GenPop obj2 = PopupManager.Instance.SpawnGenPop("Need More Coin", "You need at " + num2 + Utility.CoinAbbrev + " in order to refund your attibute points.");
-			obj2.AddOkButton();
-			obj2.Show();
+			GenPop needCoinPop = PopupManager.Instance.SpawnGenPop("Need More Coin", "You need at " + refundCost + Utility.CoinAbbrev + " in order to refund your attibute points.");
+			needCoinPop.AddOkButton();
+			needCoinPop.Show();
 		}
 	}
 
@@ -327,45 +327,45 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		{
 			itemType = (attachedGraphic.item as EnchantmentEquipmentItem).EnchantmentData.RequiredEquipmentType;
 		}
-		List<ItemType> list = new List<ItemType>();
+		List<ItemType> shownTypes = new List<ItemType>();
 		// The case numbers must match the order of the options added in SetupGear: All, Weapons,
 		// Armor, Offhand, Relics, Enchantments. Any other value leaves the type list empty and
 		// lists nothing.
 		switch (filter)
 		{
 		case 0:
-			list.Add(ItemType.Accessory);
-			list.Add(ItemType.Armor);
-			list.Add(ItemType.Enchantment);
-			list.Add(ItemType.Weapon);
-			list.Add(ItemType.Necklace);
-			list.Add(ItemType.OffHand);
-			list.Add(ItemType.Ring);
+			shownTypes.Add(ItemType.Accessory);
+			shownTypes.Add(ItemType.Armor);
+			shownTypes.Add(ItemType.Enchantment);
+			shownTypes.Add(ItemType.Weapon);
+			shownTypes.Add(ItemType.Necklace);
+			shownTypes.Add(ItemType.OffHand);
+			shownTypes.Add(ItemType.Ring);
 			break;
 		case 1:
-			list.Add(ItemType.Weapon);
+			shownTypes.Add(ItemType.Weapon);
 			break;
 		case 2:
-			list.Add(ItemType.Armor);
+			shownTypes.Add(ItemType.Armor);
 			break;
 		case 3:
-			list.Add(ItemType.OffHand);
+			shownTypes.Add(ItemType.OffHand);
 			break;
 		case 4:
-			list.Add(ItemType.Ring);
-			list.Add(ItemType.Necklace);
-			list.Add(ItemType.Accessory);
+			shownTypes.Add(ItemType.Ring);
+			shownTypes.Add(ItemType.Necklace);
+			shownTypes.Add(ItemType.Accessory);
 			break;
 		case 5:
-			list.Add(ItemType.Enchantment);
+			shownTypes.Add(ItemType.Enchantment);
 			break;
 		}
-		int num = 0;
+		int listedCount = 0;
 		// On the world map outside a city, the list comes from the party's carried items.
 		// Everywhere else it comes from guild storage.
 		foreach (Item item in (GameSceneManager.Instance.CurrentWorldState == WorldState.WORLD_MAP && !CityViewerController.Instance.IsInCity) ? PartyManager.Instance.InventoryItemsNotEquipped : GuildManager.Instance.GuildInventoryItemsNotEquipped)
 		{
-			if (!list.Contains(item.itemType))
+			if (!shownTypes.Contains(item.itemType))
 			{
 				continue;
 			}
@@ -378,14 +378,14 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				{
 					continue;
 				}
-				EquipScreenItemGraphic component = Object.Instantiate(ListItemPrefabGear, ItemsScrollRectGearStorage.content).GetComponent<EquipScreenItemGraphic>();
-				component.Screen = this;
-				component.Character = CurrentCharacter;
-				component.SetItem(item);
-				num++;
+				EquipScreenItemGraphic gearGraphic = Object.Instantiate(ListItemPrefabGear, ItemsScrollRectGearStorage.content).GetComponent<EquipScreenItemGraphic>();
+				gearGraphic.Screen = this;
+				gearGraphic.Character = CurrentCharacter;
+				gearGraphic.SetItem(item);
+				listedCount++;
 				if (item.itemType == itemType || itemType == ItemType.None)
 				{
-					component.SetFocusFrameHighlight(on: true);
+					gearGraphic.SetFocusFrameHighlight(on: true);
 				}
 			}
 			else
@@ -396,11 +396,11 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				{
 					continue;
 				}
-				EquipScreenItemGraphic component2 = Object.Instantiate(ListItemPrefabGear, ItemsScrollRectGearStorage.content).GetComponent<EquipScreenItemGraphic>();
-				component2.Screen = this;
-				component2.Character = CurrentCharacter;
-				component2.SetItem(item);
-				num++;
+				EquipScreenItemGraphic enchantmentGraphic = Object.Instantiate(ListItemPrefabGear, ItemsScrollRectGearStorage.content).GetComponent<EquipScreenItemGraphic>();
+				enchantmentGraphic.Screen = this;
+				enchantmentGraphic.Character = CurrentCharacter;
+				enchantmentGraphic.SetItem(item);
+				listedCount++;
 			}
 		}
 		CurOffhandItem.SetFocusFrameHighlight(CurOffhandItem.item != null && (itemType == ItemType.OffHand || itemType == ItemType.None));
@@ -409,7 +409,7 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		CurOtherItem.SetFocusFrameHighlight(CurOtherItem.item != null && (itemType == ItemType.Accessory || itemType == ItemType.None));
 		// The grid is padded with empty slots up to 12 cells. For example, 5 listed items add 7
 		// blanks. With 12 or more items, none are added.
-		while (num++ < 12)
+		while (listedCount++ < 12)
 		{
 			Object.Instantiate(ListItemPrefabGear, ItemsScrollRectGearStorage.content).GetComponent<EquipScreenItemGraphic>().Screen = this;
 		}
@@ -421,19 +421,19 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		Passive.GetComponent<UiElementWithTooltip>().SetTooltip(CurrentCharacter.ClassDescription + "\n\n" + CurrentCharacter.PassiveDescription);
 		List<PlayerSkill> playerSkills = CurrentCharacter.GetPlayerSkills();
 		// True while the character can still unlock more abilities than they have unlocked so far.
-		bool flag = CurrentCharacter.NumPotentialCombatAbilities - CurrentCharacter.NumAbilitiesUnlocked > 0;
+		bool canUnlockMore = CurrentCharacter.NumPotentialCombatAbilities - CurrentCharacter.NumAbilitiesUnlocked > 0;
 		for (int i = 0; i < AbilityIcons.Length; i++)
 		{
 			AbilityIcons[i].Screen = this;
 			// This assumes GetPlayerSkills returns at least as many skills as there are ability
 			// icons.
-			AbilityIcons[i].SetSkill(playerSkills[i], isSkillTreeOpen: true, flag);
+			AbilityIcons[i].SetSkill(playerSkills[i], isSkillTreeOpen: true, canUnlockMore);
 		}
 		// Shows the number of equipped abilities against the required number, for example "3/4
 		// Abilities Equipped".
-		string text = CurrentCharacter.GetPlayerSkillsCurrentlyActivated().Count + "/" + CurrentCharacter.NumActiveAbilitiesRequired + " Abilities Equipped";
-		string text2 = ((CurrentCharacter.AbilityUpgradePoints > 0) ? Utility.LevelUp : "") + "Upgrade Points : " + CurrentCharacter.AbilityUpgradePoints;
-		EquippedAbilitiesAndPointsRemainingText.SetText(text + " | " + text2);
+		string equippedText = CurrentCharacter.GetPlayerSkillsCurrentlyActivated().Count + "/" + CurrentCharacter.NumActiveAbilitiesRequired + " Abilities Equipped";
+		string upgradePointsText = ((CurrentCharacter.AbilityUpgradePoints > 0) ? Utility.LevelUp : "") + "Upgrade Points : " + CurrentCharacter.AbilityUpgradePoints;
+		EquippedAbilitiesAndPointsRemainingText.SetText(equippedText + " | " + upgradePointsText);
 	}
 
 	public override void SelectItem(GridListItem item)
@@ -446,11 +446,11 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			genPop.AddOkButton();
 			genPop.Show();
 		}
-		else if (item != null && item is RosterCardMini item2)
+		else if (item != null && item is RosterCardMini rosterCard)
 		{
 			FModSounds.Instance.PlayOneShot(FModEvents.ButtonClick);
-			SetCurCard(item2);
-			SetCharacter(Roster, item2.Character);
+			SetCurCard(rosterCard);
+			SetCharacter(Roster, rosterCard.Character);
 		}
 	}
 
@@ -469,59 +469,59 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	private void SetupRosterList()
 	{
-		string text = "";
-		foreach (Transform item in RosterList.content.transform)
+		string sortLabel = "";
+		foreach (Transform row in RosterList.content.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(row.gameObject);
 		}
-		List<BaseClass> list = new List<BaseClass>();
+		List<BaseClass> sortedRoster = new List<BaseClass>();
 		switch (CurSort)
 		{
 		case RosterSortEnum.Available:
-			text = ScriptLocalization.tio_Available;
+			sortLabel = ScriptLocalization.tio_Available;
 			// Sorting by XP first and then by availability keeps the XP order inside each group,
 			// because LINQ OrderBy is stable. Available members come first, each group from
 			// highest to lowest XP.
-			list = Roster.OrderByDescending((BaseClass d) => d.XP).ToList();
-			list = list.OrderBy((BaseClass d) => !d.IsAvailableForDuty()).ToList();
+			sortedRoster = Roster.OrderByDescending((BaseClass d) => d.XP).ToList();
+			sortedRoster = sortedRoster.OrderBy((BaseClass d) => !d.IsAvailableForDuty()).ToList();
 			break;
 		case RosterSortEnum.CostHigh:
-			text = ScriptLocalization.tio_CostHigh;
-			list = Roster.OrderByDescending((BaseClass d) => d.Contract.YearlySalaryBase).ToList();
+			sortLabel = ScriptLocalization.tio_CostHigh;
+			sortedRoster = Roster.OrderByDescending((BaseClass d) => d.Contract.YearlySalaryBase).ToList();
 			break;
 		case RosterSortEnum.CostLow:
-			text = ScriptLocalization.tio_CostLow;
-			list = Roster.OrderBy((BaseClass d) => d.Contract.YearlySalaryBase).ToList();
+			sortLabel = ScriptLocalization.tio_CostLow;
+			sortedRoster = Roster.OrderBy((BaseClass d) => d.Contract.YearlySalaryBase).ToList();
 			break;
 		case RosterSortEnum.Age:
-			text = ScriptLocalization.tio_Age;
-			list = Roster.OrderByDescending((BaseClass d) => d.CharacterInfo.GetAge()).ToList();
+			sortLabel = ScriptLocalization.tio_Age;
+			sortedRoster = Roster.OrderByDescending((BaseClass d) => d.CharacterInfo.GetAge()).ToList();
 			break;
 		case RosterSortEnum.Level:
-			text = ScriptLocalization.tio_Level;
-			list = Roster.OrderByDescending((BaseClass d) => d.XP).ToList();
+			sortLabel = ScriptLocalization.tio_Level;
+			sortedRoster = Roster.OrderByDescending((BaseClass d) => d.XP).ToList();
 			break;
 		case RosterSortEnum.Loyalty:
-			text = ScriptLocalization.tio_Loyalty;
-			list = Roster.OrderByDescending((BaseClass d) => d.Loyalty).ToList();
+			sortLabel = ScriptLocalization.tio_Loyalty;
+			sortedRoster = Roster.OrderByDescending((BaseClass d) => d.Loyalty).ToList();
 			break;
 		}
 		// Roster is replaced by the sorted list, so previous and next character follow the order
 		// shown on screen.
-		Roster = list;
-		for (int i = 0; i < list.Count; i++)
+		Roster = sortedRoster;
+		for (int i = 0; i < sortedRoster.Count; i++)
 		{
-			RosterCardMini component = Object.Instantiate(RosterCardPrefab, RosterList.content).GetComponent<RosterCardMini>();
+			RosterCardMini rosterCard = Object.Instantiate(RosterCardPrefab, RosterList.content).GetComponent<RosterCardMini>();
 			// The third argument is true for even indices, alternating it row by row.
-			component.SetCharacter(list[i], this, i % 2 == 0);
+			rosterCard.SetCharacter(sortedRoster[i], this, i % 2 == 0);
 			// The card for the current character is re-selected so the highlight survives the
 			// rebuild.
-			if (component.Character == CurrentCharacter)
+			if (rosterCard.Character == CurrentCharacter)
 			{
-				SetCurCard(component);
+				SetCurCard(rosterCard);
 			}
 		}
-		RosterSortText.SetHint("Sort", "  " + ScriptLocalization.tio_Sort + ": " + text + " <sprite name=\"rosterSize\"> " + Roster.Count + "/" + Roster.Count);
+		RosterSortText.SetHint("Sort", "  " + ScriptLocalization.tio_Sort + ": " + sortLabel + " <sprite name=\"rosterSize\"> " + Roster.Count + "/" + Roster.Count);
 	}
 
 	private void SetupOther()
@@ -592,8 +592,8 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			// The graphic is moved left by half its width and up by half its height from the
 			// cursor point, so it follows the pointer each frame.
 			float x = cursorPosition.x - CursorAttachedItem.sizeDelta.x / 2f;
-			float num = cursorPosition.y + CursorAttachedItem.sizeDelta.y / 2f;
-			CursorAttachedItem.position = new Vector2(x, num);
+			float y = cursorPosition.y + CursorAttachedItem.sizeDelta.y / 2f;
+			CursorAttachedItem.position = new Vector2(x, y);
 		}
 	}
 
@@ -662,25 +662,25 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	private void DestroyGearList()
 	{
-		foreach (Transform item in ItemsScrollRectGearStorage.content.transform)
+		foreach (Transform row in ItemsScrollRectGearStorage.content.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(row.gameObject);
 		}
 	}
 
 	private void DestroyRosterList()
 	{
-		foreach (Transform item in RosterList.content.transform)
+		foreach (Transform row in RosterList.content.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(row.gameObject);
 		}
 	}
 
 	private void DestroyTraitList()
 	{
-		foreach (Transform item in TraitsScrollRect.content.transform)
+		foreach (Transform row in TraitsScrollRect.content.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(row.gameObject);
 		}
 	}
 
@@ -704,29 +704,29 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	public void OnContractButton()
 	{
-		string text = "";
+		string details = "";
 		OwnershipContract ownershipContract = GuildManager.Instance.OwnershipContracts.Find((OwnershipContract c) => c.Character == CurrentCharacter);
 		// Days since hire are the current absolute day minus the contract hire day.
-		text = text + "Joined " + LocalizationManager.GetTranslation("tio_DaysX", (WorldInfo.Instance.CurrentDaySinceStartOfTime - CurrentCharacter.Contract.HireDate).ToString()).ToLowerInvariant() + " ago.\n";
+		details = details + "Joined " + LocalizationManager.GetTranslation("tio_DaysX", (WorldInfo.Instance.CurrentDaySinceStartOfTime - CurrentCharacter.Contract.HireDate).ToString()).ToLowerInvariant() + " ago.\n";
 		if (ownershipContract != null)
 		{
-			text += "Contract length : Partner Status\n";
+			details += "Contract length : Partner Status\n";
 			if (ownershipContract.CutOfProfits > 0f)
 			{
 				// CutOfProfits is a fraction, shown as a percentage. For example, 0.15 displays as
 				// 15%.
-				text = text + "Cut Of Profits : " + ownershipContract.CutOfProfits * 100f + "% " + Utility.CoinAbbrev;
+				details = details + "Cut Of Profits : " + ownershipContract.CutOfProfits * 100f + "% " + Utility.CoinAbbrev;
 			}
 		}
 		else
 		{
 			// ContractLength is divided by 4 with integer division to give years. For example, 8
 			// gives 2 years and 6 gives 1 year.
-			text = text + "Contract length : " + LocalizationManager.GetTranslation("tio_YearsX", (CurrentCharacter.Contract.ContractLength / 4).ToString()) + "\n";
-			text = text + "Remaining length : " + CurrentCharacter.Contract.ContractMonthsRemainingDisplay + "\n";
-			text = text + "Yearly rate : " + CurrentCharacter.Contract.YearlySalaryDisplay + "\n";
+			details = details + "Contract length : " + LocalizationManager.GetTranslation("tio_YearsX", (CurrentCharacter.Contract.ContractLength / 4).ToString()) + "\n";
+			details = details + "Remaining length : " + CurrentCharacter.Contract.ContractMonthsRemainingDisplay + "\n";
+			details = details + "Yearly rate : " + CurrentCharacter.Contract.YearlySalaryDisplay + "\n";
 		}
-		GenPop genPop = PopupManager.Instance.SpawnGenPopWithHeader("Contract Details", text, 550);
+		GenPop genPop = PopupManager.Instance.SpawnGenPopWithHeader("Contract Details", details, 550);
 		genPop.SetTextSpacing(15f);
 		genPop.AddCancelButton();
 		if (allowDismiss)
@@ -786,15 +786,15 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	public void OnDismiss()
 	{
-		string text = CurrentCharacter.CharacterInfo.FirstLastName + "'s current contract :\n\n " + CurrentCharacter.Contract.ContractMonthsRemainingDisplay + " remaining at " + CurrentCharacter.Contract.YearlySalaryDisplay + " per year.\n\n";
+		string message = CurrentCharacter.CharacterInfo.FirstLastName + "'s current contract :\n\n " + CurrentCharacter.Contract.ContractMonthsRemainingDisplay + " remaining at " + CurrentCharacter.Contract.YearlySalaryDisplay + " per year.\n\n";
 		// The remaining value is yearly salary after perks, divided by 4, times the remaining
 		// contract time. For example, 4000 a year with 6 remaining gives 6000, so the buyouts are
 		// 4500 (75%) and 3000 (50%).
-		int num = Utility.RoundToInt((float)CurrentCharacter.Contract.YearlySalaryAfterPerks / 4f * (float)CurrentCharacter.Contract.RemainingContractTime);
-		int buyoutHigh = Utility.RoundToInt((float)num * 0.75f);
-		int buyoutSmall = Utility.RoundToInt((float)num * 0.5f);
-		text += "We can pay the contract out at 75% the remaining amount so we leave on good terms or we could offer them a lower amount and still not offend them and the remaining company members too much. I'd advise against outright firing them, however, as it could greatly diminish trust and loyalty within the remaining recruits.\n\nWhat would you like to do?";
-		GenPop pop = PopupManager.Instance.SpawnGenPopWithHeader("Dismiss?", text, 550);
+		int remainingValue = Utility.RoundToInt((float)CurrentCharacter.Contract.YearlySalaryAfterPerks / 4f * (float)CurrentCharacter.Contract.RemainingContractTime);
+		int buyoutHigh = Utility.RoundToInt((float)remainingValue * 0.75f);
+		int buyoutSmall = Utility.RoundToInt((float)remainingValue * 0.5f);
+		message += "We can pay the contract out at 75% the remaining amount so we leave on good terms or we could offer them a lower amount and still not offend them and the remaining company members too much. I'd advise against outright firing them, however, as it could greatly diminish trust and loyalty within the remaining recruits.\n\nWhat would you like to do?";
+		GenPop pop = PopupManager.Instance.SpawnGenPopWithHeader("Dismiss?", message, 550);
 		pop.AddCancelButton();
 		pop.AddButton("Buy out contract at " + buyoutHigh + Utility.CoinAbbrev, delegate
 		{
@@ -807,9 +807,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			}
 			else
 			{
-				GenPop obj2 = PopupManager.Instance.SpawnSimpleGenPop("Insufficient Coin", "You lack the needed coin to buy out their contract.");
-				obj2.AddOkButton();
-				obj2.Show();
+				GenPop insufficientCoinPop = PopupManager.Instance.SpawnSimpleGenPop("Insufficient Coin", "You lack the needed coin to buy out their contract.");
+				insufficientCoinPop.AddOkButton();
+				insufficientCoinPop.Show();
 			}
 			OnCloseButton();
 			pop.Shutdown();
@@ -827,9 +827,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			}
 			else
 			{
-				GenPop obj = PopupManager.Instance.SpawnSimpleGenPop("Insufficient Coin", "You lack the needed coin to buy out their contract.");
-				obj.AddOkButton();
-				obj.Show();
+				GenPop insufficientCoinPop = PopupManager.Instance.SpawnSimpleGenPop("Insufficient Coin", "You lack the needed coin to buy out their contract.");
+				insufficientCoinPop.AddOkButton();
+				insufficientCoinPop.Show();
 			}
 			pop.Shutdown();
 			OnCloseButton();
@@ -871,9 +871,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 			genPop.Show();
 			return;
 		}
-		int num = Roster.IndexOf(CurrentCharacter) - 1;
+		int prevIndex = Roster.IndexOf(CurrentCharacter) - 1;
 		// Stepping back from the first character wraps around to the last one.
-		SetCharacter(Roster, (num >= 0) ? Roster[num] : Roster[Roster.Count - 1]);
+		SetCharacter(Roster, (prevIndex >= 0) ? Roster[prevIndex] : Roster[Roster.Count - 1]);
 	}
 
 	public void OnNextCharacter()
@@ -904,20 +904,20 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 
 	private bool HandleInput(string action, HandledInputObject inputValue)
 	{
-		bool result = false;
+		bool handled = false;
 		switch (action)
 		{
 		case "Repair Item":
 			if (inputValue.AsBool)
 			{
-				ItemDescriptionCondensedHover[] array = Object.FindObjectsOfType<ItemDescriptionCondensedHover>();
-				for (int i = 0; i < array.Length; i++)
+				ItemDescriptionCondensedHover[] hovers = Object.FindObjectsOfType<ItemDescriptionCondensedHover>();
+				for (int i = 0; i < hovers.Length; i++)
 				{
 					// Hovers showing the equipped header are skipped. Only the first other hovered
 					// item found is repaired.
-					if (array[i] != null && !array[i].EquippedHeader.activeInHierarchy)
+					if (hovers[i] != null && !hovers[i].EquippedHeader.activeInHierarchy)
 					{
-						RepairItem(array[i].GetItem(), RepairPrefab);
+						RepairItem(hovers[i].GetItem(), RepairPrefab);
 						break;
 					}
 				}
@@ -952,11 +952,11 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 					CurSort = RosterSortEnum.Available;
 				}
 				SetupRosterList();
-				result = true;
+				handled = true;
 			}
 			break;
 		}
-		return result;
+		return handled;
 	}
 
 	public void OnBiography()
@@ -983,10 +983,10 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		{
 			if (CurrentCharacter != relationship.Them)
 			{
-				GameObject gameObject = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Guild/GuildMemberAffinityCard.prefab"));
-				gameObject.GetComponent<GuildMemberAffinityCard>().CharacterFriend = CurrentCharacter;
-				gameObject.GetComponent<GuildMemberAffinityCard>().SetCharacter(relationship.Them, genPop);
-				genPop.AddCustomButton(gameObject);
+				GameObject affinityCard = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Guild/GuildMemberAffinityCard.prefab"));
+				affinityCard.GetComponent<GuildMemberAffinityCard>().CharacterFriend = CurrentCharacter;
+				affinityCard.GetComponent<GuildMemberAffinityCard>().SetCharacter(relationship.Them, genPop);
+				genPop.AddCustomButton(affinityCard);
 			}
 		}
 		genPop.Show();
@@ -1041,17 +1041,17 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 					// the item's enchantments removed.
 					if (enchantment.EnchantmentData.SlotsUsed > eq.AllowedEnchantmentSlots)
 					{
-						GenPop genPop2 = PopupManager.Instance.SpawnGenPop("Unable To Enchant", "This enchantment requires " + enchantment.EnchantmentData.SlotsUsed + " slots. This item only has " + eq.AllowedEnchantmentSlots + " slot for enchantments.");
-						genPop2.AddOkButton();
-						genPop2.Show();
+						GenPop tooFewSlotsPop = PopupManager.Instance.SpawnGenPop("Unable To Enchant", "This enchantment requires " + enchantment.EnchantmentData.SlotsUsed + " slots. This item only has " + eq.AllowedEnchantmentSlots + " slot for enchantments.");
+						tooFewSlotsPop.AddOkButton();
+						tooFewSlotsPop.Show();
 						SetupGear();
 						SetupGearList(FilterDropdown.value);
 					}
 					else if (eq.Enchantments.Find((EnchantmentItemEffectsData d) => d.EnchantmentScrollId == enchantment.uniqueID) != null)
 					{
-						GenPop genPop3 = PopupManager.Instance.SpawnGenPop("Unable To Enchant", "Not able to add the same enchantment type to the same item multiple times.");
-						genPop3.AddOkButton();
-						genPop3.Show();
+						GenPop duplicatePop = PopupManager.Instance.SpawnGenPop("Unable To Enchant", "Not able to add the same enchantment type to the same item multiple times.");
+						duplicatePop.AddOkButton();
+						duplicatePop.Show();
 						SetupGear();
 						SetupGearList(FilterDropdown.value);
 					}
@@ -1107,10 +1107,10 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 							{
 								// The index is copied so each button's handler keeps its own value
 								// rather than the final loop value.
-								int num = j;
+								int enchantmentIndex = j;
 								pop.AddButton(Utility.EnchantmentRarityFromType(eq.Enchantments[j].ItemData.rarity) + " " + eq.Enchantments[j].ItemData.itemDesc, delegate
 								{
-									eq.Enchantments.Remove(eq.Enchantments[num]);
+									eq.Enchantments.Remove(eq.Enchantments[enchantmentIndex]);
 									eq.Enchantments.Add(enchantment.EnchantmentData);
 									GuildManager.Instance.RemoveItemFromGuildInventory(enchantment);
 									pop.Shutdown();
@@ -1130,9 +1130,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 				}
 				else
 				{
-					GenPop genPop4 = PopupManager.Instance.SpawnGenPop("Enchantment Not Compatible", "This enchantment cannot be slotted into this piece of gear.");
-					genPop4.AddOkButton();
-					genPop4.Show();
+					GenPop incompatiblePop = PopupManager.Instance.SpawnGenPop("Enchantment Not Compatible", "This enchantment cannot be slotted into this piece of gear.");
+					incompatiblePop.AddOkButton();
+					incompatiblePop.Show();
 				}
 				if (CursorAttachedItem != null)
 				{
@@ -1152,9 +1152,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 						// NextCanEquipDate. The message shows the days left.
 						if (WorldInfo.Instance.CurrentDaySinceStartOfTime < equipment.NextCanEquipDate)
 						{
-							GenPop genPop5 = PopupManager.Instance.SpawnGenPop("Cannot Equip", "This item is currently out of energy and needs time to recharge. It will be availabe in " + LocalizationManager.GetTranslation("tio_DaysX", (equipment.NextCanEquipDate - WorldInfo.Instance.CurrentDaySinceStartOfTime).ToString()).ToLowerInvariant() + ".");
-							genPop5.AddOkButton();
-							genPop5.Show();
+							GenPop rechargingPop = PopupManager.Instance.SpawnGenPop("Cannot Equip", "This item is currently out of energy and needs time to recharge. It will be availabe in " + LocalizationManager.GetTranslation("tio_DaysX", (equipment.NextCanEquipDate - WorldInfo.Instance.CurrentDaySinceStartOfTime).ToString()).ToLowerInvariant() + ".");
+							rechargingPop.AddOkButton();
+							rechargingPop.Show();
 						}
 						else
 						{
@@ -1164,9 +1164,9 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 					}
 					else
 					{
-						GenPop genPop6 = PopupManager.Instance.SpawnGenPop("Cannot Equip", "This item needs to be repaired before it can be equipped.");
-						genPop6.AddOkButton();
-						genPop6.Show();
+						GenPop needsRepairPop = PopupManager.Instance.SpawnGenPop("Cannot Equip", "This item needs to be repaired before it can be equipped.");
+						needsRepairPop.AddOkButton();
+						needsRepairPop.Show();
 					}
 				}
 				else
@@ -1194,11 +1194,11 @@ public class GuildManagementDetails : BaseGuildManagementScreen, IEquipmentItemS
 		// The held graphic is parented to this screen's parent rather than a list, so list
 		// rebuilds do not destroy it. It stops receiving raycasts so clicks reach the gear
 		// underneath.
-		EquipScreenItemGraphic component = Object.Instantiate(ListItemPrefabGear, base.transform.parent).GetComponent<EquipScreenItemGraphic>();
-		component.Screen = this;
-		component.SetItem(enchantment);
-		component.SetRayTargetOnOrOff(isOn: false);
-		CursorAttachedItem = component.GetComponent<RectTransform>();
+		EquipScreenItemGraphic heldGraphic = Object.Instantiate(ListItemPrefabGear, base.transform.parent).GetComponent<EquipScreenItemGraphic>();
+		heldGraphic.Screen = this;
+		heldGraphic.SetItem(enchantment);
+		heldGraphic.SetRayTargetOnOrOff(isOn: false);
+		CursorAttachedItem = heldGraphic.GetComponent<RectTransform>();
 	}
 
 	private void UpdateCurEquipment(ItemType itemType, bool isInit = false)
