@@ -3503,11 +3503,11 @@ public class GuildManager : MonoBehaviour
         int curDay = WorldInfo.Instance.CurrentDaySinceStartOfTime;
         if (req.Contains("LastRetiree"))
         {
-            IList<BaseClass> list = Instance.GetRetiredRoster();
-            if (list.Count > 0)
+            IList<BaseClass> retirees = Instance.GetRetiredRoster();
+            if (retirees.Count > 0)
             {
                 // Retirees are sorted newest first, so the last entry is the earliest retiree.
-                return list[list.Count - 1];
+                return retirees[retirees.Count - 1];
             }
             else
             {
@@ -3516,25 +3516,25 @@ public class GuildManager : MonoBehaviour
         }
         if (req.Contains("LastLeave"))
         {
-            IList<BaseClass> list = Instance.GetThoseThatLeftGuild(req.Contains("GoodTerms"));
-            if (list.Count > 0)
+            IList<BaseClass> leavers = Instance.GetThoseThatLeftGuild(req.Contains("GoodTerms"));
+            if (leavers.Count > 0)
             {
                 if (req.Contains("1Year"))
                 {
-                    for (int i = list.Count - 1; i >= 0; i--)
+                    for (int i = leavers.Count - 1; i >= 0; i--)
                     {
                         // A departed member qualifies at least 120 days after leaving and with
                         // five or more missions.
-                        if (WorldInfo.Instance.CurrentDaySinceStartOfTime - list[i].RetireDate >= 120 && list[i].NumMissions >= 5)
+                        if (WorldInfo.Instance.CurrentDaySinceStartOfTime - leavers[i].RetireDate >= 120 && leavers[i].NumMissions >= 5)
                         {
-                            return list[i];
+                            return leavers[i];
                         }
                     }
                     return null;
                 }
                 else
                 {
-                    return list[list.Count - 1];
+                    return leavers[leavers.Count - 1];
                 }
             }
             else
@@ -4192,8 +4192,8 @@ public class GuildManager : MonoBehaviour
         mGuildInventoryItems = new List<Item>();
         for (int i = 0; i < numInventoryItems; i++)
         {
-            string str = reader.Read<string>();
-            switch (str)
+            string itemTypeName = reader.Read<string>();
+            switch (itemTypeName)
             {
                 case "Weapon":
                     WeaponEquipment w = new WeaponEquipment();
@@ -4410,10 +4410,10 @@ public class GuildManager : MonoBehaviour
         string destination = reader.Read<string>();
         if (destination != "")
         {
-            TravelDestinationObj obj;
-            if (WorldInfo.Instance.WorldMap.AllNodes.TryGetValue(destination, out obj))
+            TravelDestinationObj foundNode;
+            if (WorldInfo.Instance.WorldMap.AllNodes.TryGetValue(destination, out foundNode))
             {
-                DestinationNode = obj;
+                DestinationNode = foundNode;
             }
         }
         else
@@ -4424,10 +4424,10 @@ public class GuildManager : MonoBehaviour
         string lastwml = reader.Read<string>();
         if (lastwml != "")
         {
-            TravelDestinationObj obj;
-            if (WorldInfo.Instance.WorldMap.AllNodes.TryGetValue(lastwml, out obj))
+            TravelDestinationObj foundNode;
+            if (WorldInfo.Instance.WorldMap.AllNodes.TryGetValue(lastwml, out foundNode))
             {
-                LastWorldMapNode = obj;
+                LastWorldMapNode = foundNode;
             }
         }
         else
