@@ -82,7 +82,7 @@ public class AbilityBlazingLance : PlayerSkill
 
             // The cast assumes the user is a Pyrolancer; any other user makes this null and
             // throws.
-            var damageMult = (float)(mLastUser as Pyrolancer).GetBurningMultiplier();
+            var damageMult = (mLastUser as Pyrolancer).GetBurningMultiplier();
             // Crit is applied before the burning multiplier, so both scale together: e.g. 10 base,
             // x1.5 crit, x2 burning gives 30.
             float totalDamageAmount = damageAmount * damageMult;
@@ -157,7 +157,7 @@ public class AbilityBlazingLance : PlayerSkill
             var damageAmount = 1.0f;
 
             // Add in Burn multiplier
-            damageAmount *= (float)pyrolancer.GetBurningMultiplier();
+            damageAmount *= pyrolancer.GetBurningMultiplier();
 
             // The preview uses multiplier 1 times burning, mirroring DealDamage without crit.
             float estimatedDamage = EstimatePotentialDamageFromAttack(targetCell, castingCell, damageAmount);

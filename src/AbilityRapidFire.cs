@@ -125,31 +125,31 @@ public class AbilityRapidFire : PlayerSkill
 				{
 					mLastUser.HealSelf(50);
 				}
-				BaseClass baseClass = null;
+				BaseClass nearestEnemy = null;
 				// Starting at Range limits the search to enemies in range; "<=" means that on a
 				// tie the enemy found later in the list wins.
-				int num = Range;
+				int nearestDistance = Range;
 				foreach (BaseClass enemy in CombatEngineTIO.Instance.GetEnemies())
 				{
 					// The unit just killed is skipped, so a later shot never goes back to it.
 					if (enemy.IsAlive && !(enemy.StageObject.Cell == null) && enemy != mLastTarget.CharacterClass)
 					{
 						int distance = enemy.StageObject.Cell.GetDistance(mLastUser.StageObject.Cell);
-						if (distance <= num)
+						if (distance <= nearestDistance)
 						{
-							num = distance;
-							baseClass = enemy;
+							nearestDistance = distance;
+							nearestEnemy = enemy;
 						}
 					}
 				}
-				if (baseClass != null)
+				if (nearestEnemy != null)
 				{
 					// Retargeting only changes the cell; the shots still to fire aim at this new
 					// cell.
-					mLastCellTargetted = baseClass.StageObject.Cell;
-					if (!(baseClass.StageObject == null))
+					mLastCellTargetted = nearestEnemy.StageObject.Cell;
+					if (!(nearestEnemy.StageObject == null))
 					{
-						mLastUser.StageObject.SetFacing(baseClass.StageObject.transform.position.x > mLastUser.StageObject.transform.position.x);
+						mLastUser.StageObject.SetFacing(nearestEnemy.StageObject.transform.position.x > mLastUser.StageObject.transform.position.x);
 					}
 				}
 			}
@@ -163,12 +163,12 @@ public class AbilityRapidFire : PlayerSkill
 	protected override List<Cell> GetTargettedCells(Cell targetCell, Cell castingCell, bool showDamagePreview = false)
 	{
 		List<Cell> targettedCells = base.GetTargettedCells(targetCell, castingCell);
-		if (showDamagePreview && (bool)targetCell.Unit)
+		if (showDamagePreview && targetCell.Unit)
 		{
-			float num = EstimatePotentialDamageFromAttack(targetCell, castingCell, 1f);
+			float shotDamage = EstimatePotentialDamageFromAttack(targetCell, castingCell, 1f);
 			// The preview shows the total for the whole volley: twice one shot, or three times
 			// with upgrade (2,2).
-			targetCell.Unit.CharacterClass.UpdateDamagePreview(num * (CheckForUpgrade(2, 2) ? 3 : 2));
+			targetCell.Unit.CharacterClass.UpdateDamagePreview(shotDamage * (CheckForUpgrade(2, 2) ? 3 : 2));
 		}
 		return targettedCells;
 	}

@@ -63,11 +63,11 @@ public class AbilitySafeguard : PlayerSkill
 	private IEnumerator DoGlyph()
 	{
 		yield return new WaitForSeconds(.1f);
-		GameObject obj = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Guardian/Safeguard/SafeguardGlyph.prefab"), mLastUser.StageObject.Cell.transform.position, Quaternion.identity);
-		obj.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
-		obj.transform.SetParent(mLastUser.StageObject.Cell.transform);
-		obj.transform.localPosition = Vector3.zero;
-		mGlyphs.Add(obj);
+		GameObject glyph = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Guardian/Safeguard/SafeguardGlyph.prefab"), mLastUser.StageObject.Cell.transform.position, Quaternion.identity);
+		glyph.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
+		glyph.transform.SetParent(mLastUser.StageObject.Cell.transform);
+		glyph.transform.localPosition = Vector3.zero;
+		mGlyphs.Add(glyph);
 	}
 
 	public override void DoSkill(BaseClass user, Cell cell, bool costsSpirit, float attackStrength)
@@ -102,13 +102,13 @@ public class AbilitySafeguard : PlayerSkill
 	{
 		if(CheckForUpgrade(3, 1))
 		{
-			List<Cell> list = new List<Cell>();
-			list.Add(castingCell);
+			List<Cell> cells = new List<Cell>();
+			cells.Add(castingCell);
 			foreach(Unit u in castingCell.GetNeighbourOpponents(true))
 			{
-				list.Add(u.Cell);
+				cells.Add(u.Cell);
 			}
-			return list;
+			return cells;
 		}
 		return base.GetTargettedCells(targetCell, castingCell, showDamagePreview);
 	}
@@ -117,15 +117,15 @@ public class AbilitySafeguard : PlayerSkill
 	{
 		// The Mending substat adds a percentage of the base value to the tooltip figure, e.g. 50
 		// Mending on a base of 40 adds 20.
-		float num = mBaseHealValue * ((float)Caster.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING) * 0.01f);
-		return Mathf.Round(Mathf.RoundToInt(mBaseHealValue * ((!CheckForUpgrade(0, 1)) ? 1f : 1.15f)) + num).ToString();
+		float mendingBonus = mBaseHealValue * (Caster.GetCurrentSubStat(CharacterEnums.CharacterSubStats.MENDING) * 0.01f);
+		return Mathf.Round(Mathf.RoundToInt(mBaseHealValue * ((!CheckForUpgrade(0, 1)) ? 1f : 1.15f)) + mendingBonus).ToString();
 	}
 
 	protected override bool FinishChanneling()
 	{
 		base.FinishChanneling();
 		// One crit roll covers every target.
-		bool flag = CheckForUpgrade(2, 2) && UnityEngine.Random.Range(0, 100) < mLastUser.ChanceToCrit();
+		bool isCrit = CheckForUpgrade(2, 2) && UnityEngine.Random.Range(0, 100) < mLastUser.ChanceToCrit();
 		float guidanceMod = 1f;
 		if(CheckForUpgrade(2, 3))
 		{
@@ -134,14 +134,14 @@ public class AbilitySafeguard : PlayerSkill
 			(mLastUser as Guardian).PassiveTracker = 0;
 		}
 		// Buff duration is 3 turns, or 4 with upgrade (1,0), plus one more, so 4 or 5.
-		int num = ((!CheckForUpgrade(1, 0)) ? 3 : 4);
-		num++;
+		int buffDuration = ((!CheckForUpgrade(1, 0)) ? 3 : 4);
+		buffDuration++;
 		for(int i = 0; i < Targets.Count; i++)
 		{
 			if(Targets[i].IsAlive)
 			{
 				float val = mBaseHealValue * ((!CheckForUpgrade(0, 1)) ? 1f : 1.15f);
-				if(flag)
+				if(isCrit)
 				{
 					// A crit multiplies the shield by 1.5, e.g. a base of 40 with upgrade (0,1)
 					// gives 46, and 69 on a crit.
@@ -150,15 +150,15 @@ public class AbilitySafeguard : PlayerSkill
 					FModSounds.Instance.PlayOneShot(FModEvents.CritActivation);
 				}
 				val *= guidanceMod;
-				Targets[i].ApplyOvershield(num, val, mLastUser);
+				Targets[i].ApplyOvershield(buffDuration, val, mLastUser);
 				if(CheckForUpgrade(2, 0)) //stalwart
 				{
-					Targets[i].AddBuff(new BuffGenericStatMod(Targets[i], null, num, 15f, "Stalwart", "+15 Defense granted from Safeguard upgrade", CharacterEnums.CharacterSubStats.DEF));
+					Targets[i].AddBuff(new BuffGenericStatMod(Targets[i], null, buffDuration, 15f, "Stalwart", "+15 Defense granted from Safeguard upgrade", CharacterEnums.CharacterSubStats.DEF));
 				}
 				if(CheckForUpgrade(2, 1))
 				{
 					Targets[i].ClearConditions(false, false, false, 0);
-					Targets[i].AddBuff(new BuffConditionalImmunity(Targets[i], num));
+					Targets[i].AddBuff(new BuffConditionalImmunity(Targets[i], buffDuration));
 				}
 				if(CheckForUpgrade(3, 0))
 				{

@@ -17,26 +17,26 @@ public class BuffWindSurge : BuffBase
 	public BuffWindSurge(BaseClass character, BaseClass secondaryCharacter, int roundsToLast, AbilityLightningRod skill)
 		: base(character, secondaryCharacter, roundsToLast)
 	{
-		int num = 20;
+		int evasionBonus = 20;
 		if (skill.CheckForUpgrade(1))
 		{
-			num = 25;
+			evasionBonus = 25;
 		}
-		int num2 = 2;
+		int moveBonus = 2;
 		if (skill.CheckForUpgrade(2))
 		{
-			num2 = 3;
+			moveBonus = 3;
 		}
 		mResourceIcon = "genericBuff";
 		mName = "Wind Surge";
 		UniqueNameId = "windSurge";
 		mDescription = "Speed +" + 10;
-		mDescription = mDescription + "\nMove +" + num2;
-		mDescription = mDescription + "\nEvasion +" + num;
+		mDescription = mDescription + "\nMove +" + moveBonus;
+		mDescription = mDescription + "\nEvasion +" + evasionBonus;
 		// The returned mods are kept so Shutdown can remove exactly these instances.
 		spdMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.SPD, new StatMod(roundsToLast, 10));
-		movMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.MOV, new StatMod(roundsToLast, num2));
-		evaMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.EVA, new StatMod(roundsToLast, num));
+		movMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.MOV, new StatMod(roundsToLast, moveBonus));
+		evaMod = character.AddSubStatMod(CharacterEnums.CharacterSubStats.EVA, new StatMod(roundsToLast, evasionBonus));
 		DoDmgBoost = skill.CheckForUpgrade(2, 2);
 		ApplyStaticCharge = skill.CheckForUpgrade();
 		IgnoreAoo = skill.CheckForUpgrade(2, 1);
