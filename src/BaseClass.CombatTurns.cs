@@ -178,10 +178,10 @@ public partial class BaseClass {
 		if (IsGoodGuy) {
 			foreach (BaseClass pz in CombatEngineTIO.Instance.GetCharacters()) {
 				if (pz.IsGoodGuy) continue;
-				EnemyHateObject obj = new EnemyHateObject();
-				obj.CurrentHate = 0;
-				obj.Character = pz;
-				mEnemyHateList.Add(obj);
+				EnemyHateObject hateEntry = new EnemyHateObject();
+				hateEntry.CurrentHate = 0;
+				hateEntry.Character = pz;
+				mEnemyHateList.Add(hateEntry);
 			}
 		} else {
 			// Enemies list party members nearest first and seed each with 0..3 random hate, so
@@ -189,10 +189,10 @@ public partial class BaseClass {
 			List<BaseClass> partyMembers = new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty(false)).OrderBy(c => Vector3.Distance(c.StageObject.transform.position, this.StageObject.transform.position)).ToList();
 			for (int i = 0; i < partyMembers.Count; i++) {
 				BaseClass pz = partyMembers[i];
-				EnemyHateObject obj = new EnemyHateObject();
-				obj.CurrentHate = UnityEngine.Random.Range(0, 4);
-				obj.Character = pz;
-				mEnemyHateList.Add(obj);
+				EnemyHateObject hateEntry = new EnemyHateObject();
+				hateEntry.CurrentHate = UnityEngine.Random.Range(0, 4);
+				hateEntry.Character = pz;
+				mEnemyHateList.Add(hateEntry);
 			}
 		}
 		
@@ -356,10 +356,10 @@ public partial class BaseClass {
 		return StartCombatTurn(false);
 	}
 	
-	public void ModifyCurrentBleedoutPips(int num) {
-		CurrentBleedOutPips += num;
+	public void ModifyCurrentBleedoutPips(int pipChange) {
+		CurrentBleedOutPips += pipChange;
 		// Knife's Edge turns any loss of pips into an instant drop to zero; gains are unaffected.
-		if (num < 0 && CheckForKnifesEdge()) CurrentBleedOutPips = 0;
+		if (pipChange < 0 && CheckForKnifesEdge()) CurrentBleedOutPips = 0;
 	}
 	
 	public virtual bool StartCombatTurn(bool endTurnEarly) {
