@@ -90,7 +90,7 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
         BasicTemplate.SetActive(false);
         EnemyTemplate.SetActive(false);
         JournalTemplate.SetActive(false);
-        ((TMP_Text)HeaderText).SetText("Codex");
+        HeaderText.SetText("Codex");
         // Resets the panel to its anchor so it always opens in the same place.
         base.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
         OnSearchFieldTextChange();
@@ -116,9 +116,9 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 	{
 		// Old rows are destroyed before new ones are added; Destroy is deferred to the end of the
 		// frame, so the old children still exist while the new ones are created.
-		foreach (Transform item in ((Component)CategoryList.content).transform)
+		foreach (Transform item in CategoryList.content.transform)
 		{
-			UnityEngine.Object.Destroy(((Component)item).gameObject);
+			UnityEngine.Object.Destroy(item.gameObject);
 		}
 		List<CodexCategory> categories = CodexDatabase.Instance.Tree.CodexRoot.Categories;
 		for (int i = 0; i < categories.Count; i++)
@@ -126,7 +126,7 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 			// A category is listed if it has a visible entry itself or if any direct subcategory
 			// has one; deeper subcategories are not checked, so an entry two levels down cannot
 			// make its top category appear.
-			bool flag = false;
+			bool hasVisibleEntry = false;
 			if (categories[i].Entries.FirstOrDefault((CodexEntry e) => e.Visible) == null)
 			{
 				if (categories[i].Categories.Count > 0)
@@ -135,7 +135,7 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 					{
 						if (category.Entries.FirstOrDefault((CodexEntry e) => e.Visible) != null)
 						{
-							flag = true;
+							hasVisibleEntry = true;
 							break;
 						}
 					}
@@ -143,13 +143,13 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 			}
 			else
 			{
-				flag = true;
+				hasVisibleEntry = true;
 			}
-			if (flag)
+			if (hasVisibleEntry)
 			{
-				ExpandableListItem component = ((Component)UnityEngine.Object.Instantiate(CategoryPrefab, (Transform)(object)CategoryList.content)).GetComponent<ExpandableListItem>();
-				((RectTransform)((Component)component).transform).sizeDelta = new Vector2(426f, 38f);
-				component.SetInfo(categories[i], this);
+				ExpandableListItem categoryItem = UnityEngine.Object.Instantiate(CategoryPrefab, CategoryList.content).GetComponent<ExpandableListItem>();
+				((RectTransform)categoryItem.transform).sizeDelta = new Vector2(426f, 38f);
+				categoryItem.SetInfo(categories[i], this);
 			}
 		}
 	}
@@ -196,16 +196,16 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 	private void UseJournalTemplate(CodexEntry entry)
 	{
 		JournalTemplate.SetActive(true);
-		((TMP_Text)JournalHeader).SetText(entry.Name);
+		JournalHeader.SetText(entry.Name);
 		SetJournalText(entry);
 	}
 
 	private void UseBasicTemplate(CodexEntry entry)
 	{
 		BasicTemplate.SetActive(true);
-		((TMP_Text)BasicHeader).SetText(entry.Name);
-		((TMP_Text)BasicTextDescription).SetText(entry.Description);
-		((Component)BasicImage).gameObject.SetActive(false);
+		BasicHeader.SetText(entry.Name);
+		BasicTextDescription.SetText(entry.Description);
+		BasicImage.gameObject.SetActive(false);
 		// No image is requested when the name is null or empty, so the picture stays hidden.
 		if (entry.Image != "" && entry.Image != null)
 		{
@@ -217,16 +217,16 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 			}
 			catch (Exception)
 			{
-				((Behaviour)BasicImage).enabled = false;
+				BasicImage.enabled = false;
 			}
 		}
 	}
 
 	private void _doneLoadingBgImage(Sprite sprite, string[] meta, GameObject[] objects)
 	{
-		((Component)BasicImage).gameObject.SetActive(true);
+		BasicImage.gameObject.SetActive(true);
 		BasicImage.overrideSprite = sprite;
-		((Graphic)BasicImage).SetNativeSize();
+		BasicImage.SetNativeSize();
 	}
 
 	public void SetCurrentEntry(string entry)
@@ -247,47 +247,47 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 	private void UseEnemyTemplate(CodexEntry entry)
 	{
 		EnemyTemplate.SetActive(true);
-		string iD = entry.ID;
+		string enemyId = entry.ID;
 		// Builds an enemy from the entry's ID only to read its sprite prefab and its resist,
 		// vulnerability and immunity lists.
-		BaseEnemy baseEnemy = Utility.AddEnemyToObject(null, Utility.GetEnumFromString<EnemyIds>(iD), true, EnemyVariantType.Normal, true);
+		BaseEnemy baseEnemy = Utility.AddEnemyToObject(null, Utility.GetEnumFromString<EnemyIds>(enemyId), true, EnemyVariantType.Normal, true);
 		// The prefab is instantiated far off screen at -9999, -9999 so its sprite can be read
 		// without showing up in the scene.
-		Sprite sprite = (((Component)UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset(baseEnemy.ResourceObject, BundleEnum.Enemies), new Vector3(-9999f, -9999f, 0f), Quaternion.identity).GetComponent<BaseUnitStageObject>()).GetComponentInChildren<SpriteRenderer>()).sprite;
+		Sprite sprite = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset(baseEnemy.ResourceObject, BundleEnum.Enemies), new Vector3(-9999f, -9999f, 0f), Quaternion.identity).GetComponent<BaseUnitStageObject>().GetComponentInChildren<SpriteRenderer>().sprite;
 		EnemyImage.overrideSprite = sprite;
-		((Graphic)EnemyImage).rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+		EnemyImage.rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
 		// Icons from the previously shown enemy are cleared before this enemy's icons are added.
 		foreach (Transform resist in Resists)
 		{
-			UnityEngine.Object.Destroy(((Component)resist).gameObject);
+			UnityEngine.Object.Destroy(resist.gameObject);
 		}
 		foreach (Transform vulnerability in Vulnerabilities)
 		{
-			UnityEngine.Object.Destroy(((Component)vulnerability).gameObject);
+			UnityEngine.Object.Destroy(vulnerability.gameObject);
 		}
 		foreach (Transform immunity in Immunities)
 		{
-			UnityEngine.Object.Destroy(((Component)immunity).gameObject);
+			UnityEngine.Object.Destroy(immunity.gameObject);
 		}
-		foreach (ResistType mResist in baseEnemy.mResists)
+		foreach (ResistType resistType in baseEnemy.mResists)
 		{
-			UiElementWithTooltip debuffIconImage = Utility.GetDebuffIconImage(mResist);
-			((Component)debuffIconImage).transform.SetParent(Resists, worldPositionStays: false);
-			debuffIconImage.SetTooltip(Resist.GetNameFromEnum(mResist) + "\n\n" + Resist.GetDescriptionFromEnum(mResist));
+			UiElementWithTooltip resistIcon = Utility.GetDebuffIconImage(resistType);
+			resistIcon.transform.SetParent(Resists, worldPositionStays: false);
+			resistIcon.SetTooltip(Resist.GetNameFromEnum(resistType) + "\n\n" + Resist.GetDescriptionFromEnum(resistType));
 		}
-		foreach (ResistType mVulnerability in baseEnemy.mVulnerabilities)
+		foreach (ResistType vulnerabilityType in baseEnemy.mVulnerabilities)
 		{
-			UiElementWithTooltip debuffIconImage2 = Utility.GetDebuffIconImage(mVulnerability);
-			((Component)debuffIconImage2).transform.SetParent(Vulnerabilities, worldPositionStays: false);
-			debuffIconImage2.SetTooltip(Resist.GetNameFromEnum(mVulnerability) + "\n\n" + Resist.GetDescriptionFromEnum(mVulnerability));
+			UiElementWithTooltip vulnerabilityIcon = Utility.GetDebuffIconImage(vulnerabilityType);
+			vulnerabilityIcon.transform.SetParent(Vulnerabilities, worldPositionStays: false);
+			vulnerabilityIcon.SetTooltip(Resist.GetNameFromEnum(vulnerabilityType) + "\n\n" + Resist.GetDescriptionFromEnum(vulnerabilityType));
 		}
-		foreach (ResistType mImmunity in baseEnemy.mImmunities)
+		foreach (ResistType immunityType in baseEnemy.mImmunities)
 		{
-			UiElementWithTooltip debuffIconImage3 = Utility.GetDebuffIconImage(mImmunity);
-			((Component)debuffIconImage3).transform.SetParent(Immunities, worldPositionStays: false);
-			debuffIconImage3.SetTooltip(Resist.GetNameFromEnum(mImmunity) + "\n\n" + Resist.GetDescriptionFromEnum(mImmunity));
+			UiElementWithTooltip immunityIcon = Utility.GetDebuffIconImage(immunityType);
+			immunityIcon.transform.SetParent(Immunities, worldPositionStays: false);
+			immunityIcon.SetTooltip(Resist.GetNameFromEnum(immunityType) + "\n\n" + Resist.GetDescriptionFromEnum(immunityType));
 		}
-		((Component)((Component)Vulnerabilities).transform.parent).gameObject.SetActive(baseEnemy.mVulnerabilities.Count > 0);
+		Vulnerabilities.transform.parent.gameObject.SetActive(baseEnemy.mVulnerabilities.Count > 0);
 		// Each fixed ability slot shows the entry ability at the same index; slots past the end of
 		// the entry's list have their parent hidden, and extra entry abilities beyond the slot
 		// count are not shown.
@@ -295,32 +295,32 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 		{
 			if (i < entry.Abilities.Count)
 			{
-				((Component)((TMP_Text)Abilities[i]).transform.parent).gameObject.SetActive(true);
-				((Component)Abilities[i]).gameObject.SetActive(true);
-				((TMP_Text)Abilities[i]).SetText(entry.Abilities[i].Name);
-				((Component)Abilities[i]).GetComponent<UiElementWithTooltip>().SetTooltip(entry.Abilities[i].Description);
+				Abilities[i].transform.parent.gameObject.SetActive(true);
+				Abilities[i].gameObject.SetActive(true);
+				Abilities[i].SetText(entry.Abilities[i].Name);
+				Abilities[i].GetComponent<UiElementWithTooltip>().SetTooltip(entry.Abilities[i].Description);
 			}
 			else
 			{
-				((Component)((TMP_Text)Abilities[i]).transform.parent).gameObject.SetActive(false);
+				Abilities[i].transform.parent.gameObject.SetActive(false);
 			}
 		}
 		for (int j = 0; j < Passives.Length; j++)
 		{
 			if (j < entry.Passives.Count)
 			{
-				((Component)((TMP_Text)Passives[j]).transform.parent).gameObject.SetActive(true);
-				((Component)Passives[j]).gameObject.SetActive(true);
-				((TMP_Text)Passives[j]).SetText(entry.Passives[j].Name);
-				((Component)Passives[j]).GetComponent<UiElementWithTooltip>().SetTooltip(entry.Passives[j].Description);
+				Passives[j].transform.parent.gameObject.SetActive(true);
+				Passives[j].gameObject.SetActive(true);
+				Passives[j].SetText(entry.Passives[j].Name);
+				Passives[j].GetComponent<UiElementWithTooltip>().SetTooltip(entry.Passives[j].Description);
 			}
 			else
 			{
-				((Component)((TMP_Text)Passives[j]).transform.parent).gameObject.SetActive(false);
+				Passives[j].transform.parent.gameObject.SetActive(false);
 			}
 		}
-		((TMP_Text)EnemyName).SetText(entry.Name);
-		((TMP_Text)Description).SetText(entry.Description);
+		EnemyName.SetText(entry.Name);
+		Description.SetText(entry.Description);
 		StartCoroutine(_yooooo());
 	}
 
@@ -366,20 +366,20 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
 		// the end of a shorter list.
 		CurPage = 0;
 		string text = entry.Name;
-		string s = entry.Description;
+		string description = entry.Description;
 		text = Utility.ReplaceTagsInStringForDialogue(ScriptedSceneUiPanel.ParseText(text));
 		// Pages are separated by the literal marker |NEXTPAGE|. With StringSplitOptions.None, text
 		// without the marker gives one page, and a trailing marker gives an empty last page. For
 		// "A|NEXTPAGE|B" the list holds two pages.
-		List<string> pages = new List<string>(Utility.ReplaceTagsInStringForDialogue(ScriptedSceneUiPanel.ParseText(s)).Split(new string[1] { "|NEXTPAGE|" }, StringSplitOptions.None));
-		((TMP_Text)HeaderText).SetText(text);
+		List<string> pages = new List<string>(Utility.ReplaceTagsInStringForDialogue(ScriptedSceneUiPanel.ParseText(description)).Split(new string[1] { "|NEXTPAGE|" }, StringSplitOptions.None));
+		HeaderText.SetText(text);
 		PagesText = pages;
 		SetupPages();
 	}
 
 	public void SetItem(ReadableItem item)
 	{
-		((TMP_Text)HeaderText).SetText(item.itemName);
+		HeaderText.SetText(item.itemName);
 		// This appends to the current pages rather than replacing them and does not reset CurPage,
 		// so any earlier pages stay ahead of the item's text.
 		PagesText.AddRange(item.LongFormText);
@@ -413,15 +413,15 @@ public class CodexManager : InputHandlerBase, IPointerClickHandler
         // three pages on the second, the counter gets "2" and "3" and both buttons show.
         if (PagesText.Count > 1)
         {
-            ((TMP_Text)JournalDescription).SetText(PagesText[CurPage]);
+            JournalDescription.SetText(PagesText[CurPage]);
             PrevButton.SetActive(CurPage >= 1);
             NextButton.SetActive(CurPage + 1 < PagesText.Count);
-            ((TMP_Text)PaperPageText).SetText(LocalizationManager.GetTranslation("tio_PageNum", (CurPage + 1).ToString(), PagesText.Count.ToString(), true, 0, true, false, null, null));
+            PaperPageText.SetText(LocalizationManager.GetTranslation("tio_PageNum", (CurPage + 1).ToString(), PagesText.Count.ToString(), true, 0, true, false, null, null));
         }
         else
         {
-            ((TMP_Text)JournalDescription).SetText(PagesText[0]);
-            ((TMP_Text)PaperPageText).SetText("");
+            JournalDescription.SetText(PagesText[0]);
+            PaperPageText.SetText("");
             PrevButton.SetActive(false);
             NextButton.SetActive(false);
         }
