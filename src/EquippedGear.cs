@@ -188,31 +188,31 @@ public class EquippedGear
   {
     if(item != null)
     {
-      bool flag = false;
+      bool isEquipped = false;
       switch(item.itemType)
       {
         case ItemType.Armor:
-          flag = (object) mArmorItem == (object) item;
+          isEquipped = mArmorItem == item;
           break;
         case ItemType.Weapon:
-          flag = (object) mWeaponItem == (object) item;
+          isEquipped = mWeaponItem == item;
           break;
         case ItemType.Accessory:
-          flag = (object) mArtifactItem == (object) item;
+          isEquipped = mArtifactItem == item;
           break;
         case ItemType.Head:
-          flag = (object) mHeadItem == (object) item;
+          isEquipped = mHeadItem == item;
           break;
         case ItemType.OffHand:
-          flag = (object) mOffhandItem == (object) item;
+          isEquipped = mOffhandItem == item;
           break;
       }
-      if(flag)
+      if(isEquipped)
       {
         switch(item.itemType)
         {
           case ItemType.Armor:
-            mArmorItem = (Equipment) null;
+            mArmorItem = null;
             break;
           case ItemType.Weapon:
             // An emptied weapon slot falls back to a fresh copy of the class default weapon, with
@@ -223,23 +223,23 @@ public class EquippedGear
               mWeaponItem.AllowedEnchantmentSlots = mWeaponItem.StartingEnchantmentSlots = 0;
               break;
             }
-            mWeaponItem = (Equipment) null;
+            mWeaponItem = null;
             break;
           case ItemType.Accessory:
-            mArtifactItem = (Equipment) null;
+            mArtifactItem = null;
             break;
           case ItemType.Head:
-            mHeadItem = (Equipment) null;
+            mHeadItem = null;
             break;
           case ItemType.OffHand:
-            mOffhandItem = (Equipment) null;
+            mOffhandItem = null;
             break;
         }
       }
     }
     // The removal event fires even when item is null or was not equipped, so listeners must cope
     // with a null or unequipped item.
-    Equipment equipment = (Equipment) null;
+    Equipment equipment = null;
     if(item != null && item is Equipment)
       equipment = item as Equipment;
     EventManager.Instance.TriggerOnGearEquipmentRemoved(Character, equipment);
@@ -318,42 +318,42 @@ public class EquippedGear
   /// </summary>
   public bool EquipItem(Equipment item)
   {
-    bool flag = false;
-    if(item != null && ((double) item.Durability.CurrentDurability > 0.0 || GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON))
+    bool equipped = false;
+    if(item != null && (item.Durability.CurrentDurability > 0.0 || GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON))
     {
       switch (item.itemType)
       {
         case ItemType.Armor:
-          UnequipItem((Item) mArmorItem);
+          UnequipItem(mArmorItem);
           mArmorItem = item;
-          flag = true;
+          equipped = true;
           break;
         case ItemType.Weapon:
-          UnequipItem((Item) mWeaponItem);
+          UnequipItem(mWeaponItem);
           mWeaponItem = item;
-          flag = true;
+          equipped = true;
           break;
         case ItemType.Accessory:
-          UnequipItem((Item) mArtifactItem);
+          UnequipItem(mArtifactItem);
           mArtifactItem = item;
-          flag = true;
+          equipped = true;
           break;
         case ItemType.Head:
-          UnequipItem((Item) mHeadItem);
+          UnequipItem(mHeadItem);
           mHeadItem = item;
-          flag = true;
+          equipped = true;
           break;
         case ItemType.OffHand:
-          UnequipItem((Item) mOffhandItem);
+          UnequipItem(mOffhandItem);
           mOffhandItem = item;
-          flag = true;
+          equipped = true;
           break;
       }
     }
     // This fires the removal event, not an equip event, and it fires even when the equip was
     // refused.
     EventManager.Instance.TriggerOnGearEquipmentRemoved(Character, item);
-    return flag;
+    return equipped;
   }
 
   /// <summary>
@@ -362,30 +362,30 @@ public class EquippedGear
   /// </summary>
   public void RemoveBrokenGear(BaseClass bc)
   {
-    if(mArmorItem != null && (double) mArmorItem.Durability.CurrentDurability <= 0.0)
+    if(mArmorItem != null && mArmorItem.Durability.CurrentDurability <= 0.0)
     {
       mArmorItem.DestroyItem(bc);
-      UnequipItem((Item) mArmorItem);
+      UnequipItem(mArmorItem);
     }
-    if(mWeaponItem != null && (double) mWeaponItem.Durability.CurrentDurability <= 0.0)
+    if(mWeaponItem != null && mWeaponItem.Durability.CurrentDurability <= 0.0)
     {
       mWeaponItem.DestroyItem(bc);
-      UnequipItem((Item) mWeaponItem);
+      UnequipItem(mWeaponItem);
     }
-    if(mArtifactItem != null && (double) mArtifactItem.Durability.CurrentDurability <= 0.0)
+    if(mArtifactItem != null && mArtifactItem.Durability.CurrentDurability <= 0.0)
     {
       mArtifactItem.DestroyItem(bc);
-      UnequipItem((Item) mArtifactItem);
+      UnequipItem(mArtifactItem);
     }
-    if(mHeadItem != null && (double) mHeadItem.Durability.CurrentDurability <= 0.0)
+    if(mHeadItem != null && mHeadItem.Durability.CurrentDurability <= 0.0)
     {
       mHeadItem.DestroyItem(bc);
-      UnequipItem((Item) mHeadItem);
+      UnequipItem(mHeadItem);
     }
-    if(mOffhandItem == null || (double) mOffhandItem.Durability.CurrentDurability > 0.0)
+    if(mOffhandItem == null || mOffhandItem.Durability.CurrentDurability > 0.0)
       return;
     mOffhandItem.DestroyItem(bc);
-    UnequipItem((Item) mOffhandItem);
+    UnequipItem(mOffhandItem);
   }
 
   /// <summary>
@@ -400,8 +400,8 @@ public class EquippedGear
         // An item that turns into something else when broken is not returned to the inventory
         // here.
         if(mArmorItem.TurnIntoThisWhenBroken == "")
-          PartyManager.Instance.AddItemToInventory((Item) mArmorItem, false);
-        mArmorItem = (Equipment) null;
+          PartyManager.Instance.AddItemToInventory(mArmorItem, false);
+        mArmorItem = null;
       }
       // Raised for an item that reached 0 % durability but was not removed by TakeDamage.
       if(mArmorItem != null && mArmorItem.Durability.DurabilityPercent <= 0.0f)
@@ -412,14 +412,14 @@ public class EquippedGear
       if(mWeaponItem.TakeDamage(dmg))
       {
         if(mWeaponItem.TurnIntoThisWhenBroken == "")
-          PartyManager.Instance.AddItemToInventory((Item) mWeaponItem, false);
+          PartyManager.Instance.AddItemToInventory(mWeaponItem, false);
         if(Character.DefaultWeapon != "")
         {
           mWeaponItem = DynamicDataManager.Instance.LootManager.GetCopyOfItem(Character.DefaultWeapon) as WeaponEquipment;
           mWeaponItem.AllowedEnchantmentSlots = mWeaponItem.StartingEnchantmentSlots = 0;
         }
         else
-          mWeaponItem = (Equipment) null;
+          mWeaponItem = null;
       }
       if(mWeaponItem != null && mWeaponItem.Durability.DurabilityPercent <= 0.0f)
         EventManager.Instance.TriggerOnGearHit0Durability(Character, mWeaponItem);
@@ -429,8 +429,8 @@ public class EquippedGear
       if(mArtifactItem.TakeDamage(dmg))
       {
         if(mArtifactItem.TurnIntoThisWhenBroken == "")
-          PartyManager.Instance.AddItemToInventory((Item) mArtifactItem, false);
-        mArtifactItem = (Equipment) null;
+          PartyManager.Instance.AddItemToInventory(mArtifactItem, false);
+        mArtifactItem = null;
       }
       if(mArtifactItem != null && mArtifactItem.Durability.DurabilityPercent <= 0.0f)
         EventManager.Instance.TriggerOnGearHit0Durability(Character, mArtifactItem);
@@ -440,8 +440,8 @@ public class EquippedGear
       if(mHeadItem.TakeDamage(dmg))
       {
         if(mHeadItem.TurnIntoThisWhenBroken == "")
-          PartyManager.Instance.AddItemToInventory((Item) mHeadItem, false);
-        mHeadItem = (Equipment) null;
+          PartyManager.Instance.AddItemToInventory(mHeadItem, false);
+        mHeadItem = null;
       }
       if(mHeadItem != null && mHeadItem.Durability.DurabilityPercent <= 0.0f)
         EventManager.Instance.TriggerOnGearHit0Durability(Character, mHeadItem);
@@ -451,8 +451,8 @@ public class EquippedGear
     if(mOffhandItem.TakeDamage(dmg))
     {
       if(mOffhandItem.TurnIntoThisWhenBroken == "")
-        PartyManager.Instance.AddItemToInventory((Item) mOffhandItem, false);
-      mOffhandItem = (Equipment) null;
+        PartyManager.Instance.AddItemToInventory(mOffhandItem, false);
+      mOffhandItem = null;
     }
     if(mOffhandItem != null && mOffhandItem.Durability.DurabilityPercent <= 0.0f)
       EventManager.Instance.TriggerOnGearHit0Durability(Character, mOffhandItem);
@@ -463,17 +463,17 @@ public class EquippedGear
     switch(itemType)
     {
       case ItemType.Armor:
-        return (Item) mArmorItem;
+        return mArmorItem;
       case ItemType.Weapon:
-        return (Item) mWeaponItem;
+        return mWeaponItem;
       case ItemType.Accessory:
-        return (Item) mArtifactItem;
+        return mArtifactItem;
       case ItemType.Head:
-        return (Item) mHeadItem;
+        return mHeadItem;
       case ItemType.OffHand:
-        return (Item) mOffhandItem;
+        return mOffhandItem;
       default:
-        return (Item) null;
+        return null;
     }
   }
 
@@ -481,15 +481,15 @@ public class EquippedGear
   {
     List<Item> equippedItems = new List<Item>();
     if(mArmorItem != null)
-      equippedItems.Add((Item) mArmorItem);
+      equippedItems.Add(mArmorItem);
     if(mWeaponItem != null)
-      equippedItems.Add((Item) mWeaponItem);
+      equippedItems.Add(mWeaponItem);
     if(mArtifactItem != null)
-      equippedItems.Add((Item) mArtifactItem);
+      equippedItems.Add(mArtifactItem);
     if(mHeadItem != null)
-      equippedItems.Add((Item) mHeadItem);
+      equippedItems.Add(mHeadItem);
     if(mOffhandItem != null)
-      equippedItems.Add((Item) mOffhandItem);
+      equippedItems.Add(mOffhandItem);
     return equippedItems;
   }
 
@@ -537,12 +537,12 @@ public class EquippedGear
     // Waits for the file load to finish, then a further 0.1 s, before resolving IDs against the
     // guild.
     while(SaveLoadManager.Instance.IsCurrentlyLoadingFile)
-      yield return (object) null;
-    yield return (object) new UnityEngine.WaitForSeconds(0.1f);
+      yield return null;
+    yield return new UnityEngine.WaitForSeconds(0.1f);
     if(armorId != string.Empty)
       mArmorItem = GuildManager.Instance.GetItemByID(new ShortGuid(armorId)) as Equipment;
     else
-      mArmorItem = (Equipment) null;
+      mArmorItem = null;
     // A stored ID equal to the default weapon is treated as empty, so a fresh default copy is made
     // instead.
     if(weaponId == Character.DefaultWeapon)
@@ -559,16 +559,16 @@ public class EquippedGear
         mWeaponItem.AllowedEnchantmentSlots = mWeaponItem.StartingEnchantmentSlots = 0;
       }
       else
-        mWeaponItem = (Equipment) null;
+        mWeaponItem = null;
     }
     if(artifactId != string.Empty)
       mArtifactItem = GuildManager.Instance.GetItemByID(new ShortGuid(artifactId)) as Equipment;
     else
-      mArtifactItem = (Equipment) null;
+      mArtifactItem = null;
     if(offhandId != string.Empty)
       mOffhandItem = GuildManager.Instance.GetItemByID(new ShortGuid(offhandId)) as Equipment;
     else
-      mOffhandItem = (Equipment) null;
+      mOffhandItem = null;
     // The post-load check runs only for members of the current party while in the game scene.
     if(GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && PartyManager.Instance.GetCurrentParty().Contains(Character))
       PartyManager.Instance.PostCharacterLoadCheck(Character);
