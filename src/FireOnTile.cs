@@ -69,17 +69,17 @@ public class FireOnTile : EffectedTile
         }
     }
 
-    public void _OnEnterCell(BaseClass obj)
+    public void _OnEnterCell(BaseClass character)
     {
-        if (obj != null)
+        if (character != null)
         {
-            if (!obj.CanBeBurnedByFireTiles())
+            if (!character.CanBeBurnedByFireTiles())
             {
                 return;
             }
             // Entering fire cannot be undone, because the burn has already been applied.
-            obj.CanUndoMovement = false;
-            obj.ApplyBurnToTarget(BurnLength, BurnStacksToAdd);
+            character.CanUndoMovement = false;
+            character.ApplyBurnToTarget(BurnLength, BurnStacksToAdd);
         }
     }
 

@@ -64,13 +64,13 @@ public class OutlawBladedancer : BaseEnemy
 		danceChargeSkill.ChannelTurnLength = 4;
 		danceChargeSkill.PanToTargetOnUse = (danceChargeSkill.ShowTargettingOnCell = false);
 		mSkills.Add(danceChargeSkill);
-		SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("DanceOfDeath", this);
-		simpleSkillWithCallback.InitWeaponAttack(ResistType.NONE, "Dance of Death", "", 0f, FModEvents.BladeDancerDanceAttack, "", 1, "Attack1", DanceAttackCallback, SkillTypeClassification.MELEE_DMG);
-		simpleSkillWithCallback.PreventMovement = true;
-		simpleSkillWithCallback.CanTargetEmptyCell = true;
-		simpleSkillWithCallback.VoiceTrack = VoicePack.OnDealDamage1;
-		simpleSkillWithCallback.ShowTargettingOnCell = false;
-		mSkills.Add(simpleSkillWithCallback);
+		SimpleSkillWithCallback danceOfDeathSkill = new SimpleSkillWithCallback("DanceOfDeath", this);
+		danceOfDeathSkill.InitWeaponAttack(ResistType.NONE, "Dance of Death", "", 0f, FModEvents.BladeDancerDanceAttack, "", 1, "Attack1", DanceAttackCallback, SkillTypeClassification.MELEE_DMG);
+		danceOfDeathSkill.PreventMovement = true;
+		danceOfDeathSkill.CanTargetEmptyCell = true;
+		danceOfDeathSkill.VoiceTrack = VoicePack.OnDealDamage1;
+		danceOfDeathSkill.ShowTargettingOnCell = false;
+		mSkills.Add(danceOfDeathSkill);
 		ClassName = "OutlawBladedancer";
 		ClassDescription = "<elementdark></elementdark>Human";
 		PreferredCol = CombatPositionCol.FRONT;
@@ -112,15 +112,15 @@ public class OutlawBladedancer : BaseEnemy
 	public override void SetChanneledTargets()
 	{
 		base.SetChanneledTargets();
-		Cell celInDirection = base.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT);
-		if (celInDirection != null)
+		Cell sideCell = base.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT);
+		if (sideCell != null)
 		{
-			AddHexAttackWarning(celInDirection as MyHexagon);
+			AddHexAttackWarning(sideCell as MyHexagon);
 		}
-		celInDirection = base.StageObject.Cell.GetCelInDirection(HexDirection.LEFT);
-		if (celInDirection != null)
+		sideCell = base.StageObject.Cell.GetCelInDirection(HexDirection.LEFT);
+		if (sideCell != null)
 		{
-			AddHexAttackWarning(celInDirection as MyHexagon);
+			AddHexAttackWarning(sideCell as MyHexagon);
 		}
 	}
 
@@ -139,10 +139,10 @@ public class OutlawBladedancer : BaseEnemy
 			hexDirection = ((!base.StageObject.IsFacingRight) ? HexDirection.LEFT : HexDirection.RIGHT);
 		}
 		hitBehindFirst = false;
-		Cell celInDirection = base.StageObject.Cell.GetCelInDirection(hexDirection);
-		if (celInDirection != null)
+		Cell struckCell = base.StageObject.Cell.GetCelInDirection(hexDirection);
+		if (struckCell != null)
 		{
-			Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(celInDirection);
+			Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(struckCell);
 			if (unitOfCell != null)
 			{
 				// The strike deals 1.5 times the skill's damage against that unit. It hits
@@ -206,61 +206,61 @@ public class OutlawBladedancer : BaseEnemy
 		}
 		if (skill.IdName == "Channel")
 		{
-			Cell celInDirection = cell.GetCelInDirection(HexDirection.LEFT);
-			Cell celInDirection2 = cell.GetCelInDirection(HexDirection.RIGHT);
+			Cell leftCell = cell.GetCelInDirection(HexDirection.LEFT);
+			Cell rightCell = cell.GetCelInDirection(HexDirection.RIGHT);
 			// Both side cells must exist and be playable, or a channelled sweep from here would
 			// fall partly off the grid.
-			if (celInDirection == null || !celInDirection.ValidHexInCombat || celInDirection2 == null || !celInDirection2.ValidHexInCombat)
+			if (leftCell == null || !leftCell.ValidHexInCombat || rightCell == null || !rightCell.ValidHexInCombat)
 			{
 				return 0f;
 			}
-			int num = 0;
-			if (celInDirection.Unit != null)
+			int targetsBeside = 0;
+			if (leftCell.Unit != null)
 			{
-				if (!celInDirection.Unit.CharacterClass.IsGoodGuy)
+				if (!leftCell.Unit.CharacterClass.IsGoodGuy)
 				{
 					return 0f;
 				}
-				num++;
+				targetsBeside++;
 			}
-			if (celInDirection2.Unit != null)
+			if (rightCell.Unit != null)
 			{
-				if (!celInDirection2.Unit.CharacterClass.IsGoodGuy)
+				if (!rightCell.Unit.CharacterClass.IsGoodGuy)
 				{
 					return 0f;
 				}
-				num++;
+				targetsBeside++;
 			}
 			// Scores 10 only when both sides hold good-guy units. A cell with an ally on either
 			// side scores 0 so the sweep never hits friends.
-			return (num == 2) ? 10 : 0;
+			return (targetsBeside == 2) ? 10 : 0;
 		}
 		return 1f;
 	}
 
 	public override List<AiCombatDesire> DoCombatAi()
 	{
-		List<AiCombatDesire> list = new List<AiCombatDesire>();
+		List<AiCombatDesire> desires = new List<AiCombatDesire>();
 		// While channelling, the strike is the only desire, and it may fire even when the side
 		// cells are empty.
 		if (danceAttackChanneling)
 		{
 			AiCombatDesire aiCombatDesire = new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("DanceOfDeath"));
 			aiCombatDesire.CanStillAttackWithoutTarget = true;
-			list.Add(aiCombatDesire);
+			desires.Add(aiCombatDesire);
 		}
 		else
 		{
 			AiCombatDesire aiCombatDesire = new AiCombatDesire(AiCombatDesireType.SpellAttack, GetSkillById("Channel"));
-			list.Add(aiCombatDesire);
+			desires.Add(aiCombatDesire);
 			if (base.StageObject.Cell.GetNeighbourOpponents(true, base.StageObject.Cell).Count == 0)
 			{
 				aiCombatDesire = new AiCombatDesire(AiCombatDesireType.BuffSelf, GetSkillById("Hone"));
 				aiCombatDesire.CanStillAttackWithoutTarget = true;
-				list.Add(aiCombatDesire);
+				desires.Add(aiCombatDesire);
 			}
-			list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Slice")));
+			desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Slice")));
 		}
-		return list;
+		return desires;
 	}
 }

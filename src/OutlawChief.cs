@@ -84,11 +84,11 @@ public class OutlawChief : BaseEnemy
 	{
 		// Applies by class name, so every subclass with "Outlaw" in its ClassName is affected.
 		// BlackSkull and Woodsman variants are not.
-		foreach (Unit item in character.StageObject.Cell.GetNeighbourOpponents(false, null))
+		foreach (Unit neighbour in character.StageObject.Cell.GetNeighbourOpponents(false, null))
 		{
-			if (item.CharacterClass.ClassName.Contains("Outlaw") && !item.CharacterClass.HasDebuff("debuffWaver"))
+			if (neighbour.CharacterClass.ClassName.Contains("Outlaw") && !neighbour.CharacterClass.HasDebuff("debuffWaver"))
 			{
-				item.CharacterClass.AddDebuff(new DebuffWaver(item.CharacterClass, 99));
+				neighbour.CharacterClass.AddDebuff(new DebuffWaver(neighbour.CharacterClass, 99));
 			}
 		}
 	}
@@ -124,8 +124,8 @@ public class OutlawChief : BaseEnemy
 						{
 							return 0f;
 						}
-						Cell celInDirection = cell.GetCelInDirection(Hexagon.GetHexDirection(cell, target.StageObject.Cell));
-						if (celInDirection.IsTaken)
+						Cell cellTowardTarget = cell.GetCelInDirection(Hexagon.GetHexDirection(cell, target.StageObject.Cell));
+						if (cellTowardTarget.IsTaken)
 						{
 							return 0f;
 						}
@@ -143,28 +143,28 @@ public class OutlawChief : BaseEnemy
 
 	public override List<AiCombatDesire> DoCombatAi()
 	{
-		List<AiCombatDesire> list = new List<AiCombatDesire>();
-		int num = Random.Range(0, 100);
-		int num2 = 0;
+		List<AiCombatDesire> desires = new List<AiCombatDesire>();
+		int roll = Random.Range(0, 100);
+		int adjacentAllies = 0;
 		List<Cell> validCellNeighboursWithUnits = base.StageObject.Cell.GetValidCellNeighboursWithUnits();
-		foreach (Cell item in validCellNeighboursWithUnits)
+		foreach (Cell neighbourCell in validCellNeighboursWithUnits)
 		{
-			if (!item.Unit.CharacterClass.IsGoodGuy)
+			if (!neighbourCell.Unit.CharacterClass.IsGoodGuy)
 			{
-				num2++;
+				adjacentAllies++;
 			}
 		}
 		// Each adjacent non-good-guy ally adds 35 to the chance out of 100. One ally gives 36/100,
 		// since 0 to 35 inclusive passes. Three or more allies always pass.
-		if (num2 > 0 && num <= num2 * 35)
+		if (adjacentAllies > 0 && roll <= adjacentAllies * 35)
 		{
 			AiCombatDesire aiCombatDesire = new AiCombatDesire(AiCombatDesireType.BuffSelf, GetSkillById("NoQuarter"));
 			aiCombatDesire.CanStillAttackWithoutTarget = true;
-			list.Add(aiCombatDesire);
+			desires.Add(aiCombatDesire);
 		}
-		list.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("LeapingStrike")));
-		list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Stagger")));
-		list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("MarkAndCleave")));
-		return list;
+		desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("LeapingStrike")));
+		desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Stagger")));
+		desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("MarkAndCleave")));
+		return desires;
 	}
 }
