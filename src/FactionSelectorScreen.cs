@@ -267,14 +267,14 @@ public class FactionSelectorScreen : InputHandlerBase
                 }
                 for (var i = 0; i < houses.Count; i++)
                 {
-                    var some = Instantiate(ListItemPrefab, Tsr.content);
+                    var row = Instantiate(ListItemPrefab, Tsr.content);
                     // The first child is switched on for every other row, which gives the list
                     // alternating row shading.
-                    some.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
-                    some.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
+                    row.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
+                    row.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
                     // SetHouse is called before SetFaction could run, so the House field a faction
                     // row relies on is set only on house rows.
-                    some.GetComponent<FactionRowItem>().SetHouse(houses[i]);
+                    row.GetComponent<FactionRowItem>().SetHouse(houses[i]);
                 }
                 break;
             case RepFilter.Cities:
@@ -294,10 +294,10 @@ public class FactionSelectorScreen : InputHandlerBase
                 }
                 for (var i = 0; i < citydataList.Count; i++)
                 {
-                    var some = Instantiate(ListItemPrefab, Tsr.content);
-                    some.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
-                    some.GetComponent<FactionRowItem>().SetCity(citydataList[i]);
-                    some.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
+                    var row = Instantiate(ListItemPrefab, Tsr.content);
+                    row.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
+                    row.GetComponent<FactionRowItem>().SetCity(citydataList[i]);
+                    row.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
                 }
                 break;
             case RepFilter.Factions:
@@ -314,10 +314,10 @@ public class FactionSelectorScreen : InputHandlerBase
 
                 for (var i = 0; i < factions.Count; i++)
                 {
-                    var some = Instantiate(ListItemPrefab, Tsr.content);
-                    some.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
-                    some.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
-                    some.GetComponent<FactionRowItem>().SetFaction(factions[i]);
+                    var row = Instantiate(ListItemPrefab, Tsr.content);
+                    row.transform.GetChild(0).gameObject.SetActive(i % 2 == 0);
+                    row.GetComponent<FactionRowItem>().SelectedCallback = SelectCallback;
+                    row.GetComponent<FactionRowItem>().SetFaction(factions[i]);
                 }
                 break;
         }

@@ -79,12 +79,12 @@ public class GuildUpgrades
         }
     }
 
-    public void AddRenown(int num)
+    public void AddRenown(int amount)
     {
         int level = RenownLevel;
         // Scales the gain by the difficulty rate and rounds, so a small gain under a low rate can
         // add nothing.
-        float renownMod = num * SystemsManager.Instance.DifficultyOptions.RenownGainRates;
+        float renownMod = amount * SystemsManager.Instance.DifficultyOptions.RenownGainRates;
 
         mRenownPoints += renownMod.RoundToInt();
 
@@ -738,10 +738,10 @@ public class GuildUpgrades
         // Writes the count and then id and unlock flag pairs, followed by renown and perk points;
         // LoadData reads the same order.
         writer.Write<int>(PerksById.Keys.Count);
-        foreach (GuildPerkUpgrade per in PerksById.Values)
+        foreach (GuildPerkUpgrade perk in PerksById.Values)
         {
-            writer.Write<string>(per.UniqueId);
-            writer.Write<bool>(per.IsUnlocked);
+            writer.Write<string>(perk.UniqueId);
+            writer.Write<bool>(perk.IsUnlocked);
         }
 
         writer.Write<int>(RenownPoints);
@@ -795,9 +795,9 @@ public class GuildUpgrades
         // renown level at two per level below 15 and one after, discarding the refund above.
         if (SaveLoadManager.Instance.CurSaveFileHeader.VersionNum < Boot.Update9014BuildNumber)
         {
-            foreach (List<GuildPerkData> list in PerksByCategory.Values)
+            foreach (List<GuildPerkData> categoryPerks in PerksByCategory.Values)
             {
-                foreach (GuildPerkData data in list)
+                foreach (GuildPerkData data in categoryPerks)
                 {
                     foreach (GuildPerkUpgrade upgrade in data.Upgrades)
                     {
