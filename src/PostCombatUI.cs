@@ -80,15 +80,15 @@ public class PostCombatUI : InputHandlerBase
 
 	private void LootAll()
 	{
-		foreach (Transform transform in this.ScrollRect.content.transform)
+		foreach (Transform slot in this.ScrollRect.content.transform)
 		{
-			if (transform.GetComponent<InvItemGraphic>().item != null)
+			if (slot.GetComponent<InvItemGraphic>().item != null)
 			{
 				FModSounds.Instance.PlayOneShot(FModEvents.LootItems, null);
-				PartyManager.Instance.AddItemToInventory(transform.GetComponent<InvItemGraphic>().item, true);
+				PartyManager.Instance.AddItemToInventory(slot.GetComponent<InvItemGraphic>().item, true);
 				// The slot is emptied but kept, so the CloseScreen scan that follows sees it as
 				// empty.
-				transform.GetComponent<InvItemGraphic>().SetItem(null);
+				slot.GetComponent<InvItemGraphic>().SetItem(null);
 			}
 		}
 	}
@@ -110,38 +110,38 @@ public class PostCombatUI : InputHandlerBase
 		if (this.CanCloseScreen() && !this.IsExiting)
 		{
 			FModSounds.Instance.PlayOneShot(FModEvents.ClosePopup, null);
-			bool flag = true;
-			bool flag2 = false;
+			bool allSlotsEmpty = true;
+			bool foundKey = false;
 			// The scan checks every slot and stops early once the dungeon key is found. The key
 			// warning appears when any filled slot holds the dungeon key.
-			foreach (Transform transform in this.ScrollRect.content.transform)
+			foreach (Transform slot in this.ScrollRect.content.transform)
 			{
-				if (transform.GetComponent<InvItemGraphic>().item != null)
+				if (slot.GetComponent<InvItemGraphic>().item != null)
 				{
-					if (transform.GetComponent<InvItemGraphic>().item.uniqueID == "tio_DungeonKey")
+					if (slot.GetComponent<InvItemGraphic>().item.uniqueID == "tio_DungeonKey")
 					{
-						flag2 = true;
+						foundKey = true;
 					}
-					flag = false;
-					if (flag2)
+					allSlotsEmpty = false;
+					if (foundKey)
 					{
 						break;
 					}
 				}
 			}
 			// When nothing is left, the screen exits without a prompt.
-			if (flag)
+			if (allSlotsEmpty)
 			{
 				this.ShowExitAnim();
 				return;
 			}
-			if (flag2)
+			if (foundKey)
 			{
 				// The key warning only offers OK, so the player has to take the key before
 				// leaving.
-				GenPop genPop2 = PopupManager.Instance.SpawnSimpleGenPop("Important Item", "You are about to leave behind an important item. We might need that key so make sure to grab it.", true);
-				genPop2.AddOkButton();
-				genPop2.Show(true);
+				GenPop keyPopup = PopupManager.Instance.SpawnSimpleGenPop("Important Item", "You are about to leave behind an important item. We might need that key so make sure to grab it.", true);
+				keyPopup.AddOkButton();
+				keyPopup.Show(true);
 				return;
 			}
 			GenPop genPop = PopupManager.Instance.SpawnSimpleGenPop("Leave Loot?", "Anything we leave behind will be gone, are we sure we don't need it?", true);
@@ -171,20 +171,20 @@ public class PostCombatUI : InputHandlerBase
 		if (this.CanCloseScreen())
 		{
 			// Dungeon time advances by one combat step for each round fought.
-			TioDungeons.Instance.MapManager.DungeonTime.AdvanceTime(TimeActionEnum.Combat, (float)CombatEngineTIO.Instance.NumRounds);
+			TioDungeons.Instance.MapManager.DungeonTime.AdvanceTime(TimeActionEnum.Combat, CombatEngineTIO.Instance.NumRounds);
 			// A loss event only runs when nobody is alive, and a win event only when someone is.
 			// If the matching event is empty, a wipe exits the dungeon and a survival returns to
 			// the tile view.
-			bool flag = PartyManager.Instance.GetCurrentAliveParty(true, true).Count > 0;
-			if (this.Encounter.PostBattleLossEvent != null && this.Encounter.PostBattleLossEvent != "" && !flag)
+			bool partySurvived = PartyManager.Instance.GetCurrentAliveParty(true, true).Count > 0;
+			if (this.Encounter.PostBattleLossEvent != null && this.Encounter.PostBattleLossEvent != "" && !partySurvived)
 			{
 				NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, this.Encounter.PostBattleLossEvent);
 			}
-			else if (this.Encounter.PostBattleEvent != null && this.Encounter.PostBattleEvent != "" && flag)
+			else if (this.Encounter.PostBattleEvent != null && this.Encounter.PostBattleEvent != "" && partySurvived)
 			{
 				NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, this.Encounter.PostBattleEvent);
 			}
-			else if (!flag)
+			else if (!partySurvived)
 			{
 				if (PartyManager.Instance.CurrentCachedQuest != null)
 				{
@@ -254,11 +254,11 @@ public class PostCombatUI : InputHandlerBase
 			}
 			for (int i = 0; i < currentAliveParty.Count; i++)
 			{
-				EndOfCombatPartyXPGet component = UnityEngine.Object.Instantiate<EndOfCombatPartyXPGet>(this.EndOfCombatPartyXPGetPrefab, (i < 5) ? this.Layout.transform : this.Layout2.transform);
+				EndOfCombatPartyXPGet xpPanel = UnityEngine.Object.Instantiate<EndOfCombatPartyXPGet>(this.EndOfCombatPartyXPGetPrefab, (i < 5) ? this.Layout.transform : this.Layout2.transform);
 				// Each panel's start is staggered by 0.15 s per index, for example 0.45 s for the
 				// fourth panel.
-				component.SetCharacter(currentAliveParty[i], this, this.XPGained, (float)i * 0.15f);
-				this.CharacterXpComponents.Add(component);
+				xpPanel.SetCharacter(currentAliveParty[i], this, this.XPGained, i * 0.15f);
+				this.CharacterXpComponents.Add(xpPanel);
 			}
 		}
 		// IsSetup only becomes true after this delay, so CanCloseScreen returns false until then.
@@ -267,10 +267,9 @@ public class PostCombatUI : InputHandlerBase
 
 	private void DestroyLists()
 	{
-		foreach (object obj in this.ScrollRect.content.transform)
+		foreach (Transform slot in this.ScrollRect.content.transform)
 		{
-			Transform transform = (Transform)obj;
-			UnityEngine.Object.Destroy(transform.gameObject);
+			UnityEngine.Object.Destroy(slot.gameObject);
 		}
 	}
 
@@ -278,8 +277,8 @@ public class PostCombatUI : InputHandlerBase
 	{
 		encounter.SetEncounterRewards();
 		this.Encounter = encounter;
-		bool flag = PartyManager.Instance.GetCurrentAliveParty(true, false).Count > 0;
-		if (flag)
+		bool partySurvived = PartyManager.Instance.GetCurrentAliveParty(true, false).Count > 0;
+		if (partySurvived)
 		{
 			// Enemy XP is summed and split evenly across the living party. For example, 300 XP
 			// with 3 alive gives each 100 (integer division). The dungeon XP modifier is applied
@@ -293,7 +292,7 @@ public class PostCombatUI : InputHandlerBase
 			}
 			if (PartyManager.Instance.HasDungeonMod(DungeonModsEnum.XP))
 			{
-				this.XPGained = Mathf.RoundToInt((float)this.XPGained * PartyManager.Instance.GetDungeonMod(DungeonModsEnum.XP).Value);
+				this.XPGained = Mathf.RoundToInt(this.XPGained * PartyManager.Instance.GetDungeonMod(DungeonModsEnum.XP).Value);
 			}
 		}
 		this.DescriptionText.SetText(LocalizationManager.GetTranslation("tio_PostCombatUiMsg", this.XPGained.ToString(), true, 0, true, false, null, null));
@@ -302,112 +301,112 @@ public class PostCombatUI : InputHandlerBase
 		{
 			this.ScrollRect.SetCurSelection();
 		}
-		if (flag)
+		if (partySurvived)
 		{
 			List<InvItemGraphic> itemGraphics = new List<InvItemGraphic>();
-			int num = 0;
-			List<string> list = new List<string>();
+			int rolledDrops = 0;
+			List<string> droppedIds = new List<string>();
 			foreach (BaseEnemy baseEnemy in this.Encounter.mEnemies)
 			{
-				foreach (string text in baseEnemy.ItemIdToDrop)
+				foreach (string dropEntry in baseEnemy.ItemIdToDrop)
 				{
 					// A drop entry is "id" or "id:chance", where chance is a fraction. For
 					// example, "x:0.25" passes on a roll of 0–25 out of 0–99.
-					string[] array = text.Split(new char[]
+					string[] dropParts = dropEntry.Split(new char[]
 					{
 						':'
 					});
-					bool flag2 = true;
-					if (array.Length > 1)
+					bool dropRolled = true;
+					if (dropParts.Length > 1)
 					{
-						flag2 = (global::UnityEngine.Random.Range(0, 100) <= Utility.RoundToInt(float.Parse(array[1]) * 100f));
+						dropRolled = (global::UnityEngine.Random.Range(0, 100) <= Utility.RoundToInt(float.Parse(dropParts[1]) * 100f));
 					}
 					// When the same id comes up again in this battle, it is only added on a
 					// further 25% roll (25–99 out of 0–99).
-					if (flag2 && (!list.Contains(array[0]) || global::UnityEngine.Random.Range(0, 100) >= 75))
+					if (dropRolled && (!droppedIds.Contains(dropParts[0]) || global::UnityEngine.Random.Range(0, 100) >= 75))
 					{
-						this.Encounter.Rewards.Add(array[0]);
-						list.Add(array[0]);
-						// num counts the drops rolled here. These are the last num rewards, and
-						// they skip the later loot roll.
-						num++;
+						this.Encounter.Rewards.Add(dropParts[0]);
+						droppedIds.Add(dropParts[0]);
+						// rolledDrops counts the drops rolled here. These are the last rolledDrops
+						// rewards, and they skip the later loot roll.
+						rolledDrops++;
 					}
 				}
 				if (baseEnemy.IsBoss)
 				{
-					// num2 is the percent chance of named boss gear at the given dungeon
-					// difficulty. Difficulties 0 and 1, and any unlisted value, give 0.
-					float num2 = 0f;
+					// namedGearChance is the percent chance of named boss gear at the given
+					// dungeon difficulty. Difficulties 0 and 1, and any unlisted value, give 0.
+					float namedGearChance = 0f;
 					switch (PartyManager.Instance.CurrentDungeonDifficulty)
 					{
 					case 0:
 					case 1:
-						num2 = 0f;
+						namedGearChance = 0f;
 						break;
 					case 2:
-						num2 = 30f;
+						namedGearChance = 30f;
 						break;
 					case 3:
-						num2 = 60f;
+						namedGearChance = 60f;
 						break;
 					case 4:
-						num2 = 80f;
+						namedGearChance = 80f;
 						break;
 					case 5:
-						num2 = 100f;
+						namedGearChance = 100f;
 						break;
 					}
 					// The enchantment is granted when the roll is at or above the configured
 					// chance, not below it.
 					if (global::UnityEngine.Random.Range(0, 100) >= DynamicDataManager.Instance.MiscConfigData.BossRandomEnchantmentChance)
 					{
-						List<RarityTier> list2 = new List<RarityTier>();
+						List<RarityTier> enchantmentRarities = new List<RarityTier>();
 						int dungeonDifficulty = TioDungeons.Instance.DungeonDifficulty;
 						switch (dungeonDifficulty)
 						{
 						case 1:
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Rare);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Rare);
 							break;
 						case 2:
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Rare);
-							list2.Add(RarityTier.Epic);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Rare);
+							enchantmentRarities.Add(RarityTier.Epic);
 							break;
 						case 3:
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Rare);
-							list2.Add(RarityTier.Legendary);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Rare);
+							enchantmentRarities.Add(RarityTier.Legendary);
 							break;
 						case 4:
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Rare);
-							list2.Add(RarityTier.Legendary);
-							list2.Add(RarityTier.Masterwork);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Rare);
+							enchantmentRarities.Add(RarityTier.Legendary);
+							enchantmentRarities.Add(RarityTier.Masterwork);
 							break;
 						case 5:
-							list2.Add(RarityTier.Common);
-							list2.Add(RarityTier.Rare);
-							list2.Add(RarityTier.Legendary);
-							list2.Add(RarityTier.Masterwork);
+							enchantmentRarities.Add(RarityTier.Common);
+							enchantmentRarities.Add(RarityTier.Rare);
+							enchantmentRarities.Add(RarityTier.Legendary);
+							enchantmentRarities.Add(RarityTier.Masterwork);
 							break;
 						}
-						string lootDropByTagAndRarity = DynamicDataManager.Instance.LootManager.GetLootDropByTagAndRarity(ItemType.Enchantment, "", list2, dungeonDifficulty, true, ArmorTypeEnum.TOTAL, WeaponTypeEnum.TOTAL, OffhandTypeEnum.TOTAL, false, false, false);
+						string lootDropByTagAndRarity = DynamicDataManager.Instance.LootManager.GetLootDropByTagAndRarity(ItemType.Enchantment, "", enchantmentRarities, dungeonDifficulty, true, ArmorTypeEnum.TOTAL, WeaponTypeEnum.TOTAL, OffhandTypeEnum.TOTAL, false, false, false);
 						this.AddItemToList(DynamicDataManager.Instance.LootManager.GetCopyOfItem(lootDropByTagAndRarity), itemGraphics);
 					}
 					// If named gear is not rolled, the boss always drops tier-level equipment
 					// instead. Tier level is difficulty minus 1, clamped at 0.
-					if ((float)global::UnityEngine.Random.Range(0, 100) <= num2 && DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops.Length != 0)
+					if (global::UnityEngine.Random.Range(0, 100) <= namedGearChance && DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops.Length != 0)
 					{
-						List<string> list3 = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
+						List<string> bossDrops = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
 						string lootID = "";
-						int randomElement = Utility.GetRandomElement(list3);
-						if (randomElement < list3.Count)
+						int dropIndex = Utility.GetRandomElement(bossDrops);
+						if (dropIndex < bossDrops.Count)
 						{
 							// Each config drop entry is comma-separated, and only the first field
 							// is used as the loot id.
-							lootID = list3[randomElement].Split(new char[]
+							lootID = bossDrops[dropIndex].Split(new char[]
 							{
 								','
 							})[0];
@@ -420,46 +419,44 @@ public class PostCombatUI : InputHandlerBase
 					}
 					else
 					{
-						List<string> list4 = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
-						string lootID2 = "";
-						int randomElement2 = Utility.GetRandomElement(list4);
-						if (randomElement2 < list4.Count)
+						List<string> bossDrops = new List<string>(DynamicDataManager.Instance.CharacterConfig[baseEnemy.ClassName].Drops);
+						string lootID = "";
+						int dropIndex = Utility.GetRandomElement(bossDrops);
+						if (dropIndex < bossDrops.Count)
 						{
-							lootID2 = list4[randomElement2].Split(new char[]
+							lootID = bossDrops[dropIndex].Split(new char[]
 							{
 								','
 							})[0];
 						}
 						int tierLevel = Mathf.Max(0, TioDungeons.Instance.DungeonDifficulty - 1);
-						Equipment item = DynamicDataManager.Instance.LootManager.GetEquipmentAtTierLevel(tierLevel, lootID2);
+						Equipment item = DynamicDataManager.Instance.LootManager.GetEquipmentAtTierLevel(tierLevel, lootID);
 						this.AddItemToList(item, itemGraphics);
 					}
 				}
 			}
 			for (int j = 0; j < this.Encounter.Rewards.Count; j++)
 			{
-				string text2 = this.Encounter.Rewards[j];
-				int num3 = 0;
+				string rewardId = this.Encounter.Rewards[j];
+				int gold = 0;
 				// Rewards of the form "<number>gold" are paid out right away and are not listed.
 				// For example, "50gold" gives 50 gold.
-				if (text2.EndsWith("gold") && int.TryParse(text2.Substring(0, text2.Length - 4), out num3))
+				if (rewardId.EndsWith("gold") && int.TryParse(rewardId.Substring(0, rewardId.Length - 4), out gold))
 				{
-					GuildManager.Instance.ModifyGold(num3, GuildManager.GoldOriginType.Looted, false);
+					GuildManager.Instance.ModifyGold(gold, GuildManager.GoldOriginType.Looted, false);
 				}
 				else
 				{
-					Item copyOfItem = DynamicDataManager.Instance.LootManager.GetCopyOfItem(text2);
-					bool flag3 = true;
+					Item copyOfItem = DynamicDataManager.Instance.LootManager.GetCopyOfItem(rewardId);
+					bool needsNewSlot = true;
 					foreach (InvItemGraphic invItemGraphic in itemGraphics)
 					{
 						// A duplicate reward id is stacked onto an existing slot that has room,
 						// and no new slot is created.
-						if (invItemGraphic.item.uniqueID == text2 && invItemGraphic.item.itenCount < invItemGraphic.item.maxStack)
+						if (invItemGraphic.item.uniqueID == rewardId && invItemGraphic.item.itenCount < invItemGraphic.item.maxStack)
 						{
-							flag3 = false;
-							Item item2 = invItemGraphic.item;
-							int itenCount = item2.itenCount + 1;
-							item2.itenCount = itenCount;
+							needsNewSlot = false;
+							invItemGraphic.item.itenCount++;
 							invItemGraphic.SetItem(invItemGraphic.item);
 							break;
 						}
@@ -468,23 +465,23 @@ public class PostCombatUI : InputHandlerBase
 					{
 						// For scrap, Range(0,9) returns 0–8: values 0–6 give a count of 1 and 7–8
 						// give a count of 2.
-						int num4 = UnityEngine.Random.Range(0, 9);
-						if (num4 < 7)
+						int scrapRoll = UnityEngine.Random.Range(0, 9);
+						if (scrapRoll < 7)
 						{
 							copyOfItem.itenCount = 1;
 						}
-						else if (num4 < 9)
+						else if (scrapRoll < 9)
 						{
 							copyOfItem.itenCount = 2;
 						}
 					}
-					if (flag3)
+					if (needsNewSlot)
 					{
 						// Rolled drops always pass (roll 0). Rewards that were already present
 						// must beat the item's ChanceToLootFromSpecialEnemy, scaled to 0–100.
-						float num5 = (j >= this.Encounter.Rewards.Count - num) ? 0f : UnityEngine.Random.Range(0f, 100f);
-						Debug.Log("Rolling for loot " + num5 + ". Needs to be lower than " + copyOfItem.ChanceToLootFromSpecialEnemy * 100f);
-						if (num5 <= copyOfItem.ChanceToLootFromSpecialEnemy * 100f)
+						float lootRoll = (j >= this.Encounter.Rewards.Count - rolledDrops) ? 0f : UnityEngine.Random.Range(0f, 100f);
+						Debug.Log("Rolling for loot " + lootRoll + ". Needs to be lower than " + copyOfItem.ChanceToLootFromSpecialEnemy * 100f);
+						if (lootRoll <= copyOfItem.ChanceToLootFromSpecialEnemy * 100f)
 						{
 							this.AddItemToList(copyOfItem, itemGraphics);
 						}
@@ -513,30 +510,30 @@ public class PostCombatUI : InputHandlerBase
 				// Breakable loot arrives worn. The fraction removed is 0.5–0.75 for Common items,
 				// 0.4–0.5 for Rare and 0.2–0.4 for other rarities. For example, durability 100
 				// with 0.6 worn leaves 40.
-				float num = UnityEngine.Random.Range(0.2f, 0.4f);
+				float wornFraction = UnityEngine.Random.Range(0.2f, 0.4f);
 				RarityTier rarity = item.rarity;
 				if (rarity != RarityTier.Common)
 				{
 					if (rarity == RarityTier.Rare)
 					{
-						num = UnityEngine.Random.Range(0.4f, 0.5f);
+						wornFraction = UnityEngine.Random.Range(0.4f, 0.5f);
 					}
 				}
 				else
 				{
-					num = UnityEngine.Random.Range(0.5f, 0.75f);
+					wornFraction = UnityEngine.Random.Range(0.5f, 0.75f);
 				}
-				equipment.Durability.DurabilityDmgTracker = equipment.Durability.Durability - equipment.Durability.Durability * num;
+				equipment.Durability.DurabilityDmgTracker = equipment.Durability.Durability - equipment.Durability.Durability * wornFraction;
 			}
 		}
-		InvItemGraphic component = UnityEngine.Object.Instantiate<GameObject>(this.ListItemPrefab, this.ScrollRect.content).GetComponent<InvItemGraphic>();
-		component.ScreenBase = this;
-		component.showRepairButton = false;
-		component.HideCost();
-		component.SelectedCallback = new GridListItem.OnItemSelected(this.OnItemSelected);
-		component.SetItem(item);
-		component.RepairButton.SetActive(false);
-		itemGraphics.Add(component);
+		InvItemGraphic itemGraphic = UnityEngine.Object.Instantiate<GameObject>(this.ListItemPrefab, this.ScrollRect.content).GetComponent<InvItemGraphic>();
+		itemGraphic.ScreenBase = this;
+		itemGraphic.showRepairButton = false;
+		itemGraphic.HideCost();
+		itemGraphic.SelectedCallback = new GridListItem.OnItemSelected(this.OnItemSelected);
+		itemGraphic.SetItem(item);
+		itemGraphic.RepairButton.SetActive(false);
+		itemGraphics.Add(itemGraphic);
 		this.NumItems++;
 	}
 
@@ -548,13 +545,12 @@ public class PostCombatUI : InputHandlerBase
 			PartyManager.Instance.AddItemToInventory(invItemGraphic.item, true);
 			invItemGraphic.SetItem(null);
 			// The taken slot is replaced with an empty one so the grid stays the same size.
-			UnityEngine.Object.Destroy(((Component)element).gameObject);
+			UnityEngine.Object.Destroy(element.gameObject);
 			UnityEngine.Object.Instantiate<GameObject>(this.ListItemPrefab, this.ScrollRect.content).GetComponent<InvItemGraphic>();
 			FModSounds.Instance.PlayOneShot(FModEvents.LootItems, null);
-			int numItems = this.NumItems - 1;
-			this.NumItems = numItems;
+			this.NumItems--;
 			// Taking the last real item tries to close the screen automatically.
-			if (numItems == 0)
+			if (this.NumItems == 0)
 			{
 				this.CloseScreen();
 			}
