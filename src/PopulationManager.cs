@@ -101,10 +101,10 @@ public class PopulationManager : MonoBehaviour {
         // Rebuilt on every Awake, so entries added elsewhere before this point are discarded.
         _CharacterTraitByTypeDescriptor = new Dictionary<CharacterTraitTypeDescriptor, CharacterTraitTypeDescriptorObject>();
 
-        CharacterTraitTypeDescriptorObject temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Power;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.Weak };
-        temp.Traits = new List<CharacterTrait>() {
+        CharacterTraitTypeDescriptorObject descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Power;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.Weak };
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Brave,
             CharacterTrait.FitnessFreak,
             CharacterTrait.WorkHorse,
@@ -113,28 +113,28 @@ public class PopulationManager : MonoBehaviour {
             CharacterTrait.HeavyHanded,
             CharacterTrait.HealingHands
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Power] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Power] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Tactical;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.TacticallyInept };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Tactical;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.TacticallyInept };
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Cautious,
             CharacterTrait.Vigilant,
             CharacterTrait.Tactician,
             CharacterTrait.InspirationalLeader,
             CharacterTrait.CalculatedApproach
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Tactical] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Tactical] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Ninja;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Ninja;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.NotStealthy,
             CharacterTraitTypeDescriptor.QuickToGiveUp,
             CharacterTraitTypeDescriptor.TacticallyInept
         };
-        temp.Traits = new List<CharacterTrait>()
+        descriptor.Traits = new List<CharacterTrait>()
         {
             CharacterTrait.Harsh,
             CharacterTrait.Swift,
@@ -146,36 +146,36 @@ public class PopulationManager : MonoBehaviour {
             CharacterTrait.HeightenedSenses,
             CharacterTrait.Hasty
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Ninja] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Ninja] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Student;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.TerribleLearner };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Student;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.TerribleLearner };
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.OpenMinded,
             CharacterTrait.CalculatedApproach,
             CharacterTrait.Pacifist
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Student] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Student] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Scout;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.BadLookout };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Scout;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() { CharacterTraitTypeDescriptor.BadLookout };
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Content,
             CharacterTrait.MidasTouch,
             CharacterTrait.EagleEyes,
             CharacterTrait.KeenEye
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Scout] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Scout] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.NeverGiveUp;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.NeverGiveUp;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.QuickToGiveUp,
             CharacterTraitTypeDescriptor.Weak
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Stubborn,
             CharacterTrait.Miracle,
             CharacterTrait.Lifer,
@@ -183,30 +183,30 @@ public class PopulationManager : MonoBehaviour {
             CharacterTrait.IronWill,
             CharacterTrait.WorkHorse,
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.NeverGiveUp] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.NeverGiveUp] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Reliable;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Reliable;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Unreliable,
             CharacterTraitTypeDescriptor.QuickToGiveUp
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Merciful,
             CharacterTrait.Honorable,
             CharacterTrait.Dutiful,
             CharacterTrait.DamageControl,
             CharacterTrait.Headstrong
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Reliable] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Reliable] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Weak;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Weak;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Power,
             CharacterTraitTypeDescriptor.NeverGiveUp
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Frail,
             CharacterTrait.Sickly,
             CharacterTrait.Hemopheliac,
@@ -214,96 +214,96 @@ public class PopulationManager : MonoBehaviour {
             CharacterTrait.UnhealthyLifestyle,
             CharacterTrait.FlashInThePan
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Weak] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Weak] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.TacticallyInept;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.TacticallyInept;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Tactical,
             CharacterTraitTypeDescriptor.Ninja
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Impatient,
             CharacterTrait.Antisocial,
             CharacterTrait.Hesitant
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.TacticallyInept] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.TacticallyInept] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.NotStealthy;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.NotStealthy;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Ninja
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.HardOfHearing,
             CharacterTrait.Clumsy,
             CharacterTrait.Sluggish,
             CharacterTrait.Reckless,
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.NotStealthy] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.NotStealthy] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.TerribleLearner;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.TerribleLearner;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Student,
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Rash,
             CharacterTrait.Dullard,
             CharacterTrait.LoneWolf,
             CharacterTrait.Overconfidence
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.TerribleLearner] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.TerribleLearner] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.BadLookout;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.BadLookout;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Scout
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Greedy,
             CharacterTrait.Narcolepsy,
             CharacterTrait.TunnelVision
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.BadLookout] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.BadLookout] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.QuickToGiveUp;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.QuickToGiveUp;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.NeverGiveUp,
             CharacterTraitTypeDescriptor.Ninja
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Cowardly,
             CharacterTrait.Asthmatic,
             CharacterTrait.Faithless
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.QuickToGiveUp] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.QuickToGiveUp] = descriptor;
 
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.Unreliable;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.Unreliable;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.Reliable
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Treacherous,
             CharacterTrait.Disloyal,
             CharacterTrait.Claustrophobic,
             CharacterTrait.Addict,
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Unreliable] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.Unreliable] = descriptor;
 
         // PureRandom's only inverse is None, so no real descriptor is excluded by it.
-        temp = new CharacterTraitTypeDescriptorObject();
-        temp.Type = CharacterTraitTypeDescriptor.PureRandom;
-        temp.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
+        descriptor = new CharacterTraitTypeDescriptorObject();
+        descriptor.Type = CharacterTraitTypeDescriptor.PureRandom;
+        descriptor.InverseTypes = new List<CharacterTraitTypeDescriptor>() {
             CharacterTraitTypeDescriptor.None
         };
-        temp.Traits = new List<CharacterTrait>() {
+        descriptor.Traits = new List<CharacterTrait>() {
             CharacterTrait.Savage,
             CharacterTrait.Cannibal
         };
-        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.PureRandom] = temp;
+        CharacterTraitByTypeDescriptor[CharacterTraitTypeDescriptor.PureRandom] = descriptor;
 
         #endregion
     }
@@ -413,17 +413,17 @@ public class PopulationManager : MonoBehaviour {
     /// would break the split.
     /// </summary>
     public void GetTraitsFromFile() {
-        int count = 0;
+        int braceDepth = 0;
         TextReader reader = new StreamReader(GlobalPrefabs.Instance.DATA_FOLDER + "WorldSim/traits.json");
 
         var fileContents = reader.ReadToEnd();
-        List<string> result = new List<string>();
+        List<string> chunks = new List<string>();
         var sb = new StringBuilder();
         foreach (var c in fileContents) {
             if (c == '{') {
-                count += 1;
+                braceDepth += 1;
             } else if (c == '}') {
-                count -= 1;
+                braceDepth -= 1;
             }
 
             sb.Append(c);
@@ -431,8 +431,8 @@ public class PopulationManager : MonoBehaviour {
             // Outside any object every non-space character, including commas, newlines and
             // brackets, becomes its own chunk; such chunks either deserialize to null and are
             // skipped or throw and are logged below.
-            if ((count == 0) && (c != ' ')) {
-                result.Add(sb.ToString());
+            if ((braceDepth == 0) && (c != ' ')) {
+                chunks.Add(sb.ToString());
                 sb = new StringBuilder();
             }
         }
@@ -444,37 +444,37 @@ public class PopulationManager : MonoBehaviour {
         _TraitsByCategory[RulerTraitCategory.Personality] = new List<RulerTraits>();
         _TraitsByCategory[RulerTraitCategory.Other] = new List<RulerTraits>();
 
-        for (int i = 0; i < result.Count; i++) {
-            RulerTraits item = null;
+        for (int i = 0; i < chunks.Count; i++) {
+            RulerTraits trait = null;
             try {
-                item = JsonConvert.DeserializeObject<RulerTraits>(result[i]);
+                trait = JsonConvert.DeserializeObject<RulerTraits>(chunks[i]);
             } catch (Exception e) {
                 Debug.Log("Couldnt parse a trait so things probably won't work correctly. " + e.Message);
             }
 
-            if (item != null) {
+            if (trait != null) {
                 try {
                     // The display name becomes the enum name by dropping spaces and hyphens, so
                     // names in the file must match RulerTraitsEnum that way.
-                    string typeName = item.Name.Replace(" ", "").Replace("-", "");
-                    item.Type = Utility.GetEnumFromString<RulerTraitsEnum>(typeName);
-                    item.CategoryEnum = Utility.GetEnumFromString<RulerTraitCategory>(item.Category);
-                    for (int j=0;j<item.ConflictingTraits.Length;j++) {
-                        item.ConflictingTraitEnums.Add(Utility.GetEnumFromString<RulerTraitsEnum>(item.ConflictingTraits[j]));
+                    string typeName = trait.Name.Replace(" ", "").Replace("-", "");
+                    trait.Type = Utility.GetEnumFromString<RulerTraitsEnum>(typeName);
+                    trait.CategoryEnum = Utility.GetEnumFromString<RulerTraitCategory>(trait.Category);
+                    for (int j=0;j<trait.ConflictingTraits.Length;j++) {
+                        trait.ConflictingTraitEnums.Add(Utility.GetEnumFromString<RulerTraitsEnum>(trait.ConflictingTraits[j]));
                     }
-                    for (int j=0; j< item.AttributeEffect.Length;j++) {
+                    for (int j=0; j< trait.AttributeEffect.Length;j++) {
                         AttributeMod mod = new AttributeMod();
                         // Each effect is expected as "Attribute:Value"; a missing colon or
                         // non-integer value throws and the whole trait is skipped.
-                        string[] val = item.AttributeEffect[j].Split(':');
-                        mod.Type = Utility.GetEnumFromString<RulerAttribute>(val[0]);
-                        mod.Value = int.Parse(val[1]);
+                        string[] effectParts = trait.AttributeEffect[j].Split(':');
+                        mod.Type = Utility.GetEnumFromString<RulerAttribute>(effectParts[0]);
+                        mod.Value = int.Parse(effectParts[1]);
                         mod.From = new OpinionModifier(null);
                     }
                     // A later trait with the same type replaces the earlier one in Traits, while
                     // both stay in the category list.
-                    Traits[item.Type] = item;
-                    _TraitsByCategory[item.CategoryEnum].Add(item);
+                    Traits[trait.Type] = trait;
+                    _TraitsByCategory[trait.CategoryEnum].Add(trait);
                 } catch (Exception e) {
                     Debug.Log("Couldnt parse a trait so things probably won't work correctly. " + e.Message);
                 }
