@@ -53,21 +53,21 @@ public class RelicEquipment : Equipment
 	/// </summary>
 	public override Item getCopy()
 	{
-		RelicEquipment relicEquipment = (RelicEquipment)MemberwiseClone();
-		relicEquipment.Enchantments = new List<EnchantmentItemEffectsData>();
+		RelicEquipment copy = (RelicEquipment)MemberwiseClone();
+		copy.Enchantments = new List<EnchantmentItemEffectsData>();
 		for (int i = 0; i < Enchantments.Count; i++)
 		{
-			EnchantmentItemEffectsData enchantmentItemEffectsData = new EnchantmentItemEffectsData();
-			enchantmentItemEffectsData.Effects = new List<string>(Enchantments[i].Effects);
-			enchantmentItemEffectsData.EnchantmentScrollId = Enchantments[i].EnchantmentScrollId;
-			enchantmentItemEffectsData.RequiredEquipmentType = Enchantments[i].RequiredEquipmentType;
-			enchantmentItemEffectsData.SlotsUsed = Enchantments[i].SlotsUsed;
-			relicEquipment.Enchantments.Add(enchantmentItemEffectsData);
+			EnchantmentItemEffectsData enchantmentCopy = new EnchantmentItemEffectsData();
+			enchantmentCopy.Effects = new List<string>(Enchantments[i].Effects);
+			enchantmentCopy.EnchantmentScrollId = Enchantments[i].EnchantmentScrollId;
+			enchantmentCopy.RequiredEquipmentType = Enchantments[i].RequiredEquipmentType;
+			enchantmentCopy.SlotsUsed = Enchantments[i].SlotsUsed;
+			copy.Enchantments.Add(enchantmentCopy);
 		}
-		relicEquipment.generatedUniqueId = ShortGuid.NewGuid();
-		relicEquipment.Durability = new DurabilityOnItem();
-		relicEquipment.Durability.SetBaseDurability(relicEquipment, Durability.GetBaseDurability());
-		return relicEquipment;
+		copy.generatedUniqueId = ShortGuid.NewGuid();
+		copy.Durability = new DurabilityOnItem();
+		copy.Durability.SetBaseDurability(copy, Durability.GetBaseDurability());
+		return copy;
 	}
 
 	/// <summary>
@@ -94,37 +94,37 @@ public class RelicEquipment : Equipment
 		string headerColorStr = "A09683";
 		string lowerColorStr = "A09683";
 		string higherColorStr = Utility.BetterGearColor;
-		RelicEquipment relicEquipment = null;
+		RelicEquipment comparedRelic = null;
 		if (comparison is RelicEquipment)
 		{
-			relicEquipment = comparison as RelicEquipment;
+			comparedRelic = comparison as RelicEquipment;
 		}
 		// Attack and Def already include variant bonuses, so they are shown as flat values here
 		// rather than as separate percentage lines.
 		if (Attack != 0f)
 		{
-			string text2 = ((relicEquipment == null || relicEquipment.Attack == Attack) ? headerColorStr : ((Attack > relicEquipment.Attack) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text2 + ">" + ((Attack > 0f) ? "+" : "") + Attack + "</color>" + GetExtraTooltipBreakdown(Attack, CharacterSubStats.ATK) + " Power\n";
+			string valueColorStr = ((comparedRelic == null || comparedRelic.Attack == Attack) ? headerColorStr : ((Attack > comparedRelic.Attack) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + valueColorStr + ">" + ((Attack > 0f) ? "+" : "") + Attack + "</color>" + GetExtraTooltipBreakdown(Attack, CharacterSubStats.ATK) + " Power\n";
 		}
 		if (Def != 0f)
 		{
-			string text3 = ((relicEquipment == null || relicEquipment.Def == Def) ? headerColorStr : ((Def > relicEquipment.Def) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text3 + ">" + ((Def > 0f) ? "+" : "") + Def + "</color>" + GetExtraTooltipBreakdown(Def, CharacterSubStats.DEF) + " Defense\n";
+			string valueColorStr = ((comparedRelic == null || comparedRelic.Def == Def) ? headerColorStr : ((Def > comparedRelic.Def) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + valueColorStr + ">" + ((Def > 0f) ? "+" : "") + Def + "</color>" + GetExtraTooltipBreakdown(Def, CharacterSubStats.DEF) + " Defense\n";
 		}
 		if (EvasionMod != 0f)
 		{
-			string text4 = ((relicEquipment == null || relicEquipment.EvasionMod == EvasionMod) ? headerColorStr : ((EvasionMod > relicEquipment.EvasionMod) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text4 + ">" + ((EvasionMod > 0f) ? "+" : "") + EvasionMod + "%</color>" + GetExtraTooltipBreakdown(EvasionMod, CharacterSubStats.EVA) + " Evasion\n";
+			string valueColorStr = ((comparedRelic == null || comparedRelic.EvasionMod == EvasionMod) ? headerColorStr : ((EvasionMod > comparedRelic.EvasionMod) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + valueColorStr + ">" + ((EvasionMod > 0f) ? "+" : "") + EvasionMod + "%</color>" + GetExtraTooltipBreakdown(EvasionMod, CharacterSubStats.EVA) + " Evasion\n";
 		}
 		if (MoveMod != 0f)
 		{
-			string text5 = ((relicEquipment == null || relicEquipment.MoveMod == MoveMod) ? headerColorStr : ((MoveMod > relicEquipment.MoveMod) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text5 + ">" + ((MoveMod > 0f) ? "+" : "") + MoveMod + "</color>" + GetExtraTooltipBreakdown(MoveMod, CharacterSubStats.MOV) + " Move\n";
+			string valueColorStr = ((comparedRelic == null || comparedRelic.MoveMod == MoveMod) ? headerColorStr : ((MoveMod > comparedRelic.MoveMod) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + valueColorStr + ">" + ((MoveMod > 0f) ? "+" : "") + MoveMod + "</color>" + GetExtraTooltipBreakdown(MoveMod, CharacterSubStats.MOV) + " Move\n";
 		}
 		if (Speed != 0f)
 		{
-			string text6 = ((relicEquipment == null || relicEquipment.Speed == Speed) ? headerColorStr : ((Speed > relicEquipment.Speed) ? higherColorStr : lowerColorStr));
-			text = text + Utility.BulletPointIcon + " <color=#" + text6 + ">" + ((Speed > 0f) ? "+" : "") + Speed + "</color>" + GetExtraTooltipBreakdown(Speed, CharacterSubStats.SPD) + " Speed\n";
+			string valueColorStr = ((comparedRelic == null || comparedRelic.Speed == Speed) ? headerColorStr : ((Speed > comparedRelic.Speed) ? higherColorStr : lowerColorStr));
+			text = text + Utility.BulletPointIcon + " <color=#" + valueColorStr + ">" + ((Speed > 0f) ? "+" : "") + Speed + "</color>" + GetExtraTooltipBreakdown(Speed, CharacterSubStats.SPD) + " Speed\n";
 		}
 		if (Resists.Count > 0)
 		{

@@ -22,14 +22,14 @@ public class RisenFamiliar : BaseEnemy
         weaponAttack.InitWeaponAttack(ResistType.DARK, "Claw", "I dunno", 1f, 1f, FModEvents.ClawHit);
         mSkills.Add(weaponAttack);
         AttackOfOpportunitySkill = weaponAttack;
-        SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("Frenzy", this);
-        simpleSkillWithCallback.InitWeaponAttack(ResistType.NONE, "Frenzy", "", 0f, FModEvents.RisenFamiliarFrenzy, "", 1, "Attack1", FrenzyCallback, SkillTypeClassification.MELEE_DMG);
-        simpleSkillWithCallback.CooldownRounds = 2;
-        mSkills.Add(simpleSkillWithCallback);
-        SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("Decay", this);
-        simpleSkillWithCallback2.InitWeaponAttack(ResistType.DARK, "Breath of Decay", "", 0f, FModEvents.RisenFamiliarBreath, "", 1, "Attack2", DecayCallback, SkillTypeClassification.MELEE_DMG);
-        simpleSkillWithCallback2.CooldownRounds = 3;
-        mSkills.Add(simpleSkillWithCallback2);
+        SimpleSkillWithCallback frenzySkill = new SimpleSkillWithCallback("Frenzy", this);
+        frenzySkill.InitWeaponAttack(ResistType.NONE, "Frenzy", "", 0f, FModEvents.RisenFamiliarFrenzy, "", 1, "Attack1", FrenzyCallback, SkillTypeClassification.MELEE_DMG);
+        frenzySkill.CooldownRounds = 2;
+        mSkills.Add(frenzySkill);
+        SimpleSkillWithCallback decaySkill = new SimpleSkillWithCallback("Decay", this);
+        decaySkill.InitWeaponAttack(ResistType.DARK, "Breath of Decay", "", 0f, FModEvents.RisenFamiliarBreath, "", 1, "Attack2", DecayCallback, SkillTypeClassification.MELEE_DMG);
+        decaySkill.CooldownRounds = 3;
+        mSkills.Add(decaySkill);
         ClassName = VariantOfSameTypeName;
         ClassDescription = "<elementdark>Dark</elementdark> Undead";
         DeathCry = FModEvents.Count;
@@ -38,8 +38,8 @@ public class RisenFamiliar : BaseEnemy
 
     public void FrenzyCallback(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
-        BaseClass baseClass = s.ApplyDmgToTarget(1f, target.StageObject);
-        if (baseClass != null)
+        BaseClass hitTarget = s.ApplyDmgToTarget(1f, target.StageObject);
+        if (hitTarget != null)
         {
             // Bleed is applied only when the hit lands, with duration 99.
             target.AddDebuff(new DebuffBleed(target, this, 99));
@@ -48,20 +48,20 @@ public class RisenFamiliar : BaseEnemy
 
     private void DecayCallback(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
-        List<Cell> list = new List<Cell>();
+        List<Cell> arcCells = new List<Cell>();
         // The arc faces right when the target is further right in world x, otherwise left, so a
         // target directly above or below counts as left.
         if (target.StageObject.Cell.transform.position.x > caster.StageObject.Cell.transform.position.x)
         {
-            list.AddRange(s.GetNeighborCellsInArc(caster.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT)));
+            arcCells.AddRange(s.GetNeighborCellsInArc(caster.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT)));
         }
         else
         {
-            list.AddRange(s.GetNeighborCellsInArc(caster.StageObject.Cell.GetCelInDirection(HexDirection.LEFT)));
+            arcCells.AddRange(s.GetNeighborCellsInArc(caster.StageObject.Cell.GetCelInDirection(HexDirection.LEFT)));
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < arcCells.Count; i++)
         {
-            Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(list[i]);
+            Unit unitOfCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(arcCells[i]);
             // Each unit in the arc takes a quarter-strength hit and gains decay only if that hit
             // lands; empty cells are skipped.
             if (unitOfCell != null && s.ApplyDmgToTarget(0.25f, unitOfCell) != null)
@@ -84,31 +84,31 @@ public class RisenFamiliar : BaseEnemy
         }
         if (skill.IdName == "Decay")
         {
-            float num = 0f;
-            foreach (Cell item in cell.GetValidCellNeighboursInArc(target.StageObject.Cell.transform.position.x < cell.transform.position.x ? HexDirection.LEFT : HexDirection.RIGHT))
+            float score = 0f;
+            foreach (Cell neighbourCell in cell.GetValidCellNeighboursInArc(target.StageObject.Cell.transform.position.x < cell.transform.position.x ? HexDirection.LEFT : HexDirection.RIGHT))
             {
-                if (!(item == null) && !(item.Unit == null) && item.Unit.CharacterClass.IsGoodGuy)
+                if (!(neighbourCell == null) && !(neighbourCell.Unit == null) && neighbourCell.Unit.CharacterClass.IsGoodGuy)
                 {
-                    num += 0.6f;
+                    score += 0.6f;
                 }
             }
-            return num;
+            return score;
         }
         return 1f;
     }
 
     public override List<AiCombatDesire> DoCombatAi()
     {
-        List<AiCombatDesire> list = new List<AiCombatDesire>();
+        List<AiCombatDesire> desires = new List<AiCombatDesire>();
         if (VariantOfSameTypeName == "AncientFamiliar")
         {
-            list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Decay")));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Decay")));
         }
         else
         {
-            list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Frenzy")));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Frenzy")));
         }
-        list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Claw")));
-        return list;
+        desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Claw")));
+        return desires;
     }
 }
