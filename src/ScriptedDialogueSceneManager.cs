@@ -250,9 +250,9 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
     {
         if (Animations.ContainsKey(name))
         {
-            GameObject obj = Instantiate(Animations[name]);
-            obj.transform.SetParent(GameObject.FindGameObjectWithTag("DungeonFloor").transform);
-            obj.transform.position = pos;
+            GameObject effect = Instantiate(Animations[name]);
+            effect.transform.SetParent(GameObject.FindGameObjectWithTag("DungeonFloor").transform);
+            effect.transform.position = pos;
         }
     }
 
@@ -2191,36 +2191,36 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         {
             // Strips "[player", so "[player2]" gives index 2. A bad number becomes 0, and an index
             // past the end is clamped to the last alive member.
-            string text = character.Substring(7).Replace("]", "");
-            int num = 0;
-            if (!int.TryParse(text, out num))
+            string playerIndexText = character.Substring(7).Replace("]", "");
+            int playerIndex = 0;
+            if (!int.TryParse(playerIndexText, out playerIndex))
             {
-                num = 0;
+                playerIndex = 0;
             }
             IList<BaseClass> nonDefeatedParty = PartyManager.Instance.GetCurrentAliveParty(false,true);
-            if (num >= nonDefeatedParty.Count)
+            if (playerIndex >= nonDefeatedParty.Count)
             {
-                num = nonDefeatedParty.Count - 1;
+                playerIndex = nonDefeatedParty.Count - 1;
             }
-            returnValue = nonDefeatedParty[num].StageObject;
+            returnValue = nonDefeatedParty[playerIndex].StageObject;
         }
         else if (character.Contains("[npc"))
         {
             // Strips "[npc", so "[npc1]" gives 1. With no NPCs, the clamp gives -1, and the
             // resulting exception is logged and null returned.
-            string text2 = character.Substring(4).Replace("]", "");
-            int num2 = 0;
-            if (!int.TryParse(text2, out num2))
+            string npcIndexText = character.Substring(4).Replace("]", "");
+            int npcIndex = 0;
+            if (!int.TryParse(npcIndexText, out npcIndex))
             {
-                num2 = 0;
+                npcIndex = 0;
             }
-            if (num2 >= Instance.NpcCharactersForCurrentEvent.Count)
+            if (npcIndex >= Instance.NpcCharactersForCurrentEvent.Count)
             {
-                num2 = Instance.NpcCharactersForCurrentEvent.Count - 1;
+                npcIndex = Instance.NpcCharactersForCurrentEvent.Count - 1;
             }
             try
             {
-                returnValue = Instance.NpcCharactersForCurrentEvent[num2].GetComponent<BaseUnitStageObject>();
+                returnValue = Instance.NpcCharactersForCurrentEvent[npcIndex].GetComponent<BaseUnitStageObject>();
             }
             catch (System.Exception ex)
             {
@@ -2323,8 +2323,8 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
     /// <param name="reader"></param>
     public void LoadData(ES2Reader reader)
     {
-        int num = reader.Read<int>();
-        for (int i = 0; i < num; i++)
+        int count = reader.Read<int>();
+        for (int i = 0; i < count; i++)
         {
             // Loaded NPC data is merged by id and overwrites entries already registered from json.
             EventNpcData eventData = new EventNpcData("","","","");
@@ -2332,8 +2332,8 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             GlobalEventNpcData[eventData.IdName] = eventData;
         }
 
-        num = reader.Read<int>();
-        for (int i = 0; i < num; i++)
+        count = reader.Read<int>();
+        for (int i = 0; i < count; i++)
         {
             ScriptedEventObject.ScriptedEventLoadDataTempHolder data = new ScriptedEventObject.ScriptedEventLoadDataTempHolder();
             data.LoadData(reader);
@@ -2350,9 +2350,9 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             
         }
 
-        num = reader.Read<int>();
+        count = reader.Read<int>();
         ScriptedEventsRunPreviously = new List<string>();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             ScriptedEventsRunPreviously.Add(reader.Read<string>());
         }
@@ -2376,13 +2376,13 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         }
 
         this.AllowOnlyEventsFromThisQuest = reader.ReadList<string>();
-        List<string> lst = reader.ReadList<string>();
-        for (int i = 0; i < lst.Count; i++)
+        List<string> removedEvents = reader.ReadList<string>();
+        for (int i = 0; i < removedEvents.Count; i++)
         {
             // Removed events are re-applied through RemoveEventFromFutureUse, so they are taken
             // out of the trigger buckets again and re-added to the removal list that the next save
             // writes.
-            RemoveEventFromFutureUse(lst[i]);
+            RemoveEventFromFutureUse(removedEvents[i]);
         }
 
     }
