@@ -159,13 +159,13 @@ namespace TIO.Quests
         /// </summary>
         IEnumerator _animateGlobalLights(float newVal, bool resetBackAfterEvent)
         {
-            float val = WorldInfo.Instance.WorldMap.GlobalLight.intensity;
+            float startIntensity = WorldInfo.Instance.WorldMap.GlobalLight.intensity;
             // Waits one frame after reading the starting intensity, so the value restored later is
             // the one from before this event.
             yield return null;
             WorldInfo.Instance.WorldMap.SetCityLights(newVal < 1);
             var tween = new FloatTween();
-            tween.Start(val, newVal, 2, ScaleFuncs.Linear);
+            tween.Start(startIntensity, newVal, 2, ScaleFuncs.Linear);
             while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
@@ -183,7 +183,7 @@ namespace TIO.Quests
                 }
 
                 tween = new FloatTween();
-                tween.Start(WorldInfo.Instance.WorldMap.GlobalLight.intensity, val, 2, ScaleFuncs.Linear);
+                tween.Start(WorldInfo.Instance.WorldMap.GlobalLight.intensity, startIntensity, 2, ScaleFuncs.Linear);
                 while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
@@ -193,7 +193,7 @@ namespace TIO.Quests
 
                 // City lights are set again from the original intensity, so they match the
                 // restored level.
-                WorldInfo.Instance.WorldMap.SetCityLights(val < 1);
+                WorldInfo.Instance.WorldMap.SetCityLights(startIntensity < 1);
             }
         }
 
@@ -750,7 +750,7 @@ namespace TIO.Quests
             var cultistFailToAccept = isPrimary.ToLowerInvariant() == "true" ? false : UnityEngine.Random.Range(0, 100) > 35;
             Instance.SetVariable("$shrineOfferAccepted", new Yarn.Value(cultistFailToAccept ? "false" : "true"));
             // $CoinOfferingValue must hold an integer string, which is then subtracted from gold.
-            var goldToLose = ((string)GetVariable("$CoinOfferingValue")).ToString();
+            var goldToLose = GetVariable("$CoinOfferingValue").ToString();
             GuildManager.Instance.ModifyGold(-int.Parse(goldToLose), GuildManager.GoldOriginType.MiscExpenses, false);
             FModSounds.Instance.PlayOneShot(FModEvents.ShrineOfferCoin);
         }

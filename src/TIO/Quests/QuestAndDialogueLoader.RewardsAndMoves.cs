@@ -93,12 +93,12 @@ namespace TIO.Quests
         [YarnCommand("GiveRandomItems")]
         public void GiveRandomItems(string num, string num2)
         {
-            if (int.TryParse(num, out int result1) && int.TryParse(num2, out int result2))
+            if (int.TryParse(num, out int lowerBound) && int.TryParse(num2, out int upperBound))
             {
                 // Each pass calls the no-argument GiveItem, so every item is rolled separately by
                 // world state.
-                int randomNum = UnityEngine.Random.Range(result1, result2);
-                for(int i = 0; i < randomNum; i++)
+                int itemCount = UnityEngine.Random.Range(lowerBound, upperBound);
+                for(int i = 0; i < itemCount; i++)
                 {
                     GiveItem();
                 }
@@ -320,14 +320,14 @@ namespace TIO.Quests
                     switch (type)
                     {
                         case "xp":
-                            int result = Int32.Parse(parts[1]);
-                            quest.Rewards.xpReward = result;
+                            int xp = Int32.Parse(parts[1]);
+                            quest.Rewards.xpReward = xp;
                             // Inside the foreach, continue and the break below both move on to the
                             // next entry.
                             continue;
                         case "gold":
-                            int result2 = Int32.Parse(parts[1]);
-                            quest.Rewards.goldReward = result2;
+                            int gold = Int32.Parse(parts[1]);
+                            quest.Rewards.goldReward = gold;
                             continue;
 
                         default:
