@@ -59,15 +59,15 @@ public class TioCharacterStatObject : CharacterStatObject
         //Only calculate this for the HP stat object...
         if (this.StatEnum == CharacterEnums.CharacterSubStats.HP)
         {
-            float num = 0;
+            float flatBonus = 0;
             for (int i = 0; i < StatMods.Count; i++)
             {
-                num += StatMods[i].ModNumAmount;
+                flatBonus += StatMods[i].ModNumAmount;
             }
 
             // The gear HP bonus is cut to a whole number before it is added. A gear value of 7.8
             // adds 7.
-            num += (int)this.mCharacter.Gear.GetSubStatModifier(CharacterEnums.CharacterSubStats.HP);
+            flatBonus += (int)this.mCharacter.Gear.GetSubStatModifier(CharacterEnums.CharacterSubStats.HP);
 
             // Percent mods multiply together, and a zero entry is skipped so it cannot wipe out
             // the multiplier. Two mods of 1.1 give 1.21.
@@ -152,13 +152,13 @@ public class TioCharacterStatObject : CharacterStatObject
             //Job bonus
             if (this.mCharacter.Job == CharacterJobEnum.Herbalist)
             {
-                // The Herbalist bonus is flat, so it is added to num before the multiplier, and
-                // the multiplier scales it too.
-                num += DynamicDataManager.Instance.CharacterJobs[this.mCharacter.Job].StatBonus;
+                // The Herbalist bonus is flat, so it is added to flatBonus before the
+                // multiplier, and the multiplier scales it too.
+                flatBonus += DynamicDataManager.Instance.CharacterJobs[this.mCharacter.Job].StatBonus;
             }
 
             // Example: MaxStat 100, flat mods 20 and a multiplier of 1.1 give floor(132) = 132.
-            return Mathf.FloorToInt((this.MaxStat + num) * multiplier);
+            return Mathf.FloorToInt((this.MaxStat + flatBonus) * multiplier);
         }
 
         return this.MaxStat;
@@ -317,40 +317,40 @@ public class TioCharacterStatObject : CharacterStatObject
             case CharacterEnums.CharacterSubStats.MENDING:
                 // MENDING example: level 12 gives 5*3 + 5*2.5 + 2*2 = 31.5.
                 toReturn += Mathf.Min(5, this.UpgradedLevel) * 3;
-                int num = Mathf.Max(0, this.UpgradedLevel - 5);
-                toReturn += Mathf.Min(5, num) * 2.5f;
-                num = Mathf.Max(0, num - 5);
-                toReturn += Mathf.Min(5, num) * 2;
-                num = Mathf.Max(0, num - 5);
-                toReturn += num * 1.5f;
+                int mendingLevelsLeft = Mathf.Max(0, this.UpgradedLevel - 5);
+                toReturn += Mathf.Min(5, mendingLevelsLeft) * 2.5f;
+                mendingLevelsLeft = Mathf.Max(0, mendingLevelsLeft - 5);
+                toReturn += Mathf.Min(5, mendingLevelsLeft) * 2;
+                mendingLevelsLeft = Mathf.Max(0, mendingLevelsLeft - 5);
+                toReturn += mendingLevelsLeft * 1.5f;
                 break;
             case CharacterEnums.CharacterSubStats.EVA:
                 // EVA example: level 7 gives 5*2 + 2*1.5 = 13.
                 toReturn += Mathf.Min(5, this.UpgradedLevel) * 2;
-                int num1 = Mathf.Max(0, this.UpgradedLevel - 5);
-                toReturn += Mathf.Min(5, num1) * 1.5f;
-                num1 = Mathf.Max(0, num1 - 5);
-                toReturn += Mathf.Min(5, num1) * 1;
-                num1 = Mathf.Max(0, num1 - 5);
-                toReturn += num1 * 0.5f;
+                int evasionLevelsLeft = Mathf.Max(0, this.UpgradedLevel - 5);
+                toReturn += Mathf.Min(5, evasionLevelsLeft) * 1.5f;
+                evasionLevelsLeft = Mathf.Max(0, evasionLevelsLeft - 5);
+                toReturn += Mathf.Min(5, evasionLevelsLeft) * 1;
+                evasionLevelsLeft = Mathf.Max(0, evasionLevelsLeft - 5);
+                toReturn += evasionLevelsLeft * 0.5f;
                 break;
             case CharacterEnums.CharacterSubStats.ACCURACY:
                 toReturn += Mathf.Min(5, this.UpgradedLevel) * 4;
-                int num2 = Mathf.Max(0, this.UpgradedLevel - 5);
-                toReturn += Mathf.Min(5, num2) * 3;
-                num2 = Mathf.Max(0, num2 - 5);
-                toReturn += Mathf.Min(5, num2) * 2;
-                num2 = Mathf.Max(0, num2 - 5);
-                toReturn += num2 * 2;
+                int accuracyLevelsLeft = Mathf.Max(0, this.UpgradedLevel - 5);
+                toReturn += Mathf.Min(5, accuracyLevelsLeft) * 3;
+                accuracyLevelsLeft = Mathf.Max(0, accuracyLevelsLeft - 5);
+                toReturn += Mathf.Min(5, accuracyLevelsLeft) * 2;
+                accuracyLevelsLeft = Mathf.Max(0, accuracyLevelsLeft - 5);
+                toReturn += accuracyLevelsLeft * 2;
                 break;
             case CharacterEnums.CharacterSubStats.CRIT_CHANCE:
                 toReturn += Mathf.Min(5, this.UpgradedLevel) * 2;
-                int num3 = Mathf.Max(0, this.UpgradedLevel - 5);
-                toReturn += Mathf.Min(5, num3) * 1.5f;
-                num3 = Mathf.Max(0, num3 - 5);
-                toReturn += Mathf.Min(5, num3) * 1;
-                num3 = Mathf.Max(0, num3 - 5);
-                toReturn += num3 * 0.5f;
+                int critLevelsLeft = Mathf.Max(0, this.UpgradedLevel - 5);
+                toReturn += Mathf.Min(5, critLevelsLeft) * 1.5f;
+                critLevelsLeft = Mathf.Max(0, critLevelsLeft - 5);
+                toReturn += Mathf.Min(5, critLevelsLeft) * 1;
+                critLevelsLeft = Mathf.Max(0, critLevelsLeft - 5);
+                toReturn += critLevelsLeft * 0.5f;
                 break;
             case CharacterEnums.CharacterSubStats.SPD:
                 toReturn += this.UpgradedLevel * 0.5f;
@@ -839,7 +839,7 @@ public class TioCharacterStatObject : CharacterStatObject
                             var perkObject = GuildManager.Instance.Upgrades.PerksById["avoidance1"];
                             if (perkObject.IsUnlocked)
                             {
-                                val += (float)perkObject.ModifierValueA;
+                                val += perkObject.ModifierValueA;
                             }
                         }
                         if (this.mCharacter.Job == CharacterJobEnum.Scavenger)

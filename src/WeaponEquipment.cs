@@ -80,13 +80,13 @@ public class WeaponEquipment : Equipment
         // Allocate a new Named Variant before copying the (potentially new) stats we want.
         item.NamedVariant = new GearNamedVariant();
 		
-		foreach(var l in this.NamedVariant.StatsToModify)
+		foreach(var statModifier in this.NamedVariant.StatsToModify)
 		{
             GearStatModifiers gsm = new GearStatModifiers();
-            gsm.Stat = l.Stat;
-            gsm.Modifier = l.Modifier;
-            gsm.LowRange = l.LowRange;
-            gsm.HighRange = l.HighRange;
+            gsm.Stat = statModifier.Stat;
+            gsm.Modifier = statModifier.Modifier;
+            gsm.LowRange = statModifier.LowRange;
+            gsm.HighRange = statModifier.HighRange;
 			item.NamedVariant.StatsToModify.Add(gsm);
 		}
 
