@@ -11,7 +11,7 @@ public class AbilityRapidFire : PlayerSkill
 
 	private int numShots;
 
-	private float str = 1f;
+	private float lastAttackStrength = 1f;
 
 	public AbilityRapidFire(BaseClass c)
 		: base(c)
@@ -43,7 +43,7 @@ public class AbilityRapidFire : PlayerSkill
 	protected override void DealDamage(float attackStrength)
 	{
 		Unit unit = mLastCellTargetted.Unit;
-		str = attackStrength;
+		lastAttackStrength = attackStrength;
 		FModSounds.Instance.PlayOneShot(FModEvents.ArrowShot);
 		if (unit != null)
 		{
@@ -79,7 +79,7 @@ public class AbilityRapidFire : PlayerSkill
 		Unit unit = mLastCellTargetted.Unit;
 		if (unit != null && !CheckForBlockOrDodge(unit.CharacterClass))
 		{
-			float damageAmount = GetDamageAmount(mLastUser, mDamageStrength * str);
+			float damageAmount = GetDamageAmount(mLastUser, mDamageStrength * lastAttackStrength);
 			if (CheckForUpgrade(0, 1))
 			{
 				// Crit bonus grows by 5 per landed shot and is reset in DoSkill, so the second

@@ -105,7 +105,7 @@ public partial class BaseClass {
 		CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.OnOff(false);
 		
 		// Resets the first 14 stat objects only.
-		for (int i = 0; i < 14; i++) {
+		for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.NUM_STATS; i++) {
 			mTioStatObjects[i].StatMods = new List<StatMod>();
 		}
 		mTempVulnerability = new List<TempResist>();

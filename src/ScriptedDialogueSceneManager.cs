@@ -149,7 +149,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
 
         // Icon values 0 to 24 get a list. An event whose icon is outside this range throws in
         // AddEvent.
-        for (int i = (int)TileEventIcon.None; i < 25; i++)
+        for (int i = (int)TileEventIcon.None; i < (int)TileEventIcon.Total; i++)
         {
             DungeonEventsByType[(TileEventIcon)i] = new List<ScriptedEventObject>();
         }
