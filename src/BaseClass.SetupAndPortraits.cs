@@ -158,11 +158,11 @@ public partial class BaseClass
 		CurrentBleedOutPips = TotalBleedOutPips;
 		// One stat object is built per sub-stat, and the loop index is cast to CharacterSubStats.
 		// The enum values 0 to 13 must line up with the SubStatName tables.
-		for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
+		for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.NUM_STATS; i++)
 		{
 			mSubStats.Add(new SubStatObject(0f, LocalizationManager.GetTranslation(CharacterStatObject.SubStatName[i]), LocalizationManager.GetTranslation(CharacterStatObject.SubStatNameShort[i]), this, (CharacterEnums.CharacterSubStats)i));
 		}
-		for (int j = 0; j < (int)CharacterEnums.CharacterSubStats.COUNT; j++)
+		for (int j = 0; j < (int)CharacterEnums.CharacterSubStats.NUM_STATS; j++)
 		{
 			mTioStatObjects.Add(new TioCharacterStatObject(0f, LocalizationManager.GetTranslation(CharacterStatObject.SubStatName[j]), LocalizationManager.GetTranslation(CharacterStatObject.SubStatNameShort[j]), this, (CharacterEnums.CharacterSubStats)j));
 		}
@@ -232,8 +232,8 @@ public partial class BaseClass
 		// the caller. A later Remove then finds nothing to remove.
 		if (!CombatEngineTIO.Instance.OverrideDisableStatMods)
 		{
-			// The bound COUNT (14) must match the number of stat objects built in the constructor.
-			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
+			// The bound NUM_STATS (14) must match the number of stat objects built in the constructor.
+			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.NUM_STATS; i++)
 			{
 				if (mTioStatObjects[i].StatEnum == stat)
 				{
@@ -249,7 +249,7 @@ public partial class BaseClass
 	{
 		if (mod != null)
 		{
-			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.COUNT; i++)
+			for (int i = 0; i < (int)CharacterEnums.CharacterSubStats.NUM_STATS; i++)
 			{
 				if (mTioStatObjects[i].StatEnum == stat)
 				{
