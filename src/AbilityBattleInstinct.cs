@@ -97,12 +97,12 @@ public class AbilityBattleInstinct : PlayerSkill
                 (mLastUser as Pugilist).ResetPassive();
             }
 
-            // Power and crit multipliers start at 1.35 and become 1.6 with their upgrades.
-            float powerMod = 1.35f + (UpgradeData.CustomUpgradeCheck("Anticipation") ? 0.25f : 0);
-            float criticalMod = 1.35f + (UpgradeData.CustomUpgradeCheck("PowerIncrease") ? 0.25f : 0);
+            // DEF/EVA and ATK multipliers start at 1.35 and become 1.6 with their upgrades.
+            float defEvaMod = 1.35f + (UpgradeData.CustomUpgradeCheck("Anticipation") ? 0.25f : 0);
+            float atkMod = 1.35f + (UpgradeData.CustomUpgradeCheck("PowerIncrease") ? 0.25f : 0);
 
             // Lasts 3 turns plus any duration upgrade, for example 4 with (0,0).
-            buff = new BuffBattleInstinct(user, null, 3 + UpgradeData.GetAdditionalDuration(), powerMod, criticalMod, UpgradeData.CustomUpgradeCheck("Hyperfocused"), this);
+            buff = new BuffBattleInstinct(user, null, 3 + UpgradeData.GetAdditionalDuration(), defEvaMod, atkMod, UpgradeData.CustomUpgradeCheck("Hyperfocused"), this);
 
             if (UpgradeData.CustomUpgradeCheck("AndrenalineRush"))            
                 buff.IgnoreAoo = true;            
