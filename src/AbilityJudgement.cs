@@ -23,21 +23,21 @@ public class AbilityJudgement : PlayerSkill
 		{
 			// Base channel is 5 turns. A flanked target with upgrade (0,0) and upgrade (1,1) each
 			// cut one, so the shortest is 3.
-			int num = 5;
+			int turns = 5;
 			// The flank check needs a target, so it only applies after a hover or cast has set
 			// one.
 			if(CheckForUpgrade(0, 0) && target != null)
 			{
 				if(target.StageObject.IsFlanked)
 				{
-					num--;
+					turns--;
 				}
 			}
 			if(CheckForUpgrade(1, 1))
 			{
-				num--;
+				turns--;
 			}
-			return num;
+			return turns;
 		}
 	}
 
@@ -111,20 +111,20 @@ public class AbilityJudgement : PlayerSkill
 		{
 			// Release the restrain before the hit so the knockback below can move the target.
 			target.RemoveDebuffByType(ResistType.RESTRAIN);
-			float num = base.GetDamageAmount(mLastUser, mDamageStrength);
+			float damage = base.GetDamageAmount(mLastUser, mDamageStrength);
 			bool crit = false;
 			if(base._CheckForCrit(mLastUser, target, 0f))
 			{
 				crit = true;
-				num = base.GetCritDamageAmount(num);
+				damage = base.GetCritDamageAmount(damage);
 			}
 			if(CheckForUpgrade(2, 2))
 			{
 				// Each tracked passive stack adds 15%, e.g. 4 stacks turn 100 damage into 160.
 				// This runs after the crit, so it scales the crit value too.
-				num += num * (mLastUser as Guardian).PassiveTracker * 0.15f;
+				damage += damage * (mLastUser as Guardian).PassiveTracker * 0.15f;
 			}
-			float damageDealt = target.TakeDamage(this, null, mDamageType, num, mLastUser, crit, false, true, false, false, true, false);
+			float damageDealt = target.TakeDamage(this, null, mDamageType, damage, mLastUser, crit, false, true, false, false, true, false);
 			if(CheckForUpgrade(2, 0))
 			{
 				target.AddDebuff(new DebuffGreviousWounds(target, 3));

@@ -29,17 +29,17 @@ public class Guardian : PlayerBaseClass
 
 
     /// <summary>
-    /// Adds num stacks. At 5 or more the stacks reset to 0, not to the overflow, so 4+2 leaves 0.
+    /// Adds that many stacks. At 5 or more the stacks reset to 0, not to the overflow, so 4+2 leaves 0.
     /// </summary>
-    public void IncreaseRadiantStacck(int num)
+    public void IncreaseRadiantStacck(int stacks)
     {
-        PassiveTracker += num;
+        PassiveTracker += stacks;
 
-        BuffBase DefBuff = CurrentBuffs.Find(d => d.UniqueNameId == "radiance");
+        BuffBase radianceBuff = CurrentBuffs.Find(d => d.UniqueNameId == "radiance");
 
-        if (DefBuff != null)
+        if (radianceBuff != null)
         {
-            (DefBuff as BuffRadiance).Value = PassiveTracker;
+            (radianceBuff as BuffRadiance).Value = PassiveTracker;
             // Keeps the shown radiance stack count in step with PassiveTracker.
             CombatEngineTIO.Instance.UpdatePlayerStatsUI(this);
         }
