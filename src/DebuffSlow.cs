@@ -21,14 +21,14 @@ public class DebuffSlow : DebuffBase
 
 	public override bool ProcessNextTurn(BaseClass character)
 	{
-		bool num = base.ProcessNextTurn(character);
+		bool shouldRemove = base.ProcessNextTurn(character);
 		// Pre-increment: ends after roundsTolast turns and removes the speed mod itself.
 		if (++mCurrentRound >= mRoundsToLast)
 		{
 			character.RemoveSubStatMod(CharacterEnums.CharacterSubStats.SPD, statMod);
 			return true;
 		}
-		return num;
+		return shouldRemove;
 	}
 
 	/// <summary>

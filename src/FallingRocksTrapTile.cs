@@ -94,9 +94,9 @@ public class FallingRocksTrapTile : HazardTileBase
                     }
                 }
             }
-            catch (System.Exception ex2)
+            catch (System.Exception ex)
             {
-                Debug.LogError(ex2.Message);
+                Debug.LogError(ex.Message);
             }
             yield return new WaitForSeconds(0.5f);
         }

@@ -113,8 +113,8 @@ public class NecromancerBoss : SoulFragmentUser
             // Only good-guy units carrying Decay are hit; other units in the area are ignored.
             if (cell.Unit != null && cell.Unit.CharacterClass.IsGoodGuy)
             {
-                var hasDecay = (cell.Unit.CharacterClass.CurrentDebuffs.Find(d=>d.Type == ResistType.DECAY) as DebuffDecay);
-                if (hasDecay != null)
+                var decay = (cell.Unit.CharacterClass.CurrentDebuffs.Find(d=>d.Type == ResistType.DECAY) as DebuffDecay);
+                if (decay != null)
                 {
                     // Spawn effect
                     var wither = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Enemies/DeathLord/Attack1/WitherHitEffect.prefab"),
@@ -135,7 +135,7 @@ public class NecromancerBoss : SoulFragmentUser
                     // Damage scales with the Decay value: if the base amount is 100 and Decay is
                     // 3, the unit takes 300. Decay is consumed afterwards, so a second Wither
                     // needs fresh stacks.
-                    cell.Unit.CharacterClass.TakeDamage(s, null, ResistType.NECROTIC, s.GetDamageAmount(caster, 2.5f) * hasDecay.Value,
+                    cell.Unit.CharacterClass.TakeDamage(s, null, ResistType.NECROTIC, s.GetDamageAmount(caster, 2.5f) * decay.Value,
                         this);
                     cell.Unit.CharacterClass.RemoveDebuffByType(ResistType.DECAY);
                 }
