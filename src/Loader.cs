@@ -211,15 +211,15 @@ public class Loader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Draws num distinct classes from indices 0 to 6 without repeats, so num must be 7 or less or
+	/// Draws count distinct classes from indices 0 to 6 without repeats, so count must be 7 or less or
 	/// Range returns 0 on an empty list. Case 7 is never drawn because 7 is not in the list.
 	/// </summary>
-	public void AddRandomCharacters(int num) {
+	public void AddRandomCharacters(int count) {
 		_AddEuric();
 		List<int> l = new List<int>() {0,1,2,3,4,5,6};
 		
 		List<PlayerBaseClass> classes = new List<PlayerBaseClass>();
-		for (int i = 0; i < num; i++) {
+		for (int i = 0; i < count; i++) {
 			int index = UnityEngine.Random.Range(0, l.Count);
 			int j = l[index];
 			l.RemoveAt(index);

@@ -36,7 +36,7 @@ public class SkillUI : ShowHideOnMouseOver, IPointerClickHandler, IEventSystemHa
 	{
 		// The rebind callback and control-mode handler are subscribed here and removed in
 		// OnDisable, so a disabled button never refreshes its shortcut text.
-		TioInputManager.rebindComplete = (Action)Delegate.Combine(TioInputManager.rebindComplete, new Action(this.UpdateUI));
+		TioInputManager.rebindComplete += this.UpdateUI;
 		EventManager.Instance.OnControlModeChanged += this.Instance_OnControlModeChanged;
 	}
 
@@ -56,7 +56,7 @@ public class SkillUI : ShowHideOnMouseOver, IPointerClickHandler, IEventSystemHa
 
 	public void OnDisable()
 	{
-		TioInputManager.rebindComplete = (Action)Delegate.Remove(TioInputManager.rebindComplete, new Action(this.UpdateUI));
+		TioInputManager.rebindComplete -= this.UpdateUI;
 		EventManager.Instance.OnControlModeChanged -= this.Instance_OnControlModeChanged;
 	}
 
@@ -155,8 +155,7 @@ public class SkillUI : ShowHideOnMouseOver, IPointerClickHandler, IEventSystemHa
 		BaseClass currentCharactersTurn = CombatEngineTIO.Instance.GetCurrentCharactersTurn();
 		if (currentCharactersTurn.IsGoodGuy)
 		{
-			BaseSkill baseSkill = this.mSkill;
-			return baseSkill.IsPlayerSkill && !(baseSkill as PlayerSkill).IsUnlocked;
+			return this.mSkill.IsPlayerSkill && !(this.mSkill as PlayerSkill).IsUnlocked;
 		}
 		return false;
 	}
