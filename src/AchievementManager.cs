@@ -30,7 +30,7 @@ public class AchievementManager : MonoBehaviour
     public void CombatWon()
     {
         ++this.BattlesWon;
-        this.DoAchievementCheck(TioAchievement.ACH_WIN_100, (float) this.BattlesWon);
+        this.DoAchievementCheck(TioAchievement.ACH_WIN_100, this.BattlesWon);
     }
 
     public void OnNewTurn(BaseClass bc) => this.numKilledThisTurn = 0;
@@ -40,7 +40,7 @@ public class AchievementManager : MonoBehaviour
         // This count is reset only by OnNewTurn. The three-kills check therefore reads 3 on the
         // third kill in the same turn.
         ++this.numKilledThisTurn;
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_3_SING_TURN, (float) this.numKilledThisTurn);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_3_SING_TURN, this.numKilledThisTurn);
         if (enemy.Variant == EnemyVariantType.Elite)
         {
             int count;
@@ -64,15 +64,15 @@ public class AchievementManager : MonoBehaviour
         // The totals are summed again from both dictionaries on every kill instead of being kept
         // as running counters. For example, 3 normal kills of one class, 2 of another and 1 elite
         // give killed = 6 and eliteKills = 1.
-        int normalKills = this.EnemiesKilled.Sum<KeyValuePair<string, int>>((Func<KeyValuePair<string, int>, int>) (x => x.Value));
-        int eliteKills = this.EliteEnemiesKilled.Sum<KeyValuePair<string, int>>((Func<KeyValuePair<string, int>, int>) (x => x.Value));
+        int normalKills = this.EnemiesKilled.Sum(x => x.Value);
+        int eliteKills = this.EliteEnemiesKilled.Sum(x => x.Value);
         int killed = normalKills + eliteKills;
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_ELITE, (float) eliteKills);
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_50_ELITES, (float) eliteKills);
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_BOSS, (float) this.BossKills);
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_20_BOSS, (float) this.BossKills);
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_500, (float) killed);
-        this.DoAchievementCheck(TioAchievement.ACH_KILL_1000, (float) killed);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_ELITE, eliteKills);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_50_ELITES, eliteKills);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_BOSS, this.BossKills);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_20_BOSS, this.BossKills);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_500, killed);
+        this.DoAchievementCheck(TioAchievement.ACH_KILL_1000, killed);
     }
 
     private void Awake()
@@ -123,7 +123,7 @@ public class AchievementManager : MonoBehaviour
                 unlocked = true;
                 break;
             case TioAchievement.ACH_LOTS_OF_COIN:
-                if ((double) value >= 15000.0)
+                if (value >= 15000.0)
                 {
                     unlocked = true;
                     break;
@@ -184,7 +184,7 @@ public class AchievementManager : MonoBehaviour
             case TioAchievement.ACH_PROLOGUE:
                 // FirstOrDefault gives null when no finished quest matches, and a quest that was
                 // failed does not count.
-                CachedQuest prologueQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault<CachedQuest>((Func<CachedQuest, bool>)(d => d.Quest.NodeName == "Quest.CampaignPrologue"));
+                CachedQuest prologueQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault(d => d.Quest.NodeName == "Quest.CampaignPrologue");
                 if (prologueQuest != null && !prologueQuest.DidWeFailQuest)
                 {
                     unlocked = true;
@@ -192,7 +192,7 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_CAMPAIGN_SAVE_ANDILON:
-                CachedQuest saveAndilonQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault<CachedQuest>((Func<CachedQuest, bool>)(d => d.Quest.NodeName == "Quest.CampaignBackOnYourFeetHorde"));
+                CachedQuest saveAndilonQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault(d => d.Quest.NodeName == "Quest.CampaignBackOnYourFeetHorde");
                 if (saveAndilonQuest != null && !saveAndilonQuest.DidWeFailQuest)
                 {
                     unlocked = true;
@@ -200,7 +200,7 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_CAMPAIGN_STRENGTH:
-                CachedQuest strengthQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault<CachedQuest>((Func<CachedQuest, bool>)(d => d.Quest.NodeName == "Quest.CampaignStrengthInNumbers"));
+                CachedQuest strengthQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault(d => d.Quest.NodeName == "Quest.CampaignStrengthInNumbers");
                 if (strengthQuest != null && !strengthQuest.DidWeFailQuest)
                 {
                     unlocked = true;
@@ -208,7 +208,7 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_CAMPAIGN_FINISHED:
-                CachedQuest finalQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault<CachedQuest>((Func<CachedQuest, bool>)(d => d.Quest.NodeName == "Quest.CampaignKillTorin"));
+                CachedQuest finalQuest = GuildManager.Instance.GetAllFinishedQuests().FirstOrDefault(d => d.Quest.NodeName == "Quest.CampaignKillTorin");
                 if (finalQuest != null && !finalQuest.DidWeFailQuest)
                 {
                     unlocked = true;
@@ -218,7 +218,7 @@ public class AchievementManager : MonoBehaviour
             case TioAchievement.ACH_DAY_1000:
                 // passed1kDays stops this from firing a second time in the same session. The flag
                 // is not saved, so it clears on reload.
-                if ((double) value >= 1000.0 && !passed1kDays)
+                if (value >= 1000.0 && !passed1kDays)
                 {
                     passed1kDays = true;
                     unlocked = true;
@@ -226,70 +226,70 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_RENOWN_LV_5:
-                if ((double) value >= 5.0)
+                if (value >= 5.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_RENOWN_LV_10:
-                if ((double) value >= 10.0)
+                if (value >= 10.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_RENOWN_LV_20:
-                if ((double) value >= 20.0)
+                if (value >= 20.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_3_SING_TURN:
-                if ((double) value >= 3.0)
+                if (value >= 3.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_ELITE:
-                if ((double) value >= 1.0)
+                if (value >= 1.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_50_ELITES:
-                if ((double) value >= 50.0)
+                if (value >= 50.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_BOSS:
-                if ((double) value >= 1.0)
+                if (value >= 1.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_20_BOSS:
-                if ((double) value >= 20.0)
+                if (value >= 20.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_500:
-                if ((double) value >= 500.0)
+                if (value >= 500.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_KILL_1000:
-                if ((double) value >= 1000.0)
+                if (value >= 1000.0)
                 {
                     unlocked = true;
                     break;
@@ -305,14 +305,14 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_HIRE_10:
-                if ((double) value >= 10.0)
+                if (value >= 10.0)
                 {
                     unlocked = true;
                     break;
                 }
                 break;
             case TioAchievement.ACH_LV_20_ONE_CLASS:
-                if ((double) value >= 20.0)
+                if (value >= 20.0)
                 {
                     unlocked = true;
                     break;
@@ -323,13 +323,13 @@ public class AchievementManager : MonoBehaviour
                 int totalEnemyEntries = 0;
                 // When every enemy entry is visible, visible equals total. Categories with no
                 // entries add nothing, and if there are no entries at all, 0 >= 0 unlocks.
-                CodexCategory codexCategory = CodexDatabase.Instance.Tree.CodexRoot.Categories.Find((Predicate<CodexCategory>)(d => d.ID == "enemies"));
+                CodexCategory codexCategory = CodexDatabase.Instance.Tree.CodexRoot.Categories.Find(d => d.ID == "enemies");
                 for (int index = 0; index < codexCategory.Categories.Count; ++index)
                 {
                     if (codexCategory.Categories[index].Entries.Count > 0)
                     {
                         totalEnemyEntries += codexCategory.Categories[index].Entries.Count;
-                        visibleEnemyEntries += codexCategory.Categories[index].Entries.FindAll((Predicate<CodexEntry>)(d => d.Visible)).Count;
+                        visibleEnemyEntries += codexCategory.Categories[index].Entries.FindAll(d => d.Visible).Count;
                     }
                 }
                 if (visibleEnemyEntries >= totalEnemyEntries)
@@ -341,7 +341,7 @@ public class AchievementManager : MonoBehaviour
             case TioAchievement.ACH_ALL_JOURNALS:
                 int visibleJournalEntries = 0;
                 int totalJournalEntries = 0;
-                CodexCategory journalCategory = CodexDatabase.Instance.Tree.CodexRoot.Categories.Find((Predicate<CodexCategory>)(d => d.ID == "journals"));
+                CodexCategory journalCategory = CodexDatabase.Instance.Tree.CodexRoot.Categories.Find(d => d.ID == "journals");
                 for (int index = 0; index < journalCategory.Categories.Count; ++index)
                 {
                     // The "Dragate" journal category is excluded from both the total and the
@@ -349,7 +349,7 @@ public class AchievementManager : MonoBehaviour
                     if (!(journalCategory.Categories[index].ID == "Dragate") && journalCategory.Categories[index].Entries.Count > 0)
                     {
                         totalJournalEntries += journalCategory.Categories[index].Entries.Count;
-                        visibleJournalEntries += journalCategory.Categories[index].Entries.FindAll((Predicate<CodexEntry>)(d => d.Visible)).Count;
+                        visibleJournalEntries += journalCategory.Categories[index].Entries.FindAll(d => d.Visible).Count;
                     }
                 }
                 if (visibleJournalEntries >= totalJournalEntries)
@@ -359,7 +359,7 @@ public class AchievementManager : MonoBehaviour
                 }
                 break;
             case TioAchievement.ACH_WIN_100:
-                if ((double) value >= 100.0)
+                if (value >= 100.0)
                 {
                     unlocked = true;
                     break;
