@@ -145,10 +145,10 @@ public class CodexDatabase
         return linkInfo;
     }
 
-    public CodexEntry GetEntryFromId(string text)
+    public CodexEntry GetEntryFromId(string id)
     {
         CodexEntry entry = null;
-        if (Tree.AllEntriesById.TryGetValue(text, out entry))
+        if (Tree.AllEntriesById.TryGetValue(id, out entry))
         {
             return entry;
         }
@@ -160,12 +160,12 @@ public class CodexDatabase
 
         try
         {
-            CodexDoc obj = new CodexDoc();
+            CodexDoc doc = new CodexDoc();
             XmlSerializer serializer = new XmlSerializer(typeof(CodexDoc));
             FileStream fs = new FileStream(GlobalPrefabs.Instance.DATA_FOLDER + "Codex/codex.xml", FileMode.Open);
-            obj = (CodexDoc)serializer.Deserialize(fs);
+            doc = (CodexDoc)serializer.Deserialize(fs);
             fs.Close();
-            ParseCodexXml(obj);
+            ParseCodexXml(doc);
         }
         catch (Exception e)
         {
@@ -279,15 +279,15 @@ public class CodexDatabase
     public List<TextLinkInfoDetails> GetTopics(string search)
     {
         search = search.ToLowerInvariant();
-        List<TextLinkInfoDetails> DicList = new List<TextLinkInfoDetails>();
+        List<TextLinkInfoDetails> topics = new List<TextLinkInfoDetails>();
         foreach (KeyValuePair<string, TextLinkInfoDetails> pair in Database)
         {
             if (pair.Key.ToLowerInvariant().Contains(search))
             {
-                DicList.Add(pair.Value);
+                topics.Add(pair.Value);
             }
         }
-        return DicList;
+        return topics;
     }
 
     public string AddLinkTagsToText(string input)
@@ -492,11 +492,11 @@ public class CodexDatabase
                 int lowest = 999;
                 for (int i = 0; i < availableEntries.Count; i++)
                 {
-                    int num;
-                    int.TryParse(availableEntries[i].ID.Split('_')[1], out num);
-                    if(num < lowest)
+                    int entryNumber;
+                    int.TryParse(availableEntries[i].ID.Split('_')[1], out entryNumber);
+                    if(entryNumber < lowest)
                     {
-                        lowest = num;
+                        lowest = entryNumber;
                         foundEntry = availableEntries[i];
                     }
                 }
