@@ -19,27 +19,27 @@ public class GuildMemberAffinityCard : GuildMemberRosterCard
 	public override void SetCharacter(BaseClass character, InputHandlerBase screen)
 	{
 		base.SetCharacter(character, screen);
-		string text =
+		string personalityText =
 			"Personality "
 			+ Utility.TraitsIcon
 			+ " ";
 		List<CharacterTrait> personalityTraits = character.GetPersonalityTraits();
-		int num = 0;
+		int traitsListed = 0;
 		foreach (CharacterTraitObject trait in character.GetTraits())
 		{
 			if (personalityTraits.Contains(trait.TraitEnum))
 			{
-				if (num > 0)
+				if (traitsListed > 0)
 				{
-					text += ", ";
+					personalityText += ", ";
 				}
-				text += trait.DisplayName;
-				num++;
+				personalityText += trait.DisplayName;
+				traitsListed++;
 			}
 		}
-		PersonalityTraitText.SetText(text);
-		string text2 = "";
-		string text3 = "</color>";
+		PersonalityTraitText.SetText(personalityText);
+		string colorTag = "";
+		string closeTag = "</color>";
 		// CharacterFriend must be assigned before SetCharacter, since it is dereferenced here
 		// without a check.
 		PlayerRelationship relationShip = CharacterFriend.GetRelationShip(
@@ -49,26 +49,26 @@ public class GuildMemberAffinityCard : GuildMemberRosterCard
 		switch (relationShip.Status)
 		{
 			case RelationshipStatus.ENEMIES:
-				text2 = "<color=red>";
+				colorTag = "<color=red>";
 				break;
 			case RelationshipStatus.NEUTRAL:
-				text2 = "<color=yellow>";
+				colorTag = "<color=yellow>";
 				break;
 			case RelationshipStatus.FRIENDS:
-				text2 = "<color=green>";
+				colorTag = "<color=green>";
 				break;
 			case RelationshipStatus.GREAT_FRIENDS:
-				text2 = "<color=#0fffff>";
+				colorTag = "<color=#0fffff>";
 				break;
 		}
 		RelationshipText.SetText(
-			text2
+			colorTag
 				+ relationShip.StatusText
 				+ " ("
 				+ relationShip.Affection
 				+ ")"
 				+ Utility.LoyaltyIcon
-				+ text3
+				+ closeTag
 		);
 	}
 }

@@ -96,37 +96,37 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen
 
 	public void SetCharacter(BaseClass character)
 	{
-		string empty = "";
+		string statusPrefix = "";
 		// Dead takes precedence over unavailable, so a deceased member never reads as
 		// "Unavailable".
-		empty = ((!character.IsAlive) ? "Deceased, " : ((!character.IsAvailableForDuty()) ? "Unavailable, " : "Active, "));
+		statusPrefix = ((!character.IsAlive) ? "Deceased, " : ((!character.IsAvailableForDuty()) ? "Unavailable, " : "Active, "));
 		CharacterNameText.SetText(character.CharacterInfo.FirstLastName);
 		ClassText.SetText(character.RankLabel + " " + character.ClassNameDisplay);
-		AgeInfoText.SetText(empty + "Age " + character.CharacterInfo.GetAge());
+		AgeInfoText.SetText(statusPrefix + "Age " + character.CharacterInfo.GetAge());
 		LoyaltyText.SetText(character.Loyalty + " <sprite name=\"loyalty\">");
 		Portrait.SetCharacter(character);
 		// One value per line, in the same order as the localized labels in DetailLabels; adding or
 		// reordering a stat here must match that text.
-		string text = Utility.GetDateDifferenceString(WorldInfo.Instance.CurrentDaySinceStartOfTime, character.DayJoinedGuild) + "\n";
-		text = text + character.NumMissions + "\n";
-		text = text + character.TotalKills + "\n";
-		text += character.TotalDamageDealt;
-		DetailValues.SetText(text);
+		string values = Utility.GetDateDifferenceString(WorldInfo.Instance.CurrentDaySinceStartOfTime, character.DayJoinedGuild) + "\n";
+		values = values + character.NumMissions + "\n";
+		values = values + character.TotalKills + "\n";
+		values += character.TotalDamageDealt;
+		DetailValues.SetText(values);
 		// Destroy is deferred to the end of the frame, so the old detail item still exists
 		// alongside the new one until then.
-		foreach (UnityEngine.Transform item in HistoryRect.content.transform)
+		foreach (UnityEngine.Transform child in HistoryRect.content.transform)
 		{
-			UnityEngine.Object.Destroy(item.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
-		GuildMemberHistoryListItem component = UnityEngine.Object.Instantiate(HistoryDetailItemPrefab, HistoryRect.content).GetComponent<GuildMemberHistoryListItem>();
-		string text2 = "";
+		GuildMemberHistoryListItem detailItem = UnityEngine.Object.Instantiate(HistoryDetailItemPrefab, HistoryRect.content).GetComponent<GuildMemberHistoryListItem>();
+		string backstory = "";
 		// Backstory pieces are joined with a trailing space each; an empty backstory gives an
 		// empty detail body.
 		foreach (BackstoryForPerson backstoryElement in character.CharacterInfo.BackstoryElements)
 		{
-			text2 = text2 + BackstoryForPerson.GetDisplayText(character.CharacterInfo, backstoryElement.Text) + " ";
+			backstory = backstory + BackstoryForPerson.GetDisplayText(character.CharacterInfo, backstoryElement.Text) + " ";
 		}
-		component.SetDetails("", text2);
+		detailItem.SetDetails("", backstory);
 	}
 
 	public override void OnEnable()
@@ -145,28 +145,28 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen
 
 	private void DestroyLists()
 	{
-		foreach (UnityEngine.Transform item in ScrollRect.content.transform)
+		foreach (UnityEngine.Transform child in ScrollRect.content.transform)
 		{
-			UnityEngine.Object.Destroy(item.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
-		foreach (UnityEngine.Transform item2 in HistoryRect.content.transform)
+		foreach (UnityEngine.Transform child in HistoryRect.content.transform)
 		{
-			UnityEngine.Object.Destroy(item2.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 	}
 
 	private void BuildLists()
 	{
 		DestroyLists();
-		int num = 0;
-		foreach (BaseClass item in Roster)
+		int row = 0;
+		foreach (BaseClass member in Roster)
 		{
-			GuildHistoryMemberListItem component = UnityEngine.Object.Instantiate(ListItemPrefab, ScrollRect.content).GetComponent<GuildHistoryMemberListItem>();
-			component.Screen = this;
-			component.SetCharacter(item);
+			GuildHistoryMemberListItem listItem = UnityEngine.Object.Instantiate(ListItemPrefab, ScrollRect.content).GetComponent<GuildHistoryMemberListItem>();
+			listItem.Screen = this;
+			listItem.SetCharacter(member);
 			// Alternates the row background: rows 0, 2, 4 show it, rows 1, 3, 5 hide it.
-			component.SetBGVisibility(num % 2 == 0);
-			num++;
+			listItem.SetBGVisibility(row % 2 == 0);
+			row++;
 		}
 		// Only controller users need an initial selection; with a mouse nothing is preselected.
 		if (TioInputManager.UsingController)
@@ -193,8 +193,8 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen
 	{
 		// The scroll list gets first claim on every action; the switch below only sees what it did
 		// not consume.
-		bool flag = ScrollRect.HandleInput(action, inputValue);
-		if (!flag)
+		bool handled = ScrollRect.HandleInput(action, inputValue);
+		if (!handled)
 		{
 			switch (action)
 			{
@@ -209,14 +209,14 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen
 			case "Confirm":
 				if (inputValue.AsBool)
 				{
-					flag = true;
+					handled = true;
 				}
 				break;
 			case "MoveVert":
-				flag = true;
+				handled = true;
 				break;
 			}
 		}
-		return flag;
+		return handled;
 	}
 }
