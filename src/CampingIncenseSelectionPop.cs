@@ -74,11 +74,11 @@ public class CampingIncenseSelectionPop : InputHandlerBase
   public override void OnEnable()
   {
     base.OnEnable();
-    this.Inputs.Add(TioInputManager.Instance.RegisterInput("MoveVert", new TioInputManager.InputHandler(this.HandleInput), (InputHandlerBase) this));
-    this.Inputs.Add(TioInputManager.Instance.RegisterInput("Confirm", new TioInputManager.InputHandler(this.HandleInput), (InputHandlerBase) this));
-    this.Inputs.Add(TioInputManager.Instance.RegisterInput("PrevTab", new TioInputManager.InputHandler(this.HandleInput), (InputHandlerBase) this));
-    this.Inputs.Add(TioInputManager.Instance.RegisterInput("NextTab", new TioInputManager.InputHandler(this.HandleInput), (InputHandlerBase) this));
-    this.Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", new TioInputManager.InputHandler(this.HandleInput), (InputHandlerBase) this));
+    this.Inputs.Add(TioInputManager.Instance.RegisterInput("MoveVert", new TioInputManager.InputHandler(this.HandleInput), this));
+    this.Inputs.Add(TioInputManager.Instance.RegisterInput("Confirm", new TioInputManager.InputHandler(this.HandleInput), this));
+    this.Inputs.Add(TioInputManager.Instance.RegisterInput("PrevTab", new TioInputManager.InputHandler(this.HandleInput), this));
+    this.Inputs.Add(TioInputManager.Instance.RegisterInput("NextTab", new TioInputManager.InputHandler(this.HandleInput), this));
+    this.Inputs.Add(TioInputManager.Instance.RegisterInput("Cancel", new TioInputManager.InputHandler(this.HandleInput), this));
     // Solo focus keeps other input handlers from reacting while this popup is open.
     this.HasSoloFocus = true;
     this.UpdateHints();
@@ -88,25 +88,25 @@ public class CampingIncenseSelectionPop : InputHandlerBase
   private void DestroyLists()
   {
     // Destroy is deferred to end of frame, so the children are still enumerable here.
-    foreach (Component component in (Transform) this.ScrollRect.content)
-      Destroy((Object) component.gameObject);
+    foreach (Component child in this.ScrollRect.content)
+      Destroy(child.gameObject);
   }
 
   public void BuildLists()
   {
     // Old rows are removed first so rebuilding never duplicates entries.
     this.DestroyLists();
-    int num = 0;
+    int row = 0;
     // Only unlocked incense is listed; locked ones never appear.
     foreach (CampingIncense incense in RestingManager.Instance.AllIncense.Where<CampingIncense>(d => d.Unlocked))
     {
-      CampingIncenseListItem componentIn = GameObject.Instantiate<GameObject>(this.ListItemPrefab, (Transform) this.ScrollRect.content).GetComponent<CampingIncenseListItem>();
-      componentIn.Screen = this;
-      componentIn.SetIncense(incense);
-      componentIn.SetIsSelected(this.Screen.IncenseSelected.Contains(incense));
+      CampingIncenseListItem listItem = GameObject.Instantiate<GameObject>(this.ListItemPrefab, this.ScrollRect.content).GetComponent<CampingIncenseListItem>();
+      listItem.Screen = this;
+      listItem.SetIncense(incense);
+      listItem.SetIsSelected(this.Screen.IncenseSelected.Contains(incense));
       // Stripes rows at even positions: 0, 2, 4 get a background.
-      componentIn.SetBGVisibility(num % 2 == 0);
-      ++num;
+      listItem.SetBGVisibility(row % 2 == 0);
+      ++row;
     }
     // Only controllers need an initial selection; mouse users start with none.
     if (!TioInputManager.UsingController)
@@ -124,23 +124,23 @@ public class CampingIncenseSelectionPop : InputHandlerBase
   private bool HandleInput(string action, HandledInputObject inputValue)
   {
     // The scroll list gets first claim on every input.
-    bool flag = this.ScrollRect.HandleInput(action, inputValue);
-    if (!flag)
+    bool handled = this.ScrollRect.HandleInput(action, inputValue);
+    if (!handled)
     {
       if (action == "Confirm")
       {
         // Unhandled confirm and vertical moves are consumed so they don't reach handlers beneath.
         if (inputValue.AsBool)
-          flag = true;
+          handled = true;
       }
       else if (action == "MoveVert")
       {
         if (inputValue.AsBool)
-          flag = true;
+          handled = true;
       }
       else if (action == "Cancel" && inputValue.AsBool)
         this.OnCloseSelected();
     }
-    return flag;
+    return handled;
   }
 }
