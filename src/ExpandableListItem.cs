@@ -52,7 +52,7 @@ public class ExpandableListItem : MonoBehaviour, UnityEngine.EventSystems.IPoint
         if(Category.ID == "enemies")
         {
             category.Entries.Sort((x, y) => string.Compare(x.Name, y.Name));
-            int num = 0;
+            int visibleCount = 0;
             int total = 0;
 
             for (int i = 0; i < category.Categories.Count; i++)
@@ -60,25 +60,25 @@ public class ExpandableListItem : MonoBehaviour, UnityEngine.EventSystems.IPoint
                 if (category.Categories[i].Entries.Count > 0)
                 {
                     total      += category.Categories[i].Entries.Count;
-                    num        += category.Categories[i].Entries.FindAll(d => d.Visible == true).Count;
+                    visibleCount += category.Categories[i].Entries.FindAll(d => d.Visible == true).Count;
                 }
                 
             }
-            Label.SetText(Category.Name + " (" + num + "/" + total + ")");
+            Label.SetText(Category.Name + " (" + visibleCount + "/" + total + ")");
         }      
         else if(Category.ID == "enemies" || Category.ID == "Westmire" || Category.ID == "Redlands" || Category.ID == "Midland" 
             || Category.ID == "NorthernHold"  || Category.ID == "Dragate")
         {           
             category.Entries.Sort((x, y) => string.Compare(x.Name, y.Name));
-            int num = 0;
+            int visibleCount = 0;
             int total = 0;
 
             if (category.Entries.Count > 0)
             {
                 total += category.Entries.Count;
-                num += category.Entries.FindAll(d => d.Visible == true).Count;
+                visibleCount += category.Entries.FindAll(d => d.Visible == true).Count;
             }
-            Label.SetText(Category.Name + " (" + num + "/" + total + ")");
+            Label.SetText(Category.Name + " (" + visibleCount + "/" + total + ")");
         }        
         // Sort Items Alphabetical if not the enemies or any of the locations
         else
@@ -141,17 +141,17 @@ public class ExpandableListItem : MonoBehaviour, UnityEngine.EventSystems.IPoint
             
             if (category.Entries[i].Visible)
             {
-                SimpleListItem go = Instantiate(Screen.EntryPrefab, CodexRectContainer).GetComponent<SimpleListItem>();
-                go.SetText(Utility.BulletPointIcon + " " + category.Entries[i].Name, TMPro.TextAlignmentOptions.MidlineLeft);
-                go.SelectedCallback = reference.EntrySelected;
-                go.Data = category.Entries[i];
+                SimpleListItem entryItem = Instantiate(Screen.EntryPrefab, CodexRectContainer).GetComponent<SimpleListItem>();
+                entryItem.SetText(Utility.BulletPointIcon + " " + category.Entries[i].Name, TMPro.TextAlignmentOptions.MidlineLeft);
+                entryItem.SelectedCallback = reference.EntrySelected;
+                entryItem.Data = category.Entries[i];
 
-                RectTransform itemRectTransform = go.transform as RectTransform;
+                RectTransform itemRectTransform = entryItem.transform as RectTransform;
                 itemRectTransform.sizeDelta = new Vector2(426, 38);
 
                 SizeOfList += SIZE;
 
-                mEntries.Add(go);
+                mEntries.Add(entryItem);
             }
 
           
@@ -227,15 +227,15 @@ public class ExpandableListItem : MonoBehaviour, UnityEngine.EventSystems.IPoint
         yield return null;
 
         // Throws if the parent has no VerticalLayoutGroup.
-        VerticalLayoutGroup parent = transform.parent.GetComponent<VerticalLayoutGroup>();
-        parent.enabled = false;
-        parent.enabled = true;
+        VerticalLayoutGroup layout = transform.parent.GetComponent<VerticalLayoutGroup>();
+        layout.enabled = false;
+        layout.enabled = true;
 
         if (parentItem != null)
         {
-            VerticalLayoutGroup parent2 = parentItem.transform.parent.GetComponent<VerticalLayoutGroup>();
-            parent2.enabled = false;
-            parent2.enabled = true;
+            VerticalLayoutGroup parentItemLayout = parentItem.transform.parent.GetComponent<VerticalLayoutGroup>();
+            parentItemLayout.enabled = false;
+            parentItemLayout.enabled = true;
         }
     }
 

@@ -36,18 +36,18 @@ internal class InspectableObject: MonoBehaviour, IPointerClickHandler, IPointerE
         }
     }
 
-	private void OnTriggerEnter2D(Collider2D obj)
+	private void OnTriggerEnter2D(Collider2D other)
 	{
         if (IsAvailableToInspect())
         {
             if (SystemsManager.Instance.StateManager.CurrentGameState == GameState.CAMPING)
             {
-                if (obj.tag == "Player")
+                if (other.tag == "Player")
                 {
                     // Only the leader's own circle collider counts, so other party members'
                     // colliders do not set the in-range flag.
-                    CircleCollider2D ccobj = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
-                    if (ccobj == obj)
+                    CircleCollider2D leaderCollider = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
+                    if (leaderCollider == other)
                     {
                         mIsInRange = true;
                         ShowHighlight();
@@ -63,16 +63,16 @@ internal class InspectableObject: MonoBehaviour, IPointerClickHandler, IPointerE
         InspectIcon.SetActive(true);
     }
 
-	private void OnTriggerExit2D(Collider2D obj)
+	private void OnTriggerExit2D(Collider2D other)
 	{
         if (IsAvailableToInspect())
         {
             if (SystemsManager.Instance.StateManager.CurrentGameState == GameState.CAMPING)
             {
-                if (obj.tag == "Player")
+                if (other.tag == "Player")
                 {
-                    CircleCollider2D ccobj = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
-                    if (ccobj == obj)
+                    CircleCollider2D leaderCollider = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
+                    if (leaderCollider == other)
                     {
                         mIsInRange = false;
                         mInspectingActive = false;
