@@ -26,27 +26,27 @@ public class Tormentor : BaseEnemy
       this.CanBleed = true;
       this.RemoveFromTurnOrderOnDeath = false;
       this.MainDamageType = ResistType.DARK;
-      WeaponAttack target = new WeaponAttack("spillingBlood", (BaseClass) this);
-      target.InitWeaponAttack(ResistType.SLASHING, "Spilling Blood", "", 1f, 0.0f, FModEvents.TormentorSpillingBlood, "", 3, "Attack0", (WeaponAttack.OnHitCallback) null, new WeaponAttack.OnHitCallback(this.OnSpillingBlood));
-      target.OnHitTakeDamageDelayTime = 0.3f;
-      target.OnHitLandedSound = FModEvents.HeavyImpact;
-      target.CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
-      this.mSkills.Add((BaseSkill) target);
+      WeaponAttack spillingBlood = new WeaponAttack("spillingBlood", this);
+      spillingBlood.InitWeaponAttack(ResistType.SLASHING, "Spilling Blood", "", 1f, 0.0f, FModEvents.TormentorSpillingBlood, "", 3, "Attack0", null, new WeaponAttack.OnHitCallback(this.OnSpillingBlood));
+      spillingBlood.OnHitTakeDamageDelayTime = 0.3f;
+      spillingBlood.OnHitLandedSound = FModEvents.HeavyImpact;
+      spillingBlood.CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
+      this.mSkills.Add(spillingBlood);
       // Spilling Blood is also the attack of opportunity, so its callback runs on those hits too.
-      this.AttackOfOpportunitySkill = target;
-      SimpleSkillWithCallback simpleSkillWithCallback1 = new SimpleSkillWithCallback("terribleSickness", this);
-      simpleSkillWithCallback1.InitWeaponAttack(ResistType.DARK, "Terrible Sickness", "", 0.0f, FModEvents.TormentorTerribleSickness, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnTerribleSickness), SkillTypeClassification.MELEE_DMG, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback1.CooldownRounds = 2;
-      simpleSkillWithCallback1.ShowTargettingOnCell = false;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback1);
-      SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("bloodMagic", this);
-      simpleSkillWithCallback2.InitWeaponAttack(ResistType.DARK, "Blood Magic", "", 0.0f, FModEvents.TormentorBloodMagic, "", 3, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnBloodMagic), SkillTypeClassification.MELEE_DMG, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback2.CooldownRounds = 2;
-      simpleSkillWithCallback2.ShowTargettingOnCell = false;
-      simpleSkillWithCallback2.OnHitLandedSound = FModEvents.SwordImpale;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback2);
+      this.AttackOfOpportunitySkill = spillingBlood;
+      SimpleSkillWithCallback terribleSickness = new SimpleSkillWithCallback("terribleSickness", this);
+      terribleSickness.InitWeaponAttack(ResistType.DARK, "Terrible Sickness", "", 0.0f, FModEvents.TormentorTerribleSickness, "", 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.OnTerribleSickness), SkillTypeClassification.MELEE_DMG, null, 0.0f);
+      terribleSickness.CooldownRounds = 2;
+      terribleSickness.ShowTargettingOnCell = false;
+      this.mSkills.Add(terribleSickness);
+      SimpleSkillWithCallback bloodMagic = new SimpleSkillWithCallback("bloodMagic", this);
+      bloodMagic.InitWeaponAttack(ResistType.DARK, "Blood Magic", "", 0.0f, FModEvents.TormentorBloodMagic, "", 3, "Attack2", new SimpleSkillWithCallback.OnHitCallback(this.OnBloodMagic), SkillTypeClassification.MELEE_DMG, null, 0.0f);
+      bloodMagic.CooldownRounds = 2;
+      bloodMagic.ShowTargettingOnCell = false;
+      bloodMagic.OnHitLandedSound = FModEvents.SwordImpale;
+      this.mSkills.Add(bloodMagic);
       this.chargeSkill = new SimpleSkillWithCallback("channelling", this);
-      this.chargeSkill.InitWeaponAttack(ResistType.DARK, "Respite", "", 0.0f, FModEvents.TormentorRespiteIntro, "", 4, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.StartChannel), SkillTypeClassification.BUFF_SELF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
+      this.chargeSkill.InitWeaponAttack(ResistType.DARK, "Respite", "", 0.0f, FModEvents.TormentorRespiteIntro, "", 4, "Channel0", new SimpleSkillWithCallback.OnHitCallback(this.StartChannel), SkillTypeClassification.BUFF_SELF, null, 0.0f);
       this.chargeSkill.AnimationIsBool = true;
       this.chargeSkill.CooldownRounds = 3;
       // The channel runs for 4 turns before Respite From Pain heals and ends it.
@@ -54,15 +54,15 @@ public class Tormentor : BaseEnemy
       this.chargeSkill.CanTargetSelf = true;
       this.chargeSkill.ShowTargettingOnCell = false;
       this.chargeSkill.CanWeCrit = false;
-      this.mSkills.Add((BaseSkill) this.chargeSkill);
-      SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("respite", this);
+      this.mSkills.Add(this.chargeSkill);
+      SimpleSkillWithCallback respite = new SimpleSkillWithCallback("respite", this);
       // Range 10 so the self-targeted end of the channel can always be reached.
-      simpleSkillWithCallback3.InitWeaponAttack(ResistType.DARK, "Respite From Pain", "", 0.0f, FModEvents.TormentorRespiteEnd, "", 10, "Attack3", new SimpleSkillWithCallback.OnHitCallback(this.EndChannel), SkillTypeClassification.BUFF_SELF, (SimpleSkillWithCallback.OnCastCallback) null, 0.0f);
-      simpleSkillWithCallback3.CanWeCrit = false;
-      simpleSkillWithCallback3.ShowTargettingOnCell = false;
-      simpleSkillWithCallback3.PreventMovement = true;
-      simpleSkillWithCallback3.VoiceTrack = this.VoicePack.OnDealDamage1;
-      this.mSkills.Add((BaseSkill) simpleSkillWithCallback3);
+      respite.InitWeaponAttack(ResistType.DARK, "Respite From Pain", "", 0.0f, FModEvents.TormentorRespiteEnd, "", 10, "Attack3", new SimpleSkillWithCallback.OnHitCallback(this.EndChannel), SkillTypeClassification.BUFF_SELF, null, 0.0f);
+      respite.CanWeCrit = false;
+      respite.ShowTargettingOnCell = false;
+      respite.PreventMovement = true;
+      respite.VoiceTrack = this.VoicePack.OnDealDamage1;
+      this.mSkills.Add(respite);
       this.ClassName = nameof (Tormentor);
       this.ClassDescription = "<elementdark></elementdark>Demon";
       this.PreferredCol = CombatPositionCol.FRONT;
@@ -113,30 +113,30 @@ public class Tormentor : BaseEnemy
       BaseClass caster,
       BaseClass target)
     {
-      bool flag = (double) caster.StageObject.Cell.transform.position.x < (double) target.StageObject.Cell.transform.position.x;
-      List<Cell> cellList = new List<Cell>();
-      List<HexDirection> hexDirectionList = new List<HexDirection>();
-      if (flag)
+      bool targetOnRight = caster.StageObject.Cell.transform.position.x < target.StageObject.Cell.transform.position.x;
+      List<Cell> targetCells = new List<Cell>();
+      List<HexDirection> directions = new List<HexDirection>();
+      if (targetOnRight)
       {
-        hexDirectionList.Add(HexDirection.DOWN_RIGHT);
-        hexDirectionList.Add(HexDirection.RIGHT);
-        hexDirectionList.Add(HexDirection.UP_RIGHT);
+        directions.Add(HexDirection.DOWN_RIGHT);
+        directions.Add(HexDirection.RIGHT);
+        directions.Add(HexDirection.UP_RIGHT);
       }
       else
       {
-        hexDirectionList.Add(HexDirection.DOWN_LEFT);
-        hexDirectionList.Add(HexDirection.LEFT);
-        hexDirectionList.Add(HexDirection.UP_LEFT);
+        directions.Add(HexDirection.DOWN_LEFT);
+        directions.Add(HexDirection.LEFT);
+        directions.Add(HexDirection.UP_LEFT);
       }
-      for (int index = 0; index < hexDirectionList.Count; ++index)
+      for (int index = 0; index < directions.Count; ++index)
       {
-        Cell celInDirection = caster.StageObject.Cell.GetCelInDirection(hexDirectionList[index]);
+        Cell celInDirection = caster.StageObject.Cell.GetCelInDirection(directions[index]);
         // Edge cells and cells that cannot be attacked are skipped, so fewer than three cells may
         // be hit.
-        if ((UnityEngine.Object) celInDirection != (UnityEngine.Object) null && CellGrid.IsAttackableCell(celInDirection, true, false))
-          cellList.Add(celInDirection);
+        if (celInDirection != null && CellGrid.IsAttackableCell(celInDirection, true, false))
+          targetCells.Add(celInDirection);
       }
-      SystemsManager.Instance.StartChildCoroutine(this.DoSicknessDmg(s, cellList));
+      SystemsManager.Instance.StartChildCoroutine(this.DoSicknessDmg(s, targetCells));
     }
 
     /// <summary>
@@ -147,12 +147,11 @@ public class Tormentor : BaseEnemy
       int index = 0;
       while (index < targets.Count)
       {
-        BaseClass baseClass = skill.ApplyDmgToTarget(1f, targets[index], false);
-        if (baseClass != null)
-          baseClass.AddDebuff((DebuffBase) new DebuffPoison(baseClass, (BaseClass) this, 99));
-        yield return (object) new WaitForSeconds(0.13f);
-        int num = index + 1;
-        index = num;
+        BaseClass hitCharacter = skill.ApplyDmgToTarget(1f, targets[index], false);
+        if (hitCharacter != null)
+          hitCharacter.AddDebuff(new DebuffPoison(hitCharacter, this, 99));
+        yield return new WaitForSeconds(0.13f);
+        index++;
       }
     }
 
@@ -161,9 +160,9 @@ public class Tormentor : BaseEnemy
       BaseClass caster,
       BaseClass target)
     {
-      GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0]);
-      gameObject.transform.position = target.StageObject.transform.position;
-      SystemsManager.Instance.StartChildCoroutine(this.AnimateSpear(s, gameObject.transform, (double) target.StageObject.Cell.transform.position.x > (double) caster.StageObject.Cell.transform.position.x));
+      GameObject spearEffect = UnityEngine.Object.Instantiate<GameObject>(this.StageObject.EffectPrefabs[0]);
+      spearEffect.transform.position = target.StageObject.transform.position;
+      SystemsManager.Instance.StartChildCoroutine(this.AnimateSpear(s, spearEffect.transform, target.StageObject.Cell.transform.position.x > caster.StageObject.Cell.transform.position.x));
     }
 
     /// <summary>
@@ -184,53 +183,51 @@ public class Tormentor : BaseEnemy
       for (int index = 0; index < 3; ++index)
       {
         effectedHexes.Add(spot);
-        if ((UnityEngine.Object) spot.Unit != (UnityEngine.Object) null)
+        if (spot.Unit != null)
           unitsToKnockBack.Add(spot.Unit.CharacterClass);
         else
-          unitsToKnockBack.Add((BaseClass) null);
+          unitsToKnockBack.Add(null);
         spot = spot.GetCelInDirection(direction);
       }
       // Reversed so the farthest cell is hit first. Index 0 is then the far cell and gets
       // knockback 3, the nearest gets 1, which keeps pushed units from colliding.
       effectedHexes.Reverse();
       unitsToKnockBack.Reverse();
-      float num = 1f;
+      float xSign = 1f;
       if (!throwToRight)
       {
-        num = -1f;
+        xSign = -1f;
         // Mirrors the effect's child for a leftward throw; rightward resets its local x offset.
         spear.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
       }
       else
         spear.GetChild(0).localPosition = new Vector3(0.0f, spear.GetChild(0).localPosition.y, 0.0f);
       // Offset in world units from the spawn point; the spear travels at 2000 units per second.
-      Vector3 destination = spear.position + new Vector3(274f * num, -83f, 0.0f);
+      Vector3 destination = spear.position + new Vector3(274f * xSign, -83f, 0.0f);
       float elapsedTime = 0.0f;
       int indexOfHex = 0;
       while (spear.transform.position != destination)
       {
         // A hit happens at most once every 0.015 s while the spear is moving, one cell per hit.
-        if (indexOfHex < effectedHexes.Count && (double) elapsedTime > 0.014999999664723873)
+        if (indexOfHex < effectedHexes.Count && elapsedTime > 0.014999999664723873)
         {
           elapsedTime = 0.0f;
           FModSounds.Instance.PlayOneShot(FModEvents.SwordImpale);
-          if (unitsToKnockBack[indexOfHex] != null && skill.ApplyDmgToTarget(1f, (Unit) unitsToKnockBack[indexOfHex].StageObject, false) != null && unitsToKnockBack[indexOfHex] != null)
+          if (unitsToKnockBack[indexOfHex] != null && skill.ApplyDmgToTarget(1f, unitsToKnockBack[indexOfHex].StageObject, false) != null && unitsToKnockBack[indexOfHex] != null)
             unitsToKnockBack[indexOfHex].StageObject.KnockbackCharacter(this.StageObject.Cell, 3 - indexOfHex, 0, false);
-          int num2 = indexOfHex + 1;
-          indexOfHex = num2;
+          indexOfHex++;
         }
         elapsedTime += Time.deltaTime;
         spear.transform.position = Vector3.MoveTowards(spear.transform.position, destination, Time.deltaTime * 2000f);
-        yield return (object) null;
+        yield return null;
       }
       // Hits any cells left when the spear arrives before all hits were dealt, for example on a
       // long frame.
       while (indexOfHex < effectedHexes.Count)
       {
-        if (unitsToKnockBack[indexOfHex] != null && skill.ApplyDmgToTarget(1f, (Unit) unitsToKnockBack[indexOfHex].StageObject, false) != null && unitsToKnockBack[indexOfHex] != null)
+        if (unitsToKnockBack[indexOfHex] != null && skill.ApplyDmgToTarget(1f, unitsToKnockBack[indexOfHex].StageObject, false) != null && unitsToKnockBack[indexOfHex] != null)
           unitsToKnockBack[indexOfHex].StageObject.KnockbackCharacter(this.StageObject.Cell, 3 - indexOfHex, 0, false);
-        int num2 = indexOfHex + 1;
-        indexOfHex = num2;
+        indexOfHex++;
       }
       spear.GetComponentInChildren<Animator>().SetTrigger("Exit");
     }
@@ -242,20 +239,20 @@ public class Tormentor : BaseEnemy
     {
       if (skill.IdName == "terribleSickness")
       {
-        int num = 0;
+        int netCount = 0;
         // Net count over the arc facing the target: +1 per good-guy unit, -1 per other unit.
-        foreach (Cell cell1 in cell.GetValidCellNeighboursInArc(Hexagon.GetHexDirection(cell, target.StageObject.Cell)))
+        foreach (Cell neighbour in cell.GetValidCellNeighboursInArc(Hexagon.GetHexDirection(cell, target.StageObject.Cell)))
         {
-          if ((UnityEngine.Object) cell1.Unit != (UnityEngine.Object) null)
+          if (neighbour.Unit != null)
           {
-            if (cell1.Unit.CharacterClass.IsGoodGuy)
-              ++num;
+            if (neighbour.Unit.CharacterClass.IsGoodGuy)
+              ++netCount;
             else
-              --num;
+              --netCount;
           }
         }
         // Score rises steeply with the net count: 1 → 0.2, 2 → 1, 3 → 5; zero or negative → 0.
-        switch (num)
+        switch (netCount)
         {
           case 1:
             return 0.2f;
@@ -275,45 +272,44 @@ public class Tormentor : BaseEnemy
         HexDirection hexDirection = Hexagon.GetHexDirection(cell, target.StageObject.Cell);
         if (hexDirection != HexDirection.LEFT && hexDirection != HexDirection.RIGHT)
           return 0.0f;
-        Cell cell1 = cell.GetCelInDirection(hexDirection);
-        float num = 0.0f;
+        Cell nextCell = cell.GetCelInDirection(hexDirection);
+        float score = 0.0f;
         // Scans 3 cells: each enemy of this unit adds 0.75, any ally or invalid cell cancels the
         // move, and once a unit is found, occupied cells also add 0.75.
         for (int index = 0; index < 3; ++index)
         {
-          if ((UnityEngine.Object) cell1 == (UnityEngine.Object) null || !cell1.ValidHexInCombat)
+          if (nextCell == null || !nextCell.ValidHexInCombat)
             return 0.0f;
-          if ((UnityEngine.Object) cell1.Unit != (UnityEngine.Object) null)
+          if (nextCell.Unit != null)
           {
-            if (!cell1.Unit.CharacterClass.IsGoodGuy)
+            if (!nextCell.Unit.CharacterClass.IsGoodGuy)
               return 0.0f;
-            num += 0.75f;
+            score += 0.75f;
           }
-          else if ((double) num > 0.0 && cell1.IsTaken)
-            num += 0.75f;
-          cell1 = cell1.GetCelInDirection(hexDirection);
+          else if (score > 0.0 && nextCell.IsTaken)
+            score += 0.75f;
+          nextCell = nextCell.GetCelInDirection(hexDirection);
         }
-        return num;
+        return score;
       }
     }
 
     public override List<AiCombatDesire> DoCombatAi()
     {
-      List<AiCombatDesire> aiCombatDesireList = new List<AiCombatDesire>();
+      List<AiCombatDesire> desires = new List<AiCombatDesire>();
       if (this.IsCharging)
       {
-        aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.GetSkillById("respite"), 1f));
+        desires.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.GetSkillById("respite"), 1f));
       }
       else
       {
-        AiCombatDesire aiCombatDesire = new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("bloodMagic"), 1f);
-        aiCombatDesireList.Add(aiCombatDesire);
-        aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("terribleSickness"), 1f));
+        desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("bloodMagic"), 1f));
+        desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("terribleSickness"), 1f));
         // Below 65% HP, Respite is offered with weight 4 so it outweighs the attacks.
-        if ((double) this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) <= 0.649999976158142)
-          aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.GetSkillById("channelling"), 4f));
-        aiCombatDesireList.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("spillingBlood"), 1f));
+        if (this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) <= 0.649999976158142)
+          desires.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.GetSkillById("channelling"), 4f));
+        desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, this.GetSkillById("spillingBlood"), 1f));
       }
-      return aiCombatDesireList;
+      return desires;
     }
   }
