@@ -104,8 +104,8 @@ public class OutlawMarksman : BaseEnemy
 		RemoveFromTurnOrderOnDeath = false;
 		MainDamageType = ResistType.PIERCING;
 		// The virtual name resolves to the subclass, so only Woodsman uses the "Half Draw" name.
-		BaseSkill item = new AbilityArrowShot((VariantOfSameTypeName == "Woodsman") ? "Half Draw" : "Quick Draw", 1f, this, 5);
-		mSkills.Add(item);
+		BaseSkill arrowShot = new AbilityArrowShot((VariantOfSameTypeName == "Woodsman") ? "Half Draw" : "Quick Draw", 1f, this, 5);
+		mSkills.Add(arrowShot);
 		ChargeSkill = new SimpleSkillWithCallback("Channel", this);
 		ChargeSkill.InitWeaponAttack(ResistType.PIERCING, "Full Draw", "", 0f, FModEvents.Count, "", 10, "Channel0", ChannelCallback, SkillTypeClassification.RANGE_DMG);
 		ChargeSkill.AnimationIsBool = true;
@@ -142,31 +142,31 @@ public class OutlawMarksman : BaseEnemy
 		if (skill.IdName == "Channel")
 		{
 			HexDirection hexDirection = Hexagon.GetHexDirection(cell, target.StageObject.Cell);
-			Cell cell2 = cell;
-			int num = 0;
+			Cell scanCell = cell;
+			int netCount = 0;
 			// Walks up to 10 cells from the candidate cell toward the target. The start cell
 			// counts too. Each good guy adds 1 and each non-good-guy subtracts 2, and the result
 			// is scaled by 1.5. For example, 3 heroes and 1 ally give (3-2)*1.5 = 1.5.
 			for (int i = 0; i < 10; i++)
 			{
-				if (cell2.Unit != null)
+				if (scanCell.Unit != null)
 				{
-					if (cell2.Unit.CharacterClass.IsGoodGuy)
+					if (scanCell.Unit.CharacterClass.IsGoodGuy)
 					{
-						num++;
+						netCount++;
 					}
 					else
 					{
-						num -= 2;
+						netCount -= 2;
 					}
 				}
-				cell2 = cell2.GetCelInDirection(hexDirection);
-				if (cell2 == null)
+				scanCell = scanCell.GetCelInDirection(hexDirection);
+				if (scanCell == null)
 				{
 					break;
 				}
 			}
-			return (float)num * 1.5f;
+			return netCount * 1.5f;
 		}
 		return base.ConsiderTargetViabilityFromCell(skill, cell, target);
 	}
@@ -220,11 +220,11 @@ public class OutlawMarksman : BaseEnemy
 	private IEnumerator DoArrowAnim(BaseClass caster)
 	{
 		BaseUnitStageObject owner = caster.StageObject;
-		GameObject mArrow = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
-		mArrow.transform.position = owner.GetCenterOfCharacter().position + new Vector3(0f, 0f, 0f);
-		mArrow.transform.localScale = new Vector3(-1f, 1f, 1f);
+		GameObject arrow = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
+		arrow.transform.position = owner.GetCenterOfCharacter().position + new Vector3(0f, 0f, 0f);
+		arrow.transform.localScale = new Vector3(-1f, 1f, 1f);
 		float distToCenter = owner.GetCenterOfCharacter().position.y - owner.Cell.transform.position.y;
-		Vector3 vector = owner.GetCenterOfCharacter().position;
+		Vector3 arrowEnd = owner.GetCenterOfCharacter().position;
 		// Empty cells are added as null so each index keeps matching a cell position along the
 		// line for hit timing.
 		List<BaseClass> targets = new List<BaseClass>();
@@ -248,22 +248,22 @@ public class OutlawMarksman : BaseEnemy
 		}
 		// The arrow stops at the last reachable cell, kept at the same height above the cell as
 		// the character's centre.
-		vector = new Vector3(lastHit.transform.position.x, lastHit.transform.position.y + distToCenter, owner.transform.position.z);
-		Vector3 vector2 = vector - mArrow.transform.position;
-		float num = Mathf.Atan2(vector2.y, vector2.x) * 57.29578f;
+		arrowEnd = new Vector3(lastHit.transform.position.x, lastHit.transform.position.y + distToCenter, owner.transform.position.z);
+		Vector3 toEnd = arrowEnd - arrow.transform.position;
+		float angle = Mathf.Atan2(toEnd.y, toEnd.x) * 57.29578f;
 		Quaternion rotation = Quaternion.LookRotation(Vector3.forward);
-		rotation *= Quaternion.Euler(0f, 0f, num + 180f);
-		mArrow.transform.localRotation = rotation;
+		rotation *= Quaternion.Euler(0f, 0f, angle + 180f);
+		arrow.transform.localRotation = rotation;
 		TinyTween.Vector3Tween tween = new TinyTween.Vector3Tween();
-		float num2 = Vector3.Distance(vector, mArrow.transform.position);
+		float distance = Vector3.Distance(arrowEnd, arrow.transform.position);
 		// The arrow travels at 2000 units per second. For example, 1000 units of travel takes 0.5
 		// seconds.
-		tween.Start(mArrow.transform.position, vector, num2 / 2000f, TinyTween.ScaleFuncs.Linear);
+		tween.Start(arrow.transform.position, arrowEnd, distance / 2000f, TinyTween.ScaleFuncs.Linear);
 		int curTarget = 0;
 		while (tween.State == TinyTween.TweenState.Running)
 		{
 			tween.Update(Time.deltaTime);
-			mArrow.transform.position = tween.CurrentValue;
+			arrow.transform.position = tween.CurrentValue;
 			// The flight time is split evenly across the cells. For example, 4 cells at 0.5
 			// seconds puts a hit check every 0.125 seconds. If the path has no cells, Count is 0
 			// and the threshold becomes infinite or NaN, so no hit fires.
@@ -280,7 +280,7 @@ public class OutlawMarksman : BaseEnemy
 			}
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(mArrow);
+		UnityEngine.Object.Destroy(arrow);
 	}
 
 	public override bool IsCellViableToAttack(Cell c, BaseSkill skill, BaseClass target)
@@ -309,9 +309,9 @@ public class OutlawMarksman : BaseEnemy
 					// scan ignores line of sight, unlike SetChanneledTargets.
 					for (int i = 0; i < 10; i++)
 					{
-						foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty(false))
+						foreach (BaseClass member in PartyManager.Instance.GetCurrentAliveParty(false))
 						{
-							if (item.StageObject.Cell == celInDirection)
+							if (member.StageObject.Cell == celInDirection)
 							{
 								return true;
 							}
@@ -323,7 +323,7 @@ public class OutlawMarksman : BaseEnemy
 						}
 					}
 				}
-				hexDirection = (HexDirection)((int)hexDirection + 1);
+				hexDirection++;
 			}
 			return false;
 		}
@@ -332,20 +332,19 @@ public class OutlawMarksman : BaseEnemy
 
 	public override List<AiCombatDesire> DoCombatAi()
 	{
-		List<AiCombatDesire> list = new List<AiCombatDesire>();
+		List<AiCombatDesire> desires = new List<AiCombatDesire>();
 		if (IsCharging)
 		{
-			AiCombatDesire item = new AiCombatDesire(AiCombatDesireType.RangeAttack, ChargeAttack);
-			list.Add(item);
+			desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, ChargeAttack));
 		}
 		else if (VariantOfSameTypeName == "OutlawDeadeye")
 		{
-			list.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Channel"), 2f));
+			desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Channel"), 2f));
 		}
 		else
 		{
-			list.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Quickdraw")));
+			desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Quickdraw")));
 		}
-		return list;
+		return desires;
 	}
 }
