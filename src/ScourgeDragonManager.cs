@@ -83,9 +83,9 @@ public class ScourgeDragonManager
 		this.LastScourgeDate = reader.Read<int>();
 		this.ScourgeActive = reader.Read<bool>();
 		this.ScourgeAttackDays = reader.ReadList<int>();
-		int num = reader.Read<int>();
+		int count = reader.Read<int>();
 		this.LastCityAttacked = new List<CityDetails>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			string key = reader.Read<string>();
 			// This throws if a saved city id is no longer in CitiesDictionary.
@@ -94,9 +94,9 @@ public class ScourgeDragonManager
 		// Only one besieged city is kept, and extra entries are discarded.
 		if (this.LastCityAttacked.Count > 1)
 		{
-			CityDetails item = this.LastCityAttacked[0];
+			CityDetails firstCity = this.LastCityAttacked[0];
 			this.LastCityAttacked = new List<CityDetails>();
-			this.LastCityAttacked.Add(item);
+			this.LastCityAttacked.Add(firstCity);
 		}
 		// A besieged "wealden" city is swapped for a random city on load.
 		if (this.LastCityAttacked.Count > 0 && this.LastCityAttacked[0].UniqueId.ToLowerInvariant() == "wealden")
@@ -108,8 +108,8 @@ public class ScourgeDragonManager
 		// values.
 		if (SaveLoadManager.Instance.CurSaveFileHeader.VersionNum >= Boot.SpringContentUpdate5204BuildNumber)
 		{
-			num = reader.Read<int>();
-			for (int j = 0; j < num; j++)
+			count = reader.Read<int>();
+			for (int j = 0; j < count; j++)
 			{
 				VoidPortalDestinationLoadData data = VoidPortalDestinationObj.PrepareDataDuringLoad(reader);
 				// The j-th saved portal is mapped to the j-th portal object under its city. This
@@ -181,16 +181,16 @@ public class ScourgeDragonManager
 	/// </summary>
 	public void FinishedVoidPortal()
 	{
-		float num = 99999f;
+		float closestDistance = 99999f;
 		int index = -1;
 		for (int i = 0; i < this.ActiveVoidPortals.Count; i++)
 		{
 			if (this.ActiveVoidPortals[i].gameObject.activeSelf)
 			{
-				float num2 = Vector2.Distance(this.ActiveVoidPortals[i].gameObject.transform.position, GuildManager.Instance.GuildWorldMapLocation);
-				if (num2 < num)
+				float distance = Vector2.Distance(this.ActiveVoidPortals[i].gameObject.transform.position, GuildManager.Instance.GuildWorldMapLocation);
+				if (distance < closestDistance)
 				{
-					num = num2;
+					closestDistance = distance;
 					index = i;
 				}
 			}
@@ -208,20 +208,20 @@ public class ScourgeDragonManager
 	/// </summary>
 	public float GetScourgeStrength()
 	{
-		float num = (float)this._GetRawScourgeStrength();
-		if (num >= 5f)
+		float rawStrength = this._GetRawScourgeStrength();
+		if (rawStrength >= 5f)
 		{
 			return 40f;
 		}
-		if (num >= 1f)
+		if (rawStrength >= 1f)
 		{
 			return 50f;
 		}
-		if (num >= -4f)
+		if (rawStrength >= -4f)
 		{
 			return 60f;
 		}
-		if (num >= -9f)
+		if (rawStrength >= -9f)
 		{
 			return 80f;
 		}
@@ -234,20 +234,20 @@ public class ScourgeDragonManager
 	/// </summary>
 	public float GetScourgeStrengthForYarn()
 	{
-		float num = (float)this._GetRawScourgeStrength();
-		if (num >= 5f)
+		float rawStrength = this._GetRawScourgeStrength();
+		if (rawStrength >= 5f)
 		{
 			return 5f;
 		}
-		if (num >= 1f)
+		if (rawStrength >= 1f)
 		{
 			return 4f;
 		}
-		if (num >= -4f)
+		if (rawStrength >= -4f)
 		{
 			return 3f;
 		}
-		if (num >= -9f)
+		if (rawStrength >= -9f)
 		{
 			return 2f;
 		}
@@ -265,52 +265,51 @@ public class ScourgeDragonManager
 	/// </summary>
 	private int _GetRawScourgeStrength()
 	{
-		int num = 0;
-		int num2 = 0;
+		int openDifficulty = 0;
+		int closedDifficulty = 0;
 		for (int i = 0; i < this.ActiveVoidPortals.Count; i++)
 		{
 			if (this.ActiveVoidPortals[i].gameObject.activeSelf)
 			{
-				num += this.ActiveVoidPortals[i].Difficulty;
+				openDifficulty += this.ActiveVoidPortals[i].Difficulty;
 			}
 			else
 			{
-				num2 += this.ActiveVoidPortals[i].Difficulty;
+				closedDifficulty += this.ActiveVoidPortals[i].Difficulty;
 			}
 		}
 		// Closing a portal moves its difficulty from the negative side to the positive side, so
 		// each closure counts twice.
-		return num2 - num + this.BonusScore;
+		return closedDifficulty - openDifficulty + this.BonusScore;
 	}
 
 	private bool SimulateEndOfScourge()
 	{
-		int num = this._GetRawScourgeStrength();
-		float num2 = 0f;
-		if (num >= 5)
+		int rawStrength = this._GetRawScourgeStrength();
+		float successChance = 0f;
+		if (rawStrength >= 5)
 		{
-			num2 = 85f;
+			successChance = 85f;
 		}
-		else if (num >= 1)
+		else if (rawStrength >= 1)
 		{
-			num2 = 70f;
+			successChance = 70f;
 		}
-		else if (num >= -4)
+		else if (rawStrength >= -4)
 		{
-			num2 = 55f;
+			successChance = 55f;
 		}
-		else if (num >= -9)
+		else if (rawStrength >= -9)
 		{
-			num2 = 40f;
+			successChance = 40f;
 		}
 		else
 		{
-			num2 = 25f;
+			successChance = 25f;
 		}
-		float num3 = num2;
 		// Range(0,100) returns 0..99 and the comparison is <=, so a 25% band actually succeeds on
 		// 26 of 100 rolls.
-		if ((float)UnityEngine.Random.Range(0, 100) <= num3)
+		if (UnityEngine.Random.Range(0, 100) <= successChance)
 		{
 			ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedEventTriggers.SCOURGE_DEFENSE_SIM_SUCCESS, false);
 			// The display name comes from the first active portal's city, so this needs
@@ -368,29 +367,29 @@ public class ScourgeDragonManager
 			switch (this.WorldState)
 			{
 			case ScourgeWorldState.None:
-				foreach (CityDetails cityDetails in RealmSimManager.Instance.GetCities())
+				foreach (CityDetails city in RealmSimManager.Instance.GetCities())
 				{
-					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.PostScourge, cityDetails);
+					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.PostScourge, city);
 				}
 				break;
 			case ScourgeWorldState.PreScourge:
-				foreach (CityDetails cityDetails2 in RealmSimManager.Instance.GetCities())
+				foreach (CityDetails city in RealmSimManager.Instance.GetCities())
 				{
-					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.PreScourge, cityDetails2);
+					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.PreScourge, city);
 				}
 				break;
 			case ScourgeWorldState.ScourgeActive:
-				foreach (CityDetails cityDetails3 in RealmSimManager.Instance.GetCities())
+				foreach (CityDetails city in RealmSimManager.Instance.GetCities())
 				{
-					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.Scourge, cityDetails3);
-					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.PreScourge, cityDetails3);
+					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.Scourge, city);
+					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.PreScourge, city);
 				}
 				break;
 			case ScourgeWorldState.PostScourge:
-				foreach (CityDetails cityDetails4 in RealmSimManager.Instance.GetCities())
+				foreach (CityDetails city in RealmSimManager.Instance.GetCities())
 				{
-					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.PostScourge, cityDetails4);
-					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.Scourge, cityDetails4);
+					WorldInfo.Instance.AddRegionalEvent(RegionalWorldEventEnum.PostScourge, city);
+					WorldInfo.Instance.RemoveRegionalEvent(RegionalWorldEventEnum.Scourge, city);
 				}
 				break;
 			}
@@ -403,24 +402,24 @@ public class ScourgeDragonManager
 	{
 		if (this.WorldState == ScourgeWorldState.VoidBreaches && this.LastCityAttacked.Count > 0)
 		{
-			int num = this.DaysLeftUntilHordeAttack - WorldInfo.Instance.CurrentDaySinceStartOfTime;
+			int daysRemaining = this.DaysLeftUntilHordeAttack - WorldInfo.Instance.CurrentDaySinceStartOfTime;
 			// The defence quest is offered only within 30 days of the assault, when it is not
 			// already active, and not within 50 days of last receiving it.
-			if (num <= 30 && GuildManager.Instance.GetActiveQuestByNodeName("Quest.ScourgeCrisisCityDefense") == null)
+			if (daysRemaining <= 30 && GuildManager.Instance.GetActiveQuestByNodeName("Quest.ScourgeCrisisCityDefense") == null)
 			{
 				CachedQuest cachedQuest = QuestEngine.Instance.GetQuestByNodeName("Quest.ScourgeCrisisCityDefense").CreateCachedQuest();
-				CachedQuest activeOrFinishedQuestByNodeName = GuildManager.Instance.GetActiveOrFinishedQuestByNodeName("Quest.ScourgeCrisisCityDefense");
-				if (activeOrFinishedQuestByNodeName != null && WorldInfo.Instance.CurrentDaySinceStartOfTime - activeOrFinishedQuestByNodeName.DayQuestReceived < 50)
+				CachedQuest previousQuest = GuildManager.Instance.GetActiveOrFinishedQuestByNodeName("Quest.ScourgeCrisisCityDefense");
+				if (previousQuest != null && WorldInfo.Instance.CurrentDaySinceStartOfTime - previousQuest.DayQuestReceived < 50)
 				{
 					cachedQuest = null;
 				}
 				if (cachedQuest != null)
 				{
 					WorldInfo.Instance.StopSim();
-					int num2 = (int)this.GetScourgeStrengthForYarn();
+					int strengthTier = (int)this.GetScourgeStrengthForYarn();
 					// Weaker defence tiers get a harder quest: tier 1 gives difficulty 5, tiers 2
 					// and 3 give 4, and tier 4 or higher gives 3.
-					switch (num2)
+					switch (strengthTier)
 					{
 					case 1:
 						cachedQuest.Difficulty = 5;
@@ -440,13 +439,13 @@ public class ScourgeDragonManager
 			}
 			if (this.CityUnderSiege != null)
 			{
-				if (num == 1)
+				if (daysRemaining == 1)
 				{
 					this.CityUnderSiege.stageObject.SetVoidBreachCountdownText(true, "1 day", (int)this.GetScourgeStrengthForYarn());
 				}
 				else
 				{
-					this.CityUnderSiege.stageObject.SetVoidBreachCountdownText(true, num + " days", (int)this.GetScourgeStrengthForYarn());
+					this.CityUnderSiege.stageObject.SetVoidBreachCountdownText(true, daysRemaining + " days", (int)this.GetScourgeStrengthForYarn());
 				}
 			}
 		}
@@ -456,26 +455,23 @@ public class ScourgeDragonManager
 	{
 		// The expected hierarchy is VoidPortalRoot, then groups, then city nodes, then portals.
 		// Every portal transform must carry VoidPortalDestinationObj.
-		foreach (object obj in RealmSimManager.Instance.VoidPortalRoot)
+		foreach (Transform portalGroup in RealmSimManager.Instance.VoidPortalRoot)
 		{
-			Transform transform = (Transform)obj;
-			foreach (object obj2 in transform)
+			foreach (Transform cityNode in portalGroup)
 			{
-				Transform transform2 = (Transform)obj2;
-				List<VoidPortalDestinationObj> list = new List<VoidPortalDestinationObj>();
-				foreach (object obj3 in transform2)
+				List<VoidPortalDestinationObj> portals = new List<VoidPortalDestinationObj>();
+				foreach (Transform portalTransform in cityNode)
 				{
-					Transform transform3 = (Transform)obj3;
-					VoidPortalDestinationObj component = transform3.GetComponent<VoidPortalDestinationObj>();
-					component.gameObject.SetActive(false);
-					list.Add(component);
+					VoidPortalDestinationObj portal = portalTransform.GetComponent<VoidPortalDestinationObj>();
+					portal.gameObject.SetActive(false);
+					portals.Add(portal);
 				}
 				// Difficulties are shuffled across a copy of the list, so the saved index order in
 				// VoidPortals stays stable while the difficulty each portal gets is random.
-				List<VoidPortalDestinationObj> list2 = new List<VoidPortalDestinationObj>(list);
-				Utility.Shuffle<VoidPortalDestinationObj>(list2);
+				List<VoidPortalDestinationObj> shuffled = new List<VoidPortalDestinationObj>(portals);
+				Utility.Shuffle<VoidPortalDestinationObj>(shuffled);
 				// This supports up to 11 portals per city. A twelfth would index past the array.
-				int[] array = new int[]
+				int[] difficulties = new int[]
 				{
 					3,
 					4,
@@ -489,14 +485,14 @@ public class ScourgeDragonManager
 					5,
 					5
 				};
-				int num = 0;
-				foreach (VoidPortalDestinationObj voidPortalDestinationObj in list2)
+				int difficultyIndex = 0;
+				foreach (VoidPortalDestinationObj voidPortalDestinationObj in shuffled)
 				{
-					voidPortalDestinationObj.Difficulty = array[num++];
-					voidPortalDestinationObj.CityName = transform2.name.ToLowerInvariant();
+					voidPortalDestinationObj.Difficulty = difficulties[difficultyIndex++];
+					voidPortalDestinationObj.CityName = cityNode.name.ToLowerInvariant();
 				}
 				// City keys are lowercased, and lookups elsewhere lowercase too.
-				this.VoidPortals[transform2.name.ToLowerInvariant()] = list;
+				this.VoidPortals[cityNode.name.ToLowerInvariant()] = portals;
 			}
 		}
 	}
@@ -539,9 +535,9 @@ public class ScourgeDragonManager
 		for (int i = 0; i < numAttacks; i++)
 		{
 			// Each attack falls 60 days after the previous one, starting from today.
-			int num = curTime + 60;
-			this.ScourgeAttackDays.Add(num);
-			curTime = num;
+			int attackDay = curTime + 60;
+			this.ScourgeAttackDays.Add(attackDay);
+			curTime = attackDay;
 		}
 		this.LastCityAttacked = new List<CityDetails>();
 		if (this.forcedCityAttack == "")
@@ -648,9 +644,9 @@ public class ScourgeDragonManager
 	{
 		// All of the besieged city's portals are reopened, and any previously active set is
 		// replaced.
-		List<VoidPortalDestinationObj> list = this.VoidPortals[this.LastCityAttacked[this.LastCityAttacked.Count - 1].UniqueId.ToLowerInvariant()];
+		List<VoidPortalDestinationObj> portals = this.VoidPortals[this.LastCityAttacked[this.LastCityAttacked.Count - 1].UniqueId.ToLowerInvariant()];
 		this.ActiveVoidPortals = new List<VoidPortalDestinationObj>();
-		foreach (VoidPortalDestinationObj voidPortalDestinationObj in list)
+		foreach (VoidPortalDestinationObj voidPortalDestinationObj in portals)
 		{
 			voidPortalDestinationObj.gameObject.SetActive(true);
 			this.ActiveVoidPortals.Add(voidPortalDestinationObj);
