@@ -793,9 +793,9 @@ public class CachedQuest
 
 
         reader.Read<bool>();
-        int num = reader.Read<int>();
+        int bonusCount = reader.Read<int>();
         SynergyBonuses.Clear();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < bonusCount; i++)
         {
             // Each saved bonus replaces the bonuses rolled in the constructor.
             var bonus = reader.Read<SynergyBonuses>();

@@ -980,13 +980,13 @@ namespace TIO.Quests
         [YarnCommand("FillMinimumRosterSize")]
         public void FillMinimumRosterSize(string numString)
         {
-            if(int.TryParse(numString, out var num))
+            if(int.TryParse(numString, out var minimumSize))
             {
                 // Each pass adds exactly one recruit and then counts the roster again. Missing
                 // classes are filled in the fixed order Guardian, Pugilist, Stormcaller, Valkyrie;
                 // after that every extra slot is a Pyrolancer. A target at or below the current
                 // roster size adds no one.
-                while(GuildManager.Instance.GetRoster(true).Count < num)
+                while(GuildManager.Instance.GetRoster(true).Count < minimumSize)
                 {
                     var charNames = new List<string>();
                     foreach(var c in GuildManager.Instance.GetRoster(true))
