@@ -805,19 +805,19 @@ public class PartyManager : MonoBehaviour
 	public BaseClass GetPartyStatValue(CharacterEnums.CharacterSubStats stats, out float highest)
 	{
 		highest = -999;
-		BaseClass presult = null;
+		BaseClass bestMember = null;
 		foreach (BaseClass c in GetCurrentAliveParty())
 		{
-			float val = c.GetCurrentSubStat(stats);
+			float statValue = c.GetCurrentSubStat(stats);
 
-			if (val > highest)
+			if (statValue > highest)
 			{
-				presult = c;
-				highest = val;
+				bestMember = c;
+				highest = statValue;
 			}
 		}
 
-		return presult;
+		return bestMember;
 	}
 
 	// Data Methods
@@ -1311,9 +1311,9 @@ public class PartyManager : MonoBehaviour
 	
 	public string CurrentlActiveQuestBeingRun { get => mCurrentlyActiveQuestBeingRun; }
 
-	public BaseClass GetClassByStageObject(GameObject obj)
+	public BaseClass GetClassByStageObject(GameObject stageObject)
 	{
-		if (obj == null)
+		if (stageObject == null)
 		{
 			Debug.LogWarning("We tried to get a class based on a NULL stage object");
 			return null;
@@ -1322,7 +1322,7 @@ public class PartyManager : MonoBehaviour
 		// Temp allies are searched after the regular members of the current team.
 		foreach (var bc in mCurrentParty[CurrentTeamInUse].Concat(mTempPartyMembers))
 		{
-			if (bc.StageObject != null && bc.StageObject.GetStageObject() == obj)
+			if (bc.StageObject != null && bc.StageObject.GetStageObject() == stageObject)
 			{
 				return bc;
 			}
@@ -1746,10 +1746,10 @@ public class PartyManager : MonoBehaviour
 		return team.AsReadOnly();
 	}
 
-	public void ConfigureNumberOfTeams(int num)
+	public void ConfigureNumberOfTeams(int teamCount)
 	{
 		mCurrentParty = new List<List<BaseClass>>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < teamCount; i++)
 		{
 			mCurrentParty.Add(new List<BaseClass>());
 		}
