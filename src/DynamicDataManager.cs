@@ -513,11 +513,11 @@ internal class DynamicDataManager : MonoBehaviour {
         string[] folderFiles = Directory.GetFiles(rootFolderName, "*.*", SearchOption.AllDirectories).Where(s => extensions.Contains(Path.GetExtension(s))).ToArray();
 
         foreach (var file in folderFiles) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             // The 2x2 size is only a placeholder, because LoadImage resizes the texture to the
             // image it decodes.
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.name = Path.GetFileNameWithoutExtension(file);
             if(spriteTexture != null) {
                 spriteTexture.filterMode = FilterMode.Point;
@@ -539,9 +539,9 @@ internal class DynamicDataManager : MonoBehaviour {
         string[] folderFiles = Directory.GetFiles(rootFolderName, "*.*", SearchOption.AllDirectories).Where(s => extensions.Contains(Path.GetExtension(s))).ToArray();
 
         foreach (var file in folderFiles) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             DynamicArt da = new DynamicArt();
             da.Art = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0));
             da.Art.texture.filterMode = FilterMode.Point;
@@ -563,9 +563,9 @@ internal class DynamicDataManager : MonoBehaviour {
         string[] folderFiles = Directory.GetFiles(rootFolderName, "*.*", SearchOption.AllDirectories).Where(s => extensions.Contains(Path.GetExtension(s))).ToArray();
 
         foreach (var file in folderFiles) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.name = Path.GetFileNameWithoutExtension(file);
             spriteTexture.filterMode = FilterMode.Point;
 
@@ -641,9 +641,9 @@ internal class DynamicDataManager : MonoBehaviour {
 
 
         foreach (var file in folderFiles) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.name = Path.GetFileNameWithoutExtension(file);
             spriteTexture.filterMode = FilterMode.Point;
             DynamicArt da = new DynamicArt();
@@ -660,9 +660,9 @@ internal class DynamicDataManager : MonoBehaviour {
         string[] folderFiles = Directory.GetFiles(rootFolderName, "*.png", SearchOption.AllDirectories);
         
         foreach (var file in folderFiles) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.name = Path.GetFileNameWithoutExtension(file);
             spriteTexture.filterMode = FilterMode.Point;
             Sprite tex = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0));
@@ -758,7 +758,7 @@ internal class DynamicDataManager : MonoBehaviour {
 
             // Gives all 11 layers an empty dictionary up front, so lookups by layer never miss,
             // even for layers with no files.
-            for (PortraitLayerEnum n = 0; (int)n < 11; n++) {
+            for (PortraitLayerEnum n = 0; n < PortraitLayerEnum.Count; n++) {
                 pdo.Images[n] = new Dictionary<string, XmlPortraitContent>();
 
             }
@@ -784,9 +784,9 @@ internal class DynamicDataManager : MonoBehaviour {
                     string fileName = Path.GetFileNameWithoutExtension(file);
                     // The image is read from the path the search returned, so images in deeper
                     // subfolders are read from where they are.
-                    var list = System.IO.File.ReadAllBytes(file);
+                    var bytes = System.IO.File.ReadAllBytes(file);
                     Texture2D spriteTexture = new Texture2D(2, 2);
-                    spriteTexture.LoadImage(list);
+                    spriteTexture.LoadImage(bytes);
                     spriteTexture.name = fileName;
                     try {
                         if (spriteTexture != null) {
@@ -832,16 +832,16 @@ internal class DynamicDataManager : MonoBehaviour {
 
         folders = Directory.GetFiles(rootFolderName, "*.png", SearchOption.AllDirectories);
         foreach (var file in folders) {
-            var list = System.IO.File.ReadAllBytes(file);
+            var bytes = System.IO.File.ReadAllBytes(file);
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.name = Path.GetFileNameWithoutExtension(file);
             spriteTexture.filterMode = FilterMode.Point;
             Sprite tex = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0));
             PortraitDataObject pdo = new PortraitDataObject();
             // A custom portrait is a single image used as the background. Every other layer offers
             // only the empty choice, so nothing is drawn over it.
-            for (PortraitLayerEnum n = 0; (int)n < 11; n++) {
+            for (PortraitLayerEnum n = 0; n < PortraitLayerEnum.Count; n++) {
                 pdo.Images[n] = new Dictionary<string, XmlPortraitContent>();
                 if (n != PortraitLayerEnum.Backgrounds) {
                     pdo.Images[n][emptyContentSprite.Id] = emptyContentSprite;
@@ -1171,9 +1171,9 @@ internal class DynamicDataManager : MonoBehaviour {
         foreach (MissionLocationArt data in MissionLocationArt.Values) {
 
 
-            var list = System.IO.File.ReadAllBytes(loc + data.Art.Name + ".png");
+            var bytes = System.IO.File.ReadAllBytes(loc + data.Art.Name + ".png");
             Texture2D spriteTexture = new Texture2D(2, 2);
-            spriteTexture.LoadImage(list);
+            spriteTexture.LoadImage(bytes);
             spriteTexture.filterMode = FilterMode.Point;
             MissionLocationArt[data.Id].Art.Art = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(.5f, .5f), 1f);
 
@@ -1300,19 +1300,19 @@ internal class DynamicDataManager : MonoBehaviour {
 
     #region Time Mods
     /// <summary>
-    /// Picks up to num distinct time modifiers by weight, without replacement. Modifiers whose
+    /// Picks up to count distinct time modifiers by weight, without replacement. Modifiers whose
     /// MaxTimes is -1 never take part. Weights are the file values times 100. For example, with
     /// weights 25 and 50 the total is 75: a roll of 30 passes 25 and lands at or below 75, so the
     /// second modifier is picked. After that it is removed and only the first remains for the next
     /// pick.
     /// </summary>
-    public List<TimePartyModEnum> GetRandomTimeMod(int num) {
+    public List<TimePartyModEnum> GetRandomTimeMod(int count) {
         List<TimePartyModEnum> mods = new List<TimePartyModEnum>();
 
         List<TimePartyModifier> temp = new List<TimePartyModifier>(Instance.DungeonTimePartyModList);
         temp.RemoveAll(c => c.MaxTimes == -1);
 
-        for (int i = 0; i < num; i++) {
+        for (int i = 0; i < count; i++) {
             bool getOut = false;
 
             var totalWeight = 0f;
@@ -1342,9 +1342,9 @@ internal class DynamicDataManager : MonoBehaviour {
                 lastValue += timeMod.Weight;
             }
 
-            // Reached when nothing is left to pick, for example when num exceeds the number of
+            // Reached when nothing is left to pick, for example when count exceeds the number of
             // eligible modifiers. MORALE_LOSS is added in that case, so the result always holds
-            // exactly num entries and may repeat MORALE_LOSS.
+            // exactly count entries and may repeat MORALE_LOSS.
             if (!getOut) {
                 mods.Add(TimePartyModEnum.MORALE_LOSS);
             }
