@@ -182,30 +182,30 @@ public partial class BaseClass
         }
         // Returns the debuff count taken before removal. This counts every debuff, including ones
         // that cannot be cleansed, and it is 0 if reading it throws.
-        int n = 0;
+        int debuffCount = 0;
         try {
-            n = this.mDebuffs.Count;
+            debuffCount = this.mDebuffs.Count;
 
             if (showCleanseEffect) {
-                GameObject gameObject = GameObject.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Combat/CleanseEffect.prefab"), Vector3.zero, Quaternion.identity);
-                gameObject.transform.position = this.StageObject.GetCenterOfCharacterWorldPos();
+                GameObject cleanseEffect = GameObject.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Combat/CleanseEffect.prefab"), Vector3.zero, Quaternion.identity);
+                cleanseEffect.transform.position = this.StageObject.GetCenterOfCharacterWorldPos();
             }
             // UI entries are removed first, while the lists still hold the conditions. Each
             // cleansed debuff also generates spirit, and this only happens while an overlay
             // exists.
             if (this.GetHpBarOverlay() != null) {
                 if (debuffs) {
-                    foreach (DebuffBase debuffBase3 in this.mDebuffs) {
-                        if (debuffBase3.Type != ResistType.FLANKED && debuffBase3.Type != ResistType.DOWNED && debuffBase3.CanBeCleansed) {
-                            CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.RemoveBuffDebuff(debuffBase3);
+                    foreach (DebuffBase debuff in this.mDebuffs) {
+                        if (debuff.Type != ResistType.FLANKED && debuff.Type != ResistType.DOWNED && debuff.CanBeCleansed) {
+                            CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.RemoveBuffDebuff(debuff);
                             CombatEngineTIO.Instance.GenerateSpirit(this, SpiritChangeAction.CONDITION_REMOVED);
                         }
                     }
                 }
                 if (buffs) {
-                    foreach (BuffBase buffBase2 in this.mBuffs) {
-                        if (buffBase2.CanBeCleansed) {
-                            CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.RemoveBuffDebuff(buffBase2);
+                    foreach (BuffBase buff in this.mBuffs) {
+                        if (buff.CanBeCleansed) {
+                            CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.RemoveBuffDebuff(buff);
                         }
                     }
                 }
@@ -235,7 +235,7 @@ public partial class BaseClass
         catch (Exception e) {
             Debug.LogError("Something went wrong with clearcondition : " + e.Message);
         }
-        return n;
+        return debuffCount;
     }
 
     public void AddDamageBooster(DamageBooster dmg) {
@@ -276,10 +276,10 @@ public partial class BaseClass
     /// scene search on each call, and it returns null when this character has no overlay.
     /// </summary>
     public PlayerHealthbarOverlay GetHpBarOverlay() {
-        GameObject[] array = GameObject.FindGameObjectsWithTag("HPOverlay");
-        for (int i = 0; i < array.Length; i++) {
-            if (array[i].GetComponent<PlayerHealthbarOverlay>().GetCharacter().UNIQUE_ID.Value == this.UNIQUE_ID.Value) {
-                return array[i].GetComponent<PlayerHealthbarOverlay>();
+        GameObject[] overlays = GameObject.FindGameObjectsWithTag("HPOverlay");
+        for (int i = 0; i < overlays.Length; i++) {
+            if (overlays[i].GetComponent<PlayerHealthbarOverlay>().GetCharacter().UNIQUE_ID.Value == this.UNIQUE_ID.Value) {
+                return overlays[i].GetComponent<PlayerHealthbarOverlay>();
             }
         }
         return null;
@@ -311,7 +311,7 @@ public partial class BaseClass
     }
 
     public bool RemoveDebuff(BuffBase buff) {
-        bool result = false;
+        bool removed = false;
         try {
             if (buff != null) {
                 for (int i = 0; i < this.mDebuffs.Count; i++) {
@@ -325,7 +325,7 @@ public partial class BaseClass
                             break;
                         }
                         this.mDebuffs.Remove(debuffBase);
-                        result = true;
+                        removed = true;
                         break;
                     }
                 }
@@ -335,7 +335,7 @@ public partial class BaseClass
         catch (Exception e) {
             Debug.LogError("ran into an issue removing a debuff - " + e.Message);
         }
-        return result;
+        return removed;
     }
 
     public void RemoveBuff(string id) {
@@ -346,7 +346,7 @@ public partial class BaseClass
     }
 
     public bool RemoveBuff(BuffBase buff) {
-        bool result = false;
+        bool removed = false;
         for (int i = 0; i < this.mBuffs.Count; i++) {
             if (i < this.mBuffs.Count && this.mBuffs[i] == buff) {
                 CombatEngineTIO.Instance?.GetPlayerStatsUI(this)?.RemoveBuffDebuff(buff);
@@ -357,12 +357,12 @@ public partial class BaseClass
                     break;
                 }
                 this.mBuffs.Remove(buff);
-                result = true;
+                removed = true;
                 break;
             }
         }
         CombatEngineTIO.Instance.UpdatePlayerStatsUI(this);
-        return result;
+        return removed;
     }
 
     public void RemoveBuffByType(ResistType type) {
@@ -650,13 +650,13 @@ public partial class BaseClass
     /// does not count against resting.
     /// </summary>
     public void EnterDungeon() {
-        List<BaseClass> list = new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
-        foreach (BaseClass baseClass in list) {
-            if (baseClass != this) {
+        List<BaseClass> party = new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
+        foreach (BaseClass member in party) {
+            if (member != this) {
                 // NumMissionsTogether is bumped for each living party member other than this one.
                 // If no relationship is stored yet, GetRelationShip returns a fresh throwaway
                 // object and the increment is lost.
-                this.GetRelationShip(baseClass.uniqueId).NumMissionsTogether++;
+                this.GetRelationShip(member.uniqueId).NumMissionsTogether++;
             }
         }
         this.ModifyHP(99999, false);
@@ -686,10 +686,10 @@ public partial class BaseClass
         this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue = 50;
         if (useJobsInCalculation) {
             if (this.Job == CharacterJobEnum.Theologian) {
-                this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue += (float)DynamicDataManager.Instance.CharacterJobs[CharacterJobEnum.Theologian].StatBonus;
+                this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue += DynamicDataManager.Instance.CharacterJobs[CharacterJobEnum.Theologian].StatBonus;
             }
             else if (PartyManager.Instance.HasJob(CharacterJobEnum.Theologian)) {
-                this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue += (float)DynamicDataManager.Instance.CharacterJobs[CharacterJobEnum.Theologian].Value;
+                this.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue += DynamicDataManager.Instance.CharacterJobs[CharacterJobEnum.Theologian].Value;
             }
         }
         if (this.HasTrait(CharacterTrait.Overconfidence)) {
@@ -839,11 +839,11 @@ public partial class BaseClass
     /// new one. Otherwise the old focus is replaced.
     /// </summary>
     public void SetDamageFocusCharacter(BaseClass character, int totalRounds, SourceOfDamage type, bool canOverrideFocusCharacter) {
-        bool flag = true;
+        bool canAdd = true;
         for (int i = 0; i < this.mDamageFocuses.Count; i++) {
             if (this.mDamageFocuses[i].Type == type) {
                 if (!this.mDamageFocuses[i].CanOverrideFocusCharacter) {
-                    flag = false;
+                    canAdd = false;
                     break;
                 }
                 else {
@@ -852,7 +852,7 @@ public partial class BaseClass
                 }
             }
         }
-        if (flag) {
+        if (canAdd) {
             DamageFocus damageFocus = new DamageFocus();
             damageFocus.Character = character;
             damageFocus.TotalRounds = totalRounds;
