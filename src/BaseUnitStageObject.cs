@@ -168,11 +168,11 @@ public class BaseUnitStageObject : BaseUnit
         }
     }
 
-    public void SetStageObject(GameObject obj)
+    public void SetStageObject(GameObject stageObject)
     {
-        if (obj != null)
+        if (stageObject != null)
         {
-            CharacterObject = obj.transform.Find("Render/character").gameObject;
+            CharacterObject = stageObject.transform.Find("Render/character").gameObject;
             CharacterSprite = CharacterObject.GetComponent<SpriteRenderer>();
 
             if (CharacterClass != null)
@@ -185,26 +185,26 @@ public class BaseUnitStageObject : BaseUnit
 
             // The feet circle may sit under the character sprite or directly under Render. The
             // nested path is preferred.
-            if (obj.transform.Find("Render/character/feetCircle") == null)
-                mStageShadow = obj.transform.Find("Render/feetCircle").GetComponent<SpriteRenderer>();
+            if (stageObject.transform.Find("Render/character/feetCircle") == null)
+                mStageShadow = stageObject.transform.Find("Render/feetCircle").GetComponent<SpriteRenderer>();
             else
-                mStageShadow = obj.transform.Find("Render/character/feetCircle").GetComponent<SpriteRenderer>();
+                mStageShadow = stageObject.transform.Find("Render/character/feetCircle").GetComponent<SpriteRenderer>();
 
-            mStageObjectFeet = obj.transform.Find("Render/Feet");
-            mStageCenter = obj.transform.Find("Render/centerOfCharacter");
+            mStageObjectFeet = stageObject.transform.Find("Render/Feet");
+            mStageCenter = stageObject.transform.Find("Render/centerOfCharacter");
             mStageCenter.localScale = Vector3.one;
-            mStageHeadTrans = obj.transform.Find("Render/head");
+            mStageHeadTrans = stageObject.transform.Find("Render/head");
 
-            if (obj.transform.Find("Render/Light") != null)
+            if (stageObject.transform.Find("Render/Light") != null)
             {
-                mLight = obj.transform.Find("Render/Light").gameObject;
+                mLight = stageObject.transform.Find("Render/Light").gameObject;
                 mLight.SetActive(false);
             }
-            if (obj.transform.Find("Render/character/bloodCenter") != null)
+            if (stageObject.transform.Find("Render/character/bloodCenter") != null)
             {
-                PiercingBloodPosition = obj.transform.Find("Render/character/bloodCenter/piercing");
-                BluntBloodPosition = obj.transform.Find("Render/character/bloodCenter/blunt");
-                SlashingBloodPosition = obj.transform.Find("Render/character/bloodCenter/slash");
+                PiercingBloodPosition = stageObject.transform.Find("Render/character/bloodCenter/piercing");
+                BluntBloodPosition = stageObject.transform.Find("Render/character/bloodCenter/blunt");
+                SlashingBloodPosition = stageObject.transform.Find("Render/character/bloodCenter/slash");
             }
             else
             {
@@ -229,9 +229,9 @@ public class BaseUnitStageObject : BaseUnit
                 }
             }
 
-            if (obj.transform.Find("Render/Trigger") != null)
+            if (stageObject.transform.Find("Render/Trigger") != null)
             {
-                mMouseOverCollision = obj.transform.Find("Render/Trigger").gameObject;
+                mMouseOverCollision = stageObject.transform.Find("Render/Trigger").gameObject;
                 // Mouse over collision starts switched off. Callers turn it on when needed.
                 SetMouseOverCollisionEnabled(false);
             }
@@ -544,7 +544,7 @@ public class BaseUnitStageObject : BaseUnit
             alt.TakeDamage(1, null);
         }
 
-        var crushingImpact = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CrushingImpact/CrushingImpact.prefab"), CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+        var crushingImpact = Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/CrushingImpact/CrushingImpact.prefab"), CharacterClass.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
 
         if (destinationCell.Unit != null)
         {
@@ -695,7 +695,7 @@ public class BaseUnitStageObject : BaseUnit
         var maskPrefab = Loader.Instance.LoadAsset("Prefabs/Dungeons/Cave/_SCENES/Props/TempMaskForPlayer.prefab");
         // The mask sits above the hole's centre. Setting every child sprite to VisibleInsideMask
         // makes the character disappear as it drops below the mask edge.
-        GameObject holeMask = (GameObject)Instantiate(maskPrefab, holeCell.transform.position + new Vector3(0.0f, 140.0f, 0.0f), Quaternion.identity);
+        GameObject holeMask = Instantiate(maskPrefab, holeCell.transform.position + new Vector3(0.0f, 140.0f, 0.0f), Quaternion.identity);
         TinyTween.Vector2Tween tween = new TinyTween.Vector2Tween();
         tween.Start(transform.position, transform.position + new Vector3(0.0f, -350.0f, 0.0f), 0.30f, TinyTween.ScaleFuncs.CubicEaseIn);
 
