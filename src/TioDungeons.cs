@@ -536,22 +536,22 @@ public class TioDungeons : InputHandlerBase
 
             if (cachedQuest.Quest.DungeonEvents.Count > 0)
             {
-                int index2 = 0;
-                // Index2 walks the floor's quest events in order. Event k replaces the tile whose
+                int eventIndex = 0;
+                // eventIndex walks the floor's quest events in order. Event k replaces the tile whose
                 // name is the number k, and the break stops at the first tile that matches.
-                foreach (var name1 in cachedQuest.Quest.DungeonEvents[Instance.CurrentFloor])
+                foreach (var eventName in cachedQuest.Quest.DungeonEvents[Instance.CurrentFloor])
                 {
                     foreach (var tile in eligibleForOptEvents)
                     {
-                        if (tile.scriptedEventName == index2.ToString())
+                        if (tile.scriptedEventName == eventIndex.ToString())
                         {
                             tile.showScriptedEvents = true;
-                            tile.scriptedEventName = name1;
+                            tile.scriptedEventName = eventName;
                             break;
                         }
                     }
 
-                    ++index2;
+                    ++eventIndex;
                 }
             }
 
@@ -595,7 +595,7 @@ public class TioDungeons : InputHandlerBase
             // Assign out the custom events
             if (cachedQuest.Quest.OptionalDungeonEvents.Count > 0)
             {
-                foreach (var name1 in cachedQuest.Quest.OptionalDungeonEvents[CurrentFloor])
+                foreach (var eventName in cachedQuest.Quest.OptionalDungeonEvents[CurrentFloor])
                 {
                     // Usually we opt to store these events in the optional event tiles
                     if (optionalEventTiles.Count > 0)
@@ -605,7 +605,7 @@ public class TioDungeons : InputHandlerBase
                         // one exists.
                         var tile = optionalEventTiles[UnityEngine.Random.Range(0, optionalEventTiles.Count)];
                         optionalEventTiles.Remove(tile);
-                        tile.scriptedEventName = name1;
+                        tile.scriptedEventName = eventName;
                     }
                     else
                     {
@@ -613,7 +613,7 @@ public class TioDungeons : InputHandlerBase
                         // repeatable tiles for all optional events on a floor.
                         var tile = listChoiceTiles[0];
                         listChoiceTiles.Remove(tile);
-                        tile.scriptedEventName = name1;
+                        tile.scriptedEventName = eventName;
                     }
                 }
             }
@@ -1678,30 +1678,30 @@ public class TioDungeons : InputHandlerBase
             // least six pipe fields.
             var splitData = data.Split('|');
 
-            int num = 0;
-            if (int.TryParse(splitData[0], out num))
+            int parsed = 0;
+            if (int.TryParse(splitData[0], out parsed))
             {
-                isStartPoint = (num == 1);
+                isStartPoint = (parsed == 1);
             }
-            if (int.TryParse(splitData[1], out num))
+            if (int.TryParse(splitData[1], out parsed))
             {
-                isEndPoint = (num == 1);
+                isEndPoint = (parsed == 1);
             }
-            if (int.TryParse(splitData[2], out num))
+            if (int.TryParse(splitData[2], out parsed))
             {
-                keyRequired = num;
+                keyRequired = parsed;
             }
             if (splitData.Length > 2)
             {
                 ScriptedEventTrigger = splitData[3];
             }
-            if (int.TryParse(splitData[4], out num))
+            if (int.TryParse(splitData[4], out parsed))
             {
-                PotentialEnemyEncounter = (num == 1);
+                PotentialEnemyEncounter = (parsed == 1);
             }
-            if (int.TryParse(splitData[5], out num))
+            if (int.TryParse(splitData[5], out parsed))
             {
-                PotentialShrine = (num == 1);
+                PotentialShrine = (parsed == 1);
             }
         }
     }
@@ -2432,7 +2432,6 @@ public class TioDungeons : InputHandlerBase
 
     public void UncoverTilesByType(TileEventIcon ic)
     {
-        var list = new List<TileObject>(OccupiedTiles);
         foreach (var tile in OccupiedTiles)
         {
             if (ScriptedDialogueSceneManager.Instance.GetIconForEvent(tile.scriptedEventName) == ic)
@@ -2808,26 +2807,26 @@ public class TioDungeons : InputHandlerBase
             }
 
             // need to check both for the index valid, and the floor above or less than and also make sure its a number just in case of a misclick
-            int num = 0;
-            if (int.TryParse(tile.TileObject.scriptedEventName, out num))
+            int eventIndex = 0;
+            if (int.TryParse(tile.TileObject.scriptedEventName, out eventIndex))
             {
                 // A numeric name indexes the current floor's quest events. An out-of-range index
                 // does nothing.
-                if (num < QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents[Instance.CurrentFloor].Count)
+                if (eventIndex < QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents[Instance.CurrentFloor].Count)
                 {
-                    NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents[Instance.CurrentFloor][num]);
+                    NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents[Instance.CurrentFloor][eventIndex]);
                 }
             }
 
             // optional event
-            num = 0;
+            eventIndex = 0;
             // Optional events are stored as a prefix followed by an index. Substring(8) removes an
             // 8-character prefix. Anything else parses "junk" and fails.
-            if (int.TryParse(tile.TileObject.scriptedEventName == EventClassificationEnum.OptionalEvent.ToString() ? tile.TileObject.scriptedEventName.Substring(8) : "junk", out num))
+            if (int.TryParse(tile.TileObject.scriptedEventName == EventClassificationEnum.OptionalEvent.ToString() ? tile.TileObject.scriptedEventName.Substring(8) : "junk", out eventIndex))
             {
-                if (num < QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[CurrentFloor].Count)
+                if (eventIndex < QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[CurrentFloor].Count)
                 {
-                    NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[Instance.CurrentFloor][num]);
+                    NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[Instance.CurrentFloor][eventIndex]);
                 }
             }
         }
@@ -2895,17 +2894,17 @@ public class TioDungeons : InputHandlerBase
 
     public bool DoesTileHaveValidEvent(TileObject tile)
     {
-        int num = 0;
+        int eventIndex = 0;
         // This compares with the number of floors, not with the event count of the current floor
         // as the visit check does.
-        if (int.TryParse(tile.scriptedEventName, out num) && num < QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents.Count)
+        if (int.TryParse(tile.scriptedEventName, out eventIndex) && eventIndex < QuestEngine.Instance.CurrentlyActiveQuest.Quest.DungeonEvents.Count)
         {
             return true;
         }
 
-        num = 0;
-        if (int.TryParse(tile.scriptedEventName.Contains("optional") ? tile.scriptedEventName.Substring(8) : "junk", out num)
-            && num < QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[CurrentFloor].Count)
+        eventIndex = 0;
+        if (int.TryParse(tile.scriptedEventName.Contains("optional") ? tile.scriptedEventName.Substring(8) : "junk", out eventIndex)
+            && eventIndex < QuestEngine.Instance.CurrentlyActiveQuest.Quest.OptionalDungeonEvents[CurrentFloor].Count)
         {
             return true;
         }
