@@ -39,11 +39,11 @@ public class AbilityBattleChords : PlayerSkill
     {
         if(preservation)
         {
-            GameObject battleChords = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Balladeer/BalladeerBattleChordsPreservation/BalladeerBattleChordsPreservation.prefab"), cell.transform.position, Quaternion.identity, cell.transform);
+            Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Balladeer/BalladeerBattleChordsPreservation/BalladeerBattleChordsPreservation.prefab"), cell.transform.position, Quaternion.identity, cell.transform);
         }
         else
         {
-            GameObject battleChords = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Balladeer/BalladeerBattleChordsDestruction/BalladeerBattleChordsDestruction.prefab"), cell.transform.position, Quaternion.identity, cell.transform);
+            Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Balladeer/BalladeerBattleChordsDestruction/BalladeerBattleChordsDestruction.prefab"), cell.transform.position, Quaternion.identity, cell.transform);
         }
     }
 
