@@ -4,8 +4,8 @@ using TinyTween;
 using UnityEngine;
 
 /// <summary>
-/// Ranged enemy throw along a straight line that knocks back, damages and applies a 99-round Decay
-/// to the chosen target.
+/// Ranged enemy throw at a target in a straight line that knocks back, damages and applies a
+/// 99-round Decay to the chosen target.
 /// </summary>
 public class AbilityRisenScourgeBoneSeeker : BaseSkill
 {
@@ -27,8 +27,8 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
     }
 
     /// <summary>
-    /// Walks the cells between user and target, 0.09 seconds per cell, at the same time as the bone
-    /// flight.
+    /// Hits the target's cell 0.09 seconds after the bone flight starts. This class does not override
+    /// GetTargettedCells and the base returns only the target's cell, so the loop runs once.
     /// </summary>
     IEnumerator _Animate(BaseClass target)
     {
@@ -38,26 +38,22 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
         for (int i = 0; i < cells.Count; i++)
         {
             yield return new WaitForSeconds(0.09f);
-            // Skips the user's own cell, so the caster never hits itself.
+            // Skips the cell if it is the user's own, so the caster never hits itself.
             if (cells[i].IsTaken && mLastUser.StageObject.Cell != cells[i])
             {
                 Unit u = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(cells[i]);
-                // mLastTarget is overwritten by every occupied cell passed, and ends as the last
-                // one hit.
+                // mLastTarget is set to the unit on the target's cell.
                 mLastTarget = u;
                 if (u != null)
                 {
-                    // Block, dodge, crit and damage are all checked against the chosen target, not
-                    // u. An occupied cell in the line therefore applies the effects to the chosen
-                    // target again.
+                    // Block, dodge, crit and damage are all checked against the chosen target, once.
                     if (!CheckForBlockOrDodge(target))
                     {
                         bool crit = false;
                         if (_CheckForCrit(mLastUser, target))
                         {
                             crit = true;
-                            // A crit rescales dmgAmount in place, so later cells in the same throw
-                            // start from the crit value and can crit again on top of it.
+                            // A crit rescales dmgAmount in place.
                             dmgAmount = GetCritDamageAmount(dmgAmount);
                         }
 
@@ -71,8 +67,8 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
                 }
                 else
                 {
-                    // Reached when a taken cell has no unit, so obstacles in the line take
-                    // full-strength damage.
+                    // Reached when the target's cell is taken but holds no unit, so an obstacle
+                    // there takes full-strength damage.
                     DealDamageToObstacles(cells[i] as MyHexagon, 1.0f);
                 }
             }
@@ -111,8 +107,7 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
 
     protected override void DealDamage(float attackStrength)
     {
-        // Nothing happens when the target cell is empty. The line damage runs only through
-        // _Animate.
+        // Nothing happens when the target cell is empty. The damage runs only through _Animate.
         Unit targettedUnit = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted);
         if (targettedUnit != null)
         {
