@@ -124,7 +124,7 @@ public class AbilityVolley : PlayerSkill
 	/// </summary>
 	private void DispellChannel(BaseClass bc)
 	{
-		if ((object)bc == mLastUser)
+		if (bc == mLastUser)
 		{
 			Reset();
 		}
@@ -222,15 +222,14 @@ public class AbilityVolley : PlayerSkill
 		base.MiscCallback();
 		if (CurIndexOfVolley < targetsOfVolley.Count)
 		{
-			List<Cell> list = targetsOfVolley;
-			int index = CurIndexOfVolley;
-			CurIndexOfVolley = index + 1;
-			Unit unit = list[index].Unit;
+			List<Cell> targets = targetsOfVolley;
+			int index = CurIndexOfVolley++;
+			Unit unit = targets[index].Unit;
 			// Friendly units take no damage, and a block or dodge sends the arrow to the obstacle
 			// or ground branches.
 			if (unit != null && !unit.CharacterClass.IsGoodGuy && !CheckForBlockOrDodge(unit.CharacterClass))
 			{
-				float num = GetDamageAmount(mLastUser, base.mDamageStrength);
+				float damage = GetDamageAmount(mLastUser, base.mDamageStrength);
 				if (CheckForUpgrade(2, 0))
 				{
 					unit.CharacterClass.AddDebuff(new DebuffGreviousWounds(unit.CharacterClass, 2));
@@ -239,22 +238,22 @@ public class AbilityVolley : PlayerSkill
 				// becomes 50.
 				if (CheckForUpgrade(2, 3) && unit.CharacterClass.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) >= 1f)
 				{
-					num *= 1.25f;
+					damage *= 1.25f;
 				}
 				bool bypassAllMitigation = false;
 				if (_CheckForCrit(mLastUser, unit.CharacterClass))
 				{
 					bypassAllMitigation = true;
-					num = GetCritDamageAmount(num);
+					damage = GetCritDamageAmount(damage);
 				}
 				// With upgrade 0,1, targets under 20 DEF take this hit as damage that cannot be
 				// resisted.
 				bool fromNonresistableTerrainEffects = CheckForUpgrade(0, 1) && unit.CharacterClass.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) < 20f;
-				unit.CharacterClass.TakeDamage(this, null, base.mDamageType, num * 1f, mLastUser, bypassAllMitigation, false, true, fromNonresistableTerrainEffects);
+				unit.CharacterClass.TakeDamage(this, null, base.mDamageType, damage * 1f, mLastUser, bypassAllMitigation, false, true, fromNonresistableTerrainEffects);
 			}
-			else if ((list[index] as MyHexagon).Obstacle != null)
+			else if ((targets[index] as MyHexagon).Obstacle != null)
 			{
-				(list[index] as MyHexagon).Obstacle.TakeDamage(1f, null);
+				(targets[index] as MyHexagon).Obstacle.TakeDamage(1f, null);
 			}
 			else
 			{
@@ -288,25 +287,25 @@ public class AbilityVolley : PlayerSkill
 		if (CheckForUpgrade(3, 0))
 		{
 			List<Cell> validCellNeighbours = targetCell.GetValidCellNeighbours();
-			List<Cell> list = new List<Cell>();
+			List<Cell> targets = new List<Cell>();
 			{
-				foreach (Cell item in validCellNeighbours)
+				foreach (Cell neighbour in validCellNeighbours)
 				{
-					if ((item.Unit != null && !item.Unit.CharacterClass.IsGoodGuy) || (item.Unit == null && item.OccupyingObject != null))
+					if ((neighbour.Unit != null && !neighbour.Unit.CharacterClass.IsGoodGuy) || (neighbour.Unit == null && neighbour.OccupyingObject != null))
 					{
-						list.Add(item);
+						targets.Add(neighbour);
 					}
 				}
-				return list;
+				return targets;
 			}
 		}
 		HexDirection hexDirection = Hexagon.GetHexDirection(castingCell, targetCell);
-		List<Cell> list2 = new List<Cell>();
+		List<Cell> lineCells = new List<Cell>();
 		// Walks outward from the caster in the chosen direction until it leaves the combat grid; a
 		// fully obstructing obstacle is still hit but stops the line after itself.
 		for (Cell celInDirection = castingCell.GetCelInDirection(hexDirection); celInDirection != null && celInDirection.ValidHexInCombat; celInDirection = celInDirection.GetCelInDirection(hexDirection))
 		{
-			list2.Add(celInDirection);
+			lineCells.Add(celInDirection);
 			MyHexagon myHexagon = celInDirection as MyHexagon;
 			if (myHexagon.Obstacle != null && myHexagon.Obstacle.ObstructionType == ObstructionTypeEnum.FULL)
 			{
@@ -315,26 +314,26 @@ public class AbilityVolley : PlayerSkill
 		}
 		// Allies remain in the walk so they do not cut the line short, but they are removed from
 		// the targets afterwards.
-		list2.RemoveAll((Cell d) => d.Unit != null && d.Unit.CharacterClass.IsGoodGuy);
+		lineCells.RemoveAll((Cell d) => d.Unit != null && d.Unit.CharacterClass.IsGoodGuy);
 		if (showDamagePreview)
 		{
 			{
-				foreach (Cell item2 in list2)
+				foreach (Cell lineCell in lineCells)
 				{
-					if (item2.Unit != null && !item2.Unit.CharacterClass.IsGoodGuy)
+					if (lineCell.Unit != null && !lineCell.Unit.CharacterClass.IsGoodGuy)
 					{
-						float num = EstimatePotentialDamageFromAttack(item2, castingCell, 1f, targetCell);
-						if (CheckForUpgrade(2, 3) && item2.Unit.CharacterClass.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) >= 1f)
+						float potentialDamage = EstimatePotentialDamageFromAttack(lineCell, castingCell, 1f, targetCell);
+						if (CheckForUpgrade(2, 3) && lineCell.Unit.CharacterClass.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) >= 1f)
 						{
-							num *= 1.25f;
+							potentialDamage *= 1.25f;
 						}
-						item2.Unit.CharacterClass.UpdateDamagePreview(num);
+						lineCell.Unit.CharacterClass.UpdateDamagePreview(potentialDamage);
 					}
 				}
-				return list2;
+				return lineCells;
 			}
 		}
-		return list2;
+		return lineCells;
 	}
 
 	public override List<Cell> GetTargettableCells(Unit unit)
@@ -372,8 +371,8 @@ public class AbilityVolley : PlayerSkill
 		for (int i = 0; i < targetsOfVolley.Count; i++)
 		{
 			Vector3 quiverPos = targetsOfVolley[i].transform.position + new Vector3(-200f * scaleX, 700f, 0f);
-			Unit test = targetsOfVolley[i].Unit;
-			Vector3 target = ((test == null) ? targetsOfVolley[i].transform.position : test.CharacterClass.StageObject.GetCenterOfCharacterWorldPos());
+			Unit unitOnCell = targetsOfVolley[i].Unit;
+			Vector3 target = ((unitOnCell == null) ? targetsOfVolley[i].transform.position : unitOnCell.CharacterClass.StageObject.GetCenterOfCharacterWorldPos());
 			FModSounds.Instance.PlayOneShot(FModEvents.LightWoosh);
 			((Huntress)mLastUser).TriggerShootArrowAtTargetAnim(quiverPos, target, this);
 			yield return new WaitForSeconds(0.075f);

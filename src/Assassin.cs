@@ -88,12 +88,12 @@ public class Assassin : BaseEnemy
 
         if (emptyCells.Count > 0)
         {
-            var trans = emptyCells[Random.Range(0, emptyCells.Count)];
-            StageObject.transform.position = trans.transform.position;
+            var destination = emptyCells[Random.Range(0, emptyCells.Count)];
+            StageObject.transform.position = destination.transform.position;
             // The old cell is released before Cell is reassigned; reversing this would leave the
             // old cell occupied.
             StageObject.Cell.SetOccupiedObject(null);
-            StageObject.Cell = trans;
+            StageObject.Cell = destination;
             StageObject.Cell.SetOccupiedObject(StageObject);
         }
 
@@ -138,10 +138,10 @@ public class Assassin : BaseEnemy
         var dir = Hexagon.GetHexDirection(caster.StageObject.Cell, target.StageObject.Cell);
         // Assumes that cell exists and is free, which the viability check for "blade" tests before
         // the skill is chosen.
-        var trans = target.StageObject.Cell.GetCelInDirection(dir);
-        StageObject.transform.position = trans.transform.position;
+        var destination = target.StageObject.Cell.GetCelInDirection(dir);
+        StageObject.transform.position = destination.transform.position;
         StageObject.Cell.SetOccupiedObject(null);
-        StageObject.Cell = trans;
+        StageObject.Cell = destination;
         StageObject.Cell.SetOccupiedObject(StageObject);
         StageObject.SetFacing(StageObject.transform.position.x < target.StageObject.transform.position.x);
         
@@ -184,10 +184,10 @@ public class Assassin : BaseEnemy
 
             // Good-guy units in the arc add 0.75 each and allies subtract 0.5, so an arc with only
             // allies scores below zero.
-            foreach (var cell1 in cell.GetValidCellNeighboursInArc(target.StageObject.Cell.transform.position.x < cell.transform.position.x ? HexDirection.NE : HexDirection.NW))
+            foreach (var arcCell in cell.GetValidCellNeighboursInArc(target.StageObject.Cell.transform.position.x < cell.transform.position.x ? HexDirection.NE : HexDirection.NW))
             {
-                if (cell1 != null && cell1.Unit != null)
-                    poisonVictimAdd += cell1.Unit.CharacterClass.IsGoodGuy ? 0.75f : -0.5f;
+                if (arcCell != null && arcCell.Unit != null)
+                    poisonVictimAdd += arcCell.Unit.CharacterClass.IsGoodGuy ? 0.75f : -0.5f;
             }
 
             return poisonVictimAdd;
@@ -196,16 +196,16 @@ public class Assassin : BaseEnemy
         if (skill.IdName == "blade")
         {
             var dir = Hexagon.GetHexDirection(cell, target.StageObject.Cell);
-            var trans = target.StageObject.Cell.GetCelInDirection(dir);
+            var besideTarget = target.StageObject.Cell.GetCelInDirection(dir);
             // Scores 0 unless the cell beyond the target is free to land on.
-            if (trans != null && !trans.IsTaken)
+            if (besideTarget != null && !besideTarget.IsTaken)
             {
                 // Coming from this side
                 dir = Hexagon.GetHexDirection(target.StageObject.Cell, cell);
-                trans = target.StageObject.Cell.GetCelInDirection(dir);
+                besideTarget = target.StageObject.Cell.GetCelInDirection(dir);
                 // Scores higher when a good guy stands on the side it starts from, since that unit
                 // ends up on the far side of the target.
-                if (trans != null && trans.Unit != null && trans.Unit.CharacterClass.IsGoodGuy)
+                if (besideTarget != null && besideTarget.Unit != null && besideTarget.Unit.CharacterClass.IsGoodGuy)
                     return 1.5f;
                 
                 return 0.7f;

@@ -120,10 +120,10 @@ public class Balladeer : PlayerBaseClass
             if (LastSkillWeUsed.IdName == "AnthemOfWarding" && (LastSkillWeUsed as AbilityAnthemOfWarding).CheckForUpgrade((int)AnthemOfWarding.Upgrades.MORALE, 0)) { morale *= 2; }
             if (LastSkillWeUsed.IdName == "Serenade")
             {
-                var temp = (LastSkillWeUsed as AbilitySerenade);
-                if (temp.CheckForUpgrade((int)Serenade.Upgrades.MORALE, 0)) { morale *= 2; }
-                grantRandomCharge = temp.CheckForUpgrade((int)Serenade.Upgrades.CHARGE, 0);
-                if (temp.CheckForUpgrade((int)Serenade.Upgrades.CONDITIONALIMMUNITY, 0)) { grantConditionalImm = true; }
+                var serenade = (LastSkillWeUsed as AbilitySerenade);
+                if (serenade.CheckForUpgrade((int)Serenade.Upgrades.MORALE, 0)) { morale *= 2; }
+                grantRandomCharge = serenade.CheckForUpgrade((int)Serenade.Upgrades.CHARGE, 0);
+                if (serenade.CheckForUpgrade((int)Serenade.Upgrades.CONDITIONALIMMUNITY, 0)) { grantConditionalImm = true; }
             }
             // Given the true flag, this is taken to mean adjacent allies, as the passive text
             // describes.
@@ -164,10 +164,10 @@ public class Balladeer : PlayerBaseClass
         FModSounds.Instance.PlayOneShot(FModEvents.ArrowShot);
         if (target != null)
         {
-            BaseClass critted = s.ApplyDmgToTarget(1.0f, target.StageObject.Cell);
-            // A crit gives a chance to strip one random buff: Range(0,100) gives 0 to 99, and <=
-            // 50 passes 51 of 100 values.
-            if (critted != null && UnityEngine.Random.Range(0, 100) <= 50)
+            BaseClass targetHit = s.ApplyDmgToTarget(1.0f, target.StageObject.Cell);
+            // A hit (not blocked or dodged) gives a chance to strip one random buff: Range(0,100)
+            // gives 0 to 99, and <= 50 passes 51 of 100 values.
+            if (targetHit != null && UnityEngine.Random.Range(0, 100) <= 50)
             {
                 if (target.CurrentBuffs.Count > 0)
                 {
