@@ -107,8 +107,8 @@ public partial class BaseClass
             return true;
         }
         
-        TempResist objToRemove = mTempResists.FirstOrDefault(d => d.Type == resist);
-        if (objToRemove != null)
+        TempResist matchingResist = mTempResists.FirstOrDefault(d => d.Type == resist);
+        if (matchingResist != null)
         {
             return true;
         }
@@ -127,8 +127,8 @@ public partial class BaseClass
             return true;
         }
         
-        TempResist objToRemove = mTempVulnerability.FirstOrDefault(d => d.Type == resist);
-        if (objToRemove != null)
+        TempResist matchingVulnerability = mTempVulnerability.FirstOrDefault(d => d.Type == resist);
+        if (matchingVulnerability != null)
         {
             return true;
         }
@@ -147,8 +147,8 @@ public partial class BaseClass
             return true;
         }
         
-        TempResist objToRemove = mTempImmunity.FirstOrDefault(d => d.Type == resist);
-        if (objToRemove != null)
+        TempResist matchingImmunity = mTempImmunity.FirstOrDefault(d => d.Type == resist);
+        if (matchingImmunity != null)
         {
             return true;
         }
@@ -298,25 +298,25 @@ public partial class BaseClass
 
         if (stackShields)
         {
-            BuffOvershield newShield = null;
+            BuffOvershield existingShield = null;
             for (int i = 0; i < CurrentBuffs.Count; i++)
             {
                 if (CurrentBuffs[i].UniqueNameId == "Overshield")
                 {
-                    newShield = CurrentBuffs[i] as BuffOvershield;
+                    existingShield = CurrentBuffs[i] as BuffOvershield;
                     break;
                 }
             }
 
-            if (newShield != null)
+            if (existingShield != null)
             {
-                newShield.TempHp = newShield.FullShieldValue += baseAmount;
+                existingShield.TempHp = existingShield.FullShieldValue += baseAmount;
                 if (GetHpBarOverlay() != null)
                 {
                     CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.UpdateBuffDebuffInfo();
                 }
 
-                return newShield;
+                return existingShield;
             }
         }
         
@@ -536,7 +536,7 @@ public partial class BaseClass
         numTaken = DamageReductionCalculation(numTaken, true);
         if (!dmgObject.ignoresDefense)
         {
-            float defense = (float)GetCurrentSubStat(CharacterSubStats.DEF);
+            float defense = GetCurrentSubStat(CharacterSubStats.DEF);
 
             if (defense <= 20f && dmgObject.attacker != null)
             {
@@ -562,7 +562,7 @@ public partial class BaseClass
 
                 defense = Mathf.Max(0, defense);
 
-                numTaken -= (float)((float)numTaken * ((float)defense / 100f));
+                numTaken -= numTaken * (defense / 100f);
             }
         }
 
@@ -609,14 +609,14 @@ public partial class BaseClass
                     12f, .5f);
             }
 
-            int asdf = Utility.RoundToInt(numTaken);
+            int roundedDamage = Utility.RoundToInt(numTaken);
 
-            DamageReceivedSinceLastTurn += asdf;
+            DamageReceivedSinceLastTurn += roundedDamage;
 
             if (attacker != null)
             {
                 CombatLog.Instance.Log(
-                    $"{attacker.CharacterInfo.FirstLastName} attacks {CharacterInfo.FirstLastName} for {asdf} [{dmgObject.damageType.ToString()}] damage");
+                    $"{attacker.CharacterInfo.FirstLastName} attacks {CharacterInfo.FirstLastName} for {roundedDamage} [{dmgObject.damageType.ToString()}] damage");
             }
 
             if (numMitigated > 0)
@@ -646,11 +646,11 @@ public partial class BaseClass
 
                 if (attacker != null && attacker.IsGoodGuy && attacker.GetDefaultAttack() == dmgObject.attackAbility)
                 {
-                    var g = attacker.Gear.GetFirstInstanceOfEnchantmentEffect(EnchantmentEffect.Leeching);
-                    if (g != null)
+                    var leechingEffect = attacker.Gear.GetFirstInstanceOfEnchantmentEffect(EnchantmentEffect.Leeching);
+                    if (leechingEffect != null)
                     {
-                        attacker.HealSelf((int) (numTaken * mult * g.ValueB), true, true);
-                        mult *= g.ValueA;
+                        attacker.HealSelf((int) (numTaken * mult * leechingEffect.ValueB), true, true);
+                        mult *= leechingEffect.ValueA;
                     }
                 }
 
@@ -671,19 +671,19 @@ public partial class BaseClass
                     if (companionWithTrueArcShield != null && dmgObject.attackAbility.Caster != companionWithTrueArcShield)
                     {
                         companionWithTrueArcShield.AddStatusText("True Arc Shield");
-                        float num = numTaken * .5f;
+                        float trueArcDamage = numTaken * .5f;
 
                         if (dmgObject.damageType == ResistType.LIGHTNING)
                         {
-                            num = numTaken;
+                            trueArcDamage = numTaken;
                             numTaken = 0;
                         }
                         else
                         {
-                            numTaken = num;
+                            numTaken = trueArcDamage;
                         }
 
-                        LegendaryItemManager.DoTrueArcDamage(num, companionWithTrueArcShield, dmgObject.damageType);
+                        LegendaryItemManager.DoTrueArcDamage(trueArcDamage, companionWithTrueArcShield, dmgObject.damageType);
                     }
                 }
                 
@@ -699,9 +699,9 @@ public partial class BaseClass
                     if (adjacents.Count > 0)
                     {
                         AddStatusText("Coat Of Mirrors");
-                        float oldNum = numTaken * 0.25f;
+                        float mirroredDamage = numTaken * 0.25f;
                         numTaken *= 0.75f;
-                        LegendaryItemManager.DoCoatOfMirrorsAdjacentDamage(oldNum * adjacents.Count, 
+                        LegendaryItemManager.DoCoatOfMirrorsAdjacentDamage(mirroredDamage * adjacents.Count, 
                             adjacents, dmgObject.damageType);
                     }
                 }
@@ -710,11 +710,11 @@ public partial class BaseClass
             }
 
             float maxHP = GetSubStat(CharacterSubStats.HP).GetMaxHP();
-            float lowHealthPercent = numTaken / maxHP;
+            float fractionOfMaxHpTaken = numTaken / maxHP;
             if (dmgObject.attacker != null)
             {
                 dmgObject.attacker.OnDamageDealt(Utility.RoundToInt(numTaken), this, attackThatHurtUs);
-                AddHate(lowHealthPercent, dmgObject.attacker, false);
+                AddHate(fractionOfMaxHpTaken, dmgObject.attacker, false);
             }
 
             CombatEngineTIO.Instance.UpdatePlayerStatsUI(this);

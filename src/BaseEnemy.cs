@@ -170,9 +170,9 @@ public class BaseEnemy : BaseClass
     for (int index = 0; index < skill.Range; ++index)
     {
       celInDirection = celInDirection.GetCelInDirection(hexDirection);
-      if ((UnityEngine.Object) celInDirection == (UnityEngine.Object) null || !celInDirection.ValidHexInCombat)
+      if (celInDirection == null || !celInDirection.ValidHexInCombat)
         return false;
-      if ((UnityEngine.Object) celInDirection.Unit == (UnityEngine.Object) target.StageObject)
+      if (celInDirection.Unit == target.StageObject)
         return true;
     }
     return false;
@@ -216,43 +216,43 @@ public class BaseEnemy : BaseClass
       case CharacterEnums.CharacterSubStats.ATK:
         // Normal mobs scale by dungeon difficulty, indexed difficulty minus 1, and a difficulty
         // below 1 falls back to 1x. Elite and Veteran use flat config multipliers instead.
-        float num1 = 1f;
+        float atkMod = 1f;
         switch (this.Variant)
         {
           case EnemyVariantType.Normal:
-            num1 = PartyManager.Instance.CurrentDungeonDifficulty < 1 ? 1f : DynamicDataManager.Instance.MiscConfigData.NormalMobAtk[PartyManager.Instance.CurrentDungeonDifficulty - 1];
+            atkMod = PartyManager.Instance.CurrentDungeonDifficulty < 1 ? 1f : DynamicDataManager.Instance.MiscConfigData.NormalMobAtk[PartyManager.Instance.CurrentDungeonDifficulty - 1];
             break;
           case EnemyVariantType.Elite:
-            num1 = DynamicDataManager.Instance.MiscConfigData.EliteAtkMod;
+            atkMod = DynamicDataManager.Instance.MiscConfigData.EliteAtkMod;
             break;
           case EnemyVariantType.Veteran:
-            num1 = DynamicDataManager.Instance.MiscConfigData.VeteranAtkMod;
+            atkMod = DynamicDataManager.Instance.MiscConfigData.VeteranAtkMod;
             break;
         }
         // The boss table is skipped below difficulty 1, like the normal-mob fallback.
         if (this.IsBoss && PartyManager.Instance.CurrentDungeonDifficulty >= 1)
-          num1 *= DynamicDataManager.Instance.MiscConfigData.BossStatScaling[PartyManager.Instance.CurrentDungeonDifficulty - 1];
+          atkMod *= DynamicDataManager.Instance.MiscConfigData.BossStatScaling[PartyManager.Instance.CurrentDungeonDifficulty - 1];
         if (this.IsNormalMobTurnedBoss)
-          num1 *= 1.35f;
-        // Example: Power 10, num1 1.62, EnemyAttackPower 1, override 1 gives 16.2.
-        return characterConfigJson.Power[0] * num1 * SystemsManager.Instance.DifficultyOptions.EnemyAttackPower * this.POWER_MODIFIER_OVERRIDE;
+          atkMod *= 1.35f;
+        // Example: Power 10, atkMod 1.62, EnemyAttackPower 1, override 1 gives 16.2.
+        return characterConfigJson.Power[0] * atkMod * SystemsManager.Instance.DifficultyOptions.EnemyAttackPower * this.POWER_MODIFIER_OVERRIDE;
       case CharacterEnums.CharacterSubStats.MENDING:
         // Mending and DEF mods are additive, unlike the multiplicative ATK mods.
-        float num2 = 0.0f;
+        float mendingMod = 0.0f;
         switch (this.Variant)
         {
           case EnemyVariantType.Normal:
             break;
           case EnemyVariantType.Elite:
-            num2 = DynamicDataManager.Instance.MiscConfigData.EliteMendingMod;
+            mendingMod = DynamicDataManager.Instance.MiscConfigData.EliteMendingMod;
             break;
           case EnemyVariantType.Veteran:
-            num2 = DynamicDataManager.Instance.MiscConfigData.VeteranMendingMod;
+            mendingMod = DynamicDataManager.Instance.MiscConfigData.VeteranMendingMod;
             break;
         }
         if (this.IsNormalMobTurnedBoss)
-          num2 += 25f;
-        return characterConfigJson.Mending[0] + num2;
+          mendingMod += 25f;
+        return characterConfigJson.Mending[0] + mendingMod;
       case CharacterEnums.CharacterSubStats.CRIT_CHANCE:
         // Crit is forced to 100 only before the first round of combat while the ENRAGED_FOES time
         // mod is active. Otherwise, with easing enabled, crit drops to 20% of config: 25 becomes
@@ -260,23 +260,23 @@ public class BaseEnemy : BaseClass
         return GameSceneManager.Instance.CurrentWorldState != WorldState.DUNGEON || CombatEngineTIO.Instance.NumRounds != 0 || !TioDungeons.Instance.MapManager.DungeonTime.HasTimeMod(TimePartyModEnum.ENRAGED_FOES) ? (!SystemsManager.Instance.DifficultyOptions.IsEasingEnabled ? characterConfigJson.CriticalChance[0] : characterConfigJson.CriticalChance[0] * 0.2f) : 100f;
       case CharacterEnums.CharacterSubStats.CRIT_DAMAGE:
         // Both branches give 1, so crit damage is always 1.5x.
-        float num3 = this.Variant == EnemyVariantType.Elite ? 1f : 1f;
-        return 1.5f * num3;
+        float critDamageMod = this.Variant == EnemyVariantType.Elite ? 1f : 1f;
+        return 1.5f * critDamageMod;
       case CharacterEnums.CharacterSubStats.DEF:
-        float num4 = 0.0f;
+        float defMod = 0.0f;
         switch (this.Variant)
         {
           case EnemyVariantType.Normal:
-            num4 = PartyManager.Instance.CurrentDungeonDifficulty < 1 ? 0.0f : DynamicDataManager.Instance.MiscConfigData.NormalMobDef[PartyManager.Instance.CurrentDungeonDifficulty - 1];
+            defMod = PartyManager.Instance.CurrentDungeonDifficulty < 1 ? 0.0f : DynamicDataManager.Instance.MiscConfigData.NormalMobDef[PartyManager.Instance.CurrentDungeonDifficulty - 1];
             break;
           case EnemyVariantType.Elite:
-            num4 = DynamicDataManager.Instance.MiscConfigData.EliteDefMod;
+            defMod = DynamicDataManager.Instance.MiscConfigData.EliteDefMod;
             break;
           case EnemyVariantType.Veteran:
-            num4 = DynamicDataManager.Instance.MiscConfigData.VeteranDefMod;
+            defMod = DynamicDataManager.Instance.MiscConfigData.VeteranDefMod;
             break;
         }
-        return characterConfigJson.Defense[0] + num4;
+        return characterConfigJson.Defense[0] + defMod;
       case CharacterEnums.CharacterSubStats.EVA:
         switch (SystemsManager.Instance.DifficultyOptions.DifficultyPreset)
         {
@@ -319,9 +319,9 @@ public class BaseEnemy : BaseClass
   {
     base.Init(isLoadedFromFile, firstName, lastName, age, isCodex);
     // The lists are copied, so changes per instance don't alter the shared config arrays.
-    this.ItemIdToDrop = new List<string>((IEnumerable<string>) DynamicDataManager.Instance.CharacterConfig[this.ClassName].ResourceDrop);
+    this.ItemIdToDrop = new List<string>(DynamicDataManager.Instance.CharacterConfig[this.ClassName].ResourceDrop);
     this.IsBoss = DynamicDataManager.Instance.CharacterConfig[this.ClassName].IsBoss;
-    this.Drops = new List<string>((IEnumerable<string>) DynamicDataManager.Instance.CharacterConfig[this.ClassName].Drops);
+    this.Drops = new List<string>(DynamicDataManager.Instance.CharacterConfig[this.ClassName].Drops);
     this.CharacterInfo.FirstName = this.ClassNameDisplay;
     this.HasAlternativePalettes = false;
     if (!isCodex)
@@ -330,7 +330,7 @@ public class BaseEnemy : BaseClass
     // gives 80.
     this.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = this.GetSubStat(CharacterEnums.CharacterSubStats.HP).GetMaxHP();
     if (PartyManager.Instance.HasShrineReward(ShrineReward.enemyHealthReduced) && !this.IsBoss)
-      this.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = (float) this.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP) * PartyManager.Instance.ShrineRewardValue(ShrineReward.enemyHealthReduced);
+      this.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = this.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP) * PartyManager.Instance.ShrineRewardValue(ShrineReward.enemyHealthReduced);
     // The matching unsubscribe is in ShutdownStageObjects. Without it, the event would keep this
     // enemy alive and call it after teardown.
     EventManager.Instance.OnEnterCombatCellEvent += new EventManager.EnterCombatCell(this.Instance_OnEnterCombatCellEventBaseEnemy);
@@ -370,13 +370,13 @@ public class BaseEnemy : BaseClass
   /// </summary>
   public virtual BaseSkill GetSkillToUseByType(SkillTypeClassification skillType)
   {
-    List<BaseSkill> list = this.mSkillsToConsiderForCurrentRound.FindAll((Predicate<BaseSkill>) (c => c.CurrentSkillTypeClassification == skillType && c.RoundsTillUsable == 0));
-    if (list.Count == 0)
-      return (BaseSkill) null;
-    BaseSkill toUse = list[UnityEngine.Random.Range(0, list.Count)];
+    List<BaseSkill> readySkills = this.mSkillsToConsiderForCurrentRound.FindAll(c => c.CurrentSkillTypeClassification == skillType && c.RoundsTillUsable == 0);
+    if (readySkills.Count == 0)
+      return null;
+    BaseSkill toUse = readySkills[UnityEngine.Random.Range(0, readySkills.Count)];
     this.mSkillsToConsiderForCurrentRound.Remove(toUse);
     if (!TioAiFlow.IsPotentialAbilityInRangeAndPreventingMovement(toUse))
-      toUse = (BaseSkill) null;
+      toUse = null;
     return toUse;
   }
 
@@ -426,7 +426,7 @@ public class BaseEnemy : BaseClass
     {
       // Animators with AnimCallbackHelper or a name ending "_noPause" keep running. Those without
       // the helper are frozen at speed 0.
-      if ((bool) (UnityEngine.Object) animator && !(bool) (UnityEngine.Object) animator.GetComponent<AnimCallbackHelper>() && !animator.gameObject.name.EndsWith("_noPause"))
+      if (animator && !animator.GetComponent<AnimCallbackHelper>() && !animator.gameObject.name.EndsWith("_noPause"))
         animator.speed = 0.0f;
     }
     FModSounds.Instance.StopMusic();
@@ -434,15 +434,15 @@ public class BaseEnemy : BaseClass
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos());
     SpriteRenderer fader = CombatEngineTIO.Instance.ScreenCover;
     // Scales the cover sprite to screen pixel size so it covers the whole view.
-    fader.transform.localScale = new Vector3((float) Screen.width, (float) Screen.height, 1f);
+    fader.transform.localScale = new Vector3(Screen.width, Screen.height, 1f);
     if (GlobalPrefabs.Instance.SystemOptions.StrobeEffect)
     {
       fader.color = new Color(1f, 1f, 1f, 1f);
       fader.enabled = true;
-      yield return (object) new WaitForSeconds(0.1f);
+      yield return new WaitForSeconds(0.1f);
       fader.color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
     }
-    yield return (object) new WaitForSeconds(1f);
+    yield return new WaitForSeconds(1f);
     CameraAnimManager.Instance.Effects.ZoomIn(0.5f, ScaleFuncs.SineEaseInOut, this.StageObject.transform.position + new Vector3(0.0f, 60f, 0.0f));
     CameraAnimManager.Instance.Effects.TiltShiftOn(CameraEffects.TiltShiftType.Combat);
     int oldLayer = this.StageObject.GetAnimator().GetComponent<SpriteRenderer>().sortingLayerID;
@@ -460,41 +460,41 @@ public class BaseEnemy : BaseClass
     {
       fader.color = new Color(0.0f, 0.0f, 0.0f, alphaFader.CurrentValue);
       alphaFader.Update(Time.deltaTime);
-      yield return (object) null;
+      yield return null;
     }
-    yield return (object) new WaitForSeconds(1f);
+    yield return new WaitForSeconds(1f);
     SpriteRenderer rend = this.GetAnimator().GetComponent<SpriteRenderer>();
     for (int i = 0; i < 10; ++i)
     {
       // The upper bound is exclusive, so this picks slash prefab 1 to 24.
       int rng = UnityEngine.Random.Range(1, 25);
-      Vector3 offset = (Vector3) (UnityEngine.Random.insideUnitCircle * 15f);
-      UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/DramaticDeath/DramaticDeathSlash" + (object) rng + "/DramaticDeathSlash" + (object) rng + ".prefab") as GameObject, this.StageObject.GetCenterOfCharacterWorldPos() + offset + new Vector3(0.0f, 0.0f, -100f), Quaternion.identity);
-      yield return (object) new WaitForSeconds(0.09f);
+      Vector3 offset = UnityEngine.Random.insideUnitCircle * 15f;
+      UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/SpriteEffects/DramaticDeath/DramaticDeathSlash" + rng + "/DramaticDeathSlash" + rng + ".prefab") as GameObject, this.StageObject.GetCenterOfCharacterWorldPos() + offset + new Vector3(0.0f, 0.0f, -100f), Quaternion.identity);
+      yield return new WaitForSeconds(0.09f);
       // Flashes the sprite using a text shader when strobe is on, then restores the saved shader
       // 0.05 s later.
       Shader oldShader = rend.material.shader;
       if (GlobalPrefabs.Instance.SystemOptions.StrobeEffect)
         rend.material.shader = Shader.Find("GUI/Text Shader");
       GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos() + offset, fader.sortingLayerID);
-      yield return (object) new WaitForSeconds(0.05f);
+      yield return new WaitForSeconds(0.05f);
       rend.material.shader = oldShader;
     }
-    yield return (object) new WaitForSeconds(0.7f);
+    yield return new WaitForSeconds(0.7f);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.COUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
-    yield return (object) new WaitForSeconds(0.03f);
+    yield return new WaitForSeconds(0.03f);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.MEDIUM_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.COUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.LARGE_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
-    yield return (object) new WaitForSeconds(0.02f);
+    yield return new WaitForSeconds(0.02f);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.SMALL_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.COUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.SMALL_AMOUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
     GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.COUNT, this.StageObject.GetCenterOfCharacterWorldPos(), fader.sortingLayerID);
-    yield return (object) new WaitForSeconds(0.5f);
+    yield return new WaitForSeconds(0.5f);
     alphaFader = new FloatTween();
     // Fades out from whatever alpha the fade-in reached, not a fixed 0.95.
     alphaFader.Start(fader.color.a, 0.0f, 0.5f, ScaleFuncs.Linear);
@@ -502,7 +502,7 @@ public class BaseEnemy : BaseClass
     {
       fader.color = new Color(0.0f, 0.0f, 0.0f, alphaFader.CurrentValue);
       alphaFader.Update(Time.deltaTime);
-      yield return (object) null;
+      yield return null;
     }
     fader.enabled = false;
     // The caster is reset to the boss's old layer, not its own original layer.
@@ -512,11 +512,11 @@ public class BaseEnemy : BaseClass
     foreach (Animator animator in allAnimators)
     {
       // Animators destroyed during the sequence are skipped by the Unity null check.
-      if ((bool) (UnityEngine.Object) animator)
+      if (animator)
         animator.speed = 1f;
     }
     this.PlayDeathSound();
-    yield return (object) new WaitForSeconds(1f);
+    yield return new WaitForSeconds(1f);
     CameraAnimManager.Instance.Effects.ZoomOut(0.7f);
     CameraAnimManager.Instance.Effects.TiltShiftOff();
     FModSounds.Instance.PlayMusic(FModSounds.Instance.PrevMusicEvent);
@@ -524,75 +524,75 @@ public class BaseEnemy : BaseClass
   }
 
   /// <summary>
-  /// Picks num distinct traits, since each drawn trait is removed from the pool. num must not
+  /// Picks count distinct traits, since each drawn trait is removed from the pool. count must not
   /// exceed the pool size of 42, or indexing fails once the list is empty.
   /// </summary>
-  public void GiveRandomTraits(int num)
+  public void GiveRandomTraits(int count)
   {
-    List<CharacterTrait> characterTraitList = new List<CharacterTrait>();
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.ResistTraits);
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.BaseStatsTraits);
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.BuffTraits);
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.InflictConditionTraits);
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.UniqueTraits);
-    Utility.Shuffle<CharacterTrait>((IList<CharacterTrait>) characterTraitList);
-    for (int index = 0; index < num; ++index)
+    List<CharacterTrait> pool = new List<CharacterTrait>();
+    pool.AddRange(BaseEnemy.ResistTraits);
+    pool.AddRange(BaseEnemy.BaseStatsTraits);
+    pool.AddRange(BaseEnemy.BuffTraits);
+    pool.AddRange(BaseEnemy.InflictConditionTraits);
+    pool.AddRange(BaseEnemy.UniqueTraits);
+    Utility.Shuffle<CharacterTrait>(pool);
+    for (int index = 0; index < count; ++index)
     {
-      int index1 = UnityEngine.Random.Range(0, characterTraitList.Count);
-      this.AddTrait(characterTraitList[index1]);
-      characterTraitList.RemoveAt(index1);
+      int pickIndex = UnityEngine.Random.Range(0, pool.Count);
+      this.AddTrait(pool[pickIndex]);
+      pool.RemoveAt(pickIndex);
     }
   }
 
   /// <summary>
   /// Same draw as GiveRandomTraits, but returns the traits instead of adding them.
   /// </summary>
-  public static List<CharacterTrait> GetRandomTraits(int num)
+  public static List<CharacterTrait> GetRandomTraits(int count)
   {
-    List<CharacterTrait> characterTraitList1 = new List<CharacterTrait>();
-    characterTraitList1.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.ResistTraits);
-    characterTraitList1.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.BaseStatsTraits);
-    characterTraitList1.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.BuffTraits);
-    characterTraitList1.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.InflictConditionTraits);
-    characterTraitList1.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.UniqueTraits);
-    Utility.Shuffle<CharacterTrait>((IList<CharacterTrait>) characterTraitList1);
-    List<CharacterTrait> characterTraitList2 = new List<CharacterTrait>();
-    for (int index1 = 0; index1 < num; ++index1)
+    List<CharacterTrait> pool = new List<CharacterTrait>();
+    pool.AddRange(BaseEnemy.ResistTraits);
+    pool.AddRange(BaseEnemy.BaseStatsTraits);
+    pool.AddRange(BaseEnemy.BuffTraits);
+    pool.AddRange(BaseEnemy.InflictConditionTraits);
+    pool.AddRange(BaseEnemy.UniqueTraits);
+    Utility.Shuffle<CharacterTrait>(pool);
+    List<CharacterTrait> traits = new List<CharacterTrait>();
+    for (int index = 0; index < count; ++index)
     {
-      int index2 = UnityEngine.Random.Range(0, characterTraitList1.Count);
-      characterTraitList2.Add(characterTraitList1[index2]);
-      characterTraitList1.RemoveAt(index2);
+      int pickIndex = UnityEngine.Random.Range(0, pool.Count);
+      traits.Add(pool[pickIndex]);
+      pool.RemoveAt(pickIndex);
     }
-    return characterTraitList2;
+    return traits;
   }
 
   /// <summary>
-  /// Distinct immunities; num must be 14 or less.
+  /// Distinct immunities; count must be 14 or less.
   /// </summary>
-  public void GiveImmunityTrait(int num)
+  public void GiveImmunityTrait(int count)
   {
-    List<CharacterTrait> characterTraitList = new List<CharacterTrait>();
-    characterTraitList.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.ImmunityTraits);
-    for (int index = 0; index < num; ++index)
+    List<CharacterTrait> pool = new List<CharacterTrait>();
+    pool.AddRange(BaseEnemy.ImmunityTraits);
+    for (int index = 0; index < count; ++index)
     {
-      int index1 = UnityEngine.Random.Range(0, characterTraitList.Count);
-      this.AddTrait(characterTraitList[index1]);
-      characterTraitList.RemoveAt(index1);
+      int pickIndex = UnityEngine.Random.Range(0, pool.Count);
+      this.AddTrait(pool[pickIndex]);
+      pool.RemoveAt(pickIndex);
     }
   }
 
-  public static List<CharacterTrait> GetImmunityTrait(int num)
+  public static List<CharacterTrait> GetImmunityTrait(int count)
   {
-    List<CharacterTrait> collection = new List<CharacterTrait>();
-    collection.AddRange((IEnumerable<CharacterTrait>) BaseEnemy.ImmunityTraits);
-    List<CharacterTrait> immunityTrait = new List<CharacterTrait>();
-    for (int index1 = 0; index1 < num; ++index1)
+    List<CharacterTrait> pool = new List<CharacterTrait>();
+    pool.AddRange(BaseEnemy.ImmunityTraits);
+    List<CharacterTrait> traits = new List<CharacterTrait>();
+    for (int index = 0; index < count; ++index)
     {
-      int index2 = UnityEngine.Random.Range(0, collection.Count);
-      immunityTrait.Add(collection[index2]);
-      collection.RemoveAt(index2);
+      int pickIndex = UnityEngine.Random.Range(0, pool.Count);
+      traits.Add(pool[pickIndex]);
+      pool.RemoveAt(pickIndex);
     }
-    return immunityTrait;
+    return traits;
   }
 
   /// <summary>
@@ -606,7 +606,7 @@ public class BaseEnemy : BaseClass
   {
     // Moves the enemy to the closest valid cell when standing on an invalid or
     // forced-untargettable hex. Warlord classes are exempt from the untargettable case.
-    if (!CombatEngineTIO.Instance.OverrideCannotMiss && (UnityEngine.Object) this.StageObject != (UnityEngine.Object) null && (UnityEngine.Object) this.StageObject.Cell != (UnityEngine.Object) null && (!this.StageObject.Cell.ValidHexInCombat || this.StageObject.Cell.ForceUntargettable && !this.ClassName.Contains("Warlord")))
+    if (!CombatEngineTIO.Instance.OverrideCannotMiss && this.StageObject != null && this.StageObject.Cell != null && (!this.StageObject.Cell.ValidHexInCombat || this.StageObject.Cell.ForceUntargettable && !this.ClassName.Contains("Warlord")))
       this.StageObject.MoveToNewLocationGradually(CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(this.StageObject.Cell.transform.position, true));
     foreach (CharacterPassiveDetails passive in this.Passives)
     {
@@ -614,7 +614,7 @@ public class BaseEnemy : BaseClass
       {
         case CharacterPassiveEnum.HealingSpores:
           // Heals only if no damage was taken since the last turn and HP is below full.
-          if (this.DamageReceivedSinceLastTurn == 0 && (double) this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 1.0)
+          if (this.DamageReceivedSinceLastTurn == 0 && this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 1.0)
           {
             UnityEngine.Object.Instantiate<GameObject>(GlobalPrefabs.Instance.PassiveHealingSpores).transform.position = this.StageObject.transform.position;
             this.HealSelf(this.GetHealingSporePassiveAmount());
@@ -624,9 +624,7 @@ public class BaseEnemy : BaseClass
         case CharacterPassiveEnum.Volatile:
           // Counts turns and fires the callback every VarNum2 turns, then resets. For example,
           // with VarNum2 3 it fires on turns 3, 6 and so on.
-          int num = passive.VarNum + 1;
-          passive.VarNum = num;
-          if (num >= passive.VarNum2)
+          if (++passive.VarNum >= passive.VarNum2)
           {
             passive.VarNum = 0;
             this.HandlePassiveCallback(passive);
@@ -639,11 +637,11 @@ public class BaseEnemy : BaseClass
     }
     // Reset after the passives have read it, so HealingSpores sees the previous turn's damage.
     this.DamageReceivedSinceLastTurn = 0;
-    this.mSkillsToConsiderForCurrentRound = new List<BaseSkill>((IEnumerable<BaseSkill>) this.mSkills);
+    this.mSkillsToConsiderForCurrentRound = new List<BaseSkill>(this.mSkills);
     return base.StartCombatTurn(endTurn);
   }
 
   public virtual int GetPreferredDistance(BaseSkill skill) => skill.Range;
 
-  public virtual List<AiCombatDesire> DoCombatAi() => (List<AiCombatDesire>) null;
+  public virtual List<AiCombatDesire> DoCombatAi() => null;
 }
