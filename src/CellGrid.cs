@@ -83,16 +83,16 @@ public class CellGrid : MonoBehaviour
 
 	public List<Cell> GetCellsBetween(Cell c1, Cell c2)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> cellsBetween = new List<Cell>();
 		Cell cell = c1;
 		// This steps one neighbour at a time from c1 towards c2. It picks the axis with the larger
 		// screen offset, so it follows screen position, not hex coordinates. The result leaves out
 		// both c1 and c2. It stops early if a step leaves the grid, so the list can end before c2.
 		while (cell.GetDistance(c2) > 1)
 		{
-			float num = Mathf.Abs(c2.transform.position.x - cell.transform.position.x);
-			float num2 = Mathf.Abs(c2.transform.position.y - cell.transform.position.y);
-			if (num > num2)
+			float xDistance = Mathf.Abs(c2.transform.position.x - cell.transform.position.x);
+			float yDistance = Mathf.Abs(c2.transform.position.y - cell.transform.position.y);
+			if (xDistance > yDistance)
 			{
 				if (c2.transform.position.x > cell.transform.position.x)
 				{
@@ -124,54 +124,54 @@ public class CellGrid : MonoBehaviour
 			}
 			if (!(cell == null))
 			{
-				list.Add(cell);
+				cellsBetween.Add(cell);
 				continue;
 			}
 			break;
 		}
-		return list;
+		return cellsBetween;
 	}
 
 	public void ShowPushPullArrow(Cell c1, Cell c2, Cell parent, bool showCollisionsWarning = true)
 	{
 		HexDirection hexDirection = Hexagon.GetHexDirection(c1, c2);
-		GameObject gameObject = null;
+		GameObject arrow = null;
 		switch (hexDirection)
 		{
 			case HexDirection.RIGHT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
-				gameObject.transform.localPosition = new Vector3(64f, 0f, -10f);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
+				arrow.transform.localPosition = new Vector3(64f, 0f, -10f);
 				break;
 			case HexDirection.DOWN_RIGHT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowDownRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
-				gameObject.transform.localPosition = new Vector3(35f, -35f, -10f);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowDownRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
+				arrow.transform.localPosition = new Vector3(35f, -35f, -10f);
 				break;
 			case HexDirection.DOWN_LEFT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowDownRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowDownRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
 				// The down-right prefab is mirrored on X to draw down-left. The same is done for
 				// left and up-left.
-				gameObject.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
-				gameObject.transform.localPosition = new Vector3(-35f, -35f, -10f);
+				arrow.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
+				arrow.transform.localPosition = new Vector3(-35f, -35f, -10f);
 				break;
 			case HexDirection.LEFT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
-				gameObject.transform.localPosition = new Vector3(-64f, 0f, -10f);
-				gameObject.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
+				arrow.transform.localPosition = new Vector3(-64f, 0f, -10f);
+				arrow.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
 				break;
 			case HexDirection.UP_LEFT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowUpRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
-				gameObject.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
-				gameObject.transform.localPosition = new Vector3(-35f, 18f, -10f);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowUpRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
+				arrow.transform.GetChild(0).localScale = new Vector3(-1f, 1f, 1f);
+				arrow.transform.localPosition = new Vector3(-35f, 18f, -10f);
 				break;
 			case HexDirection.UP_RIGHT:
-				gameObject = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowUpRightPrefab, Vector3.zero, Quaternion.identity);
-				gameObject.transform.SetParent(parent.transform, false);
-				gameObject.transform.localPosition = new Vector3(35f, 35f, -10f);
+				arrow = UnityEngine.Object.Instantiate(CombatEngineTIO.Instance.CellGrid.PushPullArrowUpRightPrefab, Vector3.zero, Quaternion.identity);
+				arrow.transform.SetParent(parent.transform, false);
+				arrow.transform.localPosition = new Vector3(35f, 35f, -10f);
 				break;
 		}
 		Cell celInDirection = c2.GetCelInDirection(hexDirection);
@@ -180,10 +180,10 @@ public class CellGrid : MonoBehaviour
 		// by a unit that is not a good guy or has no unit.
 		if (!showCollisionsWarning || (!(celInDirection == null) && celInDirection.gameObject.activeInHierarchy && (!celInDirection.IsTaken || (celInDirection.Unit != null && celInDirection.Unit.CharacterClass.IsGoodGuy))))
 		{
-			gameObject.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
+			arrow.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
 		}
 		// Arrows are kept on the combat engine, so it owns them and is in charge of clearing them.
-		CombatEngineTIO.Instance.PushPullObjects.Add(gameObject);
+		CombatEngineTIO.Instance.PushPullObjects.Add(arrow);
 	}
 
 	public IList<Cell> CellsToAvoid
@@ -303,10 +303,10 @@ public class CellGrid : MonoBehaviour
 		Players = new List<Player>();
 		for (int i = 0; i < PlayersParent.childCount; i++)
 		{
-			Player component = PlayersParent.GetChild(i).GetComponent<Player>();
-			if (component != null)
+			Player player = PlayersParent.GetChild(i).GetComponent<Player>();
+			if (player != null)
 			{
-				Players.Add(component);
+				Players.Add(player);
 				continue;
 			}
 			Debug.LogError("Invalid object in Players Parent game object");
@@ -315,30 +315,30 @@ public class CellGrid : MonoBehaviour
 		// Players.Min throws if PlayersParent has no Player children.
 		CurrentPlayerNumber = Players.Min((Player p) => p.PlayerNumber);
 		Cells = new List<Cell>();
-		float num = 99999f;
-		float num2 = 0f;
+		float minX = 99999f;
+		float maxX = 0f;
 		for (int j = 0; j < base.transform.childCount; j++)
 		{
-			Cell component2 = base.transform.GetChild(j).gameObject.GetComponent<Cell>();
-			if (component2 != null)
+			Cell childCell = base.transform.GetChild(j).gameObject.GetComponent<Cell>();
+			if (childCell != null)
 			{
-				if (component2.transform.position.x < num)
+				if (childCell.transform.position.x < minX)
 				{
-					num = component2.transform.position.x;
+					minX = childCell.transform.position.x;
 				}
-				if (component2.transform.position.x > num2)
+				if (childCell.transform.position.x > maxX)
 				{
-					num2 = component2.transform.position.x;
+					maxX = childCell.transform.position.x;
 				}
-				Cells.Add(component2);
+				Cells.Add(childCell);
 				continue;
 			}
 			Debug.LogError("Invalid object in cells parent game object");
 			Debug.LogError(" transform.GetChild(i).gameObject.name = " + base.transform.GetChild(j).gameObject.name);
 		}
-		// The width runs from the leftmost cell's x to the right edge of the rightmost cell. num2
+		// The width runs from the leftmost cell's x to the right edge of the rightmost cell. maxX
 		// starts at 0, so if every cell x is negative the width is measured up to 0 instead.
-		CellGridWidth = num2 + (float)WIDTH_OF_CELL - num;
+		CellGridWidth = maxX + (float)WIDTH_OF_CELL - minX;
 		foreach (Cell cell in Cells)
 		{
 			cell.CellClicked += OnCellClicked;
@@ -358,7 +358,7 @@ public class CellGrid : MonoBehaviour
 		IsSettingUpGrid = true;
 		DeploymentCellsLeft = new List<Cell>();
 		DeploymentCellsRight = new List<Cell>();
-		int num = 0;
+		int cellsReset = 0;
 		for (int i = 0; i < Cells.Count; i++)
 		{
 			(Cells[i] as MyHexagon).SetOccupiedObject(null);
@@ -367,7 +367,7 @@ public class CellGrid : MonoBehaviour
 			(Cells[i] as MyHexagon).ForceUntargettable = false;
 			(Cells[i] as MyHexagon).Obstacle = null;
 			Cells[i].gameObject.SetActive(true);
-			num++;
+			cellsReset++;
 		}
 		IsSettingUpGrid = false;
 		yield return null;
@@ -378,7 +378,7 @@ public class CellGrid : MonoBehaviour
 	/// </summary>
 	public IEnumerator CheckIfGridSetup()
 	{
-		int x = 0;
+		int cellsChecked = 0;
 		for (int i = 0; i < Cells.Count; i++)
 		{
 			if ((Cells[i] as MyHexagon).ValidHexInCombat)
@@ -386,7 +386,7 @@ public class CellGrid : MonoBehaviour
 				IsCellGridSetup = true;
 				break;
 			}
-			x++;
+			cellsChecked++;
 		}
 		yield return null;
 	}
@@ -395,10 +395,10 @@ public class CellGrid : MonoBehaviour
 	{
 		// These start values act as open bounds. If no cell is valid and targettable, they are
 		// stored as they are.
-		float num = 9999999f;
-		float num2 = -9999999f;
-		float num3 = -999999f;
-		float num4 = 9999999f;
+		float minX = 9999999f;
+		float maxX = -9999999f;
+		float maxY = -999999f;
+		float minY = 9999999f;
 		DungeonTile currentCombatTile = TioDungeons.Instance.CurrentCombatTile;
 		for (int i = 0; i < Cells.Count; i++)
 		{
@@ -412,49 +412,49 @@ public class CellGrid : MonoBehaviour
 			{
 				myHexagon.ValidHexInCombat = false;
 			}
-			bool flag = myHexagon.ValidHexInCombat && !myHexagon.ForceUntargettable;
-			if (flag)
+			bool validAndTargettable = myHexagon.ValidHexInCombat && !myHexagon.ForceUntargettable;
+			if (validAndTargettable)
 			{
-				if (myHexagon.transform.position.x < num)
+				if (myHexagon.transform.position.x < minX)
 				{
-					num = myHexagon.transform.position.x;
+					minX = myHexagon.transform.position.x;
 				}
-				if (myHexagon.transform.position.x > num2)
+				if (myHexagon.transform.position.x > maxX)
 				{
-					num2 = myHexagon.transform.position.x;
+					maxX = myHexagon.transform.position.x;
 				}
-				if (myHexagon.transform.position.y > num3)
+				if (myHexagon.transform.position.y > maxY)
 				{
-					num3 = myHexagon.transform.position.y;
+					maxY = myHexagon.transform.position.y;
 				}
-				if (myHexagon.transform.position.y < num4)
+				if (myHexagon.transform.position.y < minY)
 				{
-					num4 = myHexagon.transform.position.y;
+					minY = myHexagon.transform.position.y;
 				}
 			}
 			// Cells holding an obstacle stay active even when they are outside the valid area or
 			// untargettable, so the obstacle still shows. Only valid, targettable cells widen the
 			// bounds.
-			Cells[i].gameObject.SetActive(flag || myHexagon.Obstacle != null);
+			Cells[i].gameObject.SetActive(validAndTargettable || myHexagon.Obstacle != null);
 		}
 
-		FarLeftX = num;
+		FarLeftX = minX;
 		// Cell positions mark a cell's left edge, so a cell width is added to reach the right edge
 		// of the rightmost cell.
-		FarRightX = num2 + (float)WIDTH_OF_CELL;
-		TopY = num3;
+		FarRightX = maxX + (float)WIDTH_OF_CELL;
+		TopY = maxY;
 		// The bottom bound is lowered by WIDTH_OF_CELL, not HEIGHT_OF_CELL.
 		// RecalculateTopAndBottomY uses the same offset, so change both together.
-		BottomY = num4 - (float)WIDTH_OF_CELL;
+		BottomY = minY - (float)WIDTH_OF_CELL;
 
 		if (!spawnUnits)
 		{
 			return;
 		}
-		IUnitGenerator component = GetComponent<IUnitGenerator>();
-		if (component != null)
+		IUnitGenerator unitGenerator = GetComponent<IUnitGenerator>();
+		if (unitGenerator != null)
 		{
-			Units = component.SpawnUnits(Cells);
+			Units = unitGenerator.SpawnUnits(Cells);
 		}
 		else
 		{
@@ -464,26 +464,26 @@ public class CellGrid : MonoBehaviour
 
 	public void RecalculateTopAndBottomY()
 	{
-		float num = -999999f;
-		float num2 = 9999999f;
+		float maxY = -999999f;
+		float minY = 9999999f;
 		DungeonTile currentCombatTile = TioDungeons.Instance.CurrentCombatTile;
 		for (int i = 0; i < Cells.Count; i++)
 		{
 			MyHexagon myHexagon = Cells[i] as MyHexagon;
 			if (myHexagon.ValidHexInCombat)
 			{
-				if (myHexagon.transform.position.y > num)
+				if (myHexagon.transform.position.y > maxY)
 				{
-					num = myHexagon.transform.position.y;
+					maxY = myHexagon.transform.position.y;
 				}
-				if (myHexagon.transform.position.y < num2)
+				if (myHexagon.transform.position.y < minY)
 				{
-					num2 = myHexagon.transform.position.y;
+					minY = myHexagon.transform.position.y;
 				}
 			}
 		}
-		TopY = num;
-		BottomY = num2 - (float)WIDTH_OF_CELL;
+		TopY = maxY;
+		BottomY = minY - (float)WIDTH_OF_CELL;
 	}
 
 	public void AddUnit(Unit unit)
@@ -510,14 +510,14 @@ public class CellGrid : MonoBehaviour
 	{
 		// Cells are sorted by distance to pos, and the first one that passes the filter is
 		// returned. If every cell is filtered out, or the list is empty, this returns null.
-		List<Cell> list = (from c in onlyTheseCells
+		List<Cell> cellsByDistance = (from c in onlyTheseCells
 						   orderby Vector3.Distance(pos, c.transform.position)
 						   select c).ToList();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < cellsByDistance.Count; i++)
 		{
-			if (list[i].CanWeStandHere || !onlyNotOccupiedCells)
+			if (cellsByDistance[i].CanWeStandHere || !onlyNotOccupiedCells)
 			{
-				return list[i];
+				return cellsByDistance[i];
 			}
 		}
 		Debug.LogWarning("Tried to find a cell closest to a position but no cells are active at the moment");
@@ -560,22 +560,22 @@ public class CellGrid : MonoBehaviour
 	public Cell GetClosestCellNextToCell(Cell start, Cell end, bool allowBothSides, bool onlyIfNotTaken)
 	{
 		Cell result = null;
-		float num = 99999f;
+		float closestDistance = 99999f;
 		// Unless both sides are allowed, neighbours of end on the same side as start are skipped.
 		// Among the rest, the nearest to start wins. This returns null if none qualify.
 		HexDirection hexDirectionSideOfCell = Cell.GetHexDirectionSideOfCell(start, end);
 		List<Cell> validCellNeighbours = end.GetValidCellNeighbours();
-		foreach (Cell item in validCellNeighbours)
+		foreach (Cell neighbour in validCellNeighbours)
 		{
-			if (!allowBothSides && Cell.GetHexDirectionSideOfCell(item, end) == hexDirectionSideOfCell)
+			if (!allowBothSides && Cell.GetHexDirectionSideOfCell(neighbour, end) == hexDirectionSideOfCell)
 			{
 				continue;
 			}
-			float num2 = Vector2.Distance(item.transform.position, start.transform.position);
-			if (num2 < num && (!onlyIfNotTaken || (onlyIfNotTaken && !item.IsTaken)))
+			float distance = Vector2.Distance(neighbour.transform.position, start.transform.position);
+			if (distance < closestDistance && (!onlyIfNotTaken || (onlyIfNotTaken && !neighbour.IsTaken)))
 			{
-				result = item;
-				num = num2;
+				result = neighbour;
+				closestDistance = distance;
 			}
 		}
 		return result;
@@ -614,10 +614,10 @@ public class CellGrid : MonoBehaviour
 	private void OnUnitDestroyed(object sender, AttackEventArgs e)
 	{
 		Units.Remove(sender as Unit);
-		List<int> source = (from u in Units
+		List<int> playerNumbers = (from u in Units
 							select u.PlayerNumber).Distinct().ToList();
 		// The game ends once only one player number remains among the units.
-		if (source.Count() == 1 && this.GameEnded != null)
+		if (playerNumbers.Count() == 1 && this.GameEnded != null)
 		{
 			this.GameEnded(this, new EventArgs());
 		}
@@ -634,13 +634,13 @@ public class CellGrid : MonoBehaviour
 		base.gameObject.SetActive(true);
 		if (GuildManager.Instance.Upgrades.HasPerkById("readiness1"))
 		{
-			foreach (BaseClass item in PartyManager.Instance.GetCurrentAliveParty())
+			foreach (BaseClass member in PartyManager.Instance.GetCurrentAliveParty())
 			{
-				if (item.IsGoodGuy)
+				if (member.IsGoodGuy)
 				{
 					// The perk gives the good guys a speed modifier before the turn order is
 					// calculated further down.
-					item.AddSubStatMod(CharacterEnums.CharacterSubStats.SPD, new StatMod(1, 2, 0f, item));
+					member.AddSubStatMod(CharacterEnums.CharacterSubStats.SPD, new StatMod(1, 2, 0f, member));
 				}
 			}
 		}
@@ -726,9 +726,9 @@ public class CellGrid : MonoBehaviour
 			}
 			yield return new WaitForSeconds(0.1f);
 		}
-		foreach (BaseEnemy item in CombatEngineTIO.Instance.GetEnemies())
+		foreach (BaseEnemy enemy in CombatEngineTIO.Instance.GetEnemies())
 		{
-			item.StageObject.StartCombat();
+			enemy.StageObject.StartCombat();
 		}
 		HasFinishedDeployment = true;
 		BaseClass[] currentAliveParty = PartyManager.Instance.GetCurrentAliveParty().ToArray();
@@ -745,9 +745,9 @@ public class CellGrid : MonoBehaviour
 		{
 			unit.OnTurnStart();
 		}
-		foreach (Unit unit2 in Units)
+		foreach (Unit gridUnit in Units)
 		{
-			unit2.OnNewTurn();
+			gridUnit.OnNewTurn();
 		}
 		StartCoroutine(StartTheirTurn(character));
 		CombatEngineTIO.Instance.ShowCurrentRound();
@@ -799,9 +799,9 @@ public class CellGrid : MonoBehaviour
 		}
 		// The list is replaced, not cleared, after each cell is marked, so every cell is cleared
 		// once per turn.
-		foreach (MyHexagon cellsToClearOfVisual in CellsToClearOfVisuals)
+		foreach (MyHexagon hex in CellsToClearOfVisuals)
 		{
-			cellsToClearOfVisual.MarkAsTurnover();
+			hex.MarkAsTurnover();
 		}
 		CellsToClearOfVisuals = new List<MyHexagon>();
 		StartCoroutine(_calculateTurnAndTransitionToNextTurn(currentCharactersTurn));
@@ -814,7 +814,7 @@ public class CellGrid : MonoBehaviour
 		{
 			yield return null;
 		}
-		bool flag = CombatEngineTIO.Instance.CalculateTurnOrder();
+		bool characterShouldAct = CombatEngineTIO.Instance.CalculateTurnOrder();
 		character = CombatEngineTIO.Instance.GetCurrentCharactersTurn();
 		CurrentPlayerNumber = (character.IsGoodGuy ? 0 : 1);
 		if (this.TurnEnded != null)
@@ -823,7 +823,7 @@ public class CellGrid : MonoBehaviour
 		}
 		// When CalculateTurnOrder returns false, or a channeling good guy is up, no unit or player
 		// is started in this coroutine. Find throws if the character has no unit.
-		if (flag && (!character.IsChanneling() || !character.IsGoodGuy))
+		if (characterShouldAct && (!character.IsChanneling() || !character.IsGoodGuy))
 		{
 			Units.Find((Unit c) => c.CharacterClass.UNIQUE_ID == character.UNIQUE_ID).OnTurnStart();
 			foreach (Unit unit in Units)
@@ -831,18 +831,18 @@ public class CellGrid : MonoBehaviour
 				unit.OnNewTurn();
 			}
 			Player curPlayer = Players.Find((Player p) => p.PlayerNumber.Equals(CurrentPlayerNumber));
-			foreach (Player item in Players)
+			foreach (Player player in Players)
 			{
-				if (item is TioAiFlow)
+				if (player is TioAiFlow)
 				{
 					// Each AI player's run finishes before all player coroutines are stopped, so
 					// an AI turn is not cut off partway.
-					while ((item as TioAiFlow).IsRunning)
+					while ((player as TioAiFlow).IsRunning)
 					{
 						yield return true;
 					}
 				}
-				item.StopAllCoroutines();
+				player.StopAllCoroutines();
 			}
 			yield return new WaitForSeconds(0.1f);
 			curPlayer.Play(this, character);
@@ -915,31 +915,31 @@ public class CellGrid : MonoBehaviour
 	public static List<Cell> Get2CellsAroundUserNearTarget(Cell castingCell, Cell targetCell)
 	{
 		HexDirection hexDirection = Hexagon.GetHexDirection(castingCell, targetCell);
-		List<Cell> list = new List<Cell>();
-		list.Add(targetCell);
+		List<Cell> cells = new List<Cell>();
+		cells.Add(targetCell);
 		switch (hexDirection)
 		{
 			case HexDirection.DOWN_LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
 				break;
 			case HexDirection.DOWN_RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
 				break;
 			case HexDirection.UP_LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
 				break;
 			case HexDirection.UP_RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
 				break;
 			case HexDirection.LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
 				break;
 			case HexDirection.RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
 				break;
 		}
-		list.RemoveAll((Cell c) => c == null);
-		return list;
+		cells.RemoveAll((Cell c) => c == null);
+		return cells;
 	}
 
 	/// <summary>
@@ -949,36 +949,36 @@ public class CellGrid : MonoBehaviour
 	public static List<Cell> Get3CellsAroundUserNearTarget(Cell castingCell, Cell targetCell)
 	{
 		HexDirection hexDirection = Hexagon.GetHexDirection(castingCell, targetCell);
-		List<Cell> list = new List<Cell>();
-		list.Add(targetCell);
+		List<Cell> cells = new List<Cell>();
+		cells.Add(targetCell);
 		switch (hexDirection)
 		{
 			case HexDirection.DOWN_LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
 				break;
 			case HexDirection.DOWN_RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
 				break;
 			case HexDirection.UP_LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.LEFT));
 				break;
 			case HexDirection.UP_RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.RIGHT));
 				break;
 			case HexDirection.LEFT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_LEFT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_LEFT));
 				break;
 			case HexDirection.RIGHT:
-				list.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
-				list.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.DOWN_RIGHT));
+				cells.Add(castingCell.GetCelInDirection(HexDirection.UP_RIGHT));
 				break;
 		}
-		list.RemoveAll((Cell c) => c == null);
-		return list;
+		cells.RemoveAll((Cell c) => c == null);
+		return cells;
 	}
 }
