@@ -30,7 +30,7 @@ public class DebuffHeadwind : DebuffBase
 
 	public override bool ProcessNextTurn(BaseClass character)
 	{
-		bool num = base.ProcessNextTurn(character);
+		bool baseExpired = base.ProcessNextTurn(character);
 		// Pre-increment: with 2 rounds, the debuff ends on the second turn and strips its mods
 		// itself.
 		if (++mCurrentRound >= mRoundsToLast)
@@ -39,7 +39,7 @@ public class DebuffHeadwind : DebuffBase
 			character.RemoveSubStatMod(CharacterEnums.CharacterSubStats.MOV, statMod2);
 			return true;
 		}
-		return num;
+		return baseExpired;
 	}
 
 	public override bool ProcessEndOfTurn()

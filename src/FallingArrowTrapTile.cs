@@ -24,13 +24,13 @@ public class FallingArrowTrapTile : HazardTileBase
         {
             this.sg = CombatEngineTIO.Instance.AddEndOfRoundBlock("ArrowsFalling", -1f);
             // This runs on SystemsManager so the sequence outlives this object's destruction.
-            SystemsManager.Instance.StartChildCoroutine(this._makeRocksFall());
+            SystemsManager.Instance.StartChildCoroutine(this._makeArrowsFall());
             return;
         }
         Debug.Log("Tried to do some arrow hazard stuff but it was removed already");
     }
 
-    private IEnumerator _makeRocksFall()
+    private IEnumerator _makeArrowsFall()
     {
         if (CombatEngineTIO.Instance.IsCombatActive)
         {

@@ -88,9 +88,9 @@ public class Huntress : PlayerBaseClass {
         PassiveDescription = "Passive - Precision Aim\nIf the Huntress does not move on her turn, then she gets a bonus 20% to her Accuracy for 1 round.";
 
         // Same 49/51 split as the other classes: RapidFire only on rolls 51..99.
-        string str = UnityEngine.Random.Range(0, 100) > 50 ? "RapidFire" : "Volley";
+        string requiredSkill = UnityEngine.Random.Range(0, 100) > 50 ? "RapidFire" : "Volley";
 
-        ForceRequiredSkillsAtCreation(new List<string>() { str });
+        ForceRequiredSkillsAtCreation(new List<string>() { requiredSkill });
     }
 
     public override float AugmentDamageEstimationBasedOnRange(BaseSkill skill, float dmg, int range) {
