@@ -198,15 +198,15 @@ public class ContractCompletedUI : InputHandlerBase
 
             foreach (string itemId in CachedQuest.Rewards.Items)
             {
-                int num = 0;
+                int goldAmount = 0;
 
                 // Ids ending in "gold" carry an amount before the suffix. Example: "50gold" adds
                 // 50 gold; if the prefix is not a number nothing is added and no entry is listed.
                 if (itemId.EndsWith("gold"))
                 {
-                    if (int.TryParse(itemId.Substring(0, itemId.Length - 4), out num))
+                    if (int.TryParse(itemId.Substring(0, itemId.Length - 4), out goldAmount))
                     {
-                        GuildManager.Instance.ModifyGold(num, GuildManager.GoldOriginType.Looted, false);
+                        GuildManager.Instance.ModifyGold(goldAmount, GuildManager.GoldOriginType.Looted, false);
                     }
                 }
                 else

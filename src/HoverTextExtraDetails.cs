@@ -14,12 +14,12 @@ public class HoverTextExtraDetails : HoverText
 
     /// <summary>
     /// Requires the main text, the secondary text and their labels; if any is missing the tooltip
-    /// destroys itself rather than showing empty. A null text2 is not caught here.
+    /// destroys itself rather than showing empty. A null secondaryText is not caught here.
     /// </summary>
-    public void SetText(string txt, string text2, string header, float headerOffset, GameObject go, int width = 250)
+    public void SetText(string txt, string secondaryText, string header, float headerOffset, GameObject go, int width = 250)
     {
 		// Ensure we don't have any empty tooltips		 
-		if(txt == "" || mText == null || txt == null || mSecondaryText == null || text2 == "") {
+		if(txt == "" || mText == null || txt == null || mSecondaryText == null || secondaryText == "") {
 			Destroy(gameObject);
 			return;
 		}
@@ -35,7 +35,7 @@ public class HoverTextExtraDetails : HoverText
 		
 		ScreenElement = go;
 		mText.SetText(txt);
-		mSecondaryText.SetText(text2);
+		mSecondaryText.SetText(secondaryText);
 		mHeader.SetText(header);
 		HeaderContainer.anchoredPosition = new Vector2(0, headerOffset); 
         // Forces layout now so size and position are correct on the first frame shown.
