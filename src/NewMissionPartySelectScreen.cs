@@ -364,25 +364,25 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         }
 
 
-        IList<TempPartyMember> list = GuildManager.Instance.GetTempPartyMembers();
+        IList<TempPartyMember> tempMembers = GuildManager.Instance.GetTempPartyMembers();
         int count = 0;
 
         PartyManager.Instance.InitTempMembers();
 
-        foreach (var item in list)
+        foreach (var tempMember in tempMembers)
         {
-            if (item.CharacterClass.IsAlive)
+            if (tempMember.CharacterClass.IsAlive)
             {
                 // An ally joins if no quest is known, if the ally is tied to this quest, or if the
                 // ally has no quest id.
-                if (cq == null || cq.Quest.NodeName == item.QuestNodeId || item.QuestNodeId == null || item.QuestNodeId == "")
+                if (cq == null || cq.Quest.NodeName == tempMember.QuestNodeId || tempMember.QuestNodeId == null || tempMember.QuestNodeId == "")
                 {
                     // Only five portrait slots exist. Allies past the fifth are not added to the
                     // party either.
                     if (count < allyImages.Length)
                     {
-                        PartyManager.Instance.AddTempCharacter(item.CharacterClass);
-                        allyImages[count].overrideSprite = item.CharacterClass.PortraitImage;
+                        PartyManager.Instance.AddTempCharacter(tempMember.CharacterClass);
+                        allyImages[count].overrideSprite = tempMember.CharacterClass.PortraitImage;
                         // Point filtering keeps the portrait from blurring when it is scaled.
                         allyImages[count].sprite.texture.filterMode = FilterMode.Point;
                         allyImages[count++].gameObject.SetActive(true);
@@ -415,7 +415,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         }
 
 
-        Image[] allyImages = new Image[]
+        Image[] reportImages = new Image[]
         {
             ScoutingReportImage0, ScoutingReportImage1, ScoutingReportImage2, ScoutingReportImage3,
             ScoutingReportImage4, ScoutingReportImage5, ScoutingReportImage6, ScoutingReportImage7,
@@ -430,14 +430,14 @@ public class NewMissionPartySelectScreen : InputHandlerBase
             // entries, and a pair with no colon throws.
             if (enemyCategoryGroup.Contains(","))
             {
-                string[] newSCat = enemyCategoryGroup.Split(new char[] { ',' });
-                foreach (string s in newSCat)
+                string[] entries = enemyCategoryGroup.Split(new char[] { ',' });
+                foreach (string s in entries)
                 {
-                    string[] newSCat2 = s.Split(':');
+                    string[] nameAndPortrait = s.Split(':');
                     sRep.Add(new GroupingScoutingReport()
                     {
-                        Name = newSCat2[0],
-                        Portrait = newSCat2[1],
+                        Name = nameAndPortrait[0],
+                        Portrait = nameAndPortrait[1],
                     });
                 }
             }
@@ -463,11 +463,11 @@ public class NewMissionPartySelectScreen : InputHandlerBase
                     {
                         tex.filterMode = FilterMode.Point;
                         Sprite sprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), Vector2.zero);
-                        allyImages[count].GetComponent<UiElementWithTooltip>().SetTooltip( sRep[i].Name);
-                        allyImages[count].gameObject.SetActive(true);
-                        allyImages[count++].overrideSprite = sprite;
+                        reportImages[count].GetComponent<UiElementWithTooltip>().SetTooltip( sRep[i].Name);
+                        reportImages[count].gameObject.SetActive(true);
+                        reportImages[count++].overrideSprite = sprite;
                         // Filling the last slot stops the loop, so extra entries are ignored.
-                        if (count >= allyImages.Length)
+                        if (count >= reportImages.Length)
                         {
                             break;
                         }
@@ -486,9 +486,9 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         {
             ScoutingReport.SetActive(false);
         }
-        for(int i = count;i< allyImages.Length;i++)
+        for(int i = count;i< reportImages.Length;i++)
         {
-            allyImages[i].gameObject.SetActive(false);
+            reportImages[i].gameObject.SetActive(false);
         }
     }
 
@@ -524,42 +524,42 @@ public class NewMissionPartySelectScreen : InputHandlerBase
             // The cap is checked against the party card count, which covers only the team on show.
             if (this.PrepareForDungeonScreen.mPartyCards.Count < PartyManager.Instance.MAX_PARTY_MEMBERS)
             {
-                PartySelectCompactListItem rawr = item as PartySelectCompactListItem;
-                if (!PartyManager.Instance.GetCurrentParty().Contains(rawr.Character))
+                PartySelectCompactListItem rosterItem = item as PartySelectCompactListItem;
+                if (!PartyManager.Instance.GetCurrentParty().Contains(rosterItem.Character))
                 {
-                    AddPersonToFormation(rawr.Character, true);
+                    AddPersonToFormation(rosterItem.Character, true);
                 }
             }
         }
         else
         {
-            GuildMemberPartySelectCard rawr = item as GuildMemberPartySelectCard;
+            GuildMemberPartySelectCard partyCard = item as GuildMemberPartySelectCard;
             // Forced members cannot be removed. The popup returns before either the party or the
             // card changes.
-            foreach(GuildManager.ForcedToTeamClass b in GuildManager.Instance.ForcedToTeamList)
+            foreach(GuildManager.ForcedToTeamClass forcedMember in GuildManager.Instance.ForcedToTeamList)
             {
-                if(rawr.Character == b.Bc)
+                if(partyCard.Character == forcedMember.Bc)
                 {
-                    GenPop ggp = PopupManager.Instance.SpawnGenPop("Cannot Remove From Team", b.Bc.CharacterInfo.FirstName + " is required to be on this team.");
+                    GenPop ggp = PopupManager.Instance.SpawnGenPop("Cannot Remove From Team", forcedMember.Bc.CharacterInfo.FirstName + " is required to be on this team.");
                     ggp.AddOkButton();
                     ggp.Show();
                     return;
                 }
             }
-            RemovePersonFromFormation(rawr.Character, true);
+            RemovePersonFromFormation(partyCard.Character, true);
             // RemovePersonFromFormation has already destroyed the card by the time this runs.
-            Destroy(rawr.gameObject);
+            Destroy(partyCard.gameObject);
         }
     }
 
     void BuildList()
     {
         string sortText = "";
-        List<BaseClass> list;
-        var data = Tsr.content.transform;
+        List<BaseClass> sortedRoster;
+        var cardsParent = Tsr.content.transform;
         // Old cards are destroyed before new ones are made. Destroy takes effect at the end of the
         // frame, so both sets exist until then.
-        foreach (Transform child in data)
+        foreach (Transform child in cardsParent)
         {
             Destroy(child.gameObject);
         }
@@ -567,61 +567,61 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         mRosterCards = new List<PartySelectCompactListItem>();
 
 
-        list = new List<BaseClass>();
+        sortedRoster = new List<BaseClass>();
 
 
         switch (CurSort)
         {
             case RosterSortEnum.Available:
                 sortText = ScriptLocalization.tio_Available;
-                list = Roster.OrderBy(d => d.FatigueDays).ToList();
+                sortedRoster = Roster.OrderBy(d => d.FatigueDays).ToList();
                 // OrderBy is stable, so after this second sort available characters come first,
                 // each group still ordered by fewest fatigue days.
-                list = list.OrderBy(d => !d.IsAvailableForDuty()).ToList();
+                sortedRoster = sortedRoster.OrderBy(d => !d.IsAvailableForDuty()).ToList();
                 break;
             case RosterSortEnum.CostHigh:
                 sortText = ScriptLocalization.tio_CostHigh;
-                list = Roster.OrderByDescending(d => d.Contract.YearlySalaryBase).ToList();
+                sortedRoster = Roster.OrderByDescending(d => d.Contract.YearlySalaryBase).ToList();
                 break;
             case RosterSortEnum.CostLow:
                 sortText = ScriptLocalization.tio_CostLow;
-                list = Roster.OrderBy(d => d.Contract.YearlySalaryBase).ToList();
+                sortedRoster = Roster.OrderBy(d => d.Contract.YearlySalaryBase).ToList();
                 break;
             case RosterSortEnum.Age:
                 sortText = ScriptLocalization.tio_Age;
-                list = Roster.OrderByDescending(d => d.CharacterInfo.GetAge()).ToList();
+                sortedRoster = Roster.OrderByDescending(d => d.CharacterInfo.GetAge()).ToList();
                 break;
             case RosterSortEnum.Level:
                 sortText = ScriptLocalization.tio_Level;
-                list = Roster.OrderByDescending(d => d.XP).ToList();
+                sortedRoster = Roster.OrderByDescending(d => d.XP).ToList();
                 break;
             case RosterSortEnum.Loyalty:
                 sortText = ScriptLocalization.tio_Loyalty;
-                list = Roster.OrderBy(d => d.Loyalty).ToList();
+                sortedRoster = Roster.OrderBy(d => d.Loyalty).ToList();
                 break;
         }
-        for(int j=0;j< list.Count;j++)
+        for(int j=0;j< sortedRoster.Count;j++)
         {
-            bool flag = true;
+            bool inNoParty = true;
             // A character in any team's party is left out, so nobody can be put on two teams.
             foreach (BaseClass p in PartyManager.Instance.GetEveryParty())
             {
-                if(p == list[j])
+                if(p == sortedRoster[j])
                 {
-                    flag = false;
+                    inNoParty = false;
                     break;
                 }
             }
-            if(flag)
+            if(inNoParty)
             {
                 var rosterCard = Instantiate(RosterCardPrefab, Tsr.content).GetComponent<PartySelectCompactListItem>();
-                rosterCard.SetCharacter(list[j], this);
+                rosterCard.SetCharacter(sortedRoster[j], this);
                 mRosterCards.Add(rosterCard);
             }
             else
             {
                 // Removing the entry and lowering j keeps the next entry from being skipped.
-                list.RemoveAt(j--);
+                sortedRoster.RemoveAt(j--);
             }
         }
 
@@ -818,21 +818,21 @@ public class NewMissionPartySelectScreen : InputHandlerBase
             Tsr.SetCurHighlight(mRosterCards[index]);
         }
 
-        var rosterCard = Instantiate(PartyCardPrefab, PrepareForDungeonScreen.GetParytScrollRect().content).GetComponent<GuildMemberPartySelectCard>();
-        rosterCard.SetCharacter(character, this);
-        PrepareForDungeonScreen.mPartyCards.Add(rosterCard);
+        var partyCard = Instantiate(PartyCardPrefab, PrepareForDungeonScreen.GetParytScrollRect().content).GetComponent<GuildMemberPartySelectCard>();
+        partyCard.SetCharacter(character, this);
+        PrepareForDungeonScreen.mPartyCards.Add(partyCard);
 
         // TOTAL in both axes stands as the value before any preference is read.
-        BaseClass.DesiredCombatPos col = new BaseClass.DesiredCombatPos(CombatPositionCol.TOTAL, CombatPositionRow.TOTAL);
+        BaseClass.DesiredCombatPos desiredPos = new BaseClass.DesiredCombatPos(CombatPositionCol.TOTAL, CombatPositionRow.TOTAL);
 
         // Preferences are tried in order, up to MAX_PARTY_MEMBERS of them. If every preferred cell
         // is taken, the character gets a card but no grid cell.
         for (int i = 0; i < PartyManager.Instance.MAX_PARTY_MEMBERS; i++)
         {
-            col = character.GetDesiredCombatPos(i);
-            if (!IsCombatPosTaken(col.Col, col.Row))
+            desiredPos = character.GetDesiredCombatPos(i);
+            if (!IsCombatPosTaken(desiredPos.Col, desiredPos.Row))
             {
-                SetCombatPosition(character, col.Col, col.Row);
+                SetCombatPosition(character, desiredPos.Col, desiredPos.Row);
                 break;
             }
         }
