@@ -21,21 +21,21 @@ public class OutlawScout : ShieldWallSoldier
         RemoveFromTurnOrderOnDeath = false;
         MainDamageType = ResistType.PIERCING;
         VoicePack = FModSounds.Instance.GetVoicePack(VoicePackName.FEMALE0);
-        SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("peckingOrder", this);
-        simpleSkillWithCallback.InitWeaponAttack(ResistType.NONE, "Pecking Order", "", 0f, FModEvents.OutlawScoutPeckingOrder, "", 5, "Attack0", PeckingCallback, SkillTypeClassification.RANGE_DMG);
-        mSkills.Add(simpleSkillWithCallback);
-        SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("construct", this);
-        simpleSkillWithCallback2.InitWeaponAttack(ResistType.NONE, "Construct", "", 0f, FModEvents.OutlawScoutTrap, "", 1, "Attack1", SetTrap, SkillTypeClassification.MELEE_DMG);
-        simpleSkillWithCallback2.CooldownRounds = 2;
-        simpleSkillWithCallback2.CanWeCrit = false;
-        simpleSkillWithCallback2.ShowTargettingOnCell = false;
-        mSkills.Add(simpleSkillWithCallback2);
-        SimpleSkillWithCallback simpleSkillWithCallback3 = new SimpleSkillWithCallback("patchJob", this);
-        simpleSkillWithCallback3.InitWeaponAttack(ResistType.NONE, "Patch Job", "", 0f, FModEvents.GrapplerHealingTranceEnd, "", 99, "Attack1", DoHeal, SkillTypeClassification.SPELL_BUFF);
-        simpleSkillWithCallback3.CooldownRounds = 2;
-        simpleSkillWithCallback3.CanWeCrit = false;
-        simpleSkillWithCallback3.ShowTargettingOnCell = false;
-        mSkills.Add(simpleSkillWithCallback3);
+        SimpleSkillWithCallback peckingOrder = new SimpleSkillWithCallback("peckingOrder", this);
+        peckingOrder.InitWeaponAttack(ResistType.NONE, "Pecking Order", "", 0f, FModEvents.OutlawScoutPeckingOrder, "", 5, "Attack0", PeckingCallback, SkillTypeClassification.RANGE_DMG);
+        mSkills.Add(peckingOrder);
+        SimpleSkillWithCallback construct = new SimpleSkillWithCallback("construct", this);
+        construct.InitWeaponAttack(ResistType.NONE, "Construct", "", 0f, FModEvents.OutlawScoutTrap, "", 1, "Attack1", SetTrap, SkillTypeClassification.MELEE_DMG);
+        construct.CooldownRounds = 2;
+        construct.CanWeCrit = false;
+        construct.ShowTargettingOnCell = false;
+        mSkills.Add(construct);
+        SimpleSkillWithCallback patchJob = new SimpleSkillWithCallback("patchJob", this);
+        patchJob.InitWeaponAttack(ResistType.NONE, "Patch Job", "", 0f, FModEvents.GrapplerHealingTranceEnd, "", 99, "Attack1", DoHeal, SkillTypeClassification.SPELL_BUFF);
+        patchJob.CooldownRounds = 2;
+        patchJob.CanWeCrit = false;
+        patchJob.ShowTargettingOnCell = false;
+        mSkills.Add(patchJob);
         ClassName = VariantOfSameTypeName;
         ClassDescription = "Outlaw";
         DeathCry = FModEvents.OutlawDeath;
@@ -51,32 +51,32 @@ public class OutlawScout : ShieldWallSoldier
 
     private void DoHeal(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
-        BaseClass baseClass = null;
-        float num = 100f;
+        BaseClass healTarget = null;
+        float lowestHpPercent = 100f;
         // Starts at 100 and also accepts the first unit, so a lone neighbour is always chosen
         // whatever its HP percent.
         foreach (Unit neighbourOpponent in caster.StageObject.Cell.GetNeighbourOpponents(onlyIncludePlayers: false))
         {
             float curStatPercent = neighbourOpponent.CharacterClass.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP);
-            if (curStatPercent < num || baseClass == null)
+            if (curStatPercent < lowestHpPercent || healTarget == null)
             {
-                num = curStatPercent;
-                baseClass = neighbourOpponent.CharacterClass;
+                lowestHpPercent = curStatPercent;
+                healTarget = neighbourOpponent.CharacterClass;
             }
         }
-        if (baseClass != null)
+        if (healTarget != null)
         {
             // Conditions are cleared before healing, so the chosen ally loses roots and pacify
             // even if the heal is small.
-            baseClass.ClearConditions(false, true);
-            caster.CastHeal(baseClass, 180);
+            healTarget.ClearConditions(false, true);
+            caster.CastHeal(healTarget, 180);
         }
     }
 
     public void SetTrap(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
     {
         Cell cell = null;
-        List<Cell> list = new List<Cell>();
+        List<Cell> trapCells = new List<Cell>();
         // Collects the empty cells opposite each opponent next to the target that also touch this
         // scout, so the trap lands where an adjacent foe could be pushed or step.
         foreach (Unit neighbourOpponent in target.StageObject.Cell.GetNeighbourOpponents(onlyIncludePlayers: false, StageObject.Cell))
@@ -84,18 +84,18 @@ public class OutlawScout : ShieldWallSoldier
             Cell cellBehind = target.StageObject.Cell.GetCellBehind(neighbourOpponent.Cell);
             if (StageObject.Cell.GetValidCellNeighboursNotOccupied().Contains(cellBehind))
             {
-                list.Add(cellBehind);
+                trapCells.Add(cellBehind);
             }
         }
         // With no such cell, falls back to any free cell next to the scout; with none at all, no
         // trap is placed.
-        if (list.Count == 0)
+        if (trapCells.Count == 0)
         {
-            list = StageObject.Cell.GetValidCellNeighboursNotOccupied();
+            trapCells = StageObject.Cell.GetValidCellNeighboursNotOccupied();
         }
-        if (list.Count > 0)
+        if (trapCells.Count > 0)
         {
-            cell = list[UnityEngine.Random.Range(0, list.Count)];
+            cell = trapCells[UnityEngine.Random.Range(0, trapCells.Count)];
             // EffectPrefabs index 1 must hold a TrapTile prefab; it is parented to the cell and
             // told its cell.
             Object.Instantiate(StageObject.EffectPrefabs[1], cell.transform.position, Quaternion.identity, cell.transform).GetComponent<TrapTile>().OurCell = cell;
@@ -125,9 +125,9 @@ public class OutlawScout : ShieldWallSoldier
             bullet.transform.position = posTween.CurrentValue;
             yield return null;
         }
-        BaseClass baseClass = s.ApplyDmgToTarget(1f, target.StageObject);
+        BaseClass targetHit = s.ApplyDmgToTarget(1f, target.StageObject);
         // The mark is added only when the hit lands, lasting 3 rounds.
-        if (baseClass != null)
+        if (targetHit != null)
         {
             target.AddDebuff(new DebuffMarked(target, null, 3));
         }
@@ -159,9 +159,9 @@ public class OutlawScout : ShieldWallSoldier
         {
             List<Unit> neighbourOpponents = target.StageObject.Cell.GetNeighbourOpponents(onlyIncludePlayers: true, StageObject.Cell);
             {
-                foreach (Unit item in neighbourOpponents)
+                foreach (Unit player in neighbourOpponents)
                 {
-                    Cell cellBehind = target.StageObject.Cell.GetCellBehind(item.Cell);
+                    Cell cellBehind = target.StageObject.Cell.GetCellBehind(player.Cell);
                     // A free cell behind any player next to the target makes a trap worthwhile
                     // (1.35); otherwise 0.5.
                     if (!cellBehind.IsTaken)
@@ -203,17 +203,17 @@ public class OutlawScout : ShieldWallSoldier
 
     public override List<AiCombatDesire> DoCombatAi()
     {
-        List<AiCombatDesire> list = new List<AiCombatDesire>();
+        List<AiCombatDesire> desires = new List<AiCombatDesire>();
         // Only an OutlawTrapper variant wants the trap; every other variant wants the heal.
         if (VariantOfSameTypeName == "OutlawTrapper")
         {
-            list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("construct")));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("construct")));
         }
         else
         {
-            list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("patchJob")));
+            desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("patchJob")));
         }
-        list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("peckingOrder")));
-        return list;
+        desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("peckingOrder")));
+        return desires;
     }
 }

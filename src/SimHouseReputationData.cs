@@ -135,8 +135,8 @@ public class SimHouseReputationData
 		houses.TryGetValue(reader.Read<string>(), out Us);
 		houses.TryGetValue(reader.Read<string>(), out Them);
 		Opinions = new List<OpinionModifier>();
-		var num = reader.Read<int>();
-		for (var i = 0; i < num; i++)
+		var opinionCount = reader.Read<int>();
+		for (var i = 0; i < opinionCount; i++)
 		{
 			var o = new OpinionModifier(null);
 			o.LoadData(reader);

@@ -120,14 +120,14 @@ public class AbilityUpgradeTierObject
         Effect.CustomEffectData = customEventData;
     }
 
-    public void SetEffect(AbilityUpgradeEffectEnum effect, float num = 1f)
+    public void SetEffect(AbilityUpgradeEffectEnum effect, float value = 1f)
     {
-        SetEffect(effect, num, -1);
+        SetEffect(effect, value, -1);
     }
 
-    public void SetEffect(AbilityUpgradeEffectEnum effect, float num, int roundsToLast)
+    public void SetEffect(AbilityUpgradeEffectEnum effect, float value, int roundsToLast)
     {
-        Effect = new AbilityUpgradeEffect(effect, num, roundsToLast);
+        Effect = new AbilityUpgradeEffect(effect, value, roundsToLast);
     }
 
     /// <summary>
@@ -250,9 +250,9 @@ public class SkillUpgradeData
 
         for (int i = 0; i < keysToUse.Length; i++)
         {
-            var atto = new AbilityUpgradeTierObject();
-            atto.UniqueId = character.ClassName + skill.IdName + keysToUse[i];
-            AllUpgrades[atto.UniqueId] = atto;
+            var node = new AbilityUpgradeTierObject();
+            node.UniqueId = character.ClassName + skill.IdName + keysToUse[i];
+            AllUpgrades[node.UniqueId] = node;
         }
 
         AllUpgrades[character.ClassName + skill.IdName + "0_0"].AddNextNode(AllUpgrades[character.ClassName + skill.IdName + "1_0"]);
@@ -337,10 +337,10 @@ public class SkillUpgradeData
         CurrentUsesRemaining = MaxUses;
     }
 
-    public void GiveNumUses(int num)
+    public void GiveNumUses(int uses)
     {
-        // Caps at MaxUses; a negative num can push the count below zero.
-        CurrentUsesRemaining = Mathf.Min(MaxUses, CurrentUsesRemaining + num);
+        // Caps at MaxUses; a negative uses can push the count below zero.
+        CurrentUsesRemaining = Mathf.Min(MaxUses, CurrentUsesRemaining + uses);
     }
 
     public string GetTooltipString()
