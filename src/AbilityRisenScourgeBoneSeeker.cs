@@ -27,8 +27,9 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
     }
 
     /// <summary>
-    /// Hits the target's cell 0.09 seconds after the bone flight starts. This class does not override
-    /// GetTargettedCells and the base returns only the target's cell, so the loop runs once.
+    /// Hits the target's cell 0.09 seconds after the bone flight starts. This class does not
+    /// override GetTargettedCells and the base returns only the target's cell, so the loop runs
+    /// once.
     /// </summary>
     IEnumerator _Animate(BaseClass target)
     {
@@ -46,7 +47,8 @@ public class AbilityRisenScourgeBoneSeeker : BaseSkill
                 mLastTarget = u;
                 if (u != null)
                 {
-                    // Block, dodge, crit and damage are all checked against the chosen target, once.
+                    // Block, dodge, crit and damage are all checked against the chosen target,
+                    // once.
                     if (!CheckForBlockOrDodge(target))
                     {
                         bool crit = false;
