@@ -339,7 +339,7 @@ public class SkillUpgradeData
 
     public void GiveNumUses(int uses)
     {
-        // Caps at MaxUses; a negative uses can push the count below zero.
+        // Caps at MaxUses; a negative number of uses can push the count below zero.
         CurrentUsesRemaining = Mathf.Min(MaxUses, CurrentUsesRemaining + uses);
     }
 

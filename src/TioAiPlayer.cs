@@ -886,9 +886,9 @@ public class TioAiPlayer : Player
             // Now we will go and check all the things in the way b/w us and the target 
             RaycastHit2D[] hits = Physics2D.LinecastAll(c1.transform.position, c2.transform.position);
             List<MyHexagon> objectsBlockingView = new List<MyHexagon>();
-            foreach (var item in hits)
+            foreach (var hit in hits)
             {
-                MyHexagon h = item.collider.GetComponent<MyHexagon>();
+                MyHexagon h = hit.collider.GetComponent<MyHexagon>();
                 Unit potentialUnit = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(h);
                 // This counts cells holding obstacles that obstruct the view, and good-guy units
                 // that obstruct it. The enemy itself is never counted.

@@ -238,17 +238,17 @@ public class TutorialTooltip : InputHandlerBase
 		DialogueObject = obj;
 		// The first layout uses the longest page, so the panel is sized from its largest text. In
 		// _init the index goes back to page 0 afterwards.
-		int num = 0;
-		int currentIndex = 0;
+		int longestLength = 0;
+		int longestPageIndex = 0;
 		for (int i = 0; i < TutorialText.Count; i++)
 		{
-			if (TutorialText[i].Length > num)
+			if (TutorialText[i].Length > longestLength)
 			{
-				num = TutorialText[i].Length;
-				currentIndex = i;
+				longestLength = TutorialText[i].Length;
+				longestPageIndex = i;
 			}
 		}
-		CurrentIndex = currentIndex;
+		CurrentIndex = longestPageIndex;
 		UpdateText();
 		StartCoroutine(_init(specialId));
 	}
@@ -262,9 +262,9 @@ public class TutorialTooltip : InputHandlerBase
 		yield return null;
 		yield return null;
 		CurrentIndex = 0;
-		foreach (Transform item in TutorialImageContainer.transform)
+		foreach (Transform child in TutorialImageContainer.transform)
 		{
-			item.gameObject.SetActive(value: false);
+			child.gameObject.SetActive(value: false);
 		}
 		// Media is chosen by the dialogue's unique name. A name with no case here leaves the image
 		// list as it was, which is empty on a new instance.
@@ -364,9 +364,9 @@ public class TutorialTooltip : InputHandlerBase
 			// contract media is shown.
 			if (specialId == "ContractTutorial")
 			{
-				foreach (BaseClass item2 in GuildManager.Instance.GetRoster())
+				foreach (BaseClass member in GuildManager.Instance.GetRoster())
 				{
-					item2.ForceEndToFatigue();
+					member.ForceEndToFatigue();
 				}
 				TutorialImagesBeingUsed = new List<GameObject>(TutorialContracts);
 			}
@@ -404,12 +404,12 @@ public class TutorialTooltip : InputHandlerBase
 	private void UpdateText()
 	{
 		string text = TutorialText[CurrentIndex];
-		string[] array = text.Split('^');
+		string[] parts = text.Split('^');
 		// A '^' splits a page into a mouse text and a controller text. The second part is used
 		// when a controller is active. Without a '^' the same text is used for both.
-		if (array.Length > 1)
+		if (parts.Length > 1)
 		{
-			text = array[TioInputManager.UsingController ? 1 : 0];
+			text = parts[TioInputManager.UsingController ? 1 : 0];
 		}
 		text = ScriptedSceneUiPanel.ParseText(text);
 		text = Utility.ReplaceTagsInStringForDialogue(text);
@@ -446,9 +446,9 @@ public class TutorialTooltip : InputHandlerBase
 	private void UpdateCurrentImage(int index)
 	{
 		UpdateText();
-		foreach (GameObject item in TutorialImagesBeingUsed)
+		foreach (GameObject media in TutorialImagesBeingUsed)
 		{
-			item.gameObject.SetActive(value: false);
+			media.gameObject.SetActive(value: false);
 		}
 		if (TutorialImagesBeingUsed != null && TutorialImagesBeingUsed.Count > 0)
 		{
@@ -459,13 +459,13 @@ public class TutorialTooltip : InputHandlerBase
 			TutorialImagesBeingUsed[index].transform.parent.gameObject.SetActive(value: true);
 			// An Image is a still picture. Anything without one is treated as video and given a
 			// fixed 560×315 frame, which is 16:9.
-			if (TutorialImagesBeingUsed[index].TryGetComponent<Image>(out var component))
+			if (TutorialImagesBeingUsed[index].TryGetComponent<Image>(out var stillImage))
 			{
 				if (TutorialImagesBeingUsed.Count == 1)
 				{
-					TutorialImagesBeingUsed[index].GetComponent<RectTransform>().sizeDelta = component.rectTransform.sizeDelta;
-					TutorialImagesBeingUsed[index].transform.parent.GetComponent<RectTransform>().sizeDelta = component.rectTransform.sizeDelta;
-					VideoImage.GetComponent<RectTransform>().sizeDelta = component.rectTransform.sizeDelta;
+					TutorialImagesBeingUsed[index].GetComponent<RectTransform>().sizeDelta = stillImage.rectTransform.sizeDelta;
+					TutorialImagesBeingUsed[index].transform.parent.GetComponent<RectTransform>().sizeDelta = stillImage.rectTransform.sizeDelta;
+					VideoImage.GetComponent<RectTransform>().sizeDelta = stillImage.rectTransform.sizeDelta;
 				}
 				VideoImage.enabled = false;
 			}
@@ -542,36 +542,36 @@ public class TutorialTooltip : InputHandlerBase
 		}
 		WorldInfo.Instance.StopSim();
 		EventManager.Instance.TriggerOnTutorialTooltipShown();
-		GameObject gameObject = null;
-		Transform transform = GameObject.FindGameObjectWithTag("UiTooltip").transform;
+		GameObject oldTutorial = null;
+		Transform tooltipRoot = GameObject.FindGameObjectWithTag("UiTooltip").transform;
 		// An existing tutorial under the tooltip root is destroyed first. Only the last one found
 		// is removed.
-		foreach (Transform item in transform)
+		foreach (Transform child in tooltipRoot)
 		{
-			if (item.GetComponent<TutorialTooltip>() != null)
+			if (child.GetComponent<TutorialTooltip>() != null)
 			{
-				gameObject = item.gameObject;
+				oldTutorial = child.gameObject;
 			}
 		}
-		if (gameObject != null)
+		if (oldTutorial != null)
 		{
-			Object.Destroy(gameObject);
+			Object.Destroy(oldTutorial);
 		}
-		GameObject gameObject2 = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/TextInteraction/TutorialTooltip.prefab"));
-		TutorialTooltip component = gameObject2.GetComponent<TutorialTooltip>();
-		component.SetTutorial(txt, header, obj, specialId);
-		gameObject2.transform.SetParent(GlobalPrefabs.Instance.CreateUiBlocker(false), worldPositionStays: false);
+		GameObject tutorialObject = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/TextInteraction/TutorialTooltip.prefab"));
+		TutorialTooltip tutorial = tutorialObject.GetComponent<TutorialTooltip>();
+		tutorial.SetTutorial(txt, header, obj, specialId);
+		tutorialObject.transform.SetParent(GlobalPrefabs.Instance.CreateUiBlocker(false), worldPositionStays: false);
 		// The blocker is kept at the front of its siblings so the popup is drawn above the other
 		// UI.
-		if (gameObject2.transform.parent.TryGetComponent<ForceToLastSiblingIndex>(out var component2))
+		if (tutorialObject.transform.parent.TryGetComponent<ForceToLastSiblingIndex>(out var forceToLast))
 		{
-			component2.PushToLastIndex = true;
+			forceToLast.PushToLastIndex = true;
 		}
-		float num = 0f;
-		gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, num);
+		float yOffset = 0f;
+		tutorialObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, yOffset);
 		if (skipTheRest)
 		{
-			component.CloseTutorial(playSfx: false);
+			tutorial.CloseTutorial(playSfx: false);
 		}
 	}
 }

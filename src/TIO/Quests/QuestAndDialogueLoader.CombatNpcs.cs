@@ -777,9 +777,9 @@ namespace TIO.Quests
         {
             // Yarn stores numbers as floats, so the value is cast to int before being incremented
             // and written back.
-            int num = (int)VariableStorage.GetValue("$curDefenseWave").AsNumber;
-            num += 1;
-            VariableStorage.SetValue("$curDefenseWave", new Value(num));
+            int wave = (int)VariableStorage.GetValue("$curDefenseWave").AsNumber;
+            wave += 1;
+            VariableStorage.SetValue("$curDefenseWave", new Value(wave));
         }
 
         [YarnCommand("SuccessfulScourgeDefense")]
@@ -806,9 +806,9 @@ namespace TIO.Quests
             int addVal = Int32.Parse(val);
             // Adds to the stored score; it does not replace it. The value can be negative, and a
             // missing variable starts from its default.
-            int num = (int)VariableStorage.GetValue("$CampaignSabotagePhaseScore").AsNumber;
-            num += addVal;
-            VariableStorage.SetValue("$CampaignSabotagePhaseScore", new Value(num));
+            int score = (int)VariableStorage.GetValue("$CampaignSabotagePhaseScore").AsNumber;
+            score += addVal;
+            VariableStorage.SetValue("$CampaignSabotagePhaseScore", new Value(score));
             Debug.Log("New $CampaignSabotagePhaseScore = " + VariableStorage.GetValue("$CampaignSabotagePhaseScore").AsNumber);
         }
 
