@@ -57,12 +57,12 @@ public class Warlord : BaseEnemy
 		mIsGoodGuy = false;
 		Type = EnemyType.RANGED;
 		MainDamageType = ResistType.PIERCING;
-		AbilityArrowShot abilityArrowShot = new AbilityArrowShot("Piercing Shot", 1f, this, 8);
+		AbilityArrowShot arrowShot = new AbilityArrowShot("Piercing Shot", 1f, this, 8);
 		if (VariantOfSameTypeName == "WarlordPoweredUp")
 		{
-			abilityArrowShot.Sound = FModEvents.PoweredUpTorinArrow;
+			arrowShot.Sound = FModEvents.PoweredUpTorinArrow;
 		}
-		mSkills.Add(abilityArrowShot);
+		mSkills.Add(arrowShot);
 		viperSkill = new SimpleSkillWithCallback("ViperChannel", this);
 		viperSkill.InitWeaponAttack(ResistType.NONE, "Viper's Strike", "", 0f, FModEvents.PoweredUpTorinViperStart, "", 8, "Channel0", ViperChargeCallback, SkillTypeClassification.SPELL_DMG);
 		viperSkill.AnimationIsBool = true;
@@ -92,15 +92,15 @@ public class Warlord : BaseEnemy
 		deathFromAboveAttack.PreventMovement = true;
 		deathFromAboveAttack.ShowTargettingOnCell = false;
 		mSkills.Add(deathFromAboveAttack);
-		SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("Guillotine", this);
-		simpleSkillWithCallback.InitWeaponAttack(ResistType.PIERCING, "Guillotine", "", 0f, FModEvents.PoweredUpTorinGuillotine, "", 1, "Attack1", OnGuillotine, SkillTypeClassification.MELEE_DMG);
-		simpleSkillWithCallback.ShowTargettingOnCell = false;
-		mSkills.Add(simpleSkillWithCallback);
-		SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("Swing", this);
-		simpleSkillWithCallback2.InitWeaponAttack(ResistType.PIERCING, "Onslaught", "", 0f, FModEvents.HitByAxe, "", 1, "Attack6", OnSwipe, SkillTypeClassification.MELEE_DMG);
-		simpleSkillWithCallback2.ShowTargettingOnCell = false;
-		mSkills.Add(simpleSkillWithCallback2);
-		AttackOfOpportunitySkill = simpleSkillWithCallback2;
+		SimpleSkillWithCallback guillotine = new SimpleSkillWithCallback("Guillotine", this);
+		guillotine.InitWeaponAttack(ResistType.PIERCING, "Guillotine", "", 0f, FModEvents.PoweredUpTorinGuillotine, "", 1, "Attack1", OnGuillotine, SkillTypeClassification.MELEE_DMG);
+		guillotine.ShowTargettingOnCell = false;
+		mSkills.Add(guillotine);
+		SimpleSkillWithCallback swing = new SimpleSkillWithCallback("Swing", this);
+		swing.InitWeaponAttack(ResistType.PIERCING, "Onslaught", "", 0f, FModEvents.HitByAxe, "", 1, "Attack6", OnSwipe, SkillTypeClassification.MELEE_DMG);
+		swing.ShowTargettingOnCell = false;
+		mSkills.Add(swing);
+		AttackOfOpportunitySkill = swing;
 		Star = new SimpleSkillWithCallback("ShootingStar", this);
 		Star.InitWeaponAttack(ResistType.PIERCING, "Shooting Star", "", 0f, (VariantOfSameTypeName == "WarlordPoweredUp") ? FModEvents.PoweredUpTorinArrow : FModEvents.OutlawBow, "", 1, "Attack2", OnShootingStar, SkillTypeClassification.MELEE_DMG);
 		Star.ShowTargettingOnCell = false;
@@ -170,17 +170,17 @@ public class Warlord : BaseEnemy
 	{
 		caster.RemoveBuff("VoidShroud");
 		SetAnimBool("Channel1", val: false);
-		foreach (Cell validCellNeighbour in caster.StageObject.Cell.GetValidCellNeighbours())
+		foreach (Cell neighbour in caster.StageObject.Cell.GetValidCellNeighbours())
 		{
-			validCellNeighbour.ApplyDeathToCell(999, this);
-			if (validCellNeighbour.Unit != null)
+			neighbour.ApplyDeathToCell(999, this);
+			if (neighbour.Unit != null)
 			{
 				// Units already restrained when the landing hits become disabled as well.
-				if (validCellNeighbour.Unit.CharacterClass.HasDebuff(ResistType.RESTRAIN))
+				if (neighbour.Unit.CharacterClass.HasDebuff(ResistType.RESTRAIN))
 				{
-					validCellNeighbour.Unit.CharacterClass.AddDebuff(new DebuffDisabled(validCellNeighbour.Unit.CharacterClass));
+					neighbour.Unit.CharacterClass.AddDebuff(new DebuffDisabled(neighbour.Unit.CharacterClass));
 				}
-				CheckForKillingBlowPassive(validCellNeighbour.Unit.CharacterClass);
+				CheckForKillingBlowPassive(neighbour.Unit.CharacterClass);
 			}
 		}
 	}
@@ -197,17 +197,17 @@ public class Warlord : BaseEnemy
 
 	public override void RemoveAllHexAttackWarnings()
 	{
-		// num-- after RemoveAt keeps the index on the element that shifted into the freed slot.
-		for (int num = 0; num < base.HexTileAttackWarnings.Count; num++)
+		// i-- after RemoveAt keeps the index on the element that shifted into the freed slot.
+		for (int i = 0; i < base.HexTileAttackWarnings.Count; i++)
 		{
-			if (base.HexTileAttackWarnings[num].Animation != null)
+			if (base.HexTileAttackWarnings[i].Animation != null)
 			{
 				// Pending Shooting Star warnings stay up so the volley can still show them next
 				// turn, unless this unit is dead.
-				if (!targetsOfShootingStar.Contains(base.HexTileAttackWarnings[num]) || !IsAlive)
+				if (!targetsOfShootingStar.Contains(base.HexTileAttackWarnings[i]) || !IsAlive)
 				{
-					Object.Destroy(base.HexTileAttackWarnings[num].Animation);
-					base.HexTileAttackWarnings.RemoveAt(num--);
+					Object.Destroy(base.HexTileAttackWarnings[i].Animation);
+					base.HexTileAttackWarnings.RemoveAt(i--);
 				}
 			}
 		}
@@ -224,10 +224,10 @@ public class Warlord : BaseEnemy
 	public override void SetChanneledTargets()
 	{
 		base.SetChanneledTargets();
-		List<Cell> list = StageObject.FindPathIgnoreOtherUnits(CombatEngineTIO.Instance.CellGrid.Cells, chargeToCell);
-		for (int i = 0; i < list.Count; i++)
+		List<Cell> path = StageObject.FindPathIgnoreOtherUnits(CombatEngineTIO.Instance.CellGrid.Cells, chargeToCell);
+		for (int i = 0; i < path.Count; i++)
 		{
-			AddHexAttackWarning(list[i] as MyHexagon);
+			AddHexAttackWarning(path[i] as MyHexagon);
 		}
 	}
 
@@ -252,12 +252,12 @@ public class Warlord : BaseEnemy
 				Cell cell = cells[i];
 				if (cell.Unit != null)
 				{
-					BaseClass characterClass = cell.Unit.CharacterClass;
+					BaseClass victim = cell.Unit.CharacterClass;
 					cell.Unit.KnockbackCharacterToTheSide(StageObject.Cell, false, false, true);
-					BaseSkill skillById = GetSkillById("ViperAttack");
+					BaseSkill viperAttackSkill = GetSkillById("ViperAttack");
 					// Units in the way are knocked aside before taking crushing damage, so each
 					// cell is cleared before the unit moves in.
-					characterClass.TakeDamage(skillById, null, ResistType.CRUSHING, skillById.GetDamageAmount(characterClass), this);
+					victim.TakeDamage(viperAttackSkill, null, ResistType.CRUSHING, viperAttackSkill.GetDamageAmount(victim), this);
 					FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 				}
 				StageObject.ForceMoveToNewLocationGradually(cell);
@@ -283,10 +283,10 @@ public class Warlord : BaseEnemy
 			}
 			if (chargeToCell.Unit != null)
 			{
-				BaseClass characterClass2 = chargeToCell.Unit.CharacterClass;
+				BaseClass chargeTarget = chargeToCell.Unit.CharacterClass;
 				chargeToCell.Unit.KnockbackCharacterToTheSide(StageObject.Cell, false, true, false);
-				BaseSkill skillById2 = GetSkillById("ViperAttack");
-				characterClass2.TakeDamage(skillById2, null, ResistType.CRUSHING, skillById2.GetDamageAmount(characterClass2), this);
+				BaseSkill viperAttackSkill = GetSkillById("ViperAttack");
+				chargeTarget.TakeDamage(viperAttackSkill, null, ResistType.CRUSHING, viperAttackSkill.GetDamageAmount(chargeTarget), this);
 				FModSounds.Instance.PlayOneShot(FModEvents.BluntedHit);
 			}
 			if (!EndCurrentTurnAsap)
@@ -294,9 +294,9 @@ public class Warlord : BaseEnemy
 				FModSounds.Instance.PlayOneShot(FModEvents.PoweredUpTorinViperAttackHit);
 				SetTriggerAnim("Attack4");
 			}
-			foreach (Cell validCellNeighbour in StageObject.Cell.GetValidCellNeighbours())
+			foreach (Cell neighbour in StageObject.Cell.GetValidCellNeighbours())
 			{
-				validCellNeighbour.ApplyDeathToCell(999, this);
+				neighbour.ApplyDeathToCell(999, this);
 			}
 			yield return new WaitForSeconds(2f);
 		}
@@ -316,19 +316,19 @@ public class Warlord : BaseEnemy
 	public void OnGuillotine(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
 	{
 		List<Cell> validCellNeighbours = caster.StageObject.Cell.GetValidCellNeighbours();
-		bool flag = true;
-		foreach (Cell item in validCellNeighbours)
+		bool firstOccupied = true;
+		foreach (Cell neighbour in validCellNeighbours)
 		{
 			// Only the first occupied neighbour is checked for the kill heal.
-			s.ApplyDmgToTarget(1f, item);
-			if (item.Unit != null)
+			s.ApplyDmgToTarget(1f, neighbour);
+			if (neighbour.Unit != null)
 			{
-				item.Unit.CharacterClass.AddDebuff(new DebuffRestrain(item.Unit.CharacterClass));
+				neighbour.Unit.CharacterClass.AddDebuff(new DebuffRestrain(neighbour.Unit.CharacterClass));
 			}
-			if (item.Unit != null && flag)
+			if (neighbour.Unit != null && firstOccupied)
 			{
-				flag = false;
-				CheckForKillingBlowPassive(item.Unit.CharacterClass);
+				firstOccupied = false;
+				CheckForKillingBlowPassive(neighbour.Unit.CharacterClass);
 			}
 		}
 	}
@@ -347,17 +347,17 @@ public class Warlord : BaseEnemy
 	{
 		List<Cell> cellsInRange = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(caster.StageObject.Cell, 5);
 		Utility.Shuffle(cellsInRange);
-		foreach (BaseClass currentAliveParty in PartyManager.Instance.GetCurrentAliveParty())
+		foreach (BaseClass member in PartyManager.Instance.GetCurrentAliveParty())
 		{
 			// Each living party member has a 50% chance of moving their cell to the front of the
 			// shuffled list, so they are likely to be targeted.
 			if (Random.Range(0, 100) >= 50)
 			{
-				cellsInRange.Remove(currentAliveParty.StageObject.Cell);
-				cellsInRange.Insert(0, currentAliveParty.StageObject.Cell);
+				cellsInRange.Remove(member.StageObject.Cell);
+				cellsInRange.Insert(0, member.StageObject.Cell);
 			}
 		}
-		int num = 0;
+		int warningsPlaced = 0;
 		for (int i = 0; i < cellsInRange.Count; i++)
 		{
 			// Cells held by anything other than a good-guy unit are skipped; empty cells stay
@@ -366,20 +366,20 @@ public class Warlord : BaseEnemy
 			{
 				continue;
 			}
-			bool flag = false;
-			foreach (BaseClass currentAliveParty2 in PartyManager.Instance.GetCurrentAliveParty())
+			bool nearParty = false;
+			foreach (BaseClass member in PartyManager.Instance.GetCurrentAliveParty())
 			{
-				if (currentAliveParty2.StageObject.Cell.GetDistance(cellsInRange[i]) <= 3)
+				if (member.StageObject.Cell.GetDistance(cellsInRange[i]) <= 3)
 				{
-					flag = true;
+					nearParty = true;
 					break;
 				}
 			}
-			if (flag)
+			if (nearParty)
 			{
 				targetsOfShootingStar.Add(AddHexAttackWarning(cellsInRange[i] as MyHexagon));
 				// The check runs after the increment, so up to 16 warnings can be placed.
-				if (++num > 15)
+				if (++warningsPlaced > 15)
 				{
 					break;
 				}
@@ -418,17 +418,17 @@ public class Warlord : BaseEnemy
 	{
 		if (CombatEngineTIO.Instance.IsCombatActive)
 		{
-			GameObject gameObject = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
-			gameObject.transform.position = startPosition;
-			gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
-			Vector3 vector = position - gameObject.transform.position;
+			GameObject arrow = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/Objects/ArrowProjectile.prefab"));
+			arrow.transform.position = startPosition;
+			arrow.transform.localScale = new Vector3(-1f, 1f, 1f);
+			Vector3 direction = position - arrow.transform.position;
 			// 57.29578 converts radians to degrees; the extra 180° matches the prefab's flipped x
 			// scale.
-			float num = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-			Quaternion quaternion = Quaternion.LookRotation(Vector3.forward);
-			quaternion *= Quaternion.Euler(0f, 0f, num + 180f);
-			gameObject.transform.localRotation = quaternion;
-			SystemsManager.Instance.StartChildCoroutine(DoArrowAnim(position, gameObject, speed));
+			float angle = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
+			Quaternion rotation = Quaternion.LookRotation(Vector3.forward);
+			rotation *= Quaternion.Euler(0f, 0f, angle + 180f);
+			arrow.transform.localRotation = rotation;
+			SystemsManager.Instance.StartChildCoroutine(DoArrowAnim(position, arrow, speed));
 		}
 		else
 		{
@@ -439,9 +439,9 @@ public class Warlord : BaseEnemy
 	private System.Collections.IEnumerator DoArrowAnim(Vector3 fireAtPosition, GameObject arrow, float speed)
 	{
 		TinyTween.Vector3Tween vectorTween = new TinyTween.Vector3Tween();
-		float num = Vector3.Distance(fireAtPosition, arrow.transform.position);
+		float distance = Vector3.Distance(fireAtPosition, arrow.transform.position);
 		// Flight time is distance/1500 times speed, so 750 units takes 0.5 s at speed 1.
-		vectorTween.Start(arrow.transform.position, fireAtPosition, num / 1500f * speed, TinyTween.ScaleFuncs.Linear);
+		vectorTween.Start(arrow.transform.position, fireAtPosition, distance / 1500f * speed, TinyTween.ScaleFuncs.Linear);
 		while (vectorTween.State == TinyTween.TweenState.Running)
 		{
 			vectorTween.Update(Time.deltaTime);
@@ -452,9 +452,9 @@ public class Warlord : BaseEnemy
 		// entry of targetsOfShootingStar.
 		if (targetsOfShootingStar[0].Hex.Unit != null)
 		{
-			BaseClass characterClass = targetsOfShootingStar[0].Hex.Unit.CharacterClass;
+			BaseClass victim = targetsOfShootingStar[0].Hex.Unit.CharacterClass;
 			Star.ApplyDmgToTarget(1f, targetsOfShootingStar[0].Hex);
-			CheckForKillingBlowPassive(characterClass);
+			CheckForKillingBlowPassive(victim);
 		}
 		Object.Destroy(targetsOfShootingStar[0].Animation);
 		targetsOfShootingStar.RemoveAt(0);
@@ -470,14 +470,14 @@ public class Warlord : BaseEnemy
 			{
 				if (cell.GetCellBehind(target.StageObject.Cell).CanWeStandHere && target.StageObject.Cell.GetCellBehind(cell).CanWeStandHere)
 				{
-					float num = Vector3.Distance(target.StageObject.Cell.transform.position, cell.transform.position);
+					float distance = Vector3.Distance(target.StageObject.Cell.transform.position, cell.transform.position);
 					// Targets closer than 300 units are not worth charging; beyond that, each 125
 					// units adds one point of value.
-					if (num < 300f)
+					if (distance < 300f)
 					{
 						return 0f;
 					}
-					return TioAiFlow.CellValueForKnockback(skill, cell, target) + num / 125f;
+					return TioAiFlow.CellValueForKnockback(skill, cell, target) + distance / 125f;
 				}
 				return 0f;
 			}
@@ -488,48 +488,46 @@ public class Warlord : BaseEnemy
 		}
 		if (skill.IdName == "DeathFromAboveChannel")
 		{
-			float num2 = 0f;
-			foreach (Cell validCellNeighbour in cell.GetValidCellNeighbours())
+			float score = 0f;
+			foreach (Cell neighbour in cell.GetValidCellNeighbours())
 			{
-				if (validCellNeighbour.Unit != null && validCellNeighbour.Unit.CharacterClass.IsGoodGuy)
+				if (neighbour.Unit != null && neighbour.Unit.CharacterClass.IsGoodGuy)
 				{
-					num2 += 1f;
+					score += 1f;
 				}
 			}
-			return num2;
+			return score;
 		}
 		if (skill.IdName == "Guillotine")
 		{
-			float num3 = 0f;
-			foreach (Cell validCellNeighbour2 in cell.GetValidCellNeighbours())
+			float score = 0f;
+			foreach (Cell neighbour in cell.GetValidCellNeighbours())
 			{
-				if (validCellNeighbour2.Unit != null && validCellNeighbour2.Unit.CharacterClass.IsGoodGuy)
+				if (neighbour.Unit != null && neighbour.Unit.CharacterClass.IsGoodGuy)
 				{
 					// Guillotine scores 0.75 per adjacent good guy, below Death From Above's 1 per
 					// good guy.
-					num3 += 0.75f;
+					score += 0.75f;
 				}
 			}
-			return num3;
+			return score;
 		}
 		return base.ConsiderTargetViabilityFromCell(skill, cell, target);
 	}
 
 	public override List<AiCombatDesire> DoCombatAi()
 	{
-		List<AiCombatDesire> list = new List<AiCombatDesire>();
+		List<AiCombatDesire> desires = new List<AiCombatDesire>();
 		// While channelling, only the matching follow-up attack is offered.
 		if (IsChanneling())
 		{
 			if (IsChanneling0())
 			{
-				AiCombatDesire item = new AiCombatDesire(AiCombatDesireType.MeleeAttack, viperAttack);
-				list.Add(item);
+				desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, viperAttack));
 			}
 			else
 			{
-				AiCombatDesire item2 = new AiCombatDesire(AiCombatDesireType.MeleeAttack, deathFromAboveAttack);
-				list.Add(item2);
+				desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, deathFromAboveAttack));
 			}
 		}
 		else
@@ -541,15 +539,15 @@ public class Warlord : BaseEnemy
 				if (VariantOfSameTypeName == "WarlordPoweredUp")
 				{
 					// The 9999 weight makes Death From Above the opening move.
-					list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("DeathFromAboveChannel"), FirstAction ? 9999 : 1));
-					list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("ViperChannel")));
+					desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("DeathFromAboveChannel"), FirstAction ? 9999 : 1));
+					desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("ViperChannel")));
 				}
-				list.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("ShootingStar")));
+				desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("ShootingStar")));
 			}
-			list.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Guillotine")));
-			list.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Quickdraw")));
+			desires.Add(new AiCombatDesire(AiCombatDesireType.MeleeAttack, GetSkillById("Guillotine")));
+			desires.Add(new AiCombatDesire(AiCombatDesireType.RangeAttack, GetSkillById("Quickdraw")));
 		}
 		FirstAction = false;
-		return list;
+		return desires;
 	}
 }
