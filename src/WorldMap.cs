@@ -96,16 +96,16 @@ public class WorldMap : InputHandlerBase
         }
 
         mAllNodes = new Dictionary<string, TravelDestinationObj>();
-        TravelDestinationObj[] temparray = PathNodesParent.GetComponentsInChildren<TravelDestinationObj>();
-        for (int i = 0; i < temparray.Length; i++)
+        TravelDestinationObj[] nodes = PathNodesParent.GetComponentsInChildren<TravelDestinationObj>();
+        for (int i = 0; i < nodes.Length; i++)
         {
-            mAllNodes[temparray[i].gameObject.name] = temparray[i];
+            mAllNodes[nodes[i].gameObject.name] = nodes[i];
         }
 
-        temparray = mInactiveDungeons.GetComponentsInChildren<TravelDestinationObj>();
-        for (int i = 0; i < temparray.Length; i++)
+        nodes = mInactiveDungeons.GetComponentsInChildren<TravelDestinationObj>();
+        for (int i = 0; i < nodes.Length; i++)
         {
-            mAllNodes[temparray[i].gameObject.name] = temparray[i];
+            mAllNodes[nodes[i].gameObject.name] = nodes[i];
         }
 
         List<string> locations = new List<string>();
@@ -169,8 +169,8 @@ public class WorldMap : InputHandlerBase
             for (int i = 0; i < mActiveDungeons.transform.childCount; i++)
             {
                 Transform trans = mActiveDungeons.transform.GetChild(i);
-                DungeonTravelDestinationObj obj;
-                if (trans.TryGetComponent(out obj)) {
+                DungeonTravelDestinationObj dungeon;
+                if (trans.TryGetComponent(out dungeon)) {
                     dungeons.Add(trans);
                 }
             }
@@ -210,10 +210,10 @@ public class WorldMap : InputHandlerBase
         }
 
         ShowBorders = vis;
-        RegionBorder[] array = Borders.GetComponentsInChildren<RegionBorder>();
-        foreach (var item in array)
+        RegionBorder[] borders = Borders.GetComponentsInChildren<RegionBorder>();
+        foreach (var border in borders)
         {
-            item.Art.enabled = ShowBorders;
+            border.Art.enabled = ShowBorders;
         }
     }
 
@@ -232,33 +232,33 @@ public class WorldMap : InputHandlerBase
         ShowRegions = vis;
         var colors = new List<Color>() { Color.magenta, Color.green, Color.blue, Color.yellow, Color.cyan, Color.white, Color.red, Color.gray, Color.black };
 
-        RegionBorder[] array = Borders.GetComponentsInChildren<RegionBorder>();
+        RegionBorder[] borders = Borders.GetComponentsInChildren<RegionBorder>();
 
-        foreach (var item in array)
+        foreach (var border in borders)
         {
             // Cities in no faction use index 0 (magenta); the colour list has nine entries, so a
             // tenth faction index would throw.
-            int num = 0;
+            int factionIndex = 0;
             for (int i = 0; i < SimHouseDataManager.Instance.Factions.Count; i++)
             {
-                if (SimHouseDataManager.Instance.Factions[i].GetCitiesInFaction().Contains(item.City))
+                if (SimHouseDataManager.Instance.Factions[i].GetCitiesInFaction().Contains(border.City))
                 {
-                    num = i;
+                    factionIndex = i;
                     break;
                 }
             }
 
-            item.ArtFill.gameObject.SetActive(ShowRegions);
+            border.ArtFill.gameObject.SetActive(ShowRegions);
             if (ShowRegions)
             {
-                item.ArtFill.color = colors[num];
-                item.ArtFill.color = new Color(item.ArtFill.color.r, item.ArtFill.color.g, item.ArtFill.color.b, 0.5f);
+                border.ArtFill.color = colors[factionIndex];
+                border.ArtFill.color = new Color(border.ArtFill.color.r, border.ArtFill.color.g, border.ArtFill.color.b, 0.5f);
             }
         }
 
-        foreach (var item in RealmSimManager.Instance.ActiveWars)
+        foreach (var war in RealmSimManager.Instance.ActiveWars)
         {
-            item.ToggleWarVisuals(vis);
+            war.ToggleWarVisuals(vis);
         }
 
         var legend = GameObject.FindGameObjectWithTag("WorldMapCanvas").GetComponent<WorldMapCanvasUi>().HouseMapLegend;
@@ -271,10 +271,10 @@ public class WorldMap : InputHandlerBase
 
     public void StartSim()
     {
-        RegionBorder[] array = Borders.GetComponentsInChildren<RegionBorder>();
-        foreach (var item in array)
+        RegionBorder[] borders = Borders.GetComponentsInChildren<RegionBorder>();
+        foreach (var border in borders)
         {
-            item.OnSimStart();
+            border.OnSimStart();
         }
     }
 
@@ -289,12 +289,12 @@ public class WorldMap : InputHandlerBase
     {
         base.OnEnable();
 
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Move Camera", HandleInput, (InputHandlerBase)this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Move", HandleInput, (InputHandlerBase)this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("ToggleBorders", HandleInput, (InputHandlerBase)this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Begin Camping", HandleInput, (InputHandlerBase)this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("Open Quest Journal", HandleInput, (InputHandlerBase)this));
-        Inputs.Add(TioInputManager.Instance.RegisterInput("StopSim", HandleInput, (InputHandlerBase)this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Move Camera", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Move", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("ToggleBorders", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Begin Camping", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("Open Quest Journal", HandleInput, this));
+        Inputs.Add(TioInputManager.Instance.RegisterInput("StopSim", HandleInput, this));
 
         StartCoroutine(OnEnableRoutine());
     }
@@ -308,26 +308,26 @@ public class WorldMap : InputHandlerBase
         yield return new WaitForSeconds(0.15f);
         try
         {
-            List<GameObject> objs = new List<GameObject>();
+            List<GameObject> dungeonObjects = new List<GameObject>();
             for (int i = 0; i < mActiveDungeons.transform.childCount; i++)
             {
                 Transform t = mActiveDungeons.transform.GetChild(i);
-                DungeonTravelDestinationObj obj;
-                if (t.TryGetComponent(out obj))
+                DungeonTravelDestinationObj dungeon;
+                if (t.TryGetComponent(out dungeon))
                 {
-                    objs.Add(t.gameObject);
+                    dungeonObjects.Add(t.gameObject);
                 }
             }
 
             // Children are collected first because reparenting during the scan would shift child
             // indices and skip entries.
-            for (int i = 0; i < objs.Count; i++)
+            for (int i = 0; i < dungeonObjects.Count; i++)
             {
-                Transform t = objs[i].transform;
-                DungeonTravelDestinationObj obj;
-                if (t.TryGetComponent(out obj))
+                Transform t = dungeonObjects[i].transform;
+                DungeonTravelDestinationObj dungeon;
+                if (t.TryGetComponent(out dungeon))
                 {
-                    obj.SetAsInactive();
+                    dungeon.SetAsInactive();
                     t.SetParent(mInactiveDungeons.transform);
                     t.gameObject.SetActive(false);
                 }
@@ -823,7 +823,7 @@ public class WorldMap : InputHandlerBase
                         }
                         break;
                     case FindDungeonLocation.CLOSEST_AVAILABLE:
-                        GameObject obj = null;
+                        GameObject chosenDungeon = null;
                         CityDetails curCity = GuildManager.Instance.GetCurrentCity();
                         // An empty list means no earlier qualifier added candidates, so the
                         // county's generic dungeons are cycled in turn.
@@ -846,7 +846,7 @@ public class WorldMap : InputHandlerBase
                                 {
                                     curCity.LastLocalDungeonIndexAccessed = 0;
                                 }
-                                obj = possibleDungeons[curCity.LastLocalDungeonIndexAccessed++].gameObject;
+                                chosenDungeon = possibleDungeons[curCity.LastLocalDungeonIndexAccessed++].gameObject;
                             }
                         }
                         else
@@ -858,25 +858,25 @@ public class WorldMap : InputHandlerBase
                                 DungeonTravelDestinationObj dungeon = possibleDungeons[i].GetComponent<DungeonTravelDestinationObj>();
                                 if (dungeon.ClosestCity == curCity.UniqueId && dungeon.SpecialDungeonId == "")
                                 {
-                                    obj = possibleDungeons[i].gameObject;
+                                    chosenDungeon = possibleDungeons[i].gameObject;
                                     break;
                                 }
                             }
-                            if (obj == null)
+                            if (chosenDungeon == null)
                             {
                                 // just to error proof it in case something goes wrong
-                                obj = possibleDungeons[0].gameObject;
+                                chosenDungeon = possibleDungeons[0].gameObject;
                             }
                         }
 
-                        if (obj == null)
+                        if (chosenDungeon == null)
                         {
                             quest.HasLocation = false;
                         }
                         else
                         {
                             quest.HasLocation = true;
-                            quest.DungeonLocation = obj.GetComponent<DungeonTravelDestinationObj>().Location;
+                            quest.DungeonLocation = chosenDungeon.GetComponent<DungeonTravelDestinationObj>().Location;
                         }
                         break;
                     case FindDungeonLocation.TERRAIN_SNOW:
@@ -1034,12 +1034,12 @@ public class WorldMap : InputHandlerBase
             string questId = quest.Quest.NodeName;
             for (int i = 0; i < mInactiveDungeons.transform.childCount; i++)
             {
-                DungeonTravelDestinationObj obj;
-                if (mInactiveDungeons.transform.GetChild(i).TryGetComponent(out obj) && obj.Location == loc)
+                DungeonTravelDestinationObj dungeon;
+                if (mInactiveDungeons.transform.GetChild(i).TryGetComponent(out dungeon) && dungeon.Location == loc)
                 {
-                    obj.QuestNodeName = questId;
-                    obj.transform.SetParent(mActiveDungeons.transform);
-                    obj.ShowDungeon(quest);
+                    dungeon.QuestNodeName = questId;
+                    dungeon.transform.SetParent(mActiveDungeons.transform);
+                    dungeon.ShowDungeon(quest);
                     break;
                 }
             }
@@ -1053,13 +1053,13 @@ public class WorldMap : InputHandlerBase
     {
         for (int i = 0; i < mActiveDungeons.transform.childCount; i++)
         {
-            DungeonTravelDestinationObj obj = mActiveDungeons.transform.GetChild(i).GetComponent<DungeonTravelDestinationObj>();
-            if (obj != null && obj.QuestNodeName == questNodeName)
+            DungeonTravelDestinationObj dungeon = mActiveDungeons.transform.GetChild(i).GetComponent<DungeonTravelDestinationObj>();
+            if (dungeon != null && dungeon.QuestNodeName == questNodeName)
             {
-                obj.SetAsInactive();
-                obj.QuestNodeName = "";
-                obj.transform.SetParent(mInactiveDungeons.transform);
-                obj.gameObject.SetActive(false);
+                dungeon.SetAsInactive();
+                dungeon.QuestNodeName = "";
+                dungeon.transform.SetParent(mInactiveDungeons.transform);
+                dungeon.gameObject.SetActive(false);
                 break;
             }
         }
@@ -1604,7 +1604,7 @@ public class WorldMap : InputHandlerBase
         GlobalLight.intensity = reader.Read<float>();
         DestinationsAllowedTravel = reader.ReadList<string>();
         int count = reader.Read<int>();
-        List<TempDynamicTraveObject> list = new List<TempDynamicTraveObject>();
+        List<TempDynamicTraveObject> pending = new List<TempDynamicTraveObject>();
         for (int i = 0; i < count; i++)
         {
             string quest = reader.Read<string>();
@@ -1614,57 +1614,57 @@ public class WorldMap : InputHandlerBase
             bool destroyOnArrival = reader.Read<bool>();
             string metaData = reader.Read<string>();
             int expire = -1;
-            string name = "";
+            string destinationName = "";
             string art = "";
             if (SaveLoadManager.Instance.CurSaveFileHeader.VersionNum >= Boot.Update8005BuildNumber) {
                 expire = reader.Read<int>();
-                name = reader.Read<string>();
+                destinationName = reader.Read<string>();
                 art = reader.Read<string>();
             }
 
-            TempDynamicTraveObject obj = new TempDynamicTraveObject();
-            obj.Quest = quest;
-            obj.EventName = eventObj;
-            obj.Pos = pos;
-            obj.Id = id;
-            obj.MetaData = metaData;
-            obj.DestroyOnArrival = destroyOnArrival;
-            obj.Expiration = expire;
-            obj.CustomMarkerArt = art;
-            obj.Name = name;
-            list.Add(obj);
+            TempDynamicTraveObject entry = new TempDynamicTraveObject();
+            entry.Quest = quest;
+            entry.EventName = eventObj;
+            entry.Pos = pos;
+            entry.Id = id;
+            entry.MetaData = metaData;
+            entry.DestroyOnArrival = destroyOnArrival;
+            entry.Expiration = expire;
+            entry.CustomMarkerArt = art;
+            entry.Name = destinationName;
+            pending.Add(entry);
         }
-        SystemsManager.Instance.StartChildCoroutine(_finishLoadAfterLoaded(list));
+        SystemsManager.Instance.StartChildCoroutine(_finishLoadAfterLoaded(pending));
     }
 
     /// <summary>
     /// Destinations are rebuilt only after the save file finishes loading, because quest lookups
     /// and CreateDestination depend on the loaded quest state.
     /// </summary>
-    IEnumerator _finishLoadAfterLoaded(List<TempDynamicTraveObject> list)
+    IEnumerator _finishLoadAfterLoaded(List<TempDynamicTraveObject> pending)
     {
         while (SaveLoadManager.Instance.IsCurrentlyLoadingFile)
         {
             yield return null;
         }
-        foreach (var obj in list)
+        foreach (var entry in pending)
         {
             // CreateDestination reads cachedQuestForCommand, so it is cleared per entry to stop
             // one destination's quest leaking into the next.
             QuestAndDialogueLoader.Instance.cachedQuestForCommand = null;
 
-            if (obj.Quest != "")
+            if (entry.Quest != "")
             {
-                QuestAndDialogueLoader.Instance.cachedQuestForCommand = GuildManager.Instance.GetActiveQuestByNodeName(obj.Quest);
+                QuestAndDialogueLoader.Instance.cachedQuestForCommand = GuildManager.Instance.GetActiveQuestByNodeName(entry.Quest);
             }
 
             // A saved destination is restored only if its quest is still active or it has an
             // expiration day; others are dropped on load.
-            if (QuestAndDialogueLoader.Instance.cachedQuestForCommand != null || obj.Expiration != -1)
+            if (QuestAndDialogueLoader.Instance.cachedQuestForCommand != null || entry.Expiration != -1)
             {
                 // The quest id is not passed here, so QuestNodeName is only set later by
                 // ShowDungeon if that method sets it.
-                CreateDestination(obj.Pos, obj.EventName, obj.Id, obj.DestroyOnArrival, obj.MetaData, obj.Expiration, obj.Name, obj.CustomMarkerArt);
+                CreateDestination(entry.Pos, entry.EventName, entry.Id, entry.DestroyOnArrival, entry.MetaData, entry.Expiration, entry.Name, entry.CustomMarkerArt);
             }
         }
 
