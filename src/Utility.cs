@@ -335,7 +335,7 @@ public static class Utility
                     colorApply = "<color=yellow>";
                 }
 
-                string k = tr.Description;
+                string detail = tr.Description;
                 string newline = "\n";
                 // With recovery time shown, the label and the countdown share one line. A
                 // countdown of 0 still counts as worsening. A negative value shows the days left
@@ -344,11 +344,11 @@ public static class Utility
                 {
                     if (tr.DaysUntilInjuryWorsens >= 0)
                     {
-                        k = LocalizationManager.GetTranslation("tio_DaysUntilInjuryGetsWorseX", tr.DaysUntilInjuryWorsens.ToString());
+                        detail = LocalizationManager.GetTranslation("tio_DaysUntilInjuryGetsWorseX", tr.DaysUntilInjuryWorsens.ToString());
                     }
                     else
                     {
-                        k = LocalizationManager.GetTranslation("tio_DaysUntilHealedX", tr.DaysToHeal.ToString());
+                        detail = LocalizationManager.GetTranslation("tio_DaysUntilHealedX", tr.DaysToHeal.ToString());
                     }
 
                     newline = " ";
@@ -357,7 +357,7 @@ public static class Utility
                                + tr.InjuryLabel
                                + "</color>"
                                + newline
-                               + k;
+                               + detail;
 
             }
         }
@@ -613,26 +613,26 @@ public static class Utility
     /// <returns></returns>
     public static List<string> GetDataFromFiles(string file)
     {
-        int l = 0;
-        string x;
+        int braceDepth = 0;
+        string fileText;
         using (StreamReader reader = new StreamReader(file))
         {
-            x = reader.ReadToEnd();
+            fileText = reader.ReadToEnd();
         }
         List<string> content = new List<string>();
         StringBuilder sb = new StringBuilder();
-        foreach (char c in x)
+        foreach (char c in fileText)
         {
 
             if (c == '{')
-                l++;
+                braceDepth++;
 
             else if (c == '}')
-                l--;
+                braceDepth--;
 
             sb.Append(c);
 
-            if (l == 0 && c != ' ')
+            if (braceDepth == 0 && c != ' ')
             {
                 content.Add(sb.ToString());
                 sb.Clear();
