@@ -136,14 +136,14 @@ public class QuestJobTests
 	}
 
 	[Fact]
-	public void ADialoguesTagOfAMainCharacterTheGameDoesNotKnowIsLeftInItsText()
+	public async Task ADialoguesTagOfAMainCharacterTheGameDoesNotKnowIsLeftInItsText()
 	{
 		NewCompanyOnTheMap();
 		// [FNameC0] and [FNameC1] name the company's main characters; another digit names none (the game froze on it).
 		const string Text = "Ask [FNameC2] about the road.";
 		Task<string> replaced = Task.Run(() => Utility.ReplaceTagsInStringForDialogue(Text));
-		Assert.True(replaced.Wait(5000));
-		Assert.Equal(Text, replaced.Result);
+		Assert.Same(replaced, await Task.WhenAny(replaced, Task.Delay(5000)));
+		Assert.Equal(Text, await replaced);
 	}
 
 	[Fact]
