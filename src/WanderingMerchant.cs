@@ -21,15 +21,15 @@ public class WanderingMerchant
     {
         Items = new List<Item>(DynamicDataManager.Instance.LootManager.GetPurchasableProvisions());
 
-        GuaranteeItemExists("tio_bandage");
-        GuaranteeItemExists("tio_smallHealthPotion");
-        GuaranteeItemExists("tio_tools");
-        GuaranteeItemExists("tio_Idol");
+        foreach (string id in GuaranteedIds)
+        {
+            GuaranteeItemExists(id);
+        }
     }
 
     /// <summary>
-    /// When an item that must be offered is absent, a random stock entry is dropped to make room,
-    /// so the total count stays the same; this expects Items to be non-empty.
+    /// When an item that must be offered is absent, a random stock entry that is not itself
+    /// guaranteed is dropped to make room, so the total count stays the same while one is left.
     /// </summary>
     private void GuaranteeItemExists(string id) {
         Item item = Items.Find(d => d.uniqueID == id);
