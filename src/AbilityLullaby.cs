@@ -156,8 +156,6 @@ public class AbilityLullaby : PlayerSkill
         }
         else
         {
-            AnimationIsBool = true;
-            mResourceSkillAnimation = "Channel0";
             IsCurrentlyChanneling = true;
             CombatEngineTIO.Instance.StartChanneling(user, LengthOfChannel);
             SystemsManager.Instance.StartChildCoroutine(_delayStart());

@@ -39,9 +39,9 @@ public class AbilitySoulConjurerAbsorb : BaseSkill
             sphere.transform.localScale = new Vector3(flip, 1, 1);
         }
 
-        if (CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted) != null)
+        if (hitUnit != null)
         {
-            BaseClass target = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted).CharacterClass;
+            BaseClass target = hitUnit.CharacterClass;
             if (!CheckForBlockOrDodge(target))
             {
                 float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength);
