@@ -514,6 +514,7 @@ public partial class BaseClass
             CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.AddDebuff(debuff);
             this.mDebuffs.Add(debuff);
             this.mAllDebuffsThisCombat.Add(debuff.Type);
+            debuff.AddStatusText();
         }
     }
     public void AddBuff(BuffBase buff) {
@@ -566,6 +567,7 @@ public partial class BaseClass
         if (this.GetHpBarOverlay() != null) {
             this.mBuffs.Add(buff);
             CombatEngineTIO.Instance.GetPlayerStatsUI(this)?.AddBuff(buff);
+            buff.AddStatusText();
         }
     }
 

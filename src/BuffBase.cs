@@ -25,9 +25,6 @@ public class BuffBase : TempAttributeModBase {
         : base(character, secondaryCharacter, roundsTolast) {
         AttackDisabled = false;
         Type = type;
-        // Runs inside the base constructor, before any subclass constructor body, so mName here is
-        // not yet the subclass's value.
-        AddStatusText();
     }
 
     /// <summary>
