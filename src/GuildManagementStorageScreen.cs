@@ -75,6 +75,28 @@ public class GuildManagementStorageScreen
 
 	public void OnFilterChanged()
 	{
+		// The dropdown's choice sets Filter; ChangeFilter and the tab inputs set it directly.
+		switch (FilterDropdown.value)
+		{
+			case 0:
+				Filter = StorageFilter.Total;
+				break;
+			case 1:
+				Filter = StorageFilter.Weapons;
+				break;
+			case 2:
+				Filter = StorageFilter.Armor;
+				break;
+			case 3:
+				Filter = StorageFilter.Offhand;
+				break;
+			case 4:
+				Filter = StorageFilter.Enchantment;
+				break;
+			case 5:
+				Filter = StorageFilter.Other;
+				break;
+		}
 		BuildLists();
 	}
 
@@ -358,29 +380,6 @@ public class GuildManagementStorageScreen
 			ItemsScrollRect.SetCurSelection();
 		}
 		int stashSize = GuildManager.Instance.GetStashSize();
-		// The dropdown value overrides Filter on every rebuild, so a filter set through
-		// ChangeFilter or the tab inputs is replaced by whatever the dropdown currently shows.
-		switch (FilterDropdown.value)
-		{
-			case 0:
-				Filter = StorageFilter.Total;
-				break;
-			case 1:
-				Filter = StorageFilter.Weapons;
-				break;
-			case 2:
-				Filter = StorageFilter.Armor;
-				break;
-			case 3:
-				Filter = StorageFilter.Offhand;
-				break;
-			case 4:
-				Filter = StorageFilter.Enchantment;
-				break;
-			case 5:
-				Filter = StorageFilter.Other;
-				break;
-		}
 		// slotCount counts the items that passed the filter; it is used both for padding and for the
 		// over-capacity test.
 		int slotCount = 0;

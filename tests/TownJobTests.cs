@@ -267,6 +267,8 @@ public class TownJobTests
 		Assert.NotEmpty(shown);
 		Assert.All(shown, i => Assert.Equal(ItemType.Armor, i.itemType));
 		Assert.Equal(GuildManager.Instance.GuildInventoryItemsNotEquipped.Count(i => i.itemType == ItemType.Armor), shown.Length);
+		// The next-tab key (E) moves the filter on from the dropdown's choice.
+		Assert.Contains("GuildStorageScreen(Clone)/FilterName: Offhand (", TypedLines.Screen("key e"));
 	}
 
 	[Fact]
