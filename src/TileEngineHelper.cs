@@ -11,6 +11,7 @@ class TileEngineHelper
     Dictionary<TileSetType, TileSet> mTileSets = new Dictionary<TileSetType, TileSet>();
     string mLastPrefab = ""; 
     int debugNum;
+    bool mUnstableEnvironment;
 
     private static TileEngineHelper _instance;
     /// <summary>
@@ -22,11 +23,12 @@ class TileEngineHelper
 
     /// <summary>
     /// Created lazily on first access, so the constructor's asset loading and dungeon-mod check
-    /// happen at that moment rather than at startup.
+    /// happen at that moment rather than at startup. It is built again once the party gains or
+    /// loses the unstable-environment mod.
     /// </summary>
     public static TileEngineHelper Instance {
         get {
-            if (_instance == null)
+            if (_instance == null || _instance.mUnstableEnvironment != PartyManager.Instance.HasDungeonMod(DungeonModsEnum.UnstableEnvironment))
             {
                 _instance = new TileEngineHelper();
             }
@@ -52,11 +54,10 @@ class TileEngineHelper
     /// </summary>
     public TileEngineHelper()
     {
-        // Read once, when the instance is built. Instance caches the object, so a dungeon mod
-        // gained or lost later leaves the hazard values below unchanged until a new
-        // TileEngineHelper is constructed.
+        // Read when the instance is built; Instance builds a new one when the mod changes.
         float hazardModifier = 1f;
-        if (PartyManager.Instance.HasDungeonMod(DungeonModsEnum.UnstableEnvironment))
+        mUnstableEnvironment = PartyManager.Instance.HasDungeonMod(DungeonModsEnum.UnstableEnvironment);
+        if (mUnstableEnvironment)
         {
             hazardModifier = 3f;
         }

@@ -195,6 +195,10 @@ public class CombatJobTests
 		// Only the first member stays in the living party that the commands reach.
 		Program.Do("SeparateUnits 0", TextWriter.Null);
 		Assert.Single(PartyManager.Instance.GetCurrentAliveParty());
+		// The unstable-environment mod, set in the dungeon, triples the falling rocks' chance per round.
+		float rocks = TileEngineHelper.Instance.GetTilesetDetails(TileSetType.crypt).Hazards[0].ChancePerRound;
+		Program.Do("setDungeonMods UnstableEnvironment Bounty", TextWriter.Null);
+		Assert.Equal(rocks * 3, TileEngineHelper.Instance.GetTilesetDetails(TileSetType.crypt).Hazards[0].ChancePerRound);
 	}
 
 	[Fact]
