@@ -221,9 +221,8 @@ public class AbilityLullaby : PlayerSkill
                     target.CharacterClass.AddDebuff(new DebuffSleep(target.CharacterClass, mLastUser, CheckForUpgrade(0,0) ? 3 : 2, debuffType, CheckForUpgrade(2,0) ? 2 : 1));
                     if(CheckForUpgrade(3,0))//satiatingly_bored
                     {
-                        // This runs after the sleep is added, so the clear happens with the sleep
-                        // already on the target.
-                        target.CharacterClass.ClearConditions(true);
+                        // Only the target's buffs are cleared, so the sleep just added stays.
+                        target.CharacterClass.ClearConditions(true, false);
                     }
                 }
             }
