@@ -9,8 +9,7 @@ public class CoffinTrap : CombatGridObstacle
     [SerializeField]
     private Animator Anim;
     /// <summary>
-    /// The broken flag keeps the coffin from taking damage a second time. A first hit that leaves
-    /// health above zero still sets it, so later hits do nothing.
+    /// The broken flag keeps a shattered coffin from taking damage a second time.
     /// </summary>
     private bool broken = false;
 
@@ -48,10 +47,10 @@ public class CoffinTrap : CombatGridObstacle
     {
         if (IsTargettable && !broken)
         {
-            broken = true;
             Health -= damage;
             if (Health <= 0)
             {
+                broken = true;
                 FModSounds.Instance.PlayOneShot(DestructionSound);
                 Anim.SetTrigger("Shatter");
 
