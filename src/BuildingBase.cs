@@ -18,6 +18,7 @@ class BuildingBase : MonoBehaviour, IPointerEnterHandler, IPointerClickHandler, 
         // Requires an object tagged GuildHallUi that has a GuildUiManager.
         mGuildUiManager = GameObject.FindGameObjectWithTag("GuildHallUi").GetComponent<GuildUiManager>();
         mName = transform.Find("Name").GetComponent<Text>();
+        mBuildingBaseDetails = new GuildBuildingBaseDetails { mType = mBuildingType };
         // Drops the first six characters of the type name, so that name must be at least six
         // characters long.
         mName.text = this.mBuildingBaseDetails.mType.ToString().Substring(6);
