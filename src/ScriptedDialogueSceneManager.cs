@@ -675,8 +675,8 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
 
     private void ResetChanceForTypeOnCritPath()
     {
-        // numRunes is not reset here, so the one-rune limit carries over between dungeons.
         numShrines = 0;
+        numRunes = 0;
         ChanceForTypeOnCritPath = new Dictionary<TileEventIcon, int>();
         ChanceForTypeOnCritPath[TileEventIcon.Fortified] = 10;
         ChanceForTypeOnCritPath[TileEventIcon.Reading] = 8;
