@@ -296,7 +296,7 @@ namespace TIO.Quests
         [YarnCommand("AddEliteNpcDuringCombatNow")]
         public void AddEliteNpcDuringCombatNow(string prefabName, string side, string traits)
         {
-            _SpawnEnemiesInCombat(prefabName, side, traits, EnemyVariantType.Elite);
+            _SpawnEnemiesInCombat(prefabName, side, traits, EnemyVariantType.Elite, true);
         }
 
         [YarnCommand("AddEliteNpcDuringCombat")]
