@@ -356,9 +356,8 @@ public class PostCombatUI : InputHandlerBase
 						namedGearChance = 100f;
 						break;
 					}
-					// The enchantment is granted when the roll is at or above the configured
-					// chance, not below it.
-					if (global::UnityEngine.Random.Range(0, 100) >= DynamicDataManager.Instance.MiscConfigData.BossRandomEnchantmentChance)
+					// The enchantment is granted when the roll is below the configured chance.
+					if (global::UnityEngine.Random.Range(0, 100) < DynamicDataManager.Instance.MiscConfigData.BossRandomEnchantmentChance)
 					{
 						List<RarityTier> enchantmentRarities = new List<RarityTier>();
 						int dungeonDifficulty = TioDungeons.Instance.DungeonDifficulty;
