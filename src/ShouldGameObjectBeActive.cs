@@ -6,9 +6,8 @@ public class ShouldGameObjectBeActive : MonoBehaviour
 
     private void Awake()
     {
-        // Children are active only on cold tiles and when the flag is false. When the flag is
-        // true, they are always turned off.
-        if (!OnlyActiveInColdWeather && TioDungeons.Instance.GetCurrentTileSettingsDetails().IsCold)
+        // Children are always active when the flag is false, and only on cold tiles when it is true.
+        if (!OnlyActiveInColdWeather || TioDungeons.Instance.GetCurrentTileSettingsDetails().IsCold)
         {
             for (int i = 0; i < transform.childCount; i++)
             {
