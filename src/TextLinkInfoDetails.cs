@@ -52,14 +52,14 @@ public class TextLinkInfoDetails
 	}
 
 	/// <summary>
-	/// An empty date returns the newest update. If a date is given but no entry matches, FindIndex
-	/// returns -1 and the lookup below throws.
+	/// An empty date returns the newest update. If a date is given but no entry matches, only the
+	/// static text is returned.
 	/// </summary>
 	public string GetText(string date)
 	{
 		int indexToGrab = this.DynamicText.Count-1;
 		if(date != "" && this.DynamicText.Count > 0){indexToGrab = this.DynamicText.FindIndex(d => d.DateOfEntry == date);}
-		if (this.DynamicText.Count > 0) {
+		if (indexToGrab >= 0) {
 			// The static text and the chosen update are joined with one space.
 			return this.StaticText + " " + this.DynamicText[indexToGrab].Text;
 		}
