@@ -89,16 +89,16 @@ public class WorldInfo : MonoBehaviour {
   }
 
   /// <summary>
-  /// The result is the year difference plus one once the birthday has been reached this year. For
-  /// example, on 5/10/400, a birthday of day 10, month 5, year 380 gives 20 + 1 = 21.
+  /// The result is the year difference, less one while this year's birthday is still to come. For
+  /// example, on 5/10/400, a birthday of day 10, month 5, year 380 gives 20, and of day 11 gives 19.
   /// </summary>
   public int GetCurrentAgeFromBirthday( int day, int month, int year ) {
     int age = CurrentYear - year;
     int calcMonth = CurrentMonth - month;
     int calcDay = CurrentDay - day;
 
-    if( calcMonth > 0 || ( calcMonth == 0 && calcDay >= 0 ) ) {
-      age++;
+    if( calcMonth < 0 || ( calcMonth == 0 && calcDay < 0 ) ) {
+      age--;
     }
 
     return age;
