@@ -340,8 +340,8 @@ public class CombatJobTests
 		List<(BaseClass member, string ability)> unused = new List<(BaseClass, string)> { (Rolled<Stormcaller>("ArcLightning"), "ArcLightning"), (Rolled<Guardian>("BlindingStrike"), "BlindingStrike") };
 		Program.Do("key f", TextWriter.Null);
 		CombatEngineTIO combat = CombatEngineTIO.Instance;
-		// On its caster's turn, a skill is used on a foe in its reach (the Guardian steps towards the foes until one is);
-		// the other members guard.
+		// On its caster's turn, a skill is used on the nearest foe in its reach (a foe next to the caster leaves a spell
+		// only that far; the Guardian steps towards the foes until one is in reach); the other members guard.
 		for (int i = 0; i < 60 && unused.Count > 0; i++)
 		{
 			BaseClass current = combat.GetCurrentCharactersTurn();
@@ -353,7 +353,7 @@ public class CombatJobTests
 			TypedLines.KeepThePartyUp();
 			(BaseClass member, string ability) use = unused.Find(u => u.member == current);
 			BaseSkill skill = current.GetSkills().FirstOrDefault(s => s.IdName == use.ability);
-			BaseClass foe = skill?.GetTargettableCells(current.StageObject.CharacterUnit).Select(c => c.Unit?.CharacterClass).FirstOrDefault(u => u != null && !u.IsGoodGuy);
+			BaseClass foe = skill?.GetTargettableCells(current.StageObject.CharacterUnit).Select(c => c.Unit?.CharacterClass).Where(u => u != null && !u.IsGoodGuy).OrderBy(u => u.StageObject.Cell.GetDistance(current.StageObject.Cell)).FirstOrDefault();
 			if (foe != null)
 			{
 				float health = foe.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue;
